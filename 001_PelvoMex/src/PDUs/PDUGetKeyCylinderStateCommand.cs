@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace PelvoMex.PDUs
+{
+    /// <summary>
+    /// 6.87.2. CMD Get key cylinder state :
+    /// Via this command, the current state (activated / not activated) of the key cylinder can
+    /// be queried. In case of a device group with several subdevices the server will answer
+    /// for each subdevice with its key cylinder state.
+    /// </summary>
+    public class PDUGetKeyCylinderStateCommand : PDU
+    {
+        /// <summary>
+        /// Must be set before Build, since it is passed to Encoding.ASCII.GetBytes.
+        /// </summary>
+        public String DeviceGroupID { get; set; }
+
+        public PDUGetKeyCylinderStateCommand() : base()
+        {
+            PDUID = PDUID.GetKeyCylinderStateCommand;
+        }
+
+        #region Serialize
+        public override void Build()
+        {
+            // The body is only the length-prefixed ASCII group ID; a group with several subdevices
+            // may answer once per subdevice.
+            Build(r =>
+            {
+                r.AddRange(_WriteID(DeviceGroupID));
+            });
+        }
+        #endregion
+
+        #region Deserialize
+
+        #endregion
+
+        #region ToString
+        public override String ToString()
+        {
+            StringBuilder sb = new StringBuilder($"{PDUID}\r\n");
+
+            sb.AppendLine($"{Indent}└ DeviceGroupID..: {this.DeviceGroupID}");
+
+            return sb.ToString();
+        }
+        #endregion
+    }
+}

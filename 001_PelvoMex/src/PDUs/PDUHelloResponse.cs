@@ -1,0 +1,31 @@
+namespace PelvoMex.PDUs;
+
+public class PDUHelloResponse : PDU
+{
+    public Version Version { get; set; } = new Version(1, 5, 0);
+
+    public int PingInterval { get; set; } = 300;
+
+    public PDUHelloResponse()
+    {
+        this.PDUID = PDUID.HelloResponse;
+    }
+
+    public override void Build()
+    {
+        base.Build((r) =>
+        {
+            // Each version part is truncated to one byte, so any part above 255 wraps; the
+            // revision part is not sent.
+            r.AddRange(new byte[] { (byte)this.Version.Major, (byte)this.Version.Minor, (byte)this.Version.Build });
+            // The ping interval is sent as one byte, so the default 300 goes out as 44; values
+            // must stay within 0 to 255.
+            r.Add((byte)this.PingInterval);
+        });
+    }
+
+    public override string ToString()
+    {
+        return $"{PDUID} | ACU AADP version..: {Version}";
+    }
+}

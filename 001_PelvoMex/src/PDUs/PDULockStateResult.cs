@@ -1,0 +1,9 @@
+namespace PelvoMex.PDUs
+{
+    /// <summary>
+    /// This notification sends the current state (unlocked/locked) of the lock.
+    /// </summary>
+    public class PDULockStateResult : PDULockState
+    {
+    }
+}

@@ -1,0 +1,28 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace GalleLin.ClientCommon
+{
+  /// <summary>
+  /// Display Name is the label shown to the user. Members count from zero in order, so inserting
+  /// one shifts the value of every later member.
+  /// </summary>
+  public enum CardholderGroupBy
+  {
+    [Display(Name = "Letter")]
+    Letter,
+    [Display(Name = "Card Format")]
+    CardFormat,
+    [Display(Name = "Card Class")]
+    CardClass,
+    [Display(Name = "Badge Type")]
+    BadgeType,
+    [Display(Name = "Department")]
+    Department,
+    [Display(Name = "Primary Location")]
+    PrimaryLocation,
+    [Display(Name = "Employee Class")]
+    EmployeeClass,
+    [Display(Name = "Expiration Date")]
+    ExpitationDate
+  }
+}

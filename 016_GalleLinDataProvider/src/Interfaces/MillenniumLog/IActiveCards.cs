@@ -1,0 +1,19 @@
+using System;
+using System.Data.Common;
+using System.Threading.Tasks;
+using System.Threading;
+
+namespace GalleLin.DataProvider.Interfaces.MillenniumLog
+{
+#pragma warning disable CS0618
+    public interface IActiveCards
+    {
+
+        /// <summary>
+        /// Returns an open reader; the caller has to dispose it to release the connection.
+        /// </summary>
+        Task<IUltraDbDataReader> ActiveCards_GetListAsync(DateTime FromDate, CancellationToken ct = default(CancellationToken));
+
+    }
+#pragma warning restore
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using GalleLin.DataProvider.Models.MillenniumLog;
+using System.Threading.Tasks;
+using System.Threading;
+
+namespace GalleLin.DataProvider.Interfaces.MillenniumLog
+{
+    /// <summary>
+    /// Access history records for a single cardholder.
+    /// </summary>
+    public interface ICardholderAccessHistory
+    {
+        IList<CardholderAccessHistory> CardholderAccessHistory(int CardholderID);
+
+        Task<IList<CardholderAccessHistory>> CardholderAccessHistoryAsync(int CardholderID, CancellationToken ct = default(CancellationToken));
+
+    }
+}

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using GalleLin.DataProvider.Models.MillenniumLog;
+using GalleLin.Common;
+using System.Threading.Tasks;
+using System.Threading;
+
+namespace GalleLin.DataProvider.Interfaces.MillenniumLog
+{
+    /// <summary>
+    /// Object type lookups; passing null for ID returns every type.
+    /// </summary>
+    public interface IObjectTypes
+    {
+        IList<ObjectType> ObjectTypes_GetList(Common.ObjectType? ID = null);
+
+        Task<IList<ObjectType>> ObjectTypes_GetListAsync(Common.ObjectType? ID = null, CancellationToken ct = default(CancellationToken));
+
+    }
+}

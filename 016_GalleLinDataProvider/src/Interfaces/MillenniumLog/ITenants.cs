@@ -1,0 +1,15 @@
+using System.Threading.Tasks;
+using System.Threading;
+
+namespace GalleLin.DataProvider.Interfaces.MillenniumLog
+{
+    /// <summary>
+    /// Links an event to a tenant.
+    /// </summary>
+    public interface ITenants
+    {
+        void Tenants_Add(int EventID, int TenantID);
+
+        Task Tenants_AddAsync(int EventID, int TenantID, CancellationToken ct = default(CancellationToken));
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace GalleLin.DataProvider.Models.MillenniumLog
+{
+    /// <summary>
+    /// The last processed event ID together with its time.
+    /// </summary>
+    public class LastEventID
+    {
+        public int ID { get; set; }
+        public DateTime EventTime { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using GalleLin.Common.DCD;
+
+namespace GalleLin.DataProvider.Models.MillenniumNet.Reports;
+
+/// <summary>
+/// Output relay settings, with the controller and time period given by name.
+/// </summary>
+public class OutputConfig
+{
+    public string Name { get; set; }
+    public string RCDName { get; set; }
+    /// <summary>
+    /// Address and TimeValue are bytes, range 0 to 255.
+    /// </summary>
+    public byte Address { get; set; }
+    public RcdRelayMode Mode { get; set; }
+    public string TimePeriod { get; set; }
+    public byte TimeValue { get; set; }
+}

@@ -1,0 +1,12 @@
+using GalleLin.ServerCommon.Interfaces;
+
+namespace GalleLin.Services.ExTaskManager
+{
+    public interface IExTasksHolderImpl : IModulesHolder
+    {
+        /// <summary>
+        /// Returns whether initialisation succeeded.
+        /// </summary>
+        public bool Init();
+    }
+}

@@ -1,0 +1,45 @@
+namespace GalleLin.Common.AssaAbloy {
+    using System.ComponentModel;
+
+    /// <summary>
+    /// Undefined is 0. Values follow declaration order, so KeypadProx is 2 and iClassMagCard is 11.
+    /// Add new members only at the end to keep existing values.
+    /// </summary>
+    public enum ReaderType {
+        [Description("Undefined")]
+        Undefined,
+
+        [Description("Keypad")]
+        Keypad,
+
+        [Description("Keypad and Prox")]
+        KeypadProx,
+
+        [Description("Keypad and iClass")]
+        KeypadiClass,
+
+        [Description("Keypad and MagCard")]
+        KeypadMagCard,
+
+        [Description("Mag, Prox and Keypad")]
+        MagProxKeypad,
+
+        [Description("Keypad, Prox and Biometrics")]
+        KeypadProxBiometrics,
+
+        [Description("Prox")]
+        Prox,
+
+        [Description("iClass")]
+        iClass,
+
+        [Description("MagCard")]
+        MagCard,
+
+        [Description("Biometrics")]
+        Biometrics,
+
+        [Description("iClass and MagCard")]
+        iClassMagCard
+    }
+}

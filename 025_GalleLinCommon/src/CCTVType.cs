@@ -1,0 +1,23 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace GalleLin.Common
+{
+    public enum CCTVType : int
+    {
+        /// <summary>
+        /// The values are sparse (1, 5, 8, 9). Keep them as they are, because they may be
+        /// persisted.
+        /// </summary>
+        Undefined = 0,
+        [Display(Name = "March Network")]
+        MarchNetwork = 1,
+        [Display(Name = "Digital Watchdog")]
+        DigitalWatchDog = 5,
+        /// <summary>
+        /// MGI has no Display attribute, so its label falls back to the member name.
+        /// </summary>
+        MGI = 8,
+        [Display(Name = "Dahua camera")]
+        DahuaCamera = 9
+    }
+}

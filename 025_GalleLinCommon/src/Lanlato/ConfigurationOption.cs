@@ -1,0 +1,15 @@
+namespace GalleLin.Common.Lanlato {
+    /// <summary>
+    /// Values are explicit. 3 is not assigned, so Port is 4 rather than 3.
+    /// </summary>
+    public enum ConfigurationOption {
+        Unknown = 0,
+
+        TenantID = 1,
+        IP = 2,
+        Port = 4,
+        Encryption = 5,
+        Certificate = 6,
+        Password = 7,
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using GalleLin.Common;
+using GalleLin.Common.EventStateValue.MercuryReader;
+using GalleLin.ServerCommon;
+using GalleLin.ServerCommon.Interfaces;
+namespace GalleLin.Communicators.MercuryCommunicator; 
+internal sealed partial class Event
+{
+    /// <summary>
+    /// Содержит методы отправки информации о событиях объектов Reader Domain (собственные и наследуемые).
+    /// </summary>
+    internal sealed class Reader
+    {
+        /// <param name="controller"></param>
+        /// <param name="objectID">id объекта.</param>
+        /// <param name="companyID">id компании.</param>
+        /// <param name="msg">Id события.</param>
+        /// <param name="communicator">Ссылка на IModulesHolder.</param>
+        /// <param name="dt">Время.</param>
+        /// <param name="operatorID">id оператора</param>
+        public static void Send(GalleLin.Communicators.MercuryCommunicator.Controller controller, int objectID, int companyID, ControlStatus.ValueIDs msg, IModulesHolder communicator, DateTime dt, Int32 operatorID)
+        {
+            // Operator control of a reader. This is the only reader event built here, and the
+            // parent chain is controller, then reader.
+            HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
+            HardwareEventMessage.ObjectID = objectID;
+            HardwareEventMessage.CompanyID = companyID;
+            HardwareEventMessage.ObjectTypeID = ObjectType.Reader;
+            HardwareEventMessage.StateValueID = new ControlStatus(msg);
+            HardwareEventMessage.OriginID = operatorID;
+            HardwareEventMessage.OriginTypeID = ObjectType.Operator;
+            HardwareEventMessage.Time = dt;
+            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.Controller}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
+            HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
+            HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
+
+            DebugLogger.Write(HardwareEventMessage.ToString(), controller.Scp);
+            communicator.SendEvent(HardwareEventMessage);
+        }
+    }
+}

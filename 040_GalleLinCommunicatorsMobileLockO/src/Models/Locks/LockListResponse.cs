@@ -1,0 +1,9 @@
+namespace GalleLin.Communicators.MobileLockOneCommon.API.Models.Locks
+{
+    /// <summary>
+    /// Paged list of locks.
+    /// </summary>
+    public class LockListResponse : ListResponseModel<Lock>
+    {
+    }
+}

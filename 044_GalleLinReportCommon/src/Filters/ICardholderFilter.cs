@@ -1,0 +1,10 @@
+namespace GalleLin.ReportCommon.Filters
+{
+    public interface ICardholderFilter
+    {
+        /// <summary>
+        /// The cardholder the report is limited to.
+        /// </summary>
+        int CardholderID { get; }
+    }
+}

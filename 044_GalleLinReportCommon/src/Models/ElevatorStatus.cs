@@ -1,0 +1,24 @@
+using System;
+using GalleLin.ClientCommon.WebServiceModels;
+using GalleLin.ClientCommon.WebServiceModels.DCD;
+using GalleLin.ClientCommon.WebServiceModels.History;
+using GalleLin.ClientCommon.WebServiceModels.Maps;
+using GalleLin.Common;
+using GalleLin.Common.DCD;
+
+namespace GalleLin.ReportCommon.Models
+{
+    /// <summary>
+    /// Status row for an elevator, ordered by Name with the same culture-based comparison as
+    /// DoorStatus.
+    /// </summary>
+    public class ElevatorStatus : BaseHardwareClass, IComparable<ElevatorStatus>
+    {
+        public byte Address { get; set; }
+        public bool Online { get; set; }
+        public int CompareTo(ElevatorStatus other)
+        {
+            return Name.CompareTo(other.Name);
+        }
+    }
+}

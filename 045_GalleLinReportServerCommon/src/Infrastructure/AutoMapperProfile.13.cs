@@ -1,0 +1,217 @@
+using AutoMapper;
+using GalleLin.ClientCommon.WebServiceModels;
+using GalleLin.ClientCommon.WebServiceModels.Abov;
+using GalleLin.ClientCommon.WebServiceModels.AccessControl;
+using GalleLin.ClientCommon.WebServiceModels.Alarm;
+using GalleLin.ClientCommon.WebServiceModels.Analytics;
+using GalleLin.ClientCommon.WebServiceModels.Attendance;
+using GalleLin.ClientCommon.WebServiceModels.Attendance.AccessControl;
+using GalleLin.ClientCommon.WebServiceModels.Attendance.UA;
+using GalleLin.ClientCommon.WebServiceModels.Authentication;
+using GalleLin.ClientCommon.WebServiceModels.Authorization;
+using GalleLin.ClientCommon.WebServiceModels.BLE;
+using GalleLin.ClientCommon.WebServiceModels.BleSolution;
+using GalleLin.ClientCommon.WebServiceModels.BRXAlarm;
+using GalleLin.ClientCommon.WebServiceModels.BRXWind;
+using GalleLin.ClientCommon.WebServiceModels.CCTV;
+using GalleLin.ClientCommon.WebServiceModels.Cloud;
+using GalleLin.ClientCommon.WebServiceModels.CloudSolution;
+using GalleLin.ClientCommon.WebServiceModels.CloudSolution.Ado;
+using GalleLin.ClientCommon.WebServiceModels.Common;
+using GalleLin.ClientCommon.WebServiceModels.Dahua;
+using GalleLin.ClientCommon.WebServiceModels.Dahua.Station;
+using GalleLin.ClientCommon.WebServiceModels.DahuaGate;
+using GalleLin.ClientCommon.WebServiceModels.Gallery;
+using GalleLin.ClientCommon.WebServiceModels.Help;
+using GalleLin.ClientCommon.WebServiceModels.Identity;
+using GalleLin.ClientCommon.WebServiceModels.Integration;
+using GalleLin.ClientCommon.WebServiceModels.Intelligence;
+using GalleLin.ClientCommon.WebServiceModels.Localiztion;
+using GalleLin.ClientCommon.WebServiceModels.Map;
+using GalleLin.ClientCommon.WebServiceModels.Mercury;
+using GalleLin.ClientCommon.WebServiceModels.MobilePassCard;
+using GalleLin.ClientCommon.WebServiceModels.Model;
+using GalleLin.ClientCommon.WebServiceModels.NowSecure;
+using GalleLin.ClientCommon.WebServiceModels.ObjectManagement;
+using GalleLin.ClientCommon.WebServiceModels.OCPP;
+using GalleLin.ClientCommon.WebServiceModels.PhysicalHardware;
+using GalleLin.ClientCommon.WebServiceModels.PhysicalHardware.DahuaStation;
+using GalleLin.ClientCommon.WebServiceModels.Reconciliation.Mercury;
+using GalleLin.ClientCommon.WebServiceModels.Reports;
+using GalleLin.ClientCommon.WebServiceModels.Reports.Analytic;
+using GalleLin.ClientCommon.WebServiceModels.Reports.Designer;
+using GalleLin.ClientCommon.WebServiceModels.ScheduleManagement;
+using GalleLin.ClientCommon.WebServiceModels.Security;
+using GalleLin.ClientCommon.WebServiceModels.Security.Dto;
+using GalleLin.ClientCommon.WebServiceModels.SensorNetwork;
+using GalleLin.ClientCommon.WebServiceModels.Sickness;
+using GalleLin.ClientCommon.WebServiceModels.SkyDeck;
+using GalleLin.ClientCommon.WebServiceModels.Smoke;
+using GalleLin.ClientCommon.WebServiceModels.Storage;
+using GalleLin.ClientCommon.WebServiceModels.TimeSync;
+using GalleLin.ClientCommon.WebServiceModels.UA;
+using GalleLin.ClientCommon.WebServiceModels.Weather;
+using GalleLin.Common;
+using GalleLin.Common.Analytics;
+using GalleLin.Common.Analytics.DbFilters;
+using GalleLin.Common.Analytics.DbOrders;
+using GalleLin.Common.Mercury;
+using GalleLin.DataProvider.Models.Abov;
+using GalleLin.DataProvider.Models.AccessControl;
+using GalleLin.DataProvider.Models.Analytic;
+using GalleLin.DataProvider.Models.Attendance;
+using GalleLin.DataProvider.Models.Authentication;
+using GalleLin.DataProvider.Models.BLE;
+using GalleLin.DataProvider.Models.BleSolution;
+using GalleLin.DataProvider.Models.BRXWind;
+using GalleLin.DataProvider.Models.CCTV;
+using GalleLin.DataProvider.Models.Cloud;
+using GalleLin.DataProvider.Models.CloudSolution;
+using GalleLin.DataProvider.Models.CloudSolution.Ado;
+using GalleLin.DataProvider.Models.Common;
+using GalleLin.DataProvider.Models.Dahua;
+using GalleLin.DataProvider.Models.Dahua.Station;
+using GalleLin.DataProvider.Models.DahuaGate;
+using GalleLin.DataProvider.Models.Gallery;
+using GalleLin.DataProvider.Models.Identity;
+using GalleLin.DataProvider.Models.Integration;
+using GalleLin.DataProvider.Models.Localization;
+using GalleLin.DataProvider.Models.MillenniumNet;
+using GalleLin.DataProvider.Models.MobilePassCard;
+using GalleLin.DataProvider.Models.OCPP;
+using GalleLin.DataProvider.Models.PhysicalHardware;
+using GalleLin.DataProvider.Models.PhysicalHardware.DahuaStation;
+using GalleLin.DataProvider.Models.Reporting;
+using GalleLin.DataProvider.Models.ScheduleManagement;
+using GalleLin.DataProvider.Models.Security;
+using GalleLin.DataProvider.Models.Security.Dto;
+using GalleLin.DataProvider.Models.SensorNetwork;
+using GalleLin.DataProvider.Models.Sickness;
+using GalleLin.DataProvider.Models.SkyDeck;
+using GalleLin.DataProvider.Models.Storage;
+using GalleLin.DataProvider.Models.TimeSync;
+using GalleLin.DataProvider.Models.UA;
+using GalleLin.Utils;
+using ConstantValues = GalleLin.Common.ConstantValues;
+using Event = GalleLin.DataProvider.Models.SensorNetwork.Event;
+using EventView = GalleLin.DataProvider.Models.Smoke.EventView;
+using ReconciliationEvent = GalleLin.DataProvider.Models.MillenniumNet.ReconciliationEvent;
+using Report = GalleLin.DataProvider.Models.UA.Report;
+
+namespace GalleLin.ReportServerCommon.Infrastructure
+{
+    /// <summary>
+    ///     映射配置
+    /// </summary>
+    public class AutoMapperProfile : Profile
+    {
+        /// <summary>
+        /// Each Mercury map below pins ObjectType, and all but the reader also pin HardwareType, to
+        /// a constant rather than reading them from the record. The client can then tell object
+        /// kinds apart by these tags alone. Ignore() keeps the named client-only fields, such as
+        /// selection state and commands, at their defaults. It also stops AutoMapper configuration
+        /// validation from reporting them as unmapped members, so a new destination property must
+        /// be either mapped or ignored for validation to pass.
+        /// </summary>
+        public AutoMapperProfile(IConfigurationProvider anAutoMapper)
+        {
+            #region Mercury管理位置
+            // Unlike the other Mercury maps here, the reader map sets only ObjectType and leaves
+            // HardwareType to AutoMapper's ordinary name matching. ChannelIdList is ignored, so
+            // readers carry no channel ids from this map.
+            CreateMap<MercuryReader, GalleLin.ClientCommon.WebServiceModels.Mercury.MercuryReader>()
+           .ForMember(o => o.ObjectType, opt => opt.MapFrom(s => ObjectType.Mercury))
+           .ForMember(o => o.IsChecked, opt => opt.Ignore())
+           .ForMember(o => o.BaseCommand, opt => opt.Ignore())
+           .ForMember(o => o.IsSelected, opt => opt.Ignore())
+           .ForMember(o => o.ChannelIdList, opt => opt.Ignore());
+
+            // Command, BaseCommand, IsChecked and IsSelected belong only to the client model and
+            // are never filled from storage. This holds for the input, door, elevator, floor and
+            // region maps as well.
+            CreateMap<MercuryOutput, GalleLin.ClientCommon.WebServiceModels.Mercury.MercuryOutput>()
+                .ForMember(o => o.HardwareType, c => c.MapFrom(c => HardwareType.Mercury))
+               .ForMember(o => o.Command, opt => opt.Ignore())
+               .ForMember(o => o.ObjectType, opt => opt.MapFrom(s => ObjectType.MercuryOutput))
+               .ForMember(o => o.IsChecked, opt => opt.Ignore())
+               .ForMember(o => o.BaseCommand, opt => opt.Ignore())
+               .ForMember(o => o.IsSelected, opt => opt.Ignore());
+
+            // Inputs come out without their output links, because MercuryInputOutputLinks is
+            // ignored. The stored links map through the separate MercuryInputOutputLink map below,
+            // so anything needing an input together with its links must fill that collection after
+            // mapping.
+            CreateMap<MercuryInput, GalleLin.ClientCommon.WebServiceModels.Mercury.MercuryInput>()
+                 .ForMember(o => o.HardwareType, c => c.MapFrom(c => HardwareType.Mercury))
+               .ForMember(o => o.Command, opt => opt.Ignore())
+               .ForMember(o => o.ObjectType, opt => opt.MapFrom(s => ObjectType.MercuryInput))
+               .ForMember(o => o.IsChecked, opt => opt.Ignore())
+               .ForMember(o => o.BaseCommand, opt => opt.Ignore())
+               .ForMember(o => o.IsSelected, opt => opt.Ignore())
+               .ForMember(o=>o.MercuryInputOutputLinks,opt=>opt.Ignore());
+
+            
+            // This is the only two-way map in this profile. Forward, the stored
+            // IsActivationTrigger becomes the client's IsActivation. The ForPath after ReverseMap
+            // sends IsActivation back into IsActivationTrigger, so a link that goes to the client
+            // and returns keeps its activation flag. Renaming either property without updating
+            // both directions would make the flag silently stay at its default.
+            CreateMap<MercuryInputOutputLink, ClientCommon.WebServiceModels.Mercury.MercuryInputOutputLink>().ForMember(o => o.IsActivation, c => c.MapFrom(c => c.IsActivationTrigger)).ReverseMap()
+                .ForPath(o=>o.IsActivationTrigger,opt=>opt.MapFrom(c=>c.IsActivation));
+
+            // The door map tags HardwareType as Mercury and ObjectType as MercuryDoor. It ignores
+            // the same client-only fields as the other maps.
+            CreateMap<MercuryDoor, GalleLin.ClientCommon.WebServiceModels.Mercury.MercuryDoor>()
+                 .ForMember(o => o.HardwareType, c => c.MapFrom(c => HardwareType.Mercury))
+                .ForMember(o => o.Command, opt => opt.Ignore())
+               .ForMember(o => o.ObjectType, opt => opt.MapFrom(s => ObjectType.MercuryDoor))
+               .ForMember(o => o.IsChecked, opt => opt.Ignore())
+               .ForMember(o => o.BaseCommand, opt => opt.Ignore())
+               .ForMember(o => o.IsSelected, opt => opt.Ignore());
+
+
+
+            // MercuryElevatorFloors is ignored, so an elevator comes out without its floors.
+            // Floors use their own map below.
+            CreateMap<MercuryElevator, GalleLin.ClientCommon.WebServiceModels.Mercury.MercuryElevator>()
+                .ForMember(o => o.HardwareType, c => c.MapFrom(c => HardwareType.Mercury))
+                .ForMember(o => o.Command, opt => opt.Ignore())
+                   .ForMember(o => o.ObjectType, opt => opt.MapFrom(s => ObjectType.MercuryElevator))
+                   .ForMember(o => o.IsChecked, opt => opt.Ignore())
+                   .ForMember(o => o.BaseCommand, opt => opt.Ignore())
+                   .ForMember(o => o.IsSelected, opt => opt.Ignore())
+                   .ForMember(o => o.MercuryElevatorFloors, opt => opt.Ignore());
+
+            // ElevatorName and ControllerName are display fields that this map never sets. Any
+            // value they hold must be assigned after mapping.
+            CreateMap<MercuryElevatorFloor, GalleLin.ClientCommon.WebServiceModels.Mercury.MercuryElevatorFloor>()
+                 .ForMember(o => o.HardwareType, c => c.MapFrom(c=>HardwareType.Mercury))
+                .ForMember(o => o.Command, opt => opt.Ignore())
+                   .ForMember(o => o.ObjectType, opt => opt.MapFrom(s => ObjectType.MercuryElevatorFloor))
+                   .ForMember(o => o.IsChecked, opt => opt.Ignore())
+                   .ForMember(o => o.BaseCommand, opt => opt.Ignore())
+                   .ForMember(o => o.IsSelected, opt => opt.Ignore())
+                   .ForMember(o => o.ElevatorName, opt => opt.Ignore())
+                   .ForMember(o => o.ControllerName, opt => opt.Ignore());
+
+            // The client's AccessPolicy is filled from the stored PolicyID, because the names
+            // differ and convention matching would not pair them. CreateTime and UpdateTime are
+            // ignored, so mapped regions never carry timestamps from the stored record, and
+            // MercuryRegionReaders stays unfilled as well.
+            CreateMap<MercuryRegion, GalleLin.ClientCommon.WebServiceModels.Mercury.MercuryRegion>()
+                .ForMember(o => o.HardwareType, c => c.MapFrom(c => HardwareType.Mercury))
+               .ForMember(o => o.Command, opt => opt.Ignore())
+               .ForMember(o => o.AccessPolicy, opt => opt.MapFrom(s => s.PolicyID))
+               .ForMember(o => o.ObjectType, opt => opt.MapFrom(s => ObjectType.MercuryRegion))
+               .ForMember(o => o.IsChecked, opt => opt.Ignore())
+               .ForMember(o => o.BaseCommand, opt => opt.Ignore())
+               .ForMember(o => o.IsSelected, opt => opt.Ignore())
+               .ForMember(o=>o.MercuryRegionReaders,opt=>opt.Ignore())
+               .ForMember(o => o.CreateTime, opt => opt.Ignore())
+               .ForMember(o => o.UpdateTime, opt => opt.Ignore());
+            #endregion
+
+        }
+
+    }
+}

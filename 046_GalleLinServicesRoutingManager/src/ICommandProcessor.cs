@@ -1,0 +1,16 @@
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.DependencyInjection;
+using System.Collections.Concurrent;
+using GalleLin.ServerCommon.Interfaces;
+
+namespace GalleLin.Services.RoutingManager
+{
+    /// <summary>
+    /// Command processor contract; Stop is the only member it adds to the inherited controller and
+    /// version interfaces.
+    /// </summary>
+    public interface ICommandProcessor : IControllerManager, IVersions, IVersion
+    {
+        public void Stop();
+    }
+}

@@ -1,0 +1,15 @@
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+using System.Windows;
+using GalleLin.ClientCommon.WebServiceModels.AlarmEventDefinition;
+using GalleLin.Ultra.Interfaces;
+
+namespace GalleLin.Ultra.Business.Interfaces.EventMonitor;
+
+/// <summary>
+/// Loads acknowledgement templates; note the method is named Get rather than GetList.
+/// </summary>
+public interface IAcknowledgementTemplates
+{
+    Task<ObservableCollection<AcknowledgementTemplate>> Get(UIElement owner, ILongTask LongTask = null);
+}

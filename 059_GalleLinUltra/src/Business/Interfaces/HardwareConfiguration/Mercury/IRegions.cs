@@ -1,0 +1,19 @@
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+using System.Windows;
+using GalleLin.ClientCommon.WebServiceModels.Mercury;
+using GalleLin.Ultra.Interfaces;
+
+namespace GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.Mercury
+{
+    /// <summary>
+    /// Source of the Mercury region list.
+    /// </summary>
+    public interface IRegions
+    {
+        /// <summary>
+        /// The owner may be null; the long task hook is optional.
+        /// </summary>
+        Task<ObservableCollection<MercuryRegion>> GetList(UIElement? owner, ILongTask? LongTask = null);
+    }
+}

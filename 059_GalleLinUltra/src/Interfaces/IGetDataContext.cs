@@ -1,0 +1,11 @@
+using System.Windows;
+
+using GalleLin.ClientCommon.WebServiceModels;
+
+namespace GalleLin.Ultra.Interfaces
+{
+    internal interface IGetDataContext
+    {
+        BaseHardwareClass GetDataContext();
+    }
+}

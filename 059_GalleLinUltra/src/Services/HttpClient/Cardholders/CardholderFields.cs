@@ -1,0 +1,95 @@
+using Microsoft.Extensions.Logging;
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using GalleLin.ClientCommon.WebServiceModels;
+using GalleLin.Common;
+using GalleLin.Common.Interfaces;
+using GalleLin.Ultra.Interfaces.ServerClient.Cardholders;
+using GalleLin.Ultra.Models;
+
+namespace GalleLin.Ultra.Services.HttpClient.Cardholders
+{
+    /// <summary>
+    /// Wrapper over the CardholderFields web service: reads and saves the cardholder field layout.
+    /// </summary>
+    public class CardholderFields: ICardholderFields
+    {
+        private readonly ILoggerAdapter<CardholderFields> logger;
+        private readonly IHttpClient client;
+        private readonly GlobalData globalData;
+
+        public CardholderFields(ILoggerAdapter<CardholderFields> logger,
+                                IHttpClient client,
+                                GlobalData globalData)
+        {
+            this.logger = logger;
+            this.client = client;
+            this.globalData = globalData;
+        }
+
+        /// <summary>
+        /// A null or empty SessionID sends no query parameters at all, so the server gets no
+        /// SessionID key.
+        /// </summary>
+        public Task<IEnumerable<CardholderField>> GetList(string? SessionID = null, CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"{this.GetFullName()}({SessionID})");
+                IDictionary<string, string>? dic = null;
+                if (!string.IsNullOrEmpty(SessionID))
+                {
+                    dic = new Dictionary<string, string>()
+                    {
+                        { "SessionID" , SessionID }
+                    };
+                }
+                // The request is returned without await, so the catch blocks only cover exceptions
+                // thrown before the task exists.
+                return client.Get<IEnumerable<CardholderField>>(globalData.Operator.ServerUrl,
+                                                                $"WebServices/CardholderFields",
+                                                                dic,
+                                                                token);
+            }
+            catch (OperationCanceledException)
+            {
+                return Task.FromResult(Array.Empty<CardholderField>() as IEnumerable<CardholderField>);
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, $"{this.GetFullName()}({SessionID})");
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Replaces the whole field set in one PUT, so the collection passed in should be complete.
+        /// </summary>
+        public Task Save(IEnumerable<CardholderField> fields, CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"{this.GetFullName()}()");
+                return client.Put(globalData.Operator.ServerUrl,
+                                  $"WebServices/CardholderFields",
+                                  fields,
+                                  token: token);
+            }
+            catch (OperationCanceledException)
+            {
+                // This produces an already completed Task. The BaseHardwareClass value is never
+                // observed through the non-generic Task return type.
+                return Task.FromResult(new BaseHardwareClass());
+            }
+            catch (Exception ex)
+            {
+                // Only the error path logs the full field list; the information log above logs
+                // none of it.
+                logger.LogError(ex, $"{this.GetFullName()}({fields.ToJson()})");
+                throw;
+            }
+        }
+    }
+}

@@ -1,0 +1,75 @@
+using GalleLin.Common.Interfaces;
+using GalleLin.Common.Tcp;
+using GalleLin.Ultra.Interfaces.ServerClient.Cardholders;
+using Common;
+using GalleLin.ClientCommon.WebServiceModels.Cardholders;
+using GalleLin.Common;
+using GalleLin.Ultra.Models;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace GalleLin.Ultra.Services.HttpClient.Cardholders
+{
+    /// <summary>
+    /// Reads and saves the value lists behind cardholder drop-down fields.
+    /// </summary>
+    public class DropDownFields : IDropDownFields
+    {
+        private readonly ILoggerAdapter<DropDownFields> logger;
+        private readonly IHttpClient client;
+        private readonly GlobalData globalData;
+
+        public DropDownFields(ILoggerAdapter<DropDownFields> logger, IHttpClient client, GlobalData globalData)
+        {
+            this.logger = logger;
+            this.client = client;
+            this.globalData = globalData;
+        }
+
+        public Task<IEnumerable<CardholderDropDownEntity>> GetList(CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"{this.GetFullName()}");
+                return client.Get<IEnumerable<CardholderDropDownEntity>>(globalData.Operator.ServerUrl, $"WebServices/DropDownEntities", token: token, Timeout: 100);
+            }
+            catch (OperationCanceledException)
+            {
+                return Task.FromResult(Array.Empty<CardholderDropDownEntity>().AsEnumerable());
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, $"{this.GetFullName()}");
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// The whole set is posted in one call and the server's resulting list is returned; on
+        /// early cancellation an empty list comes back, which callers cannot tell from an empty
+        /// saved set.
+        /// </summary>
+        public Task<IEnumerable<CardholderDropDownEntity>> Save(IEnumerable<CardholderDropDownEntity> fields, CancellationToken token = default)
+        {
+            try
+            {
+                // The literal text "this.GetFullName" is logged, not the method name, followed by
+                // the full field list as JSON.
+                logger.LogInformation($"this.GetFullName({fields.ToJson()})");
+                return client.Post<IEnumerable<CardholderDropDownEntity>>(globalData.Operator.ServerUrl, $"WebServices/DropDownEntities", fields, token: token, Timeout: 100);
+            }
+            catch (OperationCanceledException)
+            {
+                return Task.FromResult(Array.Empty<CardholderDropDownEntity>().AsEnumerable());
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, $"this.GetFullName({fields.ToJson()})");
+                throw;
+            }
+        }
+    }
+}

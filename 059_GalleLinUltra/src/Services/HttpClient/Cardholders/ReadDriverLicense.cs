@@ -1,0 +1,77 @@
+using GalleLin.Common.Interfaces;
+using GalleLin.Common.Tcp;
+using GalleLin.Ultra.Interfaces.ServerClient.Cardholders;
+using GalleLin.ClientCommon.DriverLicenseModel;
+using Common;
+using GalleLin.ClientCommon.WebServiceModels.Cardholders;
+using GalleLin.ClientCommon.WebServiceModels.Lists;
+using GalleLin.Common;
+using GalleLin.Ultra.Models;
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace GalleLin.Ultra.Services.HttpClient.Cardholders
+{
+    /// <summary>
+    /// Reads a driver licence through the server and fetches the licence reader's QR code.
+    /// </summary>
+    public class ReadDriverLicense : IReadDriverLicense
+    {
+        private readonly ILoggerAdapter<ReadDriverLicense> logger;
+        private readonly IHttpClient client;
+        private readonly GlobalData globalData;
+
+        public ReadDriverLicense(ILoggerAdapter<ReadDriverLicense> logger, IHttpClient client, GlobalData globalData)
+        {
+            this.logger = logger;
+            this.client = client;
+            this.globalData = globalData;
+        }
+
+        /// <summary>
+        /// TimeOut is how many seconds the read may wait; it is passed to the server under the
+        /// query key "ID".
+        /// </summary>
+        public Task<DriverLicenseData> Read(int TimeOut, CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"{this.GetFullName()}");
+                // The HTTP timeout is TimeOut plus 10 seconds so the server can finish waiting on
+                // the reader and still answer; for TimeOut 30 the request waits 40 seconds.
+                return client.Get<DriverLicenseData>(globalData.Operator.ServerUrl, $"api/ReadDriverLicense", new Dictionary<string, string>() { { $"ID", $"{TimeOut}" } }, token: token, Timeout: (int)TimeSpan.FromSeconds(TimeOut + 10).TotalSeconds);
+            }
+            catch (OperationCanceledException)
+            {
+                // Early cancellation yields an empty licence object, not null.
+                return Task.FromResult(new DriverLicenseData());
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, $"{this.GetFullName()}");
+                throw;
+            }
+        }
+
+        public Task<DriverLicenseReaderQrCode> GetQrCode(CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"{this.GetFullName()}");
+                return client.Get<DriverLicenseReaderQrCode>(globalData.Operator.ServerUrl, $"WebServices/DriverLicenseReader", token: token, Timeout: 100);
+            }
+            catch (OperationCanceledException)
+            {
+                // Early cancellation yields an empty QR code object, not null.
+                return Task.FromResult(new DriverLicenseReaderQrCode());
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, $"{this.GetFullName()}");
+                throw;
+            }
+        }
+    }
+}

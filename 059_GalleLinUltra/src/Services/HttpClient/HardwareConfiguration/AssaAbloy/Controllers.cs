@@ -1,0 +1,139 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using GalleLin.Common;
+using GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.AssaAbloy;
+using GalleLin.Ultra.Models;
+
+namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
+{
+    /// <summary>
+    /// Client for the lock-controller endpoints under WebServices/Hardware/AssaAbloy/Controllers.
+    /// It mirrors the site client, including the pre-delete check.
+    /// </summary>
+    public class Controllers : IControllers
+    {
+        private readonly Common.Interfaces.ILoggerAdapter<Controllers> logger;
+        private readonly Common.Interfaces.IHttpClient client;
+        private readonly GlobalData globalData;
+
+        public Controllers(Common.Interfaces.ILoggerAdapter<Controllers> logger, Common.Interfaces.IHttpClient client, GlobalData globalData)
+        {
+            this.logger = logger;
+            this.client = client;
+            this.globalData = globalData;
+        }
+
+        /// <summary>
+        /// On cancellation this returns int.MaxValue in place of a new ID, the same marker value
+        /// the site client uses.
+        /// </summary>
+        public Task<int> Add(ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyController Controller, CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"this.GetFullName({Controller.ToJson()})");
+                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Controllers", Controller, null, token, 100);
+            }
+            catch (OperationCanceledException)
+            {
+                return Task.FromResult(int.MaxValue);
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, $"this.GetFullName({Controller.ToJson()})");
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Returns server text describing what deleting this controller would affect. Backslash-r
+        /// and backslash-n sequences are turned into real line breaks, and an empty string means
+        /// the call was cancelled.
+        /// </summary>
+        public async Task<string> CheckForDelete(int ID, CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"{Common.Helpers.GetFullName(this)}({ID})");
+                // The awaited text is transformed here, so this method has to be async.
+                // ConfigureAwait(false) keeps the string work off the UI thread.
+                return (await client.Get<string>(globalData.Operator.ServerUrl, $"WebServices/Hardware/AssaAbloy/Controllers/{ID}/CheckForDelete", null, token, 100).ConfigureAwait(false))
+                    .Replace("\\r", "\r").Replace("\\n", "\n");
+            }
+            catch (OperationCanceledException)
+            {
+                return string.Empty;
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}({ID})");
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// The ID is placed in the route, for example Controllers/3. A cancelled delete completes
+        /// quietly.
+        /// </summary>
+        public Task Delete(int ID, CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"{Common.Helpers.GetFullName(this)}({ID})");
+                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/AssaAbloy/Controllers/{ID}", null, token, 100);
+            }
+            catch (OperationCanceledException)
+            {
+                return Task.CompletedTask;
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}({ID})");
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// A cancelled list call yields an empty sequence, never null.
+        /// </summary>
+        public Task<IEnumerable<ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyController>> GetList(CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"{Common.Helpers.GetFullName(this)}");
+                return client.Get<IEnumerable<ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyController>>(globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Controllers", null, token, 100);
+            }
+            catch (OperationCanceledException)
+            {
+                return Task.FromResult(Array.Empty<ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyController>().AsEnumerable());
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}");
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// A full PUT of the controller; the ID travels in the body.
+        /// </summary>
+        public Task Update(ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyController Controller, CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"this.GetFullName({Controller.ToJson()})");
+                return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Controllers", Controller, null, token, 100);
+            }
+            catch (OperationCanceledException)
+            {
+                return Task.CompletedTask;
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, $"this.GetFullName({Controller.ToJson()})");
+                throw;
+            }
+        }
+    }
+}

@@ -1,0 +1,108 @@
+using GalleLin.Common;
+using GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.AssaAbloy;
+using GalleLin.Ultra.Models;
+
+namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
+{
+    /// <summary>
+    /// Client for the door endpoints under WebServices/Hardware/AssaAbloy/Doors. Its cancelled-add
+    /// result differs from the other clients, as noted at Add.
+    /// </summary>
+    public class Doors : IDoors
+    {
+        private readonly Common.Interfaces.ILoggerAdapter<Doors> logger;
+        private readonly Common.Interfaces.IHttpClient client;
+        private readonly GlobalData globalData;
+        public Doors(Common.Interfaces.ILoggerAdapter<Doors> logger, Common.Interfaces.IHttpClient client, GlobalData globalData)
+        {
+            this.logger = logger;
+            this.client = client;
+            this.globalData = globalData;
+        }
+
+        /// <summary>
+        /// On cancellation this returns 0, not int.MaxValue and not the door's own ID. A caller
+        /// that handles several of these clients must check for this value per type.
+        /// </summary>
+        public Task<int> Add(ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyDoor door, CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"this.GetFullName({door.ToJson()})");
+                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Doors", door, null, token, 100);
+            }
+            catch (OperationCanceledException)
+            {
+                return Task.FromResult(0);
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, $"this.GetFullName({door.ToJson()})");
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// A cancelled list call yields an empty sequence, never null.
+        /// </summary>
+        public Task<IEnumerable<ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyDoor>> GetList(CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"{Common.Helpers.GetFullName(this)}");
+                return client.Get<IEnumerable<ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyDoor>>(globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Doors", null, token, 100);
+            }
+            catch (OperationCanceledException)
+            {
+                return Task.FromResult(Array.Empty<ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyDoor>().AsEnumerable());
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}");
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// A full PUT of the door; the ID travels in the body.
+        /// </summary>
+        public Task Update(ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyDoor door, CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"this.GetFullName({door.ToJson()})");
+                return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Doors", door, null, token, 100);
+            }
+            catch (OperationCanceledException)
+            {
+                return Task.CompletedTask;
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, $"this.GetFullName({door.ToJson()})");
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// The ID is placed in the route. There is no pre-delete check for doors.
+        /// </summary>
+        public Task Delete(int ID, CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"{Common.Helpers.GetFullName(this)}({ID})");
+                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/AssaAbloy/Doors/{ID}", null, token, 100);
+            }
+            catch (OperationCanceledException)
+            {
+                return Task.CompletedTask;
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}({ID})");
+                throw;
+            }
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using GalleLin.ClientCommon.WebServiceModels;
+using GalleLin.ClientCommon.WebServiceModels.MobileLockOne;
+using GalleLin.Common;
+using GalleLin.Common.Interfaces;
+using GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.MobileLockOne;
+using GalleLin.Ultra.Models;
+
+namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.MobileLockOne
+{
+    /// <summary>
+    /// Client for listing and deleting lock gateways. No add or update calls are made from here.
+    /// </summary>
+    public class MobileLockOneGateways : IMobileLockOneGateways
+    {
+        #region Constructors
+
+        public MobileLockOneGateways(ILoggerAdapter<MobileLockOneGateways> logger, IHttpClient client,
+            GlobalData globalData)
+        {
+            this.logger = logger;
+            this.client = client;
+            this.globalData = globalData;
+        }
+
+        #endregion Constructor
+
+        #region Public Methods
+
+        /// <summary>
+        /// Returns the client's task directly. A cancellation or error that happens while the
+        /// request runs is seen only by whoever awaits the task. The handlers here cover only
+        /// failures thrown while the request is being started.
+        /// </summary>
+        public Task Delete(int id, CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"{this.GetFullName()}({id})");
+                return client.Delete(globalData.Operator.ServerUrl,
+                    $"WebServices/Hardware/MLO/Gateways/{id}", ct: token);
+            }
+            catch (OperationCanceledException)
+            {
+                return Task.CompletedTask;
+            }
+            catch (Exception e)
+            {
+                logger.LogError(e, $"{this.GetFullName()}({id})");
+                throw;
+            }
+        }
+
+        public Task<IEnumerable<MobileLockOneGateway>> GetList(CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"{this.GetFullName()}");
+                return client.Get<IEnumerable<MobileLockOneGateway>>(globalData.Operator.ServerUrl,
+                    "WebServices/Hardware/MLO/Gateways", ct: token);
+            }
+            catch (OperationCanceledException)
+            {
+                // AsEnumerable is needed so the task's result type matches IEnumerable rather than
+                // the array type.
+                return Task.FromResult(Array.Empty<MobileLockOneGateway>().AsEnumerable());
+            }
+            catch (Exception e)
+            {
+                logger.LogError(e, $"{this.GetFullName()}");
+                throw;
+            }
+        }
+
+        #endregion
+
+        #region Fields
+
+        private readonly IHttpClient client;
+        private readonly GlobalData globalData;
+        private readonly ILoggerAdapter<MobileLockOneGateways> logger;
+
+        #endregion
+    }
+}

@@ -1,0 +1,40 @@
+using Grpc.Core;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace FENRIVEX.Common
+{
+    public class ResponseStreamWriter<TRequest, TResponse>
+    {
+        private readonly AsyncDuplexStreamingCall<TRequest, TResponse> streamWriter;
+        private readonly SemaphoreSlim lockObject;
+
+        public ResponseStreamWriter(AsyncDuplexStreamingCall<TRequest, TResponse> streamWriter)
+        {
+            this.streamWriter = streamWriter;
+            // One permit lets only one write run at a time, since a gRPC request stream accepts a
+            // single pending write and throws on a second.
+            this.lockObject = new SemaphoreSlim(1, 1);
+        }
+
+        public IClientStreamWriter<TRequest> RequestStream => this.streamWriter.RequestStream;
+        public IAsyncStreamReader<TResponse> ResponseStream => this.streamWriter.ResponseStream;
+
+        public AsyncDuplexStreamingCall<TRequest, TResponse> Stream => this.streamWriter;
+
+        public async Task WriteAsync(TRequest message)
+        {
+            await this.lockObject.WaitAsync();
+
+            try
+            {
+                await this.streamWriter.RequestStream.WriteAsync(message).ConfigureAwait(false);
+            }
+            finally
+            {
+                // Released in finally so a failed write still lets the next caller through.
+                this.lockObject.Release();
+            }
+        }
+    }
+}
