@@ -1,0 +1,9 @@
+namespace GalleLin.TouchNetCommon.Models;
+
+public class ResponseStatus
+{
+}
+
+public class ResponseStatusResult
+{
+}
