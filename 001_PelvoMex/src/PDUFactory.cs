@@ -1,6 +1,4 @@
-using PelvoMex.Encoding;
 using PelvoMex.PDUs;
-using PelvoMex.Timers;
 using System;
 using System.Text;
 
@@ -209,7 +207,7 @@ namespace PelvoMex
             int nextIndex = 3;
 
             var deviceGroupID = _ReadID(pdu.Data, nextIndex, out nextIndex);
-            var result = _ReadEnum<Status>(pdu.Data, nextIndex, out nextIndex, PDUs.Status.UNKNOWN);
+            var result = _ReadEnum<Status>(pdu.Data, nextIndex, out nextIndex, Status.UNKNOWN);
 
             return new PDUDoorOpeningResult
             {
@@ -225,7 +223,7 @@ namespace PelvoMex
             int nextIndex = 3;
 
             var deviceGroupID = _ReadID(pdu.Data, nextIndex, out nextIndex);
-            var result = _ReadEnum<Status>(pdu.Data, nextIndex, out nextIndex, PDUs.Status.UNKNOWN);
+            var result = _ReadEnum<Status>(pdu.Data, nextIndex, out nextIndex, Status.UNKNOWN);
 
             return new PDUSetDoorModeResult
             {
@@ -264,7 +262,7 @@ namespace PelvoMex
         {
             int index = 3;
             var deviceID = _ReadDeviceID(pdu.Data, index, out index);
-            var result = _ReadEnum<Status>(pdu.Data, index, out index, PDUs.Status.UNKNOWN);
+            var result = _ReadEnum<Status>(pdu.Data, index, out index, Status.UNKNOWN);
 
             return new PDUGetAuditTrailResult
             {

@@ -7,7 +7,13 @@ namespace GalleLin.Common
         /// </summary>
         Door = 1,
         Floor = 2,
-        Group = 3
+        Group = 3,
+        Controller = 4,
+        DoorInLevel = 5,
+        FloorInLevel = 6,
+        MODEM = 7,
+        Reader = 8,
+        Site = 9,
     }
 
 }

@@ -24,6 +24,18 @@ namespace GalleLin.Common
         [Display(Name = "Clear/Ack Timeout")]
         ClearAckTimeout = 6,
         [Display(Name = "Error")]
-        Error = 7
+        Error = 7,
+        Acknowledcged = 8,
+        Cleared = 9,
+        Closed = 10,
+        Deleted = 11,
+        Disabled = 12,
+        Lost = 13,
+        None = 14,
+        Nothing = 15,
+        Passed = 16,
+        Ready = 17,
+        Timeout = 18,
+        Verified = 19,
     }
 }

@@ -370,7 +370,31 @@ namespace GalleLin.Common
                 /// </summary>
                 [Description("Data Chart \"{0}\" added")] DataChartAdded = 277,
                 [Description("Data Chart \"{0}\" updated")] DataChartUpdated = 278,
-                [Description("Data Chart \"{0}\" deleted")] DataChartDeleted = 279
+                [Description("Data Chart \"{0}\" deleted")] DataChartDeleted = 279,
+                Acknowledged = 280,
+                AcknowledgementTemplateChange = 281,
+                AddCardholder = 282,
+                AlarmAckMessageChange = 283,
+                AlarmDefinitionChange = 284,
+                CardholderChanged = 285,
+                CommonConfigChange = 286,
+                ConfigurationChange = 287,
+                ConfigurationUpdated = 288,
+                Configure = 289,
+                DeleteCardholder = 290,
+                DeletedFromDatabase = 291,
+                GroupChange = 292,
+                HardwareChange = 293,
+                HotCommandChange = 294,
+                LoggedToDatabase = 295,
+                ScheduleChange = 296,
+                TenantChange = 297,
+                ThreatLevelChange = 298,
+                TimePeriodChange = 299,
+                UpdatedInDatabase = 300,
+                UserChange = 301,
+                UserGroupChange = 302,
+                UserRoleChange = 303,
             }
 		}
 	}

@@ -35,6 +35,16 @@ namespace GalleLin.Common
         MGI_OnLine = 32,
         MGI_FaceRecognitionCollectionName = 33,
         MGI_LPRCompanyNameUnique = 34,
-        MGI_CreateClipOnAlarm = 35
+        MGI_CreateClipOnAlarm = 35,
+        CreateAlarmClips = 36,
+        DigitalWatchdogCctvIsActive = 37,
+        FaceRecognitionCollectionName = 38,
+        Key = 39,
+        MGI_CCTVOnline = 40,
+        OnLine = 41,
+        RALNERIXNotificationServerCollection = 42,
+        SelectedTenantId = 43,
+        TenantID = 44,
+        UseFaceRecognition = 45,
     }
 }

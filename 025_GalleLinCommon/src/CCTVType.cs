@@ -18,6 +18,16 @@ namespace GalleLin.Common
         /// </summary>
         MGI = 8,
         [Display(Name = "Dahua camera")]
-        DahuaCamera = 9
+        DahuaCamera = 9,
+        CEIPLAYER = 10,
+        Dahua = 11,
+        FaceRecognition = 12,
+        FacewareServer_NcrVision = 13,
+        Hikvision = 14,
+        IPSM = 15,
+        Milestone = 16,
+        NoCCTV = 17,
+        Unknown = 18,
+        miDMS = 19,
     }
 }

@@ -17,7 +17,9 @@ namespace GalleLin.Common
         [Display(Name = "Drop Down Box")]
         DropDownBox = 4,
         [Display(Name = "System Text")]
-        SystemText = 5
+        SystemText = 5,
+        CustomField = 6,
+        String = 7,
     }
 
 

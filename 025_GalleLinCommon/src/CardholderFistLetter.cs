@@ -40,6 +40,9 @@ namespace GalleLin.Common
         W = 87,
         X = 88,
         Y = 89,
-        Z = 90
+        Z = 90,
+        Any = 91,
+        Empty = 92,
+        None = 93,
     }
 }

@@ -21,7 +21,8 @@ namespace GalleLin.Common
 
         AllowLogging = 12,
         AssignToTenant = 13,
-        IsTaskEnabled = 14
+        IsTaskEnabled = 14,
+        Enabled = 15,
     }
 
 }

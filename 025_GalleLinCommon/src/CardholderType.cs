@@ -14,6 +14,14 @@ namespace GalleLin.Common
         [Display(Name = "Car")]
         Car = 2,
         [Display(Name = "Property")]
-        Property = 3
+        Property = 3,
+        Cars = 4,
+        Employee = 5,
+        Employees = 6,
+        Empoloyees = 7,
+        Staff = 8,
+        Tenant = 9,
+        Unspecified = 10,
+        Vehicle = 11,
     }
 }

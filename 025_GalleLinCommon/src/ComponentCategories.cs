@@ -27,6 +27,15 @@ namespace GalleLin.Common
         [Display(Name = "External Task")]
         ExTask,
         [Display(Name = "Desktop Client Version")]
-        DesktopClient
+        DesktopClient,
+        C2K,
+        DeviceSDKs,
+        ExTasks,
+        ExternalTask,
+        Other,
+        Point,
+        SERVICE,
+        Services,
+        Workstation,
     }
 }

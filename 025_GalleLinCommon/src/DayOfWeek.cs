@@ -26,6 +26,11 @@ namespace GalleLin.Common
         [Display(Name = "All Days")]
         AllDays = 7,
         [Display(Name = "Monday-Friday")]
-        MondayFriday = 8
+        MondayFriday = 8,
+        Chain = 9,
+        WholeDay = 10,
+        WorkDays = 11,
+        Workdays = 12,
+        WorkingDays = 13,
     }
 }

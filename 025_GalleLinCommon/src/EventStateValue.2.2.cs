@@ -51,7 +51,13 @@ namespace GalleLin.Common
                     Failed_Online,
                     Command_Offline,
                     Executed_Offline,
-                    Failed_Offline
+                    Failed_Offline,
+                    OfflineMomentary,
+                    OfflineMomentaryComplete,
+                    OfflineMomentaryError,
+                    OnlineMomentary,
+                    OnlineMomentaryComplete,
+                    OnlineMomentaryError,
                 };
 
                 public ControlStatus(ValueIDs valueID)

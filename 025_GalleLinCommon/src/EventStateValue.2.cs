@@ -132,7 +132,10 @@ namespace GalleLin.Common
                     AssignAccessLevelFailed = 24,
 
                     [Description("Hot folder does not exist")]
-                    HotFolderBadConfig = 25
+                    HotFolderBadConfig = 25,
+                    HotFolderDoesntExist = 26,
+                    ImagePathEmpty = 27,
+                    SignPathEmpty = 28,
                 };
             };
 
@@ -244,6 +247,7 @@ namespace GalleLin.Common
 
                     [Description("Delete failed")]
                     DeleteFailed = 11,
+                    Start = 12,
                 };
             };
         }
@@ -670,7 +674,29 @@ namespace GalleLin.Common
                     /// not part of any triple.
                     /// </summary>
                     [Description("Last Status")]
-                    LastStatus = 127
+                    LastStatus = 127,
+                    ActivatingTP = 128,
+                    Cardholders = 129,
+                    Device = 130,
+                    Downloading = 131,
+                    DownloadingFull = 132,
+                    DownloadingIncremental = 133,
+                    FirmwareDownload = 134,
+                    FirmwareDownloading = 135,
+                    FullDowload = 136,
+                    GetStatus = 137,
+                    Getting_Status = 138,
+                    HolidayIncremental = 139,
+                    HolidayInitial = 140,
+                    IncrementalDowload = 141,
+                    Reset = 142,
+                    StartingEmergency = 143,
+                    StartingFull = 144,
+                    StartingIncremental = 145,
+                    StartingNewFirmware = 146,
+                    Status = 147,
+                    VacationIncremental = 148,
+                    VacationInitial = 149,
                 }
             }
 
@@ -710,6 +736,11 @@ namespace GalleLin.Common
                     NetConnectionLost = +5,
                     [Description("Invalid owner ID")]
                     InvalidOwner = +6,
+                    ConnectionFailed = 7,
+                    Error = 8,
+                    Normal = 9,
+                    StartingUp = 10,
+                    Work = 11,
                 };
             }
             /// <summary>
@@ -753,6 +784,8 @@ namespace GalleLin.Common
                     Voltage = +9,
 
                     NonSettlingError = +10,
+                    Off = 11,
+                    On = 12,
                 };
             }
             /// <summary>
@@ -812,7 +845,18 @@ namespace GalleLin.Common
                     FlashStarted = 11,
 
                     [Description("Flash programming aborted")]
-                    FlashAborted = 12
+                    FlashAborted = 12,
+                    AlarmOff = 13,
+                    AlarmOn = 14,
+                    Arming = 15,
+                    DisArming = 16,
+                    DispatcherCall = 17,
+                    GRB = 18,
+                    ResetMC = 19,
+                    SetBypassMC = 20,
+                    SetMC = 21,
+                    UnsetBypassMC = 22,
+                    UnsetMC = 23,
                 };
             };
             #endregion
@@ -964,7 +1008,25 @@ namespace GalleLin.Common
                     FlashStarted = +39,
 
                     [Description("Flash programming aborted")]
-                    FlashAborted = +40
+                    FlashAborted = +40,
+                    AccessFloorOperated = 41,
+                    Arming = 42,
+                    CardUserPassword = 43,
+                    Closed = 44,
+                    DeniedClosed = 45,
+                    DeniedClosedWrongTimezone = 46,
+                    DisArming = 47,
+                    DoorClose = 48,
+                    DoorLocked = 49,
+                    DoorOpen = 50,
+                    FloorOperated = 51,
+                    ResetMC = 52,
+                    Serviced = 53,
+                    ServicedRelease = 54,
+                    SetBypassMC = 55,
+                    SetMC = 56,
+                    UnsetBypassMC = 57,
+                    UnsetMC = 58,
                 };
             }
 

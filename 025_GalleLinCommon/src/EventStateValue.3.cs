@@ -1,4 +1,3 @@
-using GalleLin.Common.Attributes;
 using System;
 using System.ComponentModel;
 
@@ -25,7 +24,10 @@ namespace GalleLin.Common
 					[Description("On line")]
 					Online,
 					[Description("Off line")]
-					Offline
+					Offline,
+					Error = 3,
+					Normal = 4,
+					Unknown = 5,
 				}
 			}
 
@@ -60,7 +62,9 @@ namespace GalleLin.Common
 					[Description("Tamper Alarm")]
 					Alarm,
 					[Description("Tamper Alarm Reset")]
-					Reset
+					Reset,
+					Off = 10,
+					On = 11,
 				}
 			}
 
@@ -83,7 +87,9 @@ namespace GalleLin.Common
 					[Description("Bypass")]
 					Bypass,
 					[Description("Bypass Reset")]
-					BypassReset
+					BypassReset,
+					Bypassed = 3,
+					Normal = 4,
 				}
 			}
 
@@ -124,8 +130,12 @@ namespace GalleLin.Common
 					[Description("Invalid door PIN")]
 					InvalidDoorPin = 11,
 					[Description("First User Unlock")]
-					FirstUserUnlock = 12
-					
+					FirstUserUnlock = 12,
+					ArmedLastUsingCard = 13,
+					DisarmedForTimespan = 14,
+					DisarmedLastUsingCard = 15,
+					Locked = 16,
+					Waiting = 17,
 				}
 			}
 
@@ -147,7 +157,10 @@ namespace GalleLin.Common
 					Unknown = 0,
 					Normal,
 					Unlock,
-					Lockdown
+					Lockdown,
+					Lock = 4,
+					NoEvent = 5,
+					Regular = 6,
 				}
 			}
 		}
@@ -190,7 +203,13 @@ namespace GalleLin.Common
 					[Description("Door Ajar Reset")]
 					AjarReset,
 					[Description("Door Ajar")]
-					DoorAjar
+					DoorAjar,
+					Alarm = 8,
+					Fault = 9,
+					Fault2 = 10,
+					InvertedAlarm = 11,
+					NotArmed = 12,
+					Violation = 13,
 				}
 			}
 
@@ -245,7 +264,11 @@ namespace GalleLin.Common
 					[Description("Open")]
 					AlarmOpenCircuit,
 					[Description("Shorted/Ground")]
-					AlarmShortedGround
+					AlarmShortedGround,
+					Alarm = 5,
+					Fault = 6,
+					Fault2 = 7,
+					Violation = 8,
 				}
 			}
 
@@ -271,7 +294,9 @@ namespace GalleLin.Common
 					Failed_Shunt,
 					Command_Unshunt,
 					Executed_Unshunt,
-					Failed_Unshunt
+					Failed_Unshunt,
+					Shunted = 7,
+					Unshunted = 8,
 				}
 			}
 		}
@@ -310,7 +335,14 @@ namespace GalleLin.Common
 					[Description("Flash programming started")]
 					FlashStarted,
 					[Description("Flash programming aborted")]
-					FlashAborted
+					FlashAborted,
+					Arming = 8,
+					DisArming = 9,
+					ResetMC = 10,
+					SetBypassMC = 11,
+					SetMC = 12,
+					UnsetBypassMC = 13,
+					UnsetMC = 14,
 				}
 			}
 
@@ -329,7 +361,9 @@ namespace GalleLin.Common
 					[Description("Tamper Alarm")]
 					Alarm,
 					[Description("Tamper Alarm Reset")]
-					Reset
+					Reset,
+					Off = 3,
+					On = 4,
 				}
 			}
 
@@ -354,7 +388,11 @@ namespace GalleLin.Common
 					[Description("Off line")]
 					Offline,
 					[Description("No response")]
-					NoResponse
+					NoResponse,
+					CommunicationArming = 4,
+					Error = 5,
+					Normal = 6,
+					Unknown = 7,
 				}
 			}
 		}
@@ -378,7 +416,9 @@ namespace GalleLin.Common
 					[Description("Relay Activated")]
 					Activated,
 					[Description("Relay Released")]
-					Deactivated
+					Deactivated,
+					Off = 3,
+					On = 4,
 				}
 			}
 
@@ -411,7 +451,11 @@ namespace GalleLin.Common
 					Failed_Pulse,
 					Command_Normal,
 					Executed_Normal,
-					Failed_Normal
+					Failed_Normal,
+					Activate = 13,
+					Deactivate = 14,
+					Normal = 15,
+					Pulse = 16,
 				}
 			}
 		}
@@ -445,7 +489,14 @@ namespace GalleLin.Common
 					[Description("Flash programming started")]
 					FlashStarted,
 					[Description("Flash programming aborted")]
-					FlashAborted
+					FlashAborted,
+					Arming = 8,
+					DisArming = 9,
+					ResetMC = 10,
+					SetBypassMC = 11,
+					SetMC = 12,
+					UnsetBypassMC = 13,
+					UnsetMC = 14,
 				}
 			}
 
@@ -466,7 +517,10 @@ namespace GalleLin.Common
 					[Description("On line")]
 					Online,
 					[Description("Off line")]
-					Offline
+					Offline,
+					Error = 3,
+					Normal = 4,
+					Unknown = 5,
 				}
 			}
 
@@ -534,7 +588,9 @@ namespace GalleLin.Common
 					[Description("Tamper Alarm")]
 					Alarm,
 					[Description("Tamper Alarm Reset")]
-					Reset
+					Reset,
+					Off = 3,
+					On = 4,
 				}
 			}
 
@@ -553,7 +609,9 @@ namespace GalleLin.Common
 					[Description("Bypass")]
 					Bypass,
 					[Description("Bypass Reset")]
-					BypassReset
+					BypassReset,
+					Bypassed = 3,
+					Normal = 4,
 				}
 			}
 		}
@@ -587,7 +645,12 @@ namespace GalleLin.Common
 					[Description("Lock")]
 					Locked,
 					[Description("Unlock")]
-					Unlocked
+					Unlocked,
+					AccessOperated = 8,
+					DisarmedForTimespan = 9,
+					InWork = 10,
+					NotInWork = 11,
+					Operated = 12,
 				}
 			}
 
@@ -709,6 +772,18 @@ namespace GalleLin.Common
 					ToggleModeUnlock,
 					[Description("Toggle Mode Lock")]
 					ToggleModeLock,
+					CardUserPassword = 17,
+					Closed = 18,
+					DeniedClosed = 19,
+					DeniedClosedWrongTimezone = 20,
+					DoorClose = 21,
+					DoorLocked = 22,
+					DoorOpen = 23,
+					ResetMC = 24,
+					SetBypassMC = 25,
+					SetMC = 26,
+					UnsetBypassMC = 27,
+					UnsetMC = 28,
 				}
 			}
 
@@ -727,7 +802,10 @@ namespace GalleLin.Common
 					[Description("On line")]
 					Online,
 					[Description("Off line")]
-					Offline
+					Offline,
+					Error = 3,
+					Normal = 4,
+					Unknown = 5,
 				}
 			}
 
@@ -771,7 +849,9 @@ namespace GalleLin.Common
 					[Description("Tamper Alarm")]
 					Alarm,
 					[Description("Tamper Alarm Reset")]
-					Reset
+					Reset,
+					Off = 3,
+					On = 4,
 				}
 			}
 
@@ -790,7 +870,9 @@ namespace GalleLin.Common
 					[Description("Bypass")]
 					Bypass,
 					[Description("Bypass Reset")]
-					BypassReset
+					BypassReset,
+					Bypassed = 3,
+					Normal = 4,
 				}
 			}
 		}
@@ -886,7 +968,15 @@ namespace GalleLin.Common
 					[Description("{0} PBX extention(s) successfully updated")]
 					UpdatePBXExtentionsSuccessfull = 6,
 					[Description("Intercom License Violation")]
-					LicenseViolation = 7
+					LicenseViolation = 7,
+					DownloadError = 8,
+					Failed = 9,
+					Ok = 10,
+					PBXNoData = 11,
+					PBXSyncError = 12,
+					PBXSyncOK = 13,
+					Started = 14,
+					TooManyUsers = 15,
 				}
 			}
 
@@ -1041,7 +1131,36 @@ namespace GalleLin.Common
 					[Description("Device return error")]
 					ErrorResponse,
 					[Description("Switch state changed.")]
-					SwitchStateChanged
+					SwitchStateChanged,
+					APBusState = 30,
+					AccelerometerKnockDetect = 31,
+					ButtonRestart = 32,
+					EthernetIPChange = 33,
+					EthernetLinkState = 34,
+					FingerprintAccess = 35,
+					HTTPAPIState = 36,
+					InputSwitchChanged = 37,
+					IntrusionBreak = 38,
+					InvalidCodeEntry = 39,
+					KeypadAccess = 40,
+					LatchedAccess = 41,
+					LatchedIgnored = 42,
+					OutputSwitchActive = 43,
+					OutputSwitchInactive = 44,
+					PhoneCallState = 45,
+					PhoneMessageWaitingNotification = 46,
+					RFIDAccess = 47,
+					RFIDCharge = 48,
+					RTSPSessionState = 49,
+					RTSPState = 50,
+					SIPRegistrationStatus = 51,
+					SoftwareApplicationDenied = 52,
+					StrainGaugeKnockDetect = 53,
+					StrainGaugeMeasure = 54,
+					SwitchTurnedOff = 55,
+					SwitchTurnedOn = 56,
+					Tamper = 57,
+					TouchscreenConnectionState = 58,
 				}
 			}
 		}

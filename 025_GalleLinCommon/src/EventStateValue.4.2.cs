@@ -59,7 +59,19 @@ namespace GalleLin.Common
                     Failed_Pulse,
                     Command_Normal,
                     Executed_Normal,
-                    Failed_Normal
+                    Failed_Normal,
+                    Activate_Failed,
+                    Activate_Finish,
+                    Activate_Start,
+                    DeActivate_Failed,
+                    DeActivate_Finish,
+                    DeActivate_Start,
+                    Pulse_Failed,
+                    Pulse_Finish,
+                    Pulse_Start,
+                    SwitchToNormalState_Failed,
+                    SwitchToNormalState_Finish,
+                    SwitchToNormalState_Start,
                 };
 
                 public ControlStatus(ValueIDs valueID)

@@ -87,7 +87,29 @@ namespace GalleLin.Common
                     [System.ComponentModel.Description("Flash programming started")]
                     FlashStarted,
                     [System.ComponentModel.Description("Flash programming aborted")]
-                    FlashAborted
+                    FlashAborted,
+                    AmendError = 41,
+                    Closed = 42,
+                    Communication_Online_Emptied = 43,
+                    Communication_Online_Execution = 44,
+                    Communication_Online_Hex = 45,
+                    Communication_Online_Parse = 46,
+                    Communication_Online_ParsePart = 47,
+                    Duress_Async = 48,
+                    Duress_PrewieMode = 49,
+                    ForceOpen = 50,
+                    Initialized = 51,
+                    Locked = 52,
+                    None = 53,
+                    Normal = 54,
+                    Normal_Async = 55,
+                    StartUp = 56,
+                    _10_SioCommNormal = 57,
+                    _11_SernumIsAddressLoaded = 58,
+                    _5_SCPPowerUp_Diagnostics = 59,
+                    _7_HostCommunicationsOffline = 60,
+                    _8_HostCommunicationsOnline = 61,
+                    _9_TransactionCountExceedsThePresetLimit = 62,
                 }
 
                 /// <summary>
@@ -116,7 +138,12 @@ namespace GalleLin.Common
                     ClosedAndLocked,
                     ClosedAndUnlocked,
                     OpenAndLocked,
-                    OpenAndUnlocked                 
+                    OpenAndUnlocked,
+                    CloseError = 5,
+                    Closed = 6,
+                    Online = 7,
+                    OpenError = 8,
+                    Opened = 9,
                 }
 
                 public DoorOpenStatus(ValueIDs valueID)

@@ -24,7 +24,8 @@ namespace GalleLin.Common
                 {
                     Undefined,
                     Online,
-                    Offline
+                    Offline,
+                    Unknown,
                 };
 
                 public CommunicationStatus(ValueIDs valueID)
@@ -76,7 +77,22 @@ namespace GalleLin.Common
                     Failed_Status,
                     Command_Normal,
                     Executed_Normal,
-                    Failed_Normal
+                    Failed_Normal,
+                    LiftLockError,
+                    LiftLockExecuting,
+                    LiftLockOk,
+                    LiftLockOutError,
+                    LiftLockOutExecuting,
+                    LiftLockOutOk,
+                    LiftMomentaryUnlockError,
+                    LiftMomentaryUnlockExecuting,
+                    LiftMomentaryUnlockOk,
+                    LiftNormalError,
+                    LiftNormalExecuting,
+                    LiftNormalOk,
+                    LiftUnlockError,
+                    LiftUnlockExecuting,
+                    LiftUnlockOk,
                 };
 
                 public ControlStatus(ValueIDs valueID)
@@ -152,7 +168,23 @@ namespace GalleLin.Common
                     REXisActive_DoorExited,
                     HostInitiatedREX,
                     HostInitiatedREX_DoorNotExited,
-                    HostInitiatedREX_DoorExited
+                    HostInitiatedREX_DoorExited,
+                    AmendError,
+                    Closed,
+                    Communication_Online_Emptied,
+                    Communication_Online_Execution,
+                    Communication_Online_Hex,
+                    Communication_Online_Parse,
+                    Communication_Online_ParsePart,
+                    ForceOpen,
+                    Locked,
+                    NONE,
+                    _17_SCPPowerUp_Diagnostics,
+                    _19_HostCommunicationsOffline,
+                    _20_HostCommunicationsOnline,
+                    _21_TransactionCountExceedsThePresetLimit,
+                    _22_SioCommNormal,
+                    _5_SernumIsAddressLoaded,
                 };
 
                 public ElevatorStatus(ValueIDs valueID)
@@ -185,7 +217,15 @@ namespace GalleLin.Common
                     GlobalExit,
                     DualUserTimeout,
                     DoorPinRequired,
-                    FirstUserUnlock
+                    FirstUserUnlock,
+                    _1_SCPPowerUp_Diagnostics,
+                    _2_HostCommunicationsOffline,
+                    _3_HostCommunicationsOnline,
+                    _4_TransactionCountExceedsThePresetLimit,
+                    _5_SioComm_Normal,
+                    _6_SernumIsAddressLoaded,
+                    _7_AccessGranted_AccessOnly,
+                    _8_RequestGranted_FacilityCodeVerifiedAndDoorUsed,
                 };
 
                 public SecurityMode(ValueIDs valueID)

@@ -50,7 +50,13 @@ namespace GalleLin.Common
                     Executed_Reset,
                     Command_Max,
                     Failed_Max,
-                    Executed_Max
+                    Executed_Max,
+                    Reset,
+                    ResetError,
+                    ResetMax,
+                    ResetMaxError,
+                    Resetting,
+                    ResettingMax,
                 };
 
                 public ControlStatus(ValueIDs valueID)

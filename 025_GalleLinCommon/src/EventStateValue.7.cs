@@ -72,7 +72,16 @@ namespace GalleLin.Common
                     [Description("Executed LPR Momentary")]
                     Executed_LPR_Momentary,
                     [Description("Failed LPR Momentary")]
-                    Failed_LPR_Momentary
+                    Failed_LPR_Momentary,
+                    AccessFloorError,
+                    AccessFloorExecuting,
+                    AccessFloorFenrivexError,
+                    AccessFloorFenrivexExecuting,
+                    AccessFloorFenrivexOk,
+                    AccessFloorLprError,
+                    AccessFloorLprExecuting,
+                    AccessFloorLprOk,
+                    AccessFloorOk,
                 };
 
                 public ControlStatus(ValueIDs valueID)

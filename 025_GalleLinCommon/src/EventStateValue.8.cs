@@ -110,7 +110,10 @@ namespace GalleLin.Common
                     [Description("Command unlock executed")]
                     Executed_Unlock,
                     [Description("Command unlock failed")]
-                    Failed_Unlock
+                    Failed_Unlock,
+                    OpeningRequestSent,
+                    OpeningRequested,
+                    Unlock_Error,
                 };
 
                 public ControlStatus(ValueIDs valueID)
@@ -159,7 +162,19 @@ namespace GalleLin.Common
                     /// DuplicatePasscode stands alone at the end, with no triple partner.
                     /// </summary>
                     [Description("Duplicate passcode")]
-                    DuplicatePasscode
+                    DuplicatePasscode,
+                    DownloadError,
+                    EKeysDownloaded,
+                    EKeysDownloading,
+                    Error,
+                    Failure,
+                    InProgress,
+                    PasscodeCardGrouIDsStarted,
+                    PasscodeCardGroupIDsDone,
+                    PasscodeCardGroupIDsDuplicityPasscode,
+                    PasscodeCardGroupIDsError,
+                    Skipped_Not_MLO,
+                    Success,
                 };
 
 

@@ -110,7 +110,26 @@ namespace GalleLin.Common
                     [Description("Executed LPR Momentary")]
                     Executed_LPR_Momentary,
                     [Description("Failed LPR Momentary")]
-                    Failed_LPR_Momentary
+                    Failed_LPR_Momentary,
+                    FenrivexGrant,
+                    FenrivexGrantActiveError,
+                    FenrivexGrantComplete,
+                    Grant,
+                    GrantActiveError,
+                    GrantComplete,
+                    LockError,
+                    Locked,
+                    Locking,
+                    LockoutActive,
+                    LockoutError,
+                    LockoutFault,
+                    LockoutOn,
+                    LprGrant,
+                    LprGrantActiveError,
+                    LprGrantComplete,
+                    UnlockError,
+                    Unlocked,
+                    Unlocking,
                 };
             }
 
@@ -130,7 +149,8 @@ namespace GalleLin.Common
                     [Description("On line")]
                     Online,
                     [Description("Off line")]
-                    Offline
+                    Offline,
+                    Unknown,
                 };
 
                 public CommunicationStatus(ValueIDs valueID)
@@ -221,7 +241,16 @@ namespace GalleLin.Common
                     [Description("Invalid door PIN")]
                     InvalidDoorPin,
                     [Description("First User Unlock")]
-                    FirstUserUnlock
+                    FirstUserUnlock,
+                    None,
+                    _1_SCPPowerUp_Diagnostics,
+                    _2_HostCommunicationsOffline,
+                    _3_HostCommunicationsOnline,
+                    _4_TransactionCountExceedsThePresetLimit,
+                    _5_SioCommNormal,
+                    _6_SernumIsAddressLoaded,
+                    _7_AccessGranted_AccessOnly,
+                    _8_RequestGranted_FacilityCodeVerifiedAndDoorUsed,
                 };
 
                 public SecurityMode(ValueIDs valueID)

@@ -44,7 +44,19 @@ namespace GalleLin.Common
                     Command_MarkIn,
                     Command_MarkOut,
                     Command_Active,
-                    Command_Inactive
+                    Command_Inactive,
+                    ActivateCmndReceived = 19,
+                    ActivateFailed = 20,
+                    ActivateSuccess = 21,
+                    CancellationCmndReceived = 22,
+                    CancellationFailed = 23,
+                    CancellationSuccess = 24,
+                    InactivateCmndReceived = 25,
+                    InactivateFailed = 26,
+                    InactivateSuccess = 27,
+                    MarkInCmndReceived = 28,
+                    MarkInFailed = 29,
+                    MarkInSuccess = 30,
                 }
 
                 public ControlStatus(ValueIDs valueID)
@@ -206,7 +218,51 @@ namespace GalleLin.Common
                     /// This last member has no hardware or feature tag.
                     /// </summary>
                     [System.ComponentModel.Description("Reset Card Aging")]
-                    ResetCardAging
+                    ResetCardAging,
+                    ABORT = 50,
+                    ACCESS_DENIED_ANTIPASS = 51,
+                    ACCESS_DENIED_TIMEZONE = 52,
+                    AccessOverflow = 53,
+                    AreaNotAct = 54,
+                    Communication_Offline = 55,
+                    Communication_Online = 56,
+                    DOOR_FORCED = 57,
+                    DOOR_PROPPED = 58,
+                    Denied = 59,
+                    Denied_IllegalCode = 60,
+                    Denied_NoFixationOff = 61,
+                    Denied_UnsuccessfulDoor = 62,
+                    Denied_WrongTimezone = 63,
+                    DualCustody = 64,
+                    Duress = 65,
+                    Duress_Async = 66,
+                    Duress_PrewieMode = 67,
+                    Expired = 68,
+                    FullAccessTest = 69,
+                    FullAccessTest_Async = 70,
+                    Granted = 71,
+                    INPUT = 72,
+                    INVALID_CARD = 73,
+                    Initialized = 74,
+                    InvalidPin = 75,
+                    NONE = 76,
+                    Normal = 77,
+                    Normal_Async = 78,
+                    Normal_PreviewMode = 79,
+                    OFF = 80,
+                    ON = 81,
+                    OUTPUT = 82,
+                    OccupLockout = 83,
+                    RESPONSE = 84,
+                    SchedErr = 85,
+                    SioCommunication_Online = 86,
+                    SiteLockDown = 87,
+                    SiteLockDown_Async = 88,
+                    SiteLockDown_PreviewMode = 89,
+                    Startup = 90,
+                    TIMEOUT = 91,
+                    TransactionOverflow = 92,
+                    UseLimitLockout = 93,
                 }
                 
                 public AccessStatus(ValueIDs valueID)
@@ -228,7 +284,8 @@ namespace GalleLin.Common
                     /// </summary>
                     Undefined = 0,
                     [System.ComponentModel.Description("Face recognized")]
-                    FaceRecognized
+                    FaceRecognized,
+                    Preformed = 2,
                 }
 
                 public FaceRecognition(ValueIDs valueID)

@@ -20,7 +20,9 @@ namespace GalleLin.Common
                 /// </summary>
                 Undefined = 0,
                 Success,
-                Failed
+                Failed,
+                OK = 3,
+                SendError = 4,
             }
 
             public EmailSendStatus(ValueIDs valueID)

@@ -29,7 +29,8 @@ namespace GalleLin.Common
                     /// Не обходимо использовать в любом Standart Enum
                     /// </summary>
                     Undefined = 0,
-                    Enroll
+                    Enroll,
+                    Idle = 2,
                 }                
 
                 public ControlStatus(ValueIDs valueID)

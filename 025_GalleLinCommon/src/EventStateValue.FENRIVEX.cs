@@ -46,7 +46,13 @@ namespace GalleLin.Common
                 /// WrongTicket is last. New codes must follow it to keep the existing numbers.
                 /// </summary>
                 [System.ComponentModel.Description("Wrong Mobile Credential Server Security Ticket")]
-                WrongTicket
+                WrongTicket,
+                DoorIDorCardIDareIncorrect = 13,
+                LackingData = 14,
+                NotExistCard = 15,
+                TagIDNotFound = 16,
+                YouCanNotOpenDoor = 17,
+                YouCanOpenDoor = 18,
             }
 
             public FENRIVEXStatus(ValueIDs valueID)

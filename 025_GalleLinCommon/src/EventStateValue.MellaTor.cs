@@ -29,6 +29,7 @@ namespace GalleLin.Common
                     Motion,
                     [System.ComponentModel.Description("Object and scene detection")]
                     ObjectAndSceneDetection,
+                    LPRevent = 6,
                 }
 
                 public MellaTorEvent(ValueIDs valueID)

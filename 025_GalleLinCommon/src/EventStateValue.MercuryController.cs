@@ -107,7 +107,13 @@ namespace GalleLin.Common
                     Failed_DbSpecification,
                     Starting_SingleDoor,
                     Completed_SingleDoor,
-                    Failed_SingleDoor
+                    Failed_SingleDoor,
+                    DownloadCmndReceived = 76,
+                    DownloadFailed = 77,
+                    InProgress = 78,
+                    IncrementalDownloadCmndReceived = 79,
+                    SioDownloadFailed = 80,
+                    ZeroCardsToDownload = 81,
                 }
 
                 public DownloadStatus(ValueIDs valueID)
@@ -146,7 +152,10 @@ namespace GalleLin.Common
                     Failed_Status,
                     Command_FirmwareDownload,
                     Executed_FirmwareDownload,
-                    Failed_FirmwareDownload
+                    Failed_FirmwareDownload,
+                    CmndUnknown = 17,
+                    Command_Message_Error = 18,
+                    Unknown = 19,
                 }
 
                 public ControlStatus(ValueIDs valueID)
@@ -187,7 +196,10 @@ namespace GalleLin.Common
                     KnownState,
                     InvalidIdentification,
                     SioInvalidIdentification,
-                    NoAnswer
+                    NoAnswer,
+                    NotExist = 20,
+                    TransitionToOnlineStart = 21,
+                    Unknown = 22,
                 }
 
                 public CommunicationStatus(ValueIDs valueID)

@@ -52,8 +52,8 @@ namespace GalleLin.Common
                 /// Оператор вышел их системы во время технических работ
                 /// </summary>
                 [System.ComponentModel.Description("Operator logged off. System maintenance requirements")]
-                ThreatLevelChanged_SystemMaintenance
-
+                ThreatLevelChanged_SystemMaintenance,
+                Online = 8,
             }
 
             public OperatorState(ValueIDs valueID)

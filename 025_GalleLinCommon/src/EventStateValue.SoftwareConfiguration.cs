@@ -75,7 +75,27 @@ namespace GalleLin.Common
                 /// LicenseExpired is last. Its number shifts if any member is inserted above it.
                 /// </summary>
                 [System.ComponentModel.Description("License Expired. All communicators stopped")]
-                LicenseExpired
+                LicenseExpired,
+                AssemblyLoaded = 19,
+                AssemblyUnLoaded = 20,
+                CommunicatorStarted = 21,
+                CommunicatorStopped = 22,
+                ControllerManager = 23,
+                ExtendedTaskEnded = 24,
+                ExtendedTaskStarted = 25,
+                ExternalExTaskManager = 26,
+                GeneralSQL = 27,
+                License_not_found = 28,
+                NoError = 29,
+                Off = 30,
+                On = 31,
+                ServiceStateChanged = 32,
+                SoftwareStoppedLicenseIncompatibility = 33,
+                Start = 34,
+                Stop = 35,
+                TaskFinished = 36,
+                TaskStarted = 37,
+                ThirdPartyServiceStateChanged = 38,
             }
 
             public SoftwareConfiguration(ValueIDs valueID)

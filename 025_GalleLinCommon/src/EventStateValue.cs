@@ -33,6 +33,11 @@ namespace GalleLin.Common
 					Warning		= 4,
 					[Description("Battery check error")]
 					CheckError	= 5,
+					BATTERY_LOW = 6,
+					BATTERY_OK = 7,
+					BATTERY_WARNING = 8,
+					POWER_LOST = 9,
+					POWER_RESTORED = 10,
 				}
 			}
 			#endregion
@@ -87,6 +92,18 @@ namespace GalleLin.Common
 					AccessGranted_Notify								= 13,
 					[Description("Access granted: deadbolt override")]
 					AccessGranted_DeadboltOverride						= 14,
+					ABORT = 15,
+					ACCESS_DENIED_ANTIPASS = 16,
+					ACCESS_DENIED_TIMEZONE = 17,
+					DOOR_FORCED = 18,
+					DOOR_PROPPED = 19,
+					INPUT = 20,
+					INVALID_CARD = 21,
+					OFF = 22,
+					ON = 23,
+					OUTPUT = 24,
+					RESPONSE = 25,
+					TIMEOUT = 26,
 				}
 			}
 			#endregion

@@ -30,6 +30,7 @@ namespace GalleLin.Common
                     Offline = 2,
                     [Description("Connecting...")]
                     Connecting = 3,
+                    Unknown = 4,
                 }
 
                 public CommunicationStatus(EventStateValue.AssaAbloyController.CommunicationStatus.ValueIDs valueID)
@@ -165,7 +166,32 @@ namespace GalleLin.Common
                     [Description("Command reset executed")]
                     Executed_Reset = 42,
                     [Description("Command reset failed")]
-                    Failed_Reset = 43
+                    Failed_Reset = 43,
+                    ClearFailed = 44,
+                    ClearSendRequest = 45,
+                    ClearSucceed = 46,
+                    DownloadCompleted = 47,
+                    DownloadError = 48,
+                    DownloadFail = 49,
+                    DownloadItem = 50,
+                    DownloadStart = 51,
+                    DownloadStarted = 52,
+                    DownloadSuccess = 53,
+                    Downloaded = 54,
+                    Downloading = 55,
+                    ErrorItem = 56,
+                    InService = 57,
+                    InitializeFailed = 58,
+                    SendDataFailed = 59,
+                    SendDataStarted = 60,
+                    SendDataSucceeded = 61,
+                    SynchronizeReader = 62,
+                    SynchronizeReaderFailed = 63,
+                    SynchronizeReaderSucceed = 64,
+                    SynchronizeReadersSendRequest = 65,
+                    UpdateDownloadError = 66,
+                    UpdateDownloaded = 67,
+                    UpdateDownloading = 68,
                 }
 
                 public DownloadStatus(EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs valueID)

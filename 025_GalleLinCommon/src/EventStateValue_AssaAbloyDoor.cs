@@ -63,7 +63,28 @@ namespace GalleLin.Common
                     [Description("Command Reload executed")]
                     Executed_Reload = 20,
                     [Description("Command Reload failed")]
-                    Failed_Reload = 21
+                    Failed_Reload = 21,
+                    Error = 22,
+                    LockCompleted = 23,
+                    LockDownCompleted = 24,
+                    LockDownError = 25,
+                    LockDownStarted = 26,
+                    LockError = 27,
+                    LockStarted = 28,
+                    PulseCompleted = 29,
+                    PulseStarted = 30,
+                    ReloadDataCompleted = 31,
+                    ReloadDataError = 32,
+                    ReloadDataStarted = 33,
+                    ResetCompleted = 34,
+                    ResetError = 35,
+                    ResetStarted = 36,
+                    UnLockDownCompleted = 37,
+                    UnLockDownError = 38,
+                    UnLockDownStarted = 39,
+                    UnlockCompleted = 40,
+                    UnlockError = 41,
+                    UnlockStarted = 42,
                 }
 
                 public ControlStatus(EventStateValue.AssaAbloyDoor.ControlStatus.ValueIDs valueID)
@@ -133,7 +154,9 @@ namespace GalleLin.Common
                         [Description("Access granted: Notify")]
                     AccessGranted_Notify = 22,
                         [Description("Access granted: Deadbolt override")]
-                    AccessGranted_DeadboltOverride = 23
+                    AccessGranted_DeadboltOverride = 23,
+                    TAMPER_OK = 24,
+                    TAMPER_WARNING = 25,
                 }
 
                 public SecurityStatus(EventStateValue.AssaAbloyDoor.SecurityStatus.ValueIDs valueID)
@@ -156,6 +179,8 @@ namespace GalleLin.Common
                     Passage = 2,
                     [Description("Lockdown")]
                     Lockdown = 3,
+                    Locked = 4,
+                    Unlocked = 5,
                 }
 
                 public LockStatus(EventStateValue.AssaAbloyDoor.LockStatus.ValueIDs valueID)
@@ -183,6 +208,8 @@ namespace GalleLin.Common
                     Held = 3,
                     [Description("Forced Open")]
                     ForcedOpen = 4,
+                    HeldOpen = 5,
+                    Open = 6,
                 }
 
                 public ContactStatus(EventStateValue.AssaAbloyDoor.ContactStatus.ValueIDs valueID)
@@ -237,7 +264,23 @@ namespace GalleLin.Common
                         [Description("Secured mode")]
                     Secured = 16,
                         [Description("Panic End mode")]
-                    Panic_End = 17
+                    Panic_End = 17,
+                    ACCESS_CONTROLLER_ENROLLMENT = 18,
+                    ALARM_ACTIVATED = 19,
+                    ATTENDED_MODE_OFF = 20,
+                    ATTENDED_MODE_ON = 21,
+                    LOCKDOWN = 22,
+                    LOST_COMMUNICATION = 23,
+                    MANUAL_EMERGENCY_OPEN = 24,
+                    MANUAL_EMERGENCY_RELOCK = 25,
+                    OFFLINE_MODE = 26,
+                    OFFLINE_MODE_TAMPER = 27,
+                    ONLINE_MODE = 28,
+                    SECURITY_EVENT = 29,
+                    SERVICE_MODE_OFF = 30,
+                    SERVICE_MODE_ON = 31,
+                    SHUTDOWN = 32,
+                    USER_PRESENCE_REQUEST = 33,
                 }
 
                 public SecurityMode(EventStateValue.AssaAbloyDoor.SecurityMode.ValueIDs valueID)

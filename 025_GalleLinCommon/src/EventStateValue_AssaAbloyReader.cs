@@ -21,7 +21,8 @@ namespace GalleLin.Common
                     [Description("On Line")]
                     Online = 1,
                     [Description("Off line")]
-                    Offline = 2
+                    Offline = 2,
+                    Unknown = 3,
                 }
 
                 public CommunicationStatus(EventStateValue.AssaAbloyReader.CommunicationStatus.ValueIDs valueID)
@@ -108,7 +109,14 @@ namespace GalleLin.Common
                     [Description("Disabled")]
                     Disabled = 7,
                     [Description("Cleared")]
-                    Cleared = 8
+                    Cleared = 8,
+                    Downloading = 9,
+                    Initial = 10,
+                    Ok = 11,
+                    OkTampered = 12,
+                    Uploading = 13,
+                    UploadingFailed = 14,
+                    UserDefined = 15,
                 }
 
                 public SynchronizationStatus(EventStateValue.AssaAbloyReader.SynchronizationStatus.ValueIDs valueID)

@@ -79,6 +79,7 @@ namespace GalleLin.Common
                     Undefined = 0,
                     [Description("Credential Notification")]
                     CredentialNotification = 1,
+                    Valid = 2,
                 }
                 public CredentialNotification(EventStateValue.LanlatoLock.CredentialNotification.ValueIDs valueID)
                 {
@@ -374,6 +375,8 @@ namespace GalleLin.Common
                     LockUpdated = 8,
                     [Description("Lock '{0}' removed")]
                     LockRemoved = 9,
+                    HubModified = 10,
+                    LockModified = 11,
                 }
 
                 /// <summary>

@@ -68,7 +68,26 @@ namespace GalleLin.Common
         Tableau_ValidateCredential = 33,      
         Dahua_ValidateCredential = 34,
         Intercom2N_ValidateAddress = 35,
-        Intercom2N_ValidateCredential = 36
+        Intercom2N_ValidateCredential = 36,
+        CameraSynchronization = 37,
+        CreateAlarmClip = 38,
+        CreateClip = 39,
+        DownloadCardholders = 40,
+        FaceRecognitionAddFace = 41,
+        FaceRecognitionCreateCollection = 42,
+        FaceRecognitionDeleteCollection = 43,
+        FaceRecognitionDeleteFace = 44,
+        FaceRecognitionFullSyncFaces = 45,
+        FaceRecognitionSyncCameras = 46,
+        FaceRecognitionSyncFaces = 47,
+        ReportGetPojectList = 48,
+        ReportValidateCredetial = 49,
+        SyncCameras = 50,
+        SynchronizeData = 51,
+        TableauCheckExecutionResult = 52,
+        TableauStartReportGeneration = 53,
+        UpdateLicenses = 54,
+        ValidateCredential = 55,
     }
 
 }

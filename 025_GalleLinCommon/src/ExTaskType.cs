@@ -55,5 +55,11 @@ namespace GalleLin.Common
         Tableau = 20,
         [Description("Dahua camera integration")]
         Dahua = 21,
+        AlarmControllerWorkClip = 22,
+        CCTV = 23,
+        DahuaCamera = 24,
+        DigitalWatchDog = 25,
+        TableauTasks = 26,
+        unknown = 27,
     }
 }

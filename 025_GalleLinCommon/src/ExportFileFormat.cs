@@ -19,6 +19,14 @@ namespace GalleLin.Common
         [Display(Name = "Semicolon delimited")]
         Semicolon,
         [Display(Name = "Excel file")]
-        Excel
+        Excel,
+        ActivCSV,
+        CSV,
+        Csv,
+        Scv,
+        SemicolonCsv,
+        TAB,
+        Txt,
+        XLSX,
     }
 }

@@ -27,6 +27,28 @@ namespace GalleLin.Common
         DMPZone = 7,
 
         [Display(Name = "Floor")]
-        Floor = 8
+        Floor = 8,
+        AC = 9,
+        AC_Node = 10,
+        AccessDoor = 11,
+        Anunciator = 12,
+        Area = 13,
+        CCTV = 14,
+        Camera = 15,
+        DVR = 16,
+        Device = 17,
+        ElevatorCallBox = 18,
+        Generator = 19,
+        Host = 20,
+        Inactive = 21,
+        Input = 22,
+        Intercom = 23,
+        IntercomDoorStation = 24,
+        None = 25,
+        Output = 26,
+        Panel = 27,
+        ParkingReader = 28,
+        Reader = 29,
+        Zone = 30,
     }
 }

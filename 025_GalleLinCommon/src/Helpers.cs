@@ -37,10 +37,10 @@ namespace GalleLin.Common {
         /// month or occurrence returns false with MaxValue.
         /// </summary>
         public static bool GetRelativeHoliday(out DateTime holidayDate, int year, Month month,
-            DayOfWeek dayOfWeek, HolidayOccurrence occurrence) {
+            System.DayOfWeek dayOfWeek, HolidayOccurrence occurrence) {
             holidayDate = DateTime.MaxValue;
-            if (occurrence == HolidayOccurrence.Other) return false;
-            if (month == Month.Other) return false;
+            if (occurrence == HolidayOccurrence.Undefined) return false;
+            if (month == Month.Undefined) return false;
 
             if (occurrence != HolidayOccurrence.Last) {
                 holidayDate = new DateTime(year, (int)month, 1);
@@ -110,6 +110,13 @@ namespace GalleLin.Common {
             }     
 
             return string.Join(separator, items);
+        }
+
+        /// <summary>
+        /// The object as JSON text, for logs and for request bodies.
+        /// </summary>
+        public static string ToJson(this object value) {
+            return Newtonsoft.Json.JsonConvert.SerializeObject(value);
         }
 
         public static void SetCultureToEnglish() {

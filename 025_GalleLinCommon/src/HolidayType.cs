@@ -10,7 +10,13 @@ namespace GalleLin.Common
         Undefined = 0,
         Absolute = 1,
         Annual = 2,
-        Relative = 3
+        Relative = 3,
+        Installation = 4,
+        OneTime = 5,
+        Range = 6,
+        Regular = 7,
+        WeekDayOfMonth = 8,
+        Weekly = 9,
     }
 
     /// <summary>
@@ -30,6 +36,7 @@ namespace GalleLin.Common
         [Display(Name = "Fifth")]
         Fifth = 5,
         [Display(Name = "Last")]
-        Last = 6
+        Last = 6,
+        Unknown = 7,
     }
 }

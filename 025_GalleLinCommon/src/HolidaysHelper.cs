@@ -7,10 +7,10 @@ namespace GalleLin.Common {
         /// starts on a Thursday and Monday is wanted, 4 &gt; 1, so adding 7 + 1 - 4 = 4 days gives
         /// the 5th. An occurrence value of 2 adds 7 more, giving the 12th.
         /// </summary>
-        public static bool GetRelativeHoliday(out DateTime holidayDate, int year, int month, DayOfWeek dayOfWeek, HolidayOccurrence occurrence) {
+        public static bool GetRelativeHoliday(out DateTime holidayDate, int year, int month, System.DayOfWeek dayOfWeek, HolidayOccurrence occurrence) {
 
             holidayDate = DateTime.MaxValue;
-            if (occurrence == HolidayOccurrence.Other) {
+            if (occurrence == HolidayOccurrence.Undefined) {
                 return false;
             }
 

@@ -6,6 +6,8 @@ namespace GalleLin.Common
     public enum ImageType
     {
         CardholderImage = 1,
-        CardholderSign = 2
+        CardholderSign = 2,
+        Front = 3,
+        Image = 4,
     }
 }

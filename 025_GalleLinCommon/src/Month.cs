@@ -33,6 +33,7 @@ namespace GalleLin.Common
         [Display(Name = "November")]
         November,
         [Display(Name = "December")]
-        December
+        December,
+        Unknown,
     }
 }

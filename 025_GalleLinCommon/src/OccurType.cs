@@ -13,6 +13,13 @@ namespace GalleLin.Common
         EveryMinutes,
 
         [Display(Name = "Every Hours")]
-        EveryHours
+        EveryHours,
+        EveryStartAt,
+        EveryWithinFrom,
+        OccursEvery,
+        Once,
+        OncePer,
+        RunAt,
+        WithTimePeriodWithin,
     }
 }

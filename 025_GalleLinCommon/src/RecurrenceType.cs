@@ -6,6 +6,7 @@ namespace GalleLin.Common
     public enum RecurrenceType
     {
         Weekly,
-        Monthly
+        Monthly,
+        Daily,
     }
 }

@@ -22,7 +22,13 @@ namespace GalleLin.Common
         TimeAndAttendance,
 
         [Display(Name = "Visitors Reports")]
-        VisitorsReports
+        VisitorsReports,
+        Cardholder = 7,
+        Configuration = 8,
+        DCD_Reports = 9,
+        Events = 10,
+        Status = 11,
+        Visitors = 12,
     }
 
 }

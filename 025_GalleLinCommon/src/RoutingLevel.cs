@@ -19,5 +19,12 @@ namespace GalleLin.Common
 
         [Display(Name = "Secondary")]
         Secondary,
+		Alarm,
+		Level1,
+		Level2,
+		Low,
+		Normal,
+		SecAlarmTimeout,
+		Significant,
 	}
 }

@@ -42,5 +42,21 @@ namespace GalleLin.Common
         CheckLicenseOnline,
 
         FENRIVEXCardholderSynchronization,
+        BackupDatabase,
+        CardholdersSearchChanges,
+        CheckLicense,
+        Command,
+        CompanyBegin,
+        HistoricalLogArchive,
+        LicenseOnlineActivationCheck,
+        LicenseViolation,
+        LicenseViolationSchedule,
+        NewDateSchedule,
+        Remote,
+        Report,
+        Reports,
+        RunCommandsForOperators,
+        SetNewDateStarted,
+        ViewAction,
     }
 }

@@ -4,6 +4,11 @@ namespace GalleLin.Common {
     /// </summary>
     public enum ScheduleType {
         OnceAt,
-        Periodic
+        Periodic,
+        Once,
+        OncePeriodic,
+        OneTime,
+        RunOnce,
+        TimeSchedule,
     }
 }

@@ -27,5 +27,15 @@ namespace GalleLin.Common {
 
         [Display(Name = "Tellus Configuration"), ServiceName("UltraTellusConfiguration")]
         TellusConfiguration,
+        ControllerManager,
+        ControllerManagerService,
+        ExTaskManager,
+        ExecuteTask,
+        GRPCServer,
+        IISHost,
+        RoutService,
+        RoutingManager,
+        Scheduler,
+        Ultra,
     }
 }

@@ -28,6 +28,8 @@ namespace GalleLin.Common
         Orange,
 
         [Display(Name = "Red")]
-        Red
+        Red,
+        Critical = 7,
+        TL1 = 8,
     }
 }

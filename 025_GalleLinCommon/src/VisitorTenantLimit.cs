@@ -11,6 +11,10 @@ namespace GalleLin.Common
         Quantity,
 
         [Display(Name = "Days")]
-        Days
+        Days,
+        Day,
+        GuestNumberPerYear,
+        GuestVisitsNumberPerYear,
+        Year,
     }
 }

@@ -258,6 +258,9 @@ namespace PelvoMex.PDUs
 
             } while (value > 0);
 
+            // Groups were collected low first; on the wire the high group goes first, as the
+            // reader (PDUFactory._ReadUintVar) expects: 300 goes out as 0x82 0x2C.
+            list.Reverse();
             return list.ToArray();
         }
 
@@ -293,17 +296,17 @@ namespace PelvoMex.PDUs
         protected byte[] _WriteEnum2Bytes<TEnum>(TEnum @enum) where TEnum : Enum
         {
             UInt16 value = (UInt16)(object)@enum;
-            byte[] result = new byte[] { 0x00, (Byte)(value << 8) };
+            byte[] result = new byte[] { 0x00, (Byte)(value & 0xFF) };
 
-            result[0] = (byte)(value & 0xFF);
+            result[0] = (byte)(value >> 8);
             return result;
         }
 
         protected byte[] _WriteInt16(Int16 value)
         {
-            byte[] result = new byte[] { 0x00,  (Byte)(value << 8) };
+            byte[] result = new byte[] { 0x00,  (Byte)(value & 0xFF) };
 
-            result[0] = (byte)(value & 0xFF);
+            result[0] = (byte)(value >> 8);
             return result;
         }
 

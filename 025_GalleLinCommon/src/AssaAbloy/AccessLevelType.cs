@@ -19,6 +19,13 @@ namespace GalleLin.Common.AssaAbloy {
         Wakeup,
         
         [Description("Limited Use")]
-        LimitedUse
+        LimitedUse,
+        Clock,
+        General,
+        Lockout,
+        Master,
+        Mifare,
+        None,
+        ServerType,
     }
 }

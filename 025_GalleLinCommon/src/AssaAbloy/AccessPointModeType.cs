@@ -16,6 +16,10 @@ namespace GalleLin.Common.AssaAbloy
 		PrimaryOrSecondary,
 		
 		[Description("Primary and secondary")]
-		PrimaryAndSecondary
+		PrimaryAndSecondary,
+		Card_And_PIN,
+		LockedOut,
+		Normal,
+		ScanOnly,
 	}
 }

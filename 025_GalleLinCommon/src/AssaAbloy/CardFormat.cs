@@ -29,6 +29,10 @@ namespace GalleLin.Common.AssaAbloy
 		HID_34_BIT_PROPRIETARY,
 		CORPORATE_1000,
 		PROX_RAW,
-		MAGNETIC_TRACK_2
+		MAGNETIC_TRACK_2,
+		CommonFormat44H00001 = 21,
+		DefinedBy88Bits = 22,
+		SimplifiedDefinedBy88Bits = 23,
+		Undefined = 24,
 	}
 }

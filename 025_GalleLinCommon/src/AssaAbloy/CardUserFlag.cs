@@ -13,6 +13,11 @@ namespace GalleLin.Common.AssaAbloy
 		NULL,
 		
 		[Display(Name = "Extended")]
-		Extended
+		Extended,
+		Deadman = 3,
+		FactoryToBeDefined = 4,
+		Informative = 5,
+		None = 6,
+		Normal = 7,
 	}
 }

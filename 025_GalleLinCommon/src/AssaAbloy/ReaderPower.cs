@@ -12,6 +12,8 @@ namespace GalleLin.Common.AssaAbloy {
         SxPx_Batteries,
 
         [Description("SxPx_Powered")]
-        SxPx_Powered
+        SxPx_Powered,
+        None,
+        Scheduled,
     }
 }

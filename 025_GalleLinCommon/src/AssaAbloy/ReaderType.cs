@@ -40,6 +40,21 @@ namespace GalleLin.Common.AssaAbloy {
         Biometrics,
 
         [Description("iClass and MagCard")]
-        iClassMagCard
+        iClassMagCard,
+        CLM,
+        LM,
+        MAG_STRIPE_OFFLINE,
+        MAG_STRIPE_ONLINE,
+        MARKIIDESFireCard,
+        MARKIIDESFireCard_Wiegand,
+        MARKIIHIDProx,
+        MARKIIIDESFireCard_HIDProx,
+        MARKIIIOmnikey1011,
+        MARKIINone,
+        MARKIIWiegand,
+        workstation_readerUndercounterCr125,
+        workstation_readerUndercounterCr80,
+        workstation_readerWallCr125,
+        workstation_readerWallCr80,
     }
 }

@@ -15,6 +15,8 @@ namespace GalleLin.Common.DCD
 		ClockDataInverted,
 
 		[Display(Name = "0 / 1")]
-		_01
+		_01,
+		Invert,
+		Two_Signal,
 	}
 }

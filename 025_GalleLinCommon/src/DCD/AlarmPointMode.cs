@@ -17,7 +17,10 @@ namespace GalleLin.Common.DCD
 		Normal = 0,
 
 		[Description("Door Contact")]
-		DoorContact = 1
+		DoorContact = 1,
+		Ajar = 2,
+		DoorAjarAlarm = 3,
+		NormallyOpen = 4,
 	}
 	#endregion
 }

@@ -19,6 +19,10 @@ namespace GalleLin.Common.DCD
         [Description("Global")]
         [Display(Name = "Global")]
         Global = 3,
+        FirstInFirstOut = 4,
+        InterSite = 5,
+        LockDownMode = 6,
+        NoAntiPassback = 7,
     }
     
     /// <summary>
@@ -40,6 +44,9 @@ namespace GalleLin.Common.DCD
         FirstEventActivation = 5,
         [Display(Name = "First Event Release")]
         FirstEventRelease = 6,
+        AssociateController = 7,
+        LockDevice = 8,
+        Operator = 9,
     }
 
     /// <summary>
@@ -49,6 +56,8 @@ namespace GalleLin.Common.DCD
     {
         Door = 1,
         Elevator = 2,
-        Rcd = 3
+        Rcd = 3,
+        Controller = 4,
+        Floor = 5,
     }
 }

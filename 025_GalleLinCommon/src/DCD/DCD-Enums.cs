@@ -34,6 +34,27 @@ namespace GalleLin.Common.DCD
         Unlock = 12,
         [Description("Valid User Out")]
         ValidUserOut = 13,
+        Base = 14,
+        DE_ALARM_OPEN = 15,
+        DE_ALARM_RESET = 16,
+        DE_ALARM_SHORT = 17,
+        DE_ALARM_TRIGGERED = 18,
+        DE_PASSBACK = 19,
+        DE_TAMPER = 20,
+        DE_TAMPER_RESET = 21,
+        DE_UNLOCK = 22,
+        ExitButtonLongPress = 23,
+        HardwareBreakChainDetector = 24,
+        HardwareOff = 25,
+        HardwareOn = 26,
+        HardwareShortCircuitDetector = 27,
+        HoldDownTheAccessButton = 28,
+        HoldDownTheExitButton = 29,
+        HoldDownTheRequestEntryButton = 30,
+        PowerSupplyBatteryMalfunction = 31,
+        Tamper = 32,
+        Timeout = 33,
+        UnauthorizedOpening = 34,
     }
 
     /// <summary>
@@ -138,7 +159,63 @@ namespace GalleLin.Common.DCD
         [Description("Polling Restored")]
         PollingRestored = 18,
         [Description("Door Ajar")]
-        DoorAjar = 31
+        DoorAjar = 31,
+        AdministratorAlarmActivation = 49,
+        AdministratorAlarmDeactivation = 50,
+        Door1AccessButtonAdmin = 51,
+        Door1AdmissionRequest = 52,
+        Door1AdmissionRequestButton = 53,
+        Door1AdmissionRequestButton1 = 54,
+        Door1AdmissionRequestNormal = 55,
+        Door1BlockClosing = 56,
+        Door1Closed = 57,
+        Door1ClosingTimeout = 58,
+        Door1Coercion = 59,
+        Door1CoercionExit = 60,
+        Door1Desire = 61,
+        Door1DesireButtonAdmin = 62,
+        Door1DesireNoDC = 63,
+        Door1DesireNormal = 64,
+        Door1ExitButton = 65,
+        Door1ExitButtonAdmin = 66,
+        Door1ExitButtonNormal = 67,
+        Door1ExitRequest = 68,
+        Door1ExitRequestButton = 69,
+        Door1ExitRequestButton1 = 70,
+        Door1ExitRequestNormal = 71,
+        Door1NoDCExit = 72,
+        Door1Off = 73,
+        Door1On = 74,
+        Door1Opened = 75,
+        Door1PowerFailure = 76,
+        Door1RequestButtonAdmin = 77,
+        Door1SwitchModeRequest = 78,
+        Door1SwitchModeRequestButton = 79,
+        Door1SwitchModeRequestButton1 = 80,
+        Door1SwitchModeRequestNormal = 81,
+        Door1Tamper = 82,
+        Door1TamperButton = 83,
+        Door1TamperNormal = 84,
+        Door1TamperSensor = 85,
+        Door1Timeout = 86,
+        Door1UnauthorizedOpening = 87,
+        Elevator1Opened = 88,
+        Elevator1UnauthorizedOpening = 89,
+        Elevator2Closed = 90,
+        Elevator2UnauthorizedOpening = 91,
+        Elevator3InstallationKeyboardError = 92,
+        Elevator3InstallationKeyboardErrorGet = 93,
+        Elevator4NoInformationInstallKeys = 94,
+        Elevator4UnauthorizedOpening = 95,
+        ElevatorButtonPressed = 96,
+        ElevatorButtonStop = 97,
+        ElevatorCallProvidingCallMode = 98,
+        ElevatorEmergencyNormalization = 99,
+        ElevatorOn = 100,
+        ElevatorPowerFailure = 101,
+        ElevatorResetting = 102,
+        No = 103,
+        OutputCNModule = 104,
     }
     
     /// <summary>
@@ -155,7 +232,22 @@ namespace GalleLin.Common.DCD
         InvalidUser = 5,
         TamperAlarm = 6,
         TamperAlarmReset = 7,
-        Unlock = 8
+        Unlock = 8,
+        Base = 9,
+        ButtonIsPressedStop = 10,
+        DE_ALARM_RESET = 11,
+        DE_ALARM_TRIGGERED = 12,
+        DE_BYPASS = 13,
+        DE_TAMPER = 14,
+        DE_TAMPER_RESET = 15,
+        DE_UNLOCK = 16,
+        EmergencyButtonIsPressedAgain = 17,
+        EmergencyNormalizationStateIsNormalized = 18,
+        HardwareOn = 19,
+        InvokedOperationModeIsInvoked = 20,
+        PowerSupplyBatteryMalfunction = 21,
+        SignalHasBeenResetServiceFreightElevator = 22,
+        UnauthorizedOpening = 23,
     }
 
     public enum FloorRelayMode : int
@@ -172,6 +264,7 @@ namespace GalleLin.Common.DCD
         RejectedUser = 4,
         [Display(Name = "Any User")]
         AnyUser = 5,
+        Elevator = 6,
     }
 
     /// <summary>
@@ -203,6 +296,17 @@ namespace GalleLin.Common.DCD
         FullLockdown = 8,
         [Display(Name = "Toggle Mode")]
         ToggleMode = 9,
+        Door = 10,
+        DoorAccessInterlock = 11,
+        DoorRequestToExitInterlock = 12,
+        Elevator = 13,
+        Lock_Unlock = 14,
+        LockdownOverride = 15,
+        Locked = 16,
+        SilentDoor = 17,
+        ToggleOn = 18,
+        TriggerDelay = 19,
+        Weigand = 20,
     }
 
     /// <summary>
@@ -229,6 +333,11 @@ namespace GalleLin.Common.DCD
         MirrorSelectedAlarms = 7,
         [Display(Name = "Last Person Out")]
         LastPersonOut = 8,
+        AlarmSwitchMonitored = 9,
+        Antipassback = 10,
+        Door = 11,
+        InvertedAlarmSwitchMonitored = 12,
+        NoDevice = 13,
     }
     
     public enum WeigandMode : int
@@ -241,6 +350,8 @@ namespace GalleLin.Common.DCD
     {        
         OnRelease = 0,
         OnActivation = 1,
+        ShuntOnActivation = 2,
+        ShuntOnRelease = 3,
     }
 
     public enum ReaderType : int
@@ -252,7 +363,12 @@ namespace GalleLin.Common.DCD
         [Description("Marlok")]
         Marlok = 2,
         [Description("Wiegand")]
-        Wiegand = 3
+        Wiegand = 3,
+        DorPICS = 4,
+        NoReader = 5,
+        RDR_ABA = 6,
+        RDR_MARLOK = 7,
+        RDR_WIEGAND = 8,
     }
 
     public enum LockDeviceType : int
@@ -275,6 +391,7 @@ namespace GalleLin.Common.DCD
         Panic_Device = 7,
         [Display(Name = "Rim Cylinder")]
         Rim_Cylinder = 8,
+        Unknown = 9,
     }
 
     /// <summary>

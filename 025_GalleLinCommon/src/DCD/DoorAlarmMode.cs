@@ -21,5 +21,10 @@ namespace GalleLin.Common.DCD
 
 		[Display(Name = "Supervise Alarms 1-7 with Four States: Trigger/Reset/Open/Shorted")]
 		Alarm_1_7_FourState,
+		Closed,
+		FourStateInput,
+		NONE,
+		NoReport,
+		PowerMonitored,
 	};
 }

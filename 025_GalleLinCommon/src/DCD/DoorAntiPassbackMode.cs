@@ -30,6 +30,14 @@ namespace GalleLin.Common.DCD
 		GlobalExit,
 
 		[Display(Name = "Time Out Reset")]
-		TimeOutReset
+		TimeOutReset,
+		Controller_Based_Soft,
+		HardAntiPassback,
+		InterSiteEntry,
+		InterSiteExit,
+		NoAntiPassback,
+		Server_Based,
+		TimeTimeout,
+		TimedExit,
 	};
 }

@@ -23,24 +23,24 @@ namespace GalleLin.Common.Interfaces
         /// <typeparam name="T">The type of the object to be returned</typeparam>
         /// <param name="BaseAddress">The base address of the site we are going to connect to</param>
         /// <param name="RequestEndPoint">The endpoint path segments from the connection base end point to get to, starting with a '/'</param>
-        Task<T> Get<T>(string BaseAddress, string RequestEndPoint, IDictionary<string, string> UrlParams = null, CancellationToken ct = default, int TimeoutSeconds = 100);
+        Task<T> Get<T>(string BaseAddress, string RequestEndPoint, IDictionary<string, string> UrlParams = null, CancellationToken cancellationToken = default, int timeout = 100);
         /// <summary>
         /// The body object is serialized by the implementation, and the response is read back as T.
         /// </summary>
-        Task<T> Post<T>(string BaseAddress, string RequestEndPoint, object BodyParam, IDictionary<string, string> UrlParams = null, CancellationToken ct = default, int TimeoutSeconds = 100);
+        Task<T> Post<T>(string BaseAddress, string RequestEndPoint, object BodyParam, IDictionary<string, string> UrlParams = null, CancellationToken cancellationToken = default, int timeout = 100);
         /// <summary>
         /// Same as Post&lt;T&gt;, but without reading a result.
         /// </summary>
-        Task Post(string BaseAddress, string RequestEndPoint, object BodyParam, IDictionary<string, string> UrlParams = null, CancellationToken ct = default, int TimeoutSeconds = 100);
+        Task Post(string BaseAddress, string RequestEndPoint, object BodyParam, IDictionary<string, string> UrlParams = null, CancellationToken cancellationToken = default, int timeout = 100);
         /// <summary>
         /// The response body is written to filename. When overwrite is true, which is the default,
         /// an existing file at that path is replaced.
         /// </summary>
-        Task PostReadAsFileAsync(string BaseAddress, string RequestEndPoint, object BodyParam, string filename, IDictionary<string, string> UrlParams = null, bool overwrite = true, CancellationToken ct = default, int TimeoutSeconds = 100);
+        Task PostReadAsFileAsync(string BaseAddress, string RequestEndPoint, object BodyParam, string filename, IDictionary<string, string> UrlParams = null, bool overwrite = true, CancellationToken cancellationToken = default, int timeout = 100);
         /// <summary>
         /// This is the GET counterpart of PostReadAsFileAsync, with the same overwrite default.
         /// </summary>
-        Task GetReadAsFileAsync(string BaseAddress, string RequestEndPoint, string filename, IDictionary<string, string> UrlParams = null, bool overwrite = true, CancellationToken ct = default, int TimeoutSeconds = 100);
+        Task GetReadAsFileAsync(string BaseAddress, string RequestEndPoint, string filename, IDictionary<string, string> UrlParams = null, bool overwrite = true, CancellationToken cancellationToken = default, int timeout = 100);
         /// <summary>
         /// The name is expected to line up with the name passed to
         /// IHttpAuthentication.GetAuthenticationHeader.
@@ -54,12 +54,12 @@ namespace GalleLin.Common.Interfaces
         /// <summary>
         /// Sends the contents of the file at FileName as the request body.
         /// </summary>
-        Task PostFile(string BaseAddress, string RequestEndPoint, string FileName, IDictionary<string, string> UrlParams = null, CancellationToken ct = default, int TimeoutSeconds = 100);
-        Task<T> PostFile<T>(string BaseAddress, string RequestEndPoint, string FileName, IDictionary<string, string> UrlParams = null, CancellationToken ct = default, int TimeoutSeconds = 100);
+        Task PostFile(string BaseAddress, string RequestEndPoint, string FileName, IDictionary<string, string> UrlParams = null, CancellationToken cancellationToken = default, int timeout = 100);
+        Task<T> PostFile<T>(string BaseAddress, string RequestEndPoint, string FileName, IDictionary<string, string> UrlParams = null, CancellationToken cancellationToken = default, int timeout = 100);
         /// <summary>
         /// The caller receives the stream and is responsible for disposing it.
         /// </summary>
-        Task<Stream> GetReadAsStreamAsync(string BaseAddress, string RequestEndPoint, IDictionary<string, string> UrlParams = null, CancellationToken ct = default, int TimeoutSeconds = 100);
+        Task<Stream> GetReadAsStreamAsync(string BaseAddress, string RequestEndPoint, IDictionary<string, string> UrlParams = null, CancellationToken cancellationToken = default, int timeout = 100);
         
         /// <summary>
         /// Puts an updated object on a server
@@ -68,18 +68,18 @@ namespace GalleLin.Common.Interfaces
         /// <param name="BaseAddress">The base address of the site we are going to connect to</param>
         /// <param name="RequestEndPoint">The endpoint path segments from the connection base end point to get to, starting with a '/'</param>
         /// <param name="BodyParam">The body to send</param>
-        Task<T> Put<T>(string BaseAddress, string RequestEndPoint, object BodyParam, IDictionary<string, string> UrlParams = null, CancellationToken ct = default, int TimeoutSeconds = 100);
+        Task<T> Put<T>(string BaseAddress, string RequestEndPoint, object BodyParam, IDictionary<string, string> UrlParams = null, CancellationToken cancellationToken = default, int timeout = 100);
         /// <summary>
         /// Same as Put&lt;T&gt;, but without reading a result.
         /// </summary>
-        Task Put(string BaseAddress, string RequestEndPoint, object BodyParam, IDictionary<string, string> UrlParams = null, CancellationToken ct = default, int TimeoutSeconds = 100);
+        Task Put(string BaseAddress, string RequestEndPoint, object BodyParam, IDictionary<string, string> UrlParams = null, CancellationToken cancellationToken = default, int timeout = 100);
         
         /// <summary>
         /// Sends a DELETE request to the given end point on a server
         /// </summary>
         /// <param name="BaseAddress">The base address of the site we are going to connect to</param>
         /// <param name="RequestEndPoint">The endpoint path segments from the connection base end point to get to, starting with a '/'</param>
-        Task Delete(string BaseAddress, string RequestEndPoint, IDictionary<string, string> UrlParams = null, CancellationToken ct = default, int TimeoutSeconds = 100);
+        Task Delete(string BaseAddress, string RequestEndPoint, IDictionary<string, string> UrlParams = null, CancellationToken cancellationToken = default, int timeout = 100);
 
         /// <summary>
         /// Sends a DELETE request to the given end point on a server, deletes an object and returns the object deleted
@@ -87,17 +87,17 @@ namespace GalleLin.Common.Interfaces
         /// <typeparam name="T">The type of the object to be returned</typeparam>
         /// <param name="BaseAddress">The base address of the site we are going to connect to</param>
         /// <param name="RequestEndPoint">The endpoint path segments from the connection base end point to get to, starting with a '/'</param>
-        Task<T> Delete<T>(string BaseAddress, string RequestEndPoint, IDictionary<string, string> UrlParams = null, CancellationToken ct = default, int TimeoutSeconds = 100);
+        Task<T> Delete<T>(string BaseAddress, string RequestEndPoint, IDictionary<string, string> UrlParams = null, CancellationToken cancellationToken = default, int timeout = 100);
         
         /// <summary>
         /// Low level get request sending a timeout time and returning a http response message
         /// </summary>
-        Task<HttpResponseMessage> GetAsync(string requestUri, CancellationToken cancellationToken, int TimeoutSeconds = 100);
+        Task<HttpResponseMessage> GetAsync(string requestUri, CancellationToken cancellationToken, int timeout = 100);
         /// <summary>
         /// This is a low-level PUT that returns the raw response, so the caller must check the
         /// status and dispose the message.
         /// </summary>
-        Task<HttpResponseMessage> PutAsync(string requestUri, HttpContent content, CancellationToken cancellationToken, int TimeoutSeconds = 100);
+        Task<HttpResponseMessage> PutAsync(string requestUri, HttpContent content, CancellationToken cancellationToken, int timeout = 100);
         
     }
 }

@@ -27,3 +27,13 @@ namespace GalleLin.Common.Interfaces
         bool IsEnabled(LogLevel level);
     }
 }
+
+namespace GalleLin.Common.Interfaces
+{
+    /// <summary>
+    /// The adapter for the logger of category T, so it can be injected per class.
+    /// </summary>
+    public interface ILoggerAdapter<T> : ILoggerAdapter
+    {
+    }
+}

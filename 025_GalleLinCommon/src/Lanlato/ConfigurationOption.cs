@@ -11,5 +11,11 @@ namespace GalleLin.Common.Lanlato {
         Encryption = 5,
         Certificate = 6,
         Password = 7,
+        DefaultTenant = 8,
+        ServerCertificate = 9,
+        ServerEncryption = 10,
+        ServerIP = 11,
+        ServerPassword = 12,
+        ServerPort = 13,
     }
 }

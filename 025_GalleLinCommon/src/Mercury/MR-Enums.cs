@@ -11,7 +11,15 @@ namespace GalleLin.Common.Mercury
         Off = 1,
         On = 2,
         SinglePulse = 3,
-        RepeatPulse = 4
+        RepeatPulse = 4,
+        Activate = 5,
+        CP_ON = 6,
+        CP_PULSEOFF = 7,
+        CP_PULSEON = 8,
+        CP_REPEATPULSEOFF = 9,
+        Deactivate = 10,
+        Repeat = 11,
+        TimedOn = 12,
     }
 
     /// <summary>
@@ -27,7 +35,11 @@ namespace GalleLin.Common.Mercury
         [Description("Mercury EP-2500")]
         EP2500 = 3,
         [Description("Mercury EP-1502")]
-        EP1502 = 4
+        EP1502 = 4,
+        Mercury_EP2500 = 5,
+        Mercury_EP_1502 = 6,
+        Mercury_SCP_1Mb = 7,
+        Mercury_SCP_512 = 8,
     }
 
     public enum KeyPadType : Int32
@@ -51,7 +63,13 @@ namespace GalleLin.Common.Mercury
         [Description("Reserved Special 1")]
         Reserved1 = 6,
         [Description("Reserved Special 2")]
-        Reserved2 = 7
+        Reserved2 = 7,
+        HID = 8,
+        MR20 = 9,
+        MR20NT = 10,
+        MR50 = 11,
+        MRX1 = 12,
+        MRXF1 = 13,
     }
 
     /// <summary>
@@ -62,7 +80,11 @@ namespace GalleLin.Common.Mercury
         None_or_PIN_is_not_required = 0,
         Card_and_PIN_is_required = 2,
         Card_or_PIN_is_required = 3,
-        PIN_only_is_required = 4
+        PIN_only_is_required = 4,
+        CardAndPIN = 5,
+        CardOnly = 6,
+        CardOrPIN = 7,
+        PINOnly = 8,
     }
 
     /// <summary>
@@ -89,7 +111,35 @@ namespace GalleLin.Common.Mercury
         TimePeriod = 170,
         MonitorPoint = 230,
         ControlPoint = 240,
-        Sio = 250
+        Sio = 250,
+        AREA = 251,
+        AUXILIARYCONTROLLER = 252,
+        AUXILIARYCONTROLLERINPUT = 253,
+        AUXILIARYCONTROLLEROUTPUT = 254,
+        AccessLevelTimezone = 255,
+        DoorStructure = 256,
+        Doors = 257,
+        EACT = 258,
+        ElevatorAccessLevel = 259,
+        FACE_TERMINAL = 260,
+        FINGERPRINT_TERMINAL = 261,
+        IDENTITY_TERMINAL = 262,
+        IGNORERESTRICTIONREADER = 263,
+        INTERFACE = 264,
+        Inputs = 265,
+        LOCK_RELAY = 266,
+        MULTITISKREADER = 267,
+        MercuryController = 268,
+        NONE = 269,
+        OPTM = 270,
+        Omnicard = 271,
+        Organization = 272,
+        PCBIOMETRREADER = 273,
+        RADIOCHANNEL = 274,
+        SENSOR_MONITOR = 275,
+        SiteController = 276,
+        TERMINAL = 277,
+        TraceTimePeriod = 278,
     }
 
     public enum MercuryOption : int
@@ -100,7 +150,13 @@ namespace GalleLin.Common.Mercury
         DuressPINEnabled = 3,
         DuressPINAddConstantEnabled = 4,
         DuressPINAddConstant = 5,
-        DuressPINAppendConstant = 6
+        DuressPINAppendConstant = 6,
+        DurAlarmStatus = 7,
+        DurPin1 = 8,
+        DurPin2 = 9,
+        DurStatus = 10,
+        MaxAccessLevelsBeingUsed = 11,
+        QuantumEnable = 12,
     }
 
     /// <summary>
@@ -126,7 +182,12 @@ namespace GalleLin.Common.Mercury
         [Description("EP-1501 SIO")]
         EP1501_SIO = 88,
         [Description("EP-1501 as MR-51e")]
-        EP1501asMR51e = 89
+        EP1501asMR51e = 89,
+        MR1600 = 90,
+        MR80 = 91,
+        MRNONE = 92,
+        MercuryOutputs = 93,
+        ioNET = 94,
     }
 
     public enum OfflineReaderMode : Int16
@@ -139,7 +200,9 @@ namespace GalleLin.Common.Mercury
         [Description("Door Locked")]
         DoorLocked = 3,
         [Description("Facility Code Only")]
-        FacilityCodeOnly = 4
+        FacilityCodeOnly = 4,
+        NotDefine = 5,
+        WholeFacility = 6,
     }
 
     public enum OutputAction : Int32
@@ -150,7 +213,11 @@ namespace GalleLin.Common.Mercury
         /// name.
         /// </summary>
         Dectivate = 1,
-        Track = 2
+        Track = 2,
+        Alarm = 3,
+        AlarmSecure = 4,
+        None = 5,
+        Repair = 6,
     }
 
     /// <summary>
@@ -167,7 +234,12 @@ namespace GalleLin.Common.Mercury
         Continuous = 0,
         Pulse = 1,
         [Description("Repeating pulse")]
-        RepeatingPulse = 2
+        RepeatingPulse = 2,
+        OffOn = 3,
+        OffOnRepeat = 4,
+        OnOff = 5,
+        Repeat = 6,
+        Timed = 7,
     }
 
     public enum RegionAccessPolicy : Int32

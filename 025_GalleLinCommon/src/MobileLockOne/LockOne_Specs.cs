@@ -38,6 +38,13 @@ namespace GalleLin.Common.MobileLockOne
         TenantID,
         TenantForEachDoor,
         UsernamePrefix,
-        CardFormatID
+        CardFormatID,
+        MLOClientID,
+        MLOClientSecret,
+        MLOPassword,
+        MLOUserName,
+        Token,
+        TokenExpirationTime,
+        TokenTime,
     }
 }

@@ -1,7 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 
 
-namespace GalleLin.Common.WiegandConverter
+namespace GalleLin.Common
 {
     /// <summary>
     /// Backed by short. Values start at 1.

@@ -19,7 +19,7 @@ namespace GalleLin.Common.DCD.AutoConfig
         [Description("One Door")]
         Door = 4,
         [Description("Not Set")]
-        NotSet = 0x0FF
+        NotSet = 0x0FF,
     }
     /// <summary>
     /// Stored as a byte, with 0xFF marking a value not yet set.

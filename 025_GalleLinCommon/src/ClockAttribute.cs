@@ -1,0 +1,10 @@
+using System;
+
+namespace GalleLin.Common
+{
+    /// <summary>
+    /// Marks an object type that keeps its own clock; AttributeHelper.GetClockAttribute reads it.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public class ClockAttribute : Attribute { }
+}
