@@ -23,6 +23,6 @@ namespace GalleLin.ClientCommon
     [Display(Name = "Employee Class")]
     EmployeeClass,
     [Display(Name = "Expiration Date")]
-    ExpitationDate
+    ExpirationDate
   }
 }

@@ -17,5 +17,6 @@ namespace GalleLin.ClientCommon
     HistoricalLogArchive,
     CardholdersDelete,
     InActiveCards,
+    Temporary,
   }
 }

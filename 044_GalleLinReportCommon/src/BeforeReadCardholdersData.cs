@@ -51,7 +51,7 @@ namespace GalleLin.ReportCommon
 								// Overwrites ParentInfo on every row, including those read from
 								// the source. A non-cardholder origin or an unmapped ID gets an
 								// empty string.
-								r.ParentInfo = r.OriginTypeID == ObjectType.CardHolder && CarholderIdToEmployeeId.ContainsKey(r.OriginID) ? CarholderIdToEmployeeId[r.OriginID] : string.Empty;
+								r.ParentInfo = r.OriginTypeID == ObjectType.Cardholder && CarholderIdToEmployeeId.ContainsKey(r.OriginID) ? CarholderIdToEmployeeId[r.OriginID] : string.Empty;
 								return r;
 							});
 						}

@@ -50,7 +50,7 @@ namespace GalleLin.ReportCommon
                 // origin or an unmapped ID gets an empty string, and the rows themselves are
                 // changed.
                 rows = rows.Select(r => {
-                    r.ParentInfo = r.OriginTypeID == ObjectType.CardHolder && CarholderIdToEmployeeId.ContainsKey(r.OriginID) ? CarholderIdToEmployeeId[r.OriginID] : string.Empty;
+                    r.ParentInfo = r.OriginTypeID == ObjectType.Cardholder && CarholderIdToEmployeeId.ContainsKey(r.OriginID) ? CarholderIdToEmployeeId[r.OriginID] : string.Empty;
                     return r;
                 });
             }

@@ -27,7 +27,7 @@ namespace GalleLin.Common.Interfaces
         /// <summary>
         /// The body object is serialized by the implementation, and the response is read back as T.
         /// </summary>
-        Task<T> Post<T>(string BaseAddress, string RequestEndPoint, object BodyParam, IDictionary<string, string> UrlParams = null, CancellationToken cancellationToken = default, int timeout = 100);
+        Task<T> Post<T>(string BaseAddress, string RequestEndPoint, object BodyParam = null, IDictionary<string, string> UrlParams = null, CancellationToken cancellationToken = default, int timeout = 100);
         /// <summary>
         /// Same as Post&lt;T&gt;, but without reading a result.
         /// </summary>
@@ -36,7 +36,7 @@ namespace GalleLin.Common.Interfaces
         /// The response body is written to filename. When overwrite is true, which is the default,
         /// an existing file at that path is replaced.
         /// </summary>
-        Task PostReadAsFileAsync(string BaseAddress, string RequestEndPoint, object BodyParam, string filename, IDictionary<string, string> UrlParams = null, bool overwrite = true, CancellationToken cancellationToken = default, int timeout = 100);
+        Task PostReadAsFileAsync(string BaseAddress, string RequestEndPoint, object BodyParam, string filename, IDictionary<string, string> UrlParams = null, bool overwrite = true, bool fileIsTemporary = false, CancellationToken cancellationToken = default, int timeout = 100);
         /// <summary>
         /// This is the GET counterpart of PostReadAsFileAsync, with the same overwrite default.
         /// </summary>

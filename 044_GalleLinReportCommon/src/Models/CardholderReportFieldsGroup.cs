@@ -22,6 +22,22 @@ namespace GalleLin.ReportCommon.Models
         /// Add any new group as the next free bit (1 &lt;&lt; 5) so existing stored values keep
         /// their meaning.
         /// </summary>
-        [Description("User Fields")] UserFields = 1 << 4
+        [Description("User Fields")] UserFields = 1 << 4,
+
+        /// <summary>
+        /// The user field group under the name the report server tests it by. Same value and
+        /// description as UserFields, so whichever name a value prints as, it reads the same.
+        /// </summary>
+        [Description("User Fields")] Fields = UserFields,
+
+        /// <summary>
+        /// The image group under the name the client filter uses.
+        /// </summary>
+        [Description("Images")] ImageField = ImagesField,
+
+        /// <summary>
+        /// Every group.
+        /// </summary>
+        All = ImagesField | IdentificationFields | GeneralFields | AdditionalFields | UserFields
     }
 }

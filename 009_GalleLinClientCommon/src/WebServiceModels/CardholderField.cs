@@ -1,0 +1,19 @@
+using GalleLin.Common;
+
+namespace GalleLin.ClientCommon.WebServiceModels
+{
+    /// <summary>
+    /// Cardholder field name and type
+    /// </summary>
+    public class CardholderField : BaseHardwareClass
+    {
+        /// <summary>
+        /// Screen the field is shown on
+        /// </summary>
+        public byte ScreenNumber { get; set; }
+        /// <summary>
+        /// Data type of the field
+        /// </summary>
+        public CardholderFieldType FieldType { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace GalleLin.ClientCommon.WebServiceModels.Cardholders
+{
+    /// <summary>
+    /// Value of a drop-down cardholder field
+    /// </summary>
+    public class CardholderDropDownEntity : BaseHardwareClass
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using GalleLin.Common;
+
+namespace GalleLin.ClientCommon.WebServiceModels.DCD
+{
+    /// <summary>
+    /// DCD relay control device
+    /// </summary>
+    public class DCDRcd : BaseHardwareOnControllerClass
+    {
+    }
+}

@@ -1,0 +1,31 @@
+using GalleLin.Common;
+
+namespace GalleLin.ClientCommon.WebServiceModels.Mercury
+{
+    /// <summary>
+    /// Mercury door
+    /// </summary>
+    public class MercuryDoor : BaseHardwareOnControllerClass
+    {
+        /// <summary>
+        /// Request-to-exit input
+        /// </summary>
+        public int? RexID { get; set; }
+        /// <summary>
+        /// Egress input
+        /// </summary>
+        public int? EgressID { get; set; }
+        /// <summary>
+        /// Door contact input
+        /// </summary>
+        public int ContactMonitorID { get; set; }
+        /// <summary>
+        /// Lock relay output
+        /// </summary>
+        public int LockRelayID { get; set; }
+        /// <summary>
+        /// Secondary shunt relay output
+        /// </summary>
+        public int? SecondaryShuntRelayID { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace GalleLin.ClientCommon.WebServiceModels.Reports
+{
+    /// <summary>
+    /// Report type; ID and Name identify the report
+    /// </summary>
+    public class ReportType : BaseHardwareClass
+    {
+    }
+}

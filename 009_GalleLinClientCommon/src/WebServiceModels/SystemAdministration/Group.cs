@@ -1,0 +1,20 @@
+using System.Collections.ObjectModel;
+using GalleLin.Common;
+
+namespace GalleLin.ClientCommon.WebServiceModels.SystemAdministration
+{
+    /// <summary>
+    /// Group of hardware objects
+    /// </summary>
+    public class Group : BaseHardwareClass
+    {
+        /// <summary>
+        /// Kind of hardware the group holds
+        /// </summary>
+        public GlobalHardwareType GroupType { get; set; }
+        /// <summary>
+        /// Member objects
+        /// </summary>
+        public ObservableCollection<BaseHardwareClass> Objects { get; set; } = new ObservableCollection<BaseHardwareClass>();
+    }
+}

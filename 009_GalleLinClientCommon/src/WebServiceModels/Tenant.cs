@@ -1,0 +1,9 @@
+namespace GalleLin.ClientCommon.WebServiceModels
+{
+    /// <summary>
+    /// Tenant
+    /// </summary>
+    public class Tenant : BaseHardwareClass
+    {
+    }
+}

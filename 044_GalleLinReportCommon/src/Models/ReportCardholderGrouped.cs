@@ -1,0 +1,17 @@
+namespace GalleLin.ReportCommon.Models
+{
+    /// <summary>
+    /// Cardholder row grouped by one field
+    /// </summary>
+    public class ReportCardholderGrouped : ReportCardholder
+    {
+        /// <summary>
+        /// First letter of the last name
+        /// </summary>
+        public string Letter { get; set; }
+        /// <summary>
+        /// Value the row is grouped by
+        /// </summary>
+        public string Group { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace GalleLin.ReportCommon.Models
+{
+    /// <summary>
+    /// Row of the groups report
+    /// </summary>
+    public class ReportGroup
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace GalleLin.ReportCommon.Models
+{
+    /// <summary>
+    /// Row of the operator list report
+    /// </summary>
+    public class ReportOperator
+    {
+    }
+}
