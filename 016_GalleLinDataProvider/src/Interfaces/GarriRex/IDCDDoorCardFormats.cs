@@ -1,6 +1,6 @@
-using GalleLin.DataProvider.Models.GarriRex;
+using GalleLin.DataProvider.Models.MillenniumNet;
 
-namespace GalleLin.DataProvider.Interfaces.GarriRex
+namespace GalleLin.DataProvider.Interfaces.MillenniumNet
 {
     /// <summary>
     /// Card formats per door, with separate method sets for the normal and emergency lists. Each

@@ -1,6 +1,6 @@
-using GalleLin.DataProvider.Models.GarriRex;
+using GalleLin.DataProvider.Models.MillenniumNet;
 
-namespace GalleLin.DataProvider.Interfaces.GarriRex
+namespace GalleLin.DataProvider.Interfaces.MillenniumNet
 {
     /// <summary>
     /// Door events per door. Every sync call has an async twin whose token defaults to none.

@@ -1,6 +1,6 @@
-using GalleLin.DataProvider.Models.GarriRex;
+using GalleLin.DataProvider.Models.MillenniumNet;
 
-namespace GalleLin.DataProvider.Interfaces.GarriRex
+namespace GalleLin.DataProvider.Interfaces.MillenniumNet
 {
     /// <summary>
     /// Relay active alarms per door, with a parallel emergency set that has its own add, delete and

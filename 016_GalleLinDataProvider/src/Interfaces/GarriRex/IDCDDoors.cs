@@ -1,6 +1,6 @@
-using GalleLin.DataProvider.Models.GarriRex;
+using GalleLin.DataProvider.Models.MillenniumNet;
 
-namespace GalleLin.DataProvider.Interfaces.GarriRex
+namespace GalleLin.DataProvider.Interfaces.MillenniumNet
 {
     /// <summary>
     /// Door records, plus the door's emergency settings and its links to emergency schedules.

@@ -1,6 +1,6 @@
-using GalleLin.DataProvider.Models.GarriRex;
+using GalleLin.DataProvider.Models.MillenniumNet;
 
-namespace GalleLin.DataProvider.Interfaces.GarriRex
+namespace GalleLin.DataProvider.Interfaces.MillenniumNet
 {
     /// <summary>
     /// Elevator alarm records, listed with optional IDs for alarm, operator, elevator and

@@ -1,7 +1,7 @@
 using GalleLin.Common.DCD;
-using GalleLin.DataProvider.Models.GarriRex;
+using GalleLin.DataProvider.Models.MillenniumNet;
 
-namespace GalleLin.DataProvider.Interfaces.GarriRex
+namespace GalleLin.DataProvider.Interfaces.MillenniumNet
 {
     /// <summary>
     /// Devices attached to a relay. Add takes the record, while delete takes optional keys.

@@ -1,7 +1,7 @@
 using GalleLin.Common.DCD;
-using GalleLin.DataProvider.Models.GarriRex;
+using GalleLin.DataProvider.Models.MillenniumNet;
 
-namespace GalleLin.DataProvider.Interfaces.GarriRex
+namespace GalleLin.DataProvider.Interfaces.MillenniumNet
 {
     public interface IDCDRcdRelayEvents
     {

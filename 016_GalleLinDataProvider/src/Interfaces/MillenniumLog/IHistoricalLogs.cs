@@ -78,7 +78,7 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
             string Tenants = null, 
             bool? IsAlarm = null, 
             int? ObjectID = null, 
-            ObjectType? ObjectTypeID = null);
+            Common.ObjectType? ObjectTypeID = null);
 
         /// <summary>
         ///  search events in currrent events and log file in specified date range async
@@ -105,7 +105,7 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
             string Tenants = null,
             bool? IsAlarm = null, 
             int? ObjectID = null, 
-            ObjectType? ObjectTypeID = null,
+            Common.ObjectType? ObjectTypeID = null,
             CancellationToken ct = default(CancellationToken));
 
     }

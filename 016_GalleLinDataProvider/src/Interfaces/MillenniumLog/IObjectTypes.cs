@@ -11,9 +11,9 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
     /// </summary>
     public interface IObjectTypes
     {
-        IList<ObjectType> ObjectTypes_GetList(Common.ObjectType? ID = null);
+        IList<Models.MillenniumLog.ObjectType> ObjectTypes_GetList(Common.ObjectType? ID = null);
 
-        Task<IList<ObjectType>> ObjectTypes_GetListAsync(Common.ObjectType? ID = null, CancellationToken ct = default(CancellationToken));
+        Task<IList<Models.MillenniumLog.ObjectType>> ObjectTypes_GetListAsync(Common.ObjectType? ID = null, CancellationToken ct = default(CancellationToken));
 
     }
 }

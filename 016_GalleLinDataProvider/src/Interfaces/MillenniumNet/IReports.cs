@@ -4,6 +4,12 @@ using System.Threading.Tasks;
 using GalleLin.Common;
 using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.DataProvider.Models.MillenniumNet.Reports;
+using AcknowledgementTemplate = GalleLin.DataProvider.Models.MillenniumNet.Reports.AcknowledgementTemplate;
+using AlarmEventDefinition = GalleLin.DataProvider.Models.MillenniumNet.Reports.AlarmEventDefinition;
+using Cardholder = GalleLin.DataProvider.Models.MillenniumNet.Reports.Cardholder;
+using Group = GalleLin.DataProvider.Models.MillenniumNet.Reports.Group;
+using Holiday = GalleLin.DataProvider.Models.MillenniumNet.Reports.Holiday;
+using OperatorLevel = GalleLin.DataProvider.Models.MillenniumNet.Reports.OperatorLevel;
 
 namespace GalleLin.DataProvider.Interfaces.MillenniumNet;
 

@@ -1,4 +1,5 @@
 using GalleLin.DataProvider.Models.MillenniumNet;
+using GalleLin.DataProvider.Models.MillenniumMaster;
 
 namespace GalleLin.DataProvider.Interfaces.MillenniumNet
 {

@@ -1,0 +1,10 @@
+namespace GalleLin.DataProvider.Models.MillenniumNet.Reports
+{
+    /// <summary>
+    /// Row of the doors configuration report. No caller reads a column of it yet, so it has no
+    /// properties.
+    /// </summary>
+    public class DoorsConfig
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace GalleLin.DataProvider.Models.MillenniumNet.Reports
+{
+    /// <summary>
+    /// Row of the operator levels report. No caller reads a column of it yet, so it has no properties.
+    /// </summary>
+    public class OperatorLevel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace GalleLin.DataProvider.Models.MillenniumNet
+{
+    /// <summary>
+    /// Row of the Salto time periods list. No caller reads a column of it yet, so it has no properties.
+    /// </summary>
+    public class SaltoTimePeriod
+    {
+    }
+}
