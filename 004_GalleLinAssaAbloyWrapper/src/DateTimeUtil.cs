@@ -1,6 +1,6 @@
 using System;
 
-namespace GalleLin.AssaAbloyWrapper
+namespace GalleLin.AssaAbloyWrapper.DSR
 {
     /// <summary>
     /// Converts between DateTime and the hardware service's LocalDate, LocalTime and LocalDateTime

@@ -1,4 +1,10 @@
 namespace GalleLin.AssaAbloyWrapper.DsrCallback {
+    // The log enums are the AccessControl contract's own, so a callback entry and a polled entry
+    // carry the same code, family and origin type.
+    using LogCode = GalleLin.AssaAbloyWrapper.AccessControl.LogCode;
+    using LogFamily = GalleLin.AssaAbloyWrapper.AccessControl.LogFamily;
+    using LogOriginType = GalleLin.AssaAbloyWrapper.AccessControl.LogOriginType;
+
     [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "8.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://xml.assaabloy.com/dsr/2.0")]
