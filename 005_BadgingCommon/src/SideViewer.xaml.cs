@@ -13,7 +13,7 @@ using System.IO;
 
 using GalleLin.ClientCommon;
 using Badging.Common.Helpers;
-using Global.Static;
+using Global = Badging.DataProvider.Common.Global;
 
 namespace Badging.Common
 {
@@ -81,7 +81,7 @@ namespace Badging.Common
 
             // The prepared text is written back over the source file before parsing, so the file
             // on disk stays changed after Load.
-            template = CommonHelper.FileLinkPrepare(template);
+            template = Global.Static.CommonHelper.FileLinkPrepare(template);
 
             File.Delete(fileName);
             using (var sw = new StreamWriter(fileName))
@@ -97,7 +97,7 @@ namespace Badging.Common
             }
             ContentHelper.ModifyImageControl(cont, false);
 
-            this.RootBorder = ContentHelper.PrepareControl(cont, ProjectProperties.CardSize);
+            this.RootBorder = ContentHelper.PrepareControl(cont, Global.Static.ProjectProperties.CardSize);
 
             this.ContentHolder.Children.Clear();
             this.ContentHolder.Children.Add(this.RootBorder);

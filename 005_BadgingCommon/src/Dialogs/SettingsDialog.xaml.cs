@@ -1,3 +1,4 @@
+using Badging.DataProvider.Common;
 using Badging.DataProvider.Common.Validators;
 using System.Printing;
 using System.Windows;
