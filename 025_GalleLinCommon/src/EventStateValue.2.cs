@@ -281,6 +281,21 @@ namespace GalleLin.Common
                     StateID = EventStateIDs.DCDSiteDownloadStatus;
                     ValueID = valueID;
                 }
+
+                /// <summary>
+                /// Ready-made Starting values; each get returns a new instance, so a caller may
+                /// change the one it holds.
+                /// </summary>
+                public static DownloadStatus IncrementalDownload => new DownloadStatus(ValueIDs.IncrementalDownload);
+                public static DownloadStatus DownloadAllCards => new DownloadStatus(ValueIDs.DownloadAllCards);
+                public static DownloadStatus ChangeAccessLevels => new DownloadStatus(ValueIDs.ChangeAccessLevels);
+                public static DownloadStatus NewCardIncrementalDownload => new DownloadStatus(ValueIDs.NewCardIncrementalDownload);
+                public static DownloadStatus SyncCards => new DownloadStatus(ValueIDs.SyncCards);
+                public static DownloadStatus VALUE_ACLDOWNLOAD => new DownloadStatus(ValueIDs.VALUE_ACLDOWNLOAD);
+                public static DownloadStatus VALUE_DOWNLOADINGLARGE => new DownloadStatus(ValueIDs.VALUE_DOWNLOADINGLARGE);
+                public static DownloadStatus VALUE_DOWNLOADINGSMALL => new DownloadStatus(ValueIDs.VALUE_DOWNLOADINGSMALL);
+                public static DownloadStatus VALUE_TIMEOUTSMALL => new DownloadStatus(ValueIDs.VALUE_TIMEOUTSMALL);
+
                 /// <summary>
                 /// Codes come in triples per operation: Starting = 3k+1, Completed = 3k+2, Failed =
                 /// 3k+3. For example AddSite is k=0 (1, 2, 3) and RemoveHoliday is k=35 (106, 107,
@@ -675,28 +690,155 @@ namespace GalleLin.Common
                     /// </summary>
                     [Description("Last Status")]
                     LastStatus = 127,
-                    ActivatingTP = 128,
-                    Cardholders = 129,
-                    Device = 130,
-                    Downloading = 131,
-                    DownloadingFull = 132,
-                    DownloadingIncremental = 133,
-                    FirmwareDownload = 134,
-                    FirmwareDownloading = 135,
-                    FullDowload = 136,
-                    GetStatus = 137,
-                    Getting_Status = 138,
-                    HolidayIncremental = 139,
-                    HolidayInitial = 140,
-                    IncrementalDowload = 141,
-                    Reset = 142,
-                    StartingEmergency = 143,
-                    StartingFull = 144,
-                    StartingIncremental = 145,
-                    StartingNewFirmware = 146,
-                    Status = 147,
-                    VacationIncremental = 148,
-                    VacationInitial = 149,
+                    /// <summary>
+                    /// From 130 on, each command the DCD communicator reports takes a full triple:
+                    /// the Starting value under the caller's name, then Completed_ and Failed_ with
+                    /// that name. 128 and 129 stay unused so every triple still starts at 3k+1.
+                    /// </summary>
+                    ActivatingTP = 130,
+                    Completed_ActivatingTP = 131,
+                    Failed_ActivatingTP = 132,
+                    Cardholders = 133,
+                    Completed_Cardholders = 134,
+                    Failed_Cardholders = 135,
+                    Device = 136,
+                    Completed_Device = 137,
+                    Failed_Device = 138,
+                    Downloading = 139,
+                    Completed_Downloading = 140,
+                    Failed_Downloading = 141,
+                    DownloadingFull = 142,
+                    Completed_DownloadingFull = 143,
+                    Failed_DownloadingFull = 144,
+                    DownloadingIncremental = 145,
+                    Completed_DownloadingIncremental = 146,
+                    Failed_DownloadingIncremental = 147,
+                    FirmwareDownloading = 148,
+                    Completed_FirmwareDownloading = 149,
+                    Failed_FirmwareDownloading = 150,
+                    FullDowload = 151,
+                    Completed_FullDowload = 152,
+                    Failed_FullDowload = 153,
+                    Getting_Status = 154,
+                    Completed_Getting_Status = 155,
+                    Failed_Getting_Status = 156,
+                    HolidayIncremental = 157,
+                    Completed_HolidayIncremental = 158,
+                    Failed_HolidayIncremental = 159,
+                    HolidayInitial = 160,
+                    Completed_HolidayInitial = 161,
+                    Failed_HolidayInitial = 162,
+                    IncrementalDowload = 163,
+                    Completed_IncrementalDowload = 164,
+                    Failed_IncrementalDowload = 165,
+                    Reset = 166,
+                    Completed_Reset = 167,
+                    Failed_Reset = 168,
+                    StartingEmergency = 169,
+                    Completed_StartingEmergency = 170,
+                    Failed_StartingEmergency = 171,
+                    StartingFull = 172,
+                    Completed_StartingFull = 173,
+                    Failed_StartingFull = 174,
+                    StartingIncremental = 175,
+                    Completed_StartingIncremental = 176,
+                    Failed_StartingIncremental = 177,
+                    StartingNewFirmware = 178,
+                    Completed_StartingNewFirmware = 179,
+                    Failed_StartingNewFirmware = 180,
+                    Status = 181,
+                    Completed_Status = 182,
+                    Failed_Status = 183,
+                    VacationIncremental = 184,
+                    Completed_VacationIncremental = 185,
+                    Failed_VacationIncremental = 186,
+                    VacationInitial = 187,
+                    Completed_VacationInitial = 188,
+                    Failed_VacationInitial = 189,
+                    ChangeAccessLevels = 190,
+                    Completed_ChangeAccessLevels = 191,
+                    Failed_ChangeAccessLevels = 192,
+                    ChangeCardDownload = 193,
+                    Completed_ChangeCardDownload = 194,
+                    Failed_ChangeCardDownload = 195,
+                    CompleteIncrementalDownloadTimePeriods = 196,
+                    Completed_CompleteIncrementalDownloadTimePeriods = 197,
+                    Failed_CompleteIncrementalDownloadTimePeriods = 198,
+                    DownloadAllCards = 199,
+                    Completed_DownloadAllCards = 200,
+                    Failed_DownloadAllCards = 201,
+                    DUS_Alarms = 202,
+                    Completed_DUS_Alarms = 203,
+                    Failed_DUS_Alarms = 204,
+                    DUS_DoorFirmware = 205,
+                    Completed_DUS_DoorFirmware = 206,
+                    Failed_DUS_DoorFirmware = 207,
+                    DUS_DoorStatus = 208,
+                    Completed_DUS_DoorStatus = 209,
+                    Failed_DUS_DoorStatus = 210,
+                    DUS_Full = 211,
+                    Completed_DUS_Full = 212,
+                    Failed_DUS_Full = 213,
+                    DUS_Holidays = 214,
+                    Completed_DUS_Holidays = 215,
+                    Failed_DUS_Holidays = 216,
+                    DUS_Incremental = 217,
+                    Completed_DUS_Incremental = 218,
+                    Failed_DUS_Incremental = 219,
+                    Extended = 220,
+                    Completed_Extended = 221,
+                    Failed_Extended = 222,
+                    Full = 223,
+                    Completed_Full = 224,
+                    Failed_Full = 225,
+                    FullCardDownload = 226,
+                    Completed_FullCardDownload = 227,
+                    Failed_FullCardDownload = 228,
+                    FullDownloadTimePeriods = 229,
+                    Completed_FullDownloadTimePeriods = 230,
+                    Failed_FullDownloadTimePeriods = 231,
+                    IncrementalCardDownload = 232,
+                    Completed_IncrementalCardDownload = 233,
+                    Failed_IncrementalCardDownload = 234,
+                    IncrementalDownload = 235,
+                    Completed_IncrementalDownload = 236,
+                    Failed_IncrementalDownload = 237,
+                    NewCardIncrementalDownload = 238,
+                    Completed_NewCardIncrementalDownload = 239,
+                    Failed_NewCardIncrementalDownload = 240,
+                    Partial = 241,
+                    Completed_Partial = 242,
+                    Failed_Partial = 243,
+                    ReceivedCardDownload = 244,
+                    Completed_ReceivedCardDownload = 245,
+                    Failed_ReceivedCardDownload = 246,
+                    SmartDownloadTimePeriods = 247,
+                    Completed_SmartDownloadTimePeriods = 248,
+                    Failed_SmartDownloadTimePeriods = 249,
+                    SmartFullDownloadTimePeriods = 250,
+                    Completed_SmartFullDownloadTimePeriods = 251,
+                    Failed_SmartFullDownloadTimePeriods = 252,
+                    Started = 253,
+                    Completed_Started = 254,
+                    Failed_Started = 255,
+                    SyncCards = 256,
+                    Completed_SyncCards = 257,
+                    Failed_SyncCards = 258,
+                    Synchronize = 259,
+                    Completed_Synchronize = 260,
+                    Failed_Synchronize = 261,
+                    VALUE_ACLDOWNLOAD = 262,
+                    Completed_VALUE_ACLDOWNLOAD = 263,
+                    Failed_VALUE_ACLDOWNLOAD = 264,
+                    VALUE_DOWNLOADINGLARGE = 265,
+                    Completed_VALUE_DOWNLOADINGLARGE = 266,
+                    Failed_VALUE_DOWNLOADINGLARGE = 267,
+                    VALUE_DOWNLOADINGSMALL = 268,
+                    Completed_VALUE_DOWNLOADINGSMALL = 269,
+                    Failed_VALUE_DOWNLOADINGSMALL = 270,
+                    VALUE_TIMEOUTSMALL = 271,
+                    Completed_VALUE_TIMEOUTSMALL = 272,
+                    Failed_VALUE_TIMEOUTSMALL = 273,
                 }
             }
 
@@ -1027,6 +1169,7 @@ namespace GalleLin.Common
                     SetMC = 56,
                     UnsetBypassMC = 57,
                     UnsetMC = 58,
+                    Locked = 59,
                 };
             }
 
@@ -1181,7 +1324,15 @@ namespace GalleLin.Common
                     [Description("Executed Face Recognition Momentary")]
                     Executed_FaceRecognition_Momentary = 53,
                     [Description("No access Face Recognition Momentary")]
-                    NoAccess_FaceRecognition_Momentary = 54
+                    NoAccess_FaceRecognition_Momentary = 54,
+
+                    DCS_FENRIVEXDoorMomentialApprove = 55,
+                    Executed_DCS_FENRIVEXDoorMomentialApprove = 56,
+                    Failed_DCS_FENRIVEXDoorMomentialApprove = 57,
+
+                    DCS_FENRIVEXDoorMomentialRequestToExit = 58,
+                    Executed_DCS_FENRIVEXDoorMomentialRequestToExit = 59,
+                    Failed_DCS_FENRIVEXDoorMomentialRequestToExit = 60,
                 };
             }
 

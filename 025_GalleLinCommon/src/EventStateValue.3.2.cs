@@ -43,7 +43,16 @@ namespace GalleLin.Common
                     ShuntOn,
                     ShuntOff,
                     ExitDelayInProgress,
-                    EntryDelayInProgress
+                    EntryDelayInProgress,
+                    ExceedsPresetLimit,
+                    HexLoadReport,
+                    HostCommunicationsOffline,
+                    Latched,
+                    Online,
+                    ProgreamActive,
+                    SCPPowerUpDiagnostics,
+                    ShortLatched,
+                    ShortNow,
                 };
 
                 public InputStatus(ValueIDs valueID)

@@ -295,8 +295,6 @@ namespace GalleLin.Common
 					Command_Unshunt,
 					Executed_Unshunt,
 					Failed_Unshunt,
-					Shunted = 7,
-					Unshunted = 8,
 				}
 			}
 		}
@@ -419,6 +417,8 @@ namespace GalleLin.Common
 					Deactivated,
 					Off = 3,
 					On = 4,
+					output_Closed = 5,
+					output_NoLock = 6,
 				}
 			}
 
@@ -452,10 +452,6 @@ namespace GalleLin.Common
 					Command_Normal,
 					Executed_Normal,
 					Failed_Normal,
-					Activate = 13,
-					Deactivate = 14,
-					Normal = 15,
-					Pulse = 16,
 				}
 			}
 		}
@@ -651,6 +647,8 @@ namespace GalleLin.Common
 					InWork = 10,
 					NotInWork = 11,
 					Operated = 12,
+					Opened = 13,
+					Closed = 14,
 				}
 			}
 
@@ -710,7 +708,16 @@ namespace GalleLin.Common
 					[Description("Executed Face Recognition Momentary")]
 					Executed_FaceRecognition_Momentary,
 					[Description("No access Face Recognition Momentary")]
-					NoAccess_FaceRecognition_Momentary
+					NoAccess_FaceRecognition_Momentary,
+					MOMENTARY_UNLOCK = 28,
+					Executed_MOMENTARY_UNLOCK = 29,
+					Failed_MOMENTARY_UNLOCK = 30,
+					PIN_MOMENTARY_UNLOCK = 31,
+					Executed_PIN_MOMENTARY_UNLOCK = 32,
+					Failed_PIN_MOMENTARY_UNLOCK = 33,
+					VERIFIED_MOMENTARY_UNLOCK = 34,
+					Executed_VERIFIED_MOMENTARY_UNLOCK = 35,
+					Failed_VERIFIED_MOMENTARY_UNLOCK = 36,
 				}
 			}
 		}

@@ -29,7 +29,9 @@ namespace GalleLin.Common
                     MomentaryToggle,
                     TimedOn,
                     TimedOff,
-                    Restore
+                    Restore,
+                    Latched,
+                    Normal,
                 };
 
                 public OutputStatus(ValueIDs valueID)

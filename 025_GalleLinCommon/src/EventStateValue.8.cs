@@ -29,7 +29,9 @@ namespace GalleLin.Common
                     [Description("Off line")]
                     Offline,
                     [Description("Failed")]
-                    Failed
+                    Failed,
+                    [Description("In progress")]
+                    InProgress
                 };
 
                 public CommunicationStatus(ValueIDs valueID)

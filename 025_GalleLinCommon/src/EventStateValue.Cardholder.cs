@@ -263,6 +263,7 @@ namespace GalleLin.Common
                     TIMEOUT = 91,
                     TransactionOverflow = 92,
                     UseLimitLockout = 93,
+                    DCAA_Access = 94,
                 }
                 
                 public AccessStatus(ValueIDs valueID)

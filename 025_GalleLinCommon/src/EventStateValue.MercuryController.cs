@@ -114,6 +114,18 @@ namespace GalleLin.Common
                     IncrementalDownloadCmndReceived = 79,
                     SioDownloadFailed = 80,
                     ZeroCardsToDownload = 81,
+                    Completed = 82,
+                    Deleting = 83,
+                    DoorError = 84,
+                    DownloadSuccess = 85,
+                    Downloaded = 86,
+                    Downloading = 87,
+                    Fail = 88,
+                    FailToDelete = 89,
+                    Failed = 90,
+                    IncrementalDownloadFailed = 91,
+                    IncrementalDownloadSuccess = 92,
+                    ProcessingDownload = 93,
                 }
 
                 public DownloadStatus(ValueIDs valueID)
@@ -156,6 +168,8 @@ namespace GalleLin.Common
                     CmndUnknown = 17,
                     Command_Message_Error = 18,
                     Unknown = 19,
+                    ControllerCommandError = 20,
+                    Fail = 21,
                 }
 
                 public ControlStatus(ValueIDs valueID)
@@ -200,6 +214,8 @@ namespace GalleLin.Common
                     NotExist = 20,
                     TransitionToOnlineStart = 21,
                     Unknown = 22,
+                    BadOEM = 23,
+                    Failed = 24,
                 }
 
                 public CommunicationStatus(ValueIDs valueID)
@@ -265,7 +281,13 @@ namespace GalleLin.Common
                     ShortedCircuit,
                     OpenCircuit,
                     Voltage,
-                    NonSettlingError
+                    NonSettlingError,
+                    Latched,
+                    Online,
+                    OpenLatched,
+                    OpenNow,
+                    ShortLatched,
+                    ShortNow,
                 }
 
                 public CabinetTamper(ValueIDs valueID)
@@ -302,7 +324,13 @@ namespace GalleLin.Common
                     ACRestored,
                     LostPower,
                     PowerRestored,
-                    ColdReset
+                    ColdReset,
+                    Latched,
+                    Online,
+                    OpenLatched,
+                    OpenNow,
+                    ShortLatched,
+                    ShortNow,
                 }
 
                 public PowerTamper(ValueIDs valueID)
@@ -333,7 +361,11 @@ namespace GalleLin.Common
                     GroundFault,
                     OpenCircuit,
                     Voltage,
-                    NonSettlingError
+                    NonSettlingError,
+                    Latched,
+                    Online,
+                    ShortLatched,
+                    ShortNow,
                 }
 
                 public LocalMonitor(ValueIDs valueID)

@@ -192,6 +192,18 @@ namespace GalleLin.Common
                     UpdateDownloadError = 66,
                     UpdateDownloaded = 67,
                     UpdateDownloading = 68,
+                    RefreshHoliday = 69,
+                    Ok = 70,
+                    Error = 71,
+                    ReaderStatus = 72,
+                    ReaderStatusDone = 73,
+                    ReaderStatusAborted = 74,
+                    ReaderStatusOk = 75,
+                    ReaderStatusError = 76,
+                    NoElementToDownload = 77,
+                    DownloadElement = 78,
+                    NoElement = 79,
+                    NoDownloadedElement = 80,
                 }
 
                 public DownloadStatus(EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs valueID)

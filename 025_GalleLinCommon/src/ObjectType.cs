@@ -459,5 +459,8 @@ namespace GalleLin.Common
         VmsCamera = 310,
         WTAS = 311,
         Wcaa = 312,
+        CardFormats = 313,
+        Controller = 314,
+        EReader = 315,
     }
 }

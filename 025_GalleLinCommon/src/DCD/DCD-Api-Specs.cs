@@ -59,5 +59,6 @@ namespace GalleLin.Common.DCD
         Rcd = 3,
         Controller = 4,
         Floor = 5,
+        Input_Point = 6,
     }
 }

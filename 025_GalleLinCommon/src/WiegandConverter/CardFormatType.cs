@@ -13,6 +13,18 @@ namespace GalleLin.Common
         [Display(Name = "Wiegand BCD (LSB)")]
         WiegandBcdLsb = 3,
         [Display(Name = "Wiegand BCD (MSB)")]
-        WiegandBcdMsb = 4
+        WiegandBcdMsb = 4,
+        BCDEncodedMode = 5,
+        Bcd1 = 6,
+        Bcd2 = 7,
+        HID = 8,
+        HIDBlackList = 9,
+        HIDSWING = 10,
+        HexIdMode = 11,
+        HidMode = 12,
+        Internal = 13,
+        Other = 14,
+        Short = 15,
+        Universal = 16,
     }
 }

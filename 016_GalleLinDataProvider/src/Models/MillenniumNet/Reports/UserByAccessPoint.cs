@@ -10,6 +10,7 @@ public class UserByAccessPoint
     public string LastName { get; set; }
     public string FirstName { get; set; }
     public string MiddleName { get; set; }
+    public string MiddleInitial { get; set; }
     public string EmployeeID { get; set; }
     public string LicensePlateNo { get; set; }
     public string AccessLevelName { get; set; }
