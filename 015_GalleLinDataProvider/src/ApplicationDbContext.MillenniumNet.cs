@@ -237,7 +237,7 @@ public partial class MillenniumNetContext : DbContext, IMillenniumNet
 							{
 								result = await h.ReadToListAsync<SaltoTimePeriod>(ct: ct).ConfigureAwait(false);
 							}
-							, behavior: CommandBehavior.SingleResult
+							, commandBehaviour: CommandBehavior.SingleResult
 							, ct: ct
 						).ConfigureAwait(false);
 

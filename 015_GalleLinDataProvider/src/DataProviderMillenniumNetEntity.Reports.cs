@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using GalleLin.Common;
 using GalleLin.Common.Enumerations.Assa;
 using GalleLin.Common.Exceptions;
-using GalleLin.Common.Helpers;
+using static GalleLin.Common.Helpers;
 using GalleLin.Common.Interfaces;
 using GalleLin.DataProvider.Extensions;
 using GalleLin.DataProvider.Interfaces;

@@ -14,7 +14,7 @@ using Microsoft.EntityFrameworkCore;
 
 namespace GalleLin.DataProvider
 {
-    public static class ExecutionExceptionHelper
+    public static partial class ExecutionExceptionHelper
     {
         public static ExecutionException ParseException(IUltraDbCommand command, Exception ex, ILoggerAdapter logger)
         {

@@ -19,6 +19,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using FENRIVEX.Net;
+using ObjectType = GalleLin.DataProvider.Models.MillenniumLog.ObjectType;
 
 namespace GalleLin.DataProvider
 {
@@ -695,7 +696,7 @@ namespace GalleLin.DataProvider
                 // rows are ignored. The result may therefore be null.
                 result = (await handler.ReadToListAsync<string>().ConfigureAwait(false)).FirstOrDefault();
             });
-            this.logger.LogDebug(msg: $@"sprocReportsDashBoard_Ex @TimeStart={time}");
+            this.logger.LogDebug(message: $@"sprocReportsDashBoard_Ex @TimeStart={time}");
 
             return result;
         }

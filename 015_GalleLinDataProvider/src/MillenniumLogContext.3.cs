@@ -19,6 +19,7 @@ using GalleLin.DataProvider.Extensions;
 using GalleLin.DataProvider.Interfaces;
 using GalleLin.DataProvider.Interfaces.MillenniumLog;
 using GalleLin.DataProvider.Models.MillenniumLog;
+using ObjectType = GalleLin.Common.ObjectType;
 
 namespace GalleLin.DataProvider
 {

@@ -79,25 +79,6 @@ public partial class MillenniumLogContext : DbContext, IMillenniumLog, ICustomer
         return result;
     }
 
-    public async Task<IList<CardholderAccessHistory>> CardholderAccessHistoryAsync(
-        int CardholderID, CancellationToken ct)
-    {
-        var command = this.LoadStoredProc("CardholderAccessHistory")
-            .WithSqlParam("CardholderID", DbType.Int32, CardholderID);
-
-        IList<CardholderAccessHistory> result = null;
-
-        await command.ExecuteStoredProcAsync(async h =>
-        {
-            result = await h.ReadToListAsync<CardholderAccessHistory>(null, int.MaxValue, ct).ConfigureAwait(false);
-        }, CommandBehavior.SingleResult, ct).ConfigureAwait(false);
-
-        logger.LogDebug(
-            $@"CardholderAccessHistory @CardholderID={CardholderID}{Environment.NewLine}{result?.ToJson()}");
-        // Callers always get a list, never null, even when the reader yields nothing.
-        return result ?? new List<CardholderAccessHistory>();
-    }
-
 
     public async Task<IList<EventsStatistics>> Events_EventsStatistics_GetList(
         DateTime startdate, DateTime enddate, int roundToMin, CancellationToken ct)
@@ -138,30 +119,6 @@ public partial class MillenniumLogContext : DbContext, IMillenniumLog, ICustomer
         logger.LogDebug(
             $@"Events_InvalidUserStatistics_GetList @startdate={startdate}, @enddate={enddate}, @roundToMin={roundToMin}{Environment.NewLine}{result?.ToJson()}");
         return result ?? new List<EventsStatistics>();
-    }
-
-    /// <summary>
-    /// Synchronous twin of EventCategories_AddAsync; both send the same parameters and must be kept
-    /// in step.
-    /// </summary>
-    public void EventCategories_Add(EventCategory eventCategory)
-    {
-        var command = this.LoadStoredProc("EventCategories_Add")
-            .WithSqlParam("Name", DbType.String, eventCategory.Name, p=> p.Size = 150)
-            .WithSqlParam("ID", DbType.Int16, (short)eventCategory.ID);
-
-        command.ExecuteNonQuery();
-        logger.LogDebug(@$"EventCategories_Add {eventCategory.ToJson()}");
-    }
-
-    public async Task EventCategories_AddAsync(EventCategory eventCategory, CancellationToken ct)
-    {
-        var command = this.LoadStoredProc("EventCategories_Add")
-            .WithSqlParam("Name", DbType.String, eventCategory.Name, p => p.Size = 150)
-            .WithSqlParam("ID", DbType.Int16, (short)eventCategory.ID);
-
-        await command.ExecuteNonQueryAsync(ct).ConfigureAwait(false);
-        logger.LogDebug(@$"EventCategories_Add {eventCategory.ToJson()}");
     }
 
     public async Task<IList<EventCategory>> EventCategories_GetList(CancellationToken ct)

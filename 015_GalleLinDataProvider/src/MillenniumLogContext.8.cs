@@ -12,6 +12,7 @@ using GalleLin.DataProvider.Interfaces;
 using GalleLin.DataProvider.Interfaces.MillenniumLog;
 using GalleLin.DataProvider.Models.MillenniumLog;
 using TalsaNex.Interfaces;
+using ObjectType = GalleLin.Common.ObjectType;
 
 namespace GalleLin.DataProvider
 {
@@ -188,7 +189,7 @@ namespace GalleLin.DataProvider
 						{
 							// maxResults is int.MaxValue, so every event type row is read into
 							// memory with no cap.
-							result = await h.ReadToListAsync<EventType>(maxResults: int.MaxValue, ct: ct).ConfigureAwait(false);
+							result = await h.ReadToListAsync<EventType>(RowsToRead: int.MaxValue, ct: ct).ConfigureAwait(false);
 						}, CommandBehavior.SingleResult, ct)
 						.ConfigureAwait(false);
 
@@ -228,7 +229,7 @@ namespace GalleLin.DataProvider
 						{
 							// Every row in the date range is loaded into one list, so a wide range
 							// holds the whole result in memory at once.
-							result = await h.ReadToListAsync<HistoricalLog>(maxResults: int.MaxValue, ct: ct).ConfigureAwait(false);
+							result = await h.ReadToListAsync<HistoricalLog>(RowsToRead: int.MaxValue, ct: ct).ConfigureAwait(false);
 						}, CommandBehavior.SingleResult, ct)
 						.ConfigureAwait(false);
 
@@ -251,7 +252,7 @@ namespace GalleLin.DataProvider
 			await command.ExecuteStoredProcAsync(
 						h =>
 						{
-							result = h.ReadToList<HistoricalLog>(maxResults: int.MaxValue);
+							result = h.ReadToList<HistoricalLog>(RowsToRead: int.MaxValue);
 						}, CommandBehavior.SingleResult, ct)
 						.ConfigureAwait(false);
 

@@ -38,6 +38,19 @@ namespace GalleLin.DataProvider
             // Runs on every construction, before any command is created.
             ConfigureNpgsql.Configure();
         }
+        /// <summary>
+        /// The constructor the service provider takes (AddDbContext in ServiceConfigurationExtention):
+        /// no host registers an IGetDbConnection, so the context serves its own connection,
+        /// transaction and commands, as MillenniumNetContext does.
+        /// </summary>
+        public MillenniumLogContext(DbContextOptions<MillenniumLogContext> options, ILoggerAdapter<MillenniumLogContext> logger) : base(options)
+        {
+            realGetDbConnection = () => Database.GetDbConnection();
+            contextTransaction = () => Database.CurrentTransaction;
+            createCommand = () => new UltraDbCommand(Database.GetDbConnection().CreateCommand());
+            this.logger = logger;
+            ConfigureNpgsql.Configure();
+        }
         public void ChangeDatabase(string databaseName)
         {
             // Switching database keeps the current password, because the getter hands the stored
@@ -203,6 +216,14 @@ namespace GalleLin.DataProvider
         public IUltraDbCommand CreateCommand()
         {
             return createCommand();
+        }
+
+        /// <summary>
+        /// For the callers that write LoadStoredProc(...) without "this.".
+        /// </summary>
+        private IUltraDbCommand LoadStoredProc(string storedProcName)
+        {
+            return EFExtensions.LoadStoredProc((IGetDbConnection)this, storedProcName);
         }
 
         public IDbContextTransaction? CurrentTransaction => contextTransaction();

@@ -49,6 +49,20 @@ namespace GalleLin.DataProvider
 			ConfigureNpgsql.Configure();
 		}
 
+		/// <summary>
+		/// The constructor the service provider takes (AddDbContext in ServiceConfigurationExtention):
+		/// no host registers an IGetDbConnection, so the context serves its own connection,
+		/// transaction and commands, as MillenniumNetContext does.
+		/// </summary>
+		public MillenniumMasterContext(DbContextOptions<MillenniumMasterContext> options, ILoggerAdapter<MillenniumMasterContext> logger) : base(options)
+		{
+			realGetDbConnection = () => Database.GetDbConnection();
+			contextTransaction = () => Database.CurrentTransaction;
+			createCommand = () => new UltraDbCommand(Database.GetDbConnection().CreateCommand());
+			this.logger = logger;
+			ConfigureNpgsql.Configure();
+		}
+
 		public void Close()
 		{
 			try
@@ -154,6 +168,14 @@ namespace GalleLin.DataProvider
 		public IUltraDbCommand CreateCommand()
 		{
 			return createCommand();
+		}
+
+		/// <summary>
+		/// For the callers that write LoadStoredProc(...) without "this.".
+		/// </summary>
+		private IUltraDbCommand LoadStoredProc(string storedProcName)
+		{
+			return EFExtensions.LoadStoredProc((IGetDbConnection)this, storedProcName);
 		}
 
 		public IDbContextTransaction CurrentTransaction => contextTransaction();
@@ -363,7 +385,7 @@ namespace GalleLin.DataProvider
 							   .WithSqlParam("Data", DbType.String, Data, p => p.Size = int.MaxValue)
 						;
 
-						await command.ExecuteNonQueryAsync(ct: ct).ConfigureAwait(false);
+						await command.ExecuteNonQueryAsync(cancellationToken: ct).ConfigureAwait(false);
 						this.logger.LogDebug($"Companies_Update @ID={ID} @Name={Name} @Data={Data} @AllowedPorts={AllowedPorts}");
 
 					},

@@ -18,7 +18,7 @@ using GalleLin.DataProvider.Models.Panels;
 using GalleLin.DataProvider.Extensions;
 using Microsoft.Extensions.Configuration;
 using GalleLin.DataProvider.Models.Milestone;
-using GalleLin.FENRIVEX.APIMobile.Models;
+// using GalleLin.FENRIVEX.APIMobile.Models; (namespace defined nowhere; see UsingNamespaces.cs)
 using GalleLin.DataProvider.Models.Dahua;
 using Microsoft.Extensions.DependencyInjection;
 using GalleLin.DataProvider.Models.MillenniumNet.Charts;

@@ -90,7 +90,7 @@ public partial class MillenniumNetContext : DbContext, IMillenniumNet
                 rowsToRead: RowsToRead,
                 ct: ct).ConfigureAwait(false);
         },
-            commandBehavior: CommandBehavior.SingleResult).ConfigureAwait(false);
+            commandBehaviour: CommandBehavior.SingleResult).ConfigureAwait(false);
 
         // The log line serialises both the search criteria and every returned row, so its size
         // grows with the result; the null-conditional keeps logging from throwing when no rows

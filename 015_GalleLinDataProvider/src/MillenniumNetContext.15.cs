@@ -14,8 +14,6 @@ namespace GalleLin.DataProvider;
 
 public partial class MillenniumNetContext : DbContext, IMillenniumNet, ICustomerDatabase
 {
-    private readonly ILoggerAdapter<MillenniumNetContext> logger;
-
     #region BioEntryReaderStatus
 
     /// <summary>

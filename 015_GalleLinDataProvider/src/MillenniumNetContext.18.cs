@@ -199,7 +199,6 @@ namespace GalleLin.DataProvider
     IDataChart
     {
 
-        private readonly ILoggerAdapter<MillenniumNetContext> logger;
         public async Task Cardholders_UpdateAsync(Cardholder cardholder, CancellationToken ct = default(CancellationToken))
         {
             IUltraDbCommand command = null;

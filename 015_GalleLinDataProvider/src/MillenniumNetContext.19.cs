@@ -33,7 +33,7 @@ namespace GalleLin.DataProvider
                     // built on the first pass, so a retry reuses it instead of leaking a second
                     // one. The command is created in the outer scope so the catch and finally can
                     // see it.
-                    command = command ?? this.LoadStoredProc(spName: "Cardholders_ValidateCardholderName")
+                    command = command ?? this.LoadStoredProc(storedProcName: "Cardholders_ValidateCardholderName")
                         .WithSqlParam(nameof(ID), System.Data.DbType.Int32, ID)
 						.WithSqlParam(nameof(FirstName), System.Data.DbType.String, FirstName, p => { p.Size = 150; })
 						.WithSqlParam(nameof(LastName), System.Data.DbType.String, LastName, p => { p.Size = 150; })
@@ -74,7 +74,7 @@ namespace GalleLin.DataProvider
                 {
                     // The command is kept across retries of the delegate, as in the synchronous
                     // version.
-                    command = command ?? this.LoadStoredProc(spName: "Cardholders_ValidateCardholderName")
+                    command = command ?? this.LoadStoredProc(storedProcName: "Cardholders_ValidateCardholderName")
                         .WithSqlParam(nameof(ID), System.Data.DbType.Int32, ID)
 						.WithSqlParam(nameof(FirstName), System.Data.DbType.String, FirstName, p => { p.Size = 150; })
 						.WithSqlParam(nameof(LastName), System.Data.DbType.String, LastName, p => { p.Size = 150; })
@@ -109,7 +109,7 @@ namespace GalleLin.DataProvider
             {
                 return ExecutionExceptionHelper.ExecuteCode(this, () =>
                 {
-                    command = command ?? this.LoadStoredProc(spName: "Cardholders_ValidateEmployeeID")
+                    command = command ?? this.LoadStoredProc(storedProcName: "Cardholders_ValidateEmployeeID")
                         .WithSqlParam(nameof(ID), System.Data.DbType.Int32, ID)
 						.WithSqlParam(nameof(EmployeeID), System.Data.DbType.String, EmployeeID, p => { p.Size = 150; });
 
@@ -135,7 +135,7 @@ namespace GalleLin.DataProvider
             {
                 return await ExecutionExceptionHelper.ExecuteCodeAsync(this, async () =>
                 {
-                    command = command ?? this.LoadStoredProc(spName: "Cardholders_ValidateEmployeeID")
+                    command = command ?? this.LoadStoredProc(storedProcName: "Cardholders_ValidateEmployeeID")
                         .WithSqlParam(nameof(ID), System.Data.DbType.Int32, ID)
 						.WithSqlParam(nameof(EmployeeID), System.Data.DbType.String, EmployeeID, p => { p.Size = 150; });
 
@@ -166,7 +166,7 @@ namespace GalleLin.DataProvider
             {
                 ExecutionExceptionHelper.ExecuteCode(this, () =>
                 {
-                    command = command ?? this.LoadStoredProc(spName: "Cardholders_SetEmployeeIDUnique")
+                    command = command ?? this.LoadStoredProc(storedProcName: "Cardholders_SetEmployeeIDUnique")
 						.WithSqlParam(nameof(unique), System.Data.DbType.Boolean, unique);
 
                     command.ExecuteNonQuery();
@@ -191,7 +191,7 @@ namespace GalleLin.DataProvider
             {
                 await ExecutionExceptionHelper.ExecuteCodeAsync(this, async () =>
                 {
-                    command = command ?? this.LoadStoredProc(spName: "Cardholders_SetEmployeeIDUnique")
+                    command = command ?? this.LoadStoredProc(storedProcName: "Cardholders_SetEmployeeIDUnique")
 						.WithSqlParam(nameof(unique), System.Data.DbType.Boolean, unique);
 
                     await command.ExecuteNonQueryAsync(ct).ConfigureAwait(false);
@@ -221,7 +221,7 @@ namespace GalleLin.DataProvider
             {
                 return ExecutionExceptionHelper.ExecuteCode(this, () =>
                 {
-                    command = command ?? this.LoadStoredProc(spName: "Cardholders_Search_Custom")
+                    command = command ?? this.LoadStoredProc(storedProcName: "Cardholders_Search_Custom")
 						.WithSqlParam(nameof(OperatorID), System.Data.DbType.Int32, OperatorID)
 						.WithSqlParam("cardholderType", System.Data.DbType.Int32, cardholderType == null ? (object)DBNull.Value : (object)((int)cardholderType))
 						.WithSqlParam(nameof(SearchString), System.Data.DbType.String, SearchString, p => { p.Size = int.MaxValue; })
@@ -252,7 +252,7 @@ namespace GalleLin.DataProvider
             {
                 return await ExecutionExceptionHelper.ExecuteCodeAsync(this, async () =>
                 {
-                    command = command ?? this.LoadStoredProc(spName: "Cardholders_Search_Custom")
+                    command = command ?? this.LoadStoredProc(storedProcName: "Cardholders_Search_Custom")
 						.WithSqlParam(nameof(OperatorID), System.Data.DbType.Int32, OperatorID)
 						.WithSqlParam("cardholderType", System.Data.DbType.Int32, cardholderType == null ? (object)DBNull.Value : (object)((int)cardholderType))
 						.WithSqlParam(nameof(SearchString), System.Data.DbType.String, SearchString, p => { p.Size = int.MaxValue; })
@@ -287,7 +287,7 @@ namespace GalleLin.DataProvider
             {
                 ExecutionExceptionHelper.ExecuteCode(this, () =>
                 {
-                    command = command ?? this.LoadStoredProc(spName: "Cardholders_Search_Custom_Alter")
+                    command = command ?? this.LoadStoredProc(storedProcName: "Cardholders_Search_Custom_Alter")
 						.WithSqlParam(nameof(Where), System.Data.DbType.String, Where, p => { p.Size = int.MaxValue; });
 
                     command.ExecuteNonQuery();

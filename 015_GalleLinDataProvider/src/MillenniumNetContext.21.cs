@@ -19,7 +19,7 @@ namespace GalleLin.DataProvider
 	using System.Linq.Expressions;
 	using System.Threading;
 	using System.Threading.Tasks;
-	using GalleLin.Common.Helpers;
+	using static GalleLin.Common.Helpers;
 	using GalleLin.DataProvider.Interfaces.MillenniumNet;
 	using static System.Collections.Specialized.BitVector32;
 	using Microsoft.EntityFrameworkCore.Metadata.Internal;

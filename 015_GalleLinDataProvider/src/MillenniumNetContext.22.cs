@@ -18,8 +18,6 @@ namespace GalleLin.DataProvider
 {
     public partial class MillenniumNetContext : DbContext, IMillenniumNet, ICustomerDatabase
     {
-        private readonly ILoggerAdapter<MillenniumNetContext> logger;
-
 
         /// <summary>
         /// Sends every field of the camera to CCTVCameras_Update. Name and Description are sized to

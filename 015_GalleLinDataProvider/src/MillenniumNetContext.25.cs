@@ -5,6 +5,7 @@ using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.Common;
 using GalleLin.DataProvider.Interfaces;
 using GalleLin.DataProvider.Interfaces.MillenniumNet;
+using CustomerOption = GalleLin.DataProvider.Models.MillenniumNet.CustomerOption;
 
 namespace GalleLin.DataProvider
 {

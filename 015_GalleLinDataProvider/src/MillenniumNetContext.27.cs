@@ -144,7 +144,7 @@ public partial class MillenniumNetContext : DbContext, IMillenniumNet
 				            // cast, and the error comes back through ParseException.
 				            o.DateTime = (DateTime)r[0];
                             });
-                    }, behavior: CommandBehavior.SingleRow);
+                    }, commandBehaviour: CommandBehavior.SingleRow);
                     logger.LogDebug(
                      $@"DCDCardDownloadDate_Get @ControllerID={SiteID}, @xml={xml}{Environment.NewLine}{result}")
                     ;
@@ -189,7 +189,7 @@ public partial class MillenniumNetContext : DbContext, IMillenniumNet
                             {
 				            o.DateTime = (DateTime)r[0];
                             });
-                    }, behavior: CommandBehavior.SingleRow);
+                    }, commandBehaviour: CommandBehavior.SingleRow);
                     logger.LogDebug(
                      $@"DCDCardDownloadDate_Get @ControllerID={SiteID}, @xml={xml}{Environment.NewLine}{result}")
                     ;

@@ -204,11 +204,11 @@ namespace GalleLin.DataProvider
         // Runs DCDCardFormats_GetList and returns its first result set as DCDCardFormat rows. The
         // result is never null: an empty list comes back when nothing was read. Every failure is
         // rethrown through ExecutionExceptionHelper.ParseException.
-        public IList<Models.DCDCardFormat> DCDCardFormats_GetList(int? CardFormatID = default)
+        public IList<Models.MillenniumNet.DCDCardFormat> DCDCardFormats_GetList(int? CardFormatID = default)
         {
             // Declared outside the delegate because the ExecuteStoredProc callback assigns it and
             // the delegate returns it afterwards.
-            IList<Models.DCDCardFormat> result = default;
+            IList<Models.MillenniumNet.DCDCardFormat> result = default;
             // Declared outside the try so the catch can hand it to ParseException and the finally
             // can dispose it. It is still null if the failure came before the command was built.
             IUltraDbCommand command = default;
@@ -228,14 +228,14 @@ namespace GalleLin.DataProvider
                     // read into the list.
                     command.ExecuteStoredProc((handler) =>
                     {
-                        result = handler.ReadToList<Models.DCDCardFormat>();
+                        result = handler.ReadToList<Models.MillenniumNet.DCDCardFormat>();
                     }, CommandBehavior.SingleResult);
                     // Logs before the null fallback, so a missing result shows as nothing after
                     // the parameter rather than as an empty JSON array.
                     logger.LogDebug($"DCDCardFormats_GetList @CardFormatID={CardFormatID}{Environment.NewLine}{result?.ToJson()}");
                     // Callers may rely on a non-null list. The fallback covers a handler that
                     // never ran or returned null.
-                    return result ?? new List<Models.DCDCardFormat>();
+                    return result ?? new List<Models.MillenniumNet.DCDCardFormat>();
                 });
             }
             catch (Exception ex)
@@ -253,9 +253,9 @@ namespace GalleLin.DataProvider
         }
         // Asynchronous form of DCDCardFormats_GetList, with the same result and error rules. The
         // token is passed both to ExecuteCodeAsync and to the query itself.
-        public async Task<IList<Models.DCDCardFormat>> DCDCardFormats_GetListAsync(int? CardFormatID = default, CancellationToken ct = default)
+        public async Task<IList<Models.MillenniumNet.DCDCardFormat>> DCDCardFormats_GetListAsync(int? CardFormatID = default, CancellationToken ct = default)
         {
-            IList<Models.DCDCardFormat> result = default;
+            IList<Models.MillenniumNet.DCDCardFormat> result = default;
             IUltraDbCommand command = default;
             try
             {
@@ -270,10 +270,10 @@ namespace GalleLin.DataProvider
                     // logging, may resume on a thread-pool thread instead of a captured context.
                     await command.ExecuteStoredProcAsync((handler) =>
                     {
-                        result = handler.ReadToList<Models.DCDCardFormat>();
+                        result = handler.ReadToList<Models.MillenniumNet.DCDCardFormat>();
                     }, CommandBehavior.SingleResult, ct).ConfigureAwait(false);
                     logger.LogDebug($"DCDCardFormats_GetList @CardFormatID={CardFormatID}{Environment.NewLine}{result?.ToJson()}");
-                    return result ?? new List<Models.DCDCardFormat>();
+                    return result ?? new List<Models.MillenniumNet.DCDCardFormat>();
                 }, ct).ConfigureAwait(false);
             }
             catch (Exception ex)
@@ -295,7 +295,7 @@ namespace GalleLin.DataProvider
         // Runs DCDCardFormats_Modify with the format's ID and settings. Any row count from
         // ExecuteNonQuery is discarded, so this method does not itself detect an ID that matches
         // no row.
-        public void DCDCardFormats_Modify(Models.DCDCardFormat CardFormat)
+        public void DCDCardFormats_Modify(Models.MillenniumNet.DCDCardFormat CardFormat)
         {
             IUltraDbCommand command = default;
             try
@@ -334,7 +334,7 @@ namespace GalleLin.DataProvider
         }
         // Asynchronous form of DCDCardFormats_Modify, with the same parameters, null behaviour and
         // logging.
-        public async Task DCDCardFormats_ModifyAsync(Models.DCDCardFormat CardFormat, CancellationToken ct = default)
+        public async Task DCDCardFormats_ModifyAsync(Models.MillenniumNet.DCDCardFormat CardFormat, CancellationToken ct = default)
         {
             IUltraDbCommand command = default;
             try
@@ -371,9 +371,9 @@ namespace GalleLin.DataProvider
         // Runs DCDCardFormats_GetListByDoorID for one door and returns its first result set as
         // DCDCardFormatByDevice rows, never null. DoorID defaults to null and is passed on as
         // given.
-        public IList<Models.DCDCardFormatByDevice> DCDCardFormats_GetListByDoorID(int? DoorID = default)
+        public IList<Models.MillenniumNet.DCDCardFormatByDevice> DCDCardFormats_GetListByDoorID(int? DoorID = default)
         {
-            IList<Models.DCDCardFormatByDevice> result = default;
+            IList<Models.MillenniumNet.DCDCardFormatByDevice> result = default;
             IUltraDbCommand command = default;
             try
             {
@@ -386,12 +386,12 @@ namespace GalleLin.DataProvider
 
                     command.ExecuteStoredProc((handler) =>
                     {
-                        result = handler.ReadToList<Models.DCDCardFormatByDevice>();
+                        result = handler.ReadToList<Models.MillenniumNet.DCDCardFormatByDevice>();
                     }, CommandBehavior.SingleResult);
                     logger.LogDebug($"DCDCardFormats_GetListByDoorID @DoorID={DoorID}{Environment.NewLine}{result?.ToJson()}");
                     // Same fallback as the other lists: when no result was read, an empty list is
                     // returned.
-                    return result ?? new List<Models.DCDCardFormatByDevice>();
+                    return result ?? new List<Models.MillenniumNet.DCDCardFormatByDevice>();
                 });
             }
             catch (Exception ex)
@@ -405,9 +405,9 @@ namespace GalleLin.DataProvider
         }
         // Asynchronous form of DCDCardFormats_GetListByDoorID, with the same result, logging and
         // error rules as the blocking form. The token is passed to both the wrapper and the query.
-        public async Task<IList<Models.DCDCardFormatByDevice>> DCDCardFormats_GetListByDoorIDAsync(int? DoorID = default, CancellationToken ct = default)
+        public async Task<IList<Models.MillenniumNet.DCDCardFormatByDevice>> DCDCardFormats_GetListByDoorIDAsync(int? DoorID = default, CancellationToken ct = default)
         {
-            IList<Models.DCDCardFormatByDevice> result = default;
+            IList<Models.MillenniumNet.DCDCardFormatByDevice> result = default;
             IUltraDbCommand command = default;
             try
             {
@@ -420,10 +420,10 @@ namespace GalleLin.DataProvider
 
                     await command.ExecuteStoredProcAsync((handler) =>
                     {
-                        result = handler.ReadToList<Models.DCDCardFormatByDevice>();
+                        result = handler.ReadToList<Models.MillenniumNet.DCDCardFormatByDevice>();
                     }, CommandBehavior.SingleResult, ct).ConfigureAwait(false);
                     logger.LogDebug($"DCDCardFormats_GetListByDoorID @DoorID={DoorID}{Environment.NewLine}{result?.ToJson()}");
-                    return result ?? new List<Models.DCDCardFormatByDevice>();
+                    return result ?? new List<Models.MillenniumNet.DCDCardFormatByDevice>();
                 }, ct).ConfigureAwait(false);
             }
             catch (Exception ex)

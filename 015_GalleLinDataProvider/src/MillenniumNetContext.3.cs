@@ -46,6 +46,7 @@ using GalleLin.Common.Exceptions;
 using System.Data.Common;
 using GalleLin.DataProvider.Filters.Shared;
 using System.Threading.Channels;
+using AcknowledgementTemplate = GalleLin.DataProvider.Models.MillenniumNet.AcknowledgementTemplate;
 
 namespace GalleLin.DataProvider
 {
@@ -70,7 +71,7 @@ namespace GalleLin.DataProvider
                 IUltraDbCommand cmd = null;
             try
             {
-            return ExecutionExceptionHelper.ExecuteCode(context: this, code: delegate
+            return ExecutionExceptionHelper.ExecuteCode(context: this, func: delegate
             {
                  // The ??= keeps a command that already exists. If the helper runs the delegate
                  // more than once, it reuses that command instead of building a second one that
@@ -117,7 +118,7 @@ namespace GalleLin.DataProvider
                 IUltraDbCommand cmd = null;
             try
             {
-            return await ExecutionExceptionHelper.ExecuteCodeAsync(context: this, code: async() =>
+            return await ExecutionExceptionHelper.ExecuteCodeAsync(context: this, func: async() =>
             {
                  cmd ??= this.LoadStoredProc("AcknowledgementTemplates_CheckDelete")
                     .WithSqlParam("ID", DbType.Int32, ID)
@@ -126,7 +127,7 @@ namespace GalleLin.DataProvider
                 {
                     while (handler.Reader.Read())
                         result.Add((string)handler.Reader[0]);
-                }, System.Data.CommandBehavior.SingleResult, cancellationToken: ct).ConfigureAwait(false);
+                }, System.Data.CommandBehavior.SingleResult, ct: ct).ConfigureAwait(false);
                 this.logger.LogDebug($"AcknowledgementTemplates_CheckDelete @ID={ID}" + Environment.NewLine + result?.ToJson());
 
                 return result;
@@ -156,7 +157,7 @@ namespace GalleLin.DataProvider
                 IUltraDbCommand cmd = null;
             try
             {
-            ExecutionExceptionHelper.ExecuteCode(context: this, code: delegate
+            ExecutionExceptionHelper.ExecuteCode(context: this, func: delegate
             {
                  cmd ??= this.LoadStoredProc("AcknowledgementTemplates_Delete")
                     .WithSqlParam("ID", DbType.Int32, ID)
@@ -187,7 +188,7 @@ namespace GalleLin.DataProvider
                 IUltraDbCommand cmd = null;
             try
             {
-            await ExecutionExceptionHelper.ExecuteCodeAsync(context: this, code: async() =>
+            await ExecutionExceptionHelper.ExecuteCodeAsync(context: this, func: async() =>
             {
                  cmd ??= this.LoadStoredProc("AcknowledgementTemplates_Delete")
                     .WithSqlParam("ID", DbType.Int32, ID)
@@ -224,7 +225,7 @@ namespace GalleLin.DataProvider
                 IUltraDbCommand cmd = null;
             try
             {
-            return ExecutionExceptionHelper.ExecuteCode(context: this, code: delegate
+            return ExecutionExceptionHelper.ExecuteCode(context: this, func: delegate
             {
                  cmd ??= this.LoadStoredProc("AcknowledgementTemplates_GetList")
                     .WithSqlParam("ID", DbType.Int32, ID)
@@ -261,7 +262,7 @@ namespace GalleLin.DataProvider
                 IUltraDbCommand cmd = null;
             try
             {
-            return await ExecutionExceptionHelper.ExecuteCodeAsync(context: this, code: async() =>
+            return await ExecutionExceptionHelper.ExecuteCodeAsync(context: this, func: async() =>
             {
                  cmd ??= this.LoadStoredProc("AcknowledgementTemplates_GetList")
                     .WithSqlParam("ID", DbType.Int32, ID)
@@ -269,7 +270,7 @@ namespace GalleLin.DataProvider
                 await cmd.ExecuteStoredProcAsync((handler) =>
                 {
                     result = handler.ReadToList<AcknowledgementTemplate>();
-                }, System.Data.CommandBehavior.SingleResult, cancellationToken: ct).ConfigureAwait(false);
+                }, System.Data.CommandBehavior.SingleResult, ct: ct).ConfigureAwait(false);
                 this.logger.LogDebug($"AcknowledgementTemplates_GetList @ID={ID}" + Environment.NewLine + result?.ToJson());
 
                 return result ?? new List<AcknowledgementTemplate>();
@@ -299,7 +300,7 @@ namespace GalleLin.DataProvider
                 IUltraDbCommand cmd = null;
             try
             {
-            ExecutionExceptionHelper.ExecuteCode(context: this, code: delegate
+            ExecutionExceptionHelper.ExecuteCode(context: this, func: delegate
             {
                  // Name is declared with a size of 150, and Priority and Acknowledgements as Byte,
                  // so values must fit those types. PrimaryTime and SecondaryTime are sent as

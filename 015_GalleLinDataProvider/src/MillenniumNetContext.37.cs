@@ -98,7 +98,7 @@ namespace GalleLin.DataProvider
                                 .WithSqlParam("FloorID", DbType.Int32, FloorID)
                                 .WithSqlParam("ElevatorCarID", DbType.Int32, ElevatorCarID);
                     // SingleResult reads only the first result set.
-                    await command.ExecuteStoredProc(h => result = h.ReadToList<DCDElevatorCarFloor>(), CommandBehavior.SingleResult);
+                    await command.ExecuteStoredProcAsync(h => result = h.ReadToList<DCDElevatorCarFloor>(), CommandBehavior.SingleResult);
                     logger.LogDebug($"DCDElevatorCarFloor_GetList @FloorID={FloorID}, @ElevatorCarID={ElevatorCarID}{Environment.NewLine}{result?.ToJson()}");
                     // Callers always get a list, empty when nothing was read, never null.
                     return result ?? new List<DCDElevatorCarFloor>();

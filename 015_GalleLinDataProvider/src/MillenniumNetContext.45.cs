@@ -20,8 +20,6 @@ namespace GalleLin.DataProvider
     public partial class MillenniumNetContext : DbContext
         , IMillenniumNet
     {
-        private readonly ILoggerAdapter<MillenniumNetContext> logger;
-
         #region Partial -> SiteEvents
 
         /// <summary>

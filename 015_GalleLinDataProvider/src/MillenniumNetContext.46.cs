@@ -165,7 +165,7 @@ namespace GalleLin.DataProvider
 					.WithSqlParam("PanicButtonDevice1UseCFGL", System.Data.DbType.Boolean, site.PanicButtonDevice1UseCFGL)
 					.WithSqlParam("PanicButtonDevice2UseCFGL", System.Data.DbType.Boolean, site.PanicButtonDevice2UseCFGL)
 					.WithSqlParam("DoorAlarmDeviceUseCFGL", System.Data.DbType.Boolean, site.DoorAlarmDeviceUseCFGL);
-				int result = await command.ExecuteNonQueryAsync(ct: ct).ConfigureAwait(false);
+				int result = await command.ExecuteNonQueryAsync(cancellationToken: ct).ConfigureAwait(false);
 			}, ct).ConfigureAwait(false);
 		}
 		catch (Exception e)

@@ -128,8 +128,8 @@ namespace GalleLin.DataProvider
 
 					await command.ExecuteStoredProcAsync(async h =>
 					{
-						result = await h.ReadToList<MercuryControllerType>();
-					}, ct: ct, behavior: CommandBehavior.SingleResult);
+						result = await h.ReadToListAsync<MercuryControllerType>();
+					}, ct: ct, commandBehaviour: CommandBehavior.SingleResult);
 
 					logger.LogDebug($@"MercuryControllerTypes_GetList{Environment.NewLine}{result?.ToJson()}");
 					return result ?? new List<MercuryControllerType>();

@@ -55,7 +55,7 @@ namespace GalleLin.DataProvider
                         // int.MaxValue leaves the row count effectively unbounded; with
                         // SingleResult only the first result set is read.
                         result = handler.ReadToList<MercuryDeviceMap>(null, int.MaxValue);
-                    }, commandBehavior: CommandBehavior.SingleResult);
+                    }, commandBehaviour: CommandBehavior.SingleResult);
                     // Logged before returning, so a null result shows as an empty payload rather
                     // than skipping the log line.
                     logger.LogDebug($"MercuryDeviceMap_GetAdded @ControllerID={ControllerID}, @DeviceType={DeviceType}{Environment.NewLine}{result?.ToJson()}");
@@ -101,7 +101,7 @@ namespace GalleLin.DataProvider
                         {
                             o.ID = (int)r[0];
                         }, int.MaxValue).Select(x => x.ID).ToList();
-                    }, commandBehavior: CommandBehavior.SingleResult);
+                    }, commandBehaviour: CommandBehavior.SingleResult);
                     logger.LogDebug($"MercuryDeviceMap_GetBusyDeviceNumbers @ControllerID={ControllerID}, @DeviceType={DeviceType}{Environment.NewLine}{result?.ToJson()}");
                     return result ?? new List<int>();
                 });
@@ -142,7 +142,7 @@ namespace GalleLin.DataProvider
                         {
                             o.ID = (int)r[0];
                         }, int.MaxValue).Select(x => x.ID).ToList();
-                    }, commandBehavior: CommandBehavior.SingleResult);
+                    }, commandBehaviour: CommandBehavior.SingleResult);
                     logger.LogDebug($"MercuryDeviceMap_GetBusyDeviceNumbers @ControllerID={ControllerID}, @DeviceType={DeviceType}{Environment.NewLine}{result?.ToJson()}");
                     return result ?? new List<int>();
                 }, ct).ConfigureAwait(false);
@@ -181,7 +181,7 @@ namespace GalleLin.DataProvider
                     command.ExecuteStoredProc(handler =>
                     {
                         result = handler.ReadToList<MercuryDeviceMap>(null, int.MaxValue);
-                    }, commandBehavior: CommandBehavior.SingleResult);
+                    }, commandBehaviour: CommandBehavior.SingleResult);
                     logger.LogDebug($"MercuryDeviceMap_GetItem @ControllerID={ControllerID}, @DeviceType={DeviceType}, @ObjectID={ObjectID}, @DeviceNumber={DeviceNumber}{Environment.NewLine}{result?.ToJson()}");
                     return result ?? new List<MercuryDeviceMap>();
                 });
@@ -217,7 +217,7 @@ namespace GalleLin.DataProvider
                     await command.ExecuteStoredProcAsync(ct, async (handler) =>
                     {
                         result = handler.ReadToList<MercuryDeviceMap>(null, int.MaxValue);
-                    }, commandBehavior: CommandBehavior.SingleResult);
+                    }, commandBehaviour: CommandBehavior.SingleResult);
                     logger.LogDebug($"MercuryDeviceMap_GetItem @ControllerID={ControllerID}, @DeviceType={DeviceType}, @ObjectID={ObjectID}, @DeviceNumber={DeviceNumber}{Environment.NewLine}{result?.ToJson()}");
                     return result ?? new List<MercuryDeviceMap>();
                 }, ct).ConfigureAwait(false);
@@ -254,7 +254,7 @@ namespace GalleLin.DataProvider
                     command.ExecuteStoredProc(handler =>
                     {
                         result = handler.ReadToList<MercuryDeviceMap>(null, int.MaxValue);
-                    }, commandBehavior: CommandBehavior.SingleResult);
+                    }, commandBehaviour: CommandBehavior.SingleResult);
                     logger.LogDebug($"MercuryDeviceMap_GetToDelete @ControllerID={ControllerID}, @DeviceType={DeviceType}{Environment.NewLine}{result?.ToJson()}");
                     return result ?? new List<MercuryDeviceMap>();
                 });

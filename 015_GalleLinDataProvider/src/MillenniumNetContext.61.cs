@@ -206,8 +206,6 @@ public partial class MillenniumNetContext : DbContext,
     GalleLin.DataProvider.Interfaces.MillenniumNet.ILanlatoLocks,
     GalleLin.DataProvider.Interfaces.MillenniumNet.IDataChart
 {
-    private readonly ILoggerAdapter<MillenniumNetContext> logger;
-
 
     // Writes every stored setting of one door through the MercuryDoors_Update procedure, keyed by
     // door.ID. The cancellation token is passed both to ExecuteCodeAsync and to the command

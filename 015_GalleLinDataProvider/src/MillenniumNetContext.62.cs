@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using GalleLin.Common.Helpers;
+using static GalleLin.Common.Helpers;
 using GalleLin.Common.Interfaces;
 using GalleLin.Common.Models;
 using GalleLin.Common.Models.Sorting;

@@ -206,10 +206,6 @@ namespace GalleLin.DataProvider
                                                         , ILanlatoLocks
                                                         , IDataChart
     {
-        // Every method here logs its stored-procedure call and result at debug level through this
-        // logger, and hands it to ParseException when translating a failure.
-        private readonly ILoggerAdapter<MillenniumNetContext> logger;
-
         // Lists the input/output links from MercuryInputOutputLinks_GetList. Both filters are
         // optional; a null ControllerID or OperatorID is sent to the procedure as a null
         // parameter.

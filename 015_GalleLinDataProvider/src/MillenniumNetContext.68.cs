@@ -9,7 +9,7 @@ namespace GalleLin.DataProvider
     using GalleLin.DataProvider.Extensions;
     using GalleLin.DataProvider.Models.MillenniumNet;
     using System.Threading;
-    using GalleLin.DataProvider.Common;
+    // using GalleLin.DataProvider.Common; (namespace defined nowhere; see UsingNamespaces.cs)
     using GalleLin.DataProvider.Models;
     using Microsoft.Extensions.Logging;
     using Common.Enums;

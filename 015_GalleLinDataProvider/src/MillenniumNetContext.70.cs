@@ -91,82 +91,82 @@ namespace GalleLin.DataProvider
 		#endregion
 
 		#region Public Methods
-		public IList<Models.MobileLockOneAccessLevelItem> MobileLockOneAccessLevel_GetToDownload(int controllerID)
+		public IList<Models.MillenniumNet.MobileLockOneAccessLevelItem> MobileLockOneAccessLevel_GetToDownload(int controllerID)
         {
 			logger.LogDebug($"{nameof(MobileLockOneAccessLevel_GetToDownload)}({controllerID})");
             return _PrepareCommand(MobileLockOneAccessLevel_GetToDownloadCmd, (c) =>
             {
-                IList<Models.MobileLockOneAccessLevelItem> result = null;
+                IList<Models.MillenniumNet.MobileLockOneAccessLevelItem> result = null;
                 c
                 .WithSqlParam("ControllerID", DbType.Int32, controllerID)
                 .ExecuteStoredProc(h =>
                 {
-                    result = h.ReadToList<Models.MobileLockOneAccessLevelItem>();
+                    result = h.ReadToList<Models.MillenniumNet.MobileLockOneAccessLevelItem>();
                 });
 				// Writes the whole result set as JSON, so large downloads make large debug
 				// entries.
 				logger.LogDebug($"{nameof(MobileLockOneAccessLevel_GetToDownload)} {result?.ToJson()}");
                 // A null reader result becomes an empty list, so callers get an empty list rather
                 // than null.
-                return result ?? new List<Models.MobileLockOneAccessLevelItem>();
+                return result ?? new List<Models.MillenniumNet.MobileLockOneAccessLevelItem>();
             });
         }
 
 
-        public async Task<IList<Models.MobileLockOneAccessLevelItem>> MobileLockOneAccessLevel_GetToDownloadAsync(int controllerID, CancellationToken ct = default)
+        public async Task<IList<Models.MillenniumNet.MobileLockOneAccessLevelItem>> MobileLockOneAccessLevel_GetToDownloadAsync(int controllerID, CancellationToken ct = default)
         {
 			logger.LogDebug($"{nameof(MobileLockOneAccessLevel_GetToDownload)}({controllerID})");
             return await _PrepareCommand(MobileLockOneAccessLevel_GetToDownloadCmd, async (c) =>
             {
-                IList<Models.MobileLockOneAccessLevelItem> result = null;
+                IList<Models.MillenniumNet.MobileLockOneAccessLevelItem> result = null;
                 await c
                 .WithSqlParam("ControllerID", DbType.Int32, controllerID)
                 .ExecuteStoredProcAsync(async h =>
                 {
-                    var r = await h.ReadToListAsync<Models.MobileLockOneAccessLevelItem>(cancellationToken: ct).ConfigureAwait(false);
+                    var r = await h.ReadToListAsync<Models.MillenniumNet.MobileLockOneAccessLevelItem>(ct: ct).ConfigureAwait(false);
                     result = r;
                 });
 				logger.LogDebug($"{nameof(MobileLockOneAccessLevel_GetToDownload)} {result?.ToJson()}");
-                return result ?? new List<Models.MobileLockOneAccessLevelItem>();
+                return result ?? new List<Models.MillenniumNet.MobileLockOneAccessLevelItem>();
             }, ct).ConfigureAwait(false);
         }
 
 
-        public IList<Models.MobileLockOneCardDownload> MobileLockOneCard_GetToDownloadList(int lockID, bool fenrivexCardholdersOnly = false)
+        public IList<Models.MillenniumNet.MobileLockOneCardDownload> MobileLockOneCard_GetToDownloadList(int lockID, bool fenrivexCardholdersOnly = false)
         {
 			logger.LogDebug($"{MobileLockOneCard_GetToDownloadListCmd}({lockID}, {fenrivexCardholdersOnly})");
             return _PrepareCommand(MobileLockOneCard_GetToDownloadListCmd, (c) =>
             {
-                IList<Models.MobileLockOneCardDownload> result = null;
+                IList<Models.MillenniumNet.MobileLockOneCardDownload> result = null;
                 c
                 .WithSqlParam("LockID", DbType.Int32, lockID)
                 .WithSqlParam("FENRIVEXCardholdersOnly", DbType.Boolean, fenrivexCardholdersOnly)
                 .ExecuteStoredProc(h =>
                 {
-                    result = h.ReadToList<Models.MobileLockOneCardDownload>();
+                    result = h.ReadToList<Models.MillenniumNet.MobileLockOneCardDownload>();
                 });
 				logger.LogDebug($"MobileLockOneCard_GetToDownloadList " + result?.ToJson());
-                return result ?? new List<Models.MobileLockOneCardDownload>();
+                return result ?? new List<Models.MillenniumNet.MobileLockOneCardDownload>();
             });
         }
 
-        public async Task<IList<Models.MobileLockOneCardDownload>> MobileLockOneCard_GetToDownloadListAsync(int lockID, bool fenrivexCardholdersOnly = false, CancellationToken ct = default)
+        public async Task<IList<Models.MillenniumNet.MobileLockOneCardDownload>> MobileLockOneCard_GetToDownloadListAsync(int lockID, bool fenrivexCardholdersOnly = false, CancellationToken ct = default)
         {
 			// Unlike the sync version, this entry omits lockID and fenrivexCardholdersOnly.
 			logger.LogDebug($"{MobileLockOneCard_GetToDownloadListCmd}");
             return await _PrepareCommand(MobileLockOneCard_GetToDownloadListCmd, async (c) =>
             {
-                IList<Models.MobileLockOneCardDownload> result = null;
+                IList<Models.MillenniumNet.MobileLockOneCardDownload> result = null;
                 await c
                 .WithSqlParam("LockID", DbType.Int32, lockID)
                 .WithSqlParam("FENRIVEXCardholdersOnly", DbType.Boolean, fenrivexCardholdersOnly)
                 .ExecuteStoredProcAsync(async h =>
                 {
-                    var r = await h.ReadToListAsync<Models.MobileLockOneCardDownload>(cancellationToken: ct).ConfigureAwait(false);
+                    var r = await h.ReadToListAsync<Models.MillenniumNet.MobileLockOneCardDownload>(ct: ct).ConfigureAwait(false);
                     result = r;
                 }, CommandBehavior.SingleResult, ct).ConfigureAwait(false);
 				logger.LogDebug($"MobileLockOneCard_GetToDownloadList " + result?.ToJson());
-                return result ?? new List<Models.MobileLockOneCardDownload>();
+                return result ?? new List<Models.MillenniumNet.MobileLockOneCardDownload>();
             }, ct).ConfigureAwait(false);
         }
 

@@ -16,8 +16,6 @@ namespace GalleLin.DataProvider
     public partial class MillenniumNetContext
             : DbContext, IMillenniumNet, ICustomerDatabase, ICommonDb, IGetDbConnection
     {
-        private readonly ILoggerAdapter<MillenniumNetContext> logger;
-
         private const string MobileLockOneGateways_UpdateCmd = "MobileLockOneGateways_Update";
         private const string MobileLockOneGateways_DeleteCmd = "MobileLockOneGateways_Delete";
 
@@ -197,8 +195,6 @@ namespace GalleLin.DataProvider
                 return @lock;
             }, ct).ConfigureAwait(false);
         }
-
-        private const string MobileLockOneLock_UpdateCmd = "MobileLockOneLock_Update";
 
         public void MobileLockOneLocks_Update(MobileLockOneLock @lock)
         {

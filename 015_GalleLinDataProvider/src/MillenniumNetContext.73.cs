@@ -41,7 +41,7 @@ public partial class MillenniumNetContext : DbContext, IMillenniumNet
         logger.LogDebug($"{MobileLockOneTimePeriod_GetToDownload}({controllerID})");
 
         IList<MobileLockOneTimePeriodItem>?
-	    result  = await _PrepareCommandAsync<MobileLockOneTimePeriodItem, DataVoid>(MobileLockOneTimePeriod_GetToDownloadCmd, (c) =>
+	    result = null; await _PrepareCommandAsync<MobileLockOneTimePeriodItem, DataVoid>(MobileLockOneTimePeriod_GetToDownloadCmd, (c) =>
 		{
 			c.WithSqlParam("ControllerID", DbType.Int32, controllerID);
 

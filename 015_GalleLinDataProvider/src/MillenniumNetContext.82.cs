@@ -20,6 +20,7 @@ using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.DataProvider.Models.MillenniumNet.Reports;
 using GalleLin.DataProvider.Utils;
 using GalleLin.FenrivexModel.Extention;
+using OperatorLevel = GalleLin.DataProvider.Models.MillenniumNet.Reports.OperatorLevel;
 
 namespace GalleLin.DataProvider
 {

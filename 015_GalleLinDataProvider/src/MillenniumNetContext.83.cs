@@ -53,6 +53,7 @@ using IDcdDoorEvent = System.Collections.Generic.IDictionary<string, object>;
 using GalleLin.DataProvider.Models.MillenniumNet.Mercury;
 using GalleLin.Common.Exceptions;
 using GalleLin.Common.Guards;
+using RoutingTemplate = GalleLin.DataProvider.Models.MillenniumNet.Reports.RoutingTemplate;
 namespace GalleLin.DataProvider;
 /// <summary>
 /// Represents a data base context.

@@ -236,31 +236,6 @@ namespace GalleLin.DataProvider
             }
         }
 
-        // The trigger defaults to null, and GetLoadOptions is called with whatever is passed. No
-        // EventID or CommandID parameters are added here, so the load options are the only input
-        // the delete receives from the argument.
-        public void ThreatLevelEventTriggers_Delete(ThreatLevelEventTrigger threatLevelEventTrigger = null)
-        {
-            IUltraDbCommand command = null;
-            try
-            {
-                this.ExecuteCode(() => {
-                    var loadOptions = StoredProcExtensions.GetLoadOptions(threatLevelEventTrigger);
-                    command = this.LoadStoredProc("ThreatLevelEventTrigger_Delete", false, loadOptions);
-
-                    command.ExecuteStoredProc();
-                });
-            }
-            catch (Exception ex)
-            {
-                throw ExecutionExceptionHelper.ParseException(command, ex, this.logger);
-            }
-            finally
-            {
-                command?.Dispose();
-            }
-        }
-
         // This mirrors the synchronous delete. The same procedure, the same null default and the
         // same options path are used, awaited and with cancellation.
         public async Task ThreatLevelEventTriggers_DeleteAsync(ThreatLevelEventTrigger threatLevelEventTrigger = null, CancellationToken ct = default)

@@ -266,13 +266,13 @@ namespace GalleLin.DataProvider
                 {
                     command ??= this.LoadStoredProc("AssaAbloyDoors_Add")
                         .WithSqlParam("UserId", System.Data.DbType.Int32, door.UserId)
-                        .WithSqlParam("ControllerId", System.Data.DbType.Int32, door.ControllerId)
+                        .WithSqlParam("ControllerId", System.Data.DbType.Int32, door.ControllerID)
                         .WithSqlParam("Address", System.Data.DbType.Int32, door.Address)
                         .WithSqlParam("Name", System.Data.DbType.String, door.Name == null ? (object)DBNull.Value : door.Name)
                         .WithSqlParam("Description", System.Data.DbType.String, door.Description == null ? (object)DBNull.Value : door.Description);
                     // The scalar is expected to be the new door's ID as an int. A null or non-int
                     // result fails the cast and is routed through ParseException.
-                    door.DoorId = (int)command.ExecuteScalar();
+                    door.ID = (int)command.ExecuteScalar();
                     logger.LogDebug("AssaAbloyDoors_Add " + door.ToJson());
                     // The same instance the caller passed is returned, now with DoorId set, so the
                     // caller's object is changed too.
@@ -300,13 +300,13 @@ namespace GalleLin.DataProvider
                 {
                     command ??= this.LoadStoredProc("AssaAbloyDoors_Add")
                         .WithSqlParam("UserId", System.Data.DbType.Int32, door.UserId)
-                        .WithSqlParam("ControllerId", System.Data.DbType.Int32, door.ControllerId)
+                        .WithSqlParam("ControllerId", System.Data.DbType.Int32, door.ControllerID)
                         .WithSqlParam("Address", System.Data.DbType.Int32, door.Address)
                         .WithSqlParam("Name", System.Data.DbType.String, door.Name == null ? (object)DBNull.Value : door.Name)
                         .WithSqlParam("Description", System.Data.DbType.String, door.Description == null ? (object)DBNull.Value : door.Description);
                     // The typed ExecuteScalarAsync already yields Int32, so the extra cast changes
                     // nothing.
-                    door.DoorId = (int)await command.ExecuteScalarAsync<System.Int32>(ct).ConfigureAwait(false);
+                    door.ID = (int)await command.ExecuteScalarAsync<System.Int32>(ct).ConfigureAwait(false);
                     logger.LogDebug("AssaAbloyDoors_Add " + door.ToJson());
                     // Returns the caller's own door object with DoorId filled in.
                     return door;

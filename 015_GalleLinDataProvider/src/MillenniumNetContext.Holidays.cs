@@ -110,8 +110,8 @@ namespace GalleLin.DataProvider
                     {
                         // The same token is passed to the read so that cancellation can stop it
                         // partway through.
-                        result = await handler.ReadToListAsync<HolidayInHolidayList>(cancellationToken: ct);
-                    }, cancellationToken: ct).ConfigureAwait(false);
+                        result = await handler.ReadToListAsync<HolidayInHolidayList>(ct: ct);
+                    }, ct: ct).ConfigureAwait(false);
 
                     logger.LogDebug($"HolidayListContains_GetList @ID={ID}{Environment.NewLine}{result?.ToJson()}");
                     // An empty list replaces null, so callers need no null check.

@@ -148,7 +148,7 @@ namespace GalleLin.DataProvider
             IUltraDbCommand command = null;
             try
             {
-                return ExecutionExceptionHelper.ExecuteCode(this, () =>
+                return ExecutionExceptionHelper.ExecuteCode<MercuryOutput>(this, () =>
                 {
                         return null;
                 });

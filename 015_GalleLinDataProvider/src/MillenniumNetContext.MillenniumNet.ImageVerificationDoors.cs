@@ -27,9 +27,9 @@ namespace GalleLin.DataProvider
                     // The ??= keeps one command across any repeat of the delegate by ExecuteCode,
                     // so only one instance ever needs disposing.
                     command ??= this.LoadStoredProc("ImageVerificationDoors_Add")
-                    .WithSqlParam("DoorId", DbType.Int32, door.DoorId)
+                    .WithSqlParam("DoorId", DbType.Int32, door.DoorID)
                     .WithSqlParam("ReaderId", DbType.Int32, door.ReaderId)
-                    .WithSqlParam("OperatorId", DbType.Int32, door.OperatorId);
+                    .WithSqlParam("OperatorId", DbType.Int32, door.OperatorID);
 
                     command.ExecuteStoredProc();
                 });
@@ -55,9 +55,9 @@ namespace GalleLin.DataProvider
                 await ExecutionExceptionHelper.ExecuteCodeAsync(this, async () =>
                 {
                     command ??= this.LoadStoredProc("ImageVerificationDoors_Add")
-                    .WithSqlParam("DoorId", DbType.Int32, door.DoorId)
+                    .WithSqlParam("DoorId", DbType.Int32, door.DoorID)
                     .WithSqlParam("ReaderId", DbType.Int32, door.ReaderId)
-                    .WithSqlParam("OperatorId", DbType.Int32, door.OperatorId);
+                    .WithSqlParam("OperatorId", DbType.Int32, door.OperatorID);
 
                     // No token reaches ExecuteStoredProcAsync; only ExecuteCodeAsync receives ct.
                     await command.ExecuteStoredProcAsync();

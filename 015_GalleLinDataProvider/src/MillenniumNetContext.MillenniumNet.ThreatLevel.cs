@@ -13,7 +13,7 @@ namespace GalleLin.DataProvider;
 public partial class MillenniumNetContext
 {
     public async Task<IList<ThreatLevelAlarmCard>> ThreatLevelAlarmCards_GetListAsync(
-        int? OperatorID = null, CardholderFistLetter? Letter = CardholderFistLetter.ALL, CancellationToken ct = default)
+        int? OperatorID = null, CardholderFistLetter? Letter = CardholderFistLetter.All, CancellationToken ct = default)
     {
         IList<ThreatLevelAlarmCard>? result = null;
         IUltraDbCommand? command = null;
@@ -31,7 +31,7 @@ public partial class MillenniumNetContext
                         command.AddInputParameter("OperatorID", OperatorID);
                         // ALL is sent as a null char so the procedure gets no letter value. Any
                         // other letter is passed through as given.
-                        command.AddInputParameter("Letter", Letter == CardholderFistLetter.ALL ? default(char?) : Letter);
+                        command.AddInputParameter("Letter", Letter == CardholderFistLetter.All ? default(char?) : Letter);
                         // Paging is sent as null in both parameters. The procedure receives the
                         // parameters but gets no page to apply.
                         command.AddInputParameter("PageNumber", null);
@@ -40,8 +40,8 @@ public partial class MillenniumNetContext
                         // With SingleResult, only the first result set is read. Any further sets
                         // the procedure returns are ignored.
                         await command.ExecuteStoredProcAsync(
-                            handleResult: h => { result = h.ReadToListTake<ThreatLevelAlarmCard>(null, 0); },
-                            behavior: CommandBehavior.SingleResult, cancellationToken: ct).ConfigureAwait(false);
+                            handleResults: h => { result = h.ReadToListTake<ThreatLevelAlarmCard>(null, 0); },
+                            commandBehaviour: CommandBehavior.SingleResult, ct: ct).ConfigureAwait(false);
 
                         logger.LogDebug(
                             $"ThreatLevelAlarmCards_GetList{Environment.NewLine}{result.ToJson()}");
@@ -74,7 +74,7 @@ public partial class MillenniumNetContext
     /// the same procedure and sends the same parameters.
     /// </summary>
     public IList<ThreatLevelAlarmCardUnAssigned> ThreatLevelAlarmCards_GetUnAssignedList(
-        int? OperatorID = null, CardholderFistLetter? Letter = CardholderFistLetter.ALL)
+        int? OperatorID = null, CardholderFistLetter? Letter = CardholderFistLetter.All)
     {
         IList<ThreatLevelAlarmCardUnAssigned>? result = null;
         IUltraDbCommand? command = null;
@@ -86,13 +86,13 @@ public partial class MillenniumNetContext
                 if (command == null) command = this.LoadStoredProc("ThreatLevelAlarmCardsUnAssigned_GetList");
                 command.AddInputParameter("OperatorID", OperatorID);
                 // ALL maps to a null char, exactly as in the other alarm card lists.
-                command.AddInputParameter("Letter", Letter == CardholderFistLetter.ALL ? default(char?) : Letter);
+                command.AddInputParameter("Letter", Letter == CardholderFistLetter.All ? default(char?) : Letter);
 
                 // The reader is asked for up to int.MaxValue rows, where the async version of this
                 // call passes 0.
                 command.ExecuteStoredProc(
-                    handleResult: h => { result = h.ReadToListTake<ThreatLevelAlarmCardUnAssigned>(null, int.MaxValue); },
-                    behavior: CommandBehavior.SingleResult);
+                    handleResults: h => { result = h.ReadToListTake<ThreatLevelAlarmCardUnAssigned>(null, int.MaxValue); },
+                    commandBehaviour: CommandBehavior.SingleResult);
 
                 logger.LogDebug(
                     $"ThreatLevelAlarmCardsUnAssigned_GetList{Environment.NewLine}{result.ToJson()}");
@@ -118,7 +118,7 @@ public partial class MillenniumNetContext
     /// through both the helper and the procedure call.
     /// </summary>
     public async Task<IList<ThreatLevelAlarmCardUnAssigned>> ThreatLevelAlarmCards_GetUnAssignedListAsync(
-        int? OperatorID = null, CardholderFistLetter? Letter = CardholderFistLetter.ALL, CancellationToken ct = default)
+        int? OperatorID = null, CardholderFistLetter? Letter = CardholderFistLetter.All, CancellationToken ct = default)
     {
         IList<ThreatLevelAlarmCardUnAssigned>? result = null;
         IUltraDbCommand? command = null;
@@ -129,11 +129,11 @@ public partial class MillenniumNetContext
                         if (command == null) command = this.LoadStoredProc("ThreatLevelAlarmCardsUnAssigned_GetList");
                         command.AddInputParameter("OperatorID", OperatorID);
                         // ALL maps to a null char before the value is sent.
-                        command.AddInputParameter("Letter", Letter == CardholderFistLetter.ALL ? default(char?) : Letter);
+                        command.AddInputParameter("Letter", Letter == CardholderFistLetter.All ? default(char?) : Letter);
 
                         await command.ExecuteStoredProcAsync(
-                            handleResult: h => { result = h.ReadToListTake<ThreatLevelAlarmCardUnAssigned>(null, 0); },
-                            behavior: CommandBehavior.SingleResult, cancellationToken: ct).ConfigureAwait(false);
+                            handleResults: h => { result = h.ReadToListTake<ThreatLevelAlarmCardUnAssigned>(null, 0); },
+                            commandBehaviour: CommandBehavior.SingleResult, ct: ct).ConfigureAwait(false);
 
                         logger.LogDebug(
                             $"ThreatLevelAlarmCardsUnAssigned_GetList{Environment.NewLine}{result.ToJson()}");
@@ -236,8 +236,8 @@ public partial class MillenniumNetContext
                         command.AddInputParameter("HotCommandID", Command.HotCommandID);
                         // Any single value the procedure returns is read through ReadToValue and
                         // then discarded.
-                        await command.ExecuteStoredProcAsync(handleResult: h => h.ReadToValue<object>(),
-                            cancellationToken: ct).ConfigureAwait(false);
+                        await command.ExecuteStoredProcAsync(handleResults: h => h.ReadToValue<object>(),
+                            ct: ct).ConfigureAwait(false);
                         logger.LogDebug($"ThreatLevelCommands_Add{Environment.NewLine}{Command.ToJson()}");
                     },
                     ct).ConfigureAwait(false);
@@ -301,8 +301,8 @@ public partial class MillenniumNetContext
                         command.AddInputParameter("ThreatLevelCommandID", Command.ThreatLevelCommandID);
                         command.AddInputParameter("OperatorID", Command.OperatorID);
                         // Any returned value is read and discarded, as in the other async writes.
-                        await command.ExecuteStoredProcAsync(handleResult: h => h.ReadToValue<object>(),
-                            cancellationToken: ct).ConfigureAwait(false);
+                        await command.ExecuteStoredProcAsync(handleResults: h => h.ReadToValue<object>(),
+                            ct: ct).ConfigureAwait(false);
                         logger.LogDebug($"ThreatLevelCommands_Delete{Environment.NewLine}{Command.ToJson()}");
                     },
                     ct).ConfigureAwait(false);
@@ -337,8 +337,8 @@ public partial class MillenniumNetContext
 
                 // The reader is asked for up to int.MaxValue rows from the first result set only.
                 command.ExecuteStoredProc(
-                    handleResult: h => { result = h.ReadToListTake<ThreatLevelCommand>(null, int.MaxValue); },
-                    behavior: CommandBehavior.SingleResult);
+                    handleResults: h => { result = h.ReadToListTake<ThreatLevelCommand>(null, int.MaxValue); },
+                    commandBehaviour: CommandBehavior.SingleResult);
 
                 logger.LogDebug($"ThreatLevelCommands_GetList{Environment.NewLine}{result.ToJson()}");
 
@@ -373,8 +373,8 @@ public partial class MillenniumNetContext
                         command.AddInputParameter("OperatorID", OperatorID);
 
                         await command.ExecuteStoredProcAsync(
-                            handleResult: h => { result = h.ReadToListTake<ThreatLevelCommand>(null, int.MaxValue); },
-                            behavior: CommandBehavior.SingleResult, cancellationToken: ct).ConfigureAwait(false);
+                            handleResults: h => { result = h.ReadToListTake<ThreatLevelCommand>(null, int.MaxValue); },
+                            commandBehaviour: CommandBehavior.SingleResult, ct: ct).ConfigureAwait(false);
 
                         logger.LogDebug(
                             $"ThreatLevelCommands_GetList{Environment.NewLine}{result.ToJson()}");
@@ -477,8 +477,8 @@ public partial class MillenniumNetContext
                         command.AddInputParameter("HotCommandID", Command.HotCommandID);
                         command.AddInputParameter("IsConnectedToOutput", Command.IsConnectedToOutput);
                         // Any returned value is read and discarded.
-                        await command.ExecuteStoredProcAsync(handleResult: h => h.ReadToValue<object>(),
-                            cancellationToken: ct).ConfigureAwait(false);
+                        await command.ExecuteStoredProcAsync(handleResults: h => h.ReadToValue<object>(),
+                            ct: ct).ConfigureAwait(false);
                         logger.LogDebug($"ThreatLevelCommands_Update{Environment.NewLine}{Command.ToJson()}");
                     },
                     ct).ConfigureAwait(false);
@@ -513,8 +513,8 @@ public partial class MillenniumNetContext
 
                         // Only the first result set is read.
                         await command.ExecuteStoredProcAsync(
-                            handleResult: h => { result = h.ReadToList<ThreatLevelEventTrigger>(); },
-                            behavior: CommandBehavior.SingleResult, cancellationToken: ct).ConfigureAwait(false);
+                            handleResults: h => { result = h.ReadToList<ThreatLevelEventTrigger>(); },
+                            commandBehaviour: CommandBehavior.SingleResult, ct: ct).ConfigureAwait(false);
 
                         logger.LogDebug(
                             $"ThreatLevelEventTriggers_GetList{Environment.NewLine}{result.ToJson()}");
@@ -552,8 +552,8 @@ public partial class MillenniumNetContext
                 if (command == null) command = this.LoadStoredProc("ThreatLevelEventTriggers_GetList");
 
                 command.ExecuteStoredProc(
-                    handleResult: h => { result = h.ReadToList<ThreatLevelEventTrigger>(null, int.MaxValue); },
-                    behavior: CommandBehavior.SingleResult);
+                    handleResults: h => { result = h.ReadToList<ThreatLevelEventTrigger>(null, int.MaxValue); },
+                    commandBehaviour: CommandBehavior.SingleResult);
 
                 // The null-conditional call keeps the log line valid when no list was assigned.
                 logger.LogDebug(

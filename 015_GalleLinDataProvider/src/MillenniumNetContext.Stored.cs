@@ -164,7 +164,7 @@ public partial class MillenniumNetContext
                 // the procedure is not filtered by id. Otherwise the ids are sent as XML with an
                 // "ids" root and "id" elements.
                 if (ids != null && ids.Length != 0)
-                    command.WithSqlParam("IDs", DbType.Xml, ArrayToXml(ids, "ids", "id"));
+                    command.WithSqlParam("IDs", DbType.Xml, GalleLin.Common.Helpers.ArrayToXml(ids, "ids", "id"));
 
                 // The enum value is sent as its underlying Int32 value.
                 if (cardhodlerType != null)
@@ -224,7 +224,7 @@ public partial class MillenniumNetContext
                 // An empty or null array sends no IDs parameter; otherwise the ids go as an
                 // "ids"/"id" XML document.
                 if (ids != null && ids.Length != 0)
-                    command.WithSqlParam("IDs", DbType.Xml, ArrayToXml(ids, "ids", "id"));
+                    command.WithSqlParam("IDs", DbType.Xml, GalleLin.Common.Helpers.ArrayToXml(ids, "ids", "id"));
 
                 if (cardhodlerType != null)
                     command.WithSqlParam("CardholderType", DbType.Int32, cardhodlerType.Value);
@@ -281,7 +281,7 @@ public partial class MillenniumNetContext
 
                 // Empty and null id arrays both mean no id filter.
                 if (ids != null && ids.Length != 0)
-                    command.WithSqlParam("IDs", DbType.Xml, ArrayToXml(ids, "ids", "id"));
+                    command.WithSqlParam("IDs", DbType.Xml, GalleLin.Common.Helpers.ArrayToXml(ids, "ids", "id"));
 
                 command.ExecuteStoredProc(h => result = h.ReadToList<Models.MillenniumNet.Reports.ReportVisitor>(), CommandBehavior.SingleResult);
                 logger.LogDebug($"rpt_Visitors @ids={ids?.ToJson()}{Environment.NewLine}{result?.ToJson()}");
@@ -317,7 +317,7 @@ public partial class MillenniumNetContext
                     command = this.LoadStoredProc("rpt_Visitors");
 
                 if (ids != null && ids.Length != 0)
-                    command.WithSqlParam("IDs", DbType.Xml, ArrayToXml(ids, "ids", "id"));
+                    command.WithSqlParam("IDs", DbType.Xml, GalleLin.Common.Helpers.ArrayToXml(ids, "ids", "id"));
 
                 await command.ExecuteStoredProcAsync(h =>
                     result = h.ReadToList<Models.MillenniumNet.Reports.ReportVisitor>(), CommandBehavior.SingleResult, ct);

@@ -43,7 +43,7 @@ namespace GalleLin.DataProvider
                         // linked. OutputID is passed as given, so omitting it sends NULL.
                         command = this.LoadStoredProc("MercuryElevatorFloors_Update")
                             .WithSqlParam("ID", DbType.Int32, ID)
-                            .WithSqlParam("InputID", DbType.Int32, (!InputID.HasValue || InputID.Value <= 0 ? null : InputID), exp_value: true)
+                            .WithSqlParam("InputID", DbType.Int32, (!InputID.HasValue || InputID.Value <= 0 ? null : InputID), PassNullValue: true)
                             .WithSqlParam("OutputID", DbType.Int32, OutputID);
                     }
                     command.ExecuteNonQuery();

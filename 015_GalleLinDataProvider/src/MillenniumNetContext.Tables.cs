@@ -88,7 +88,7 @@ namespace GalleLin.DataProvider
                     await command.ExecuteStoredProcAsync((handler) =>
                     {
                         result = handler.ReadToList<TimePeriod>();
-                    }, CommandBehavior.SingleResult, cancellationToken: ct)
+                    }, CommandBehavior.SingleResult, ct: ct)
                     .ConfigureAwait(false);
 
                     logger.LogDebug($"TimePeriods_GetList @ID={ID}, @OperatorID={OperatorID}" + Environment.NewLine + result?.ToJson());

@@ -74,7 +74,7 @@ namespace GalleLin.DataProvider
 			await command.ExecuteStoredProcAsync(
 				async (handler) =>
 				{
-					var results = await handler.ReadToListAsync<ThreatLevelCheckCard>(maxRows: int.MaxValue, ct: ct)
+					var results = await handler.ReadToListAsync<ThreatLevelCheckCard>(RowsToRead: int.MaxValue, ct: ct)
 						.ConfigureAwait(false);
 					// Captured through the closure, since the reader is open only inside the
 					// callback.
@@ -101,7 +101,7 @@ namespace GalleLin.DataProvider
 			await command.ExecuteStoredProcAsync(
 					async (handler) =>
 					{
-						var results = await handler.ReadToListAsync<ThreatLevelCurrent>(maxRows: int.MaxValue, ct: ct)
+						var results = await handler.ReadToListAsync<ThreatLevelCurrent>(RowsToRead: int.MaxValue, ct: ct)
 							.ConfigureAwait(false);
 						result = results;
 					}, System.Data.CommandBehavior.Default, ct)

@@ -191,11 +191,11 @@ namespace GalleLin.DataProvider
                     command ??= this.LoadStoredProc("DCDRcdRelayDevice_Add")
                         .WithSqlParam("RcdRelayID", DbType.Int32, relayDevice.RcdRelayID)
                         .WithSqlParam("DeviceID", DbType.Int32, relayDevice.DeviceID)
-                        .WithSqlParam("DCDRcdRelayDeviceTypeID", DbType.Int16, relayDevice.DCDRcdRelayDeviceTypeID);
+                        .WithSqlParam("DCDRcdRelayDeviceTypeID", DbType.Int16, relayDevice.DeviceTypeID);
 
                     command.ExecuteNonQuery();
 
-                    logger.LogDebug($"DCDRcdRelayDevice_Add @RcdRelayID={relayDevice.RcdRelayID} @DeviceID={relayDevice.DeviceID}, @DCDRcdRelayDeviceTypeID={relayDevice.DCDRcdRelayDeviceTypeID}");
+                    logger.LogDebug($"DCDRcdRelayDevice_Add @RcdRelayID={relayDevice.RcdRelayID} @DeviceID={relayDevice.DeviceID}, @DCDRcdRelayDeviceTypeID={relayDevice.DeviceTypeID}");
                 });
             }
             catch (Exception e)
@@ -222,11 +222,11 @@ namespace GalleLin.DataProvider
                     command ??= this.LoadStoredProc("DCDRcdRelayDevice_Add")
                         .WithSqlParam("RcdRelayID", DbType.Int32, relayDevice.RcdRelayID)
                         .WithSqlParam("DeviceID", DbType.Int32, relayDevice.DeviceID)
-                        .WithSqlParam("DCDRcdRelayDeviceTypeID", DbType.Int16, relayDevice.DCDRcdRelayDeviceTypeID);
+                        .WithSqlParam("DCDRcdRelayDeviceTypeID", DbType.Int16, relayDevice.DeviceTypeID);
 
                     await command.ExecuteNonQueryAsync(ct);
 
-                    logger.LogDebug($"DCDRcdRelayDevice_Add @RcdRelayID={relayDevice.RcdRelayID} @DeviceID={relayDevice.DeviceID}, @DCDRcdRelayDeviceTypeID={relayDevice.DCDRcdRelayDeviceTypeID}");
+                    logger.LogDebug($"DCDRcdRelayDevice_Add @RcdRelayID={relayDevice.RcdRelayID} @DeviceID={relayDevice.DeviceID}, @DCDRcdRelayDeviceTypeID={relayDevice.DeviceTypeID}");
 
                 }, ct).ConfigureAwait(false);
             }

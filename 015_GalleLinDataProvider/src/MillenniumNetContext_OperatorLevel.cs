@@ -34,7 +34,7 @@ namespace GalleLin.DataProvider
 
                     IList<OperatorLevelRightMobile> result = null;
 
-                    var d = await command.ExecuteReaderAsync(System.Data.CommandBehavior.SingleResult, ct: ct).ConfigureAwait(false);
+                    var d = await command.ExecuteReaderAsync(System.Data.CommandBehavior.SingleResult, cancellationToken: ct).ConfigureAwait(false);
                     using (var reader = d.GetSprocResults())
                     {
                         result = reader.ReadToList<OperatorLevelRightMobile>(DataReaderExtensions.MapOperatorLevelRightMobile);
@@ -306,7 +306,7 @@ namespace GalleLin.DataProvider
 
                     // Reads with SingleResult, so any further result sets from the procedure are
                     // not read.
-                    var d = await command.ExecuteReaderAsync(System.Data.CommandBehavior.SingleResult, ct: ct).ConfigureAwait(false);
+                    var d = await command.ExecuteReaderAsync(System.Data.CommandBehavior.SingleResult, cancellationToken: ct).ConfigureAwait(false);
                     using (var reader = d.GetSprocResults())
                     {
                         result = reader.ReadToList<OperatorLevel>();

@@ -22,7 +22,7 @@ using GalleLin.Common.Interfaces;
 using GalleLin.Common.Models;
 using GalleLin.DataProvider.Helpers;
 using GalleLin.DataProvider.Extensions;
-using GalleLin.DataProvider.Common;
+// using GalleLin.DataProvider.Common; (namespace defined nowhere; see UsingNamespaces.cs)
 using GalleLin.DataProvider.Utils;
 
 namespace GalleLin.DataProvider

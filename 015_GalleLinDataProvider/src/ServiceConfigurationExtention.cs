@@ -50,7 +50,7 @@ namespace GalleLin.DataProvider
 
             // Any value other than MsSql, missing ones included if Converter maps them that way,
             // selects PostgreSQL.
-            if (Converter.ToEnum<SqlServerType>(configuration["Ultra:ServerType"]) == SqlServerType.MsSql)
+            if (Converter.ToEnum<SqlServerType>(configuration["Ultra:ServerType"]) == SqlServerType.MsSqlServer)
             {
                 // The connection string is a format template: {0} takes the database name and {1}
                 // takes the service name.

@@ -133,7 +133,6 @@ namespace GalleLin.Common
         Server = 97,
         Site = 98,
         Suprema = 99,
-        ToStringValue = 100,
         UlsWsCredentialCenter = 101,
         Unknown = 102,
         Unspecified = 103,

@@ -112,13 +112,6 @@ namespace GalleLin.Common {
             return string.Join(separator, items);
         }
 
-        /// <summary>
-        /// The object as JSON text, for logs and for request bodies.
-        /// </summary>
-        public static string ToJson(this object value) {
-            return Newtonsoft.Json.JsonConvert.SerializeObject(value);
-        }
-
         public static void SetCultureToEnglish() {
             var culture = new CultureInfo("en-US");
             Thread.CurrentThread.CurrentCulture = culture;

@@ -448,7 +448,6 @@ namespace GalleLin.Common
         SystemEvents = 299,
         SystemNT = 300,
         TimeZone = 301,
-        ToStringValue = 302,
         Unknown = 303,
         UnknownObject = 304,
         User = 305,
@@ -462,5 +461,6 @@ namespace GalleLin.Common
         CardFormats = 313,
         Controller = 314,
         EReader = 315,
+        HIDDoor = 316,
     }
 }

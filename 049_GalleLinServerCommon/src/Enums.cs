@@ -2,15 +2,6 @@ using System.ComponentModel;
 
 namespace GalleLin.ServerCommon
 {
-    public enum SqlServerType
-    {
-        /// <summary>
-        /// Listed first, so it is 0 and is the default of SqlServerType.
-        /// </summary>
-        MsSqlServer,
-        PostgreSql
-    }
-
     public enum SystemSchedules
     {
         /// <summary>

@@ -30,6 +30,12 @@ namespace GalleLin.ServerCommon
         public const int SingleModeCompanyID = 1;
 
         /// <summary>
+        /// The stored end date of a schedule that has none; a date alone, so it reads back equal from
+        /// either database.
+        /// </summary>
+        public static readonly DateTime MaxDateTime = new DateTime(9999, 12, 31);
+
+        /// <summary>
         /// Built-in schedules use distinct negative IDs. A new one needs an unused negative number.
         /// </summary>
         public const int NewDateStartedScheduleID = -1;

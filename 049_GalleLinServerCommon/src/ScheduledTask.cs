@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using GalleLin.Common;
+// GalleLin.Common has a DayOfWeek of its own; the schedule hands this one to the job scheduler.
+using DayOfWeek = System.DayOfWeek;
 
 namespace GalleLin.ServerCommon
 {

@@ -37,7 +37,7 @@ namespace GalleLin.ServerCommon
                 // Switches the shared data provider to the target database before any read, so
                 // every later call in this run goes against that database.
                 this.millenniumNet.ChangeDatabase(DatabaseName);
-                var options = await this.millenniumNet.CustomerOptions_GetListAsync(CustomerOption.DefaultTimeZone, ct).ConfigureAwait(false);
+                var options = await this.millenniumNet.CustomerOptions_GetListAsync(Common.CustomerOption.DefaultTimeZone, ct).ConfigureAwait(false);
                 // The first DefaultTimeZone customer option wins; with no option, or a null value,
                 // the built-in fallback is kept.
                 defaultTimeZoneName = options.FirstOrDefault()?.Value ?? defaultTimeZoneName;
@@ -139,52 +139,52 @@ namespace GalleLin.ServerCommon
             switch (objectType)
             {
                 case ObjectType.DCDSite:
-                    return (await this.millenniumNet.DCDSites_GetListAsync(siteID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
+                    return (await this.millenniumNet.DCDSites_GetListAsync(ID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
 
                 case ObjectType.DCDDoor:
-                    var doorControllerID = (await this.millenniumNet.DCDDoors_GetListAsync(doorID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
-                    return (await this.millenniumNet.DCDSites_GetListAsync(siteID: doorControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
+                    var doorControllerID = (await this.millenniumNet.DCDDoors_GetListAsync(ID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
+                    return (await this.millenniumNet.DCDSites_GetListAsync(ID: doorControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
 
                 case ObjectType.DCDElevator:
-                    var elevatorControllerID = (await this.millenniumNet.DCDElevators_GetListAsync(elevatorID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
-                    return (await this.millenniumNet.DCDSites_GetListAsync(siteID: elevatorControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
+                    var elevatorControllerID = (await this.millenniumNet.DCDElevators_GetListAsync(ID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
+                    return (await this.millenniumNet.DCDSites_GetListAsync(ID: elevatorControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
 
                 case ObjectType.DCDFloor:
-                    var floorControllerID = (await this.millenniumNet.DCDFloors_GetListAsync(floorID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
-                    return (await this.millenniumNet.DCDSites_GetListAsync(siteID: floorControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
+                    var floorControllerID = (await this.millenniumNet.DCDFloors_GetListAsync(ID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
+                    return (await this.millenniumNet.DCDSites_GetListAsync(ID: floorControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
 
                 case ObjectType.DCDReader:
-                    var readerControllerID = (await this.millenniumNet.DCDRcds_GetListAsync(rcdID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
-                    return (await this.millenniumNet.DCDSites_GetListAsync(siteID: readerControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
+                    var readerControllerID = (await this.millenniumNet.DCDRcds_GetListAsync(ID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
+                    return (await this.millenniumNet.DCDSites_GetListAsync(ID: readerControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
 
                 case ObjectType.DCDRelay:
-                    var relayControllerID = (await this.millenniumNet.DCDRcdRelays_GetListAsync(relayID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
-                    return (await this.millenniumNet.DCDSites_GetListAsync(siteID: relayControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
+                    var relayControllerID = (await this.millenniumNet.DCDRcdRelays_GetListAsync(ID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
+                    return (await this.millenniumNet.DCDSites_GetListAsync(ID: relayControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
 
                 case ObjectType.DCDElevatorCar:
-                    var elevatorCarControllerID = (await this.millenniumNet.DCDElevatorCars_GetListAsync(elevatorCarID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
-                    return (await this.millenniumNet.DCDSites_GetListAsync(siteID: elevatorCarControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
+                    var elevatorCarControllerID = (await this.millenniumNet.DCDElevatorCars_GetListAsync(ID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
+                    return (await this.millenniumNet.DCDSites_GetListAsync(ID: elevatorCarControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
 
                 case ObjectType.DCDDoorAlarm:
-                    var doorAlarmControllerID = (await this.millenniumNet.DCDDoorAlarms_GetListAsync(alarmID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
-                    return (await this.millenniumNet.DCDSites_GetListAsync(siteID: doorAlarmControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
+                    var doorAlarmControllerID = (await this.millenniumNet.DCDDoorAlarms_GetListAsync(ID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
+                    return (await this.millenniumNet.DCDSites_GetListAsync(ID: doorAlarmControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
 
                 case ObjectType.DCDElevatorAlarm:
-                    var elevatorAlarmControllerID = (await this.millenniumNet.DCDElevatorAlarms_GetListAsync(alarmID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
-                    return (await this.millenniumNet.DCDSites_GetListAsync(siteID: elevatorAlarmControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
+                    var elevatorAlarmControllerID = (await this.millenniumNet.DCDElevatorAlarms_GetListAsync(ID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
+                    return (await this.millenniumNet.DCDSites_GetListAsync(ID: elevatorAlarmControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
 
                 case ObjectType.HIDDoor:
                     // For HIDDoor, the object ID itself is looked up as a controller ID, with no
                     // door lookup in between.
-                    return (await this.millenniumNet.AssaAbloyControllers_GetListAsync(controllerID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
+                    return (await this.millenniumNet.AssaAbloyControllers_GetListAsync(ID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
 
                 case ObjectType.HIDReader:
-                    var hidReaderControllerID = (await this.millenniumNet.AssaAbloyReaders_GetListAsync(readerID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
-                    return (await this.millenniumNet.AssaAbloyControllers_GetListAsync(controllerID: hidReaderControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
+                    var hidReaderControllerID = (await this.millenniumNet.AssaAbloyReaders_GetListAsync(ID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
+                    return (await this.millenniumNet.AssaAbloyControllers_GetListAsync(ID: hidReaderControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
 
                 case ObjectType.HIDLock:
-                    var hidLockControllerID = (await this.millenniumNet.AssaAbloyDoors_GetListAsync(doorID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
-                    return (await this.millenniumNet.AssaAbloyControllers_GetListAsync(controllerID: hidLockControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
+                    var hidLockControllerID = (await this.millenniumNet.AssaAbloyDoors_GetListAsync(ID: objectID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.ControllerID ?? 0;
+                    return (await this.millenniumNet.AssaAbloyControllers_GetListAsync(ID: hidLockControllerID, ct: ct).ConfigureAwait(false)).FirstOrDefault()?.TimeZoneID;
                 default:
                     return null;
             }

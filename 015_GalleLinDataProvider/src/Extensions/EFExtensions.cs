@@ -20,7 +20,7 @@ namespace GalleLin.DataProvider.Extensions
     /// Builds stored procedure commands over an IGetDbConnection and runs them, passing the open
     /// reader to a callback wrapped in SprocResults.
     /// </summary>
-    public static class EFExtensions
+    public static partial class EFExtensions
     {
 
 
@@ -152,7 +152,7 @@ namespace GalleLin.DataProvider.Extensions
         /// <param name="command"></param>
         /// <param name="handleResults"></param>
         /// <returns></returns>
-        public static void ExecuteStoredProc(this IUltraDbCommand command, Action<SprocResults> handleResults
+        public static SprocExecution ExecuteStoredProc(this IUltraDbCommand command, Action<SprocResults> handleResults
                                             , CommandBehavior commandBehaviour = CommandBehavior.Default)
         {
             if (handleResults == null) throw new ArgumentNullException("handleResults");
@@ -160,9 +160,10 @@ namespace GalleLin.DataProvider.Extensions
             // This method never opens the connection. The reader and SprocResults are disposed
             // when handleResults returns, so the callback must not keep either one.
             using (var reader = command.ExecuteReader(commandBehaviour))
-            using (var sprocResults = new SprocResults(reader))
+            using (var sprocResults = new SprocResults(reader) { Command = command })
             {
                 handleResults(sprocResults);
+                return new SprocExecution(reader.RecordsAffected);
             }
         }
 
@@ -221,7 +222,7 @@ namespace GalleLin.DataProvider.Extensions
                 }
 
                 using (var reader = command.ExecuteReader(commandBehaviour))
-                using (var sprocResults = new SprocResults(reader))
+                using (var sprocResults = new SprocResults(reader) { Command = command })
                 {
                     handleResults(sprocResults);
                 }
@@ -302,7 +303,7 @@ namespace GalleLin.DataProvider.Extensions
             try
             {
                 using (var reader = await command.ExecuteReaderAsync(commandBehaviour, ct).ConfigureAwait(false))
-                using (var sprocResults = new SprocResults(reader))
+                using (var sprocResults = new SprocResults(reader) { Command = command })
                 {
                     await handleResults(sprocResults);
                 }
@@ -372,7 +373,7 @@ namespace GalleLin.DataProvider.Extensions
                 }
 
                 using (var reader = await command.ExecuteReaderAsync(commandBehaviour, ct).ConfigureAwait(false))
-                using (var sprocResults = new SprocResults(reader))
+                using (var sprocResults = new SprocResults(reader) { Command = command })
                 {
                     await handleResults(sprocResults).ConfigureAwait(false);
                 }
@@ -426,7 +427,7 @@ namespace GalleLin.DataProvider.Extensions
         /// Owns the reader passed in and disposes it. An IDataReader is wrapped in an
         /// UltraDbDataReader first.
         /// </summary>
-        public class SprocResults : IDisposable
+        public partial class SprocResults : IDisposable
         {
             private bool isDisposed;
             private IUltraDbDataReader _reader;

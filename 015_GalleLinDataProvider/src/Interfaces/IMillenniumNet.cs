@@ -15,7 +15,7 @@ namespace GalleLin.DataProvider.Interfaces
     /// consumer of IMillenniumNet, even if the context still implements them. The order of the list
     /// has no effect. Listing the same interface twice is a compile error.
     /// </summary>
-    public interface IMillenniumNet : ITenants,IAccessLevelObjects, IAccessLevels, IAccessLevelThreatLevels, IAcknowledgementTemplates, IAlarmAckMessages,
+    public interface IMillenniumNet : ICustomerDatabase, ITenants,IAccessLevelObjects, IAccessLevels, IAccessLevelThreatLevels, IAcknowledgementTemplates, IAlarmAckMessages,
         IAlarmEventDefinitions, IAlarmSounds, IAssaAbloyAccessLevels, IAssaAbloyCardFormats, IAssaAbloyCardMap, IAssaAbloyControllerMap,
         IAssaAbloyControllers, IAssaAbloyDeviceMaps, IAssaAbloyDoors, IAssaAbloyMagCardFields, IAssaAbloyReaders, IAssaAbloySchedules,
         IAssaAbloyTimePeriod, IBioEntryReaders, IBioEntryReaderStatus, IBioEntryReaderTemplates, ICardAccessLevels, ICardFormats,

@@ -9,5 +9,9 @@ namespace GalleLin.DataProvider.Interfaces
     public interface IMillenniumLog : ICustomerDatabase, IAlarmHistory, IAlarms, ICardholderAccessHistory, IEventCategories, IEventTypes,
         IEvents, IHistoricalLogs, ILogFiles, IRebuldIndexes, IObjectTypes, IRoutings, ITenants, IDashboard, IReports, ILogDatabases, IActiveCards
     {
+        /// <summary>
+        /// The variant of this member that MillenniumLogContext.10.cs implements explicitly.
+        /// </summary>
+        Task<IList<Models.MillenniumLog.OperatorHistoryByDate>> GetOperatorHistory(DateTime StartDate, DateTime EndDate, string[] operators, string[] tenants);
     }
 }

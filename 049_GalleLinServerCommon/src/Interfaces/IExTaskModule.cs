@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using GalleLin.Common;
 
 namespace GalleLin.ServerCommon.Interfaces
 {

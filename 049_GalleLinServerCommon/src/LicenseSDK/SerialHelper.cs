@@ -2,7 +2,7 @@ using System;
 using System.Security.Cryptography;
 using Microsoft.Extensions.Logging;
 using GalleLin.DataProvider.Models.MillenniumMaster;
-using Util;
+using static GalleLin.ServerCommon.LicenseSDK.Util;
 
 namespace GalleLin.ServerCommon.LicenseSDK;
 

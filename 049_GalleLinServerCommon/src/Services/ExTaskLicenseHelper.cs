@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
-using GalleLin.DataProvider.Code;
 using GalleLin.DataProvider.Interfaces;
 using GalleLin.DataProvider.Interfaces.MillenniumNet;
 using GalleLin.DataProvider.Models.MillenniumNet;

@@ -24,7 +24,7 @@ namespace GalleLin.ServerCommon.Services
         {
             var result = new List<ScheduledTask>();
             string database = millenniumContext.GetDatabaseName();
-            var schedules = await millenniumContext.Schedules_GetListAsync(ID, OperatorID, scheduleTypeID : ScheduleType, onlyNonGrouped : OnlyNonGrouped).ConfigureAwait(false);
+            var schedules = await millenniumContext.Schedules_GetListAsync(ID, OperatorID, ScheduleTypeID : ScheduleType, OnlyNonGrouped : OnlyNonGrouped).ConfigureAwait(false);
             foreach (var rec in schedules)
             {
                 ScheduledTask s = new() {

@@ -14,6 +14,10 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
         /// </summary>
         Task<IUltraDbDataReader> ActiveCards_GetListAsync(DateTime FromDate, CancellationToken ct = default(CancellationToken));
 
+        /// <summary>
+        /// The variant of this member that MillenniumLogContext.10.cs implements explicitly.
+        /// </summary>
+        Task<IList<Models.MillenniumLog.DBContactBadge>> GetActiveCards();
     }
 #pragma warning restore
 }

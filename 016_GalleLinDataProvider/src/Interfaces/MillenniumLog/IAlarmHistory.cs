@@ -21,5 +21,11 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
 
         Task<AlarmState> AlarmHistory_GetLastStateAsync(int AlarmID, CancellationToken ct = default(CancellationToken));
 
+        /// <summary>
+        /// The variants of these members that MillenniumLogContext.10.cs implements explicitly.
+        /// </summary>
+        Task<IList<AlarmHistory>> GetList(int[] ids);
+        Task<IList<AlarmHistory>> GetListWithPhotoFileName(int[] ids);
+        Task<IList<AlarmHistory>> GetNewAlarms(long? oldNewestLogID);
     }
 }

@@ -33,5 +33,11 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
 
         Task<string> DatabaseSize_GetAsync(CancellationToken ct = default(CancellationToken));
 
+        /// <summary>
+        /// The variants of these members that MillenniumLogContext.10.cs implements explicitly.
+        /// </summary>
+        Task<Int64> GetTimeCardsReadAllCounter();
+        Task<Int64> GetTimeAlarmHistoryAllCounter();
+        Task<string> PrepareReport(DateTime time);
     }
 }

@@ -25,5 +25,9 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
 
         Task EventCategories_DeleteAsync(CancellationToken ct = default(CancellationToken));
 
+        /// <summary>
+        /// The variant of this member that MillenniumLogContext.10.cs implements explicitly.
+        /// </summary>
+        Task<IList<EventCategory>> GetList();
     }
 }

@@ -108,5 +108,9 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
             Common.ObjectType? ObjectTypeID = null,
             CancellationToken ct = default(CancellationToken));
 
+        /// <summary>
+        /// The variant of this member that MillenniumLogContext.10.cs implements explicitly.
+        /// </summary>
+        Task<IList<HistoricalLogExtractor>> HistoricalLogExtractorLog_GetList(DateTime startDate, DateTime endDate);
     }
 }

@@ -27,5 +27,9 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
             CancellationToken ct = default(CancellationToken));
 
 
+        /// <summary>
+        /// The variant of this member that MillenniumLogContext.10.cs implements explicitly.
+        /// </summary>
+        Task<IList<LogDatabase>> GetList();
     }
 }

@@ -47,5 +47,10 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
             CancellationToken ct = default(CancellationToken));
 
 
+        /// <summary>
+        /// The variants of these members that MillenniumLogContext.10.cs implements explicitly.
+        /// </summary>
+        Task<IList<LogFile>> GetList(DateTime startDate, DateTime endDate, string[] tenants, bool getCounters);
+        Task<string> LogFiles_GetEarlierInfo(DateTime dateTime);
     }
 }

@@ -15,5 +15,9 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
 
         Task<IList<Models.MillenniumLog.ObjectType>> ObjectTypes_GetListAsync(Common.ObjectType? ID = null, CancellationToken ct = default(CancellationToken));
 
+        /// <summary>
+        /// The variant of this member that MillenniumLogContext.10.cs implements explicitly.
+        /// </summary>
+        Task<IList<Models.MillenniumLog.ObjectType>> GetList();
     }
 }

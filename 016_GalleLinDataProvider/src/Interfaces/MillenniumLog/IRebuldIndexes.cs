@@ -9,9 +9,10 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
     public interface IRebuldIndexes
     {
         /// <summary>
-        /// Rebuilds indexes synchronously; the async variant below does the same work.
+        /// Rebuilds indexes and gives the rows the procedure returns; the form MillenniumLogContext.10.cs
+        /// implements (the void form stands as a plain method of MillenniumLogContext).
         /// </summary>
-        void RebuldIndexes();
+        Task<IList<Models.MillenniumLog.RebuldIndex>> RebuldIndexes();
 
         /// <summary>
         /// Rebuld indexes async

@@ -11,5 +11,9 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
         void Tenants_Add(int EventID, int TenantID);
 
         Task Tenants_AddAsync(int EventID, int TenantID, CancellationToken ct = default(CancellationToken));
+        /// <summary>
+        /// The variant of this member that MillenniumLogContext.10.cs implements explicitly.
+        /// </summary>
+        Task<IList<Models.MillenniumLog.Tenant>> GetList();
     }
 }

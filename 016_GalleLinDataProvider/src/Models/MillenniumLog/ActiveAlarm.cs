@@ -10,7 +10,7 @@ namespace GalleLin.DataProvider.Models.MillenniumLog
         public int AlarmID { get; set; }
         public int EventID { get; set; }
         public int ObjectID { get; set; }
-        public ObjectType ObjectTypeID { get; set; }
+        public Common.ObjectType ObjectTypeID { get; set; }
         public AlarmState AlarmState { get; set; }
         public int AlarmSettingsID { get; set; }
         public int RoutingLevelID { get; set; }

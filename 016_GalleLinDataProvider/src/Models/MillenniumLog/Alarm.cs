@@ -28,7 +28,7 @@ namespace GalleLin.DataProvider.Models.MillenniumLog
         /// </summary>
         public int OriginID { get; set; }
         public string OriginName { get; set; }
-        public ObjectType ObjectTypeID { get; set; }
+        public Common.ObjectType ObjectTypeID { get; set; }
         public int InstanceID { get; set; }
         public string InstanceName { get; set; }
         public long EncodedCardNumber { get; set; }

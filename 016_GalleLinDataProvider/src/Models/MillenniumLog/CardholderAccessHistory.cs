@@ -21,6 +21,6 @@ namespace GalleLin.DataProvider.Models.MillenniumLog
         public string DeviceName { get; set; }
         public string Tenants { get; set; }
         public string Status { get; set; }
-        public ObjectType OriginTypeID { get; set; }
+        public Common.ObjectType OriginTypeID { get; set; }
     }
 }

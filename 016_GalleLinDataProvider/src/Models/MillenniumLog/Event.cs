@@ -19,7 +19,7 @@ namespace GalleLin.DataProvider.Models.MillenniumLog
         /// </summary>
         public int? OriginID { get; set; }
         public string OriginName { get; set; }
-        public ObjectType ObjectTypeID { get; set; }
+        public Common.ObjectType ObjectTypeID { get; set; }
         public int InstanceID { get; set; }
         public string InstanceName { get; set; }
         /// <summary>
@@ -34,6 +34,36 @@ namespace GalleLin.DataProvider.Models.MillenniumLog
         public short EventTimeOffset { get; set; }
         public short ServerTimeOffset { get; set; }
         public string Tenants { get; set; }
-        public ObjectType? OriginTypeID { get; set; }
+        public Common.ObjectType? OriginTypeID { get; set; }
+        /// <summary>
+        /// Columns and parameters the stored-procedure methods of the data layer read and send.
+        /// </summary>
+        public int EventTypeID { get; set; }
+        public int ObjectID { get; set; }
+        public int? ObjectID2 { get; set; }
+        public int? ObjectID3 { get; set; }
+        public int? ObjectID4 { get; set; }
+        public string ObjectName1 { get; set; }
+        public string ObjectName2 { get; set; }
+        public string ObjectName3 { get; set; }
+        public string ObjectName4 { get; set; }
+        public int? EventActionID { get; set; }
+        public int? EventClusterID { get; set; }
+        public int? AlarmID { get; set; }
+        public string JSonData { get; set; }
+        public int CardholderID { get; set; }
+        public DateTime? PartitionDate { get; set; }
+        public DateTime Date { get; set; }
+        public long? TransactionID { get; set; }
+        public bool IsOutbound { get; set; }
+        public bool SendAndForget { get; set; }
+        public DateTime TimeTag { get; set; }
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public int TenantID { get; set; }
+        public int CategoryID { get; set; }
+        public int EventRelationID { get; set; }
+        public int EventGroupID { get; set; }
+        public int PartitionID { get; set; }
     }
 }

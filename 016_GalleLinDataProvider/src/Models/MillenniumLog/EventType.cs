@@ -18,5 +18,16 @@ namespace GalleLin.DataProvider.Models.MillenniumLog
         [MaxLength(1024)]
         [Required]
         public string EventText { get; set; }
+        /// <summary>
+        /// Columns and parameters the stored-procedure methods of the data layer read and send.
+        /// </summary>
+        public string Event { get; set; }
+        public Common.ObjectType ObjectTypeID { get; set; }
+        public int SourceID { get; set; }
+        public int TypeID { get; set; }
+        public int MilestoneKind { get; set; }
+        public bool IsAlarm { get; set; }
+        public int NameID { get; set; }
+        public int HelpID { get; set; }
     }
 }

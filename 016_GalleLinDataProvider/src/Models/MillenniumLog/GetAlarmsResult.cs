@@ -9,5 +9,9 @@ namespace GalleLin.DataProvider.Models.MillenniumLog
     {
         public IList<Alarm> Alarms { get; set; }
         public int MaxID { get; set; }
+        /// <summary>
+        /// Value of the TotalCount output parameter of Alarms_GetList.
+        /// </summary>
+        public int TotalCount { get; set; }
     }
 }

@@ -15,10 +15,10 @@ namespace GalleLin.DataProvider.Models.MillenniumLog
         /// <summary>
         /// The origin fields and card fields are null when the event has none.
         /// </summary>
-        public ObjectType? OriginTypeID { get; set; }
+        public Common.ObjectType? OriginTypeID { get; set; }
         public int? OriginID { get; set; }
         public string OriginName { get; set; }
-        public ObjectType ObjectTypeID { get; set; }
+        public Common.ObjectType ObjectTypeID { get; set; }
         public int ObjectID { get; set; }
         public string ObjectName { get; set; }
         public long? EncodedCardNumber { get; set; }

@@ -9,5 +9,10 @@ namespace GalleLin.DataProvider.Models.MillenniumLog
     {
         public int ID { get; set; }
         public DateTime EventTime { get; set; }
+        /// <summary>
+        /// Output parameters of Events_GetID.
+        /// </summary>
+        public long MessageId { get; set; }
+        public DateTime? EnterTime { get; set; }
     }
 }

@@ -36,5 +36,10 @@ namespace GalleLin.DataProvider.Models.MillenniumNet
         public int InvalideCredentialLockout { get; set; }
         public int LockoutDuration { get; set; }
         public DateTime DateUpdate { get; set; }
+        /// <summary>
+        /// Columns and parameters the stored-procedure methods of the data layer read and send.
+        /// </summary>
+        public int UserId { get; set; }
+        public int Address { get; set; }
     }
 }

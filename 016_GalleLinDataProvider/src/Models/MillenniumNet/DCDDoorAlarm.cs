@@ -48,5 +48,10 @@ namespace GalleLin.DataProvider.Models.MillenniumNet
         public String DoorName { get; set; }
         public Int32 ControllerID { get; set; }
         public Int32 OldID { get; set; }
+        /// <summary>
+        /// TableName is the table DCDDoorAlarmsEmergency_Update writes IsActive to.
+        /// </summary>
+        public const String TableName = "DCDDoorAlarms";
+        public Boolean IsActive { get; set; }
     }
 }

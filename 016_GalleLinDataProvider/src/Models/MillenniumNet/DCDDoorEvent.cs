@@ -71,5 +71,15 @@ namespace GalleLin.DataProvider.Models.MillenniumNet
         {
             return this.EventID;
         }
+        /// <summary>
+        /// Columns and parameters the stored-procedure methods of the data layer read and send.
+        /// </summary>
+        public DateTime CreatedOn { get; set; }
+        public int CardID { get; set; }
+        public int UserID { get; set; }
+        public int ReaderFormatID { get; set; }
+        public int CardFormatID { get; set; }
+        public int Param { get; set; }
+        public int Param2 { get; set; }
     }
 }

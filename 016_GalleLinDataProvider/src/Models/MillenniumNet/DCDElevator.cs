@@ -57,5 +57,18 @@ namespace GalleLin.DataProvider.Models.MillenniumNet
         public int CardOnlyTimePeriod { get; set; }
 
         public bool ToggleMode { get; set; }
+        /// <summary>
+        /// Columns and parameters the stored-procedure methods of the data layer read and send.
+        /// </summary>
+        public int SlotType { get; set; }
+        public bool TripleSlotsAsCassette { get; set; }
+        public bool EnableRemoteReportCards { get; set; }
+        public int RemoteReportCardsEachAlarmCount { get; set; }
+        public bool EnableCarCallAction { get; set; }
+        public bool EnableRemoteArm { get; set; }
+        public bool BiDirection { get; set; }
+        public bool ReadCardDisablesArm { get; set; }
+        public int TimePeriodID { get; set; }
+        public bool Rs485Reader { get; set; }
     }
 }

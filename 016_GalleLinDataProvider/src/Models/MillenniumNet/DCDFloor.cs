@@ -47,5 +47,13 @@ namespace GalleLin.DataProvider.Models.MillenniumNet
         public Common.DCD.FloorRelayMode RelayMode { get; set; }
 
         public Nullable<int> AltTenantID { get; set; }
+        /// <summary>
+        /// Columns and parameters the stored-procedure methods of the data layer read and send.
+        /// </summary>
+        public int Number { get; set; }
+        public bool FireLevel { get; set; }
+        public bool UseFloorPlan { get; set; }
+        public int FloorLevel { get; set; }
+        public string MapName { get; set; }
     }
 }

@@ -47,5 +47,27 @@ namespace GalleLin.DataProvider.Models.MillenniumNet
         public string RCDName { get; set; }
 
         public RcdRelayMode Mode { get; set; }
+        /// <summary>
+        /// Columns and parameters the stored-procedure methods of the data layer read and send.
+        /// </summary>
+        public string RelayName { get; set; }
+        public int SiteID { get; set; }
+        public int DoorID { get; set; }
+        public string StatusValue { get; set; }
+        public bool IsConnected { get; set; }
+        public bool IsEnabled { get; set; }
+        public string TrackingGroupName { get; set; }
+        public int RelayNumber { get; set; }
+        public int RcdRelayID { get; set; }
+        public short Type { get; set; }
+        public short PulseDuration { get; set; }
+        public int DeviceFunction { get; set; }
+        public int Timezone { get; set; }
+        public bool RunCommand { get; set; }
+        public short Commission { get; set; }
+        public short Model { get; set; }
+        public bool AutoRestoreThreatLevel { get; set; }
+        public bool RestoreAccessControlFunctionalityOnArmed { get; set; }
+        public bool MonitorAccessControlReturnToNormalCondition { get; set; }
     }
 }

@@ -69,5 +69,33 @@ namespace GalleLin.DataProvider.Models.MillenniumNet
         public string EncryptionKey { get; set; }
 
         public bool NetECU { get; set; }
+        /// <summary>
+        /// Columns and parameters the stored-procedure methods of the data layer read and send.
+        /// </summary>
+        public int OperatorID { get; set; }
+        public bool ScpEnabled { get; set; }
+        public string IP { get; set; }
+        public int PortNr { get; set; }
+        public int DSTAdjust { get; set; }
+        public bool GroupOperation { get; set; }
+        public bool Disabled { get; set; }
+        public int LastDataUpdate { get; set; }
+        public bool SaveCardsList { get; set; }
+        public bool BackupBatteryTest { get; set; }
+        public int BackupBatteryTestDay { get; set; }
+        public DateTime BackupBatteryTestTime { get; set; }
+        public int SortID { get; set; }
+        public int HWOptions { get; set; }
+        public int Timeout { get; set; }
+        public int LowBattery { get; set; }
+        public int EventLockdownTimeout { get; set; }
+        public int AccessDeniedAutocloseTimeoutMs { get; set; }
+        public int TroublesMask { get; set; }
+        public int RelaysConflictMask { get; set; }
+        public int PanicButtonDevice1 { get; set; }
+        public int PanicButtonDevice2 { get; set; }
+        public bool PanicButtonDevice1UseCFGL { get; set; }
+        public bool PanicButtonDevice2UseCFGL { get; set; }
+        public bool DoorAlarmDeviceUseCFGL { get; set; }
     }
 }

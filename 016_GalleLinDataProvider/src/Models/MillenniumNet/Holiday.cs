@@ -55,5 +55,11 @@ namespace GalleLin.DataProvider.Models.MillenniumNet
         /// IDs of tenants this holiday applies to.
         /// </summary>
         public List<int> InTenant { get; set; }
+        /// <summary>
+        /// Columns and parameters the stored-procedure methods of the data layer read and send.
+        /// </summary>
+        public string HolidayName { get; set; }
+        public string LastModBy { get; set; }
+        public DateTime LastModWhen { get; set; }
     }
 }

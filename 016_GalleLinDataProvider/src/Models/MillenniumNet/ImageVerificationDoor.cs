@@ -21,4 +21,8 @@ public class ImageVerificationDoor
     /// Идентификатор типа оборудования
     /// </summary>
     public HardwareType HardwareTypeID { get; set; }
+    /// <summary>
+    /// Columns and parameters the stored-procedure methods of the data layer read and send.
+    /// </summary>
+    public int ReaderId { get; set; }
 }

@@ -46,4 +46,15 @@ public class MercuryDeviceMap
     /// Порядковый номер устройства в SIO
     /// </summary>
     public short Number { get; set; }
+    /// <summary>
+    /// Columns and parameters the stored-procedure methods of the data layer read and send.
+    /// </summary>
+    public int ID { get; set; }
+    public int DevID { get; set; }
+    public int? OutputID { get; set; }
+    public int? InputID { get; set; }
+    public int? ReaderID { get; set; }
+    public int? DataID { get; set; }
+    public string Name { get; set; }
+    public int DeviceOrder { get; set; }
 }

@@ -31,4 +31,27 @@ public class MercuryInputOutputLink
     /// Имя выхода
     /// </summary>
     public string OutputName { get; set; }
+    /// <summary>
+    /// Columns and parameters the stored-procedure methods of the data layer read and send.
+    /// </summary>
+    public int ID { get; set; }
+    public int ControllerID { get; set; }
+    public int? SourceObjectID { get; set; }
+    public int DestinationObjectID { get; set; }
+    public bool? OutputState { get; set; }
+    public int InputActionID { get; set; }
+    public byte? DoorModeMask { get; set; }
+    public int? TimePeriodOrTaskID { get; set; }
+    public int? OutputActionID { get; set; }
+    public int? OutputDeviceTypeID { get; set; }
+    public int? OnTime { get; set; }
+    public string SourceObjectName { get; set; }
+    public string DestinationObjectName { get; set; }
+    public string InputActionName { get; set; }
+    public string DoorModeName { get; set; }
+    public string OutputActionName { get; set; }
+    public int PulseTime { get; set; }
+    public int InactiveTime { get; set; }
+    public int InputStatus { get; set; }
+    public int OutputStatus { get; set; }
 }

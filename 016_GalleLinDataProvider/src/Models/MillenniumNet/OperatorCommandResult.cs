@@ -31,4 +31,11 @@ public class OperatorCommandResult
     /// Результат выполнения команд
     /// </summary>
     public string Result { get; set; }
+    /// <summary>
+    /// Columns and parameters the stored-procedure methods of the data layer read and send.
+    /// </summary>
+    public DateTime Time { get; set; }
+    public int? WorkorderID { get; set; }
+    public int? WorkorderStatusID { get; set; }
+    public int EventID { get; set; }
 }

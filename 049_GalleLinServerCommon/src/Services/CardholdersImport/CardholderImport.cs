@@ -72,7 +72,7 @@ namespace GalleLin.ServerCommon.Services.CardholdersImport
                         // is moved.
                         if (string.IsNullOrEmpty(DatabaseName))
                         {
-                            await longOperation.UpdateStatusInfo(Common.LongOperationInfo.LongOperationType.CardholdersImport, companyID, operatorID.GetValueOrDefault(),
+                            await longOperation.UpdateStatusInfo(Common.LongOperationInfo.LongOperationType.CardHolderImport, companyID, operatorID.GetValueOrDefault(),
                                 100, $"Company with ID = {companyID} not found.").ConfigureAwait(false);
                             return;
                         }
@@ -209,7 +209,7 @@ namespace GalleLin.ServerCommon.Services.CardholdersImport
                         }
 
                         // Only the log's file name is sent, not its full path.
-                        await longOperation.UpdateStatusInfo(Common.LongOperationInfo.LongOperationType.CardholdersImport, companyID, operatorID.GetValueOrDefault(),
+                        await longOperation.UpdateStatusInfo(Common.LongOperationInfo.LongOperationType.CardHolderImport, companyID, operatorID.GetValueOrDefault(),
                             100, string.Empty, Path.GetFileName(logPath)).ConfigureAwait(false);
                     }
                 }
@@ -228,7 +228,7 @@ namespace GalleLin.ServerCommon.Services.CardholdersImport
                     logger.LogError(ex, $"{Common.Helpers.GetMethodFullName(this)}(); Cardholder import failed");
                     // On failure the tracker gets the full path of the log, which was never moved,
                     // unlike the file name sent on success.
-                    await longOperation.UpdateStatusInfo(Common.LongOperationInfo.LongOperationType.CardholdersImport, companyID, operatorID.GetValueOrDefault(),
+                    await longOperation.UpdateStatusInfo(Common.LongOperationInfo.LongOperationType.CardHolderImport, companyID, operatorID.GetValueOrDefault(),
                             100, ex.Message, importLogger.ImportLogPath).ConfigureAwait(false);
 
                     return;
@@ -237,7 +237,7 @@ namespace GalleLin.ServerCommon.Services.CardholdersImport
                 {
                     await importLogger.Write($"Error while importing: {ex}", LogLevel.Error);
                     logger.LogError(ex, $"{Common.Helpers.GetMethodFullName(this)}(); Cardholder import failed");
-                    await longOperation.UpdateStatusInfo(Common.LongOperationInfo.LongOperationType.CardholdersImport, companyID, operatorID.GetValueOrDefault(),
+                    await longOperation.UpdateStatusInfo(Common.LongOperationInfo.LongOperationType.CardHolderImport, companyID, operatorID.GetValueOrDefault(),
                             100, ex.Message, importLogger.ImportLogPath).ConfigureAwait(false);
 
                     return;

@@ -57,7 +57,7 @@ namespace GalleLin.ServerCommon.Services.CardholdersImport
                         // An unknown company ends the run with only a tracker message.
                         if(string.IsNullOrEmpty(DatabaseName))
                         {
-                            await longOperation.UpdateStatusInfo(Common.LongOperationInfo.LongOperationType.CardholdersDelete, companyID, operatorID.GetValueOrDefault(),
+                            await longOperation.UpdateStatusInfo(Common.LongOperationInfo.LongOperationType.CardHolderDelete, companyID, operatorID.GetValueOrDefault(),
                                 100, $"Company with ID = {companyID} not found.").ConfigureAwait(false);
                             return;
                         }
@@ -129,7 +129,7 @@ namespace GalleLin.ServerCommon.Services.CardholdersImport
                             }
                         }
 
-                        await longOperation.UpdateStatusInfo(Common.LongOperationInfo.LongOperationType.CardholdersDelete, companyID, operatorID.GetValueOrDefault(),
+                        await longOperation.UpdateStatusInfo(Common.LongOperationInfo.LongOperationType.CardHolderDelete, companyID, operatorID.GetValueOrDefault(),
                             100, string.Empty, Path.GetFileName(logPath)).ConfigureAwait(false);
                     }
 
@@ -147,7 +147,7 @@ namespace GalleLin.ServerCommon.Services.CardholdersImport
                         await importLogger.Write($"Error while deleting: {ex}", LogLevel.Error);
                     }
                     logger.LogError(ex, $"{Common.Helpers.GetMethodFullName(this)}(); Cardholder delete failed");
-                    await longOperation.UpdateStatusInfo(Common.LongOperationInfo.LongOperationType.CardholdersDelete, companyID, operatorID.GetValueOrDefault(),
+                    await longOperation.UpdateStatusInfo(Common.LongOperationInfo.LongOperationType.CardHolderDelete, companyID, operatorID.GetValueOrDefault(),
                             100, ex.Message, importLogger.ImportLogPath).ConfigureAwait(false);
 
                     return;
@@ -156,7 +156,7 @@ namespace GalleLin.ServerCommon.Services.CardholdersImport
                 {
                     await importLogger.Write($"Error while deleting: {ex}", LogLevel.Error);
                     logger.LogError(ex, $"{Common.Helpers.GetMethodFullName(this)}(); Cardholder delete failed");
-                    await longOperation.UpdateStatusInfo(Common.LongOperationInfo.LongOperationType.CardholdersDelete, companyID, operatorID.GetValueOrDefault(),
+                    await longOperation.UpdateStatusInfo(Common.LongOperationInfo.LongOperationType.CardHolderDelete, companyID, operatorID.GetValueOrDefault(),
                             100, ex.Message, importLogger.ImportLogPath).ConfigureAwait(false);
 
                     return;

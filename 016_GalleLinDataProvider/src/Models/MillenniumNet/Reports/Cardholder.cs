@@ -14,5 +14,10 @@ namespace GalleLin.DataProvider.Models.MillenniumNet.Reports
         public string PrimaryLocation { get; set; }
         public string EmployeeClass { get; set; }
         public DateTime? ExpirationDate { get; set; }
+        /// <summary>
+        /// Card numbers joined with commas, as rpt_cardholders returns them; CardList holds them split.
+        /// </summary>
+        public string Cards { get; set; }
+        public IEnumerable<string> CardList { get; set; }
     }
 }

@@ -34,7 +34,7 @@ namespace GalleLin.ServerCommon.Services.CardholdersImport.Interfaces
         /// <summary>
         /// A null operatorID is allowed, since the parameter is nullable.
         /// </summary>
-        Task<DataTable> CollectCardholdersFullData(int? operatorID, int[] IDs);
+        Task<DataTable> CollectCardholdersFullData(int? operatorID, int[]? IDs = null);
         /// <summary>
         /// Reports whether the import or delete changed anything, so callers can skip follow-up
         /// work when nothing did.

@@ -2,9 +2,9 @@ using Grpc.Core;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace FENRIVEX.Common
+namespace GalleLin.GrpcCommon
 {
-    public class ResponseStreamWriter<TRequest, TResponse>
+    public class ResponseStreamWriter<TRequest, TResponse> : IDisposable
     {
         private readonly AsyncDuplexStreamingCall<TRequest, TResponse> streamWriter;
         private readonly SemaphoreSlim lockObject;
@@ -22,9 +22,11 @@ namespace FENRIVEX.Common
 
         public AsyncDuplexStreamingCall<TRequest, TResponse> Stream => this.streamWriter;
 
-        public async Task WriteAsync(TRequest message)
+        public Task WriteAsync(TRequest message) => WriteAsync(message, CancellationToken.None);
+
+        public async Task WriteAsync(TRequest message, CancellationToken cancellationToken)
         {
-            await this.lockObject.WaitAsync();
+            await this.lockObject.WaitAsync(cancellationToken);
 
             try
             {
@@ -35,6 +37,15 @@ namespace FENRIVEX.Common
                 // Released in finally so a failed write still lets the next caller through.
                 this.lockObject.Release();
             }
+        }
+
+        /// <summary>
+        /// Ends the call (cancelling it if it still runs) and frees the write lock.
+        /// </summary>
+        public void Dispose()
+        {
+            this.streamWriter.Dispose();
+            this.lockObject.Dispose();
         }
     }
 }

@@ -1,0 +1,94 @@
+using System;
+using GalleLin.Common;
+using GalleLin.DataProvider;
+using GalleLin.DataProvider.Interfaces;
+using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.EntityFrameworkCore;
+using Xunit;
+
+namespace GalleLin.Tests.DataProvider
+{
+    /// <summary>
+    /// The retry rule every stored-procedure call of the contexts runs under. The contexts are SQL
+    /// Server ones that are never opened, so only the decision is exercised.
+    /// </summary>
+    public class ExecutionExceptionHelperTests
+    {
+        private static DbContext SqlServerContext(string database) =>
+            new DbContext(new DbContextOptionsBuilder().UseSqlServer($"Server=127.0.0.1;Database={database}").Options);
+
+        [Fact]
+        public void IsNeedReRunCommandMsSql_LooksAtTheInnermostErrorOnly()
+        {
+            var broken = new Exception("wrapper", new InvalidOperationException("outer",
+                new Exception("A transport-level error... error: 19 - Physical connection is not usable")));
+            var otherError = new Exception("Connection is not open", new Exception("Invalid column name 'X'"));
+
+            Assert.True(ExecutionExceptionHelper.IsNeedReRunCommandMsSql(broken));
+            Assert.False(ExecutionExceptionHelper.IsNeedReRunCommandMsSql(otherError));
+        }
+
+        [Fact]
+        public void ExecuteCode_RunsTheWorkOnceMore_AfterAFailureOutsideATransaction()
+        {
+            using var context = SqlServerContext("MillenniumLog");
+            var runs = 0;
+
+            var result = context.ExecuteCode(() => ++runs == 1 ? throw new InvalidOperationException("first run fails") : 42);
+
+            Assert.Equal(42, result);
+            Assert.Equal(2, runs);
+        }
+
+        [Fact]
+        public void ExecuteCode_GivesUpAfterTheSecondFailure()
+        {
+            using var context = SqlServerContext("MillenniumLog");
+            var runs = 0;
+
+            var error = Assert.Throws<InvalidOperationException>(() =>
+                context.ExecuteCode<int>(() => throw new InvalidOperationException($"run {++runs}")));
+
+            Assert.Equal("run 2", error.Message);
+        }
+
+        [Fact]
+        public void ExecuteCode_DoesNotRetryAnErrorMeantForTheUser()
+        {
+            using var context = SqlServerContext("MillenniumLog");
+            var runs = 0;
+
+            Assert.Throws<ExecutionException>(() =>
+                context.ExecuteCode<int>(() => { runs++; throw new ExecutionException("Name taken", true); }));
+
+            Assert.Equal(1, runs);
+        }
+
+        [Fact]
+        public void ExecuteCode_NeverRetriesWorkOnTheMainDatabase()
+        {
+            using var context = SqlServerContext("MillenniumNet - Prototype");
+            var runs = 0;
+
+            var error = Assert.Throws<Exception>(() =>
+                context.ExecuteCode(() => { runs++; throw new InvalidOperationException("fails"); }));
+
+            Assert.Equal("Sql Connection was not opened", error.Message);
+            Assert.Equal(1, runs);
+        }
+
+        [Fact]
+        public void ParseException_TakesCodeAndTextFromTheProcedureMessage_AndShowsCodesFrom60000()
+        {
+            var logger = new LoggerAdapter<ExecutionExceptionHelperTests>(NullLogger<ExecutionExceptionHelperTests>.Instance);
+            IUltraDbCommand noCommand = null;
+
+            var visible = ExecutionExceptionHelper.ParseException(noCommand, new Exception("Error: 60012::Name taken"), logger);
+            var hidden = ExecutionExceptionHelper.ParseException(noCommand, new Exception("Error: 50001::Deadlock"), logger);
+
+            Assert.Equal("Name taken", visible.Message);
+            Assert.True(visible.IsVisibleToUser);
+            Assert.False(hidden.IsVisibleToUser);
+        }
+    }
+}
