@@ -9,6 +9,7 @@ using GalleLin.Grpc.CardholderImportExport;
 using GalleLin.Grpc.UserSession;
 using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Models;
+using UserSession = GalleLin.ServerCommon.UserSession;
 
 namespace GalleLin.GrpcCommonScheduler
 {
