@@ -3,9 +3,9 @@ using System.Net.Sockets;
 using PelvoMex;
 using PelvoMex.PDUs;
 using Serilog;
-using GalleLin.Common.EventStateValue.LanlatoLock;
+using static GalleLin.Common.EventStateValue.LanlatoLock;
 using GalleLin.Communicators.LanlatoCommunicator.Common;
-using GalleLin.DataProvider.Models.GarriRex;
+using GalleLin.DataProvider.Models.MillenniumNet;
 
 namespace GalleLin.Communicators.LanlatoCommunicator;
 
@@ -136,10 +136,10 @@ internal partial class ClientHolder
             case PDUID.DtcNotification:
                 _ProcessDtcNotification(pdu);
                 break;
-            case PDUID.DeviceListResult:
+            case PDUID.GetDeviceListResult:
                 await _ProcessGetDeviceListResult(pdu);
                 break;
-            case PDUID.AuditTrailResult:
+            case PDUID.GetAuditTrailResult:
                 _ProcessGetAuditTrailResult(pdu);
                 break;
             case PDUID.AuditTrailNotification:
@@ -190,7 +190,7 @@ internal partial class ClientHolder
             case PDUID.ActivatorStateNotification:
                 await _ProcessActivatorState(pdu, true);
                 break;
-            case PDUID.DoorModeResult:
+            case PDUID.GetDoorModeResult:
                 await _ProcessDoorMode(pdu);
                 break;
             case PDUID.DoorModeNotification:
@@ -230,15 +230,15 @@ internal partial class ClientHolder
 
         switch (notification.Type)
         {
-            case DeviceGroupInfoNotificationType.Restarted :
+            case DeviceGroupInfoNotificationType.EXISTING :
             // Both Started and Restarted re-register the group; the indexer overwrites an existing
             // entry, so a repeated announcement for the same id is harmless and keeps the latest
             // origin.
-            case DeviceGroupInfoNotificationType.Started :          // Device (Deviece Group ) is added to Device (Node) or device (Node) restarted
+            case DeviceGroupInfoNotificationType.ADDED :          // Device (Deviece Group ) is added to Device (Node) or device (Node) restarted
                 lock (_Devices)
                     _Devices[DevGroupID.ID] = DevGroupID.Origin;    // original device address from device list
                 break;
-            case DeviceGroupInfoNotificationType.Stopped :          // Device (Device Group) is deleted in Device (Node)
+            case DeviceGroupInfoNotificationType.REMOVED :          // Device (Device Group) is deleted in Device (Node)
                 // Removing an id that was never announced is a no-op; Dictionary.Remove simply
                 // returns false.
                 lock (_Devices)
@@ -260,7 +260,7 @@ internal partial class ClientHolder
                 return;
 
             // Only the first lock's device address is used for the time query.
-            string device = lockList.First()?.Device ?? string.Empty;
+            string device = lockList.First()?.DeviceID ?? string.Empty;
             if (string.IsNullOrEmpty(device))
                 return;
 
@@ -398,7 +398,7 @@ internal partial class ClientHolder
         DeviceGroupID devGroupID = DeviceGroupID.Parse(doorState.DeviceGroupID);
         // As with the other state handlers, the wire value is cast directly to the event's enum,
         // and the event is keyed by the parsed integer group id.
-        DoorStateNotification.ValueIDs state = (DoorStateNotification.ValueIDs)doorState.DoorState;
+        GalleLin.Common.EventStateValue.LanlatoLock.DoorStateNotification.ValueIDs state = (GalleLin.Common.EventStateValue.LanlatoLock.DoorStateNotification.ValueIDs)doorState.DoorState;
         await LanlatoCommunicator.Instance!.EventSender!.DoorStateNotification(state, devGroupID.ID);
 
 

@@ -52,7 +52,7 @@ namespace GalleLin.Communicators.LanlatoCommunicator
 
             string title = attribute.Title;
 
-            return Task.FromResult(new ComponentVersion(ComponentCategories.COMMUNICATOR)
+            return Task.FromResult(new ComponentVersion(ComponentCategories.Communicators)
             {
                 ProductName = title,
                 ProductVersion = Assembly.GetAssembly(GetType()).GetName().Version

@@ -2,8 +2,8 @@ using PelvoMex.DataParser;
 using PelvoMex.PDUs;
 using System.Numerics;
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue.LanlatoConfig;
-using GalleLin.Common.EventStateValue.Cardholder;
+using static GalleLin.Common.EventStateValue.LanlatoConfig;
+using static GalleLin.Common.EventStateValue.Cardholder;
 using GalleLin.Communicators.LanlatoCommunicator.Common;
 using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Interfaces;
@@ -94,12 +94,12 @@ namespace GalleLin.Communicators.LanlatoCommunicator
             var cardType = pdu.CardType();
             List<string> info = new();
 
-            if (cardType != PelvoMex.CardTypeAndDetails.Unknown)
+            if (cardType != PelvoMex.CardTypeAndDetails.UNKNOWN)
             {
                 info.Add($"Type: {cardType}");
             }
 
-            if(pdu.DoorSide != PelvoMex.LanlatoDoorSide.Unknown)
+            if(pdu.DoorSide != PelvoMex.LanlatoDoorSide.UNKNOWN)
             {
                 info.Add($"DoorSide: {pdu.DoorSide}");
             }

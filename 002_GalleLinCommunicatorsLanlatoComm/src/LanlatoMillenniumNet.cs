@@ -182,7 +182,7 @@ namespace GalleLin.Communicators.LanlatoCommunicator
         #endregion
         #region ITimePeriods
 
-        public async Task<IList<TimePeriod>> TimePeriods_GetListAsync(
+        public async Task<IList<GalleLin.DataProvider.Models.MillenniumNet.TimePeriod>> TimePeriods_GetListAsync(
             int? id = null,
             int? operatorID = null,
             CancellationToken ct = new CancellationToken())
@@ -259,14 +259,14 @@ namespace GalleLin.Communicators.LanlatoCommunicator
             // The page size is set to int.MaxValue so the first page returns every matching
             // cardholder. This keeps the list call from truncating results.
             return await _DoAction(async m =>
-                await m.Cardholders_GetListAsync(id, operatorID, pageSize: int.MaxValue, ct: ct));
+                await m.Cardholders_GetListAsync(id, operatorID, RowsToRead: int.MaxValue, ct: ct));
         }
         #endregion
 
       
         #region IHolidays
 
-        public async Task<IList<Holiday>> Holidays_GetListAsync(
+        public async Task<IList<GalleLin.DataProvider.Models.MillenniumNet.Holiday>> Holidays_GetListAsync(
             int? id = null,
             int? operatorID = null,
             CancellationToken ct = new CancellationToken())

@@ -101,11 +101,11 @@ namespace GalleLin.Communicators.LanlatoCommunicator
 				{
 					switch (device.DeviceType)
 					{
-						case PelvoMex.ProductClass.Hub:
+						case PelvoMex.ProductClass.GATEWAY:
 							if (!await TCPHub_HandleHub(device, defaultTenantId))
 								return;
 							break;
-						case PelvoMex.ProductClass.Lock:
+						case PelvoMex.ProductClass.LOCK:
 							if (!await TCPHub_HandleLock(device, defaultTenantId))
 								return;
 							break;

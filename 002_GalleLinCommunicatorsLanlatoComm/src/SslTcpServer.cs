@@ -11,8 +11,8 @@ using GalleLin.Communicators.LanlatoCommunicator.Common;
 using Serilog;
 using PelvoMex;
 using GalleLin.DataProvider.Models.MillenniumNet;
-using GalleLin.Common.EventStateValue.LanlatoConfig;
-using GalleLin.Common.EventStateValue.LanlatoLock;
+using static GalleLin.Common.EventStateValue.LanlatoConfig;
+using static GalleLin.Common.EventStateValue.LanlatoLock;
 using GalleLin.Communicators.LanlatoCommunicator.Common.Utils;
 
 namespace GalleLin.Communicators.LanlatoCommunicator
@@ -356,17 +356,17 @@ namespace GalleLin.Communicators.LanlatoCommunicator
 
             // Reported as success once the command is queued to all clients, even when no hub is
             // connected.
-            LanlatoCommunicator.Instance.EventSender.SendSynchronizationStatus(SynchronizationStatus.ValueIDs.in_progress);
+            LanlatoCommunicator.Instance.EventSender.SendSynchronizationStatus(SynchronizationStatus.ValueIDs.GetDeviceList);
             try
             {
                 _ForAllClients(c => c.SendGetDeviceListCommand());
                 CompanyLog.Instance.Log.Information("The command GetDeviceList has been sent to all hubs");
-                LanlatoCommunicator.Instance.EventSender.SendSynchronizationStatus(SynchronizationStatus.ValueIDs.success);
+                LanlatoCommunicator.Instance.EventSender.SendSynchronizationStatus(SynchronizationStatus.ValueIDs.GetDeviceListCompleted);
             }
             catch (Exception ex)
             {
                 CommonLog.Instance?.WriteError($"{DeviceConfiguration.TechnologyName}[CID={LanlatoCommunicator.Instance?.CustomerID}] {nameof(GetDeviceListCommand)}()", ex);
-				LanlatoCommunicator.Instance.EventSender.SendSynchronizationStatus(SynchronizationStatus.ValueIDs.error, information: ex.Message);
+				LanlatoCommunicator.Instance.EventSender.SendSynchronizationStatus(SynchronizationStatus.ValueIDs.GetDeviceListFailed, additionalInfo: ex.Message);
 			}
         }
         internal async Task Unlock(int deviceID, int senderID)
@@ -375,7 +375,7 @@ namespace GalleLin.Communicators.LanlatoCommunicator
             try
             {
                 var operatorName = senderID > 0 ? $"Operator {await DB.GetOperatorName(senderID)}" : null;
-                await LanlatoCommunicator.Instance.EventSender.DoorOpeningStatus(DoorOpeningStatus.ValueIDs.in_progress, deviceID, operatorName);
+                await LanlatoCommunicator.Instance.EventSender.DoorOpeningStatus(DoorOpeningStatus.ValueIDs.Command_Unlock, deviceID, operatorName);
 
 				// wasSent is set only when a connected hub owns the device; otherwise the door
 				// reports device_not_available.
@@ -389,17 +389,17 @@ namespace GalleLin.Communicators.LanlatoCommunicator
                 });
                 if (wasSent)
                 {
-                    await LanlatoCommunicator.Instance.EventSender.DoorOpeningStatus(DoorOpeningStatus.ValueIDs.success, deviceID, operatorName);
+                    await LanlatoCommunicator.Instance.EventSender.DoorOpeningStatus(DoorOpeningStatus.ValueIDs.Executed_Unlock, deviceID, operatorName);
 				}
                 else
                 {
-					await LanlatoCommunicator.Instance.EventSender.DoorOpeningStatus(DoorOpeningStatus.ValueIDs.device_not_available, deviceID, operatorName);
+					await LanlatoCommunicator.Instance.EventSender.DoorOpeningStatus(DoorOpeningStatus.ValueIDs.Failed_Unlock_Offline, deviceID, operatorName);
 				}
 			}
 			catch (Exception ex)
 			{
 				CommonLog.Instance.WriteError("Lanlato.Unlock() unhandled exception.", ex);
-				await LanlatoCommunicator.Instance.EventSender.DoorOpeningStatus(DoorOpeningStatus.ValueIDs.error, deviceID, ex.Message);
+				await LanlatoCommunicator.Instance.EventSender.DoorOpeningStatus(DoorOpeningStatus.ValueIDs.FAIL, deviceID, ex.Message);
 			}
         }
         internal async Task FullDownload(int deviceID, int senderID)

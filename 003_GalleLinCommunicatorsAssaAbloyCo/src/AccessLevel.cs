@@ -236,7 +236,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 {
                     var toDownload = enumerator.Current;
 
-                    string addressTimePeriod = dsr.mapDevice.FindAddress(GalleLin.Common.ObjectType.Timeperiod, toDownload.TimePeriod);
+                    string addressTimePeriod = dsr.mapDevice.FindAddress(GalleLin.Common.ObjectType.TimePeriod, toDownload.TimePeriod);
                     if (addressTimePeriod == Guid.Empty.ToString())
                     {
                         string error = $"AccessLevel.GetToDownloadList(): Cannot find address for timeperiod. Controller {dsr.Name}:{dsr.ID}, ID {toDownload.TimePeriod}";
@@ -300,7 +300,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
 
                     if (addressCard != Guid.Empty.ToString())
                     {
-                        string addressTimePeriod = dsr.mapDevice.FindAddress(GalleLin.Common.ObjectType.Timeperiod, toDownloadCard.TimePeriod);
+                        string addressTimePeriod = dsr.mapDevice.FindAddress(GalleLin.Common.ObjectType.TimePeriod, toDownloadCard.TimePeriod);
                         if (addressTimePeriod == Guid.Empty.ToString())
                         {
                             string error = $"AccessLevel.GetToDownloadList(): Cannot find address for timeperiod. Controller {dsr.Name}:{dsr.ID}, ID {toDownloadCard.TimePeriod}";

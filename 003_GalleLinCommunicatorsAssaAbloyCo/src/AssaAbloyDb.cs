@@ -62,7 +62,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
 
         public void ObjectStatus_Update(int ObjectID, EventStateIDs EventCategoryID, ObjectType ObjectTypeID,
             short EventTypeID,
-            DateTime? Time = null, string CustomStatus = null)
+            DateTime? Time = null, string detail = null)
         {
             using var scope = provider.CreateScope();
             var db = scope.ServiceProvider.GetService<IMillenniumNet>();
@@ -73,7 +73,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 ObjectTypeID,
                 EventTypeID,
                 Time,
-                CustomStatus);
+                detail);
         }
 
         /// <summary>
@@ -301,13 +301,13 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
         /// Each optional field is forwarded as null when not given; whether null means leave
         /// unchanged is decided by IMillenniumNet.AssaAbloyReaders_Update.
         /// </summary>
-        internal void AssaAbloyReaders_Update(int id, Guid? address = null, bool? confirmed = null,
-            bool? online = null)
+        internal void AssaAbloyReaders_Update(int id, Guid? address = null, bool? Confirmed = null,
+            bool? Enabled = null)
         {
             using var scope = provider.CreateScope();
             var db = scope.ServiceProvider.GetService<IMillenniumNet>();
             db.ChangeDatabase(databaseName);
-            db.AssaAbloyReaders_Update(id, address, confirmed, online);
+            db.AssaAbloyReaders_Update(id, address, Confirmed, Enabled);
         }
 
         internal IList<AssaAbloyController> AssaAbloyControllers_GetList(int? controllerID = null)
@@ -346,7 +346,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             db.AssaAbloyControllerMap_Update(id);
         }
 
-        internal IList<Holiday> Holidays_GetList(int? id = null)
+        internal IList<GalleLin.DataProvider.Models.MillenniumNet.Holiday> Holidays_GetList(int? id = null)
         {
             using var scope = provider.CreateScope();
             var db = scope.ServiceProvider.GetService<IMillenniumNet>();

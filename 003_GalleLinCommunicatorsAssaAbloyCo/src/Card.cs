@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Numerics;
+using GalleLin.AssaAbloyWrapper;
 using GalleLin.AssaAbloyWrapper.AccessControl;
 using GalleLin.Common;
 using GalleLin.Common.AssaAbloy;

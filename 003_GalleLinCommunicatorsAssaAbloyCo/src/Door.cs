@@ -258,7 +258,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             // Select is evaluated lazily, and ProcessDownload enumerates this sequence several
             // times through the set operations and Count calls. Each enumeration repeats the query
             // and the address lookups.
-            return provider.AssaAbloyDoors_GetList(ControllerID: dsr.ID).Select(v => new Item()
+            return provider.AssaAbloyDoors_GetList(controllerID: dsr.ID).Select(v => new Item()
             {
                 ID = v.ID,
                 Name = v.Name,
@@ -447,7 +447,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     return;
                 }
 
-                var door = AssaAbloyCommunicator.Instance.SqlAccess.AssaAbloyDoors_GetList(ID: doorID).FirstOrDefault();
+                var door = AssaAbloyCommunicator.Instance.SqlAccess.AssaAbloyDoors_GetList(id: doorID).FirstOrDefault();
                 if (door == null)
                 {
                     string str = string.Format("Cannot find door {0} in db on Controller {1}", doorID, dsr.ID);

@@ -285,7 +285,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 return;
             }
 
-            string addressTimePeriod = dsr.mapDevice.FindAddress(ObjectType.Timeperiod, timePeriodID);
+            string addressTimePeriod = dsr.mapDevice.FindAddress(ObjectType.TimePeriod, timePeriodID);
             if (addressTimePeriod == Guid.Empty.ToString()) throw new Exception(string.Format("DoorAccessPointMode.GetToDownload(): Cannot find address for timeperiod {0} on controller {1}:{2}", timePeriodID, dsr.Name, dsr.ID));
 
             // Doors for the same schedule and type are merged into one mode; for example, two

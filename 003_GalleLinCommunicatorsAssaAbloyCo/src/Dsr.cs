@@ -110,7 +110,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
 
             AssaAbloyDb db = this.sqlAccess;
 
-            var listReaders = from v in this.sqlAccess.AssaAbloyReaders_GetList(null, null, nController: this.ID)
+            var listReaders = from v in this.sqlAccess.AssaAbloyReaders_GetList(null, null, controllerID: this.ID)
                       select Tuple.Create(v.Address.ToString(), v.SerialNumber, v.AccessPointType, v.ID);
 
             // Readers known in the database but missing on the server, matched by serial number,
@@ -160,9 +160,9 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                                 
                 var accessPoints = this.clientManagement.listAllAccessPoints();
                 AssaAbloyDb db = this.sqlAccess;
-                var listReaders = from v in db.AssaAbloyReaders_GetList(null, null, nController: this.ID)
+                var listReaders = from v in db.AssaAbloyReaders_GetList(null, null, controllerID: this.ID)
                                   select Tuple.Create(v.Address.ToString(), v.SerialNumber, v.ID);
-                var listDoors = from v in db.AssaAbloyDoors_GetList(null, null, nController: this.ID)
+                var listDoors = from v in db.AssaAbloyDoors_GetList(null, null, controllerID: this.ID)
                                   select Tuple.Create(v.ID, v.ReaderID);
                 
                 // Matching is by serial number in both directions: server-only access points

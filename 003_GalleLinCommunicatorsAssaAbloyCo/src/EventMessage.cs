@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue.AssaAbloyController;
-using GalleLin.Common.EventStateValue.AssaAbloyReader;
-using GalleLin.Common.EventStateValue.Cardholder;
+using static GalleLin.Common.EventStateValue.AssaAbloyController;
+using static GalleLin.Common.EventStateValue.AssaAbloyReader;
+using static GalleLin.Common.EventStateValue.Cardholder;
 using GalleLin.ServerCommon;
-using GalleLin.Common.EventStateValue.AssaAbloyDoor;
+using static GalleLin.Common.EventStateValue.AssaAbloyDoor;
 
 namespace GalleLin.Communicators.AssaAbloyCommunicator
 {
@@ -14,7 +14,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
     /// Groups the per-object event builders (controller, reader, door, cardholder) for one Dsr, all
     /// tagged with that Dsr's tenant and id.
     /// </summary>
-    internal class EventMessage
+    internal class EventMessage : IDsrEvents
     {
         private readonly AssaAbloyDb sqlAccess;
         private readonly Dsr                         _dsr;
@@ -45,7 +45,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
         {
             var evnt = new HardwareEventMessage();
             evnt.CompanyID = AssaAbloyCommunicator.Instance.CustomerID;
-            evnt.HardwareTypeID = HardwareType.HwAssaAbloy;
+            evnt.HardwareTypeID = HardwareType.AssaAbloy;
             evnt.Tenants = new List<int>() { dsr.TenantID };
             evnt.CardNumber = cardNumber;
             evnt.ObjectTypeID = objectType;
@@ -95,7 +95,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 _dsr      = dsr;
                 _defEvent = new HardwareEventMessage();
                 _defEvent.CompanyID = AssaAbloyCommunicator.Instance.CustomerID;
-                _defEvent.HardwareTypeID = HardwareType.HwAssaAbloy;
+                _defEvent.HardwareTypeID = HardwareType.AssaAbloy;
                 _defEvent.Tenants = new List<int>() { _dsr.TenantID };
                 _defEvent.ObjectTypeID = ObjectType.Dsr;
             }
@@ -119,11 +119,11 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             /// AdditionalInfo is the operator name (when the command came from an operator) and the
             /// detail, joined by one space; name, if given, goes into FormatArgs.
             /// </summary>
-            public void Send(CommandMessage cmd, DownloadStatus.ValueIDs status, string detail="", string name = "")
+            public void Send(CommandMessage cmd, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs status, string detail="", string name = "")
             {
                 var evnt = (HardwareEventMessage) _defEvent.Clone();
                 evnt.ObjectID    = _dsr.ID;
-                evnt.StateValueID = new DownloadStatus(status);
+                evnt.StateValueID = new EventStateValue.AssaAbloyController.DownloadStatus(status);
                 evnt.ParentInfo   = string.Format("{0}:{1}", (int)ObjectType.Dsr, _dsr.ID);
                 evnt.Time = DateTime.Now;
                 if (cmd.SenderID > 0)
@@ -148,15 +148,15 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             /// Static form for when no Dsr instance is at hand: builds the event from scratch and
             /// tags it with tenant 0 instead of a Dsr's tenant.
             /// </summary>
-            public static void Send(CommandMessage cmd, int dsrID, DownloadStatus.ValueIDs status, string detail = "")
+            public static void Send(CommandMessage cmd, int dsrID, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs status, string detail = "")
             {
                 HardwareEventMessage evnt = new HardwareEventMessage();
                 evnt.CompanyID = AssaAbloyCommunicator.Instance.CustomerID;
-                evnt.HardwareTypeID = HardwareType.HwAssaAbloy;
+                evnt.HardwareTypeID = HardwareType.AssaAbloy;
                 evnt.Tenants = new List<int>() { 0 };
                 evnt.ObjectID = dsrID;
                 evnt.ObjectTypeID = ObjectType.Dsr;
-                evnt.StateValueID = new DownloadStatus(status);
+                evnt.StateValueID = new EventStateValue.AssaAbloyController.DownloadStatus(status);
                 evnt.ParentInfo = string.Format("{0}:{1}", (int)ObjectType.Dsr, dsrID);
                 evnt.Time = DateTime.Now;
                 if (cmd.SenderID > 0)
@@ -187,7 +187,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 _dsr      = dsr;
                 _defEvent = new HardwareEventMessage();
                 _defEvent.CompanyID = AssaAbloyCommunicator.Instance.CustomerID;
-                _defEvent.HardwareTypeID = HardwareType.HwAssaAbloy;
+                _defEvent.HardwareTypeID = HardwareType.AssaAbloy;
                 _defEvent.Tenants = new List<int>() { _dsr.TenantID };
                 _defEvent.ObjectTypeID = ObjectType.EReader;
             }
@@ -249,7 +249,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 _dsr      = dsr;
                 _defEvent = new HardwareEventMessage();
                 _defEvent.CompanyID = AssaAbloyCommunicator.Instance.CustomerID;
-                _defEvent.HardwareTypeID = HardwareType.HwAssaAbloy;
+                _defEvent.HardwareTypeID = HardwareType.AssaAbloy;
                 _defEvent.Tenants = new List<int>() { _dsr.TenantID };
                 _defEvent.ObjectTypeID = ObjectType.Door;
             }
@@ -358,7 +358,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 _dsr      = dsr;
                 _defEvent = new HardwareEventMessage();
                 _defEvent.CompanyID = AssaAbloyCommunicator.Instance.CustomerID;
-                _defEvent.HardwareTypeID = HardwareType.HwAssaAbloy;
+                _defEvent.HardwareTypeID = HardwareType.AssaAbloy;
                 _defEvent.Tenants = new List<int>() { _dsr.TenantID };
                 _defEvent.ObjectTypeID = ObjectType.Cardholder;
             }

@@ -4,7 +4,7 @@ using System.Linq;
 using Microsoft.Extensions.Logging;
 using GalleLin.Common;
 using GalleLin.AssaAbloyWrapper.AccessControl;
-using GalleLin.Common.EventStateValue.AssaAbloyController;
+using static GalleLin.Common.EventStateValue.AssaAbloyController;
 using DayException = GalleLin.AssaAbloyWrapper.AccessControl.DayException;
 using DayExceptionGroup = GalleLin.AssaAbloyWrapper.AccessControl.DayExceptionGroup;
 
@@ -101,7 +101,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
           return;
         }
 
-        dsrE.Dsr.Send(cmd, DownloadStatus.ValueIDs.RefreshHoliday, "", "");
+        dsrE.Dsr.Send(cmd, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs.RefreshHoliday, "", "");
 
         // Remove
         foreach (var h in rev1)
@@ -173,11 +173,11 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
 
         if (errors == "")
         {
-          dsrE.Dsr.Send(cmd, DownloadStatus.ValueIDs.Ok, "", "");
+          dsrE.Dsr.Send(cmd, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs.Ok, "", "");
         }
         else
         {
-          dsrE.Dsr.Send(cmd, DownloadStatus.ValueIDs.Error, errors, "");
+          dsrE.Dsr.Send(cmd, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs.Error, errors, "");
         }
       }
       catch (Exception ex)
@@ -185,7 +185,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
         // Any failure in the listing or diff stages aborts the whole pass and reports one Error
         // carrying the exception message.
         dsr.DebugLogger.WriteError("Holiday.ProcessDownload(): Command:{0}", ex, cmd);
-        dsrE.Dsr.Send(cmd, DownloadStatus.ValueIDs.Error, ex.Message, "");
+        dsrE.Dsr.Send(cmd, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs.Error, ex.Message, "");
       }
     }
 

@@ -1,6 +1,7 @@
 using Microsoft.Extensions.Logging;
 using GalleLin.AssaAbloyWrapper.AccessControl;
 using GalleLin.DataProvider.Models.MillenniumNet;
+using Schedule = GalleLin.AssaAbloyWrapper.AccessControl.Schedule;
 
 namespace GalleLin.Communicators.AssaAbloyCommunicator
 {

@@ -1,7 +1,7 @@
 using GalleLin.AssaAbloyWrapper.AccessControl;
 using GalleLin.Common;
 using GalleLin.Common.AssaAbloy;
-using GalleLin.Common.EventStateValue.AssaAbloyController;
+using static GalleLin.Common.EventStateValue.AssaAbloyController;
 
 namespace GalleLin.Communicators.AssaAbloyCommunicator
 {
@@ -68,7 +68,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 // the database is not read.
                 if (readers.Count() == 0)
                 {
-                    dsr.Event.Dsr.Send(cmd, DownloadStatus.ValueIDs.NoElementToDownload);
+                    dsr.Event.Dsr.Send(cmd, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs.NoElementToDownload);
                     return;
                 }
 
@@ -81,19 +81,19 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     try
                     {
                         Modify(dsr, reader, magCardFields);
-                        dsr.Event.Dsr.Send(cmd, DownloadStatus.ValueIDs.DownloadElement, "", reader.Name);
+                        dsr.Event.Dsr.Send(cmd, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs.DownloadElement, "", reader.Name);
                     }
                     catch (Exception ex)
                     {
                         dsr.DebugLogger.WriteError("MagCardField.Update(): Controller {0}:{1}, Reader {2}:{3}", ex, dsr.Name, dsr.ID, reader.Name, reader.ID);
-                        dsr.Event.Dsr.Send(cmd, DownloadStatus.ValueIDs.NoElement, ex.Message, reader.Name);
+                        dsr.Event.Dsr.Send(cmd, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs.NoElement, ex.Message, reader.Name);
                     }
                 }
             }
             catch (Exception ex)
             {
                 dsr.DebugLogger.WriteError("MagCardField.Update():", ex);
-                dsr.Event.Dsr.Send(cmd, DownloadStatus.ValueIDs.NoDownloadedElement, ex.Message);
+                dsr.Event.Dsr.Send(cmd, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs.NoDownloadedElement, ex.Message);
             }
         }
 

@@ -8,6 +8,7 @@ using System.Xml.Linq;
 
 using GalleLin.AssaAbloyWrapper.AccessControl;
 using GalleLin.AssaAbloyWrapper.Management;
+using AccessPointSynchronizationStatus = GalleLin.AssaAbloyWrapper.DsrCallback.AccessPointSynchronizationStatus;
 using GalleLin.Common;
 using GalleLin.Common.AssaAbloy;
 using GalleLin.DataProvider.Models.MillenniumNet;
@@ -368,12 +369,12 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             {
                 if (show)
                 {
-                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, BeingEnabled, "");
+                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, Command_Enable, "");
                 }
                 var map = dsr.mapReader.Find(cmd.ObjectID);
                 if (map == null)
                 {
-                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, NotEnabled, "Reader not found");
+                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, Failed_Enable, "Reader not found");
                     return;
                 }
                 dsr.clientManagement.enableAccessPoint(map.Address.ToString());
@@ -385,13 +386,13 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
 
                 if (show)
                 {
-                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, Enabled, "");
+                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, Executed_Enable, "");
                 }
             }
             catch (Exception ex)
             {
                 dsr.DebugLogger.WriteError("Reader.Enable(): command {0}", ex, cmd);
-                dsr.Event.Reader.Send(cmd.ObjectID, cmd, NotEnabled, ex.Message);
+                dsr.Event.Reader.Send(cmd.ObjectID, cmd, Failed_Enable, ex.Message);
             }
         }
         /// <summary>
@@ -404,12 +405,12 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             { 
                 if (show)
                 {
-                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, BeingDisabled, "");
+                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, Command_Disable, "");
                 }
                 var map = dsr.mapReader.Find(cmd.ObjectID);
                 if (map == null)
                 {
-                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, NotDisabled, "Reader not found");
+                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, Failed_Disable, "Reader not found");
                     return;
                 }
                 dsr.clientManagement.disableAccessPoint(map.Address.ToString());
@@ -421,13 +422,13 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
 
                 if (show)
                 {
-                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, Disabled, "");
+                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, Executed_Disable, "");
                 }
             }
             catch (Exception ex)
             {
                 dsr.DebugLogger.WriteError("Reader.Disable(): command {0}", ex, cmd);
-                dsr.Event.Reader.Send(cmd.ObjectID, cmd, NotDisabled, ex.Message);
+                dsr.Event.Reader.Send(cmd.ObjectID, cmd, Failed_Disable, ex.Message);
             }
         }
         /// <summary>
@@ -439,25 +440,25 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             {
                 if (show)
                 {
-                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, BeingCleared, "");
+                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, Command_Clear, "");
                 }
                 var map = dsr.mapReader.Find(cmd.ObjectID);
                 if (map == null)
                 {
-                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, NotCleared, "Reader not found");
+                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, Failed_Clear, "Reader not found");
                     return;
                 }
                 dsr.clientManagement.clearAccessPoint(map.Address.ToString());
 
                 if (show)
                 {
-                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, Cleared, "");
+                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, Executed_Clear, "");
                 }
             }
             catch (Exception ex)
             {
                 dsr.DebugLogger.WriteError("Reader.Clear(): command {0}", ex, cmd);
-                dsr.Event.Reader.Send(cmd.ObjectID, cmd, NotCleared, ex.Message);
+                dsr.Event.Reader.Send(cmd.ObjectID, cmd, Failed_Clear, ex.Message);
             }
         }
         /// <summary>
@@ -470,7 +471,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             {
                 if (show)
                 {
-                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, BeingConfirmed, "");
+                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, Command_Confirm, "");
                 }
                 var map = dsr.mapReader.Find(cmd.ObjectID);
                 if(map == null)
@@ -488,7 +489,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
 
                 if (show)
                 {
-                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, Confirmed, "");
+                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, Executed_Confirm, "");
                 }
                 // After confirmation, a non-full download is run so the newly confirmed reader can
                 // be configured. Its own failures are reported by ProcessDownload.
@@ -498,7 +499,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             {
                 Util.DB.WriteOperatorCommandResultInDb(cmd, ex.Message);
                 dsr.DebugLogger.WriteError("Reader.Confirm(): command {0}", ex, cmd);
-                dsr.Event.Reader.Send(cmd.ObjectID, cmd, NotConfirmed, ex.Message);
+                dsr.Event.Reader.Send(cmd.ObjectID, cmd, Failed_Confirm, ex.Message);
             }
         }
 
@@ -508,25 +509,25 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             {
                 if (show)
                 {
-                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, BeingSettingDateTime, "");
+                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, Command_SetDateTime, "");
                 }
                 var map = dsr.mapReader.Find(cmd.ObjectID);
                 if (map == null)
                 {
-                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, DateTimeNotSet, "Reader not found");
+                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, Failed_SetDateTime, "Reader not found");
                     return;
                 }
                 dsr.clientAccessControl.setDateTime(map.Address.ToString(), DateTime.Now);
 
                 if (show)
                 {
-                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, DateTimeSet, "");
+                    dsr.Event.Reader.Send(cmd.ObjectID, cmd, Executed_SetDateTime, "");
                 }
             }
             catch (Exception ex)
             {
                 dsr.DebugLogger.WriteError("Reader.SetDateTime(): command {0}", ex, cmd);
-                dsr.Event.Reader.Send(cmd.ObjectID, cmd, DateTimeNotSet, ex.Message);
+                dsr.Event.Reader.Send(cmd.ObjectID, cmd, Failed_SetDateTime, ex.Message);
             }
         }
 

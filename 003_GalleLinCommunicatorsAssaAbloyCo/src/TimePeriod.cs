@@ -1,7 +1,8 @@
 using GalleLin.Common;
 using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.AssaAbloyWrapper.AccessControl;
-using Settings = GalleLin.Common.Settings;
+using Schedule = GalleLin.AssaAbloyWrapper.AccessControl.Schedule;
+using Settings = GalleLin.Communicators.AssaAbloyCommunicator.Settings;
 
 namespace GalleLin.Communicators.AssaAbloyCommunicator
 {

@@ -99,7 +99,7 @@ static class Util
 					case AssaAbloyWrapper.DsrCallback.AccessPointSynchronizationStatus.DOWNLOADING:     result = AssaAbloyReader.SynchronizationStatus.ValueIDs.Downloading;     break;
 					case AssaAbloyWrapper.DsrCallback.AccessPointSynchronizationStatus.INITIAL:         result = AssaAbloyReader.SynchronizationStatus.ValueIDs.Initial;         break;
 					case AssaAbloyWrapper.DsrCallback.AccessPointSynchronizationStatus.OK:              result = AssaAbloyReader.SynchronizationStatus.ValueIDs.Ok;              break;
-					case AssaAbloyWrapper.DsrCallback.AccessPointSynchronizationStatus.OK_OUT_OF_SYNC:  result = AssaAbloyReader.SynchronizationStatus.ValueIDs.OkOutOfSync;       break;
+					case AssaAbloyWrapper.DsrCallback.AccessPointSynchronizationStatus.OK_OUT_OF_SYNC:  result = AssaAbloyReader.SynchronizationStatus.ValueIDs.OutOfSync;       break;
 					case AssaAbloyWrapper.DsrCallback.AccessPointSynchronizationStatus.OK_TAMPERED:     result = AssaAbloyReader.SynchronizationStatus.ValueIDs.OkTampered;      break;
 					case AssaAbloyWrapper.DsrCallback.AccessPointSynchronizationStatus.UPLOADING:       result = AssaAbloyReader.SynchronizationStatus.ValueIDs.Uploading;       break;
 					case AssaAbloyWrapper.DsrCallback.AccessPointSynchronizationStatus.UPLOADING_FAILED:result = AssaAbloyReader.SynchronizationStatus.ValueIDs.UploadingFailed; break;
@@ -209,7 +209,7 @@ static class Util
 		/// The serializer is built from the runtime type, so derived types serialize with their own
 		/// members. A null argument throws at GetType().
 		/// </summary>
-		public static XmlElement SerializeToXmlElement(object o)
+		public static XmlElement SerializeToXmlElement(this object o)
 		{
 			var doc = new XmlDocument();
 			// The writer is disposed before DocumentElement is read, so the written nodes are in

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using GalleLin.Common;
 using GalleLin.Common.DCD;
-using GalleLin.Communicators.DcdCommunicator.Driver.READERSETUP;
+using static GalleLin.Communicators.DcdCommunicator.Driver.READERSETUP;
 using GalleLin.Communicators.DcdCommunicator.Interfaces;
 using GalleLin.Communicators.DcdCommunicator.MillenniumExchange;
 using GalleLin.DataProvider.Models.MillenniumNet;
-using GalleLin.Common.EventStateValue.DCDSite;
+using static GalleLin.Common.EventStateValue.DCDSite;
 using System.Threading.Tasks;
-using GalleLin.Common.EventStateValue;
+using static GalleLin.Common.EventStateValue;
 using System.Threading;
 
 namespace GalleLin.Communicators.DcdCommunicator
@@ -116,7 +116,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             }
         }
 
-        public async Task Refresh(CommandMessageEx cmndMsg, bool reload)
+        public async Task Refresh(CommandMessageEx cmndMsg, bool reload = false)
         {
             this.cmndMsg = cmndMsg;
             if (reload || map == null)

@@ -3,9 +3,9 @@ using System.Threading.Tasks;
 using GalleLin.Common;
 using System.Collections.Generic;
 using System.Linq;
-using GalleLin.Common.EventStateValue.DCDSite;
+using static GalleLin.Common.EventStateValue.DCDSite;
 using GalleLin.DataProvider.Models.MillenniumNet;
-using DCDMillenniumNet = GalleLin.DataProvider.DCDMillenniumNet;
+using DCDMillenniumNet = GalleLin.Communicators.DcdCommunicator.DCDMillenniumNet;
 
 namespace GalleLin.Communicators.DcdCommunicator
 {

@@ -14,7 +14,7 @@ using GalleLin.Communicators.DcdCommunicator.Interfaces;
 using GalleLin.DataProvider;
 using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.DataProvider.MSSQL;
-using GalleLin.Common.EventStateValue.DCDSite;
+using static GalleLin.Common.EventStateValue.DCDSite;
 
 namespace GalleLin.Communicators.DcdCommunicator
 {   
@@ -919,6 +919,19 @@ namespace GalleLin.Communicators.DcdCommunicator
                     return CardsMap.GetCards(successCardDownloadTime);
                 return CardsMap.GetAllCards();
             }
+        }
+
+        /// <summary>
+        /// The earliest successful card download among the given boards, from the controller's
+        /// board states (this download keeps its times there, not in the database); now when the
+        /// list is empty.
+        /// </summary>
+        public Task<DateTime> GetLastUpdateTime(IEnumerable<OnlineState> onlineEnumerator)
+        {
+            return Task.FromResult(onlineEnumerator
+                .Select(state => controllerObject.GetSuccessCardDownloadTime(state.Address))
+                .DefaultIfEmpty(DateTime.Now)
+                .Min());
         }
 
         public async Task<DCDCardsMapCount> GetCardsCount(int objectID, ObjectType typeID)

@@ -231,7 +231,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             {
                 try
                 {
-                    var state = new Common.EventStateValue.DCDSite.CommunicationStatus(Common.EventStateValue.DCDSite.CommunicationStatus.ValueIDs.OffLine);
+                    var state = new Common.EventStateValue.DCDSite.CommunicationStatus(Common.EventStateValue.DCDSite.CommunicationStatus.ValueIDs.Offline);
                     await sqlAccess.ObjectStatus_UpdateAsync(ID, state.StateID, ObjectType.DCDSite,
                         Convert.ToInt16(state.ValueID), null, null, default);
                 }
@@ -834,12 +834,12 @@ namespace GalleLin.Communicators.DcdCommunicator
                         // Intentional fallthrough
                         goto case StateEnum.Offline;
                     case StateEnum.InvalidOwnerID:
-                        evt.StateValueID = new Common.EventStateValue.DCDSite.CommunicationStatus(Common.EventStateValue.DCDSite.CommunicationStatus.ValueIDs.InvalidOwter);
+                        evt.StateValueID = new Common.EventStateValue.DCDSite.CommunicationStatus(Common.EventStateValue.DCDSite.CommunicationStatus.ValueIDs.InvalidOwner);
                         evt.SendEvent();
                         // Intentional fallthrough
                         goto case StateEnum.Offline;
                     case StateEnum.Offline:
-                        evt.StateValueID = new Common.EventStateValue.DCDSite.CommunicationStatus(Common.EventStateValue.DCDSite.CommunicationStatus.ValueIDs.OffLine);
+                        evt.StateValueID = new Common.EventStateValue.DCDSite.CommunicationStatus(Common.EventStateValue.DCDSite.CommunicationStatus.ValueIDs.Offline);
                         evt.SendEvent();
                         if (State == StateEnum.Online)
                             await setAllDeviceOffine();

@@ -200,7 +200,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 		public Task<ComponentVersion> GetVersion()
 		{
 			return Task.FromResult(
-				new ComponentVersion(ComponentCategories.Communicator)
+				new ComponentVersion(ComponentCategories.Communicators)
 				{
 					ProductName = ((AssemblyTitleAttribute)Attribute.GetCustomAttribute(Assembly.GetAssembly(this.GetType()), typeof(AssemblyTitleAttribute))).Title,
 					ProductVersion = Assembly.GetAssembly(this.GetType()).GetName().Version
@@ -306,7 +306,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 			{
 				case ObjectType.Controller:
 					// AutoConfig can take over a controller command entirely.
-					if (AutoConfig.Instance.SendCommandMessage(cmnd))
+					if (AutoConfig.AutoConfig.Instance.SendCommandMessage(cmnd))
 					{
 						return;
 					}
@@ -324,7 +324,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 					}
 					break;
 				case ObjectType.Daylight:
-				case ObjectType.TimePeriods:
+				case ObjectType.TimePeriod:
 					if (paramControllerID == null)
 					{
 						await TimePeriodManager.Init();
@@ -404,7 +404,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 
 						if (controller.Config.Enabled)
 						{
-							var drv = controller.Config.ControllerToHost ? DCDDriver.HostListen : DCDDriver.NodeListen;
+							var drv = controller.Config.ControllerToHost ? DCDDriver.TcpControllerToTost : DCDDriver.TcpHostToController;
 							var channelID = controller.Config.ControllerToHost ? controller.Config.Address.ToString() : controller.Config.IpAddress;
 
 							var channel = ChannelObject.ChannelFactory.GetChannel(controller,

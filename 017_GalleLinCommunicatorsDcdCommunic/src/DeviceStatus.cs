@@ -3,10 +3,18 @@ using Microsoft.Extensions.Logging;
 using SharedServicesApi;
 using GalleLin.Common;
 using GalleLin.Common.DCD;
-using GalleLin.Common.EventStateValue;
+using static GalleLin.Common.EventStateValue;
 using GalleLin.Communicators.DcdCommunicator.Driver;
 using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.ServerCommon;
+using DCDSite = GalleLin.Common.EventStateValue.DCDSite;
+using DCDDoor = GalleLin.Common.EventStateValue.DCDDoor;
+using DCDRcd = GalleLin.Common.EventStateValue.DCDRcd;
+using DCDRcdRelay = GalleLin.Common.EventStateValue.DCDRcdRelay;
+using DCDElevator = GalleLin.Common.EventStateValue.DCDElevator;
+using DCDElevatorCar = GalleLin.Common.EventStateValue.DCDElevatorCar;
+using DCDFloor = GalleLin.Common.EventStateValue.DCDFloor;
+using DCDDoorAlarm = GalleLin.DataProvider.Models.MillenniumNet.DCDDoorAlarm;
 
 namespace GalleLin.Communicators.DcdCommunicator {
     /// <summary>
@@ -295,7 +303,7 @@ namespace GalleLin.Communicators.DcdCommunicator {
 
             // Record the status information in a structure for Distributor
 
-            status.wSiteNumber = (short) answer.GetSite((byte) DeviceStatusPacketHead.SITE);
+            status.wSiteNumber = (ushort) answer.GetSite((byte) DeviceStatusPacketHead.SITE);
             ProtocolChar deviceType = answer.GetProtocolChar((byte) DeviceStatusPacketHead.SOM37);
             status.bDeviceNumber = (byte) answer.GetBoard((byte) DeviceStatusPacketHead.NNN);
             // Checking site, answer type and board echo guards against decoding an answer meant
@@ -1063,8 +1071,8 @@ namespace GalleLin.Communicators.DcdCommunicator {
 
                 case ObjectType.SITE_CONTROLLER:
                     baseStatusValue = new DCDSite.CommunicationStatus(ds.Online
-                        ? DCDSite.CommunicationStatus.ValueIDs.OnLine
-                        : DCDSite.CommunicationStatus.ValueIDs.OffLine);
+                        ? DCDSite.CommunicationStatus.ValueIDs.Online
+                        : DCDSite.CommunicationStatus.ValueIDs.Offline);
                     break;
 
                 case ObjectType.DOOR:

@@ -14,7 +14,7 @@ namespace GalleLin.Communicators.DcdCommunicator
         /// <param name="retry">Command should be retried?</param>
         /// <param name="message">Exception text</param>
         /// <param name="online">Controller is online?</param>
-        public DeviceStatusException(bool retry, string message, bool online)
+        public DeviceStatusException(bool retry, string message, bool online = false)
             : base(message)
         {
             // Both flags are fixed at construction because their setters are private.

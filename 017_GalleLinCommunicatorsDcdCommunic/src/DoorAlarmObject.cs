@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using GalleLin.Common;
 using GalleLin.Common.DCD;
-using GalleLin.Common.EventStateValue.DCDDoorAlarm;
+using static GalleLin.Common.EventStateValue.DCDDoorAlarm;
 using GalleLin.Communicators.DcdCommunicator.Driver;
 using GalleLin.DataProvider.Models.MillenniumNet;
 
@@ -200,12 +200,12 @@ namespace GalleLin.Communicators.DcdCommunicator
             switch (cmndMsg.CommandID)
             {
                 case HardwareCommands.ALARMSHUNT:
-                    cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Shunt);
+                    cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Shunt);
                     await Shunt();
                     break;
 
                 case HardwareCommands.ALARMUNSHUNT:
-                    cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Unshunt);
+                    cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Unshunt);
                     await Unshunt();
                     break;
 

@@ -10,11 +10,12 @@ using GalleLin.Communicators.DcdCommunicator.Driver;
 using GalleLin.DataProvider.Models.MillenniumNet;
 using Microsoft.Extensions.Logging;
 using SCUConfigurationUtility;
-using GalleLin.Common.EventStateValue.DCDSite;
+using static GalleLin.Common.EventStateValue.DCDSite;
 using GalleLin.ServerCommon;
-using GalleLin.Common.EventStateValue.DCDDoor;
-using GalleLin.Common.EventStateValue.Cardholder;
+using static GalleLin.Common.EventStateValue.DCDDoor;
+using static GalleLin.Common.EventStateValue.Cardholder;
 using GalleLin.Common.DCD;
+using ControlStatus = GalleLin.Common.EventStateValue.DCDDoor.ControlStatus;
 
 namespace GalleLin.Communicators.DcdCommunicator
 {
@@ -85,69 +86,69 @@ namespace GalleLin.Communicators.DcdCommunicator
                await FirmwareDownload();
                break;
             case HardwareCommands.ClearScheduledOverride:
-               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.DCS_ClearScheduledLUOverride);
+               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Normal);
                await SetOverride(OVERRIDE.OverrideMode.None, OVERRIDE.Relay.Primary);
                break;
             case HardwareCommands.UnlockDoor:
-               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.DCS_Unlock);
+               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Unlock);
                await SetOverride(OVERRIDE.OverrideMode.Unlocked, OVERRIDE.Relay.Primary);
                break;
             case HardwareCommands.LockDoor:
-               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.DCS_Lock);
+               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Lock);
                await SetOverride(OVERRIDE.OverrideMode.Locked, OVERRIDE.Relay.Primary);
                break;
             case HardwareCommands.ClearScheduledOverrideRelay2:
-               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.DCS_ClearScheduledLUOverrideRelay2);
+               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_SecondaryNormal);
                await SetOverride(OVERRIDE.OverrideMode.None, OVERRIDE.Relay.Secondary);
                break;
             case HardwareCommands.UnlockDoorRelay2:
-               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.DCS_UnlockRelay2);
+               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_SecondaryUnlock);
                await SetOverride(OVERRIDE.OverrideMode.Unlocked, OVERRIDE.Relay.Secondary);
                break;
             case HardwareCommands.LockDoorRelay2:
-               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.DCS_LockRelay2);
+               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_SecondaryLock);
                await SetOverride(OVERRIDE.OverrideMode.Locked, OVERRIDE.Relay.Secondary);
                break;
             case HardwareCommands.MomentaryUnlock:
-               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.DCS_MomentaryUnlock);
+               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Momentary);
                await Momentary();
                break;
             case HardwareCommands.ForgiveAPB:
-               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.DCS_ForgiveAPB);
+               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_ForgiveAPB);
                await ForgiveAPB();
                break;
             case HardwareCommands.Lockdown:
-               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.DCS_Lockdown);
+               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Lockdown);
                await Lockdown();
                break;
             case HardwareCommands.ConditionalLockdown:
-               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.DCS_ConditionalLockdown);
+               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_ConditionalLockdown);
                await ConditionalLockdown();
                break;
             case HardwareCommands.UnLockdown:
-               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.DCS_UnLockdown);
+               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_UnLockdown);
                await UnLockdown();
                break;
             case HardwareCommands.ToggleOn:
-               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.DCS_ToggleOn);
+               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_ToggleOn);
                await ToggleOn();
                break;
             case HardwareCommands.ToggleOff:
-               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.DCS_ToggleOff);
+               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_ToggleOff);
                await ToggleOff();
                break;
             case HardwareCommands.EmergencyOn:
-               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.DCS_EmergencyOn);
+               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Enable_Emergency_Mode);
                await SetEmergencyMode(true);
                break;
             case HardwareCommands.EmergencyOff:
-               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.DCS_EmergencyOff);
+               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Disable_Emergency_Mode);
                await SetEmergencyMode(false);
                break;
             // All three remote-unlock variants run the same card and time-period check; only the
             // reported state value differs.
             case HardwareCommands.FENRIVEXDoorMomential:
-               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.DCS_FENRIVEXDoorMomential);
+               cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_FENRIVEX_Momentary);
                await FENRIVEXMomentary();
                break;
             case HardwareCommands.FENRIVEXDoorMomentialApprove:
@@ -413,9 +414,9 @@ namespace GalleLin.Communicators.DcdCommunicator
          cmd.bAccessPointNumber = (byte)doorRow.Address;
          cmd.bElevatorRelay = false;
 
-         // The status stays DT_INVALID for ToggleOn and ToggleOff, so the toggle status is written
+         // The status stays NoEvent for ToggleOn and ToggleOff, so the toggle status is written
          // to the database only for Off, On and Conditional.
-         ToggleStatus.ValueIDs status = ToggleStatus.ValueIDs.DT_INVALID;
+         ToggleStatus.ValueIDs status = ToggleStatus.ValueIDs.NoEvent;
          switch (lockdownMode)
          {
             case LockdownMode.Off:
@@ -423,7 +424,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             case LockdownMode.ToggleOff:
                if (lockdownMode == LockdownMode.Off)
                {
-                  status = ToggleStatus.ValueIDs.DT_OFF;
+                  status = ToggleStatus.ValueIDs.Regular;
                }
                cmd.bTimezone1 = (byte)timePeriodMap.TimePeroidID2HardwareID(doorRow.FirstRelayActivationTimePeriod);
                cmd.bMode1 = doorRow.FirstRelayMode;
@@ -440,7 +441,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                   cmd.bMode1 = FirstRelayMode.Locked;
                   cmd.bTimezone1 = (byte)255;
                }
-               status = ToggleStatus.ValueIDs.DT_ON;
+               status = ToggleStatus.ValueIDs.Lock;
                break;
             case LockdownMode.Conditional:
                if (controllerObject.CompareDeviceVersion(cmd.bAccessPointNumber, "1M") >= 0)
@@ -453,7 +454,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                   // fails without sending anything.
                   throw new DCDObjectException("Firmware not support Conditional Lockdown command");
                }
-               status = ToggleStatus.ValueIDs.DT_ON;
+               status = ToggleStatus.ValueIDs.Lock;
                break;
             case LockdownMode.ToggleOn:
                cmd.bMode1 = FirstRelayMode.ToggleOn;
@@ -527,7 +528,7 @@ namespace GalleLin.Communicators.DcdCommunicator
          await SendPacket(cmd);
 
          // The toggle status is stored only for doors in toggle mode.
-         if (doorRow.ToggleMode && (status != ToggleStatus.ValueIDs.DT_INVALID))
+         if (doorRow.ToggleMode && (status != ToggleStatus.ValueIDs.NoEvent))
          {
             ToggleStatus toggleStatus = new ToggleStatus(status);
             int doorId = doorRow.ID;

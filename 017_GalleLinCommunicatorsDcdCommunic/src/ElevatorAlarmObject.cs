@@ -56,11 +56,11 @@ namespace GalleLin.Communicators.DcdCommunicator
 			switch (cmndMsg.CommandID)
 			{
 				case Common.HardwareCommands.Hw_Cmd_DeviceShunt:
-					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDElevatorAlarm.ControlStatus(Common.EventStateValue.DCDElevatorAlarm.ControlStatus.ValueIDs.Shunted);
+					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDElevatorAlarm.ControlStatus(Common.EventStateValue.DCDElevatorAlarm.ControlStatus.ValueIDs.Command_Shunt);
 					await Shunt();
 					break;
 				case Common.HardwareCommands.Hw_Cmd_DeviceUnshunt:
-					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDElevatorAlarm.ControlStatus(Common.EventStateValue.DCDElevatorAlarm.ControlStatus.ValueIDs.Unshunted);
+					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDElevatorAlarm.ControlStatus(Common.EventStateValue.DCDElevatorAlarm.ControlStatus.ValueIDs.Command_Unshunt);
 					await Unshunt();
 					break;
 			}

@@ -42,10 +42,10 @@ namespace GalleLin.Communicators.DcdCommunicator
 					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDSite.DownloadStatus(Common.EventStateValue.DCDSite.DownloadStatus.ValueIDs.Cardholders);
 					return IncrementalDownload(cmndMsg);
 				case HardwareCommands.Hw_Cmd_DeviceGetStatus:
-					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDSite.DownloadStatus(Common.EventStateValue.DCDSite.DownloadStatus.ValueIDs.GetStatus);
+					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDSite.DownloadStatus(Common.EventStateValue.DCDSite.DownloadStatus.ValueIDs.Starting_GetStatus);
 					return GetStatus(cmndMsg);
 				case HardwareCommands.Hw_Cmd_FirmwareDownload:
-					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDSite.DownloadStatus(Common.EventStateValue.DCDSite.DownloadStatus.ValueIDs.FirmwareDownload);
+					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDSite.DownloadStatus(Common.EventStateValue.DCDSite.DownloadStatus.ValueIDs.Starting_FirmwareDownload);
 					return FirmwareDownload(cmndMsg);
 				default:
 					return Task.FromResult(0);

@@ -55,11 +55,11 @@ namespace GalleLin.Communicators.DcdCommunicator
                     await controllerObject.Cardholder.ProcessCommand(cmndMsg);
                     break;
 				case HardwareCommands.Hw_Cmd_DeviceGetStatus:
-					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDSite.DownloadStatus(Common.EventStateValue.DCDSite.DownloadStatus.ValueIDs.GetStatus);
+					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDSite.DownloadStatus(Common.EventStateValue.DCDSite.DownloadStatus.ValueIDs.Starting_GetStatus);
 					await GetStatus(cmndMsg);
 					break;
 				case HardwareCommands.Hw_Cmd_FirmwareDownload:
-					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDSite.DownloadStatus(Common.EventStateValue.DCDSite.DownloadStatus.ValueIDs.FirmwareDownload);
+					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDSite.DownloadStatus(Common.EventStateValue.DCDSite.DownloadStatus.ValueIDs.Starting_FirmwareDownload);
 					await FirmwareDownload();
 					break;
 			}

@@ -6,11 +6,12 @@ using GalleLin.DataProvider;
 using GalleLin.Common;
 using GalleLin.ServerCommon;
 using GalleLin.DataProvider.Models.MillenniumNet;
-using GalleLin.Common.EventStateValue.DCDSite;
-using GalleLin.Common.EventStateValue.DCDFloor;
+using static GalleLin.Common.EventStateValue.DCDSite;
+using static GalleLin.Common.EventStateValue.DCDFloor;
 using GalleLin.Communicators.DcdCommunicator.Driver;
-using GalleLin.Common.EventStateValue.Cardholder;
+using static GalleLin.Common.EventStateValue.Cardholder;
 using GalleLin.Common.DCD;
+using ControlStatus = GalleLin.Common.EventStateValue.DCDFloor.ControlStatus;
 
 namespace GalleLin.Communicators.DcdCommunicator
 {
@@ -57,27 +58,27 @@ namespace GalleLin.Communicators.DcdCommunicator
                     await IncrementalDownload(cmndMsg);
                     return;
                 case HardwareCommands.FLOOR_CONTROL_NONE:
-                    cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.NORMAL);
+                    cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_None);
                     await None();
                     return;
                 case HardwareCommands.FLOOR_CONTROL_LOCK:
-                    cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.LOCK);
+                    cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Lock);
                     await Lock();
                     return;
                 case HardwareCommands.FLOOR_CONTROL_UNLOCK:
-                    cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.UNLOCK);
+                    cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Unlock);
                     await Unlock();
                     return;
                 case HardwareCommands.FLOOR_CONTROL_REMOTE_UNLOCK:
-                    cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.REMOTE_UNLOCK);
+                    cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_RemoteUnlock);
                     await RemoteUnlock();
                     return;
                 case HardwareCommands.DCDSITE_EMERGENCY:
-                    cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.LOCKDOWN);
+                    cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Lockdown);
                     await Lockdown();
                     return;
                 case HardwareCommands.DCDSITE_NO_EMERGENCY:
-                    cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.UNLOCKDOWN);
+                    cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_UnLockdown);
                     await UnLockdown();
                     return;
                 case HardwareCommands.CARDHOLDER_FENRIVEX_CARD_LOGG_EVENT:
@@ -185,7 +186,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             int floorID = floorRow.ID;
             cmnd.bAccessPointNumber = (byte)deviceMap.iAccess2Millennium(floorID, ObjectType.DCDFloor);
             cmnd.bTimezone1 = timePeriodMap.TimePeroidID2HardwareID(floorRow.ActiveTimePeriodID);
-            cmnd.bMode1 = floorRow.RelayMode;
+            cmnd.bMode1 = (FirstRelayMode)floorRow.RelayMode;
             cmnd.bTime1 = floorRow.SecondsActive;
             // Lockdown replaces the stored relay mode, time period and time with fixed values.
             // Turning lockdown off resends the floor row's own values.
@@ -224,7 +225,7 @@ namespace GalleLin.Communicators.DcdCommunicator
         private async Task FENRIVEXMomentary()
         {
             var cardIDs = (int[])cmndMsg.AdditionalParameters[CommandMessage.AdditionalParametersEnum.CardIDs];
-            var cardholderID = (int)cmndMsg.AdditionalParameters[CommandMessage.AdditionalParametersEnum.Cardholder_id];
+            var cardholderID = (int)cmndMsg.AdditionalParameters[CommandMessage.AdditionalParametersEnum.CardholderID];
             // Starting at Unknown means an empty card list, or no row matching cardIDs, ends in
             // the "Unknown card" exception.
             FENRIVEXError result = FENRIVEXError.Unknown;

@@ -1,5 +1,6 @@
 namespace GalleLin.Communicators.DcdCommunicator;
 
+using GalleLin.Common;
 using GalleLin.ServerCommon;
 
 internal static class HardwareEventMessageExtension

@@ -17,6 +17,7 @@ using static GalleLin.Communicators.DcdCommunicator.Driver.READERSETUP;
 using static GalleLin.Communicators.DcdCommunicator.HistoryTranslator;
 using CardFormatType = GalleLin.Common.CardFormatType;
 using HardwareType = GalleLin.Common.HardwareType;
+using CommunicatorType = GalleLin.Common.HardwareType;
 
 namespace GalleLin.Communicators.DcdCommunicator
 {

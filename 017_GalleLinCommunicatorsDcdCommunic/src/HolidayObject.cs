@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using GalleLin.Common;
 using GalleLin.Communicators.DcdCommunicator.Driver;
 using GalleLin.DataProvider.Models.MillenniumNet;
+using DayOfWeek = System.DayOfWeek;
 
 namespace GalleLin.Communicators.DcdCommunicator
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue.Cardholder;
+using static GalleLin.Common.EventStateValue.Cardholder;
 
 namespace GalleLin.Communicators.DcdCommunicator
 {
@@ -97,7 +97,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             return cardholderList;
         }
 
-        public async Task<bool> ProcessInvalidCard(ServerCommon.HardwareEventMessage em)
+        public async Task<bool> ProcessInvalidCard(HardwareEventMessage em)
         {
             var parkingPlaces = await SqlAccess.CardholderParking_GetFreePlacesAsync(em.ObjectID, em.OriginID, em.OriginTypeID);
 
@@ -107,11 +107,11 @@ namespace GalleLin.Communicators.DcdCommunicator
                 // garage.
                 if (parkingPlaces.FreePlaces == 0)
                 {
-                    em.StateValueID = new AccessStatus(AccessStatus.ValueIDs.NoParkingPlace);
+                    em.StateValueID = new AccessStatus(AccessStatus.ValueIDs.ParkingIsFull);
                 }
                 else if (parkingPlaces.ParkingFreePlaces == 0)
                 {
-                    em.StateValueID = new AccessStatus(AccessStatus.ValueIDs.NoGaragePlace);
+                    em.StateValueID = new AccessStatus(AccessStatus.ValueIDs.ParkingLotFull);
                 }
                 else
                 {

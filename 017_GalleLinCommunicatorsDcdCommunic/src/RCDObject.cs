@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using GalleLin.Common;
 using GalleLin.DataProvider.Common;
 using GalleLin.DataProvider.Models.MillenniumNet;
+using DCD = GalleLin.Common.DCD;
 
 namespace GalleLin.Communicators.DcdCommunicator
 {
@@ -67,28 +68,28 @@ namespace GalleLin.Communicators.DcdCommunicator
                 
                 case HardwareCommands.Activate:
                     cmndMsg.eventMessage.StateValueID = new EventStateValue.DCDRcdRelay.ControlStatus(
-                        EventStateValue.DCDRcdRelay.ControlStatus.ValueIDs.Activate);
+                        EventStateValue.DCDRcdRelay.ControlStatus.ValueIDs.Command_Activate);
                     await Activate();
                     await GetStatus();
                     break;
 
                 case HardwareCommands.Deactivate:
                     cmndMsg.eventMessage.StateValueID = new EventStateValue.DCDRcdRelay.ControlStatus(
-                        EventStateValue.DCDRcdRelay.ControlStatus.ValueIDs.Deactivate);
+                        EventStateValue.DCDRcdRelay.ControlStatus.ValueIDs.Command_Deactivate);
                     await Deactivate();
                     await GetStatus();
                     break;
 
                 case HardwareCommands.Pulse:
                     cmndMsg.eventMessage.StateValueID = new EventStateValue.DCDRcdRelay.ControlStatus(
-                        EventStateValue.DCDRcdRelay.ControlStatus.ValueIDs.Pulse);
+                        EventStateValue.DCDRcdRelay.ControlStatus.ValueIDs.Command_Pulse);
                     await Pulse();
                     await GetStatus();
                     break;
                 
                 case HardwareCommands.Normal:
                     cmndMsg.eventMessage.StateValueID = new EventStateValue.DCDRcdRelay.ControlStatus(
-                        EventStateValue.DCDRcdRelay.ControlStatus.ValueIDs.Normal);
+                        EventStateValue.DCDRcdRelay.ControlStatus.ValueIDs.Command_Normal);
                     // Normal already asks for status itself, so no second request follows here.
                     await Normal();
                     break;
@@ -353,7 +354,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                                     id = deviceMap.iAccess2Millennium(id, ObjectType.Input);
                                     break;
 
-                                case DCD.RcdRelayDeviceType.Reader:
+                                case DCD.RcdRelayDeviceType.Rcd:
                                     id = deviceMap.iAccess2Millennium(id, ObjectType.Rcd);
                                     break;
 

@@ -6,7 +6,7 @@ using GalleLin.Common.DCD;
 using Microsoft.Extensions.Configuration;
 using GalleLin.DAL.ModelAdapters;
 using GalleLin.Communicators.DcdCommunicator.Driver;
-using GalleLin.DataProvider.Models.GarriRex;
+using GalleLin.DataProvider.Models.MillenniumNet;
 
 namespace GalleLin.Communicators.DcdCommunicator
 {

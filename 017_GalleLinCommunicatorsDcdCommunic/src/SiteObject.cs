@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue.DCDSite;
+using static GalleLin.Common.EventStateValue.DCDSite;
 using GalleLin.Controller;
 using GalleLin.Controller.Common.ExceptionBase;
 using GalleLin.DataProvider.Models.MillenniumNet;

@@ -1,7 +1,7 @@
 using DataProviderInterfaces.DataProviderInterfaces;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
-using GalleLin.Common.EventStateValue.DCDSite;
+using static GalleLin.Common.EventStateValue.DCDSite;
 using HardwareCommands = GalleLin.Common.HardwareCommands;
 using IControllerRequestAll = DataProviderInterfaces.DataProviderInterfaces.IControllerRequestAll;
 using IRevisionRequest = DataProviderInterfaces.DataProviderInterfaces.IRevisionRequest;

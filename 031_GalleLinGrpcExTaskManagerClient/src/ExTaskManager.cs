@@ -168,7 +168,7 @@ namespace GalleLin.GrpcExTaskManagerClient
             }
         }
 
-        public async Task Send(ServerCommon.HardwareEventMessage Message)
+        public async Task Send(Common.HardwareEventMessage Message)
         {
             try
             {
@@ -192,9 +192,9 @@ namespace GalleLin.GrpcExTaskManagerClient
         /// Always completes with null; this class never waits for alarm events, and
         /// HardwareEventMessageClient does.
         /// </summary>
-        public Task<ServerCommon.Interfaces.LastAlarmEvent?> WaitMessage(int CustomerID, int EventID, int AlarmHistoryID, TimeSpan timeout)
+        public Task<ServerCommon.Interfaces.LastAlarmEvent> WaitMessage(int CustomerID, int EventID, int AlarmHistoryID, TimeSpan timeout)
         {
-            return Task.FromResult<ServerCommon.Interfaces.LastAlarmEvent?>(null);
+            return Task.FromResult(default(ServerCommon.Interfaces.LastAlarmEvent));
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace GalleLin.GrpcExTaskManagerClient
             }
         }
 
-        public async Task Send(GalleLin.ServerCommon.HardwareEventMessage Message)
+        public async Task Send(GalleLin.Common.HardwareEventMessage Message)
         {
             try
             {
@@ -56,7 +56,7 @@ namespace GalleLin.GrpcExTaskManagerClient
             }
         }
 
-        public async Task<LastAlarmEvent?> WaitMessage(int CustomerID, int EventID, int AlarmHistoryID, TimeSpan timeout)
+        public async Task<LastAlarmEvent> WaitMessage(int CustomerID, int EventID, int AlarmHistoryID, TimeSpan timeout)
         {
             try
             {

@@ -50,11 +50,11 @@ namespace GalleLin.GrpcRoutingManagerClient
             }
         }
 
-        public async Task Send(GalleLin.ServerCommon.HardwareEventMessage Message)
+        public async Task Send(GalleLin.Common.HardwareEventMessage Message)
         {
             try
             {
-                await client.SendAsync(mapper.Map<GalleLin.ServerCommon.HardwareEventMessage, GalleLin.Grpc.HardwareEventMessageService.HardwareEventMessage>(Message));
+                await client.SendAsync(mapper.Map<GalleLin.Common.HardwareEventMessage, GalleLin.Grpc.HardwareEventMessageService.HardwareEventMessage>(Message));
 
             }
             catch (System.Exception ex)

@@ -101,7 +101,7 @@ namespace GalleLin.ExTasks.Intercom2N
 
 		private void PbxServerRequest(HttpMessageHandlerBuilder builder)
 		{
-			var cert = new X509Certificate2(typeof(ExTask).Namespace.GetResourceAsBytes("cert.client.pfx"), "CLIENT_CERT_PASSWORD");
+			var cert = new X509Certificate2(ResourceHelper.GetResourceAsBytes(typeof(ExTask).Namespace, "cert.client.pfx"), "CLIENT_CERT_PASSWORD");
 			var httpClientHandler = new HttpClientHandler();
 			// Redirects are not followed for PBX requests.
 			httpClientHandler.AllowAutoRedirect = false;
@@ -117,7 +117,7 @@ namespace GalleLin.ExTasks.Intercom2N
 		bool ValidateCertificate(HttpRequestMessage request, X509Certificate2? certificate, X509Chain? chain, System.Net.Security.SslPolicyErrors policy)
 		{
 			if (caCertificate is null)
-				caCertificate = new X509Certificate2(typeof(ExTask).Namespace.GetResourceAsBytes("cert.ca.pem"));
+				caCertificate = new X509Certificate2(ResourceHelper.GetResourceAsBytes(typeof(ExTask).Namespace, "cert.ca.pem"));
 			if (chain is not null)
 				foreach (var element in chain.ChainElements)
 					if (element.Certificate.Equals(caCertificate))

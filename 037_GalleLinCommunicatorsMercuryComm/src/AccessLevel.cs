@@ -61,7 +61,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
             foreach (Level field in Fields)
             {
-                if (field.ObjType == AccessLevelObjectType.DOOR)
+                if (field.ObjType == AccessLevelObjectType.Door)
                 {
                     reloadTimePeriod = !_SetDoorTimezone(controller, ref command.cu.alvl, field.ID, field.TimePeriodID, reloadDoor, reloadTimePeriod);
                     reloadDoor = false;

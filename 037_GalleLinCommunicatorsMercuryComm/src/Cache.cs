@@ -32,7 +32,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             lock (_sync)
             {
                 Clear();
-                foreach (var item in DeviceMap.GetItems(_controller, MercuryDeviceType.READER))
+                foreach (var item in DeviceMap.GetItems(_controller, MercuryDeviceType.Reader))
                 {
                     Add(item);
                 }

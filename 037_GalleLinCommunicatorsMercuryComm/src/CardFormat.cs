@@ -83,7 +83,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
                     break;
 
-                case CardFormatType.Magstripe:
+                case CardFormatType.Magnetic:
                     command.cu.scp_cfmt.arg.mt2_acs.flags = (short) FlagByte;
                     command.cu.scp_cfmt.arg.mt2_acs.min_digits = (short)MinBits;
                     command.cu.scp_cfmt.arg.mt2_acs.max_digits = (short)MaxBits;

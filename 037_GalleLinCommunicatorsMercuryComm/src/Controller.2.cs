@@ -5,7 +5,7 @@ using System.IO ;
 using Microsoft.Extensions.Logging ;
 
 using GalleLin.Common ;
-using GalleLin.Common.EventStateValue.MercuryController ;
+using static GalleLin.Common.EventStateValue.MercuryController;
 using GalleLin.Common.Mercury ;
 using GalleLin.ServerCommon.Interfaces ;
 
@@ -336,7 +336,7 @@ internal sealed partial class Controller
         try
         {
           Event.Controller.Send ( this ,
-                                  ControlStatus.ValueIDs.StartingOnline ,
+                                  ControlStatus.ValueIDs.Command_Online ,
                                   _communicator ,
                                   DateTime.Now ,
                                   cmndMsg.SenderID ) ;
@@ -352,7 +352,7 @@ internal sealed partial class Controller
                                       _communicator ,
                                       DateTime.Now ) ;
               Event.Controller.Send ( this ,
-                                      ControlStatus.ValueIDs.EndedOnline ,
+                                      ControlStatus.ValueIDs.Executed_Online ,
                                       _communicator ,
                                       DateTime.Now ,
                                       -1 ) ;
@@ -361,7 +361,7 @@ internal sealed partial class Controller
 
             case ControllerState.Connecting :
               Event.Controller.Send ( this ,
-                                      CommunicationStatus.ValueIDs.ConnectingOnline ,
+                                      CommunicationStatus.ValueIDs.Connecting ,
                                       _communicator ,
                                       DateTime.Now ) ;
               _StartControllerCommand ( new Controller.CntrlrCmndStatus ( Controller.CntrlrCmndStatus.CmndStatus.Online ,
@@ -394,7 +394,7 @@ internal sealed partial class Controller
         catch ( Exception ex )
         {
           Event.Controller.Send ( this ,
-                                  ControlStatus.ValueIDs.OnlineFailed ,
+                                  ControlStatus.ValueIDs.Failed_Online ,
                                   _communicator ,
                                   DateTime.Now ) ;
           _logger.LogError ( ex , "ControllerThreadCommand._ControllerCmnd().Online: " ) ;
@@ -406,7 +406,7 @@ internal sealed partial class Controller
         try
         {
           Event.Controller.Send ( this ,
-                                  ControlStatus.ValueIDs.StartingOffline ,
+                                  ControlStatus.ValueIDs.Command_Offline ,
                                   _communicator , DateTime.Now, cmndMsg.SenderID ) ;
 
           switch ( State )
@@ -422,7 +422,7 @@ internal sealed partial class Controller
                                       _communicator ,
                                       DateTime.Now ) ;
               Event.Controller.Send ( this ,
-                                      ControlStatus.ValueIDs.EndedOffline ,
+                                      ControlStatus.ValueIDs.Executed_Offline ,
                                       _communicator ,
                                       DateTime.Now ) ;
               break ;
@@ -441,7 +441,7 @@ internal sealed partial class Controller
                                       _communicator ,
                                       DateTime.Now ) ;
               Event.Controller.Send ( this ,
-                                      ControlStatus.ValueIDs.EndedOffline ,
+                                      ControlStatus.ValueIDs.Executed_Offline ,
                                       _communicator ,
                                       DateTime.Now ) ;
               break ;
@@ -452,7 +452,7 @@ internal sealed partial class Controller
         catch ( Exception ex )
         {
           Event.Controller.Send ( this ,
-                                  ControlStatus.ValueIDs.OfflineFailed ,
+                                  ControlStatus.ValueIDs.Failed_Offline ,
                                   _communicator ,
                                   DateTime.Now ) ;
           _logger.LogError ( ex , "ControllerManagerThreadCommand._ControllerOffline: " ) ;
@@ -464,7 +464,7 @@ internal sealed partial class Controller
         try
         {
           Event.Controller.Send ( this ,
-                                  ControlStatus.ValueIDs.StartedReset ,
+                                  ControlStatus.ValueIDs.Command_Reset ,
                                   _communicator ,
                                   DateTime.Now ,
                                   cmndMsg.SenderID ) ;
@@ -484,7 +484,7 @@ internal sealed partial class Controller
             case ControllerState.Connecting :
             case ControllerState.Disconnected :
               Event.Controller.Send ( this ,
-                                      ControlStatus.ValueIDs.ResetFailed ,
+                                      ControlStatus.ValueIDs.Failed_Reset ,
                                       _communicator ,
                                       DateTime.Now ) ;
               _logger.LogError ( @"ControllerThreadCommand._ControllerCmnd().Reset: Controller reset is failed. controller {0} state is {1}" ,
@@ -493,7 +493,7 @@ internal sealed partial class Controller
 
               break ;
             default :
-              Event.Controller.Send ( this , ControlStatus.ValueIDs.ResetFailed , _communicator , DateTime.Now ) ;
+              Event.Controller.Send ( this , ControlStatus.ValueIDs.Failed_Reset , _communicator , DateTime.Now ) ;
 
               _logger.LogError ( "ControllerThreadCommand._ControllerCmnd().Reset: controller status {0} is unknown" ,
                                  State.ToString () ) ;
@@ -504,7 +504,7 @@ internal sealed partial class Controller
         catch ( Exception ex )
         {
           Event.Controller.Send ( this ,
-                                  ControlStatus.ValueIDs.ResetFailed ,
+                                  ControlStatus.ValueIDs.Failed_Reset ,
                                   _communicator ,
                                   DateTime.Now ) ;
           // Only the Reset failure path marks the tracked controller command as failed, since
@@ -702,8 +702,9 @@ internal sealed partial class Controller
             tag.DeviceType = MercuryDeviceType.Organization ;
             // Each elevator access level committed to the tag gets a child packet that downloads
             // the EACT records for this controller, so EACT follows its elevator access level.
-            tag.AddCommit = delegate ( Tag elevatorAccessLevelTag )
+            tag.AddCommit = delegate
                             {
+                              Tag elevatorAccessLevelTag = tag ;
                               Tag accesslevelTag = elevatorAccessLevelTag.AddChild ( Tag.Value.Packet ) ;
                               accesslevelTag.ObjectID = controllerID ;
                               accesslevelTag.DeviceType = MercuryDeviceType.Organization ;

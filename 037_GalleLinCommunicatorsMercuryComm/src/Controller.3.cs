@@ -1,8 +1,8 @@
 using Microsoft.Extensions.Logging;
 using GalleLin.Common;
 using GalleLin.Common.CentralStorage;
-using GalleLin.Common.EventStateValue.Cardholder;
-using GalleLin.Common.EventStateValue.MercuryController;
+using static GalleLin.Common.EventStateValue.Cardholder;
+using static GalleLin.Common.EventStateValue.MercuryController;
 using GalleLin.Common.Mercury;
 using GalleLin.Database;
 using GalleLin.ServerCommon.Interfaces;
@@ -290,7 +290,7 @@ internal sealed partial class Controller
                     using (new EditingTag(tag))
                     {
                         tag.ObjectID = cmndMsg.ObjectID;
-                        tag.DeviceType = MercuryDeviceType.CardHolder;
+                        tag.DeviceType = MercuryDeviceType.Cardholder;
                         tag.CompanyID = Company;
                         tag.OriginID = ID;
                         tag.OriginTypeID = MercuryDeviceType.MercuryController;
@@ -316,7 +316,7 @@ internal sealed partial class Controller
                     packetTag?.Clear();
                 }
                 break;
-            case HardwareCommands.CardHolderActivate:
+            case HardwareCommands.Cardholder_Active:
                 try
                 {
                     Event.CardHolder.Send(this, cmndMsg.ObjectID, EventStateValue.Cardholder.ControlStatus.ValueIDs.ActivateCmndReceived, _communicator, DateTime.Now);
@@ -325,7 +325,7 @@ internal sealed partial class Controller
                     using (new EditingTag(tag))
                     {
                         tag.ObjectID = cmndMsg.ObjectID;
-                        tag.DeviceType = MercuryDeviceType.CardHolder;
+                        tag.DeviceType = MercuryDeviceType.Cardholder;
                         tag.CompanyID = Company;
                         tag.OriginID = ID;
                         tag.OriginTypeID = MercuryDeviceType.MercuryController;
@@ -349,7 +349,7 @@ internal sealed partial class Controller
                     packetTag?.Clear();
                 }
                 break;
-            case HardwareCommands.CardHolderInactivate:
+            case HardwareCommands.Cardholder_Inactive:
                 try
                 {
                     Event.CardHolder.Send(this, cmndMsg.ObjectID, EventStateValue.Cardholder.ControlStatus.ValueIDs.InactivateCmndReceived, _communicator, DateTime.Now);
@@ -358,7 +358,7 @@ internal sealed partial class Controller
                     using (new EditingTag(tag))
                     {
                         tag.ObjectID = cmndMsg.ObjectID;
-                        tag.DeviceType = MercuryDeviceType.CardHolder;
+                        tag.DeviceType = MercuryDeviceType.Cardholder;
                         tag.CompanyID = Company;
                         tag.OriginID = ID;
                         tag.OriginTypeID = MercuryDeviceType.MercuryController;
@@ -393,7 +393,7 @@ internal sealed partial class Controller
                     using (new EditingTag(tag))
                     {
                         tag.ObjectID = cmndMsg.ObjectID;
-                        tag.DeviceType = MercuryDeviceType.CardHolder;
+                        tag.DeviceType = MercuryDeviceType.Cardholder;
                         tag.CompanyID = Company;
                         tag.OriginID = ID;
                         tag.OriginTypeID = MercuryDeviceType.MercuryController;

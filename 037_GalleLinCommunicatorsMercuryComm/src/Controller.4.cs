@@ -10,8 +10,8 @@ using Microsoft.Extensions.Logging;
 using System.Linq;
 
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue;
-using GalleLin.Common.EventStateValue.MercuryController;
+using static GalleLin.Common.EventStateValue;
+using static GalleLin.Common.EventStateValue.MercuryController;
 using GalleLin.Common.Mercury;
 using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.ServerCommon.Interfaces;
@@ -38,7 +38,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 //----------------------------
                 //             LIFT
                 //----------------------------
-                case HardwareCommands.ElevatorNormal:
+                case HardwareCommands.Elevator_Normal:
                 {
                     try
                     {
@@ -67,7 +67,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
                     break;
                 }
-                case HardwareCommands.ElevatorLock:
+                case HardwareCommands.Elevator_Lock:
                 {
                     try
                     {
@@ -92,7 +92,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
                     break;
                 }
-                case HardwareCommands.ElevatorLockOut:
+                case HardwareCommands.Elevator_LockOut:
                 {
                     try
                     {
@@ -117,7 +117,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
                     break;
                 }
-                case HardwareCommands.ElevatorUnlock:
+                case HardwareCommands.Elevator_Unlock:
                 {
                     try
                     {
@@ -255,7 +255,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                         var pin = (int)cmndMsg.AdditionalParameters[CommandMessage.AdditionalParametersEnum.Pin];
 
                         // данные по карточке из БД
-                        var card = SqlConn.Cards_GetList(cardID: cardID).FirstOrDefault();
+                        var card = SqlConn.Cards_GetList(ID: cardID).FirstOrDefault();
                         long cardNumber = -1;
                         // A card that is not in the database does not stop the check here;
                         // cardNumber stays -1 and access is then decided only by the time periods
@@ -330,7 +330,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                         var pin = (int)cmndMsg.AdditionalParameters[CommandMessage.AdditionalParametersEnum.Pin];
 
                         // данные по карточке из БД
-                        var card = SqlConn.Cards_GetList(cardID: cardID).FirstOrDefault();
+                        var card = SqlConn.Cards_GetList(ID: cardID).FirstOrDefault();
                         long cardNumber = -1;
                         if (card != null)
                         {
@@ -442,18 +442,18 @@ namespace GalleLin.Communicators.MercuryCommunicator
                             // only after that state is gone.
                             DeviceMap.Reset(this);
                             Card.Reset(SqlConn, this.ID);
-                            Event.Controller.Send(this, ControlStatus.ValueIDs.ResetCompleted, _communicator, DateTime.Now);
+                            Event.Controller.Send(this, ControlStatus.ValueIDs.Executed_Reset, _communicator, DateTime.Now);
                             break;
                         case CntrlrCmndStatus.CmndStatus.Online:
                             // The controller state changes only when the command completes, not
                             // when it starts; _ValidCommand accepts commands only in the Online
                             // state.
                             this.State = ControllerState.Online;
-                            Event.Controller.Send(this, ControlStatus.ValueIDs.OnlineCompleted, _communicator, DateTime.Now);
+                            Event.Controller.Send(this, ControlStatus.ValueIDs.Executed_Online, _communicator, DateTime.Now);
                             break;
                         case CntrlrCmndStatus.CmndStatus.Offline:
                             this.State = ControllerState.Offline;
-                            Event.Controller.Send(this, ControlStatus.ValueIDs.OfflineCompleted, _communicator, DateTime.Now);
+                            Event.Controller.Send(this, ControlStatus.ValueIDs.Executed_Offline, _communicator, DateTime.Now);
                             break;
                         // These statuses complete or fail silently; only the listed command kinds
                         // send an event.
@@ -495,13 +495,13 @@ namespace GalleLin.Communicators.MercuryCommunicator
                             Event.Controller.Send(this, DownloadStatus.ValueIDs.Failed, _communicator, DateTime.Now);
                             break;
                         case CntrlrCmndStatus.CmndStatus.Reset:
-                            Event.Controller.Send(this, ControlStatus.ValueIDs.ResetFailed, _communicator, DateTime.Now);
+                            Event.Controller.Send(this, ControlStatus.ValueIDs.Failed_Reset, _communicator, DateTime.Now);
                             break;
                         case CntrlrCmndStatus.CmndStatus.Online:
-                            Event.Controller.Send(this, ControlStatus.ValueIDs.OnlineFailed, _communicator, DateTime.Now);
+                            Event.Controller.Send(this, ControlStatus.ValueIDs.Failed_Online, _communicator, DateTime.Now);
                             break;
                         case CntrlrCmndStatus.CmndStatus.Offline:
-                            Event.Controller.Send(this, ControlStatus.ValueIDs.OfflineFailed, _communicator, DateTime.Now);
+                            Event.Controller.Send(this, ControlStatus.ValueIDs.Failed_Offline, _communicator, DateTime.Now);
                             break;
                         case CntrlrCmndStatus.CmndStatus.Idle:
                         case CntrlrCmndStatus.CmndStatus.DownloadSio:

@@ -3,9 +3,9 @@ using System.Threading;
 using Microsoft.Extensions.Logging;
 using GalleLin.Common;
 using GalleLin.Common.DCD;
-using GalleLin.Common.EventStateValue.MercuryController;
-using GalleLin.Common.EventStateValue.MercuryInput;
-using GalleLin.Common.EventStateValue.MercuryOutput;
+using static GalleLin.Common.EventStateValue.MercuryController;
+using static GalleLin.Common.EventStateValue.MercuryInput;
+using static GalleLin.Common.EventStateValue.MercuryOutput;
 using GalleLin.Common.Mercury;
 using GalleLin.ServerCommon.Interfaces;
 
@@ -95,7 +95,7 @@ internal sealed partial class Controller {
 					subTag.ObjectID				= ID;
 					subTag.DeviceType			= MercuryDeviceType.Controller;
 					subTag.CompanyID            = Company;
-					subTag.RejectMsg            = new DownloadStatus( DownloadStatus.ValueIDs.DownloadControlerFailed);
+					subTag.RejectMsg            = new DownloadStatus( DownloadStatus.ValueIDs.Failed_Controller);
 
 					_SetDefaultScpSpecification( subTag);
 
@@ -111,7 +111,7 @@ internal sealed partial class Controller {
 					subTag.ObjectID				= ID;
 					subTag.DeviceType			= MercuryDeviceType.Controller;
 					subTag.CompanyID            = Company;
-					subTag.RejectMsg            = new DownloadStatus( DownloadStatus.ValueIDs.DownloadDBspecificationFailed);
+					subTag.RejectMsg            = new DownloadStatus( DownloadStatus.ValueIDs.Failed_DbSpecification);
 
 					this._SetDefaultDbSpecification( subTag);
 
@@ -153,35 +153,35 @@ internal sealed partial class Controller {
 			//The controller has become offline
 			switch (commStatus.error_code) {
 			case ReplyErrorStatus.Cipher:
-				Event.Controller.Send(this, CommunicationStatus.ValueIDs.Cipher,		_communicator, eventTime);
+				Event.Controller.Send(this, CommunicationStatus.ValueIDs.Offline_Cipher,		_communicator, eventTime);
 				break;
 			case ReplyErrorStatus.CommandTooLong:
-				Event.Controller.Send(this, CommunicationStatus.ValueIDs.CommandTooLong,_communicator, eventTime);
+				Event.Controller.Send(this, CommunicationStatus.ValueIDs.Offline_CmndTooLong,_communicator, eventTime);
 				break;
 			case ReplyErrorStatus.CRCError:
-				Event.Controller.Send(this, CommunicationStatus.ValueIDs.BadCRC,		_communicator, eventTime);
+				Event.Controller.Send(this, CommunicationStatus.ValueIDs.Offline_CRCError,		_communicator, eventTime);
 				break;
 			case ReplyErrorStatus.Deleted:
-				Event.Controller.Send(this, CommunicationStatus.ValueIDs.Deleted,		_communicator, eventTime);
+				Event.Controller.Send(this, CommunicationStatus.ValueIDs.Offline_Deleted,		_communicator, eventTime);
 				break;
 			case ReplyErrorStatus.Detached:
-				Event.Controller.Send(this, CommunicationStatus.ValueIDs.Detached,		_communicator, eventTime);
+				Event.Controller.Send(this, CommunicationStatus.ValueIDs.Offline_ChannelDetached,		_communicator, eventTime);
 				break;
 			case ReplyErrorStatus.Timeout:
-				Event.Controller.Send(this, CommunicationStatus.ValueIDs.Timeout,		_communicator, eventTime);
+				Event.Controller.Send(this, CommunicationStatus.ValueIDs.Offline_Timeout,		_communicator, eventTime);
 				break;
 			case ReplyErrorStatus.ReplyTooLong:
-				Event.Controller.Send(this, CommunicationStatus.ValueIDs.ReplyTooLong,	_communicator, eventTime);
+				Event.Controller.Send(this, CommunicationStatus.ValueIDs.Offline_ReplyTooLong,	_communicator, eventTime);
 				break;
 			case ReplyErrorStatus.SequenceNumber:
-				Event.Controller.Send(this, CommunicationStatus.ValueIDs.BadSequence,	_communicator, eventTime);
+				Event.Controller.Send(this, CommunicationStatus.ValueIDs.Offline_SequenceNumber,	_communicator, eventTime);
 				break;
 			// NoError raises no error event, but the Offline event below is still sent.
 			case ReplyErrorStatus.NoError:
 				break;
 			default:
 				_logger.LogWarning($"ControllThreadReply._ReplyCommStatus: RaplyErrorStatus {commStatus.error_code} is not available.");
-				Event.Controller.Send(this, CommunicationStatus.ValueIDs.Undefinded,	_communicator, eventTime);
+				Event.Controller.Send(this, CommunicationStatus.ValueIDs.Undefined,	_communicator, eventTime);
 				break;
 			}
 
@@ -223,12 +223,12 @@ internal sealed partial class Controller {
 			// and report Undefinded.
 			_RootCmndTag.ClearFailed();
 			_logger.LogWarning("ControllThreadReply._ReplyCommStatus: ReplyCommStatus is Unknown");
-			Event.Controller.Send( this, CommunicationStatus.ValueIDs.Undefinded, _communicator, eventTime);
+			Event.Controller.Send( this, CommunicationStatus.ValueIDs.Undefined, _communicator, eventTime);
 			break;
 		default:
 			_RootCmndTag.ClearFailed();
 			_logger.LogWarning($"ControllThreadReply._ReplyCommStatus: ReplyCommStatus is {commStatus.status}");
-			Event.Controller.Send( this, CommunicationStatus.ValueIDs.Undefinded, _communicator, eventTime);
+			Event.Controller.Send( this, CommunicationStatus.ValueIDs.Undefined, _communicator, eventTime);
 			break;
 		}
 	}
@@ -424,7 +424,7 @@ internal sealed partial class Controller {
 		// Because default is grouped with these cases, any code that is not listed raises
 		// Undefinded.
 		default:
-			Event.Controller.Send( this, CabinetTamper.ValueIDs.Undefinded, _communicator, dt);
+			Event.Controller.Send( this, CabinetTamper.ValueIDs.Unknown, _communicator, dt);
 			break;
 		case TranCode.Sys_HostCommunicationsOnline:
 			Event.Controller.Send( this, CabinetTamper.ValueIDs.Online, _communicator, dt);
@@ -452,7 +452,7 @@ internal sealed partial class Controller {
 				Event.Controller.Send( this, CabinetTamper.ValueIDs.ShortLatched, _communicator, dt);
 				break;
 			default:
-				Event.Controller.Send( this, CabinetTamper.ValueIDs.Undefinded, _communicator, dt);
+				Event.Controller.Send( this, CabinetTamper.ValueIDs.Unknown, _communicator, dt);
 				break;
 			}
 			break;
@@ -474,7 +474,7 @@ internal sealed partial class Controller {
             case TranCode.Sys_SCPPowerUpDiagnostics:
             case TranCode.Sys_HostCommunicationsOffline:
             default:
-                Event.Controller.Send(this, PowerTamper.ValueIDs.Undefinded, _communicator, dt);
+                Event.Controller.Send(this, PowerTamper.ValueIDs.Unknown, _communicator, dt);
                 break;
             case TranCode.Sys_HostCommunicationsOnline:
                 Event.Controller.Send(this, PowerTamper.ValueIDs.Online, _communicator, dt);
@@ -503,7 +503,7 @@ internal sealed partial class Controller {
                         Event.Controller.Send(this, PowerTamper.ValueIDs.ShortLatched, _communicator, dt);
                         break;
                     default:
-                        Event.Controller.Send(this, PowerTamper.ValueIDs.Undefinded, _communicator, dt);
+                        Event.Controller.Send(this, PowerTamper.ValueIDs.Unknown, _communicator, dt);
                         break;
                 }
                 break;
@@ -524,7 +524,7 @@ internal sealed partial class Controller {
 		case TranCode.Sys_SCPPowerUpDiagnostics:
 		case TranCode.Sys_HostCommunicationsOffline:
 		default:
-			Event.Controller.Send( this, LocalMonitor.ValueIDs.Undefinded, _communicator, dt);
+			Event.Controller.Send( this, LocalMonitor.ValueIDs.Unknown, _communicator, dt);
 			break;
 		case TranCode.Sys_HostCommunicationsOnline:
 			Event.Controller.Send( this, LocalMonitor.ValueIDs.Online, _communicator, dt);
@@ -540,7 +540,7 @@ internal sealed partial class Controller {
 				Event.Controller.Send( this, LocalMonitor.ValueIDs.Normal, _communicator, dt);
 				break;
 			case (int)StsLocal.Open:
-				Event.Controller.Send( this, LocalMonitor.ValueIDs.Open, _communicator, dt);
+				Event.Controller.Send( this, LocalMonitor.ValueIDs.OpenCircuit, _communicator, dt);
 				break;
 			case (int)StsLocal.ShortNow:
 				Event.Controller.Send( this, LocalMonitor.ValueIDs.ShortNow, _communicator, dt);
@@ -549,7 +549,7 @@ internal sealed partial class Controller {
 				Event.Controller.Send( this, LocalMonitor.ValueIDs.ShortLatched, _communicator, dt);
 				break;
 			default:
-				Event.Controller.Send( this, LocalMonitor.ValueIDs.Undefinded, _communicator, dt);
+				Event.Controller.Send( this, LocalMonitor.ValueIDs.Unknown, _communicator, dt);
 				break;
 			}
 			break;
@@ -567,7 +567,7 @@ internal sealed partial class Controller {
 
 		// Transaction codes not listed below keep Undefinded, and an Undefinded input event is
 		// still sent for the mapped point.
-		InputStatus.ValueIDs status	= InputStatus.ValueIDs.Undefinded;
+		InputStatus.ValueIDs status	= InputStatus.ValueIDs.Undefined;
 
 		switch (tranEvent.tran_code) {
 		case TranCode.Sys_SCPPowerUpDiagnostics:
@@ -591,7 +591,7 @@ internal sealed partial class Controller {
 				status		= InputStatus.ValueIDs.Normal;
 				break;
 			case (int)StsXInput.Open:
-				status		= InputStatus.ValueIDs.Open;
+				status		= InputStatus.ValueIDs.OpenCircuit;
 				break;
 			case (int)StsXInput.ShortNow:
 				status		= InputStatus.ValueIDs.ShortNow;
@@ -636,14 +636,14 @@ internal sealed partial class Controller {
 
 		// Every code other than HostCommunicationsOnline and the preset-limit code produces an
 		// Undefinded output event, including the unknown ones logged below.
-		OutputStatus.ValueIDs status	= OutputStatus.ValueIDs.Undefinded;
+		OutputStatus.ValueIDs status	= OutputStatus.ValueIDs.Undefined;
 
 		switch (tranEvent.tran_code) {
 		case TranCode.Sys_SCPPowerUpDiagnostics:
-			status			= OutputStatus.ValueIDs.Undefinded;
+			status			= OutputStatus.ValueIDs.Undefined;
 			break;
 		case TranCode.Sys_HostCommunicationsOffline:
-			status			= OutputStatus.ValueIDs.Undefinded;
+			status			= OutputStatus.ValueIDs.Undefined;
 			break;
 		case TranCode.Sys_HostCommunicationsOnline:
 			status			= OutputStatus.ValueIDs.Normal;

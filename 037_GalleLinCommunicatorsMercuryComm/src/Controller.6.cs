@@ -4,7 +4,7 @@ using System.Linq;
 using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Interfaces;
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue;
+using static GalleLin.Common.EventStateValue;
 using GalleLin.Common.Mercury;
 using GalleLin.Common.Map;
 using GalleLin.DataProvider.Models;
@@ -70,7 +70,7 @@ internal sealed partial class Controller
                             cardholderStatus = EventStateValue.Cardholder.AccessStatus.ValueIDs.Normal_Async;
                             break;
                         case TranCode.CardFull_AccessDenied_Timeout:
-                            cardholderStatus = EventStateValue.Cardholder.AccessStatus.ValueIDs.Access_Denied;
+                            cardholderStatus = EventStateValue.Cardholder.AccessStatus.ValueIDs.AccessDenied;
                             break;
                         case TranCode.CardFull_ReportingThatThisCardIsAboutToGetAccessGranted:
                             cardholderStatus = EventStateValue.Cardholder.AccessStatus.ValueIDs.Normal_PreviewMode;
@@ -79,7 +79,7 @@ internal sealed partial class Controller
                             cardholderStatus = EventStateValue.Cardholder.AccessStatus.ValueIDs.AccessOverflow;
                             break;
                         case TranCode.CardFull_AccessDenied_Denied:
-                            cardholderStatus = EventStateValue.Cardholder.AccessStatus.ValueIDs.Access_Denied;
+                            cardholderStatus = EventStateValue.Cardholder.AccessStatus.ValueIDs.AccessDenied;
                             break;
 
                         default:
@@ -467,7 +467,7 @@ internal sealed partial class Controller
             {
                 // The area tran_code is used directly as the region status value, with no
                 // translation table.
-                EventStateValue.MercuryRegion.RegionStatus.ValueIDs regionStatus = tranEvent.tran_code;
+                EventStateValue.MercuryRegion.RegionStatus.ValueIDs regionStatus = (EventStateValue.MercuryRegion.RegionStatus.ValueIDs)tranEvent.tran_code;
                 DeviceMap deviceMap = DeviceMap.GetItem(this, MercuryDeviceType.Region, tranEvent.source_number);
                 Event.Region.Send(deviceMap.ObjectID, this, regionStatus, _communicator, dt);
             }
@@ -490,7 +490,7 @@ internal sealed partial class Controller
                 // is non-zero; other invalid-identification reports are ignored.
                 if (tranEvent.tran_type == TransactionType.SioComm && _oemCode != 0)
                 {
-                    Event.Controller.Send(this, EventStateValue.MercuryController.CommunicationStatus.ValueIDs.B_InvalidIdentification, _communicator, dt);
+                    Event.Controller.Send(this, EventStateValue.MercuryController.CommunicationStatus.ValueIDs.InvalidIdentification, _communicator, dt);
 
                     // The controller goes offline only after the invalid-identification event is
                     // sent, so the event is not lost with the connection.

@@ -688,7 +688,8 @@ internal sealed partial class Controller
             Download,
             Reset,
             DownloadSio,
-            Connecting
+            Connecting,
+            None = Idle
         }
 
         public CmndStatus Status;

@@ -1,7 +1,7 @@
 using System.Net.Sockets;
 using Microsoft.Extensions.Logging;
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue.MercuryController;
+using static GalleLin.Common.EventStateValue.MercuryController;
 using GalleLin.Common.Mercury;
 using GalleLin.DataProvider.Models.MillenniumNet;
 

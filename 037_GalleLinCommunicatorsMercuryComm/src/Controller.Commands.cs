@@ -4,15 +4,16 @@ using System.Data;
 using System.Linq;
 using System.Threading;
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue;
-using GalleLin.Common.EventStateValue.MercuryController;
-using GalleLin.Common.EventStateValue.MercuryDoor;
-using GalleLin.Common.EventStateValue.MercuryReader;
-using GalleLin.Common.EventStateValue.MercuryRegion;
+using static GalleLin.Common.EventStateValue;
+using static GalleLin.Common.EventStateValue.MercuryController;
+using static GalleLin.Common.EventStateValue.MercuryDoor;
+using static GalleLin.Common.EventStateValue.MercuryReader;
+using static GalleLin.Common.EventStateValue.MercuryRegion;
 using GalleLin.Common.Mercury;
 using GalleLin.DataProvider.Exceptions;
 using GalleLin.ServerCommon.Enumerations;
 using GalleLin.ServerCommon.Logging;
+using Microsoft.Extensions.Logging;
 
 namespace GalleLin.Communicators.MercuryCommunicator
 {
@@ -84,7 +85,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 						_DownloadReaderAutoTriggers(Scp, TagCmndState);																				// Download Reader Triggers
 					}
 					break;
-				case HardwareCommands.DoorLock:
+				case HardwareCommands.Door_Lock:
 					try
 					{
 						Event.Door.Send(this, cmndMsg.ObjectID, Company, GalleLin.Common.EventStateValue.MercuryDoor.ControlStatus.ValueIDs.Locking, _communicator, DateTime.Now, cmndMsg.SenderID, null);     // Log event.
@@ -112,7 +113,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 						}
 					}
 					break;
-				case HardwareCommands.DoorUnlock:
+				case HardwareCommands.Door_Unlock:
 					try
 					{
 						Event.Door.Send(this, cmndMsg.ObjectID, Company, GalleLin.Common.EventStateValue.MercuryDoor.ControlStatus.ValueIDs.Unlocking, _communicator, DateTime.Now, cmndMsg.SenderID, null);   // Log event.
@@ -188,7 +189,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 						int CardID = (int)cmndMsg.AdditionalParameters[CommandMessage.AdditionalParametersEnum.CardID];
 						int AclLocationId = (int)cmndMsg.AdditionalParameters[CommandMessage.AdditionalParametersEnum.AclLocationId];
 						MercuryMillenniumNet SqlConn = this.SqlConn;
-						DataProvider.Models.MillenniumNet.Card card = SqlConn.Cards_GetList(cardId: CardID).FirstOrDefault();
+						DataProvider.Models.MillenniumNet.Card card = SqlConn.Cards_GetList(ID: CardID).FirstOrDefault();
 						// Stays -1 when no card row is found. In that case the validity check is
 						// skipped, and the access-level time periods alone decide the grant.
 						long CardFacilityCode = -1;
@@ -256,7 +257,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 						int CardID = (int)cmndMsg.AdditionalParameters[CommandMessage.AdditionalParametersEnum.CardID];
 						int AclLocationId = (int)cmndMsg.AdditionalParameters[CommandMessage.AdditionalParametersEnum.AclLocationId];
 						MercuryMillenniumNet SqlConn = this.SqlConn;
-						DataProvider.Models.MillenniumNet.Card card = SqlConn.Cards_GetList(cardId: CardID).FirstOrDefault();
+						DataProvider.Models.MillenniumNet.Card card = SqlConn.Cards_GetList(ID: CardID).FirstOrDefault();
 						long CardFacilityCode = -1;
 						if (card != null)
 						{

@@ -27,7 +27,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 // configuration cases below pass false.
                 case HardwareCommands.Download_All:
                     // Parse the device status, create and populate sub-devices
-                    Device.Hardware.Download(this, MercuryDeviceType.Input, parentTag, bHasBeenRestarted: true, true, cmndMsg.SenderID);
+                    Device.Hardware.Download(this, MercuryDeviceType.Input, parentTag, bFull: true, true, cmndMsg.SenderID);
                     // Link triggers are cleared and then downloaded again after the inputs have
                     // been downloaded, so the triggers point at the current input set; reversing
                     // the two calls would wipe what was just downloaded.
@@ -40,7 +40,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 case HardwareCommands.Download_Time_Schedule:
                 case HardwareCommands.Reset_Configuration:
                     // Parse the device configuration, create and populate sub-devices
-                    Device.Hardware.Download(this, MercuryDeviceType.Input, parentTag, bHasBeenRestarted: false, true, cmndMsg.SenderID);
+                    Device.Hardware.Download(this, MercuryDeviceType.Input, parentTag, bFull: false, true, cmndMsg.SenderID);
                     _ClearIOLinkTriggers();
                     _DownloadIOLinkTriggers();
                     break;
@@ -141,7 +141,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                         if (tag != null) tag.Clear();
                     }
                     break;
-                case HardwareCommands.Input_UnShunt:
+                case HardwareCommands.Input_Clear_Shunt:
                     try
                     {
                         // Notify the system
@@ -186,7 +186,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             {
                 case HardwareCommands.Download_All:
                     // Parse the device status, create and populate sub-devices
-                    Device.Hardware.Download(this, MercuryDeviceType.Output, parentTag, bHasBeenRestarted: true, true, cmndMsg.SenderID);
+                    Device.Hardware.Download(this, MercuryDeviceType.Output, parentTag, bFull: true, true, cmndMsg.SenderID);
                     // Output auto triggers are rebuilt before the link triggers, and each set is
                     // cleared before it is downloaded again, so stale triggers are not kept
                     // alongside new ones.
@@ -199,8 +199,8 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 case HardwareCommands.Download_Time_Schedule:
                 case HardwareCommands.Reset_Configuration:
                     // Parse the device status, create and populate sub-devices
-                    Device.System.Download(this, MercuryDeviceType.SIO, parentTag, false, false, cmndMsg.SenderID);
-                    Device.Hardware.Download(this, MercuryDeviceType.Output, parentTag, bHasBeenRestarted: false, true, cmndMsg.SenderID);
+                    Device.System.Download(this, MercuryDeviceType.Sio, parentTag, false, false, cmndMsg.SenderID);
+                    Device.Hardware.Download(this, MercuryDeviceType.Output, parentTag, bFull: false, true, cmndMsg.SenderID);
                     _ClearOutputAutoTriggers();
                     _DownloadOutputAutoTriggers();
                     _ClearIOLinkTriggers();

@@ -908,7 +908,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 // on a Wednesday (3) gives 12.
                 Int16 nSDay;
                 var start = new DateTime(i, 3, 1, 0, 0, 0);
-                if (start.DayOfWeek == DayOfWeek.Sunday)
+                if (start.DayOfWeek == System.DayOfWeek.Sunday)
                 {
                     nSDay = 0x08;
                 }
@@ -919,7 +919,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 // The first Sunday of November, e.g. November 1 on a Saturday (6) gives 2.
                 Int16 nEDay;
                 var end = new DateTime(i, 11, 1, 0, 0, 0);
-                if (end.DayOfWeek == DayOfWeek.Sunday)
+                if (end.DayOfWeek == System.DayOfWeek.Sunday)
                 {
                     nEDay = 0x01;
                 }

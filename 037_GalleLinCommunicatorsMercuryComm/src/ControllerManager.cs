@@ -1,5 +1,5 @@
 using ComponentVersion = GalleLin.Common.ComponentVersion;
-using GalleLin.Communicators.MercuryCommunicator.Device;
+using static GalleLin.Communicators.MercuryCommunicator.Device;
 using GalleLin.DataProvider.Models.MillenniumNet;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;

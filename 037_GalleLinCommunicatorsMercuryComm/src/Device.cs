@@ -2,7 +2,7 @@ using System;
 using GalleLin.Common.Mercury;
 using System.Collections.Generic;
 using Microsoft.Extensions.Logging;
-using GalleLin.Common.EventStateValue.MercuryController;
+using static GalleLin.Common.EventStateValue.MercuryController;
 
 namespace GalleLin.Communicators.MercuryCommunicator
 {
@@ -18,34 +18,34 @@ namespace GalleLin.Communicators.MercuryCommunicator
 			switch( devType)
 			{
 				case MercuryDeviceType.Door:
-					eventID = DownloadStatus.ValueIDs.ControllerDoors_Start;
+					eventID = DownloadStatus.ValueIDs.Starting_Doors;
 					break;
 				case MercuryDeviceType.Reader:
-					eventID = DownloadStatus.ValueIDs.ControllerReaders_Start;
+					eventID = DownloadStatus.ValueIDs.Starting_Readers;
 					break;
 				case MercuryDeviceType.Input:
-					eventID = DownloadStatus.ValueIDs.ControllerInputs_Start;
+					eventID = DownloadStatus.ValueIDs.Starting_Inputs;
 					break;
 				case MercuryDeviceType.Output:
-					eventID = DownloadStatus.ValueIDs.ControllerOutputs_Start;
+					eventID = DownloadStatus.ValueIDs.Starting_Outputs;
 					break;
 				case MercuryDeviceType.Elevator:
-					eventID = DownloadStatus.ValueIDs.ControllerElevators_Start;
+					eventID = DownloadStatus.ValueIDs.Starting_Elevators;
 					break;
 				case MercuryDeviceType.AccessLevel:
-					eventID = DownloadStatus.ValueIDs.ControllerAccessLevels_Start;
+					eventID = DownloadStatus.ValueIDs.Starting_AccessLevels;
 					break;
 				case MercuryDeviceType.CardFormat:
-					eventID = DownloadStatus.ValueIDs.ControllerCardFormat_Start;
+					eventID = DownloadStatus.ValueIDs.Starting_CardFormats;
 					break;
 				case MercuryDeviceType.Holiday:
-					eventID = DownloadStatus.ValueIDs.ControllerHoliday_Start;
+					eventID = DownloadStatus.ValueIDs.Starting_Holidays;
 					break;
 				case MercuryDeviceType.Region:
-					eventID = DownloadStatus.ValueIDs.ControllerRegion_Start;
+					eventID = DownloadStatus.ValueIDs.Starting_Regions;
 					break;
 				case MercuryDeviceType.TimePeriod:
-					eventID = DownloadStatus.ValueIDs.ControllerTimePeriod_Start;
+					eventID = DownloadStatus.ValueIDs.Starting_TimePeriods;
 					break;
 				default:
 					throw new InvalidOperationException( String.Format("Device.GetNecessaryEvent(): Unknown device type: {0}", devType));
@@ -58,34 +58,34 @@ namespace GalleLin.Communicators.MercuryCommunicator
 			switch(devType)
 			{
 				case MercuryDeviceType.Door:
-					eventID = DownloadStatus.ValueIDs.ControllerDoors_Necessary;
+					eventID = DownloadStatus.ValueIDs.Necessary_Doors;
 					break;
 				case MercuryDeviceType.Reader:
-					eventID = DownloadStatus.ValueIDs.ControllerReaders_Necessary;
+					eventID = DownloadStatus.ValueIDs.Necessary_Readers;
 					break;
 				case MercuryDeviceType.Input:
-					eventID = DownloadStatus.ValueIDs.ControllerInputs_Necessary;
+					eventID = DownloadStatus.ValueIDs.Necessary_Inputs;
 					break;
 				case MercuryDeviceType.Output:
-					eventID = DownloadStatus.ValueIDs.ControllerOutputs_Necessary;
+					eventID = DownloadStatus.ValueIDs.Necessary_Outputs;
 					break;
 				case MercuryDeviceType.Elevator:
-					eventID = DownloadStatus.ValueIDs.ControllerElevators_Necessary;
+					eventID = DownloadStatus.ValueIDs.Necessary_Elevators;
 					break;
 				case MercuryDeviceType.AccessLevel:
-					eventID = DownloadStatus.ValueIDs.ControllerAccessLevels_Necessary;
+					eventID = DownloadStatus.ValueIDs.Necessary_AccessLevels;
 					break;
 				case MercuryDeviceType.CardFormat:
-					eventID = DownloadStatus.ValueIDs.ControllerCardFormat_Necessary;
+					eventID = DownloadStatus.ValueIDs.Necessary_CardFormats;
 					break;
 				case MercuryDeviceType.Holiday:
-					eventID = DownloadStatus.ValueIDs.ControllerHoliday_Necessary;
+					eventID = DownloadStatus.ValueIDs.Necessary_Holidays;
 					break;
 				case MercuryDeviceType.Region:
-					eventID = DownloadStatus.ValueIDs.ControllerRegion_Necessary;
+					eventID = DownloadStatus.ValueIDs.Necessary_Regions;
 					break;
 				case MercuryDeviceType.TimePeriod:
-					eventID = DownloadStatus.ValueIDs.ControllerTimePeriod_Necessary;
+					eventID = DownloadStatus.ValueIDs.Necessary_TimePeriods;
 					break;
 				default:
 					throw new InvalidOperationException( String.Format("Device.GetNecessaryEvent(): Unknown device type: {0}", devType));
@@ -98,34 +98,34 @@ namespace GalleLin.Communicators.MercuryCommunicator
 			switch(devType)
 			{
 				case MercuryDeviceType.Door:
-					eventID = DownloadStatus.ValueIDs.ControllerDoors_Completed;
+					eventID = DownloadStatus.ValueIDs.Completed_Doors;
 					break;
 				case MercuryDeviceType.Reader:
-					eventID = DownloadStatus.ValueIDs.ControllerReaders_Completed;
+					eventID = DownloadStatus.ValueIDs.Completed_Readers;
 					break;
 				case MercuryDeviceType.Input:
-					eventID = DownloadStatus.ValueIDs.ControllerInputs_Completed;
+					eventID = DownloadStatus.ValueIDs.Completed_Inputs;
 					break;
 				case MercuryDeviceType.Output:
-					eventID = DownloadStatus.ValueIDs.ControllerOutputs_Completed;
+					eventID = DownloadStatus.ValueIDs.Completed_Outputs;
 					break;
 				case MercuryDeviceType.Elevator:
-					eventID = DownloadStatus.ValueIDs.ControllerElevators_Completed;
+					eventID = DownloadStatus.ValueIDs.Completed_Elevators;
 					break;
 				case MercuryDeviceType.AccessLevel:
-					eventID = DownloadStatus.ValueIDs.ControllerAccessLevels_Completed;
+					eventID = DownloadStatus.ValueIDs.Completed_AccessLevels;
 					break;
 				case MercuryDeviceType.CardFormat:
-					eventID = DownloadStatus.ValueIDs.ControllerCardFormat_Completed;
+					eventID = DownloadStatus.ValueIDs.Completed_CardFormats;
 					break;
 				case MercuryDeviceType.Holiday:
-					eventID = DownloadStatus.ValueIDs.ControllerHoliday_Completed;
+					eventID = DownloadStatus.ValueIDs.Completed_Holiday;
 					break;
 				case MercuryDeviceType.Region:
-					eventID = DownloadStatus.ValueIDs.ControllerRegion_Completed;
+					eventID = DownloadStatus.ValueIDs.Completed_Regions;
 					break;
 				case MercuryDeviceType.TimePeriod:
-					eventID = DownloadStatus.ValueIDs.ControllerTimePeriod_Completed;
+					eventID = DownloadStatus.ValueIDs.Completed_TimePeriod;
 					break;
 				default:
 					throw new InvalidOperationException( String.Format("Device.GetCompletedEvent(): Unknown device type: {0}", devType));
@@ -138,34 +138,34 @@ namespace GalleLin.Communicators.MercuryCommunicator
 			switch(devType)
 			{
 				case MercuryDeviceType.Door:
-					eventID = DownloadStatus.ValueIDs.ControllerDoors_Failed;
+					eventID = DownloadStatus.ValueIDs.Failed_Doors;
 					break;
 				case MercuryDeviceType.Reader:
-					eventID = DownloadStatus.ValueIDs.ControllerReaders_Failed;
+					eventID = DownloadStatus.ValueIDs.Failed_Readers;
 					break;
 				case MercuryDeviceType.Input:
-					eventID = DownloadStatus.ValueIDs.ControllerInputs_Failed;
+					eventID = DownloadStatus.ValueIDs.Failed_Inputs;
 					break;
 				case MercuryDeviceType.Output:
-					eventID = DownloadStatus.ValueIDs.ControllerOutputs_Failed;
+					eventID = DownloadStatus.ValueIDs.Failed_Outputs;
 					break;
 				case MercuryDeviceType.Elevator:
-					eventID = DownloadStatus.ValueIDs.ControllerElevators_Failed;
+					eventID = DownloadStatus.ValueIDs.Failed_Elevators;
 					break;
 				case MercuryDeviceType.AccessLevel:
-					eventID = DownloadStatus.ValueIDs.ControllerAccessLevels_Failed;
+					eventID = DownloadStatus.ValueIDs.Failed_AccessLevels;
 					break;
 				case MercuryDeviceType.CardFormat:
-					eventID = DownloadStatus.ValueIDs.ControllerCardFormat_Failed;
+					eventID = DownloadStatus.ValueIDs.Failed_CardFormats;
 					break;
 				case MercuryDeviceType.Holiday:
-					eventID = DownloadStatus.ValueIDs.ControllerHoliday_Failed;
+					eventID = DownloadStatus.ValueIDs.Failed_Holiday;
 					break;
 				case MercuryDeviceType.Region:
-					eventID = DownloadStatus.ValueIDs.ControllerRegion_Failed;
+					eventID = DownloadStatus.ValueIDs.Failed_Regions;
 					break;
 				case MercuryDeviceType.TimePeriod:
-					eventID = DownloadStatus.ValueIDs.ControllerTimePeriod_Failed;
+					eventID = DownloadStatus.ValueIDs.Failed_TimePeriod;
 					break;
 				default:
 					throw new InvalidOperationException( String.Format("Device.GetCompletedEvent(): Unknown device type: {0}", devType));

@@ -77,10 +77,10 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 // изменить вроде нельзя, т.к. адреса по контроллеру формируется с учетом адресов устройств различных типов
                 if (DeviceNumber != deviceAddress.Number && 
                     DeviceType != MercuryDeviceType.AUXILIARYCONTROLLER && 
-                    DeviceType != MercuryDeviceType.READER &&
-                    DeviceType != MercuryDeviceType.INPUT &&
+                    DeviceType != MercuryDeviceType.Reader &&
+                    DeviceType != MercuryDeviceType.Input &&
                     DeviceType != MercuryDeviceType.AUXILIARYCONTROLLERINPUT &&
-                    DeviceType != MercuryDeviceType.OUTPUT &&
+                    DeviceType != MercuryDeviceType.Output &&
                     DeviceType != MercuryDeviceType.RADIOCHANNEL &&
                     DeviceType != MercuryDeviceType.TERMINAL)
                 {
@@ -105,7 +105,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
         public static IList<DeviceMap> GetToDowloadController(MercuryMillenniumNet sqlConn, bool fullDownload)
         {
-            return _GetDownloadDevice(sqlConn, null, MercuryDeviceType.CONTROLLER, fullDownload);
+            return _GetDownloadDevice(sqlConn, null, MercuryDeviceType.Controller, fullDownload);
         }
 
         private static IList<DeviceMap> _GetDownloadDevice(MercuryMillenniumNet sqlConn, Controller controller, MercuryDeviceType deviceType, bool fullDownload)
@@ -117,7 +117,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             _AddNew(sqlConn, controllerID, deviceType);
             // The reader path dereferences controller, so READER must never be requested with a
             // null controller.
-            if (deviceType == MercuryDeviceType.READER)
+            if (deviceType == MercuryDeviceType.Reader)
             {
                 // получение списка объектов
                 controller._Cache.Load();
@@ -141,7 +141,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
         public static IList<DeviceMap> GetToDeleteController(MercuryMillenniumNet sqlConn)
         {
-            return _GetToDeleteDevice(sqlConn, null, MercuryDeviceType.CONTROLLER);
+            return _GetToDeleteDevice(sqlConn, null, MercuryDeviceType.Controller);
         }
 
         public static IList<DeviceMap> GetToDeleteSite(MercuryMillenniumNet sqlConn)
@@ -164,12 +164,12 @@ namespace GalleLin.Communicators.MercuryCommunicator
         /// Looks up by object ID. When no row exists, an empty map is returned, and for
         /// IGNORERESTRICTIONREADER that empty map still has DeviceNumber 2.
         /// </summary>
-        public static DeviceMap GetItem(Controller controller, int objectID, MercuryDeviceType deviceType, bool reload)
+        public static DeviceMap GetItem(Controller controller, int objectID, MercuryDeviceType deviceType, bool reload = false)
         {
             return GetItem(controller.SqlConn, controller, objectID, deviceType, reload);
         }
 
-        public static DeviceMap GetItem(MercuryMillenniumNet sqlConn, Controller controller, int objectID, MercuryDeviceType deviceType, bool reload)
+        public static DeviceMap GetItem(MercuryMillenniumNet sqlConn, Controller controller, int objectID, MercuryDeviceType deviceType, bool reload = false)
         {
             DeviceMap map = new(sqlConn);
             var controllerID = controller != null ? controller.ID : 0;
@@ -202,19 +202,19 @@ namespace GalleLin.Communicators.MercuryCommunicator
         {
             switch (type)
             {
-                case MercuryDeviceType.READER:
+                case MercuryDeviceType.Reader:
                     return ObjectType.MercuryReader;
                 case MercuryDeviceType.OPTM:
                     return ObjectType.MercuryOutPutModule;
-                case MercuryDeviceType.INPUT:
-                    return ObjectType.MercuryInPut;
-                case MercuryDeviceType.OUTPUT:
-                    return ObjectType.MercuryOutPut;
+                case MercuryDeviceType.Input:
+                    return ObjectType.MercuryInput;
+                case MercuryDeviceType.Output:
+                    return ObjectType.MercuryOutput;
                 case MercuryDeviceType.IGNORERESTRICTIONREADER:
                     return ObjectType.EPKAlarmButton;
                 case MercuryDeviceType.AUXILIARYCONTROLLEROUTPUT:
                     return ObjectType.EPKPanicButton;
-                case MercuryDeviceType.CONTROLLER:
+                case MercuryDeviceType.Controller:
                     return ObjectType.MercuryController;
                 case MercuryDeviceType.TERMINAL:
                     return ObjectType.MercuryBlackTerminal;
@@ -257,7 +257,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             return controller.SqlConn.MercuryDeviceMap_GetItem(controller.ID, deviceType, null, null).Select(val => new DeviceMap(controller.SqlConn, controller, val.ObjectID, deviceType, val.DeviceNumber, new DeviceAddress(val)));
         }
 
-        public static DeviceMap GetItem(Controller controller, MercuryDeviceType deviceType, int deviceNumber, bool reload)
+        public static DeviceMap GetItem(Controller controller, MercuryDeviceType deviceType, int deviceNumber, bool reload = false)
         {
             return GetItem(controller.SqlConn, controller, deviceType, deviceNumber, reload);
         }
@@ -273,9 +273,9 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
             // A reload skips the cache, because the cache may predate the rows that _AddNew is
             // about to insert.
-            if (!reload && deviceType == MercuryDeviceType.READER)
+            if (!reload && deviceType == MercuryDeviceType.Reader)
             {
-                DeviceMap readerMap = controller._Cache.GetByAddress(MercuryDeviceType.READER, deviceNumber);
+                DeviceMap readerMap = controller._Cache.GetByAddress(MercuryDeviceType.Reader, deviceNumber);
                 if (readerMap.IsExist) return readerMap;
             }
 
@@ -350,10 +350,10 @@ namespace GalleLin.Communicators.MercuryCommunicator
         {
             string printString = string.Empty;
             if (DeviceType == MercuryDeviceType.OPTM ||
-                DeviceType == MercuryDeviceType.READER ||
-                DeviceType == MercuryDeviceType.INPUT ||
+                DeviceType == MercuryDeviceType.Reader ||
+                DeviceType == MercuryDeviceType.Input ||
                 DeviceType == MercuryDeviceType.AUXILIARYCONTROLLERINPUT||
-                DeviceType == MercuryDeviceType.OUTPUT ||
+                DeviceType == MercuryDeviceType.Output ||
                 DeviceType == MercuryDeviceType.RADIOCHANNEL)
             {
                 var type = new SioType(SioModel);
@@ -379,7 +379,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             // arrid stays null for OPTM, CONTROLLER and INTERFACE, and those branches never read
             // it.
             if (deviceType != MercuryDeviceType.OPTM
-                && deviceType != MercuryDeviceType.CONTROLLER
+                && deviceType != MercuryDeviceType.Controller
                 && deviceType != MercuryDeviceType.INTERFACE)
             {
                 arrid = _GetBusyDeviceNumbers(sqlConn, controllerID, deviceType);
@@ -399,17 +399,17 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 {
                     _Add(sqlConn, controllerID, objectID, deviceType, address.Number, address);
                 }
-                else if (deviceType == MercuryDeviceType.READER ||
-                    deviceType == MercuryDeviceType.INPUT ||
+                else if (deviceType == MercuryDeviceType.Reader ||
+                    deviceType == MercuryDeviceType.Input ||
                     deviceType == MercuryDeviceType.AUXILIARYCONTROLLERINPUT ||
-                    deviceType == MercuryDeviceType.OUTPUT ||
+                    deviceType == MercuryDeviceType.Output ||
                     deviceType == MercuryDeviceType.RADIOCHANNEL ||
                     deviceType == MercuryDeviceType.TERMINAL)
                 {
                     // The busy list is fetched again for each item. Terminals share the reader
                     // number space, so a terminal takes a free reader slot.
                     arrid = _GetBusyDeviceNumbers(sqlConn, controllerID, 
-                        deviceType == MercuryDeviceType.TERMINAL ? MercuryDeviceType.READER : deviceType);
+                        deviceType == MercuryDeviceType.TERMINAL ? MercuryDeviceType.Reader : deviceType);
 
                     // Example: if slots 0, 1 and 3 are busy, the index found is 2.
                     var deviceNumber = Array.FindIndex(arrid, item => item == 0);
@@ -426,9 +426,9 @@ namespace GalleLin.Communicators.MercuryCommunicator
                     // database is read again.
                     arrid[deviceNumber] = 1; // метка о занятости
                 }
-                else if (deviceType == MercuryDeviceType.CONTROLLER)
+                else if (deviceType == MercuryDeviceType.Controller)
                 {
-                    _Add(sqlConn, 0, objectID, MercuryDeviceType.CONTROLLER, 0, new DeviceAddress());
+                    _Add(sqlConn, 0, objectID, MercuryDeviceType.Controller, 0, new DeviceAddress());
                 }
                 else if (deviceType == MercuryDeviceType.INTERFACE)
                 {

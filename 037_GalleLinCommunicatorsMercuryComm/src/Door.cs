@@ -205,7 +205,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             command.cu.acr.cd_format = 0;
             foreach (int id in inReader.CardFormats)
             {
-                var devmap = DeviceMap.GetItem(_controller, id, Common.Mercury.MercuryDeviceType.CARD_FORMAT, isFirstFormat);
+                var devmap = DeviceMap.GetItem(_controller, id, Common.Mercury.MercuryDeviceType.CardFormat, isFirstFormat);
                 // Each card format id sets one bit at its device number in the mask. For example,
                 // formats at device numbers 0 and 3 give 1 + 8 = 9. The same number listed twice
                 // is added twice and carries into the next bit.
@@ -310,7 +310,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 {
                     // Here the isFirstFormat flag from the master loop is passed as false, because
                     // the master loop has already made the first call.
-                    var devmap = DeviceMap.GetItem(_controller, id, Common.Mercury.MercuryDeviceType.CARD_FORMAT, false); //lock not nessesary (already locked)
+                    var devmap = DeviceMap.GetItem(_controller, id, Common.Mercury.MercuryDeviceType.CardFormat, false); //lock not nessesary (already locked)
                     slaveCommand.cu.acr.cd_format += (short)Math.Pow(2, devmap.DeviceNumber);
                     isFirstFormat = false;
                 }
@@ -347,7 +347,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             }
 
             tag.ObjectID = this.ID;
-            tag.DeviceType = Common.Mercury.MercuryDeviceType.DOOR;
+            tag.DeviceType = Common.Mercury.MercuryDeviceType.Door;
 
             return tag;
         }
@@ -408,7 +408,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
 
             removeTag.ObjectID = number;
-            removeTag.DeviceType = Common.Mercury.MercuryDeviceType.DOOR;
+            removeTag.DeviceType = Common.Mercury.MercuryDeviceType.Door;
             return removeTag;
         }
 
@@ -434,7 +434,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 throw new ArgumentException(string.Format("Door.Unlock(): Door Unlock is failed. controller:{0}, objectID:{1}, number:{2}", this.ControllerID, this.ID, this.Number));
 
             unlockTag.ObjectID = this.ID;
-            unlockTag.DeviceType = Common.Mercury.MercuryDeviceType.DOOR;
+            unlockTag.DeviceType = Common.Mercury.MercuryDeviceType.Door;
             unlockTag.CompanyID = this._controller.Company;
 
             return unlockTag;
@@ -472,7 +472,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 throw new ArgumentException(string.Format("Door.Lock(): Door Lock is failed. controller:{0}, objectID:{1}, number:{2}", this.ControllerID, this.ID, Number));
 
             unlockTag.ObjectID = this.ID;
-            unlockTag.DeviceType = Common.Mercury.MercuryDeviceType.DOOR;
+            unlockTag.DeviceType = Common.Mercury.MercuryDeviceType.Door;
             unlockTag.CompanyID = this._controller.Company;
 
             return unlockTag;
@@ -501,7 +501,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 throw new ArgumentException(string.Format("Door.MomentaryUnlock(): Door MomentaryUnlock is failed. controller:{0}, objectID:{1}, number:{2}", this.ControllerID, this.ID, this.Number));
 
             unlockTag.ObjectID = this.ID;
-            unlockTag.DeviceType = Common.Mercury.MercuryDeviceType.DOOR;
+            unlockTag.DeviceType = Common.Mercury.MercuryDeviceType.Door;
             unlockTag.CompanyID = this._controller.Company;
 
             return unlockTag;
@@ -532,7 +532,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 throw new ArgumentException(string.Format("Door.LockOut(): Door LockOut is failed. controller:{0}, objectID:{1}, number:{2}", this.ControllerID, this.ID, this.Number));
 
             lockOutTag.ObjectID = this.ID;
-            lockOutTag.DeviceType = Common.Mercury.MercuryDeviceType.DOOR;
+            lockOutTag.DeviceType = Common.Mercury.MercuryDeviceType.Door;
             lockOutTag.CompanyID = this._controller.Company;
 
             return lockOutTag;
@@ -555,7 +555,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             this.Address = new DeviceAddress(door);
 
             // The door's reader number comes from the device map, not from the stored address.
-            var md = DeviceMap.GetItem(_controller, this.ID, Common.Mercury.MercuryDeviceType.DOOR, true);
+            var md = DeviceMap.GetItem(_controller, this.ID, Common.Mercury.MercuryDeviceType.Door, true);
             this.Number = (short)md.DeviceNumber;
             this.Sio = (short)(this.Address.Sio + 32 * this.Address.Channel);
 
@@ -672,7 +672,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
         {
             int acrNr = -1;
 
-            var dm = DeviceMap.GetItems(_controller.SqlConn, this._controller, this.ID, Common.Mercury.MercuryDeviceType.DOOR);
+            var dm = DeviceMap.GetItems(_controller.SqlConn, this._controller, this.ID, Common.Mercury.MercuryDeviceType.Door);
 
             // Look for a free ID
             bool isFree = false;
@@ -690,8 +690,8 @@ namespace GalleLin.Communicators.MercuryCommunicator
             {
                 // If none is found, the first index whose busy marker is 0 is taken and recorded
                 // with an empty address. When no index is free, FindIndex gives -1.
-                acrNr = Array.FindIndex(DeviceMap._GetBusyDeviceNumbers(_controller.SqlConn, _controller.ID, Common.Mercury.MercuryDeviceType.DOOR), item => item == 0);
-                DeviceMap._Add(_controller.SqlConn, this._controller.ID, this.ID, Common.Mercury.MercuryDeviceType.DOOR, acrNr, new DeviceAddress());
+                acrNr = Array.FindIndex(DeviceMap._GetBusyDeviceNumbers(_controller.SqlConn, _controller.ID, Common.Mercury.MercuryDeviceType.Door), item => item == 0);
+                DeviceMap._Add(_controller.SqlConn, this._controller.ID, this.ID, Common.Mercury.MercuryDeviceType.Door, acrNr, new DeviceAddress());
             }
 
             return acrNr;

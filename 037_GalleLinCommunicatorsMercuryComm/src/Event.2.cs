@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using GalleLin.Common;
 using GalleLin.Common.Mercury;
-using GalleLin.Common.EventStateValue.Cardholder;
+using static GalleLin.Common.EventStateValue.Cardholder;
 using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Interfaces;
 namespace GalleLin.Communicators.MercuryCommunicator; 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue.MercuryElevator;
+using static GalleLin.Common.EventStateValue.MercuryElevator;
 using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Interfaces;
 namespace GalleLin.Communicators.MercuryCommunicator; 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue.MercuryController;
+using static GalleLin.Common.EventStateValue.MercuryController;
 using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Interfaces;
 namespace GalleLin.Communicators.MercuryCommunicator; 
@@ -75,7 +75,7 @@ internal sealed partial class Event
         /// <summary>
         /// An operator caused this control event, so the operator is recorded as the origin.
         /// </summary>
-        public static void Send(GalleLin.Communicators.MercuryCommunicator.Controller controller, ControlStatus.ValueIDs msg, IModulesHolder communicator, DateTime dt, Int32 operatorID)
+        public static void Send(GalleLin.Communicators.MercuryCommunicator.Controller controller, ControlStatus.ValueIDs msg, IModulesHolder communicator, DateTime dt, Int32 operatorID = -1)
         {
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = controller.ID;
@@ -117,7 +117,7 @@ internal sealed partial class Event
         /// Download status started by an operator. The operator id goes into OriginID and is tagged
         /// with the Operator type.
         /// </summary>
-        public static void Send(GalleLin.Communicators.MercuryCommunicator.Controller controller, DownloadStatus.ValueIDs msg, IModulesHolder communicator, DateTime dt, Int32 operatorID)
+        public static void Send(GalleLin.Communicators.MercuryCommunicator.Controller controller, DownloadStatus.ValueIDs msg, IModulesHolder communicator, DateTime dt, Int32 operatorID = -1)
         {
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = controller.ID;

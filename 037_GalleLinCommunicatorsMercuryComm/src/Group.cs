@@ -67,17 +67,17 @@ namespace GalleLin.Communicators.MercuryCommunicator
         {
             switch (objectType)
             {
-                case ObjectType.mt_MercuryInput:
+                case ObjectType.MercuryInput:
                     return sqlConn.MercuryInputs_GetList(objectID).FirstOrDefault()?.ControllerID ?? 0;
-                case ObjectType.mt_MercuryOutput:
+                case ObjectType.MercuryOutput:
                     return sqlConn.MercuryOutputs_GetList(objectID).FirstOrDefault()?.ControllerID ?? 0;
-                case ObjectType.mt_MercuryReader:
+                case ObjectType.MercuryReader:
                     return sqlConn.MercuryReaders_GetList(objectID).FirstOrDefault()?.ControllerID ?? 0;
-                case ObjectType.mt_MercuryDoor:
+                case ObjectType.MercuryDoor:
                     return sqlConn.MercuryDoors_GetList(objectID).FirstOrDefault()?.ControllerID ?? 0;
-                case ObjectType.mt_MercuryElevator:
+                case ObjectType.MercuryElevator:
                     return sqlConn.MercuryElevators_GetList(objectID).FirstOrDefault()?.ControllerID ?? 0;
-                case ObjectType.mt_MercuryFloor:
+                case ObjectType.MercuryFloor:
                     return sqlConn.MercuryFloors_GetList(objectID).FirstOrDefault()?.ControllerID ?? 0;
                 default:
                     return 0;

@@ -90,7 +90,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 case HolidayType.WeekDayOfMonth:
                     int activeHolidayMonth = Month;
                     DateTime firstDayOfMonth = new DateTime(DateTime.Now.Year, activeHolidayMonth, 1);
-                    DayOfWeek dayOfWeek = (DayOfWeek)Week;
+                    System.DayOfWeek dayOfWeek = (System.DayOfWeek)Week;
                     int week = Day;
                     DateTime weekDayOfMonth;
                     // Finds the first matching weekday on or after the 1st. Example: the 1st is a

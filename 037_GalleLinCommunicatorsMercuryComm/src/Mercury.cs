@@ -670,8 +670,8 @@ Root is {12}"
                             // Hierarchy string "type:id", comma separated: controller first, then
                             // the object unless it is the controller itself, then the origin if an
                             // origin type is set.
-                            evt.ParentInfo = $"{(int)ObjectType.mt_MercuryController}:{_controller.ID}";
-                            if (evt.ObjectTypeID != ObjectType.mt_MercuryController)
+                            evt.ParentInfo = $"{(int)ObjectType.MercuryController}:{_controller.ID}";
+                            if (evt.ObjectTypeID != ObjectType.MercuryController)
                                 evt.ParentInfo += $",{(int)evt.ObjectTypeID}:{evt.ObjectID}";
                             if (evt.OriginTypeID != (int)0)
                                 evt.ParentInfo += $",{(int)evt.OriginTypeID}:{evt.OriginID}";

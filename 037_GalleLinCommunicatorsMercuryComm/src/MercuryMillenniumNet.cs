@@ -61,7 +61,7 @@ public class MercuryMillenniumNet
         return mercury.AccessLevelObjects_GetList(AccessLevelID);
     }
 
-    public IList<CardFormat> CardFormats_GetList(int? ID = null)
+    public IList<GalleLin.DataProvider.Models.MillenniumNet.CardFormat> CardFormats_GetList(int? ID = null)
     {
         using var scope = _serviceProvider.CreateScope();
         var mercury = scope.ServiceProvider.GetService<IMillenniumNet>()!;
@@ -81,7 +81,7 @@ public class MercuryMillenniumNet
         return mercury.Cards_GetAclTimePeriodList(CardID, ObjectID, ObjectType, HardwareTypeID, AccessLevelObjectTypeID, CurrentTime);
     }
 
-    public IList<Card> Cards_GetList(int? CardholderID = null, int? CardFormat = null, short? FacilityCode = null, long? EncodedCardNumber = null, int? ID = null)
+    public IList<GalleLin.DataProvider.Models.MillenniumNet.Card> Cards_GetList(int? CardholderID = null, int? CardFormat = null, short? FacilityCode = null, long? EncodedCardNumber = null, int? ID = null)
     {
         using var scope = _serviceProvider.CreateScope();
         var mercury = scope.ServiceProvider.GetService<IMillenniumNet>()!;
@@ -191,7 +191,7 @@ public class MercuryMillenniumNet
         mercury.ObjectStatus_Update(ObjectID, EventCategoryID, ObjectTypeID, EventTypeID, Time, CustomStatus);
     }
 
-    public IList<TimePeriod> TimePeriods_GetList(int? ID = null, int? OperatorID = null)
+    public IList<GalleLin.DataProvider.Models.MillenniumNet.TimePeriod> TimePeriods_GetList(int? ID = null, int? OperatorID = null)
     {
         using var scope = _serviceProvider.CreateScope();
         var mercury = scope.ServiceProvider.GetService<IMillenniumNet>()!;
@@ -215,7 +215,7 @@ public class MercuryMillenniumNet
         return mercury.DCDTimePeriodVacations_GetList(TimePeriodID);
     }
 
-    public IList<Holiday> Holidays_GetList(int? ID = null, int? OperatorID = null)
+    public IList<GalleLin.DataProvider.Models.MillenniumNet.Holiday> Holidays_GetList(int? ID = null, int? OperatorID = null)
     {
         using var scope = _serviceProvider.CreateScope();
         var mercury = scope.ServiceProvider.GetService<IMillenniumNet>()!;

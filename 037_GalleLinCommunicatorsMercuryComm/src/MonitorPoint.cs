@@ -56,7 +56,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             if (tag == null) { throw new ArgumentException(string.Format("Input.MonitorPoint.Download(): Download Monitor Point is failed. controller:{0}, input:{1}, sio:{2}, number:{3}", ControllerID, _input.ID, _input.Sio, number)); }
 
             tag.ObjectID = this.ID;
-            tag.DeviceType = MercuryDeviceType.Monitorpoints;
+            tag.DeviceType = MercuryDeviceType.MonitorPoint;
 
             return tag;
         }
@@ -82,7 +82,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
             // The object id is set to the monitor point number, since no input id is known here.
             tag.ObjectID = number;
-            tag.DeviceType = MercuryDeviceType.Monitorpoints;
+            tag.DeviceType = MercuryDeviceType.MonitorPoint;
 
             return tag;
         }

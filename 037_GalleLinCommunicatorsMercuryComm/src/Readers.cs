@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 
+using GalleLin.Common;
 using GalleLin.Common.Mercury;
 using DataProvider = GalleLin.DataProvider;
 using Microsoft.Extensions.Logging;

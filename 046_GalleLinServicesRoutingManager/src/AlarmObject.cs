@@ -8,6 +8,7 @@ using Microsoft.Extensions.Logging;
 
 using GalleLin.Common;
 using GalleLin.DataProvider.Models.MillenniumLog;
+using ObjectType = GalleLin.Common.ObjectType;
 using GalleLin.DataProvider.Models.MillenniumNet;
 
 namespace GalleLin.Services.RoutingManager

@@ -10,7 +10,7 @@ using GalleLin.Common;
 using GalleLin.Common.Integration;
 using GalleLin.Common.Messages;
 using GalleLin.DataProvider;
-using GalleLin.DataProvider.Models.ElvetiaNet;
+using GalleLin.DataProvider.Models.MillenniumNet;
 
 namespace GalleLin.Services.RoutingManager
 {
@@ -41,9 +41,9 @@ namespace GalleLin.Services.RoutingManager
         // Точки доступа к данным
         internal ICustomerEventProcessor EventProcessor { get; private set; }
 
-        internal RMElvetiaLog SqlHisLog { get; private set; }
+        internal RMMillenniumLog SqlHisLog { get; private set; }
 
-        internal RMElvetiaNet SqlAccess { get; private set; }
+        internal RMMillenniumNet SqlAccess { get; private set; }
 
         // Активные тревоги
 
@@ -73,8 +73,8 @@ namespace GalleLin.Services.RoutingManager
         {
             // Инициализируем ссылки на уровень данных
             EventProcessor = eventProcessor;
-            SqlHisLog = eventProcessor.ElvetiaLog;
-            SqlAccess = eventProcessor.ElvetiaNet;
+            SqlHisLog = eventProcessor.MillenniumLog;
+            SqlAccess = eventProcessor.MillenniumNet;
             timePeriodManager = eventProcessor.TimePeriodManager;
             this.loggerFactory = loggerFactory;
             this.serviceProvider = serviceProvider;

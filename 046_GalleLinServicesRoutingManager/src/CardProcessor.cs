@@ -4,7 +4,7 @@ using Microsoft.Extensions.Logging;
 using GalleLin.Common;
 using GalleLin.Common.Messages;
 using GalleLin.DataProvider;
-using GalleLin.DataProvider.Models.ElvetiaNet;
+using GalleLin.DataProvider.Models.MillenniumNet;
 
 namespace GalleLin.Services.RoutingManager
 {
@@ -14,7 +14,7 @@ namespace GalleLin.Services.RoutingManager
     /// </summary>
     internal class CardProcessor
     {
-        protected readonly RMElvetiaNet ElvetiaNet;
+        protected readonly RMMillenniumNet ElvetiaNet;
         protected readonly int CompanyID;
         protected readonly CustomerEventProcessor EventProcessor;
         private HashSet<KeyValuePair<EventStateIDs, short>> expirationEventsCache;
@@ -22,7 +22,7 @@ namespace GalleLin.Services.RoutingManager
         public CardProcessor(CustomerEventProcessor customerEventProcessor)
         {
             EventProcessor = customerEventProcessor;
-            ElvetiaNet = customerEventProcessor.ElvetiaNet;
+            ElvetiaNet = customerEventProcessor.MillenniumNet;
             CompanyID = customerEventProcessor.CompanyID;
         }
 

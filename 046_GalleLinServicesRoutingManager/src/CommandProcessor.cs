@@ -8,6 +8,7 @@ using GalleLin.DataProvider.Interfaces;
 using GalleLin.DataProvider.Interfaces.MillenniumMaster;
 using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Interfaces;
+using PublicConst = GalleLin.Common.PublicConst;
 
 namespace GalleLin.Services.RoutingManager
 {
@@ -47,6 +48,8 @@ namespace GalleLin.Services.RoutingManager
         private List<IControllerManager> controllerManagerHosts = new List<IControllerManager>();
         protected Queue<List<GalleLin.Common.CommandMessage>> commandQueue = new Queue<List<CommandMessage>>();
         private IExTaskManagerServer exTaskManagerClient;
+
+        public Task SendCommandMessage(CommandMessage message) => SendCommandMessage(new[] { message });
 
         public Task SendCommandMessage(CommandMessage[] messages)
         {

@@ -5,6 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using GalleLin.Common;
 using GalleLin.DataProvider.Models.MillenniumLog;
+using ObjectType = GalleLin.Common.ObjectType;
 using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Interfaces;
 using System;

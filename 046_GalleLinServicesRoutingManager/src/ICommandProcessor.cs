@@ -1,6 +1,7 @@
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.DependencyInjection;
 using System.Collections.Concurrent;
+using GalleLin.Common;
 using GalleLin.ServerCommon.Interfaces;
 
 namespace GalleLin.Services.RoutingManager
@@ -12,5 +13,9 @@ namespace GalleLin.Services.RoutingManager
     public interface ICommandProcessor : IControllerManager, IVersions, IVersion
     {
         public void Stop();
+        /// <summary>
+        /// One command, sent as a batch of one.
+        /// </summary>
+        Task SendCommandMessage(CommandMessage message);
     }
 }

@@ -1,6 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using System.Collections.Concurrent;
+using GalleLin.Common;
 using GalleLin.ServerCommon;
 
 namespace GalleLin.Services.RoutingManager

@@ -85,7 +85,7 @@ namespace GalleLin.Services.RoutingManager
 				var ldata = _ServiceProvider.GetRequiredService<ILicense>().GetLicense(_EventProcessor.CompanyID);
 				// Nothing is queued unless the company's license has a nonzero PushNotification
 				// level.
-				if (ldata.LicenseFeatureLevel.Any(x => x.Key == LicenseFeature.PushNotification && x.Value > 0))
+				if (ldata.LicenseFeatureLevel.Any(x => x.Key == LicenseFeature.PushNotifications && x.Value > 0))
 				{
 					PushItem item = new PushItem(_LoggerFactory, _EventProcessor, _ServiceProvider);
 					item.Init(operatorID, message);

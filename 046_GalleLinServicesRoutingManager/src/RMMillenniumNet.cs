@@ -225,7 +225,7 @@ namespace GalleLin.Services.RoutingManager
         /// <param name="ID">ID to filter results by a particular ID</param>
         /// <param name="OperatorID">Operator ID to filter results based on operator</param>
         /// <returns>List of time periods matching given arguments</returns>
-        public IList<TimePeriod> TimePeriods_GetList(int? ID = null, int? OperatorID = null)
+        public IList<DataProvider.Models.MillenniumNet.TimePeriod> TimePeriods_GetList(int? ID = null, int? OperatorID = null)
         {
             // Null filters are forwarded as null.
             lock (this)
@@ -290,7 +290,7 @@ namespace GalleLin.Services.RoutingManager
         /// <param name="ID">Allows filtering of result by a single ID</param>
         /// <param name="OperatorID">Operator ID to filter based on operator login</param>
         /// <returns>List of holidays as given by arguments</returns>
-        public IList<Holiday> Holidays_GetList(int? ID = null, int? OperatorID = null)
+        public IList<DataProvider.Models.MillenniumNet.Holiday> Holidays_GetList(int? ID = null, int? OperatorID = null)
         {
             // Null filters are forwarded as null.
             lock (this)
@@ -476,7 +476,7 @@ namespace GalleLin.Services.RoutingManager
                 foreach (object ob in objectList)
                 {
                     // The property is looked up on each item's runtime type.
-                    PropertyInfo name = ob.GetType().GetProperty(ObjectTypeID == ObjectType.Operators ? "Login" : "Name");
+                    PropertyInfo name = ob.GetType().GetProperty(ObjectTypeID == ObjectType.Operator ? "Login" : "Name");
                     // Leaves typeName as "Unknown" when the item has no such property.
                     if (name == null)
                         break;

@@ -1,6 +1,7 @@
 using GalleLin.Common;
 using static GalleLin.Common.EventStateValue;
 using GalleLin.DataProvider.Models.MillenniumLog;
+using ObjectType = GalleLin.Common.ObjectType;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Collections.Generic;
@@ -42,7 +43,7 @@ namespace GalleLin.Services.RoutingManager
         {
             // A shallow copy, so later changes to the caller's AlarmObject fields do not reach the
             // queued mail, while shared referenced objects still do.
-            message = Message.CreateShallowCopy();
+            message = Helpers.CreateShallowCopy(Message);
             this.operatorID = operatorID;
         }
 

@@ -140,7 +140,7 @@ namespace GalleLin.Services.RoutingManager
         {
             try
             {
-                smtpServer = GetEmailConfigString(CustomerOption.SMTPServer);
+                smtpServer = GetEmailConfigString(CustomerOption.SmtpServer);
                 // Falls back to port 25 when the stored value cannot be converted.
                 smtpPort = Converter.ToInt32(
                     GetEmailConfigString(CustomerOption.SMTPPort), 25);
@@ -148,8 +148,8 @@ namespace GalleLin.Services.RoutingManager
                     GetEmailConfigString(CustomerOption.RequiredAuthentication));
                 smtpUseSsl = Converter.ToBoolean(
                     GetEmailConfigString(CustomerOption.UseSecureSocketLayer));
-                smtpLogin = GetEmailConfigString(CustomerOption.SMTPLogin);
-                smtpPassword = GetEmailConfigString(CustomerOption.SMTPPassword);
+                smtpLogin = GetEmailConfigString(CustomerOption.SmtpLogin);
+                smtpPassword = GetEmailConfigString(CustomerOption.SmtpPassword);
                 systemEmail = GetEmailConfigString(CustomerOption.SystemEmail);
             }
             catch (Exception e)

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using GalleLin.Common;
 using GalleLin.DataProvider.Models.MillenniumLog;
+using ObjectType = GalleLin.Common.ObjectType;
 using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.ServerCommon;
 

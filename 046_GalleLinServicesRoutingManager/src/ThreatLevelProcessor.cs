@@ -99,7 +99,7 @@ namespace GalleLin.Services.RoutingManager
                 new HardwareEventMessage
                 {
                     CompanyID = eventProcessor.CompanyID,
-                    StateValueID = new EventStateValue.ThreatLevelStatus(tlID),
+                    StateValueID = new EventStateValue.ThreatLevelStatus((EventStateValue.ThreatLevelStatus.ValueIDs)tlID),
                     ObjectID = 1,
                     ObjectTypeID = ObjectType.Version,
                     ParentInfo = $"{(int)ObjectTypeID}:{ObjectID}",

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using GalleLin.Common;
 using GalleLin.DataProvider.Models.MillenniumNet;
+using DayOfWeek = System.DayOfWeek;
 
 namespace GalleLin.Services.RoutingManager
 {

@@ -10,7 +10,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using GalleLin.Common;
 using GalleLin.Common.DCD.AutoConfig;
-using GalleLin.DataProvider.Models.GarriRex;
+using GalleLin.DataProvider.Models.MillenniumNet;
 using AutoConfigSeachBoardsResult = GalleLin.Common.DCD.AutoConfig.AutoConfigSeachBoardsResult;
 using BoardReadConfig = GalleLin.Common.DCD.AutoConfig.BoardReadConfig;
 using SiteReadConfig = GalleLin.Common.DCD.AutoConfig.SiteReadConfig;

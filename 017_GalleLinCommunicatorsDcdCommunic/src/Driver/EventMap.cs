@@ -40,99 +40,99 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
             commonAssembly = Assembly.GetAssembly(typeof(EventStateValue));
 
             // TS
-            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DcdSite, EventStateValue.DCDSite.TamperStatus.ValueIDs.On);
+            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DCDSite, EventStateValue.DCDSite.TamperStatus.ValueIDs.On);
             // With no address given, the item keeps Address -1. The same action can be listed once
             // per board type, and GetMap returns only the items for the board it is asked about.
-            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DcdDoor, EventStateValue.DCDDoor.TamperStatus.ValueIDs.On);
+            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DCDDoor, EventStateValue.DCDDoor.TamperStatus.ValueIDs.On);
             AddMap(HistoryActionType.ActivatedTamper, ObjectType.DcdReader, EventStateValue.DCDRcd.TamperStatus.ValueIDs.On);
-            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DcdElevator, EventStateValue.DCDElevator.TamperStatus.ValueIDs.On);
-            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DcdElevatorCar, EventStateValue.DCDElevatorCar.TamperStatus.ValueIDs.On);
+            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DCDElevator, EventStateValue.DCDElevator.TamperStatus.ValueIDs.On);
+            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.TamperStatus.ValueIDs.On);
 
-            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DcdSite, EventStateValue.DCDSite.TamperStatus.ValueIDs.Off);
-            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DcdDoor, EventStateValue.DCDDoor.TamperStatus.ValueIDs.Off);
+            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDSite, EventStateValue.DCDSite.TamperStatus.ValueIDs.Off);
+            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDDoor, EventStateValue.DCDDoor.TamperStatus.ValueIDs.Off);
             AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DcdReader, EventStateValue.DCDRcd.TamperStatus.ValueIDs.Off);
-            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DcdElevator, EventStateValue.DCDElevator.TamperStatus.ValueIDs.Off);
-            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DcdElevatorCar, EventStateValue.DCDElevatorCar.TamperStatus.ValueIDs.Off);
+            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDElevator, EventStateValue.DCDElevator.TamperStatus.ValueIDs.Off);
+            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.TamperStatus.ValueIDs.Off);
 
             // Alarms
-            AddMap(HistoryActionType.Input1Alarm, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Alarm, 1);
+            AddMap(HistoryActionType.Input1Alarm, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Alarm, 1);
             // The last argument is the input number and is stored in Item.Address. Door inputs run
             // from 1 to 7 here, and elevator inputs only from 1 to 4.
-            AddMap(HistoryActionType.Input1Alarm, ObjectType.DcdElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Alarm, 1);
+            AddMap(HistoryActionType.Input1Alarm, ObjectType.DCDElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Alarm, 1);
 
-            AddMap(HistoryActionType.Input2Alarm, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Alarm, 2);
-            AddMap(HistoryActionType.Input2Alarm, ObjectType.DcdElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Alarm, 2);
-
-
-            AddMap(HistoryActionType.Input3Alarm, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Alarm, 3);
-            AddMap(HistoryActionType.Input3Alarm, ObjectType.DcdElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Alarm, 3);
+            AddMap(HistoryActionType.Input2Alarm, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Alarm, 2);
+            AddMap(HistoryActionType.Input2Alarm, ObjectType.DCDElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Alarm, 2);
 
 
-            AddMap(HistoryActionType.Input4Alarm, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Alarm, 4);
-            AddMap(HistoryActionType.Input4Alarm, ObjectType.DcdElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Alarm, 4);
+            AddMap(HistoryActionType.Input3Alarm, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Alarm, 3);
+            AddMap(HistoryActionType.Input3Alarm, ObjectType.DCDElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Alarm, 3);
 
 
-            AddMap(HistoryActionType.Input5Alarm, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Alarm, 5);
+            AddMap(HistoryActionType.Input4Alarm, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Alarm, 4);
+            AddMap(HistoryActionType.Input4Alarm, ObjectType.DCDElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Alarm, 4);
 
 
-            AddMap(HistoryActionType.Input6Alarm, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Alarm, 6);
+            AddMap(HistoryActionType.Input5Alarm, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Alarm, 5);
+
+
+            AddMap(HistoryActionType.Input6Alarm, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Alarm, 6);
 
 
             // This plain mapping has to come before the alternative one on the next line. The
             // alternative call does not add an item: it finds this one by Board and Action.
-            AddMap(HistoryActionType.Input7Alarm, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Alarm, 7);
+            AddMap(HistoryActionType.Input7Alarm, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Alarm, 7);
             // alternative = true only sets AlternativeStateValueID on the existing
             // Input7Alarm/DcdDoor item; the item count stays the same. If no mapping for the same
             // Board and Action had been added earlier, Find would return null and the assignment
             // would throw. The address is not part of the match.
-            AddMap(HistoryActionType.Input7Alarm, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.InvertedAlarm, 7, true);
+            AddMap(HistoryActionType.Input7Alarm, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.InvertedAlarm, 7, true);
 
-            AddMap(HistoryActionType.Input7StatusAlarm, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.NotArmed, 7);
+            AddMap(HistoryActionType.Input7StatusAlarm, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.NotArmed, 7);
 
-            AddMap(HistoryActionType.Input1Violation, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Violation, 1);
-            AddMap(HistoryActionType.Input1Violation, ObjectType.DcdElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Violation, 1);
+            AddMap(HistoryActionType.Input1Violation, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Violation, 1);
+            AddMap(HistoryActionType.Input1Violation, ObjectType.DCDElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Violation, 1);
 
-            AddMap(HistoryActionType.Input2Violation, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Violation, 2);
-            AddMap(HistoryActionType.Input2Violation, ObjectType.DcdElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Violation, 2);
+            AddMap(HistoryActionType.Input2Violation, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Violation, 2);
+            AddMap(HistoryActionType.Input2Violation, ObjectType.DCDElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Violation, 2);
 
-            AddMap(HistoryActionType.Input3Violation, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Violation, 3);
-            AddMap(HistoryActionType.Input3Violation, ObjectType.DcdElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Violation, 3);
+            AddMap(HistoryActionType.Input3Violation, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Violation, 3);
+            AddMap(HistoryActionType.Input3Violation, ObjectType.DCDElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Violation, 3);
 
-            AddMap(HistoryActionType.Input4Violation, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Violation, 4);
-            AddMap(HistoryActionType.Input4Violation, ObjectType.DcdElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Violation, 4);
+            AddMap(HistoryActionType.Input4Violation, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Violation, 4);
+            AddMap(HistoryActionType.Input4Violation, ObjectType.DCDElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Violation, 4);
 
-            AddMap(HistoryActionType.Input5Violation, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Violation, 5);
+            AddMap(HistoryActionType.Input5Violation, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Violation, 5);
 
-            AddMap(HistoryActionType.Input6Violation, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Violation, 6);
+            AddMap(HistoryActionType.Input6Violation, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Violation, 6);
 
-            AddMap(HistoryActionType.Input7Violation, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Violation, 7);
+            AddMap(HistoryActionType.Input7Violation, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Violation, 7);
 
-            AddMap(HistoryActionType.Input1Fault, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault, 1);
-            AddMap(HistoryActionType.Input1Fault, ObjectType.DcdElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Fault, 1);
-            AddMap(HistoryActionType.Input2Fault, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault, 2);
-            AddMap(HistoryActionType.Input2Fault, ObjectType.DcdElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Fault, 2);
-            AddMap(HistoryActionType.Input3Fault, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault, 3);
-            AddMap(HistoryActionType.Input3Fault, ObjectType.DcdElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Fault, 3);
-            AddMap(HistoryActionType.Input4Fault, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault, 4);
-            AddMap(HistoryActionType.Input5Fault, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault, 5);
+            AddMap(HistoryActionType.Input1Fault, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault, 1);
+            AddMap(HistoryActionType.Input1Fault, ObjectType.DCDElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Fault, 1);
+            AddMap(HistoryActionType.Input2Fault, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault, 2);
+            AddMap(HistoryActionType.Input2Fault, ObjectType.DCDElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Fault, 2);
+            AddMap(HistoryActionType.Input3Fault, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault, 3);
+            AddMap(HistoryActionType.Input3Fault, ObjectType.DCDElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Fault, 3);
+            AddMap(HistoryActionType.Input4Fault, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault, 4);
+            AddMap(HistoryActionType.Input5Fault, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault, 5);
 
-            AddMap(HistoryActionType.Input6Fault, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault, 6);
+            AddMap(HistoryActionType.Input6Fault, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault, 6);
 
-            AddMap(HistoryActionType.Input7Fault, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault, 7);
+            AddMap(HistoryActionType.Input7Fault, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault, 7);
 
-            AddMap(HistoryActionType.Input1NoIdFault, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault2, 1);
-            AddMap(HistoryActionType.Input1NoIdFault, ObjectType.DcdElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Fault2, 1);
-            AddMap(HistoryActionType.Input2NoIdFault, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault2, 2);
-            AddMap(HistoryActionType.Input2NoIdFault, ObjectType.DcdElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Fault2, 2);
-            AddMap(HistoryActionType.Input3NoIdFault, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault2, 3);
-            AddMap(HistoryActionType.Input3NoIdFault, ObjectType.DcdElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Fault2, 3);
-            AddMap(HistoryActionType.Input4NoIdFault, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault2, 4);
+            AddMap(HistoryActionType.Input1NoIdFault, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault2, 1);
+            AddMap(HistoryActionType.Input1NoIdFault, ObjectType.DCDElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Fault2, 1);
+            AddMap(HistoryActionType.Input2NoIdFault, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault2, 2);
+            AddMap(HistoryActionType.Input2NoIdFault, ObjectType.DCDElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Fault2, 2);
+            AddMap(HistoryActionType.Input3NoIdFault, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault2, 3);
+            AddMap(HistoryActionType.Input3NoIdFault, ObjectType.DCDElevator, EventStateValue.DCDElevatorAlarm.AlarmStatus.ValueIDs.Fault2, 3);
+            AddMap(HistoryActionType.Input4NoIdFault, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault2, 4);
 
-            AddMap(HistoryActionType.Input5NoIdFault, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault2, 5);
+            AddMap(HistoryActionType.Input5NoIdFault, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault2, 5);
 
-            AddMap(HistoryActionType.Input6NoIdFault, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault2, 6);
+            AddMap(HistoryActionType.Input6NoIdFault, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault2, 6);
 
-            AddMap(HistoryActionType.Input7NoIdFault, ObjectType.DcdDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault2, 7);
+            AddMap(HistoryActionType.Input7NoIdFault, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Fault2, 7);
 
 
             // Outputs
@@ -168,165 +168,165 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
             // Events
 
             // касается Cardholder'а (наследники BaseCardholder) и карточек
-            AddMap(HistoryActionType.ValidAccess, ObjectType.DcdDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted);
+            AddMap(HistoryActionType.ValidAccess, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted);
             // One action can produce several items for the same board. Here ValidAccess on DcdDoor
             // yields a Cardholder access status and a door status. Their TypeIDs differ, so a
             // consumer can tell them apart by TypeID even though Board is the same.
-            AddMap(HistoryActionType.ValidAccess, ObjectType.DcdElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted);
+            AddMap(HistoryActionType.ValidAccess, ObjectType.DCDElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted);
             // касается дверей, двери-лифта
-            AddMap(HistoryActionType.ValidAccess, ObjectType.DcdDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.Closed);
-            AddMap(HistoryActionType.ValidAccess, ObjectType.DcdElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.Closed);
+            AddMap(HistoryActionType.ValidAccess, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.Closed);
+            AddMap(HistoryActionType.ValidAccess, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.Closed);
 
             // касается Cardholder'а (наследники BaseCardholder) и карточек
-            AddMap(HistoryActionType.InvalidAccess, ObjectType.DcdDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied);
-            AddMap(HistoryActionType.InvalidAccess, ObjectType.DcdElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied);
+            AddMap(HistoryActionType.InvalidAccess, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied);
+            AddMap(HistoryActionType.InvalidAccess, ObjectType.DCDElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied);
             // касается дверей, двери-лифта
-            AddMap(HistoryActionType.InvalidAccess, ObjectType.DcdDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.DeniedClosed);
-            AddMap(HistoryActionType.InvalidAccess, ObjectType.DcdElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.DeniedClosed);
+            AddMap(HistoryActionType.InvalidAccess, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.DeniedClosed);
+            AddMap(HistoryActionType.InvalidAccess, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.DeniedClosed);
 
             // касается Cardholder'а (наследники BaseCardholder) и карточек
-            AddMap(HistoryActionType.ValidAccessWrongTimezone, ObjectType.DcdDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_WrongTimezone);
-            AddMap(HistoryActionType.ValidAccessWrongTimezone, ObjectType.DcdElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_WrongTimezone);
-            AddMap(HistoryActionType.ValidAccessAlarmOn, ObjectType.DcdDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_WrongTimezone);
-            AddMap(HistoryActionType.ValidAccessAlarmOn, ObjectType.DcdElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_WrongTimezone);
+            AddMap(HistoryActionType.ValidAccessWrongTimezone, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_WrongTimezone);
+            AddMap(HistoryActionType.ValidAccessWrongTimezone, ObjectType.DCDElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_WrongTimezone);
+            AddMap(HistoryActionType.ValidAccessAlarmOn, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_WrongTimezone);
+            AddMap(HistoryActionType.ValidAccessAlarmOn, ObjectType.DCDElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_WrongTimezone);
             // касается дверей, двери-лифта
-            AddMap(HistoryActionType.ValidAccessAlarmOn, ObjectType.DcdDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.DeniedClosedWrongTimezone);
-            AddMap(HistoryActionType.ValidAccessAlarmOn, ObjectType.DcdElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.DeniedClosedWrongTimezone);
+            AddMap(HistoryActionType.ValidAccessAlarmOn, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.DeniedClosedWrongTimezone);
+            AddMap(HistoryActionType.ValidAccessAlarmOn, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.DeniedClosedWrongTimezone);
 
             // касается Cardholder'а (наследники BaseCardholder) и карточек
-            AddMap(HistoryActionType.ValidAccessNoFixationOff, ObjectType.DcdDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_NoFixationOff);
-            AddMap(HistoryActionType.ValidAccessNoFixationOff, ObjectType.DcdElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_NoFixationOff);
+            AddMap(HistoryActionType.ValidAccessNoFixationOff, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_NoFixationOff);
+            AddMap(HistoryActionType.ValidAccessNoFixationOff, ObjectType.DCDElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_NoFixationOff);
 
             // касается только дверей и двери-лифта
-            AddMap(HistoryActionType.AccessDoorOpen, ObjectType.DcdDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.DoorOpen);
-            AddMap(HistoryActionType.AccessDoorOpen, ObjectType.DcdElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.DoorOpen);
+            AddMap(HistoryActionType.AccessDoorOpen, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.DoorOpen);
+            AddMap(HistoryActionType.AccessDoorOpen, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.DoorOpen);
 
             // касается только дверей и двери-лифта
-            AddMap(HistoryActionType.AccessDoorClose, ObjectType.DcdDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.DoorClose);
-            AddMap(HistoryActionType.AccessDoorClose, ObjectType.DcdElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.DoorClose);
+            AddMap(HistoryActionType.AccessDoorClose, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.DoorClose);
+            AddMap(HistoryActionType.AccessDoorClose, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.DoorClose);
 
             // касается только дверей и двери-лифта
-            AddMap(HistoryActionType.AccessDoorLocked, ObjectType.DcdDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.DoorLocked);
-            AddMap(HistoryActionType.AccessDoorLocked, ObjectType.DcdElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.DoorLocked);
+            AddMap(HistoryActionType.AccessDoorLocked, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.DoorLocked);
+            AddMap(HistoryActionType.AccessDoorLocked, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.DoorLocked);
 
             // касается только пола лифта
-            AddMap(HistoryActionType.AccessFloorOperated, ObjectType.DcdFloor, EventStateValue.DCDFloor.Status.ValueIDs.AccessOperated);
+            AddMap(HistoryActionType.AccessFloorOperated, ObjectType.DCDFloor, EventStateValue.DCDFloor.Status.ValueIDs.AccessOperated);
             // касается только двери
-            AddMap(HistoryActionType.AccessFloorOperated, ObjectType.DcdDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.AccessFloorOperated);
+            AddMap(HistoryActionType.AccessFloorOperated, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.AccessFloorOperated);
 
 
-            AddMap(HistoryActionType.SiteCommunicationProblem, ObjectType.DcdSite, EventStateValue.DCDSite.CommunicationStatus.ValueIDs.Error);
-            AddMap(HistoryActionType.SiteCommunicationProblem, ObjectType.DcdDoor, EventStateValue.DCDDoor.CommunicationStatus.ValueIDs.Error);
+            AddMap(HistoryActionType.SiteCommunicationProblem, ObjectType.DCDSite, EventStateValue.DCDSite.CommunicationStatus.ValueIDs.Error);
+            AddMap(HistoryActionType.SiteCommunicationProblem, ObjectType.DCDDoor, EventStateValue.DCDDoor.CommunicationStatus.ValueIDs.Error);
             AddMap(HistoryActionType.SiteCommunicationProblem, ObjectType.DcdReader, EventStateValue.DCDRcd.CommunicationStatus.ValueIDs.Error);
-            AddMap(HistoryActionType.SiteCommunicationProblem, ObjectType.DcdElevator, EventStateValue.DCDElevator.CommunicationStatus.ValueIDs.Error);
-            AddMap(HistoryActionType.SiteCommunicationProblem, ObjectType.DcdElevatorCar, EventStateValue.DCDElevatorCar.CommunicationStatus.ValueIDs.Error);
+            AddMap(HistoryActionType.SiteCommunicationProblem, ObjectType.DCDElevator, EventStateValue.DCDElevator.CommunicationStatus.ValueIDs.Error);
+            AddMap(HistoryActionType.SiteCommunicationProblem, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.CommunicationStatus.ValueIDs.Error);
 
-            AddMap(HistoryActionType.RestoreSiteCommunication, ObjectType.DcdSite, EventStateValue.DCDSite.CommunicationStatus.ValueIDs.Normal);
-            AddMap(HistoryActionType.RestoreSiteCommunication, ObjectType.DcdDoor, EventStateValue.DCDDoor.CommunicationStatus.ValueIDs.Normal);
+            AddMap(HistoryActionType.RestoreSiteCommunication, ObjectType.DCDSite, EventStateValue.DCDSite.CommunicationStatus.ValueIDs.Normal);
+            AddMap(HistoryActionType.RestoreSiteCommunication, ObjectType.DCDDoor, EventStateValue.DCDDoor.CommunicationStatus.ValueIDs.Normal);
             AddMap(HistoryActionType.RestoreSiteCommunication, ObjectType.DcdReader, EventStateValue.DCDRcd.CommunicationStatus.ValueIDs.Normal);
-            AddMap(HistoryActionType.RestoreSiteCommunication, ObjectType.DcdElevator, EventStateValue.DCDElevator.CommunicationStatus.ValueIDs.Normal);
-            AddMap(HistoryActionType.RestoreSiteCommunication, ObjectType.DcdElevatorCar, EventStateValue.DCDElevatorCar.CommunicationStatus.ValueIDs.Normal);
+            AddMap(HistoryActionType.RestoreSiteCommunication, ObjectType.DCDElevator, EventStateValue.DCDElevator.CommunicationStatus.ValueIDs.Normal);
+            AddMap(HistoryActionType.RestoreSiteCommunication, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.CommunicationStatus.ValueIDs.Normal);
 
-            AddMap(HistoryActionType.SetCentralAlarmState, ObjectType.DcdSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.SetMC);
-            AddMap(HistoryActionType.SetCentralAlarmState, ObjectType.DcdDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.SetMC);
+            AddMap(HistoryActionType.SetCentralAlarmState, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.SetMC);
+            AddMap(HistoryActionType.SetCentralAlarmState, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.SetMC);
             AddMap(HistoryActionType.SetCentralAlarmState, ObjectType.DcdReader, EventStateValue.DCDRcd.RcdStatus.ValueIDs.SetMC);
-            AddMap(HistoryActionType.SetCentralAlarmState, ObjectType.DcdElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.SetMC);
-            AddMap(HistoryActionType.SetCentralAlarmState, ObjectType.DcdElevator, EventStateValue.DCDElevator.Status.ValueIDs.SetMC);
+            AddMap(HistoryActionType.SetCentralAlarmState, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.SetMC);
+            AddMap(HistoryActionType.SetCentralAlarmState, ObjectType.DCDElevator, EventStateValue.DCDElevator.Status.ValueIDs.SetMC);
 
-            AddMap(HistoryActionType.ClearCentralAlarmState, ObjectType.DcdSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.UnsetMC);
-            AddMap(HistoryActionType.ClearCentralAlarmState, ObjectType.DcdDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.UnsetMC);
+            AddMap(HistoryActionType.ClearCentralAlarmState, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.UnsetMC);
+            AddMap(HistoryActionType.ClearCentralAlarmState, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.UnsetMC);
             AddMap(HistoryActionType.ClearCentralAlarmState, ObjectType.DcdReader, EventStateValue.DCDRcd.RcdStatus.ValueIDs.UnsetMC);
-            AddMap(HistoryActionType.ClearCentralAlarmState, ObjectType.DcdElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.UnsetMC);
-            AddMap(HistoryActionType.ClearCentralAlarmState, ObjectType.DcdElevator, EventStateValue.DCDElevator.Status.ValueIDs.UnsetMC);
+            AddMap(HistoryActionType.ClearCentralAlarmState, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.UnsetMC);
+            AddMap(HistoryActionType.ClearCentralAlarmState, ObjectType.DCDElevator, EventStateValue.DCDElevator.Status.ValueIDs.UnsetMC);
 
-            AddMap(HistoryActionType.SetBypassCentralAlarmState, ObjectType.DcdSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.SetBypassMC);
-            AddMap(HistoryActionType.SetBypassCentralAlarmState, ObjectType.DcdDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.SetBypassMC);
+            AddMap(HistoryActionType.SetBypassCentralAlarmState, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.SetBypassMC);
+            AddMap(HistoryActionType.SetBypassCentralAlarmState, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.SetBypassMC);
             AddMap(HistoryActionType.SetBypassCentralAlarmState, ObjectType.DcdReader, EventStateValue.DCDRcd.RcdStatus.ValueIDs.SetBypassMC);
-            AddMap(HistoryActionType.SetBypassCentralAlarmState, ObjectType.DcdElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.SetBypassMC);
-            AddMap(HistoryActionType.SetBypassCentralAlarmState, ObjectType.DcdElevator, EventStateValue.DCDElevator.Status.ValueIDs.SetBypassMC);
+            AddMap(HistoryActionType.SetBypassCentralAlarmState, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.SetBypassMC);
+            AddMap(HistoryActionType.SetBypassCentralAlarmState, ObjectType.DCDElevator, EventStateValue.DCDElevator.Status.ValueIDs.SetBypassMC);
 
-            AddMap(HistoryActionType.ClearBypassCentralAlarmState, ObjectType.DcdSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.UnsetBypassMC);
-            AddMap(HistoryActionType.ClearBypassCentralAlarmState, ObjectType.DcdDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.UnsetBypassMC);
+            AddMap(HistoryActionType.ClearBypassCentralAlarmState, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.UnsetBypassMC);
+            AddMap(HistoryActionType.ClearBypassCentralAlarmState, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.UnsetBypassMC);
             AddMap(HistoryActionType.ClearBypassCentralAlarmState, ObjectType.DcdReader, EventStateValue.DCDRcd.RcdStatus.ValueIDs.UnsetBypassMC);
-            AddMap(HistoryActionType.ClearBypassCentralAlarmState, ObjectType.DcdElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.UnsetBypassMC);
-            AddMap(HistoryActionType.ClearBypassCentralAlarmState, ObjectType.DcdElevator, EventStateValue.DCDElevator.Status.ValueIDs.UnsetBypassMC);
+            AddMap(HistoryActionType.ClearBypassCentralAlarmState, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.UnsetBypassMC);
+            AddMap(HistoryActionType.ClearBypassCentralAlarmState, ObjectType.DCDElevator, EventStateValue.DCDElevator.Status.ValueIDs.UnsetBypassMC);
 
-            AddMap(HistoryActionType.ResetCentralAlarmState, ObjectType.DcdSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.ResetMC);
-            AddMap(HistoryActionType.ResetCentralAlarmState, ObjectType.DcdDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.ResetMC);
+            AddMap(HistoryActionType.ResetCentralAlarmState, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.ResetMC);
+            AddMap(HistoryActionType.ResetCentralAlarmState, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.ResetMC);
             AddMap(HistoryActionType.ResetCentralAlarmState, ObjectType.DcdReader, EventStateValue.DCDRcd.RcdStatus.ValueIDs.ResetMC);
-            AddMap(HistoryActionType.ResetCentralAlarmState, ObjectType.DcdElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.ResetMC);
-            AddMap(HistoryActionType.ResetCentralAlarmState, ObjectType.DcdElevator, EventStateValue.DCDElevator.Status.ValueIDs.ResetMC);
+            AddMap(HistoryActionType.ResetCentralAlarmState, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.ResetMC);
+            AddMap(HistoryActionType.ResetCentralAlarmState, ObjectType.DCDElevator, EventStateValue.DCDElevator.Status.ValueIDs.ResetMC);
 
-            AddMap(HistoryActionType.SiteDoorAlarmOn, ObjectType.DcdSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.AlarmOn);
-            AddMap(HistoryActionType.SiteDoorAlarmOff, ObjectType.DcdSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.AlarmOff);
+            AddMap(HistoryActionType.SiteDoorAlarmOn, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.AlarmOn);
+            AddMap(HistoryActionType.SiteDoorAlarmOff, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.AlarmOff);
 
-            AddMap(HistoryActionType.DoorAlarmStatus, ObjectType.DcdDoor, EventStateValue.DCDDoor.BypassStatus.ValueIDs.Normal);
-            AddMap(HistoryActionType.DoorAlarmStatus, ObjectType.DcdElevator, EventStateValue.DCDElevator.BypassStatus.ValueIDs.Normal);
-            AddMap(HistoryActionType.DoorAlarmStatus, ObjectType.DcdElevatorCar, EventStateValue.DCDElevatorCar.BypassStatus.ValueIDs.Normal);
+            AddMap(HistoryActionType.DoorAlarmStatus, ObjectType.DCDDoor, EventStateValue.DCDDoor.BypassStatus.ValueIDs.Normal);
+            AddMap(HistoryActionType.DoorAlarmStatus, ObjectType.DCDElevator, EventStateValue.DCDElevator.BypassStatus.ValueIDs.Normal);
+            AddMap(HistoryActionType.DoorAlarmStatus, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.BypassStatus.ValueIDs.Normal);
 
-            AddMap(HistoryActionType.DoorBypassStatus, ObjectType.DcdDoor, EventStateValue.DCDDoor.BypassStatus.ValueIDs.Bypassed);
-            AddMap(HistoryActionType.DoorBypassStatus, ObjectType.DcdElevator, EventStateValue.DCDElevator.BypassStatus.ValueIDs.Bypassed);
-            AddMap(HistoryActionType.DoorBypassStatus, ObjectType.DcdElevatorCar, EventStateValue.DCDElevatorCar.BypassStatus.ValueIDs.Bypassed);
+            AddMap(HistoryActionType.DoorBypassStatus, ObjectType.DCDDoor, EventStateValue.DCDDoor.BypassStatus.ValueIDs.Bypassed);
+            AddMap(HistoryActionType.DoorBypassStatus, ObjectType.DCDElevator, EventStateValue.DCDElevator.BypassStatus.ValueIDs.Bypassed);
+            AddMap(HistoryActionType.DoorBypassStatus, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.BypassStatus.ValueIDs.Bypassed);
 
-            AddMap(HistoryActionType.DoorArmed, ObjectType.DcdDoor, EventStateValue.DCDDoor.SecurityMode.ValueIDs.ArmedLastUsingCard);
-            AddMap(HistoryActionType.DoorDisArmed, ObjectType.DcdDoor, EventStateValue.DCDDoor.SecurityMode.ValueIDs.DisarmedLastUsingCard);
+            AddMap(HistoryActionType.DoorArmed, ObjectType.DCDDoor, EventStateValue.DCDDoor.SecurityMode.ValueIDs.ArmedLastUsingCard);
+            AddMap(HistoryActionType.DoorDisArmed, ObjectType.DCDDoor, EventStateValue.DCDDoor.SecurityMode.ValueIDs.DisarmedLastUsingCard);
 
-            AddMap(HistoryActionType.AcceptedByCardReader, ObjectType.DcdSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.GRB);
+            AddMap(HistoryActionType.AcceptedByCardReader, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.GRB);
 
             // касается только дверей и двери-лифта
-            AddMap(HistoryActionType.WaitingCardholderPresence, ObjectType.DcdDoor, EventStateValue.DCDDoor.SecurityMode.ValueIDs.Waiting);
+            AddMap(HistoryActionType.WaitingCardholderPresence, ObjectType.DCDDoor, EventStateValue.DCDDoor.SecurityMode.ValueIDs.Waiting);
 
 
             // касается только дверей
-            AddMap(HistoryActionType.DeniedByCardReader, ObjectType.DcdDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied);
+            AddMap(HistoryActionType.DeniedByCardReader, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied);
             // Both items for DeniedByCardReader share Board DcdDoor. GetMap returns them in the
             // order they were added: the access status first, then the security mode.
-            AddMap(HistoryActionType.DeniedByCardReader, ObjectType.DcdDoor, EventStateValue.DCDDoor.SecurityMode.ValueIDs.Locked);
+            AddMap(HistoryActionType.DeniedByCardReader, ObjectType.DCDDoor, EventStateValue.DCDDoor.SecurityMode.ValueIDs.Locked);
 
 
             // касается Cardholder'а (наследники BaseCardholder) и карточек
-            AddMap(HistoryActionType.AccessBlockedByIllegalCardCode, ObjectType.DcdDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_IllegalCode);
-            AddMap(HistoryActionType.AccessBlockedByIllegalCardCode, ObjectType.DcdElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_IllegalCode);
+            AddMap(HistoryActionType.AccessBlockedByIllegalCardCode, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_IllegalCode);
+            AddMap(HistoryActionType.AccessBlockedByIllegalCardCode, ObjectType.DCDElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_IllegalCode);
 
             // касается Cardholder'а (наследники BaseCardholder) и карточек
-            AddMap(HistoryActionType.ValidAccessButLocalReaderWasLocked, ObjectType.DcdDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_UnsuccessfulDoor);
+            AddMap(HistoryActionType.ValidAccessButLocalReaderWasLocked, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_UnsuccessfulDoor);
 
             // касается Cardholder'а (наследники BaseCardholder) и карточек
-            AddMap(HistoryActionType.CardReaderSecurityMode, ObjectType.DcdDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted);
+            AddMap(HistoryActionType.CardReaderSecurityMode, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted);
             // On a floor, CardReaderSecurityMode maps to a cardholder status and a floor status,
             // just as it does on a door. Here Board is DcdFloor and TypeID comes from the enum's
             // container.
-            AddMap(HistoryActionType.CardReaderSecurityMode, ObjectType.DcdFloor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted);
-            AddMap(HistoryActionType.CardReaderSecurityMode, ObjectType.DcdDoor, EventStateValue.DCDDoor.SecurityMode.ValueIDs.DisarmedForTimespan);
-            AddMap(HistoryActionType.CardReaderSecurityMode, ObjectType.DcdFloor, EventStateValue.DCDFloor.Status.ValueIDs.DisarmedForTimespan);
+            AddMap(HistoryActionType.CardReaderSecurityMode, ObjectType.DCDFloor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted);
+            AddMap(HistoryActionType.CardReaderSecurityMode, ObjectType.DCDDoor, EventStateValue.DCDDoor.SecurityMode.ValueIDs.DisarmedForTimespan);
+            AddMap(HistoryActionType.CardReaderSecurityMode, ObjectType.DCDFloor, EventStateValue.DCDFloor.Status.ValueIDs.DisarmedForTimespan);
 
-            AddMap(HistoryActionType.SiteDispatcherCalled, ObjectType.DcdSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.DispatcherCall);
+            AddMap(HistoryActionType.SiteDispatcherCalled, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.DispatcherCall);
 
             // касается Cardholder'а (наследники BaseCardholder) и карточек
-            AddMap(HistoryActionType.CardUserPassword, ObjectType.DcdDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted);
-            AddMap(HistoryActionType.CardUserPassword, ObjectType.DcdElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted);
-            AddMap(HistoryActionType.CardUserPassword, ObjectType.DcdDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.CardUserPassword);
-            AddMap(HistoryActionType.CardUserPassword, ObjectType.DcdElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.CardUserPassword);
+            AddMap(HistoryActionType.CardUserPassword, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted);
+            AddMap(HistoryActionType.CardUserPassword, ObjectType.DCDElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted);
+            AddMap(HistoryActionType.CardUserPassword, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.CardUserPassword);
+            AddMap(HistoryActionType.CardUserPassword, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.CardUserPassword);
 
             AddMap(HistoryActionType.AlarmStatusApi, ObjectType.DcdReader, EventStateValue.DCDRcd.CommunicationStatus.ValueIDs.CommunicationArming);
 
-            AddMap(HistoryActionType.SiteArmed, ObjectType.DcdSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.Arming);
-            AddMap(HistoryActionType.SiteArmed, ObjectType.DcdDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.Arming);
-            AddMap(HistoryActionType.SiteArmed, ObjectType.DcdElevator, EventStateValue.DCDElevator.Status.ValueIDs.Arming);
+            AddMap(HistoryActionType.SiteArmed, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.Arming);
+            AddMap(HistoryActionType.SiteArmed, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.Arming);
+            AddMap(HistoryActionType.SiteArmed, ObjectType.DCDElevator, EventStateValue.DCDElevator.Status.ValueIDs.Arming);
             AddMap(HistoryActionType.SiteArmed, ObjectType.DcdReader, EventStateValue.DCDRcd.RcdStatus.ValueIDs.Arming);
-            AddMap(HistoryActionType.SiteDisArmed, ObjectType.DcdSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.DisArming);
-            AddMap(HistoryActionType.SiteDisArmed, ObjectType.DcdDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.DisArming);
-            AddMap(HistoryActionType.SiteDisArmed, ObjectType.DcdElevator, EventStateValue.DCDElevator.Status.ValueIDs.DisArming);
+            AddMap(HistoryActionType.SiteDisArmed, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.DisArming);
+            AddMap(HistoryActionType.SiteDisArmed, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.DisArming);
+            AddMap(HistoryActionType.SiteDisArmed, ObjectType.DCDElevator, EventStateValue.DCDElevator.Status.ValueIDs.DisArming);
             AddMap(HistoryActionType.SiteDisArmed, ObjectType.DcdReader, EventStateValue.DCDRcd.RcdStatus.ValueIDs.DisArming);
 
-            AddMap(HistoryActionType.FloorInWork, ObjectType.DcdFloor, EventStateValue.DCDFloor.Status.ValueIDs.InWork);
-            AddMap(HistoryActionType.FloorInWork, ObjectType.DcdDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.Serviced);
+            AddMap(HistoryActionType.FloorInWork, ObjectType.DCDFloor, EventStateValue.DCDFloor.Status.ValueIDs.InWork);
+            AddMap(HistoryActionType.FloorInWork, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.Serviced);
 
-            AddMap(HistoryActionType.FloorNotInWork, ObjectType.DcdFloor, EventStateValue.DCDFloor.Status.ValueIDs.NotInWork);
-            AddMap(HistoryActionType.FloorNotInWork, ObjectType.DcdDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.ServicedRelease);
+            AddMap(HistoryActionType.FloorNotInWork, ObjectType.DCDFloor, EventStateValue.DCDFloor.Status.ValueIDs.NotInWork);
+            AddMap(HistoryActionType.FloorNotInWork, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.ServicedRelease);
 
-            AddMap(HistoryActionType.FloorOperated, ObjectType.DcdFloor, EventStateValue.DCDFloor.Status.ValueIDs.Operated);
-            AddMap(HistoryActionType.FloorOperated, ObjectType.DcdDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.FloorOperated);
+            AddMap(HistoryActionType.FloorOperated, ObjectType.DCDFloor, EventStateValue.DCDFloor.Status.ValueIDs.Operated);
+            AddMap(HistoryActionType.FloorOperated, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.FloorOperated);
         }
 
         /// <summary>

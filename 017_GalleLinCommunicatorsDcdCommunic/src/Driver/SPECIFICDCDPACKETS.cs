@@ -39,7 +39,13 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
             ShuntOnActivation,
             FirstRelayActivation,
             SecondRelayActivationShuntOnActivation,
-            SecondRelayActivationShuntOnRelease
+            SecondRelayActivationShuntOnRelease,
+
+            /// <summary>
+            /// Names the door download uses for the single-relay modes without shunt.
+            /// </summary>
+            FirstRelayActivationNoShuntOnRelease = FirstRelayActivation,
+            SecondRelayActivationNoShunt = SecondRelayActivationShuntOnActivation
         }
 
         public ushort wSiteNumber;

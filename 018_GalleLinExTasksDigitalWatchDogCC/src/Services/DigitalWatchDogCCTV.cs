@@ -88,9 +88,9 @@ public class DigitalWatchDogCCTV : IExTaskModule
         IMillenniumNet millenniumContext = millenniumNet;
         CancellationToken cancel = cancelTokenSource.Token;
         IList<CCTVSetting> source = await millenniumContext.CCTVSettings_GetListAsync((Common.CCTVOption?) null, cancel).ConfigureAwait(false);
-        Address = source.FirstOrDefault<CCTVSetting>((Func<CCTVSetting, bool>) (x => x.Name == Common.CCTVOption.DigitalWatchDogAddress))?.Value ?? string.Empty;
-        Login = source.FirstOrDefault<CCTVSetting>((Func<CCTVSetting, bool>) (x => x.Name == Common.CCTVOption.DigitalWatchDogLogin))?.Value ?? string.Empty;
-        Password = source.FirstOrDefault<CCTVSetting>((Func<CCTVSetting, bool>) (x => x.Name == Common.CCTVOption.DigitalWatchDogPassword))?.Value ?? string.Empty;
+        Address = source.FirstOrDefault<CCTVSetting>((Func<CCTVSetting, bool>) (x => x.Name == Common.CCTVOption.DigitalWatchDog_Address))?.Value ?? string.Empty;
+        Login = source.FirstOrDefault<CCTVSetting>((Func<CCTVSetting, bool>) (x => x.Name == Common.CCTVOption.DigitalWatchDog_Login))?.Value ?? string.Empty;
+        Password = source.FirstOrDefault<CCTVSetting>((Func<CCTVSetting, bool>) (x => x.Name == Common.CCTVOption.DigitalWatchDog_Password))?.Value ?? string.Empty;
         // A missing or unparsable tenant setting falls back to 0.
         TenantID = Converter.ToInt32(source.FirstOrDefault<CCTVSetting>((Func<CCTVSetting, bool>) (x => x.Name == Common.CCTVOption.SelectedTenantId))?.Value, 0);
         if (string.IsNullOrEmpty(Address))

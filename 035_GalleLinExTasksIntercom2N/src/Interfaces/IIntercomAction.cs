@@ -14,7 +14,7 @@ public interface IIntercomAction : IDisposable
     /// </summary>
     /// <param name="company"></param>
     /// <param name="CardholderImagesPath"></param>
-    void Start(IServiceProvider serviceProvider, Company company, Intercom2N intercom, IModulesHolder ModulesHolder, string CardholderImagesPath);
+    void Start(IServiceProvider serviceProvider, Company company, GalleLin.DataProvider.Models.MillenniumNet.Intercom2N intercom, IModulesHolder ModulesHolder, string CardholderImagesPath);
     void Stop();
 
     void DownloadCardholders();

@@ -64,7 +64,7 @@ namespace GalleLin.ExTasks.Intercom2N.Services
                         }
                     }
                     return string.Empty;
-                case ExTaskCommandType.Intercom2n_ValidateAddress:
+                case ExTaskCommandType.Intercom2N_ValidateAddress:
                     {
                         ValidateCredential validate = JsonConvert.DeserializeObject<ValidateCredential>(command.JsonParams);
                         // Validation uses a short-lived scope that is disposed once the check has
@@ -72,7 +72,7 @@ namespace GalleLin.ExTasks.Intercom2N.Services
                         using var scope = serviceProvider.CreateScope();
                         return (await scope.ServiceProvider.GetRequiredService<IIntercomAction>().ValidateAddress(serviceProvider, validate.BaseAddress, command.CompanyID).ConfigureAwait(false)).ToString();
                     }
-                case ExTaskCommandType.Intercom2n_ValidateCredential:
+                case ExTaskCommandType.Intercom2N_ValidateCredential:
                     {
                         ValidateCredential validate = JsonConvert.DeserializeObject<ValidateCredential>(command.JsonParams);
                         using var scope = serviceProvider.CreateScope();
@@ -214,8 +214,8 @@ namespace GalleLin.ExTasks.Intercom2N.Services
                 ModulesHolder.SendEvent(new HardwareEventMessage
                 {
                     CompanyID = CustomerID,
-                    HardwareTypeID = HardwareType.Intercom2n,
-                    ObjectTypeID = ObjectType.Intercom2n,
+                    HardwareTypeID = HardwareType.Intercom2N,
+                    ObjectTypeID = ObjectType.Intercom2N,
                     ObjectID = ID,
                     ObjectName = string.Empty,
                     Tenants = new() { 0 },
@@ -282,7 +282,7 @@ namespace GalleLin.ExTasks.Intercom2N.Services
                     await millenniumNet.OpenAsync().ConfigureAwait(false);
                     // A customer without this option gets an empty path.
                     CardholderImagesPath = (await millenniumNet.CustomerOptions_GetListAsync(GalleLin.Common.CustomerOption.CardholderImagesPath).ConfigureAwait(false)).FirstOrDefault()?.Value ?? string.Empty;
-                    foreach (var intercom in await millenniumNet.Intercom2N_GetListAsync(cancellationToken: cancelTokenSource.Token).ConfigureAwait(false))
+                    foreach (var intercom in await millenniumNet.Intercom2N_GetListAsync(ct: cancelTokenSource.Token).ConfigureAwait(false))
                     {
                         if (intercom.Online)
                         {

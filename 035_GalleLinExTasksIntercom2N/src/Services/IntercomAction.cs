@@ -270,6 +270,35 @@ namespace GalleLin.ExTasks.Intercom2N.Services
         }
 
         /// <summary>
+        /// Sends each event read from the intercom's log as the DeviceStatus value of the same name,
+        /// at the event's own time (utcTime shifted by tzShift, minutes), with its details as format
+        /// arguments; an event of a name not known to DeviceStatus is skipped.
+        /// </summary>
+        void ParceEventsAsync(Event[] events)
+        {
+            foreach (var item in events)
+            {
+                if (!Enum.TryParse(item.EventText, out EventStateValue.Intercom2N.DeviceStatus.ValueIDs value) || value == EventStateValue.Intercom2N.DeviceStatus.ValueIDs.Undefined)
+                {
+                    continue;
+                }
+                ModulesHolder.SendEvent(new HardwareEventMessage
+                {
+                    CompanyID = company.ID,
+                    HardwareTypeID = HardwareType.Intercom2N,
+                    ObjectTypeID = ObjectType.Intercom2N,
+                    ObjectID = intercom.ID,
+                    ObjectName = intercom.Name,
+                    Tenants = new List<int> { intercom.TenantID },
+                    Time = DateTimeOffset.FromUnixTimeSeconds(item.UtcTime).UtcDateTime.AddMinutes(item.TzShift),
+                    TimeOffset = (short)item.TzShift,
+                    StateValueID = new EventStateValue.Intercom2N.DeviceStatus(value),
+                    FormatArgs = ParceEventDetailsAsync(value, item),
+                });
+            }
+        }
+
+        /// <summary>
         /// Парсинг детального описания события из устройства
         /// </summary>
         string[] ParceEventDetailsAsync(EventStateValue.Intercom2N.DeviceStatus.ValueIDs value, Event item)
@@ -828,7 +857,7 @@ namespace GalleLin.ExTasks.Intercom2N.Services
                         writer.WriteStartElement("Directory");
 
                         String PbxPasswordFormat = String.Empty;
-                        var options = await millenniumNet.CustomerOptions_GetListAsync(CustomerOption.Intercom2NPasswordFormat, cancelTokenSource.Token).ConfigureAwait(false);
+                        var options = await millenniumNet.CustomerOptions_GetListAsync(GalleLin.Common.CustomerOption.Intercom2NPasswordFormat, cancelTokenSource.Token).ConfigureAwait(false);
                         
                         PbxPasswordFormat = options.FirstOrDefault()?.Value ?? String.Empty;
 
@@ -993,7 +1022,7 @@ namespace GalleLin.ExTasks.Intercom2N.Services
                     // file is complete on disk. Any cancellation exception thrown by an awaited
                     // call ends up in the outer catch and is reported as Failed.
                     var result = await helper.UpdateCardholderConfiguration(filename, intercom.ID, cancelTokenSource.Token).ConfigureAwait(false);
-                    if (result.IsAvailable == IsAvailable.Ok)
+                    if (result.IsAvailable == ResponseResult.ResponseAvailability.Available)
                     {
                         await millenniumNet.Intercom2N_UpdateDownloadDateAsync(intercom.ID, DateTime.Now, cancelTokenSource.Token).ConfigureAwait(false);
                         ModulesHolder.SendEvent(new HardwareEventMessage

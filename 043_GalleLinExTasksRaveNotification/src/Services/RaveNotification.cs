@@ -48,7 +48,7 @@ public class RaveNotification : IExTaskModule
   /// Looks up the template under the read lock, then sends without waiting, so callers never block
   /// on the HTTP post.
   /// </summary>
-  public Task ProcessEventMessage(GalleLin.ServerCommon.HardwareEventMessage message)
+  public Task ProcessEventMessage(GalleLin.Common.HardwareEventMessage message)
   {
     string str = (string) null;
     this.locker.AcquireReaderLock(-1);
@@ -69,7 +69,7 @@ public class RaveNotification : IExTaskModule
   /// <summary>
   /// Errors are logged here because the caller does not await this task.
   /// </summary>
-  private async Task SendNotification(GalleLin.ServerCommon.HardwareEventMessage message, string fileName)
+  private async Task SendNotification(GalleLin.Common.HardwareEventMessage message, string fileName)
   {
     try
     {

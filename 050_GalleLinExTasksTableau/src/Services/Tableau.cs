@@ -10,7 +10,7 @@ using System.Runtime.Loader;
 using System.Threading;
 using System.Threading.Tasks;
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue.Tableau;
+using static GalleLin.Common.EventStateValue.Tableau;
 using GalleLin.Common.Interfaces;
 using GalleLin.DataProvider.Interfaces;
 using GalleLin.DataProvider.Interfaces.MillenniumMaster;
@@ -270,7 +270,7 @@ namespace GalleLin.ExTasks.Tableau.Services
                 // The context is held only through weak references so that the Unload in the
                 // finally block can let the plugin assembly be collected. A strong reference kept
                 // here would keep the plugin loaded.
-                pluginContext = PluginLoadContext.GetWeakContext(tableauReport.FileName);
+                pluginContext = PluginLoadContext.GetWeakContext(tableauReport.FileName, false);
                 WeakReference pluginRef = (pluginContext.Target as PluginLoadContext)?.Load()!;
                 // A plugin that loads but does not implement IDataExport is treated the same as
                 // one that failed to load.
@@ -459,7 +459,7 @@ namespace GalleLin.ExTasks.Tableau.Services
                             ObjectTypeID = ObjectType.ExTask,
                             ObjectID = 0,
                             Time = DateTime.Now,
-                            StateValueID = new TableauEvent(TableauEvent.ValueIDs.TableauConfigsAreMissing),
+                            StateValueID = new TableauEvent(TableauEvent.ValueIDs.NotConfigured),
                             FormatArgs = null!,
                             ObjectName = ExTaskType.Tableau.GetDescriptionAttribute(),
                             OriginID = 0,
@@ -489,7 +489,7 @@ namespace GalleLin.ExTasks.Tableau.Services
                         ObjectTypeID = ObjectType.ExTask,
                         ObjectID = 0,
                         Time = DateTime.Now,
-                        StateValueID = new TableauEvent(TableauEvent.ValueIDs.CanNotLoginIntoTableau),
+                        StateValueID = new TableauEvent(TableauEvent.ValueIDs.WrongConfigured),
                         FormatArgs = null!,
                         ObjectName = ExTaskType.Tableau.GetDescriptionAttribute(),
                         OriginID = 0,
@@ -517,7 +517,7 @@ namespace GalleLin.ExTasks.Tableau.Services
                         ObjectTypeID = ObjectType.ExTask,
                         ObjectID = 0,
                         Time = DateTime.Now,
-                        StateValueID = new TableauEvent(TableauEvent.ValueIDs.ProvidedProjectDoesNotExist),
+                        StateValueID = new TableauEvent(TableauEvent.ValueIDs.ProjectNotFound),
                         FormatArgs = new string[] { tableauAccount.ProjectName },
                         ObjectName = ExTaskType.Tableau.GetDescriptionAttribute(),
                         OriginID = 0,
@@ -545,7 +545,7 @@ namespace GalleLin.ExTasks.Tableau.Services
                         ObjectTypeID = ObjectType.ExTask,
                         ObjectID = 0,
                         Time = DateTime.Now,
-                        StateValueID = new TableauEvent(TableauEvent.ValueIDs.CanNotLoginIntoTableau),
+                        StateValueID = new TableauEvent(TableauEvent.ValueIDs.WrongConfigured),
                         FormatArgs = new string[] { ex.Message },
                         ObjectName = ExTaskType.Tableau.GetDescriptionAttribute(),
                         OriginID = 0,

@@ -15,6 +15,7 @@ namespace GalleLin.DataProvider.Models.MillenniumNet
         public ObjectType ObjectTypeID { get; set; }
         public GlobalHardwareType GlobalObjectTypeID { get; set; }
         public int TenantID { get; set; }
+        public int AcknowledgementTemplateID { get; set; }
         public int EventSourceID { get; set; }
         public ObjectType EventSourceObjectTypeID { get; set; }
         public bool IsAlarm { get; set; }

@@ -12,6 +12,8 @@ namespace GalleLin.DataProvider.Models.MillenniumNet
         public int TemplateID { get; set; }
         public byte TargetType { get; set; }
         public int TargetID { get; set; }
+        public int TimePeriodID { get; set; }
+        public int OperatorID { get; set; }
         public int InputId { get; set; }
         public int OutputId { get; set; }
         public bool Enabled { get; set; }

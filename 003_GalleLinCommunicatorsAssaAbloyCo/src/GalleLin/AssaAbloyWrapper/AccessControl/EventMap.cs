@@ -53,12 +53,12 @@ namespace GalleLin.AssaAbloyWrapper.AccessControl
             commonAssembly = Assembly.GetAssembly(typeof(Common.EventStateValue));
             // Most access codes add two entries, one for the door and one for the cardholder.
             // GetMap then yields both, in the order they are added here.
-            AddMap(LogCode.LogCodeAccessGranted,          EventStateValue.AssaAbloyDoor.AccessStatus.ValueIDs.ACCESS_GRANTED,          LogFamilyMask.ACCESS);
-            AddMap(LogCode.LogCodeAccessGranted,          EventStateValue.Cardholder.AccessStatus.ValueIDs.ACCESS_GRANTED,             LogFamilyMask.ACCESS);
+            AddMap(LogCode.LogCodeAccessGranted,          EventStateValue.AssaAbloyDoor.AccessStatus.ValueIDs.AccessGranted,          LogFamilyMask.ACCESS);
+            AddMap(LogCode.LogCodeAccessGranted,          EventStateValue.Cardholder.AccessStatus.ValueIDs.AccessGranted,             LogFamilyMask.ACCESS);
             AddMap(LogCode.LogCodeInvalidCard,            EventStateValue.AssaAbloyDoor.AccessStatus.ValueIDs.INVALID_CARD,            LogFamilyMask.GENERAL);
             AddMap(LogCode.LogCodeInvalidCard,            EventStateValue.Cardholder.AccessStatus.ValueIDs.INVALID_CARD,               LogFamilyMask.GENERAL);
-            AddMap(LogCode.LogCodeAccessDenied,           EventStateValue.AssaAbloyDoor.AccessStatus.ValueIDs.ACCESS_DENIED,           LogFamilyMask.GENERAL);
-            AddMap(LogCode.LogCodeAccessDenied,           EventStateValue.Cardholder.AccessStatus.ValueIDs.ACCESS_DENIED,              LogFamilyMask.GENERAL);
+            AddMap(LogCode.LogCodeAccessDenied,           EventStateValue.AssaAbloyDoor.AccessStatus.ValueIDs.AccessDenied,           LogFamilyMask.GENERAL);
+            AddMap(LogCode.LogCodeAccessDenied,           EventStateValue.Cardholder.AccessStatus.ValueIDs.AccessDenied,              LogFamilyMask.GENERAL);
             AddMap(LogCode.LogCodeAccessDeniedTimezone,   EventStateValue.AssaAbloyDoor.AccessStatus.ValueIDs.ACCESS_DENIED_TIMEZONE,   LogFamilyMask.GENERAL);
             AddMap(LogCode.LogCodeAccessDeniedTimezone,   EventStateValue.Cardholder.AccessStatus.ValueIDs.ACCESS_DENIED_TIMEZONE,      LogFamilyMask.GENERAL);
             AddMap(LogCode.LogCodeAccessDeniedAntipass,   EventStateValue.AssaAbloyDoor.AccessStatus.ValueIDs.ACCESS_DENIED_ANTIPASS,   LogFamilyMask.GENERAL);
@@ -94,7 +94,7 @@ namespace GalleLin.AssaAbloyWrapper.AccessControl
             AddMap(LogCode.LogCodeAlarmActivated,         EventStateValue.AssaAbloyDoor.SecurityMode.ValueIDs.ALARM_ACTIVATED,              LogFamilyMask.NONE);
             AddMap(LogCode.LogCodeUserPresenceRequest,    EventStateValue.AssaAbloyDoor.SecurityMode.ValueIDs.USER_PRESENCE_REQUEST,     LogFamilyMask.NONE);
             AddMap(LogCode.LogCodeShutdown,               EventStateValue.AssaAbloyDoor.SecurityMode.ValueIDs.SHUTDOWN,                     LogFamilyMask.NONE);
-            AddMap(LogCode.LogCodeReset,                  EventStateValue.AssaAbloyDoor.SecurityMode.ValueIDs.RESET,                        LogFamilyMask.NONE);
+            AddMap(LogCode.LogCodeReset,                  EventStateValue.AssaAbloyDoor.SecurityMode.ValueIDs.Reset,                        LogFamilyMask.NONE);
             AddMap(LogCode.LogCodeAccessControllerEnrollment, EventStateValue.AssaAbloyDoor.SecurityMode.ValueIDs.ACCESS_CONTROLLER_ENROLLMENT, LogFamilyMask.NONE);
             AddMap(LogCode.LogCodeManualEmergencyOpen,    EventStateValue.AssaAbloyDoor.SecurityMode.ValueIDs.MANUAL_EMERGENCY_OPEN,    LogFamilyMask.NONE);
             AddMap(LogCode.LogCodeManualEmergencyRelock,  EventStateValue.AssaAbloyDoor.SecurityMode.ValueIDs.MANUAL_EMERGENCY_RELOCK,  LogFamilyMask.NONE);

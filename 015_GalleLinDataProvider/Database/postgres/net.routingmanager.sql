@@ -1,0 +1,333 @@
+-- Routing manager (046/060 host): the list functions its start reads from a company database
+-- (TimePeriodManager, AlarmProcessor, SmtpNotify/PushNotify, ThreatLevelProcessor, StateValueNamesCache).
+-- Each table has the columns of the 016 entity the function's result is read into (015 maps by name);
+-- parameters by 015's quoted names. UNFINISHED: the host's start still stops further on (see report).
+CREATE TABLE IF NOT EXISTS acknowledgementtemplates (
+    id integer,
+    name text,
+    alarmackmessagesid integer,
+    priority smallint,
+    acknowledgements smallint,
+    primarytime timestamp,
+    secondarytime timestamp,
+    activealarmclear boolean,
+    autoalarmclear boolean,
+    commentrequired boolean
+);
+CREATE OR REPLACE FUNCTION acknowledgementtemplates_getlist("ID" integer DEFAULT NULL)
+RETURNS SETOF acknowledgementtemplates
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM acknowledgementtemplates t WHERE acknowledgementtemplates_getlist."ID" IS NULL OR t.id = acknowledgementtemplates_getlist."ID";
+$$;
+
+CREATE TABLE IF NOT EXISTS alarmackmessages (
+    id integer,
+    name text,
+    description text,
+    message text,
+    isalarm boolean
+);
+CREATE OR REPLACE FUNCTION alarmackmessages_getlist()
+RETURNS SETOF alarmackmessages
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM alarmackmessages;
+$$;
+
+CREATE TABLE IF NOT EXISTS alarmeventdefinitionhotcommands (
+    hotcommandid integer,
+    tenantid integer,
+    name text,
+    description text,
+    globalhardwaretypeid integer,
+    objecttypeid integer,
+    objectid integer,
+    commandid integer
+);
+CREATE OR REPLACE FUNCTION alarmeventdefinitionhotcommands_getlistdetailed("AlarmID" integer DEFAULT NULL)
+RETURNS SETOF alarmeventdefinitionhotcommands
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM alarmeventdefinitionhotcommands;
+$$;
+
+CREATE TABLE IF NOT EXISTS alarmeventdefinitions (
+    id integer,
+    eventcategoryid integer,
+    eventtypeid smallint,
+    objectid integer,
+    objecttypeid integer,
+    globalobjecttypeid integer,
+    tenantid integer,
+    eventsourceid integer,
+    eventsourceobjecttypeid integer,
+    isalarm boolean,
+    name text,
+    alarmtriggerdelay integer,
+    timeperiodid integer,
+    outputid integer,
+    outputobjecttypeid integer,
+    outputcommandid integer,
+    outputtimeperiodid integer,
+    inputid integer,
+    inputobjecttypeid integer,
+    inputcommandid integer,
+    inputtimeperiodid integer,
+    inputdurationtime integer,
+    routingtemplateid integer,
+    cameraid integer,
+    intercomid integer,
+    hotcommandid integer,
+    playsoundid integer,
+    showpopup boolean,
+    isdisplayedineventslist boolean
+);
+CREATE OR REPLACE FUNCTION alarmeventdefinitions_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS SETOF alarmeventdefinitions
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM alarmeventdefinitions t WHERE alarmeventdefinitions_getlist."ID" IS NULL OR t.id = alarmeventdefinitions_getlist."ID";
+$$;
+
+CREATE TABLE IF NOT EXISTS cardeventexpirations (
+    eventcategoryid integer,
+    eventtypeid smallint
+);
+CREATE OR REPLACE FUNCTION cardeventexpirations_getlist()
+RETURNS SETOF cardeventexpirations
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM cardeventexpirations;
+$$;
+
+CREATE TABLE IF NOT EXISTS customeroptions (
+    name integer,
+    value integer
+);
+CREATE OR REPLACE FUNCTION customeroptions_getlist("Name" text DEFAULT NULL)
+RETURNS SETOF customeroptions
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM customeroptions;
+$$;
+
+CREATE TABLE IF NOT EXISTS dcdtimeperiodvacations (
+    holidayid integer,
+    timeperiodid integer
+);
+CREATE OR REPLACE FUNCTION dcdtimeperiodvacations_getlist("TimePeriodID" integer DEFAULT NULL)
+RETURNS SETOF dcdtimeperiodvacations
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM dcdtimeperiodvacations;
+$$;
+
+CREATE TABLE IF NOT EXISTS eventtypes (
+    eventcategoryid integer,
+    eventtypeid integer,
+    eventtext text,
+    backgroundcolor integer,
+    foregroundcolor integer,
+    id integer,
+    name text,
+    isenabled boolean,
+    class text,
+    objectid integer,
+    objecttypeid integer,
+    globalobjecttypeid integer
+);
+CREATE OR REPLACE FUNCTION eventtypes_getlist()
+RETURNS SETOF eventtypes
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM eventtypes;
+$$;
+
+CREATE TABLE IF NOT EXISTS holidays (
+    id integer,
+    name text,
+    description text,
+    holidaytype integer,
+    holidaylength smallint,
+    removeafterdate boolean,
+    holidaydate integer,
+    occurrence integer,
+    dayofweek integer,
+    month integer,
+    inholidaylist integer,
+    intenant integer,
+    holidayname text,
+    lastmodby text,
+    lastmodwhen timestamp
+);
+CREATE OR REPLACE FUNCTION holidays_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS SETOF holidays
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM holidays t WHERE holidays_getlist."ID" IS NULL OR t.id = holidays_getlist."ID";
+$$;
+
+CREATE TABLE IF NOT EXISTS hotcommands (
+    id integer,
+    name text,
+    tenantid integer,
+    description text,
+    globalhardwaretypeid integer,
+    objecttypeid integer,
+    objectid integer,
+    commandid integer,
+    hotcommandgroupid integer,
+    operatorcommandid integer,
+    permanentstateid integer,
+    temporarystateid integer,
+    threatlevelid integer,
+    setpermanentstate boolean,
+    settemporarystate boolean,
+    setpermanentstatedelay integer,
+    disabledevice boolean,
+    reenabledevice boolean,
+    reenabledevicedelay integer,
+    playalarmsound boolean,
+    displaypopup boolean,
+    eventcategoryid integer,
+    changecardstatus boolean,
+    cardlockflag boolean,
+    cardunlockflag boolean,
+    cardlostflag boolean,
+    cardunlostflag boolean,
+    cardcollectionflag boolean,
+    carduncollectionflag boolean,
+    cardactivationnodisablement boolean,
+    activatesegment boolean,
+    deactivatesegment boolean,
+    extaskid integer,
+    setaccesslevel boolean,
+    accesslevelid integer,
+    setwatchingcamera boolean,
+    cameraid integer,
+    isvisitor boolean,
+    expirebyvisitordisable boolean,
+    expirebyvisitorlost boolean,
+    expirebyvisitortime boolean,
+    expirebyvisitorout boolean,
+    operatorfieldname text,
+    newfieldvalue text,
+    setvisitorsblocked boolean,
+    mutestartdelay integer,
+    muteduration integer,
+    operatorid integer,
+    hotcommandname text,
+    utilitytype integer,
+    relayid integer,
+    floorid integer,
+    floormapid integer,
+    verificationdoorid integer,
+    imageverificationmode integer
+);
+CREATE OR REPLACE FUNCTION hotcommands_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS SETOF hotcommands
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM hotcommands t WHERE hotcommands_getlist."ID" IS NULL OR t.id = hotcommands_getlist."ID";
+$$;
+
+CREATE TABLE IF NOT EXISTS operatortenants (
+    operatorid integer,
+    tenantid integer
+);
+CREATE OR REPLACE FUNCTION operatortenants_getlist()
+RETURNS SETOF operatortenants
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM operatortenants;
+$$;
+
+CREATE TABLE IF NOT EXISTS operators (
+    id integer,
+    login text,
+    password text,
+    status boolean,
+    operatorlevelid integer,
+    firstname text,
+    lastname text,
+    midname text,
+    primaryemail text,
+    secondaryemail text,
+    needchangepassword boolean,
+    isglobaladmin boolean,
+    maxthreatlevelid integer,
+    eventfilterid integer,
+    isdomainaccount boolean,
+    nosessiontimeout boolean,
+    disablealways boolean,
+    tfa_enabled boolean,
+    tfa_secret bytea,
+    eventcolorschemeid integer,
+    enablepushnotifications boolean
+);
+CREATE OR REPLACE FUNCTION operators_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS SETOF operators
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM operators t WHERE operators_getlist."ID" IS NULL OR t.id = operators_getlist."ID";
+$$;
+
+CREATE TABLE IF NOT EXISTS routingtemplates (
+    id integer,
+    name text,
+    description text,
+    tenantid integer,
+    isactive boolean
+);
+CREATE OR REPLACE FUNCTION routingtemplates_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS SETOF routingtemplates
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM routingtemplates t WHERE routingtemplates_getlist."ID" IS NULL OR t.id = routingtemplates_getlist."ID";
+$$;
+
+CREATE TABLE IF NOT EXISTS threatleveleventtriggers (
+    eventid integer,
+    eventname text,
+    threatlevelid integer,
+    commandid integer
+);
+CREATE OR REPLACE FUNCTION threatleveleventtriggers_getlist()
+RETURNS SETOF threatleveleventtriggers
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM threatleveleventtriggers;
+$$;
+
+CREATE TABLE IF NOT EXISTS timeperioditems (
+    id integer,
+    timeperiodid integer,
+    timefrom timestamp,
+    timeto timestamp,
+    allday boolean,
+    allholidays boolean
+);
+CREATE OR REPLACE FUNCTION timeperioditems_getlist("TimePeriodID" integer DEFAULT NULL)
+RETURNS SETOF timeperioditems
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM timeperioditems;
+$$;
+
+CREATE TABLE IF NOT EXISTS timeperiodtenants (
+    timeperiodid integer,
+    tenantid integer
+);
+CREATE OR REPLACE FUNCTION timeperiodtenants_getlist()
+RETURNS SETOF timeperiodtenants
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM timeperiodtenants;
+$$;
+
+CREATE TABLE IF NOT EXISTS timeperiods (
+    id integer,
+    name text,
+    description text,
+    isenabled boolean
+);
+CREATE OR REPLACE FUNCTION timeperiods_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS SETOF timeperiods
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM timeperiods t WHERE timeperiods_getlist."ID" IS NULL OR t.id = timeperiods_getlist."ID";
+$$;
+
+CREATE TABLE IF NOT EXISTS threatlevels (
+    iscurrent boolean
+);
+CREATE OR REPLACE FUNCTION threatlevels_getlist("ID" integer DEFAULT NULL)
+RETURNS SETOF threatlevels
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM threatlevels;
+$$;
+

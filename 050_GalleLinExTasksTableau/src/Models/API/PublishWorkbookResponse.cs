@@ -1,0 +1,9 @@
+namespace GalleLin.ExTasks.Tableau.Models.API
+{
+    /// <summary>
+    /// The answer to the workbook publish call; nothing of it is read.
+    /// </summary>
+    public class PublishWorkbookResponse
+    {
+    }
+}
