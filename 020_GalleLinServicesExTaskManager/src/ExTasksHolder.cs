@@ -62,10 +62,10 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
         : base()
     {
         ExTasks = new List<CompanyExTaskInfo>();
-        ReceiveCommandQueue = new PersistQueue<CommandMessage[]>(loggerFactory, PublicConst.Services[Services.ExTaskManager].Name + ".ReceiveCommandQueue.bin");
-        ReceiveEventQueue = new PersistQueue<HardwareEventMessage[]>(loggerFactory, PublicConst.Services[Services.ExTaskManager].Name + ".ReceiveEventQueue.bin");
-        SendCommandQueue = new PersistQueue<CommandMessage[]>(loggerFactory, PublicConst.Services[Services.ExTaskManager].Name + ".SendCommandQueue.bin");
-        SendEventQueue = new PersistQueue<HardwareEventMessage[]>(loggerFactory, PublicConst.Services[Services.ExTaskManager].Name + ".SendEventQueue.bin");
+        ReceiveCommandQueue = new PersistQueue<CommandMessage[]>(loggerFactory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ExTaskManager].Name + ".ReceiveCommandQueue.bin");
+        ReceiveEventQueue = new PersistQueue<HardwareEventMessage[]>(loggerFactory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ExTaskManager].Name + ".ReceiveEventQueue.bin");
+        SendCommandQueue = new PersistQueue<CommandMessage[]>(loggerFactory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ExTaskManager].Name + ".SendCommandQueue.bin");
+        SendEventQueue = new PersistQueue<HardwareEventMessage[]>(loggerFactory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ExTaskManager].Name + ".SendEventQueue.bin");
         this.logger = logger!;
         this.eventMessage = eventMessage;
         this.commandSender = commandSender;
@@ -630,7 +630,7 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
     /// <summary>
     /// Останавливается прием команд и выгружаются ExTask
     /// </summary>
-    public async Task StopCustomer(int? CompanyID, ExTaskType[]? exTasks = null, CommandMessage? command = null, bool needLock = true)
+    public async Task StopCustomer(int? CompanyID = null, ExTaskType[]? exTasks = null, CommandMessage? command = null, bool needLock = true)
     {
         if (needLock)
             await readLock.WaitAsync();

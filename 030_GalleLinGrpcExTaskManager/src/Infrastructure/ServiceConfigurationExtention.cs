@@ -19,9 +19,9 @@ public static class ServiceConfigurationExtention
     /// </summary>
     public static void AddUltraExTaskManagerService(this IServiceCollection serviceCollection, IConfiguration Configuration)
     {
-        serviceCollection.AddTransient<ExTaskManager>();
+        serviceCollection.AddTransient<Services.ExTaskManager>();
         serviceCollection.AddTransient<ControllerManager>();
-        serviceCollection.AddTransient<HardwareEventMessage>();
+        serviceCollection.AddTransient<Services.HardwareEventMessage>();
 
         RegisterServices(serviceCollection, Configuration);
     }

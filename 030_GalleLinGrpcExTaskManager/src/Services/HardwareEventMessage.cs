@@ -56,7 +56,7 @@ public class HardwareEventMessage : HardwareEventMessageServiceBase
         _logger.LogInformation($"{Helpers.GetMethodFullName(this)}({request.ToJson()}); called");
         try
         {
-            await _hardwareEventMessage.Send(_mapper.Map<GalleLin.ServerCommon.HardwareEventMessage>(request));
+            await _hardwareEventMessage.Send(_mapper.Map<GalleLin.Common.HardwareEventMessage>(request));
         }
         catch (Exception ex)
         {
