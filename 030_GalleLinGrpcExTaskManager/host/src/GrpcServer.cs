@@ -38,7 +38,7 @@ public class GrpcServer : IHostedService
             }
 
             var grpcServer = new global::Grpc.Core.Server();
-            grpcServer.Ports.Add(new ServerPort(host, Converter.ToInt32(configuration["Ultra:ServicesConfiguration:ServerPort"], 17004), credentials));
+            grpcServer.Ports.Add(new ServerPort(host, Converter.ToInt32(configuration["Ultra:ServicesConfiguration:ServerPort"], 17003), credentials));
             grpcServer.Services.Add(global::GalleLin.Grpc.ExTaskManagerServer.ExTaskManagerServer.BindService(exTaskManager).Intercept(interceptor));
             grpcServer.Services.Add(global::GalleLin.Grpc.ControllerManager.ControllerManager.BindService(controllerManager).Intercept(interceptor));
             grpcServer.Services.Add(global::GalleLin.Grpc.HardwareEventMessageService.HardwareEventMessageService.BindService(hardwareEventMessage).Intercept(interceptor));
