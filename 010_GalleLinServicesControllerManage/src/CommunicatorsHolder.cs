@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Configuration;
 using GalleLin.DataProvider.Models.MillenniumMaster;
@@ -13,12 +14,10 @@ using GalleLin.DataProvider.Interfaces.MillenniumMaster;
 using GalleLin.Common;
 using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Interfaces;
-using GalleLin.ControllerManager;
 using GalleLin.DataProvider.Interfaces.MillenniumNet;
 using GalleLin.DataProvider.Models.MillenniumNet;
 using CommunicatorModel = GalleLin.DataProvider.Models.MillenniumMaster.Communicator;
 using Timer = System.Threading.Timer;
-using GalleLin.RoutingManagerClient.Grpc;
 using System.Reflection;
 
 namespace GalleLin.Services.ControllerManager
@@ -698,7 +697,9 @@ namespace GalleLin.Services.ControllerManager
 
         public void SendCommand(CommandMessage command)
         {
-
+            // A communicator's command goes to the same queue as the commands from gRPC, so the
+            // command pump hands it to the communicators of its company.
+            CommandQueue.Enqueue(new CommandMessage[] { command });
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using GalleLin.Common;
 using GalleLin.Common.Interfaces;
 using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Interfaces;
+using PublicConst = GalleLin.Common.PublicConst;
 
 namespace GalleLin.Services.ControllerManager;
 

@@ -1,7 +1,7 @@
 -- Routing manager (046/060 host): the list functions its start reads from a company database
 -- (TimePeriodManager, AlarmProcessor, SmtpNotify/PushNotify, ThreatLevelProcessor, StateValueNamesCache).
 -- Each table has the columns of the 016 entity the function's result is read into (015 maps by name);
--- parameters by 015's quoted names. UNFINISHED: the host's start still stops further on (see report).
+-- parameters by 015's quoted names.
 CREATE TABLE IF NOT EXISTS acknowledgementtemplates (
     id integer,
     name text,
@@ -331,3 +331,91 @@ LANGUAGE sql STABLE AS $$
     SELECT * FROM threatlevels;
 $$;
 
+
+CREATE TABLE IF NOT EXISTS timeperioditemdays (
+    timeperioditemid integer,
+    daytypeid integer,
+    daynumber integer
+);
+CREATE OR REPLACE FUNCTION timeperioditemdays_getlist("TimePeriodItemID" integer DEFAULT NULL)
+RETURNS SETOF timeperioditemdays
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM timeperioditemdays t WHERE timeperioditemdays_getlist."TimePeriodItemID" IS NULL OR t.timeperioditemid = timeperioditemdays_getlist."TimePeriodItemID";
+$$;
+
+CREATE TABLE IF NOT EXISTS timeperioditemholidaylists (
+    timeperioditemid integer,
+    holidaylistid integer
+);
+CREATE OR REPLACE FUNCTION timeperioditemholidaylists_getlist("TimePeriodItemID" integer DEFAULT NULL)
+RETURNS SETOF timeperioditemholidaylists
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM timeperioditemholidaylists t WHERE timeperioditemholidaylists_getlist."TimePeriodItemID" IS NULL OR t.timeperioditemid = timeperioditemholidaylists_getlist."TimePeriodItemID";
+$$;
+
+CREATE TABLE IF NOT EXISTS eventcategories (
+    id integer,
+    name text,
+    objecttypeid integer
+);
+CREATE OR REPLACE FUNCTION eventcategories_getlist()
+RETURNS SETOF eventcategories
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM eventcategories;
+$$;
+
+-- ObjectStatus_Update: the last state of each object (CustomerEventProcessor, on every event).
+CREATE TABLE IF NOT EXISTS objectstatus (
+    objectid integer,
+    objecttypeid integer,
+    eventcategoryid integer,
+    eventtypeid integer,
+    time timestamp,
+    customstatus text,
+    PRIMARY KEY (objectid, objecttypeid)
+);
+CREATE OR REPLACE FUNCTION objectstatus_update("ObjectID" integer, "EventCategoryID" integer, "ObjectTypeID" integer, "EventTypeID" integer,
+    "Time" timestamp DEFAULT NULL, "CustomStatus" text DEFAULT NULL)
+RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO objectstatus VALUES ($1, $3, $2, $4, coalesce($5, now()), $6)
+    ON CONFLICT (objectid, objecttypeid) DO UPDATE
+    SET eventcategoryid = excluded.eventcategoryid, eventtypeid = excluded.eventtypeid, time = excluded.time, customstatus = excluded.customstatus;
+$$;
+CREATE TABLE IF NOT EXISTS threatlevelcommands (
+    threatlevelcommandid integer,
+    threatlevelid integer,
+    commandid integer,
+    groupid integer,
+    operatorid integer,
+    operatoreventid integer,
+    cardholderid integer,
+    siteid integer,
+    controllerid integer,
+    deviceid integer,
+    devicename text,
+    devicecategoryid integer,
+    commandcodeid integer,
+    commandstatusid integer,
+    cardnumberformat integer,
+    cardnumber bigint,
+    isauthorized boolean,
+    relaystatusfrompanelchecked boolean,
+    isconnectedtooutput boolean,
+    hotcommandid integer,
+    commadlog text
+);
+CREATE OR REPLACE FUNCTION threatlevelcommands_getlist()
+RETURNS SETOF threatlevelcommands
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM threatlevelcommands;
+$$;
+
+
+-- StateValueNamesCache (host start): 015 passes no category here, so the type is kept by its id and text.
+CREATE OR REPLACE FUNCTION eventtypes_add("EventTypeID" integer, "EventText" text DEFAULT NULL, "BackgroundColor" integer DEFAULT NULL,
+    "ForegroundColor" integer DEFAULT NULL, "EventCategoryID" integer DEFAULT NULL)
+RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO eventtypes (eventcategoryid, eventtypeid, eventtext, backgroundcolor, foregroundcolor) VALUES ($5, $1, $2, $3, $4);
+$$;

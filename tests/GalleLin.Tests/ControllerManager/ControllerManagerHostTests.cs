@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading.Tasks;
+using GalleLin.Common;
+using GalleLin.Common.Interfaces;
+using GalleLin.GrpcControllerManagerClient.Infrastructure;
+using GalleLin.ServerCommon;
+using GalleLin.ServerCommon.Interfaces;
+using GalleLin.Services.ControllerManager;
+using GalleLin.UltraControllerManager;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Npgsql;
+using Xunit;
+
+namespace GalleLin.Tests.ControllerManager
+{
+    /// <summary>
+    /// The controller manager host (022 Program.BuildHost) on loopback TLS against PostgreSQL with
+    /// the schema files of 015/Database/postgres loaded into databases of its own, called through
+    /// the 029 client. Company 1 and 2 stand in the master database without a licence.
+    /// </summary>
+    public class ControllerManagerHostFixture : IAsyncLifetime
+    {
+        private const string Prefix = "cmtest ";
+        public IHost Host;
+        public IControllerManagerServer Client;
+        private ServiceProvider clientProvider;
+
+        public async Task InitializeAsync()
+        {
+            var net = Prefix + "MillenniumNet";
+            await CreateDatabase(Prefix + "MillenniumMaster", "master");
+            await CreateDatabase(net, "net");
+            using (var db = new NpgsqlConnection(Connection(Prefix + "MillenniumMaster")))
+            {
+                await db.OpenAsync();
+                using var cmd = new NpgsqlCommand("INSERT INTO companies (id, name, databasename, historicallog) VALUES (1, 'One', @net, 'log'), (2, 'Two', @net, 'log') ON CONFLICT DO NOTHING", db);
+                cmd.Parameters.AddWithValue("net", net);
+                await cmd.ExecuteNonQueryAsync();
+            }
+
+            var port = FreePort();
+            var settings = new Dictionary<string, string>
+            {
+                ["ConnectionStrings:PostgreConnection"] = "Host=127.0.0.1;Database=" + Prefix + "{0};Username=ultra;Password=ultra;Application Name={1}",
+                ["Ultra:ServerType"] = "PostgreSql",
+                ["Ultra:ServicesConfiguration:ServerPort"] = port.ToString(),
+                ["Ultra:ServicesConfiguration:RoutingManager"] = "https://localhost:" + FreePort(),
+                ["Ultra:ServicesConfiguration:ControllerManager"] = "https://localhost:" + port,
+            };
+            Program.BuildConfiguration = builder => builder.AddInMemoryCollection(settings);
+            var configuration = new ConfigurationBuilder().AddInMemoryCollection(settings).Build();
+            // Main sets this before BuildHost; the test builds the host the same way.
+            typeof(Program).GetField("configurationRoot", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, configuration);
+            // The holder's queues persist beside the program; commands of an earlier run are not this run's.
+            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ControllerManager].Name + ".*Queue.bin"))
+                File.Delete(file);
+            Host = Program.BuildHost(Array.Empty<string>());
+            await Host.StartAsync();
+            // The holder starts once the server is first resolved (the gRPC service asks for it).
+            for (var i = 0; i < 300 && !(CommunicatorsHolder.Instance?.Initialized ?? false); i++)
+                await Task.Delay(100);
+
+            var services = new ServiceCollection();
+            services.AddSingleton(typeof(ILoggerAdapter<>), typeof(LoggerAdapter<>));
+            services.AddLogging();
+            services.AddUltraControllerManagerClient(configuration);
+            clientProvider = services.BuildServiceProvider();
+            Client = clientProvider.GetRequiredService<IControllerManagerServer>();
+        }
+
+        public async Task DisposeAsync()
+        {
+            await clientProvider.DisposeAsync();
+            await Host.StopAsync();
+            Host.Dispose();
+        }
+
+        /// <summary>
+        /// A communicator loaded as CommunicatorsHolder.LoadCommunicatorsByCompany loads one behind
+        /// the licence gate: from its module file through AssemblyLoader, added to the holder.
+        /// </summary>
+        public static ICommunicator LoadDcdBehindTheGate(int companyID)
+        {
+            var loader = AssemblyLoader.GetWeakContext(Path.Combine(AppContext.BaseDirectory, "GalleLin.Communicators.DcdCommunicator.dll"));
+            var communicator = (ICommunicator)((AssemblyLoader)loader.Target).Load("GalleLin.Communicators.DcdCommunicator.DcdCommunicator");
+            CommunicatorsHolder.Instance.Communicators.Add(new CompanyCommunicatorInfo
+            {
+                CompanyID = companyID,
+                HardwareType = HardwareType.DCD,
+                LoadContext = loader,
+                DataBaseName = Prefix + "MillenniumNet",
+                Interface = communicator
+            });
+            return communicator;
+        }
+
+        private static string Connection(string database) => $"Host=127.0.0.1;Database={database};Username=ultra;Password=ultra";
+
+        private static async Task CreateDatabase(string name, string filePrefix)
+        {
+            using (var db = new NpgsqlConnection(Connection("postgres")))
+            {
+                await db.OpenAsync();
+                using var drop = new NpgsqlCommand($"DROP DATABASE IF EXISTS \"{name}\" WITH (FORCE)", db);
+                await drop.ExecuteNonQueryAsync();
+                using var create = new NpgsqlCommand($"CREATE DATABASE \"{name}\"", db);
+                await create.ExecuteNonQueryAsync();
+            }
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!Directory.Exists(Path.Combine(dir.FullName, "015_GalleLinDataProvider")))
+                dir = dir.Parent;
+            using var conn = new NpgsqlConnection(Connection(name));
+            await conn.OpenAsync();
+            foreach (var file in Directory.GetFiles(Path.Combine(dir.FullName, "015_GalleLinDataProvider", "Database", "postgres"), filePrefix + "*.sql").OrderBy(x => x, StringComparer.Ordinal))
+            {
+                using var cmd = new NpgsqlCommand(File.ReadAllText(file), conn);
+                await cmd.ExecuteNonQueryAsync();
+            }
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+
+    public class ControllerManagerHostTests : IClassFixture<ControllerManagerHostFixture>
+    {
+        private readonly ControllerManagerHostFixture host;
+
+        public ControllerManagerHostTests(ControllerManagerHostFixture host)
+        {
+            this.host = host;
+        }
+
+        private static Task Until(Func<bool> condition) => Task.Run(async () =>
+        {
+            for (var i = 0; i < 100 && !condition(); i++)
+                await Task.Delay(100);
+        });
+
+        [Fact]
+        public async Task Host_listens_on_tls_and_the_unlicensed_start_loads_no_communicator()
+        {
+            var version = await host.Client.GetVersion();
+
+            Assert.Equal(GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ControllerManagerService].DisplayName, version.ProductName);
+            Assert.True(CommunicatorsHolder.Instance.Initialized);
+            Assert.DoesNotContain(CommunicatorsHolder.Instance.Communicators, c => c.CompanyID == 1);
+        }
+
+        [Fact]
+        public async Task CompanyAdded_of_an_unlicensed_company_ends_at_the_gate_and_CompanyDeleted_stops_its_communicators()
+        {
+            await host.Client.CompanyAdded(2);
+            Assert.DoesNotContain(CommunicatorsHolder.Instance.Communicators, c => c.CompanyID == 2);
+
+            ControllerManagerHostFixture.LoadDcdBehindTheGate(2);
+            await host.Client.CompanyDeleted(2);
+
+            Assert.DoesNotContain(CommunicatorsHolder.Instance.Communicators, c => c.CompanyID == 2);
+        }
+
+        [Fact]
+        public async Task A_command_reaches_the_loaded_communicator_of_its_company_only()
+        {
+            var dcd = ControllerManagerHostFixture.LoadDcdBehindTheGate(3);
+            var received = (Queue<GalleLin.Common.CommandMessage[]>)dcd.GetType().GetField("commandQueue").GetValue(dcd);
+            // CompanyDeleted holds commands back until a company is (re)loaded; loading company 1
+            // (unlicensed: nothing loads) lets them go again, as after a CompanyAdded.
+            await host.Client.CompanyAdded(1);
+
+            await host.Client.SendCommandMessage(new[]
+            {
+                // Company 1 is unlicensed: no communicator of it is loaded, so its command goes nowhere.
+                new GalleLin.Common.CommandMessage { CompanyID = 1, CommandID = HardwareCommands.ResetConfiguration, ObjectType = ObjectType.Controller, ObjectID = 7, HardwareType = HardwareType.Default },
+                new GalleLin.Common.CommandMessage { CompanyID = 3, CommandID = HardwareCommands.ResetConfiguration, ObjectType = ObjectType.Controller, ObjectID = 8, HardwareType = HardwareType.DCD },
+            });
+            await Until(() => received.Count > 0);
+            // A command a loaded module sends through the holder (IModulesHolder) takes the same way.
+            ((IModulesHolder)CommunicatorsHolder.Instance).SendCommand(new GalleLin.Common.CommandMessage { CompanyID = 3, CommandID = HardwareCommands.ResetConfiguration, ObjectType = ObjectType.Controller, ObjectID = 9, HardwareType = HardwareType.DCD });
+            await Until(() => received.Count > 1);
+
+            Assert.Equal(new[] { 8, 9 }, received.SelectMany(batch => batch).Select(c => c.ObjectID));
+        }
+
+        [Fact]
+        public async Task GetVersions_lists_the_service_and_the_loaded_communicators_of_the_company()
+        {
+            ControllerManagerHostFixture.LoadDcdBehindTheGate(4);
+
+            var versions = await host.Client.GetVersions(4);
+            var unlicensed = await host.Client.GetVersions(1);
+
+            Assert.Equal(new[] { GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ControllerManagerService].DisplayName, "GalleLin.Communicators.DcdCommunicator" }, versions.Select(v => v.ProductName));
+            Assert.Single(unlicensed);
+        }
+    }
+}
