@@ -39,10 +39,10 @@ namespace GalleLin.ExTasks.CardholdersImport
                                 ObjectID = 0,
                                 Time = DateTime.Now,
                                 StateValueID = new EventStateValue.SoftwareConfiguration(EventStateValue.SoftwareConfiguration.ValueIDs.ThirdPartyServiceStateChanged),
-                                ObjectName = ExTaskType.CardHoldersImport.GetDescriptionAttribute(),
+                                ObjectName = ExTaskType.CardholdersImport.GetDescriptionAttribute(),
                                 Tenants = new(){ 0 },
                                 CompanyID = CustomerID,
-                                FormatArgs = new[] { ExTaskType.CardHoldersImport.GetDescriptionAttribute() },
+                                FormatArgs = new[] { ExTaskType.CardholdersImport.GetDescriptionAttribute() },
                             });
             }
             // Every command, UpdateLicenses included, is also passed to the module once any
@@ -98,10 +98,10 @@ namespace GalleLin.ExTasks.CardholdersImport
                                 ObjectID = 0,
                                 Time = DateTime.Now,
                                 StateValueID = new EventStateValue.SoftwareConfiguration(EventStateValue.SoftwareConfiguration.ValueIDs.ThirdPartyServiceStateChanged),
-                                ObjectName = ExTaskType.CardHoldersImport.GetDescriptionAttribute(),
+                                ObjectName = ExTaskType.CardholdersImport.GetDescriptionAttribute(),
                                 Tenants = new() { 0 },
                                 CompanyID = CustomerID,
-                                FormatArgs = new[] { ExTaskType.CardHoldersImport.GetDescriptionAttribute() },
+                                FormatArgs = new[] { ExTaskType.CardholdersImport.GetDescriptionAttribute() },
                             });
             return Task.CompletedTask;
         }
@@ -117,10 +117,10 @@ namespace GalleLin.ExTasks.CardholdersImport
                             ObjectID = 0,
                             Time = DateTime.Now,
                             StateValueID = new EventStateValue.SoftwareConfiguration(EventStateValue.SoftwareConfiguration.ValueIDs.ServiceStateChanged),
-                            ObjectName = ExTaskType.CardHoldersImport.GetDescriptionAttribute(),
+                            ObjectName = ExTaskType.CardholdersImport.GetDescriptionAttribute(),
                             Tenants = new() { 0 },
                             CompanyID = CustomerID,
-                            FormatArgs = new[] { ExTaskType.CardHoldersImport.GetDescriptionAttribute() },
+                            FormatArgs = new[] { ExTaskType.CardholdersImport.GetDescriptionAttribute() },
                         });
             return Task.CompletedTask;
         }

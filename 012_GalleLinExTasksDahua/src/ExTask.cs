@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue;
+using static GalleLin.Common.EventStateValue;
 using GalleLin.Common.Interfaces;
 using GalleLin.ExTasks.Dahua.Services;
 using GalleLin.ServerCommon;
@@ -114,7 +114,7 @@ namespace GalleLin.ExTasks.Dahua
             ObjectTypeID = ObjectType.ExternalTask,
             ObjectID = 0,
             Time = DateTime.Now,
-            StateValueID = new SoftwareConfiguration(SoftwareConfiguration.ValueIDs.Started),
+            StateValueID = new SoftwareConfiguration(SoftwareConfiguration.ValueIDs.StartExTask),
             ObjectName = AttributeHelper.GetDescriptionAttribute(ExTaskType.DahuaCamera),
             Tenants = new List<int> { 0 },
             CompanyID = CustomerID,
@@ -141,7 +141,7 @@ namespace GalleLin.ExTasks.Dahua
             ObjectTypeID = ObjectType.ExternalTask,
             ObjectID = 0,
             Time = DateTime.Now,
-            StateValueID = new SoftwareConfiguration(SoftwareConfiguration.ValueIDs.Stopped),
+            StateValueID = new SoftwareConfiguration(SoftwareConfiguration.ValueIDs.StopExTask),
             ObjectName = AttributeHelper.GetDescriptionAttribute(ExTaskType.DahuaCamera),
             Tenants = new List<int> { 0 },
             CompanyID = CustomerID,

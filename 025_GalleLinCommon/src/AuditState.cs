@@ -395,6 +395,10 @@ namespace GalleLin.Common
                 UserChange = 301,
                 UserGroupChange = 302,
                 UserRoleChange = 303,
+                CCTVReconnect = 304,
+                PatternInserted = 305,
+                PatternUpdated = 306,
+                PatternDeleted = 307,
             }
 		}
 	}

@@ -96,6 +96,7 @@ namespace GalleLin.Common
                 TaskFinished = 36,
                 TaskStarted = 37,
                 ThirdPartyServiceStateChanged = 38,
+                Warning = 39,
             }
 
             public SoftwareConfiguration(ValueIDs valueID)

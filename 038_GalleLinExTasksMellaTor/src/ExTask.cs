@@ -1,5 +1,5 @@
 using Grpc.Net.ClientFactory;
-using LPRCommon.Setting;
+// using LPRCommon.Setting; -- namespace in no part of the tree and nothing in this file uses it
 using Microsoft.Extensions.DependencyInjection;
 using RALNERIX.FaceRecognitionCommon.Cameras;
 using RALNERIX.FaceRecognitionCommon.Collections;
@@ -14,9 +14,9 @@ using GalleLin.Common.Interfaces;
 using GalleLin.ExTasks.MellaTor;
 using GalleLin.ExTasks.MellaTor.Interfaces;
 using GalleLin.ExTasks.MellaTor.Services;
-using GalleLin.ExTasks.DornemexCommon;
-using GalleLin.ExTasks.DornemexCommon.Interfaces;
-using GalleLin.ExTasks.DornemexCommon.Models;
+using GalleLin.ExTasks.SoltaVo;
+using GalleLin.ExTasks.SoltaVo.Interfaces;
+using GalleLin.ExTasks.SoltaVo.Models;
 using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Interfaces;
 

@@ -11,9 +11,9 @@ using GalleLin.Common;
 using GalleLin.Common.Interfaces;
 using GalleLin.ExTasks.MellaTor.Interfaces;
 using GalleLin.ExTasks.MellaTor.Services;
-using GalleLin.ExTasks.DornemexCommon;
-using GalleLin.ExTasks.DornemexCommon.Interfaces;
-using GalleLin.ExTasks.DornemexCommon.Models;
+using GalleLin.ExTasks.SoltaVo;
+using GalleLin.ExTasks.SoltaVo.Interfaces;
+using GalleLin.ExTasks.SoltaVo.Models;
 using GalleLin.ServerCommon.Interfaces;
 
 namespace GalleLin.ExTasks.MellaTor
@@ -38,15 +38,15 @@ namespace GalleLin.ExTasks.MellaTor
 
             // The two scoped registrations are resolved from the root provider, so they act as
             // single instances.
-            serviceCollection.AddScoped<IDornemexHelper, DornemexHelper>();
-            serviceCollection.AddScoped<IServerAddress, DornemexServerAddress>();
+            serviceCollection.AddScoped<IMgiHelper, MgiHelper>();
+            serviceCollection.AddScoped<IServerAddress, MgiServerAddress>();
 
             serviceCollection.AddScoped<IExTaskModule, MellaTor.Services.MellaTor>();
             serviceCollection.AddSingleton<IModuleSettingHelper, ModuleSettingHelper>();
 
             // This registration comes from the Dornemex common library and is added before the
             // gRPC clients.
-            serviceCollection.AddDornemex();
+            serviceCollection.AddMgi();
 
             serviceCollection.AddGrpcClient<CollectionService.CollectionServiceClient>(o =>
             {

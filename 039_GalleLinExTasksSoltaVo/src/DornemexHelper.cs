@@ -3,22 +3,20 @@ using System.Web;
 
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
-using GalleLin.Common.ObjectOperations;
-using GalleLin.Common.TaskScheduler;
 using GalleLin.ExTasks.SoltaVo.Interfaces;
 using GalleLin.ExTasks.SoltaVo.Models;
 
 namespace GalleLin.ExTasks.SoltaVo
 {
-    public class DornemexHelper : IDornemexHelper
+    public class MgiHelper : IMgiHelper
     {
-        public const string NamePrefix = "DornemexClient";
+        public const string NamePrefix = "MgiClient";
 
         private readonly CancellationTokenSource cancelTokenSource;
-        private readonly ILoggerAdapter<DornemexHelper> logger;
+        private readonly ILoggerAdapter<MgiHelper> logger;
         private readonly IHttpClient httpClient;
 
-        public DornemexHelper(ILoggerAdapter<DornemexHelper> logger, IHttpClient httpClient)
+        public MgiHelper(ILoggerAdapter<MgiHelper> logger, IHttpClient httpClient)
         {
             // One source per helper; once Stop has run, later calls that use the default token are
             // cancelled at once.
@@ -782,6 +780,6 @@ namespace GalleLin.ExTasks.SoltaVo
         /// for example "motion,person" if those were the two other values; adding an enum member
         /// changes the events requested from the server.
         /// </summary>
-        private static string AcceptedEventsString = String.Join(",", Enum.GetValues<AcceptedEventTypes>().Where(x => x != AcceptedEventTypes.Null).Select(x => x.ToString())) ?? string.Empty;
+        private static string AcceptedEventsString = String.Join(",", Enum.GetValues<AcceptedEventTypes>().Where(x => x != AcceptedEventTypes.Undefined).Select(x => x.ToString())) ?? string.Empty;
     }
 }

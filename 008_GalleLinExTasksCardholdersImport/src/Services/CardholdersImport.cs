@@ -88,7 +88,7 @@ namespace GalleLin.ExTasks.CardholdersImport.Services
                             Time = DateTime.Now,
                             StateValueID = new EventStateValue.CardholderImport.Error(EventStateValue.CardholderImport.Error.ValueIDs.HotFolderDoesntExist),
                             FormatArgs = null,
-                            ObjectName = ExTaskType.CardHoldersImport.GetDescriptionAttribute(),
+                            ObjectName = ExTaskType.CardholdersImport.GetDescriptionAttribute(),
                             Tenants = new(){ 0 },
                             CompanyID = CustomerID,
                         });

@@ -13,8 +13,8 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue;
-using GalleLin.Common.EventStateValue.DahuaCamera;
+using static GalleLin.Common.EventStateValue;
+using static GalleLin.Common.EventStateValue.DahuaCamera;
 using GalleLin.Common.Interfaces;
 using GalleLin.DataProvider.Interfaces;
 using GalleLin.DataProvider.Interfaces.MillenniumNet;
@@ -98,7 +98,7 @@ namespace GalleLin.ExTasks.Dahua.Services
         /// </summary>
         public void SendEvent(HardwareEventMessage message, DahuaCameraEvent eventType)
         {
-            if ((DahuaCameraEvent.ValueIDs)eventType.ValueID == DahuaCameraEvent.ValueIDs.PlateAdd)
+            if ((DahuaCameraEvent.ValueIDs)eventType.ValueID == DahuaCameraEvent.ValueIDs.LicensePlateDetected)
             {
                 if (cameras.ContainsKey(message.ObjectID))
                 {
@@ -172,14 +172,14 @@ namespace GalleLin.ExTasks.Dahua.Services
                 switch (message.StateValueID.ValueID)
                 {
                     //remove camera
-                    case AuditState.ValueIDs.CCTVCameraDeleted:
+                    case AuditState.ValueIDs.CctvCameraDeleted:
                         RemoveCamera();
                         break;
                     //insert camera
-                    case AuditState.ValueIDs.CCTVCameraInserted:
+                    case AuditState.ValueIDs.CctvCameraAdded:
                         await AddCamera().ConfigureAwait(false);
                         break;
-                    case AuditState.ValueIDs.CCTVCameraUpdated:
+                    case AuditState.ValueIDs.CctvCameraUpdated:
                         //updated 
                         if (cameras.ContainsKey(message.ObjectID))
                         {
@@ -230,10 +230,10 @@ namespace GalleLin.ExTasks.Dahua.Services
                     millenniumNet.ChangeDatabase(DatabaseName);
 
                     //load CCTVCamera with ID==message.ObjectID
-                    CCTVCamera camera = (await millenniumNet.CCTVCameras_GetListAsync(objectID: message.ObjectID,
-                                                                                      subTypeID: null,
-                                                                                      cctvType: CCTVType.DahuaCamera,
-                                                                                      cancelTokenSourceReader.Token).ConfigureAwait(false)).FirstOrDefault();
+                    CCTVCamera camera = (await millenniumNet.CCTVCameras_GetListAsync(ID: message.ObjectID,
+                                                                                      OperatorID: null,
+                                                                                      CCTVType: CCTVType.DahuaCamera,
+                                                                                      ct: cancelTokenSourceReader.Token).ConfigureAwait(false)).FirstOrDefault();
 
                     // Null when the ID is not a Dahua camera or no longer exists; in that case
                     // nothing is started.
@@ -263,7 +263,7 @@ namespace GalleLin.ExTasks.Dahua.Services
 
             if (camera.IsOnline == false)
             {
-                DahuaCameraEvent cameraEvent = new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.Failure);
+                DahuaCameraEvent cameraEvent = new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.OffLine);
                 SendEvent(message: new HardwareEventMessage()
                 {
                     CompanyID = CustomerID,
@@ -327,8 +327,8 @@ namespace GalleLin.ExTasks.Dahua.Services
                     var millenniumNet = scope.ServiceProvider.GetRequiredService<IMillenniumNet>();
                     millenniumNet.ChangeDatabase(DatabaseName);
 
-                    var cameraList = await millenniumNet.CCTVCameras_GetListAsync(objectID: null, subTypeID: null, cctvType: CCTVType.DahuaCamera,
-                                                                               cancelTokenSourceReader.Token).ConfigureAwait(false);
+                    var cameraList = await millenniumNet.CCTVCameras_GetListAsync(ID: null, OperatorID: null, CCTVType: CCTVType.DahuaCamera,
+                                                                               ct: cancelTokenSourceReader.Token).ConfigureAwait(false);
                     foreach (var cameraCCTV in cameraList)
                     {
                         // Checked per camera so Stop during loading prevents starting further
@@ -465,7 +465,7 @@ namespace GalleLin.ExTasks.Dahua.Services
                     ObjectTypeID = ObjectType.CCTVCamera,
                     ObjectID = camera.ID,
                     Time = DateTime.Now,
-                    StateValueID = new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.UploadIncomplete),
+                    StateValueID = new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.DoorNotAssigned),
                     FormatArgs = null,
                     ObjectName = camera.Name,
                     OriginID = 0,   //EXTasks cannot be source of the message
@@ -486,11 +486,11 @@ namespace GalleLin.ExTasks.Dahua.Services
                     var millenniumNet = scope.ServiceProvider.GetRequiredService<IMillenniumNet>();
                     millenniumNet.ChangeDatabase(DatabaseName);
 
-                    toDownload = await millenniumNet.DahuaCamera_GetCarsAsync(objectID: camera.DoorID.Value,
-                                                                              kind: Converter.ObjectType2HardwareType(camera.DoorObjectTypeID.Value),
-                                                                              objectTypeID: camera.DoorObjectTypeID.Value).ConfigureAwait(false);
+                    toDownload = await millenniumNet.DahuaCamera_GetCarsAsync(DoorID: camera.DoorID.Value,
+                                                                              HardwareTypeID: Converter.ObjectType2HardwareType(camera.DoorObjectTypeID.Value),
+                                                                              ObjectTypeID: camera.DoorObjectTypeID.Value).ConfigureAwait(false);
 
-                    rawData = await millenniumNet.DahuaCameraCars_GetListAsync(cameraID: camera.ID).ConfigureAwait(false);
+                    rawData = await millenniumNet.DahuaCameraCars_GetListAsync(CameraID: camera.ID).ConfigureAwait(false);
                 }
 
                 //if there is some differencies create file 
@@ -525,7 +525,7 @@ namespace GalleLin.ExTasks.Dahua.Services
                     ObjectTypeID = ObjectType.CCTVCamera,
                     ObjectID = camera.ID,
                     Time = DateTime.Now,
-                    StateValueID = new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.UploadComplete),
+                    StateValueID = new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.LPSyncFinished),
                     FormatArgs = null,
                     ObjectName = camera.Name,
                     OriginID = 0,

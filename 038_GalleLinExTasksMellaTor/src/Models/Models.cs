@@ -25,14 +25,14 @@ namespace GalleLin.ExTasks.MellaTor.Models
 
     public class SyncCamera
     {
-        public SyncCamera(DataProvider.Models.MillenniumNet.CCTVCamera dbCamera, ExTasks.MgiCommon.Models.Camera mgiCamera)
+        public SyncCamera(DataProvider.Models.MillenniumNet.CCTVCamera dbCamera, ExTasks.SoltaVo.Models.Camera mgiCamera)
         {
             DbCamera = dbCamera;
             MgiCamera = mgiCamera;
         }
 
         public DataProvider.Models.MillenniumNet.CCTVCamera DbCamera { get; set; }
-        public ExTasks.MgiCommon.Models.Camera MgiCamera { get; set; }
+        public ExTasks.SoltaVo.Models.Camera MgiCamera { get; set; }
     }
 
     public class FaceAdd

@@ -314,7 +314,7 @@ namespace GalleLin.ExTasks.MellaTor.Services
                     var millenniumContext = scope.ServiceProvider.GetRequiredService<IMillenniumNet>();
                     millenniumContext.ChangeDatabase(DatabaseName);
 
-                    var Camera = (await millenniumContext.CCTVCameras_GetListAsync(ID: message.CameraID, CancellationToken: cancelTokenSourceFaceRecognitionEvents.Token).ConfigureAwait(false)).FirstOrDefault();
+                    var Camera = (await millenniumContext.CCTVCameras_GetListAsync(ID: message.CameraID, ct: cancelTokenSourceFaceRecognitionEvents.Token).ConfigureAwait(false)).FirstOrDefault();
 
                     // A missing camera leaves CameraName empty, and that is handled just below.
                     if (Camera != null)
@@ -332,7 +332,7 @@ namespace GalleLin.ExTasks.MellaTor.Services
                         return;
                     }
 
-                    var cardholder = (await millenniumContext.Cardholders_GetListAsync(ID: message.CardholderID, CancellationToken: cancelTokenSourceFaceRecognitionEvents.Token).ConfigureAwait(false)).FirstOrDefault();
+                    var cardholder = (await millenniumContext.Cardholders_GetListAsync(ID: message.CardholderID, ct: cancelTokenSourceFaceRecognitionEvents.Token).ConfigureAwait(false)).FirstOrDefault();
 
                     // Both last and first name must be present, or the event is dropped as "not
                     // found".
@@ -361,7 +361,7 @@ namespace GalleLin.ExTasks.MellaTor.Services
                         // OpenDoor.
                         if (groups.Any(x => cardholderOpenDoorGroups.Contains(x.GroupID)))
                         {
-                            var cards = await millenniumContext.Cards_GetListAsync(CardholderID: message.CardholderID, CancellationToken: cancelTokenSourceFaceRecognitionEvents.Token).ConfigureAwait(false);
+                            var cards = await millenniumContext.Cards_GetListAsync(CardholderID: message.CardholderID, ct: cancelTokenSourceFaceRecognitionEvents.Token).ConfigureAwait(false);
                             cardholderCards = cards.Select(x => x.ID).ToArray();
                         }
                     }

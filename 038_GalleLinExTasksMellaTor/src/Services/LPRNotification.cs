@@ -4,7 +4,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Ultra.LPRRecognitionCommon.Notification;
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
-using GalleLin.Common.SystemEvents;
+// using GalleLin.Common.SystemEvents; -- namespace in no part of the tree and nothing in this file uses it
 using GalleLin.DataProvider.Interfaces;
 using GalleLin.ExTasks.MellaTor.Interfaces;
 using GalleLin.GrpcCommon;

@@ -8,7 +8,7 @@ using System.Collections.Concurrent;
 using System.Security.Cryptography.X509Certificates;
 
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue;
+using static GalleLin.Common.EventStateValue;
 using GalleLin.Common.Interfaces;
 using GalleLin.DataProvider.Interfaces;
 using GalleLin.DataProvider.Interfaces.MillenniumNet;

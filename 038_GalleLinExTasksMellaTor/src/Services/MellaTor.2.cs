@@ -13,7 +13,7 @@ using SkiaSharp;
 using System.Collections.Concurrent;
 using System.Text;
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue;
+using static GalleLin.Common.EventStateValue;
 using GalleLin.Common.ExternalSystems;
 using GalleLin.Common.Interfaces;
 using GalleLin.DataProvider.Interfaces;
@@ -71,7 +71,7 @@ namespace GalleLin.ExTasks.MellaTor.Services
 
                     // CollectionName is new : create it!
 
-                    CollectionName = (await millenniumContext.CustomerOptions_GetListAsync(CustomerOption.FullCompanyName, cancelTokenSource.Token)
+                    CollectionName = (await millenniumContext.CustomerOptions_GetListAsync(GalleLin.Common.CustomerOption.FullCompanyName, cancelTokenSource.Token)
                                                              .ConfigureAwait(false))?
                                                              .FirstOrDefault()?.Value
                                                              ?? string.Empty;
@@ -378,7 +378,7 @@ namespace GalleLin.ExTasks.MellaTor.Services
                     var cardholderArrayFromAws = await client.GetCardholdersAsync(new GetListModel { CollectionName = CollectionName }, cancellationToken: cancelTokenSource.Token).ConfigureAwait(false);
                     var faceCardholderArrayFromAws = cardholderArrayFromAws?.CardholderID?.ToArray() ?? new int[] { };
 
-                    FaceDirectoryPath = (await millenniumContext.CustomerOptions_GetListAsync(CustomerOption.FaceImagesDownloadFolder, cancelTokenSource.Token).ConfigureAwait(false))
+                    FaceDirectoryPath = (await millenniumContext.CustomerOptions_GetListAsync(GalleLin.Common.CustomerOption.FaceImagesDownloadFolder, cancelTokenSource.Token).ConfigureAwait(false))
                                         .FirstOrDefault()?.Value ?? string.Empty;
 
                     if (string.IsNullOrEmpty(FaceDirectoryPath))
@@ -546,7 +546,7 @@ namespace GalleLin.ExTasks.MellaTor.Services
                     faceCardholderArrayFromAws = cardholderArrayFromAws?.CardholderID?.ToArray() ?? new int[] { };
                 }
 
-                FaceDirectoryPath = (await millenniumContext.CustomerOptions_GetListAsync(CustomerOption.FaceImagesDownloadFolder, cancelTokenSource.Token).ConfigureAwait(false))
+                FaceDirectoryPath = (await millenniumContext.CustomerOptions_GetListAsync(GalleLin.Common.CustomerOption.FaceImagesDownloadFolder, cancelTokenSource.Token).ConfigureAwait(false))
                                     .FirstOrDefault()?.Value ?? string.Empty;
                 if (string.IsNullOrEmpty(FaceDirectoryPath))
                 {

@@ -8,8 +8,8 @@ using SkiaSharp;
 
 using System.Collections.Concurrent;
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue;
-using GalleLin.Common.EventStateValue.MellaTor;
+using static GalleLin.Common.EventStateValue;
+using static GalleLin.Common.EventStateValue.MellaTor;
 using GalleLin.Common.ExternalSystems;
 using GalleLin.Common.Interfaces;
 using GalleLin.DataProvider.Interfaces;
@@ -168,9 +168,9 @@ namespace GalleLin.ExTasks.MellaTor.Services
                     throw new ExecutionException($"Send command to create clip for MellaTor Camera with ID:{cmdParam.CameraID} failed");
                 }
 
-                if (clip.status == ClipStatus.Failed)
+                if (clip.status == ClipStatus.error)
                 {
-                    if (clip.error_code == ClipError.RecordingDisabled)
+                    if (clip.error_code == ClipError.camera_recording_disabled)
                     {
                         throw new ExecutionException($"Start write clip failed{Environment.NewLine}Error: Camera recording disabled");
                     }
@@ -291,6 +291,36 @@ namespace GalleLin.ExTasks.MellaTor.Services
         }
 
         /// <summary>
+        /// Reads whether face recognition is in use (UseFaceRecognition and a collection name) and,
+        /// when it is, synchronizes the cloud cameras and faces; this also fills
+        /// FaceRecognitionCameras and FaceRecognitionGroups, which ProcessEventMessage reads.
+        /// </summary>
+        private async Task VerifyNeedSyncWithCloud()
+        {
+            try
+            {
+                using (var scope = serviceProvider.CreateScope())
+                {
+                    var millenniumContext = scope.ServiceProvider.GetRequiredService<IMillenniumNet>();
+                    millenniumContext.ChangeDatabase(DatabaseName);
+                    var useFaceRecognition = (await millenniumContext.CCTVSettings_GetListAsync(CCTVOption.UseFaceRecognition, cancelTokenSource.Token).ConfigureAwait(false)).FirstOrDefault()?.Value;
+                    var collectionName = (await millenniumContext.CCTVSettings_GetListAsync(CCTVOption.FaceRecognitionCollectionName, cancelTokenSource.Token).ConfigureAwait(false)).FirstOrDefault()?.Value;
+                    IsFaceRecognitionEnabled = Converter.ToBoolean(useFaceRecognition) && !string.IsNullOrEmpty(collectionName);
+                }
+
+                if (!IsFaceRecognitionEnabled) { return; }
+
+                await CloudCameraSynchronization().ConfigureAwait(false);
+                await SyncFaces(false).ConfigureAwait(false);
+            }
+            catch (OperationCanceledException) { /* do nothing */ }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, Helpers.GetMethodFullName(this, nameof(VerifyNeedSyncWithCloud)));
+            }
+        }
+
+        /// <summary>
         /// Stops the module
         /// </summary>
         public async Task Stop()
@@ -379,14 +409,14 @@ namespace GalleLin.ExTasks.MellaTor.Services
                             MellaTorEvent.ValueIDs valueID;
                             switch (ev.EventType)
                             {
-                                case AcceptedEventTypes.Online:
-                                    valueID = ev.online.GetValueOrDefault() ? MellaTorEvent.ValueIDs.Online : MellaTorEvent.ValueIDs.Offline;
+                                case AcceptedEventTypes.network:
+                                    valueID = ev.online.GetValueOrDefault() ? MellaTorEvent.ValueIDs.OnLine : MellaTorEvent.ValueIDs.OffLine;
                                     break;
-                                case AcceptedEventTypes.Motion:
+                                case AcceptedEventTypes.motion:
                                     valueID = MellaTorEvent.ValueIDs.Motion;
                                     break;
-                                case AcceptedEventTypes.Sound:
-                                    valueID = MellaTorEvent.ValueIDs.Sound;
+                                case AcceptedEventTypes.object_and_scene_detection:
+                                    valueID = MellaTorEvent.ValueIDs.ObjectAndSceneDetection;
                                     break;
                                 default:
                                     // Only Online, Motion and Sound events become alarms. Other
@@ -763,7 +793,7 @@ namespace GalleLin.ExTasks.MellaTor.Services
             {
                 AuditState.ValueIDs valueID = (AuditState.ValueIDs)message.StateValueID.ValueID;
                 // if camera is changed (deleted), the next synchronization will refresh the list
-                if (valueID == AuditState.ValueIDs.CameraRemoved)
+                if (valueID == AuditState.ValueIDs.CctvCameraDeleted)
                 {
                     if (camerasToReadEvents.ContainsKey(message.ObjectID))
                     {
@@ -775,7 +805,7 @@ namespace GalleLin.ExTasks.MellaTor.Services
                         await CloudCameraSynchronization().ConfigureAwait(false);
                     }
                 }
-                else if (valueID == AuditState.ValueIDs.CameraModified &&
+                else if (valueID == AuditState.ValueIDs.CctvCameraUpdated &&
                          camerasToReadEvents.ContainsKey(message.ObjectID)) // if MGI camera name is changed
                 {
                     if (camerasToReadEvents.TryGetValue(message.ObjectID, out CameraEvent ce))
@@ -786,7 +816,7 @@ namespace GalleLin.ExTasks.MellaTor.Services
                         ce.TenantID = message.Tenants.Count() > 0 ? message.Tenants[0] : 0;
                     }
                 }
-                else if (valueID == AuditState.ValueIDs.GroupAdd || valueID == AuditState.ValueIDs.GroupRemoved) // if cardholder group is added or removed
+                else if (valueID == AuditState.ValueIDs.GroupAdded || valueID == AuditState.ValueIDs.GroupDeleted) // if cardholder group is added or removed
                 {
                     if (FaceRecognitionGroups.Any(x => x.GroupID == message.ObjectID))
                     {

@@ -2,8 +2,8 @@ using Microsoft.Extensions.DependencyInjection;
 using NetSDKCS;
 using System.Runtime.InteropServices;
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue;
-using GalleLin.Common.EventStateValue.DahuaCamera;
+using static GalleLin.Common.EventStateValue;
+using static GalleLin.Common.EventStateValue.DahuaCamera;
 using GalleLin.Common.Interfaces;
 using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.ExTasks.DahuaCommon.Models;
@@ -136,9 +136,9 @@ public class CameraHelper : ICameraHelper {
             if (m_LoginID == IntPtr.Zero) {
                 var lastError = NETClient.GetLastError();
                 logger.LogError("{caller:l} CustomerID:{CompanyID}, {@cctvCamera}. Login failed. {error}", Helpers.GetFullName(this), CompanyID, cctvCamera, lastError);
-                SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_ConnectionFailed), lastError);
+                SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.LoginFailed), lastError);
                 if (!OfflineEventSent) {
-                    SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_Offline));
+                    SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.OffLine));
                     OfflineEventSent = true;
                 }
                 isSdkInit = false;
@@ -150,16 +150,16 @@ public class CameraHelper : ICameraHelper {
             isSdkInit = false;
             NETClient.Cleanup();
             logger.LogError(ex, "{caller:l} CustomerID:{CompanyID}, {@cctvCamera}. Connect failed.", Helpers.GetFullName(this), CompanyID, cctvCamera);
-            SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_ConnectionFailed), ex.Message);
+            SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.LoginFailed), ex.Message);
             if (!OfflineEventSent) {
-                SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_Offline));
+                SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.OffLine));
                 OfflineEventSent = true;
             }
             return;
         }
         logger.LogInformation("{caller:l} CustomerID:{CompanyID}, {@cctvCamera}. Successfully connected", Helpers.GetFullName(this), CompanyID, cctvCamera);
 
-        SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_Online));
+        SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.OnLine));
         OfflineEventSent = false;
 
         object infoObj = new object();
@@ -297,7 +297,7 @@ public class CameraHelper : ICameraHelper {
         } else {
             var error = NETClient.GetLastError();
             logger.LogError("{caller:l} CustomerID:{CompanyID}, {@cctvCamera}{newline}Receive device settings failed. {error}", Helpers.GetFullName(this), CompanyID, cctvCamera, Environment.NewLine, error);
-            SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_DSTSetFail), error);
+            SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.FailedReadSettings), error);
         }
 
 
@@ -308,7 +308,7 @@ public class CameraHelper : ICameraHelper {
         if (m_EventID == IntPtr.Zero) {
             var error = NETClient.GetLastError();
             logger.LogError("{caller:l} CustomerID:{CompanyID}, {@cctvCamera}{newline}Subscribe to events failed. {error}", Helpers.GetFullName(this), CompanyID, cctvCamera, Environment.NewLine, error);
-            SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_AttachToEventsFail), error);
+            SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.EventSubsribeFailed), error);
         }
 
 
@@ -329,14 +329,14 @@ public class CameraHelper : ICameraHelper {
                 // An invalid handle only gets logged, not reported, because the session may
                 // already be gone.
                 if (!error.Equals(HandleIsInvalid))
-                    SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_DetachFromEventsFail), error);
+                    SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.StopSubscribingIntelligentEventFailed), error);
             }
 
             if (!NETClient.Logout(m_LoginID)) {
                 var error = NETClient.GetLastError();
                 logger.LogError("{caller:l} CustomerID:{CompanyID}, {@cctvCamera}{newline}Logout failed. {error}", Helpers.GetFullName(this), CompanyID, cctvCamera, Environment.NewLine, error);
                 if (!error.Equals(HandleIsInvalid))
-                    SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_LogoutFail), error);
+                    SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.LogoutFailed), error);
             }
             // Handles are cleared even when unsubscribe or logout failed, so IsConnected reports
             // false afterwards.
@@ -346,7 +346,7 @@ public class CameraHelper : ICameraHelper {
         }
         NETClient.Cleanup();
         if (!OfflineEventSent) {
-            SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_Offline));
+            SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.OffLine));
             OfflineEventSent = true;
         }
     }
@@ -360,7 +360,7 @@ public class CameraHelper : ICameraHelper {
         logger.LogInformation("{caller:l} CustomerID:{CompanyID}, {@cctvCamera}", Helpers.GetFullName(this), CompanyID, cctvCamera);
 
         if (!OfflineEventSent) {
-            SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_Offline));
+            SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.OffLine));
             OfflineEventSent = true;
         }
         m_LoginID = IntPtr.Zero;
@@ -395,7 +395,7 @@ public class CameraHelper : ICameraHelper {
             // and daylight saving on, 12:00 becomes 12:00 - 10800 s = 09:00 UTC.
             DateTime eventTimeUTC = DateTime.SpecifyKind(DevEventTime.AddSeconds(-1 * additionOffset), DateTimeKind.Utc);
             logger.LogInformation("{caller:l} CustomerID:{CompanyID}, {cctvCamera}, {eventTime},{eventTimeUtc},{localTime}", Helpers.GetFullName(this), CompanyID, cctvCamera.Name, DevEventTime, eventTimeUTC, eventTimeUTC.ToLocalTime());
-            SendEventMessage(eventTimeUTC.ToLocalTime(), new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_ReadBarcodeEvent), stTrafficJunctionInfo.stTrafficCar.szPlateNumber.Trim());
+            SendEventMessage(eventTimeUTC.ToLocalTime(), new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.LicensePlateDetected), stTrafficJunctionInfo.stTrafficCar.szPlateNumber.Trim());
 
         }
         // Returns 0 for every event, whatever its type.
@@ -414,7 +414,7 @@ public class CameraHelper : ICameraHelper {
                 if (iret <= 0) {
                     var error = NETClient.GetLastError();
                     logger.LogError("{caller:l}({fileName},{PlatesCount}) CustomerID:{CompanyID}, {@cctvCamera}{newline}License plates download failed. {error}", Helpers.GetFullName(this), fileName, PlatesCount, CompanyID, cctvCamera, Environment.NewLine, error);
-                    SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_StopUploadWhiteBlackListFail), error);
+                    SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.LPSyncFailed), error);
                 }
             }
         } else if (nTransType == (int)EM_FIELTRANSMIT_TYPE.BLACKWHITETRANS_SEND) {
@@ -423,7 +423,7 @@ public class CameraHelper : ICameraHelper {
                 if (iret <= 0) {
                     var error = NETClient.GetLastError();
                     logger.LogError("{caller:l}({fileName},{PlatesCount}) CustomerID:{CompanyID}, {@cctvCamera}{newline}License plates download failed. {error}", Helpers.GetFullName(this), fileName, PlatesCount, CompanyID, cctvCamera, Environment.NewLine, error);
-                    SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_StopUploadWhiteBlackListFail), error);
+                    SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.LPSyncFailed), error);
                 }
             }
         }
@@ -432,7 +432,7 @@ public class CameraHelper : ICameraHelper {
         // plate count, and hands the file back to cameraService.
         if (nSendSize < 0) {
             logger.LogInformation("{caller:l}({fileName},{PlatesCount}) CustomerID:{CompanyID}, {@cctvCamera}{newline}License plates successfully downloaded.", Helpers.GetFullName(this), fileName, PlatesCount, CompanyID, cctvCamera, Environment.NewLine);
-            SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_UploadWhiteBlackListSuccess), $"Download {PlatesCount} plates.");
+            SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.LPSyncFinished), $"Download {PlatesCount} plates.");
 
             cameraService?.DownloadPlatesCompleted(fileName, cctvCamera.ID);
 
@@ -446,7 +446,7 @@ public class CameraHelper : ICameraHelper {
     /// SetAutoReconnect.
     /// </summary>
     void HaveReConnectCallBack(IntPtr lLoginID, IntPtr pchDVRIP, int nDVRPort, IntPtr dwUser) {
-        SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_StartReconnect));
+        SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.ConnectionLostReconnecting));
         logger.LogInformation("{caller:l}() CustomerID:{CompanyID}. Reconnecting", Helpers.GetFullName(this), CompanyID, cctvCamera);
     }
 
@@ -499,7 +499,7 @@ public class CameraHelper : ICameraHelper {
                 if (iret <= 0) {
                     var error = NETClient.GetLastError();
                     logger.LogError("{caller:l}({fileName},{PlatesCount}) CustomerID:{CompanyID}, {@cctvCamera}{newline}License plates download failed. {error}", Helpers.GetFullName(this), fileName, PlatesCount, CompanyID, cctvCamera, Environment.NewLine, error);
-                    SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_UploadWhiteBlackListFail), error);
+                    SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.LPRyncStartFailed), error);
                     callDeleteFile = true;
                     // The transfer never started, so no callback will release the slot.
                     signal.Release();
@@ -512,7 +512,7 @@ public class CameraHelper : ICameraHelper {
             } else {
                 var error = NETClient.GetLastError();
                 logger.LogError("{caller:l}({fileName},{PlatesCount}) CustomerID:{CompanyID}, {@cctvCamera}{newline}License plates download failed. {error}", Helpers.GetFullName(this), fileName, PlatesCount, CompanyID, cctvCamera, Environment.NewLine, error);
-                SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_UploadWhiteBlackListFail), error);
+                SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.LPRyncStartFailed), error);
                 callDeleteFile = true;
                 signal.Release();
                 if (error.Equals(HandleIsInvalid))
@@ -520,7 +520,7 @@ public class CameraHelper : ICameraHelper {
                 return false;
             }
 
-            SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.CCTVCamera_UploadWhiteBlackListStarted));
+            SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.LPSyncStarted));
         } catch (Exception ex) {
             logger.LogError(ex, "{caller:l}({fileName},{PlatesCount}) CustomerID:{CompanyID}, {@cctvCamera}", Helpers.GetFullName(this), fileName, PlatesCount, CompanyID, cctvCamera);
         } finally {
