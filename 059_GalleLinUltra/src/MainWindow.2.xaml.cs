@@ -13,42 +13,19 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using GalleLin.ClientCommon;
-using GalleLin.ClientCommon.WebServiceModels.Actions;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
-using GalleLin.ClientCommon.WebServiceModels.Options.OptionInterfaces;
 using GalleLin.ClientCommon.WebServiceModels.Reports;
 using GalleLin.Common;
 using GalleLin.ReportCommon;
-using GalleLin.Ultra.AcsSynchronizer;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient;
 using GalleLin.Ultra.Interfaces.ServerClient.Cardholders;
 using GalleLin.Ultra.Interfaces.ServerClient.Common;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.Sys;
 using GalleLin.Ultra.UI;
-using GalleLin.Ultra.UI.HardwareEvents;
-using GalleLin.Ultra.UI.HardwareEvents.EventList;
-using GalleLin.Ultra.UI.HardwareHolidaySchedules;
-using GalleLin.Ultra.UI.HardwareHolidaySchedules.Multiple;
-using GalleLin.Ultra.UI.HardwareSchedules;
-using GalleLin.Ultra.UI.HardwareSchedules.Custom;
-using GalleLin.Ultra.UI.HardwareSchedules.Interval;
-using GalleLin.Ultra.UI.HardwareSchedules.Simple;
-using GalleLin.Ultra.UI.HardwareTimeRelay;
-using GalleLin.Ultra.UI.Help.HelpContents;
-using GalleLin.Ultra.UI.Images;
-using GalleLin.Ultra.UI.OnlineStatus;
-using GalleLin.Ultra.UI.Projects.MainTab;
-using GalleLin.Ultra.UI.Projects.TemporaryCardholders;
-using GalleLin.Ultra.UI.ReportViewer;
 using GalleLin.Ultra.UI.Reports;
-using GalleLin.Ultra.UI.RestApiAccounts;
 using GalleLin.Ultra.UI.SystemAdministration;
-using GalleLin.Ultra.UI.SystemAdministration.GroupControls;
-using GalleLin.Ultra.UI.SystemAdministration.Options.DigitalKeys;
-using GalleLin.Ultra.Updater;
 using GalleLin.Ultra.ViewModels;
 
 namespace GalleLin.Ultra;
@@ -67,15 +44,15 @@ public partial class MainWindow : ThemedWindow, IMainWindow
         // over every later one.
         string[] commands =
         {
-            nameof(Commands.OpenCardholderReports),
-            nameof(Commands.OpenConfigurationReports),
-            nameof(Commands.OpenEventReports),
-            nameof(Commands.OpenStatusReports),
-            nameof(Commands.OpenMusterTracReports),
-            nameof(Commands.MusterTracOpenHotButtonSettings),
-            nameof(Commands.MusterTracOpenDefaultDeviceGroups),
-            nameof(Commands.MusterTracOpenTotalTime),
-            nameof(Commands.OpenVisitorsReports)
+            "OpenCardholderReports",
+            "OpenConfigurationReports",
+            "OpenEventReports",
+            "OpenStatusReports",
+            "OpenMusterTracReports",
+            "MusterTracOpenHotButtonSettings",
+            "MusterTracOpenDefaultDeviceGroups",
+            "MusterTracOpenTotalTime",
+            "OpenVisitorsReports"
         };
 
         var cmds = new List<RoutedCommand>();

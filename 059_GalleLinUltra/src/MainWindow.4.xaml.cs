@@ -159,6 +159,7 @@ namespace GalleLin.Ultra
 
             ServicesRestartCommandSentLock = new ReaderWriterLock();
             InitializeComponent();
+            ConnectLayout();
             // Removing the dock manager's own input bindings keeps its built-in key gestures from
             // taking over the window's keyboard commands.
             DockLayoutManager.InputBindings.Clear();

@@ -4,8 +4,6 @@ using DevExpress.Xpf.Core.Serialization;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Printing;
 using DevExpress.Xpf.Ribbon;
-using DevExpress.Xpf.Ribbon.Internal;
-using DornemexCommon;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
 using System;
@@ -22,7 +20,6 @@ using GalleLin.Common;
 using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Business;
 using GalleLin.Ultra.Business.Interfaces.Cardholders;
-using GalleLin.Ultra.Business.Interfaces.Configuration;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
@@ -483,7 +480,7 @@ namespace GalleLin.Ultra
                 {
                     string[] tmp = panel.Name.Split("__");
                     type = tmp[0].ToEnum<OpenedWindowTypes>();
-                    winID = tmp[1].ToInt32(0);
+                    winID = GalleLin.Common.Converter.ToInt32(tmp[1]);
                 }
 
                 RoutedCommand? command = type.GetRoutedCommand();

@@ -7,25 +7,13 @@ using System.Windows.Media.Imaging;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Ribbon;
-using DevExpress.XtraPrinting;
 using GalleLin.Common;
-using GalleLin.Ultra.Common;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
 using Microsoft.Extensions.DependencyInjection;
 using System.Linq;
-using GalleLin.Ultra.Common.Attributes;
-using GalleLin.Ultra.Handlers;
-using GalleLin.Ultra.Models.LogisticModels;
-using GalleLin.Ultra.View.LogisticControlls;
-using GalleLin.Ultra.View.Windows;
-using GalleLin.Ultra.View.Windows.Report;
-using GalleLin.Ultra.View.Windows.Settings;
-using GalleLin.Ultra.ViewModel.Collections;
-using GalleLin.Ultra.ViewModel.DependencyInjection;
 using System.Threading.Tasks;
-using GalleLin.ClientCommon.ServiceModels;
 using GalleLin.ClientCommon.WebServiceModels;
 
 

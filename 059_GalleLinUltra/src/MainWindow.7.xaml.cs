@@ -1,11 +1,8 @@
-using DevExpress.Data.Browsing;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Home.Internal;
 using Microsoft.Extensions.DependencyInjection;
 using Serilog;
-using simplDeploy.Integration;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Timers;
@@ -14,26 +11,17 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Threading;
-using UltraCommon;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Services;
 using GalleLin.Ultra.ViewModels;
-using FENRIVEX.APIClient;
-using FENRIVEX.APIClient.Monitoring.Enums.Commands;
 
 namespace GalleLin.Ultra
 {
     public partial class MainWindow : ThemedWindow, IMainWindow
     {
-        internal MainWindow RibbonWindow;
-        internal DevExpress.Xpf.Ribbon.RibbonControl RibbonMenu;
-        internal DevExpress.Xpf.Bars.BarButtonItem bAbout;
-        internal DevExpress.Xpf.Docking.DockLayoutManager DockLayoutManager;
-        internal MediaElement PlaySoundElement;
-        internal TextBlock OperatorName;
-        internal TextBlock CurrentThreatLevel;
-        internal System.Windows.Controls.Primitives.StatusBarItem SpeechToTextBarItem;
-        internal TextBlock RecognizedText;
+        // The named elements (RibbonWindow, RibbonMenu, bAbout, DockLayoutManager, PlaySoundElement,
+        // OperatorName, CurrentThreatLevel, SpeechToTextBarItem, RecognizedText) are the fields
+        // MainWindow.xaml generates.
 
         private void ConnectLayout()
         {

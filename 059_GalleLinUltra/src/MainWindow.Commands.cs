@@ -329,14 +329,25 @@ namespace GalleLin.Ultra
             return x.Page == uiInterface;
         }
 
-        private static Pair<string, object> ReadWindowProperty(Window item, PropertyInfo property)
+        private static KeyValuePair<string, object> ReadWindowProperty(Window item, PropertyInfo property)
         {
-            return new Pair<string, object>(property.Name, property.GetValue(item, null));
+            return new KeyValuePair<string, object>(property.Name, property.GetValue(item, null));
         }
 
-        private static Pair<string, object> ReadTreeProperty(ITreeForm tree, PropertyInfo property)
+        private static KeyValuePair<string, object> ReadTreeProperty(ITreeForm tree, PropertyInfo property)
         {
-            return new Pair<string, object>(property.Name, property.GetValue(tree, null));
+            return new KeyValuePair<string, object>(property.Name, property.GetValue(tree, null));
+        }
+
+        /// <summary>
+        /// The group tabs' filter: a tab lists the groups of its own type; a tenant chosen in the
+        /// filter box (not the "All" entry, ID int.MinValue) keeps only that tenant's groups.
+        /// </summary>
+        private static bool GroupsFilter(Group group, BaseHardwareClass tenant, GlobalHardwareType groupType)
+        {
+            if (group == null || group.GroupType != groupType)
+                return false;
+            return tenant == null || tenant.ID == int.MinValue || group.TenantID == tenant.ID;
         }
 
         private static bool IsCommandButton(BarButtonItem x, ICommand command)

@@ -2,6 +2,7 @@ using DevExpress.Xpf.Docking;
 using System.Windows.Input;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Models;
+using System.Windows;
 
 namespace GalleLin.Ultra
 {

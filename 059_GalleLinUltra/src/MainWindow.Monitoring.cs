@@ -5,6 +5,7 @@ using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Helpers;
 using GalleLin.Ultra.Models;
 using GalleLin.Ultra.UI.ModalWindows;
+using System.Windows;
 
 namespace GalleLin.Ultra
 {

@@ -154,22 +154,22 @@ namespace GalleLin.Ultra {
         }
 
         private async Task<LayoutPanel> ShowEventMonitor() {
-            // The final true argument and the fresh ObjectToOpen are passed only here; the
-            // non-null assertion below relies on this call always returning a panel for the event
-            // monitor, unlike the other openers, which treat null as "not open yet".
-            var layoutControl = await WindowExtention.ShowLayoutDocument(this, OpenedWindowTypes.EventMonitor, new(), true);
+            // Unlike the other openers, which treat null as "not open yet", this one always
+            // returns a panel: a closed event monitor is opened again, as at start-up.
+            var layoutControl = await WindowExtention.ShowLayoutDocument(this, OpenedWindowTypes.EventMonitor)
+                ?? await this.ShowLayoutDocument(((App)Application.Current).serviceProvider.GetRequiredService<UI.EventMonitor.EventMonitor>(), OpenedWindowTypes.EventMonitor, AlarmViewButton?.Glyph);
             return layoutControl!;
         }
         private async void SwitchToEventsViewer(object sender, ExecutedRoutedEventArgs e) {
             var layoutControl = await ShowEventMonitor();
             if(((ContentItem)layoutControl).Content is UI.EventMonitor.EventMonitor eventMonitor) {
-                eventMonitor.SelectLogType(OpenedWindowTypes.Events);
+                eventMonitor.SwitchToEventsViewer();
             }
         }
         private async void SwitchToAlarmsViewer(object sender, ExecutedRoutedEventArgs e) {
             var layoutControl = await ShowEventMonitor();
             if(((ContentItem)layoutControl).Content is UI.EventMonitor.EventMonitor eventMonitor) {
-                eventMonitor.SelectLogType(OpenedWindowTypes.Alarms);
+                eventMonitor.SwitchToAlarmsViewer();
             }
         }
 
@@ -225,10 +225,9 @@ namespace GalleLin.Ultra {
             var eventMonitorPanel = DockManager.GetItems().OfType<LayoutPanel>().FirstOrDefault(x => x.Name == OpenedWindowTypes.EventMonitor.ToString());
             if(eventMonitorPanel == null) { return; }
             if(((ContentItem)eventMonitorPanel).Content is UI.EventMonitor.EventMonitor eventMonitor) {
-                // The direct cast needs an AlarmMessage or null as the selection; any other
-                // selected type throws here. The can-execute check for a selected alarm is what
-                // normally keeps this handler from running without one.
-                await EventReaderHelper.ClearAlarm((GalleLin.ClientCommon.WebServiceModels.EventMonitor.AlarmMessage)eventMonitor.AlarmsGrid.SelectedItem);
+                // The can-execute check for a selected alarm is what normally keeps this handler
+                // from running without one; without one, -1 names no alarm.
+                await EventReaderHelper.ClearAlarm((eventMonitor.AlarmsGrid.SelectedItem as GalleLin.ClientCommon.WebServiceModels.EventMonitor.AlarmMessage)?.AlarmID ?? -1);
             }
         }
         private void DisableAlarmSound(object sender, ExecutedRoutedEventArgs e) {

@@ -23,6 +23,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Serilog;
 using GalleLin.Common;
 using GalleLin.ClientCommon.WebServiceModels;
+using CardholderField = GalleLin.ClientCommon.WebServiceModels.CardholderField;
 using GalleLin.ClientCommon.WebServiceModels.DCD;
 using GalleLin.ClientCommon.WebServiceModels.Interfaces;
 using GalleLin.ClientCommon.WebServiceModels.MobileLockOne;
@@ -34,7 +35,6 @@ using GalleLin.Ultra.Models;
 using GalleLin.Ultra.UI.Cardholders;
 using GalleLin.Ultra.UI.HardwareConfiguration;
 using GalleLin.Ultra.UI.HardwareConfiguration.MobileLockOne;
-using GalleLin.Ultra.UI.HistoricalLog;
 using GalleLin.Ultra.UI.SystemAdministration.AlarmEventDefinitions;
 using GalleLin.Ultra.UI.SystemAdministration.Dashboard;
 using GalleLin.Ultra.UI.ExternalSystems.CCTV;
@@ -2741,7 +2741,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
 
                 var cacheCommunicator =
                     scopedProvider
-                    .GetRequiredService<UI.Diagnostics.DiagnosticsCache>()
+                    .GetRequiredService<Models.DiagnosticsCache>()
                     ;
 
                 return
@@ -2768,7 +2768,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
 
                 var cacheRestartService =
                     scopedProvider
-                    .GetRequiredService<UI.Diagnostics.DiagnosticsCache>()
+                    .GetRequiredService<Models.DiagnosticsCache>()
                     ;
 
                 return
@@ -2794,7 +2794,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
 
                 var cacheComponents =
                     scopedProvider
-                    .GetRequiredService<UI.Diagnostics.DiagnosticsCache>()
+                    .GetRequiredService<Models.DiagnosticsCache>()
                     ;
 
                 return

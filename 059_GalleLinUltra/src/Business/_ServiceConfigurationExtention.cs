@@ -1,7 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
 using GalleLin.Ultra.Business.Interfaces.Cardholders;
-using GalleLin.Ultra.Business.Interfaces.Cardholders.Accesses;
-using GalleLin.Ultra.Business.Interfaces.Cardholders.Visitors;
 using GalleLin.Ultra.Business.Interfaces.Common;
 using GalleLin.Ultra.Business.Interfaces.Diagnostics;
 using GalleLin.Ultra.Business.Interfaces.EventMonitor;
@@ -17,8 +15,6 @@ using GalleLin.Ultra.Business.Interfaces.Settings;
 using GalleLin.Ultra.Business.Interfaces.SystemAdministration;
 using GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.Lanlato;
 using GalleLin.Ultra.Business.Services.Cardholders;
-using GalleLin.Ultra.Business.Services.Cardholders.Accesses;
-using GalleLin.Ultra.Business.Services.Cardholders.Visitors;
 using GalleLin.Ultra.Business.Services.Common;
 using GalleLin.Ultra.Business.Services.Diagnostics;
 using GalleLin.Ultra.Business.Services.EventMonitor;
@@ -102,7 +98,7 @@ namespace GalleLin.Ultra.Business
             services.AddTransient<ICardholderTemplates, CardholderTemplates>();
             services.AddTransient<IVisitorsBlocked, VisitorsBlocked>();
 
-            services.AddTransient<IExTasks, ExTasks>();
+            services.AddTransient<IExTasks, Services.Diagnostics.ExTasks>();
 
             services.AddTransient<IReportTypes, ReportTypes>();
 

@@ -5,9 +5,9 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Editors;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.Common;
-using GalleLin.Ultra.Extensions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
+using DayOfWeek = GalleLin.Common.DayOfWeek;
 
 namespace GalleLin.Ultra.Controls
 {

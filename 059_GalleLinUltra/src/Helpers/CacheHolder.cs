@@ -1,5 +1,3 @@
-using DevExpress.Utils.Serializing;
-using DevExpress.Xpf.CodeView;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;

@@ -9,7 +9,6 @@ using GalleLin.Common;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.Cardholders;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.Models.EventMonitor;
 using GalleLin.Ultra.UI.ModalWindows;
 using Microsoft.Extensions.DependencyInjection;
 using DevExpress.Xpf.Docking;
@@ -17,9 +16,7 @@ using DevExpress.Xpf.Layout.Core;
 using System.Windows.Input;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.Ultra.UI.EventMonitor;
-using GalleLin.Common.Languages;
 using GalleLin.ClientCommon.WebServiceModels.EventMonitor;
-using GalleLin.Ultra.UI.ModalWindows.TenantVisitorCapacity;
 using System.Windows.Threading;
 
 namespace GalleLin.Ultra.Helpers

@@ -11,6 +11,7 @@ using DevExpress.Xpf.Core;
 using GalleLin.Ultra.Models;
 using GalleLin.Ultra.Interfaces.ServerClient.Common;
 using GalleLin.Ultra.Interfaces;
+using Timer = System.Timers.Timer;
 
 namespace GalleLin.Ultra.Helpers
 {

@@ -14,6 +14,7 @@ using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
 using GalleLin.Ultra.Interfaces.ServerClient;
 using GalleLin.Ultra.ViewModels.Common;
+using GalleLin.Ultra.ViewModels.Mercury;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.DCD;
 using GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.Mercury;
@@ -22,7 +23,6 @@ using GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.Lanlato;
 using GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.DCD;
 using GalleLin.Ultra.Interfaces.ServerClient.Cardholders;
 using GalleLin.Ultra.Business.Interfaces.ExternalSystems;
-using GalleLin.Ultra.Interfaces.Helpers;
 using Microsoft.Extensions.DependencyInjection;
 using GalleLin.Common;
 

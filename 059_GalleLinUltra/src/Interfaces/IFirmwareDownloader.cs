@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using GalleLin.Common;
-using GalleLin.Ultra.UserControls.Common;
 
 namespace GalleLin.Ultra.Interfaces
 {

@@ -10,7 +10,6 @@ using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Ribbon;
 
-using GalleLin.ClientCommon.Interfaces;
 using GalleLin.Common;
 
 namespace GalleLin.Ultra.Interfaces

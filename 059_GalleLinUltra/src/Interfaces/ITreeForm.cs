@@ -12,7 +12,6 @@ using GalleLin.Ultra.Controls;
 using GalleLin.Ultra.Helpers;
 using GalleLin.Ultra.Models;
 
-using GalleLin.Ultra.Views.BasalForms;
 using GalleLin.Ultra.ViewModels;
 
 namespace GalleLin.Ultra.Interfaces

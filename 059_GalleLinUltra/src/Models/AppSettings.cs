@@ -1,9 +1,9 @@
+using GalleLin.Common;
 using Newtonsoft.Json;
 using System;
 using System.IO;
 using System.Windows;
 using GalleLin.ClientCommon;
-using GalleLin.Common.Exceptions;
 using GalleLin.Common.Interfaces;
 
 namespace GalleLin.Ultra.Models

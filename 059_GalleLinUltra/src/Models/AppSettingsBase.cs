@@ -38,5 +38,9 @@ namespace GalleLin.Ultra.Models
         public bool AutoDomainRecognition { get; set; }
         public bool DesktopLinkCreated { get; set; }
         public bool AllowSpeechControl { get; set; }
+        /// <summary>
+        /// The camera the playback lists are limited to; negative for all cameras.
+        /// </summary>
+        public int CctvPlayback_TargetCamera { get; set; } = -1;
     }
 }

@@ -9,6 +9,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Diagnostics;
+using GalleLin.ClientCommon.WebServiceModels.Interfaces;
 using GalleLin.Common;
 using GalleLin.Ultra.Business.Interfaces.Diagnostics;
 using GalleLin.Ultra.Extentions;
@@ -21,6 +22,10 @@ using GalleLin.Ultra.ViewModels.Diagnostics;
 
 namespace GalleLin.Ultra.Models
 {
+  using Services = GalleLin.Common.Services;
+  using IComponentVersion = GalleLin.Ultra.Business.Interfaces.Diagnostics.IComponentVersion;
+  using IExTasks = GalleLin.Ultra.Business.Interfaces.Diagnostics.IExTasks;
+
   /// <summary>
   /// Sends the diagnostics screen commands to the server and loads their lists.
   /// </summary>

@@ -159,6 +159,10 @@ namespace GalleLin.Ultra.Models
         [RoutedCommand("OpenAssaAbloyMagCardFieldsSettings")] AssaAbloyMagCardFields = 120,
         [RoutedCommand("OpenAssaAbloySchedules")] AssaAbloySchedules = 121,
         [RoutedCommand("OpenAssaAbloyReaders")] AssaAbloyReaders = 122,
-        [RoutedCommand("OpenAssaAbloyDoorsSettings")] AssaAbloyDoors = 123
+        [RoutedCommand("OpenAssaAbloyDoorsSettings")] AssaAbloyDoors = 123,
+        /// <summary>
+        /// The same as Undefined: no window (a panel name that names no type reads as None).
+        /// </summary>
+        None = Undefined
     }
 }

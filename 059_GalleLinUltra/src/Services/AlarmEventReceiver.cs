@@ -11,18 +11,16 @@ using System.Windows.Threading;
 using GalleLin.ClientCommon.WebServiceModels.EventMonitor;
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
-using GalleLin.Common.Messages;
 using GalleLin.Ultra.Extentions;
-using GalleLin.Ultra.Interact;
 using GalleLin.Ultra.Interfaces;
-using GalleLin.Ultra.Interfaces.ServerClient.AlarmMessageSender;
-using GalleLin.Ultra.Interfaces.ServerClient.Client;
 using GalleLin.Ultra.Interfaces.ServerClient.EventMonitor;
 using GalleLin.Ultra.Interfaces.ServerClient.ExternalSystems;
 using GalleLin.Ultra.Models;
 using GalleLin.Ultra.UI.ExternalSystems.CCTV;
 using GalleLin.Ultra.UI.ModalWindows;
 using GalleLin.Ultra.ViewModels.ExternalSystems;
+using System.Windows;
+using IImageVerification = GalleLin.Ultra.Interfaces.IImageVerification;
 
 namespace GalleLin.Ultra.Services;
 

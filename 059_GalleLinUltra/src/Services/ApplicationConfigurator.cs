@@ -38,7 +38,6 @@ using GalleLin.Ultra.UI.HardwareConfiguration;
 using GalleLin.Ultra.UI.HardwareConfiguration.AssaAbloy;
 using GalleLin.Ultra.UI.HardwareConfiguration.Lanlato;
 using GalleLin.Ultra.UI.HardwareConfiguration.MobileLockOne;
-using GalleLin.Ultra.UI.HistoricalLog;
 using GalleLin.Ultra.UI.ModalWindows;
 using GalleLin.Ultra.UI.HardwareConfiguration.Mercury;
 using GalleLin.Ultra.UI.HardwareConfiguration.DCD;
@@ -47,6 +46,7 @@ using GalleLin.Ultra.UI.HardwareConfiguration.DCD.Door;
 using GalleLin.Ultra.UI.HardwareConfiguration.DCD.Floor;
 using GalleLin.Ultra.UI.HardwareConfiguration.DCD.ECU;
 using GalleLin.Ultra.UI;
+using ResourceHelper = GalleLin.Ultra.Helpers.ResourceHelper;
 
 namespace GalleLin.Ultra.Services;
 
@@ -128,7 +128,8 @@ class ApplicationConfigurator
 		services.AddLogging(c => c.AddSerilog())
 			.AddSingleton<CacheHolder>()
 			.AddSingleton<GlobalData>()
-			.AddSingleton<IServerUrl, GlobalData>()
+			// The signed-in GlobalData itself answers the report data's IServerUrl (one instance).
+			.AddSingleton<IServerUrl>(sp => sp.GetRequiredService<GlobalData>())
 			.AddSingleton<IResourceHelper, ResourceHelper>()
 			.AddSingleton<IConfiguration>(Configuration)
 			.AddSingleton(typeof(ILoggerAdapter<>), typeof(LoggerAdapter<>)) //https://stackoverflow.com/questions/46435054/how-to-inject-an-unbound-generic-type-using-simple-injector-container

@@ -9,7 +9,6 @@ using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient;
 using GalleLin.Ultra.Interfaces.ServerClient.SystemAdministration;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.UI.Commands;
 
 namespace GalleLin.Ultra.Services
 {

@@ -11,6 +11,7 @@ using GalleLin.Ultra.Interfaces.ServerClient.Common;
 
 namespace GalleLin.Ultra.Services
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Uploads a firmware file to the server, then sends UPGRADE_HARDWARE commands naming the
     /// uploaded file.

@@ -3,14 +3,16 @@ using System.Windows;
 using System.Windows.Threading;
 using GalleLin.ClientCommon.WebServiceModels.ExternalSystems;
 using GalleLin.Common.Interfaces;
-using GalleLin.ExTasks.DornemexCommon.Interfaces;
-using GalleLin.ExTasks.DornemexCommon.Models;
+using IDornemexHelper = GalleLin.ExTasks.SoltaVo.Interfaces.IMgiHelper;
+using DornemexServerAddress = GalleLin.ExTasks.SoltaVo.Models.MgiServerAddress;
+using GalleLin.ExTasks.SoltaVo.Models;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.ExternalSystems;
 using GalleLin.Ultra.Models;
 using GalleLin.Ultra.ViewModels.ExternalSystems;
-using Clip = GalleLin.ExTasks.DornemexCommon.Models.Clip;
+using Clip = GalleLin.ExTasks.SoltaVo.Models.Clip;
+using CctvCamera = GalleLin.Ultra.ViewModels.ExternalSystems.CctvCamera;
 
 namespace GalleLin.Ultra.Services;
 
@@ -44,14 +46,14 @@ public class MellaTorClipViewHelper : IMellaTorClipView
         try
         {
             var settings = await cctvSettins.Get().ConfigureAwait(false);
-            var groupedToken = settings?.Dornemex?.GroupedToken;
+            var groupedToken = settings?.Mgi?.GroupedToken;
             // The token check comes before the online check, so missing settings report as a
             // configuration problem rather than as offline.
             if (string.IsNullOrEmpty(groupedToken))
             {
                 return "DORNEMEX Settings is empty or invalid. Please configure DORNEMEX CCTV Settings.";
             }
-            if (settings == null || (settings.Dornemex?.IsOnline != true))
+            if (settings == null || (settings.Mgi?.IsOnline != true))
             {
                 return "DORNEMEX server is offline.";
             }
@@ -64,9 +66,9 @@ public class MellaTorClipViewHelper : IMellaTorClipView
                 await dornemexHelper.IsProxyCameraAsync(
                     new CameraData
                     {
-                        AllToken = camera.DORNEMEXCamera.AllToken ?? string.Empty, Name = camera.DORNEMEXCamera.Name ?? string.Empty
+                        AllToken = camera.MGICamera.AllToken ?? string.Empty, Name = camera.MGICamera.Name ?? string.Empty
                     },
-                    groupedTokenFn: _ => Task.FromResult(groupedToken)).ConfigureAwait(false);
+                    GetGroupedToken: _ => Task.FromResult(groupedToken)).ConfigureAwait(false);
 
             if (checkSelfResult.IsProxyCamera &&  !string.IsNullOrEmpty(checkSelfResult.AllToken))
             {
@@ -79,7 +81,7 @@ public class MellaTorClipViewHelper : IMellaTorClipView
             try
             {
                 clip = await dornemexHelper
-                    .GetClip(camera.DORNEMEXCamera.AllToken, DornemexClipID, sAddress)
+                    .GetClip(camera.MGICamera.AllToken, DornemexClipID, sAddress)
                     .ConfigureAwait(false);
             }
             catch
@@ -102,8 +104,8 @@ public class MellaTorClipViewHelper : IMellaTorClipView
                 {
                     return clip.status switch
                     {
-                        ClipStatus.Processing => "The clip is not been ready yet",
-                        ClipStatus.Failed => $"The clip was not created by error: {clip.error_code}",
+                        ClipStatus.pending => "The clip is not been ready yet",
+                        ClipStatus.error => $"The clip was not created by error: {clip.error_code}",
                         _ => "The clip does not exist"
                     };
                 }

@@ -1,6 +1,7 @@
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Interfaces;
+using System.IO;
 
 namespace GalleLin.Ultra.Services
 {

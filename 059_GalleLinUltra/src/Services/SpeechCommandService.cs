@@ -14,6 +14,7 @@ using GalleLin.Ultra.Interfaces.ServerClient.Common;
 using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services;
+using Helpers = GalleLin.Common.Helpers;
 
 /// <summary>
 /// Turns microphone phrases into on-screen commands. The local engine only detects phrase

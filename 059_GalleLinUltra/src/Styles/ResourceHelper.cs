@@ -6,6 +6,13 @@ namespace GalleLin.Ultra.Styles
 
     public static partial class ResourceHelper
     {
+        /// <summary>
+        /// The application resource of that key, or null when it is missing or of another type.
+        /// </summary>
+        public static T FindResource<T>(string ResourceName) where T : class
+        {
+            return App.Current.TryFindResource(ResourceName) as T;
+        }
 
         public static void SaveColorToResource(string ResourceName, Color value)
         {

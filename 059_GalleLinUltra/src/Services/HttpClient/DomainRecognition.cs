@@ -5,6 +5,7 @@ using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services.HttpClient
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Asks an online service for a company's network domain.
     /// </summary>
@@ -17,7 +18,7 @@ namespace GalleLin.Ultra.Services.HttpClient
                 // Only the calling member name is logged, not the company data.
                 logger.LogInformation(Helpers.GetFullName(this,nameof(RecogniseDomain)));
                 return await client.Post<string>(@"https://domainrecognition.example", "SearchCompany", company,
-                        timeout: 100,token: token)
+                        timeout: 100,cancellationToken: token)
                     .ConfigureAwait(false);
             }
             catch (OperationCanceledException)

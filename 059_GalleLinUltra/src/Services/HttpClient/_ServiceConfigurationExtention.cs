@@ -1,5 +1,4 @@
-using Common;
-using Common.Models;
+using GalleLin.Common;
 using Microsoft.Extensions.DependencyInjection;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.AlarmEventDefinition;
@@ -42,7 +41,6 @@ using GalleLin.Ultra.Services.HttpClient.Reports;
 using GalleLin.Ultra.Services.HttpClient.Settings;
 using GalleLin.Ultra.Services.HttpClient.SystemAdministration;
 using GalleLin.Ultra.Services.HttpClient.Update;
-using GalleLin.Ultra.Services.HttpClient.Update.UpdateResultModels;
 using AssaAbloyContracts = GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.AssaAbloy;
 using MercuryContracts = GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.Mercury;
 using DcdContracts = GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.DCD;
@@ -128,7 +126,7 @@ namespace GalleLin.Ultra.Services.HttpClient
             services.AddTransient<IAccessLevels, AccessLevels>();
             services.AddTransient<IFavoriteDevices, FavoriteDevices>();
             services.AddTransient<IOperatorEventFilters, OperatorEventFilters>();
-            services.AddTransient<IReportTypes, ReportTypes>();
+            services.AddTransient<IReportTypes, Reports.ReportTypes>();
             services.AddTransient<IReportsScheduled, ReportsScheduled>();
             services.AddTransient<IThreatLevelAlarmCards, ThreatLevelAlarmCards>();
             services.AddTransient<IThreatLevelEventTriggers, ThreatLevelEventTriggers>();
@@ -140,7 +138,7 @@ namespace GalleLin.Ultra.Services.HttpClient
             services.AddTransient<IHistoricalLogSettings, HistoricalLogSettings>();
             services.AddTransient<IProductRegistration, ProductRegistration>();
             services.AddTransient<IFoldersConfiguration, FoldersConfiguration>();
-            services.AddTransient<ILicense, License>();
+            services.AddTransient<ILicense, Settings.License>();
             services.AddTransient<ICardholderCustomFields, CardholderCustomFields>();
             services.AddTransient<ICardsViewConfig, CardsViewConfig>();
             services.AddTransient<IDropDownFields, DropDownFields>();
@@ -155,8 +153,8 @@ namespace GalleLin.Ultra.Services.HttpClient
             services.AddTransient<IUMC, Diagnostics.FENRIVEX>();
             services.AddTransient<IRestartServices, RestartServices>();
             services.AddTransient<IRestartCommunicators, RestartCommunicators>();
-            services.AddTransient<IComponentVersion, ComponentVersion>();
-            services.AddTransient<IExTasks, ExTasks>();
+            services.AddTransient<IComponentVersion, Diagnostics.ComponentVersion>();
+            services.AddTransient<IExTasks, Diagnostics.ExTasks>();
             services.AddTransient<ILongOperations, LongOperations>();
             services.AddTransient<IDatabaseBackup, DatabaseBackup>();
             services.AddTransient<IRestoreDatabase, RestoreDatabase>();
@@ -172,7 +170,7 @@ namespace GalleLin.Ultra.Services.HttpClient
             services.AddTransient<IVisitorsBlocked, VisitorsBlocked>();
             services.AddTransient<IUMCDoors, FENRIVEXDoors>();
             services.AddTransient<ICardholderAccessHistory, CardholderAccessHistory>();
-            services.AddTransient<IImageVerification, ImageVerification>();
+            services.AddTransient<Interfaces.ServerClient.EventMonitor.IImageVerification, ImageVerification>();
             services.AddTransient<IDashboard, Dashboard>();
             services.AddTransient<IExTaskCommands, ExTaskCommands>();
             services.AddTransient<ICctvSettings, CctvSettings>();

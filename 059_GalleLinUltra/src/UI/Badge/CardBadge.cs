@@ -1,5 +1,4 @@
 using Common.Models;
-using DevExpress.Xpf.BarCodes;
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;

@@ -198,7 +198,7 @@ namespace GalleLin.Ultra.UI.Badge
 
                 if (!Util.IsInputStringValid(strSiteKey))
                 {
-                    return (int)CKAuthErrorEnum.CKAuthEntryCRCFail;
+                    return (int)CKAuthErrorEnum.CKAuthSiteKeyCRC;
                 }
 
                 LargeInteger myMssg = new LargeInteger(strSiteKey.Substring(0, strSiteKey.Length - 2), 16);

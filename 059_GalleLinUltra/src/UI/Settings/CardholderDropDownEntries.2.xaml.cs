@@ -17,7 +17,6 @@ namespace GalleLin.Ultra.UI.Settings {
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Data;
-    using DevExpress.Mvvm.Native;
     using DevExpress.Xpf.Core;
     using Extentions;
     using Microsoft.Extensions.DependencyInjection;

@@ -1,4 +1,3 @@
-using DevExpress.Xpf.DXBinding;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

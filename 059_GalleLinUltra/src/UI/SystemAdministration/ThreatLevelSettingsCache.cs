@@ -1,4 +1,3 @@
-using DevExpress.Data.Extensions;
 using Microsoft.Extensions.DependencyInjection;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;

@@ -1,4 +1,6 @@
 using System.Collections.ObjectModel;
+using DornemexClip = GalleLin.ExTasks.SoltaVo.Models.Clip;
+using DornemexRecord = GalleLin.Ultra.ViewModels.ExternalSystems.MgiRecord;
 
 namespace GalleLin.Ultra.ViewModels.ExternalSystems;
 

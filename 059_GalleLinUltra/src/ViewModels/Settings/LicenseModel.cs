@@ -1,10 +1,8 @@
 using System;
 using System.Collections.ObjectModel;
 using GalleLin.ClientCommon.WebServiceModels;
-using GalleLin.Ultra.ViewModels.Settings.AuthenticationSources;
 using GalleLin.ClientCommon;
 using System.ComponentModel;
-using CommonResources = GalleLin.Ultra.Resources.Languages.CommonResources;
 
 namespace GalleLin.Ultra.ViewModels.Settings
 {

@@ -5,11 +5,11 @@ namespace GalleLin.Ultra.ViewModels.Settings
     /// </summary>
     public class OperatorCommandDeviceType
     {
-        public Common.ObjectType ObjectType { get; set; }
+        public GalleLin.Common.ObjectType ObjectType { get; set; }
 
         public string NameWithParent { get; set; }
 
-        public Common.GlobalHardwareType GroupType { get; set; }
+        public GalleLin.Common.GlobalHardwareType GroupType { get; set; }
 
         /// <summary>
         /// Two entries match when both ObjectType and GroupType agree; NameWithParent is ignored,

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using GalleLin.Common;
-using GalleLin.Common.WebServiceModels;
 
 namespace GalleLin.Ultra.ViewModels.SystemAdministration
 {

@@ -1,6 +1,5 @@
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
-using GalleLin.Extensions;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
 using GalleLin.Ultra.Business.Interfaces.Cardholders;
 using GalleLin.Ultra.Extentions;
@@ -10,6 +9,7 @@ using System.Windows;
 
 
 namespace GalleLin.Ultra.Business.Services.Cardholders;
+using Helpers = GalleLin.Common.Helpers;
 /// <summary>
 /// Loads cardholder custom field definitions; a failure is logged, reported against owner, and
 /// results in an empty collection.

@@ -1,14 +1,15 @@
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
-using GalleLin.Extensions;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.Ultra.Business.Interfaces.Cardholders;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using System.Collections.ObjectModel;
 using System.Windows;
+using CardholderField = GalleLin.ClientCommon.WebServiceModels.CardholderField;
 
 namespace GalleLin.Ultra.Business.Services.Cardholders;
+using Helpers = GalleLin.Common.Helpers;
 /// <summary>
 /// Loads cardholder field definitions for binding; any exception is logged and displayed, and an
 /// empty collection is returned.

@@ -8,6 +8,7 @@ using GalleLin.Ultra.Business.Interfaces.Cardholders;
 using GalleLin.Ultra.Extentions;
 
 namespace GalleLin.Ultra.Business.Services.Cardholders;
+using Helpers = GalleLin.Common.Helpers;
 
 /// <summary>
 /// Business-layer wrapper over the server client for cardholder templates: it drives the progress

@@ -1,7 +1,6 @@
 using GalleLin.Ultra.Business.Interfaces.Common;
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
-using GalleLin.Extensions;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
@@ -9,6 +8,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 
 namespace GalleLin.Ultra.Business.Services.Common;
+using Helpers = GalleLin.Common.Helpers;
 /// <summary>
 /// Loads hot-command groups from the server client and wraps them for binding; a failed load yields
 /// an empty collection, never null.
@@ -24,9 +24,9 @@ public class HotCommandGroups : IHotCommandGroups
         this.hotCommand = hotCommand;
     }
 
-    public async Task<ObservableCollection<WebServiceModels.HotCommandGroup>> GetList(UIElement owner, ILongTask LongTask = null)
+    public async Task<ObservableCollection<ClientCommon.WebServiceModels.HotCommandGroup>> GetList(UIElement owner, ILongTask LongTask = null)
     {
-        ObservableCollection<WebServiceModels.HotCommandGroup> items = null;
+        ObservableCollection<ClientCommon.WebServiceModels.HotCommandGroup> items = null;
         // An owner that implements ILongTask takes precedence over the LongTask argument, so the
         // passed indicator is ignored in that case.
         if (owner is ILongTask longTask)
@@ -40,7 +40,7 @@ public class HotCommandGroups : IHotCommandGroups
             // EndEdit is called on every item before it enters the collection.
             foreach (var item in response)
                 item.EndEdit();
-            items = new ObservableCollection<WebServiceModels.HotCommandGroup>(response);
+            items = new ObservableCollection<ClientCommon.WebServiceModels.HotCommandGroup>(response);
 
             LongTask?.LongTask?.Finish(LongTaskType.LoadHotCommands);
         }
@@ -53,7 +53,7 @@ public class HotCommandGroups : IHotCommandGroups
             HttpExceptionParcer.RequestErrorParce(owner, ex);
         }
         // Null only when the request failed; callers then get an empty, editable collection.
-        return items ?? new ObservableCollection<WebServiceModels.HotCommandGroup>();
+        return items ?? new ObservableCollection<ClientCommon.WebServiceModels.HotCommandGroup>();
     }
 
     enum LongTaskType

@@ -1,7 +1,6 @@
 using GalleLin.Ultra.Business.Interfaces.Common;
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
-using GalleLin.Extensions;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
@@ -9,6 +8,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 
 namespace GalleLin.Ultra.Business.Services.Common;
+using Helpers = GalleLin.Common.Helpers;
 /// <summary>
 /// Loads hot commands for binding; on any exception the error is logged and shown, and an empty
 /// collection is returned.
@@ -24,9 +24,9 @@ public class HotCommands : IHotCommands
         this.hotCommand = hotCommand;
     }
 
-    public async Task<ObservableCollection<WebServiceModels.HotCommand>> GetList(UIElement owner, ILongTask LongTask = null)
+    public async Task<ObservableCollection<ClientCommon.WebServiceModels.HotCommand>> GetList(UIElement owner, ILongTask LongTask = null)
     {
-        ObservableCollection<WebServiceModels.HotCommand> items = null;
+        ObservableCollection<ClientCommon.WebServiceModels.HotCommand> items = null;
         // An owner implementing ILongTask overrides the LongTask argument.
         if (owner is ILongTask longTask)
             LongTask = longTask;
@@ -41,7 +41,7 @@ public class HotCommands : IHotCommands
             // Each item gets EndEdit before it is added to the collection.
             foreach (var item in response)
                 item.EndEdit();
-            items = new ObservableCollection<WebServiceModels.HotCommand>(response);
+            items = new ObservableCollection<ClientCommon.WebServiceModels.HotCommand>(response);
 
             LongTask?.LongTask?.Finish(LongTaskType.LoadHotCommands);
         }
@@ -52,7 +52,7 @@ public class HotCommands : IHotCommands
             HttpExceptionParcer.RequestErrorParce(owner, ex);
         }
         // items stays null only if an exception was caught.
-        return items ?? new ObservableCollection<WebServiceModels.HotCommand>();
+        return items ?? new ObservableCollection<ClientCommon.WebServiceModels.HotCommand>();
     }
 
     enum LongTaskType

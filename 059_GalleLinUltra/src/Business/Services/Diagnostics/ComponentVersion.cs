@@ -10,6 +10,7 @@ using GalleLin.Ultra.Interfaces;
 
 namespace GalleLin.Ultra.Business.Services.Diagnostics
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <inheritdoc />
     public class ComponentVersion : IComponentVersion
     {
@@ -37,9 +38,9 @@ namespace GalleLin.Ultra.Business.Services.Diagnostics
         }
 
         /// <inheritdoc />
-        public async Task<ObservableCollection<Common.ComponentVersion>> GetList(UIElement owner, ILongTask LongTask = null)
+        public async Task<ObservableCollection<GalleLin.Common.ComponentVersion>> GetList(UIElement owner, ILongTask LongTask = null)
         {
-            ObservableCollection<Common.ComponentVersion> list = null;
+            ObservableCollection<GalleLin.Common.ComponentVersion> list = null;
 
             // If owner implements ILongTask it is used as the progress target instead of the
             // argument.
@@ -51,10 +52,10 @@ namespace GalleLin.Ultra.Business.Services.Diagnostics
                 // The continuation can run on a thread pool thread since the UI context is not
                 // captured.
                 var data = await componentVersion.Get().ConfigureAwait(false);
-                list = new ObservableCollection<Common.ComponentVersion>(data);
+                list = new ObservableCollection<GalleLin.Common.ComponentVersion>(data);
                 // The client appends its own entry after the server list, so the Workstation row
                 // is always last on success.
-                list.Add(new Common.ComponentVersion(ComponentCategories.Workstation)
+                list.Add(new GalleLin.Common.ComponentVersion(ComponentCategories.Workstation)
                 {
                     ProductName = "Desktop Client",
                     ProductVersion = System.Reflection.Assembly.GetAssembly(GetType())?.GetName()?.Version ?? new Version()
@@ -73,7 +74,7 @@ namespace GalleLin.Ultra.Business.Services.Diagnostics
 
             // If the request threw, list stays null and an empty collection is returned, without
             // the client's own entry.
-            return list ?? new ObservableCollection<Common.ComponentVersion>();
+            return list ?? new ObservableCollection<GalleLin.Common.ComponentVersion>();
         }
     }
 }

@@ -10,6 +10,7 @@ using GalleLin.Ultra.Interfaces;
 
 namespace GalleLin.Ultra.Business.Services.Diagnostics
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <inheritdoc />
     public class ExTasks : IExTasks
     {

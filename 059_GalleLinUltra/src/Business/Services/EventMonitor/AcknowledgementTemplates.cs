@@ -8,6 +8,7 @@ using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 
 namespace GalleLin.Ultra.Business.Services.EventMonitor;
+using Helpers = GalleLin.Common.Helpers;
 
 public class AcknowledgementTemplates(ILoggerAdapter<AcknowledgementTemplates> logger, GalleLin.Ultra.Interfaces.ServerClient.AlarmEventDefinition.IAcknowledgementTemplates templates) : IAcknowledgementTemplates
 {

@@ -8,6 +8,7 @@ using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.ViewModels.AlarmEventDefinition;
 
 namespace GalleLin.Ultra.Business.Services.EventMonitor;
+using Helpers = GalleLin.Common.Helpers;
 
 public class AlarmExternalCommands(ILoggerAdapter<AlarmExternalCommands> logger, GalleLin.Ultra.Interfaces.ServerClient.AlarmEventDefinition.IAlarmExternalCommands alarmExternalCommands) : IAlarmExternalCommands
 {

@@ -11,6 +11,7 @@ using GalleLin.ClientCommon.WebServiceModels.AlarmEventDefinition;
 
 namespace GalleLin.Ultra.Business.Services.EventMonitor
 {
+    using Helpers = GalleLin.Common.Helpers;
 	/// <inheritdoc />
 	public class AlarmSounds : IAlarmSounds
 	{

@@ -11,6 +11,7 @@ using GalleLin.Ultra.ViewModels.Settings.EventColors;
 
 namespace GalleLin.Ultra.Business.Services.EventMonitor
 {
+    using Helpers = GalleLin.Common.Helpers;
 	/// <inheritdoc />
 	public class EventColorSchemes : IEventColorSchemes
 	{

@@ -11,6 +11,7 @@ using GalleLin.Ultra.ViewModels.ExternalSystems;
 
 namespace GalleLin.Ultra.Business.Services.ExternalSystems
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Loads CCTV cameras from the server, marking each as a full object. Errors are logged and
     /// reported, never rethrown.

@@ -11,6 +11,7 @@ using GalleLin.Ultra.Interfaces;
 
 namespace GalleLin.Ultra.Business.Services.ExternalSystems
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Loads the CCTV settings object and reports failures to the user, except for cancellation.
     /// </summary>

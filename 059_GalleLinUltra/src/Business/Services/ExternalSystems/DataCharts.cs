@@ -12,6 +12,7 @@ using GalleLin.Ultra.Interfaces;
 
 namespace GalleLin.Ultra.Business.Services.ExternalSystems
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Loads data charts from the server, marking each one as a full object. Failures are logged
     /// and reported, never rethrown.

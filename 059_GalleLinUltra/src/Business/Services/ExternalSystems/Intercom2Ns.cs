@@ -8,6 +8,7 @@ using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 
 namespace GalleLin.Ultra.Business.Services.ExternalSystems;
+using Helpers = GalleLin.Common.Helpers;
 
 public class Intercom2Ns(ILoggerAdapter<Intercom2Ns> logger, GalleLin.Ultra.Interfaces.ServerClient.ExternalSystems.IIntercom2Ns intercoms) : IIntercom2Ns
 {

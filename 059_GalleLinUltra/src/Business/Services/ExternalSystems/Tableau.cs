@@ -5,6 +5,7 @@ using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Business.Interfaces.ExternalSystems;
 
 namespace GalleLin.Ultra.Business.Services.ExternalSystems;
+using Helpers = GalleLin.Common.Helpers;
 
 public class Tableau(ILoggerAdapter<Tableau> logger, GalleLin.Ultra.Interfaces.ServerClient.ExternalSystems.ITableau tableau) : ITableau
 {

@@ -1,10 +1,8 @@
+using GalleLin.Common;
 using System.Collections.ObjectModel;
 using System.Windows;
 
-using GalleLin.ClientCommon.Extentions;
 using GalleLin.ClientCommon.WebServiceModels;
-using GalleLin.ClientCommon.WebServiceModels.Commands;
-using GalleLin.Common.Extentions;
 using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Business.Interfaces.HardwareConfiguration;
 using GalleLin.Ultra.Extentions;
@@ -18,23 +16,23 @@ namespace GalleLin.Ultra.Business.Services.HardwareConfiguration
     public class CardFormats : ICardFormats
     {
         private readonly ILoggerAdapter<CardFormats> logger;
-        private readonly Interfaces.ServerClient.HardwareConfiguration.ICardFormats cardFormats;
+        private readonly Ultra.Interfaces.ServerClient.HardwareConfiguration.ICardFormats cardFormats;
 
         public CardFormats(ILoggerAdapter<CardFormats> logger,
-            Interfaces.ServerClient.HardwareConfiguration.ICardFormats cardFormats)
+            Ultra.Interfaces.ServerClient.HardwareConfiguration.ICardFormats cardFormats)
         {
             this.logger = logger;
             this.cardFormats = cardFormats;
         }
 
-        public async Task<ObservableCollection<CardFormat>> Get(UIElement owner, Interfaces.ILongTask? LongTask = null)
+        public async Task<ObservableCollection<CardFormat>> Get(UIElement owner, Ultra.Interfaces.ILongTask? LongTask = null)
         {
             ObservableCollection<CardFormat>? result = null;
 
             // If the owner implements ILongTask it is used as the progress source and any passed
             // LongTask is ignored.
-            if (owner is Interfaces.ILongTask)
-                LongTask = (Interfaces.ILongTask)owner;
+            if (owner is Ultra.Interfaces.ILongTask)
+                LongTask = (Ultra.Interfaces.ILongTask)owner;
 
             LongTask?.LongTask?.Start(LongTaskType.LoadCardFormats);
 
@@ -58,7 +56,7 @@ namespace GalleLin.Ultra.Business.Services.HardwareConfiguration
                 logger.LogError(ex, this.GetFullName());
                 // Finish also runs on failure so Start is always paired with Finish.
                 LongTask?.LongTask?.Finish(LongTaskType.LoadCardFormats);
-                ex.RequestErrorParce(owner);
+                owner.RequestErrorParce(ex);
             }
 
             // An empty collection stands for a failed load; callers cannot tell it apart from a

@@ -1,10 +1,8 @@
+using GalleLin.Common;
 using System.Collections.ObjectModel;
 using System.Windows;
 
-using GalleLin.ClientCommon.Extentions;
 using GalleLin.ClientCommon.WebServiceModels;
-using GalleLin.ClientCommon.WebServiceModels.Commands;
-using GalleLin.Common.Extentions;
 using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Business.Interfaces.HardwareConfiguration;
 using GalleLin.Ultra.Extentions;
@@ -18,22 +16,22 @@ namespace GalleLin.Ultra.Business.Services.HardwareConfiguration
     public class Tenants : ITenants
     {
         private readonly ILoggerAdapter<Tenants> logger;
-        private readonly Interfaces.ServerClient.HardwareConfiguration.ITenants tenants;
+        private readonly Ultra.Interfaces.ServerClient.HardwareConfiguration.ITenants tenants;
 
         public Tenants(ILoggerAdapter<Tenants> logger,
-            Interfaces.ServerClient.HardwareConfiguration.ITenants tenants)
+            Ultra.Interfaces.ServerClient.HardwareConfiguration.ITenants tenants)
         {
             this.logger = logger;
             this.tenants = tenants;
         }
 
-        public async Task<ObservableCollection<Tenant>> Get(UIElement owner, Interfaces.ILongTask? LongTask = null)
+        public async Task<ObservableCollection<Tenant>> Get(UIElement owner, Ultra.Interfaces.ILongTask? LongTask = null)
         {
             ObservableCollection<Tenant>? result = null;
 
             // An owner implementing ILongTask overrides the LongTask argument.
-            if (owner is Interfaces.ILongTask)
-                LongTask = (Interfaces.ILongTask)owner;
+            if (owner is Ultra.Interfaces.ILongTask)
+                LongTask = (Ultra.Interfaces.ILongTask)owner;
 
             LongTask?.LongTask?.Start(LongTaskType.LoadTenants);
 
@@ -57,7 +55,7 @@ namespace GalleLin.Ultra.Business.Services.HardwareConfiguration
                 logger.LogError(ex, this.GetFullName());
                 // Finish runs in the catch too, so Start always has a matching Finish.
                 LongTask?.LongTask?.Finish(LongTaskType.LoadTenants);
-                ex.RequestErrorParce(owner);
+                owner.RequestErrorParce(ex);
             }
 
             // A failed load yields an empty collection, the same as no tenants.

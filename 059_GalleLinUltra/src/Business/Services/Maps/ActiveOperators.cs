@@ -1,13 +1,12 @@
 #pragma warning disable CS8073
 #pragma warning disable IDE0060
 
+using GalleLin.Common;
 using System.Collections.ObjectModel;
 using System.Windows;
 
-using GalleLin.ClientCommon.Extentions;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Maps;
-using GalleLin.Common.Extentions;
 using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Business.Interfaces.Maps;
 using GalleLin.Ultra.Extentions;
@@ -21,22 +20,22 @@ namespace GalleLin.Ultra.Business.Services.Maps
     public class ActiveOperators : IActiveOperators
     {
         private readonly ILoggerAdapter<ActiveOperators> logger;
-        private readonly Interfaces.ServerClient.Maps.IActiveOperators activeOperators;
+        private readonly Ultra.Interfaces.ServerClient.Maps.IActiveOperators activeOperators;
 
-        public ActiveOperators(ILoggerAdapter<ActiveOperators> logger, Interfaces.ServerClient.Maps.IActiveOperators activeOperators)
+        public ActiveOperators(ILoggerAdapter<ActiveOperators> logger, Ultra.Interfaces.ServerClient.Maps.IActiveOperators activeOperators)
         {
             this.logger = logger;
             this.activeOperators = activeOperators;
         }
 
-        public async Task<ObservableCollection<ActiveOperator>> GetList(UIElement owner, Interfaces.ILongTask? LongTask = null)
+        public async Task<ObservableCollection<ActiveOperator>> GetList(UIElement owner, Ultra.Interfaces.ILongTask? LongTask = null)
         {
             ObservableCollection<ActiveOperator>? result = null;
 
             // An owner that is itself an ILongTask replaces any LongTask passed in, so the
             // argument only matters when the owner does not implement it.
-            if (owner is Interfaces.ILongTask)
-                LongTask = (Interfaces.ILongTask)owner;
+            if (owner is Ultra.Interfaces.ILongTask)
+                LongTask = (Ultra.Interfaces.ILongTask)owner;
 
             LongTask?.LongTask?.Start(LongTaskType.LoadActiveOperators);
 
@@ -62,7 +61,7 @@ namespace GalleLin.Ultra.Business.Services.Maps
                 // Finish is called here as well as in the try block, so the progress indicator
                 // stops on both paths.
                 LongTask?.LongTask?.Finish(LongTaskType.LoadActiveOperators);
-                ex.RequestErrorParce(owner);
+                owner.RequestErrorParce(ex);
             }
 
             // Callers always get a collection, empty when the load failed.

@@ -1,10 +1,9 @@
+using GalleLin.Common;
 using System.Collections.ObjectModel;
 using System.Windows;
 
-using GalleLin.ClientCommon.Extentions;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Maps;
-using GalleLin.Common.Extentions;
 using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Business.Interfaces.Maps;
 using GalleLin.Ultra.Extentions;
@@ -18,21 +17,21 @@ namespace GalleLin.Ultra.Business.Services.Maps
     public class FloorMaps : IFloorMaps
     {
         private readonly ILoggerAdapter<FloorMaps> logger;
-        private readonly Interfaces.ServerClient.Maps.IFloorMaps floorMaps;
+        private readonly Ultra.Interfaces.ServerClient.Maps.IFloorMaps floorMaps;
 
-        public FloorMaps(ILoggerAdapter<FloorMaps> logger, Interfaces.ServerClient.Maps.IFloorMaps floorMaps)
+        public FloorMaps(ILoggerAdapter<FloorMaps> logger, Ultra.Interfaces.ServerClient.Maps.IFloorMaps floorMaps)
         {
             this.logger = logger;
             this.floorMaps = floorMaps;
         }
 
-        public async Task<ObservableCollection<FloorMap>> GetList(UIElement owner, Interfaces.ILongTask? LongTask = null)
+        public async Task<ObservableCollection<FloorMap>> GetList(UIElement owner, Ultra.Interfaces.ILongTask? LongTask = null)
         {
             ObservableCollection<FloorMap>? result = null;
 
             // The owner, when it implements ILongTask, wins over the LongTask argument.
-            if (owner is Interfaces.ILongTask)
-                LongTask = (Interfaces.ILongTask)owner;
+            if (owner is Ultra.Interfaces.ILongTask)
+                LongTask = (Ultra.Interfaces.ILongTask)owner;
 
             LongTask?.LongTask?.Start(LongTaskType.LoadFloorMaps);
 
@@ -58,7 +57,7 @@ namespace GalleLin.Ultra.Business.Services.Maps
                 // Finish is repeated in the catch so a failed load does not leave the indicator
                 // running.
                 LongTask?.LongTask?.Finish(LongTaskType.LoadFloorMaps);
-                ex.RequestErrorParce(owner);
+                owner.RequestErrorParce(ex);
             }
 
             return result ?? new();

@@ -6,9 +6,7 @@ using System.Windows;
 
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
-using GalleLin.ClientCommon.WebServiceModels.Objects;
 using GalleLin.ClientCommon.WebServiceModels.Reports;
-using GalleLin.Ultra.Business.Classes;
 using GalleLin.Ultra.Business.Interfaces.Reports;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
@@ -17,6 +15,7 @@ using DevExpress.Xpf.Core;
 
 namespace GalleLin.Ultra.Business.Services.Reports
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Loads report types and categories from the server while showing progress through the owner.
     /// On any failure it reports the error and returns an empty collection.

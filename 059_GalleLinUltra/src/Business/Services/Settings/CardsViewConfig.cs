@@ -9,6 +9,7 @@ using GalleLin.Ultra.Interfaces;
 
 namespace GalleLin.Ultra.Business.Services.Settings
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <inheritdoc />
     public class CardsViewConfig : ICardsViewConfig
     {

@@ -10,6 +10,7 @@ using GalleLin.Ultra.Interfaces;
 
 namespace GalleLin.Ultra.Business.Services.Settings
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <inheritdoc />
     public class GroupedSchedules : IGroupedSchedules
     {

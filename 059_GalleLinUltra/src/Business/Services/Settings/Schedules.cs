@@ -7,12 +7,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 
-using GalleLin.ClientCommon.WebServiceModels.Objects;
 using GalleLin.ClientCommon.WebServiceModels.Settings;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
-using GalleLin.Ultra.Business.Classes;
 using GalleLin.Ultra.Business.Interfaces.Settings;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
@@ -21,6 +19,7 @@ using GalleLin.Ultra.ViewModels.Settings.Schedules;
 
 namespace GalleLin.Ultra.Business.Services.Settings
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Loads scheduled tasks into one shared cache collection holding every task type, and saves a
     /// task after checking its name against that cache.

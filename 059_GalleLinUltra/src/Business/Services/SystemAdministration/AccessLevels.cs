@@ -10,6 +10,7 @@ using GalleLin.Ultra.Interfaces.ServerClient.SystemAdministration;
 
 
 namespace GalleLin.Ultra.Business.Services.SystemAdministration;
+using Helpers = GalleLin.Common.Helpers;
 
 public class AccessLevels : Interfaces.SystemAdministration.IAccessLevels
 {

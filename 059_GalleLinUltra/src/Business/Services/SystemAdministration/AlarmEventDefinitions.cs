@@ -1,12 +1,9 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using GalleLin.ClientCommon.Interfaces;
 using GalleLin.Common;
-using DevExpress.Internal;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using System.Collections.ObjectModel;
-using GalleLin.ClientCommon.Enum;
 using GalleLin.Common.Interfaces;
 
 using GalleLin.Ultra.Business.Interfaces.SystemAdministration;
@@ -15,7 +12,6 @@ using GalleLin.Ultra.Extentions;
 
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.Ultra.Interfaces;
-using GalleLin.ClientCommon.Models;
 
 namespace GalleLin.Ultra.Business.Services.SystemAdministration;
 

@@ -1,4 +1,3 @@
-using GalleLin.ClientCommon.Interfaces;
 using GalleLin.Common;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using System.Collections.ObjectModel;

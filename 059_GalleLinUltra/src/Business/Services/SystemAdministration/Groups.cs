@@ -1,4 +1,3 @@
-using GalleLin.ClientCommon.Interfaces;
 using GalleLin.Common;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using System.Collections.ObjectModel;
@@ -9,7 +8,6 @@ using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Common.Interfaces;
 
-using GalleLin.ClientCommon.Enum;
 
 namespace GalleLin.Ultra.Business.Services.SystemAdministration;
 

@@ -7,7 +7,6 @@ using GalleLin.Ultra.Business.Interfaces.SystemAdministration;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using IHolidaysClient = GalleLin.Ultra.Interfaces.ServerClient.SystemAdministration.IHolidays;
-using GalleLin.Ultra.Windows.Wrappers;
 
 namespace GalleLin.Ultra.Business.Services.SystemAdministration
 {

@@ -9,7 +9,6 @@ using GalleLin.Ultra.Business.Interfaces.SystemAdministration;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using IOperatorEventFiltersClient = GalleLin.Ultra.Interfaces.ServerClient.SystemAdministration.IOperatorEventFilters;
-using GalleLin.Ultra.Windows.Wrappers;
 
 namespace GalleLin.Ultra.Business.Services.SystemAdministration
 {

@@ -6,7 +6,6 @@ using GalleLin.Ultra.Business.Interfaces.SystemAdministration;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using IOperatorLevelsClient = GalleLin.Ultra.Interfaces.ServerClient.SystemAdministration.IOperatorLevels;
-using GalleLin.Ultra.Windows.Wrappers;
 
 namespace GalleLin.Ultra.Business.Services.SystemAdministration
 {

@@ -8,7 +8,6 @@ using GalleLin.Ultra.Business.Interfaces.SystemAdministration;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using IOperatorsClient = GalleLin.Ultra.Interfaces.ServerClient.SystemAdministration.IOperators;
-using GalleLin.Ultra.Windows.Wrappers;
 
 namespace GalleLin.Ultra.Business.Services.SystemAdministration
 {

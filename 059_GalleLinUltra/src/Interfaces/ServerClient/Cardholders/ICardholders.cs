@@ -15,7 +15,7 @@ namespace GalleLin.Ultra.Interfaces.ServerClient.Cardholders
         /// <summary>
         /// Short list filtered by first letter and type; null filters are passed through as given.
         /// </summary>
-        Task<IEnumerable<CardholderBase>> ShortByLetter_GetList(CardholderFistLetter? Letter, CardholderType? cardholdersType, CancellationToken token = default);
+        Task<IEnumerable<CardholderBase>> ShortByLetter_GetList(CardholderFistLetter? Letter = null, CardholderType? cardholdersType = null, CancellationToken token = default);
         Task<Cardholder> Get(int ID, CancellationToken token = default);
         /// <summary>
         /// Returns only the short form, lighter than Get.

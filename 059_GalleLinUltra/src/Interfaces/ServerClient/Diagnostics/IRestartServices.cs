@@ -5,6 +5,7 @@ using System.Threading;
 
 namespace GalleLin.Ultra.Interfaces.ServerClient.Diagnostics
 {
+    using Services = GalleLin.Common.Services;
     /// <summary>
     /// Restarts each listed service.
     /// </summary>

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 
 namespace GalleLin.Ultra.Interfaces.ServerClient.SystemAdministration
 {
+    using AlarmEventDefinition = GalleLin.ClientCommon.WebServiceModels.SystemAdministration.AlarmEventDefinition;
 
     /// <summary>
     /// Client contract for alarm event definitions.

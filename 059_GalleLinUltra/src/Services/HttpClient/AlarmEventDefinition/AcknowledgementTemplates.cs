@@ -35,7 +35,7 @@ public class AcknowledgementTemplates(
 
             // Awaited inside the try, so a cancellation while the request runs also reaches the
             // catch below and gives an empty list rather than an exception.
-            return await this.client.Get<IEnumerable<AcknowledgementTemplate>>(this.globalData.Operator.ServerUrl, $"WebServices/AcknowledgementTemplates", token: token); ;
+            return await this.client.Get<IEnumerable<AcknowledgementTemplate>>(this.globalData.Operator.ServerUrl, $"WebServices/AcknowledgementTemplates", cancellationToken: token); ;
         }
         catch (OperationCanceledException)
         {
@@ -54,7 +54,7 @@ public class AcknowledgementTemplates(
         {
             logger.LogInformation($"{this.GetFullName()}({template.ToJson()})");
 
-            return this.client.Post<AcknowledgementTemplate>(this.globalData.Operator.ServerUrl, $"WebServices/AcknowledgementTemplates", template, token: token);
+            return this.client.Post<AcknowledgementTemplate>(this.globalData.Operator.ServerUrl, $"WebServices/AcknowledgementTemplates", template, cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -74,7 +74,7 @@ public class AcknowledgementTemplates(
         {
             logger.LogInformation($"{this.GetFullName()}({template.ToJson()})");
 
-            return this.client.Put(this.globalData.Operator.ServerUrl, $"WebServices/AcknowledgementTemplates", template, token: token);
+            return this.client.Put(this.globalData.Operator.ServerUrl, $"WebServices/AcknowledgementTemplates", template, cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -96,7 +96,7 @@ public class AcknowledgementTemplates(
             // The server sends line breaks as the literal two-character escapes backslash-r and
             // backslash-n. They are turned back into real CR and LF, so "a\\r\\nb" becomes two
             // lines.
-            return (await this.client.Get<string>(this.globalData.Operator.ServerUrl, $"WebServices/AcknowledgementTemplates/{ID}/CheckForDelete", token: token).ConfigureAwait(false)).Replace("\\r", "\r").Replace("\\n","\n");
+            return (await this.client.Get<string>(this.globalData.Operator.ServerUrl, $"WebServices/AcknowledgementTemplates/{ID}/CheckForDelete", cancellationToken: token).ConfigureAwait(false)).Replace("\\r", "\r").Replace("\\n","\n");
         }
         catch (OperationCanceledException)
         {
@@ -116,7 +116,7 @@ public class AcknowledgementTemplates(
         {
             logger.LogInformation($"{this.GetFullName()}({ID})");
 
-            return this.client.Delete(this.globalData.Operator.ServerUrl, $"WebServices/AcknowledgementTemplates/{ID}", token: token);
+            return this.client.Delete(this.globalData.Operator.ServerUrl, $"WebServices/AcknowledgementTemplates/{ID}", cancellationToken: token);
         }
         catch (OperationCanceledException)
         {

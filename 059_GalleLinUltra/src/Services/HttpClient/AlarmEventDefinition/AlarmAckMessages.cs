@@ -35,7 +35,7 @@ public class AlarmAckMessages(
 
             // Because this is awaited, a cancellation during the request is caught below and
             // turned into an empty list.
-            return await this.client.Get<IEnumerable<AlarmAckMessage>>(this.globalData.Operator.ServerUrl, $"WebServices/AlarmAckMessages", token: token); ;
+            return await this.client.Get<IEnumerable<AlarmAckMessage>>(this.globalData.Operator.ServerUrl, $"WebServices/AlarmAckMessages", cancellationToken: token); ;
         }
         catch (OperationCanceledException)
         {
@@ -54,7 +54,7 @@ public class AlarmAckMessages(
         {
             logger.LogInformation($"{this.GetFullName()}({message.ToJson()})");
 
-            return this.client.Post<AlarmAckMessage>(this.globalData.Operator.ServerUrl, $"WebServices/AlarmAckMessages", message, token: token);
+            return this.client.Post<AlarmAckMessage>(this.globalData.Operator.ServerUrl, $"WebServices/AlarmAckMessages", message, cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -74,7 +74,7 @@ public class AlarmAckMessages(
         {
             logger.LogInformation($"{this.GetFullName()}({message.ToJson()})");
 
-            return this.client.Put(this.globalData.Operator.ServerUrl, $"WebServices/AlarmAckMessages", message, token: token);
+            return this.client.Put(this.globalData.Operator.ServerUrl, $"WebServices/AlarmAckMessages", message, cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -95,7 +95,7 @@ public class AlarmAckMessages(
 
             // Escaped "\\r" and "\\n" from the server become real CR and LF characters, so
             // "x\\r\\ny" is shown as two lines.
-            return (await this.client.Get<string>(this.globalData.Operator.ServerUrl, $"WebServices/AlarmAckMessages/{ID}/CheckForDelete", token: token).ConfigureAwait(false)).Replace("\\r", "\r").Replace("\\n","\n");
+            return (await this.client.Get<string>(this.globalData.Operator.ServerUrl, $"WebServices/AlarmAckMessages/{ID}/CheckForDelete", cancellationToken: token).ConfigureAwait(false)).Replace("\\r", "\r").Replace("\\n","\n");
         }
         catch (OperationCanceledException)
         {
@@ -115,7 +115,7 @@ public class AlarmAckMessages(
         {
             logger.LogInformation($"{this.GetFullName()}({ID})");
 
-            return this.client.Delete(this.globalData.Operator.ServerUrl, $"WebServices/AlarmAckMessages/{ID}", token: token);
+            return this.client.Delete(this.globalData.Operator.ServerUrl, $"WebServices/AlarmAckMessages/{ID}", cancellationToken: token);
         }
         catch (OperationCanceledException)
         {

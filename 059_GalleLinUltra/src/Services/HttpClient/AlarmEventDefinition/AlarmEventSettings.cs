@@ -1,3 +1,4 @@
+using GalleLin.Common;
 using Microsoft.Extensions.Configuration;
 using System;
 using System.Collections.Generic;

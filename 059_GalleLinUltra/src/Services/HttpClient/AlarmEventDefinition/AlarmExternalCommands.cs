@@ -1,3 +1,4 @@
+using GalleLin.Common;
 using Microsoft.Extensions.Configuration;
 using System;
 using System.Collections.Generic;
@@ -38,7 +39,7 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
             try
             {
                 logger.LogInformation($"{this.GetFullName()}");
-                return client.Get<IEnumerable<AlarmExternalCommand>>(globalData.Operator.ServerUrl, $"WebServices/AlarmExternalCommands", token: token);
+                return client.Get<IEnumerable<AlarmExternalCommand>>(globalData.Operator.ServerUrl, $"WebServices/AlarmExternalCommands", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -61,7 +62,7 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({commands.ToJson()})");
-                return client.Put(globalData.Operator.ServerUrl, $"WebServices/AlarmExternalCommands", commands, token: token);
+                return client.Put(globalData.Operator.ServerUrl, $"WebServices/AlarmExternalCommands", commands, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {

@@ -1,3 +1,4 @@
+using GalleLin.Common;
 using Microsoft.Extensions.Configuration;
 using System;
 using System.Collections.Generic;
@@ -48,7 +49,7 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
                                             { "SessionID", SessionID },
                                         };
                 }
-                var playlists = await client.Get<IList<AlarmSound>>(globalData.Operator.ServerUrl, $"WebServices/AlarmSounds", token: token, header: header).ConfigureAwait(false);
+                var playlists = await client.Get<IList<AlarmSound>>(globalData.Operator.ServerUrl, $"WebServices/AlarmSounds", header, cancellationToken: token).ConfigureAwait(false);
                 return playlists;
             }
             catch (OperationCanceledException)
@@ -79,7 +80,7 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
                 {
                     header.Add("SessionID", SessionID);
                 }
-                await client.GetReadAsFileAsync(globalData.Operator.ServerUrl, $"WebServices/AlarmSoundBlob/{AlarmSoundID}", FileName, header, token: token).ConfigureAwait(false);
+                await client.GetReadAsFileAsync(globalData.Operator.ServerUrl, $"WebServices/AlarmSoundBlob/{AlarmSoundID}", FileName, header, cancellationToken: token).ConfigureAwait(false);
             }
             catch (OperationCanceledException)
             {
@@ -100,7 +101,7 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({ID})");
-                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/AlarmSounds/{ID}", token: token);
+                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/AlarmSounds/{ID}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -122,7 +123,7 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({alarmSound.ToJson()})");
-                return client.Put(globalData.Operator.ServerUrl, $"WebServices/AlarmSounds", alarmSound, token: token);
+                return client.Put<AlarmSound>(globalData.Operator.ServerUrl, $"WebServices/AlarmSounds", alarmSound, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -144,7 +145,7 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({alarmSound.ToJson()})");
-                return client.Post(globalData.Operator.ServerUrl, $"WebServices/AlarmSounds", alarmSound, token: token);
+                return client.Post<AlarmSound>(globalData.Operator.ServerUrl, $"WebServices/AlarmSounds", alarmSound, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {

@@ -1,10 +1,10 @@
+using GalleLin.Common;
 using Microsoft.Extensions.Configuration;
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
 using System.Threading.Tasks;
 using GalleLin.ClientCommon.WebServiceModels.AlarmEventDefinition;
-using GalleLin.Common.Exceptions;
 using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.AlarmEventDefinition;
 using GalleLin.Ultra.Models;
@@ -37,7 +37,7 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({template.ToJson()})");
-                return client.Post(globalData.Operator.ServerUrl, $"WebServices/RoutingTemplates", template, token: token);
+                return client.Post<RoutingTemplate>(globalData.Operator.ServerUrl, $"WebServices/RoutingTemplates", template, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -56,7 +56,7 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({template.ToJson()})");
-                return client.Put(globalData.Operator.ServerUrl, $"WebServices/RoutingTemplates", template, token: token);
+                return client.Put<RoutingTemplate>(globalData.Operator.ServerUrl, $"WebServices/RoutingTemplates", template, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -83,7 +83,7 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
                 // turned back into real control characters. For example, In use\nby rule with a
                 // literal backslash-n becomes two lines. A null response throws here and is logged
                 // and rethrown.
-                return (await client.Get<string>(globalData.Operator.ServerUrl, $"WebServices/RoutingTemplates/{ID}/CheckForDelete", token: token).ConfigureAwait(false)).Replace("\\r", "\r").Replace("\\n", "\n");
+                return (await client.Get<string>(globalData.Operator.ServerUrl, $"WebServices/RoutingTemplates/{ID}/CheckForDelete", cancellationToken: token).ConfigureAwait(false)).Replace("\\r", "\r").Replace("\\n", "\n");
             }
             catch (OperationCanceledException)
             {
@@ -104,7 +104,7 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({ID})");
-                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/RoutingTemplates/{ID}", token: token);
+                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/RoutingTemplates/{ID}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -126,7 +126,7 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
             try
             {
                 logger.LogInformation($"{this.GetFullName()}");
-                return client.Get<IEnumerable<RoutingTemplate>>(globalData.Operator.ServerUrl, $"WebServices/RoutingTemplates", token: token);
+                return client.Get<IEnumerable<RoutingTemplate>>(globalData.Operator.ServerUrl, $"WebServices/RoutingTemplates", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {

@@ -31,7 +31,7 @@ public class BadgeLayout : IBadgeLayout
 			logger.LogInformation(this.GetFullName());
 			// The layout is written straight to filePath, and the name goes as a query value. If
 			// cancelled, the file may not exist or may be only partly written.
-			await client.GetReadAsFileAsync(globalData.Operator.ServerUrl, "WebServices/BadgeLayout/GetLayout", filePath, new Dictionary<string, string> { { "layoutName", layoutName } }, analyzePath: true, token);
+			await client.GetReadAsFileAsync(globalData.Operator.ServerUrl, "WebServices/BadgeLayout/GetLayout", filePath, new Dictionary<string, string> { { "layoutName", layoutName } }, cancellationToken: token);
 		}
 		catch (OperationCanceledException)
 		{
@@ -48,7 +48,7 @@ public class BadgeLayout : IBadgeLayout
 		try
 		{
 			logger.LogInformation(this.GetFullName());
-			return await client.Get<string[]>(globalData.Operator.ServerUrl, "WebServices/BadgeLayout/GetLayoutNames", token: token);
+			return await client.Get<string[]>(globalData.Operator.ServerUrl, "WebServices/BadgeLayout/GetLayoutNames", cancellationToken: token);
 		}
 		catch (OperationCanceledException)
 		{
@@ -72,7 +72,7 @@ public class BadgeLayout : IBadgeLayout
 			dictFile["BadgeName"] = badgeName;
 			// The upload result is discarded, so only an exception signals failure. Cancellation
 			// is swallowed.
-			await client.PostFile<FileUploadResult>(globalData.Operator.ServerUrl, "WebServices/BadgeLayout/SaveLayout", badgeFilename, dictFile, token: token).ConfigureAwait(continueOnCapturedContext: false);
+			await client.PostFile<FileUploadResult>(globalData.Operator.ServerUrl, "WebServices/BadgeLayout/SaveLayout", badgeFilename, dictFile, cancellationToken: token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 		catch (OperationCanceledException)
 		{

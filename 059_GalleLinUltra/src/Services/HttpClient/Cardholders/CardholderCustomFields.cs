@@ -42,7 +42,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({customField.ToJson()})");
-                return client.Post<int>(globalData.Operator.ServerUrl, $"WebServices/CardholderCustomFields", customField, token: token);
+                return client.Post<int>(globalData.Operator.ServerUrl, $"WebServices/CardholderCustomFields", customField, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -66,7 +66,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                 logger.LogInformation($"{this.GetFullName()}({ID})");
                 // The reply holds the two-character sequences backslash-r and backslash-n, not
                 // real line breaks. They are converted so the text shows on separate lines.
-                return (await client.Get<string>(globalData.Operator.ServerUrl, $"WebServices/CardholderCustomFields/{ID}/CheckForDelete", token: token).ConfigureAwait(false)).Replace("\\r", "\r").Replace("\\n", "\n");
+                return (await client.Get<string>(globalData.Operator.ServerUrl, $"WebServices/CardholderCustomFields/{ID}/CheckForDelete", cancellationToken: token).ConfigureAwait(false)).Replace("\\r", "\r").Replace("\\n", "\n");
             }
             catch (OperationCanceledException)
             {
@@ -84,7 +84,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({ID})");
-                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/CardholderCustomFields/{ID}", token: token);
+                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/CardholderCustomFields/{ID}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -105,7 +105,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             try
             {
                 logger.LogInformation(this.GetFullName());
-                return client.Get<IEnumerable<CardholderCustomField>>(globalData.Operator.ServerUrl, $"WebServices/CardholderCustomFields", token: token);
+                return client.Get<IEnumerable<CardholderCustomField>>(globalData.Operator.ServerUrl, $"WebServices/CardholderCustomFields", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -123,7 +123,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({customField.ToJson()})");
-                return client.Put(globalData.Operator.ServerUrl, $"WebServices/CardholderCustomFields", customField, token: token);
+                return client.Put(globalData.Operator.ServerUrl, $"WebServices/CardholderCustomFields", customField, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {

@@ -8,6 +8,7 @@ using GalleLin.Common;
 using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.Cardholders;
 using GalleLin.Ultra.Models;
+using CardholderField = GalleLin.ClientCommon.WebServiceModels.CardholderField;
 
 namespace GalleLin.Ultra.Services.HttpClient.Cardholders
 {
@@ -75,7 +76,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                 return client.Put(globalData.Operator.ServerUrl,
                                   $"WebServices/CardholderFields",
                                   fields,
-                                  token: token);
+                                  cancellationToken: token);
             }
             catch (OperationCanceledException)
             {

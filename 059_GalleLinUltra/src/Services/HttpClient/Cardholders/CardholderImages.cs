@@ -78,7 +78,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                 // The file name is fixed whatever the stream holds; only the form field name
                 // "Image" identifies the part.
                 formData.Add(streamContent, "Image", "img.jpg");
-                await client.Post(globalData.Operator.ServerUrl, $"WebServices/CardholderImages", formData, token: token);
+                await client.Post(globalData.Operator.ServerUrl, $"WebServices/CardholderImages", formData, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {

@@ -1,7 +1,5 @@
 using GalleLin.Common.Interfaces;
-using GalleLin.Common.Tcp;
 using GalleLin.Ultra.Interfaces.ServerClient.Cardholders;
-using Common;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
 using GalleLin.Common;
 using GalleLin.Ultra.Models;
@@ -78,7 +76,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                 }
 
                 // The server returns the new template's ID.
-                return client.Post<int>(globalData.Operator.ServerUrl, $"WebServices/CardholderTemplates", template, token: token, Timeout: 100);
+                return client.Post<int>(globalData.Operator.ServerUrl, $"WebServices/CardholderTemplates", template, cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
@@ -101,7 +99,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                 logger.LogInformation($"{this.GetFullName()}");
                 // The client's UTC offset in whole seconds is sent so the server can shift times;
                 // for a zone at UTC+2 this is 7200, and negative west of UTC.
-                var res = await client.Get<IEnumerable<CardholderTemplate>>(globalData.Operator.ServerUrl, $"WebServices/CardholderTemplates", new Dictionary<string, string>() { { "ClientTimeZoneOffset", $"{(int)TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow).TotalSeconds}" } }, token: token, Timeout: 100);
+                var res = await client.Get<IEnumerable<CardholderTemplate>>(globalData.Operator.ServerUrl, $"WebServices/CardholderTemplates", new Dictionary<string, string>() { { "ClientTimeZoneOffset", $"{(int)TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow).TotalSeconds}" } }, cancellationToken: token, timeout: 100);
                 // A null result from the server would throw here and be logged and rethrown.
                 foreach (var item in res)
                 {
@@ -163,7 +161,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                         }
                     }
                 }
-                return client.Put(globalData.Operator.ServerUrl, $"WebServices/CardholderTemplates", template, token: token, Timeout: 100);
+                return client.Put(globalData.Operator.ServerUrl, $"WebServices/CardholderTemplates", template, cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
@@ -181,7 +179,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({ID})");
-                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/CardholderTemplates/{ID}", token: token, Timeout: 100);
+                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/CardholderTemplates/{ID}", cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
@@ -204,7 +202,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                 logger.LogInformation($"{this.GetFullName()}");
                 // The search posts to the Cardholders route, not the templates route, using the
                 // template as the filter.
-                return client.Post<IEnumerable<Cardholder>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/Search", template, new Dictionary<string, string>() { { $"MaxRowCount", MaxRowCount.ToString() } }, token: token, Timeout: 100);
+                return client.Post<IEnumerable<Cardholder>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/Search", template, new Dictionary<string, string>() { { $"MaxRowCount", MaxRowCount.ToString() } }, cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
@@ -222,7 +220,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             try
             {
                 logger.LogInformation($"{this.GetFullName()}");
-                return client.Post<IEnumerable<Cardholder>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/CustomSearch", template, new Dictionary<string, string>() { { $"MaxRowCount", MaxRowCount.ToString() } }, token: token, Timeout: 100);
+                return client.Post<IEnumerable<Cardholder>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/CustomSearch", template, new Dictionary<string, string>() { { $"MaxRowCount", MaxRowCount.ToString() } }, cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {

@@ -144,7 +144,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({ID})");
-                return client.Get<CardholderBase?>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/Base/{ID}", token: token);
+                return client.Get<CardholderBase?>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/Base/{ID}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -172,7 +172,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                     FromDate = FromDate,
                     DeleteCards = DeleteCard,
                 };
-                return await client.Post<bool>(globalData.Operator.ServerUrl, $"api/InActiveCardsDelete", model, token: token);
+                return await client.Post<bool>(globalData.Operator.ServerUrl, $"api/InActiveCardsDelete", model, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -193,7 +193,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             try
             {
                 logger.LogInformation($"{this.GetFullName()}()");
-                var res = client.Get<IEnumerable<DoorForCardEnroll>>(globalData.Operator.ServerUrl, $"api/CardEnroll", token: token);
+                var res = client.Get<IEnumerable<DoorForCardEnroll>>(globalData.Operator.ServerUrl, $"api/CardEnroll", cancellationToken: token);
                 return res;
             }
             catch (OperationCanceledException)
@@ -258,7 +258,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                     }
                 }
 
-                return client.Post<Cardholder>(globalData.Operator.ServerUrl, $"WebServices/Cardholders", cardholder, token: token);
+                return client.Post<Cardholder>(globalData.Operator.ServerUrl, $"WebServices/Cardholders", cardholder, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -278,7 +278,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({ID})");
-                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Cardholders/{ID}", token: token);
+                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Cardholders/{ID}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -299,7 +299,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({settings.ToJson()})");
-                return client.Put(globalData.Operator.ServerUrl, $"WebServices/Cardholders/CustomSearch", settings, token: token);
+                return client.Put(globalData.Operator.ServerUrl, $"WebServices/Cardholders/CustomSearch", settings, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -321,7 +321,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({CardID})");
-                return client.Post(globalData.Operator.ServerUrl, $"WebServices/Cardholders/ResestCardAging/{CardID}", token: token);
+                return client.Post(globalData.Operator.ServerUrl, $"WebServices/Cardholders/ResestCardAging/{CardID}", null, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {

@@ -1,7 +1,5 @@
 using GalleLin.Common.Interfaces;
-using GalleLin.Common.Tcp;
 using GalleLin.Ultra.Interfaces.ServerClient.Cardholders;
-using Common;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
 using GalleLin.Common;
 using GalleLin.Ultra.Models;
@@ -42,7 +40,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                 logger.LogInformation($"{this.GetFullName()}({ids.ToJson()},{TemplateID})");
                 // Batch updates can touch many rows, so this call gets three minutes (180 seconds)
                 // instead of the 100 used elsewhere.
-                return client.Post<IEnumerable<Cardholder>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/BatchUpdate", ids, new Dictionary<string, string>() { { $"TemplateID", $"{TemplateID}" } }, token: token, Timeout: (int)TimeSpan.FromMinutes(3).TotalSeconds);
+                return client.Post<IEnumerable<Cardholder>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/BatchUpdate", ids, new Dictionary<string, string>() { { $"TemplateID", $"{TemplateID}" } }, cancellationToken: token, timeout: (int)TimeSpan.FromMinutes(3).TotalSeconds);
             }
             catch (OperationCanceledException)
             {
@@ -62,7 +60,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                 logger.LogInformation($"{this.GetFullName()}({ids.ToJson()})");
                 // The response is typed as cardholders but only completion is exposed to the
                 // caller.
-                return client.Post<IEnumerable<Cardholder>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/BatchDelete", ids, token: token, Timeout: 100);
+                return client.Post<IEnumerable<Cardholder>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/BatchDelete", ids, cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
@@ -82,7 +80,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                 logger.LogInformation($"{this.GetFullName()}({BatchAddData.ToJson()})");
                 // The route spelling must match the server's route exactly; correcting it on one
                 // side alone breaks the call.
-                return client.Post<IEnumerable<CardholderBase>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/BarchAdd", BatchAddData, token: token, Timeout: 100);
+                return client.Post<IEnumerable<CardholderBase>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/BarchAdd", BatchAddData, cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {

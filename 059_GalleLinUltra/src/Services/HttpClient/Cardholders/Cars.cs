@@ -32,7 +32,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             try
             {
                 logger.LogInformation($"{this.GetFullName()}");
-                return client.Get<IEnumerable<Car>>(globalData.Operator.ServerUrl, $"WebServices/Cars", token: token, Timeout: 100);
+                return client.Get<IEnumerable<Car>>(globalData.Operator.ServerUrl, $"WebServices/Cars", cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
@@ -60,7 +60,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                 // The enum is sent as its integer value, so server and client must agree on the
                 // numbering.
                 if (cardholderType != null) queryParameters.Add("cardholderType", $"{(int)cardholderType}");
-                return client.Get<IEnumerable<CardholderCar>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/Cars", queryParameters, token: token, Timeout: 100);
+                return client.Get<IEnumerable<CardholderCar>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/Cars", queryParameters, cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {

@@ -1,7 +1,5 @@
 using GalleLin.Common.Interfaces;
-using GalleLin.Common.Tcp;
 using GalleLin.Ultra.Interfaces.ServerClient.Cardholders;
-using Common;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
 using GalleLin.Common;
 using GalleLin.Ultra.Models;
@@ -34,7 +32,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             try
             {
                 logger.LogInformation($"{this.GetFullName()}");
-                return client.Get<IEnumerable<CardholderDropDownEntity>>(globalData.Operator.ServerUrl, $"WebServices/DropDownEntities", token: token, Timeout: 100);
+                return client.Get<IEnumerable<CardholderDropDownEntity>>(globalData.Operator.ServerUrl, $"WebServices/DropDownEntities", cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
@@ -59,7 +57,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                 // The literal text "this.GetFullName" is logged, not the method name, followed by
                 // the full field list as JSON.
                 logger.LogInformation($"this.GetFullName({fields.ToJson()})");
-                return client.Post<IEnumerable<CardholderDropDownEntity>>(globalData.Operator.ServerUrl, $"WebServices/DropDownEntities", fields, token: token, Timeout: 100);
+                return client.Post<IEnumerable<CardholderDropDownEntity>>(globalData.Operator.ServerUrl, $"WebServices/DropDownEntities", fields, cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {

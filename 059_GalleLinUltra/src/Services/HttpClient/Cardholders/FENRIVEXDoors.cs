@@ -32,7 +32,7 @@ public class FENRIVEXDoors : IUMCDoors
 		try
 		{
 			logger.LogInformation(this.GetFullName());
-			return client.Get<GalleLin.ClientCommon.WebServiceModels.Cardholders.FENRIVEXDoors>(globalData.Operator.ServerUrl, "WebServices/FENRIVEX/Doors", token: token);
+			return client.Get<GalleLin.ClientCommon.WebServiceModels.Cardholders.FENRIVEXDoors>(globalData.Operator.ServerUrl, "WebServices/FENRIVEX/Doors", cancellationToken: token);
 		}
 		catch (OperationCanceledException)
 		{
@@ -55,7 +55,7 @@ public class FENRIVEXDoors : IUMCDoors
 		try
 		{
 			logger.LogInformation($"{this.GetFullName()}({fenrivexDoors.ToJson()})");
-			await client.Post(globalData.Operator.ServerUrl, "WebServices/FENRIVEX/Doors", fenrivexDoors, token: token).ConfigureAwait(continueOnCapturedContext: false);
+			await client.Post(globalData.Operator.ServerUrl, "WebServices/FENRIVEX/Doors", fenrivexDoors, cancellationToken: token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 		catch (OperationCanceledException)
 		{
@@ -74,7 +74,7 @@ public class FENRIVEXDoors : IUMCDoors
 			logger.LogInformation($"{this.GetFullName()}({fenrivexDoor.ToJson()})");
 			// Assign posts a single door to the Tags endpoint, not the Door endpoint used by
 			// UpdateDoor.
-			await client.Post(globalData.Operator.ServerUrl, "WebServices/FENRIVEX/Tags", fenrivexDoor, token: token).ConfigureAwait(continueOnCapturedContext: false);
+			await client.Post(globalData.Operator.ServerUrl, "WebServices/FENRIVEX/Tags", fenrivexDoor, cancellationToken: token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 		catch (OperationCanceledException)
 		{
@@ -91,7 +91,7 @@ public class FENRIVEXDoors : IUMCDoors
 		try
 		{
 			logger.LogInformation($"{this.GetFullName()}({fenrivexDoor.ToJson()})");
-			await client.Post(globalData.Operator.ServerUrl, "WebServices/FENRIVEX/Door", fenrivexDoor, token: token).ConfigureAwait(continueOnCapturedContext: false);
+			await client.Post(globalData.Operator.ServerUrl, "WebServices/FENRIVEX/Door", fenrivexDoor, cancellationToken: token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 		catch (OperationCanceledException)
 		{
@@ -110,7 +110,7 @@ public class FENRIVEXDoors : IUMCDoors
 			logger.LogInformation(this.GetFullName());
 			// Nothing is sent in the body. The null is cast to object so the Post call has a
 			// concrete type.
-			await client.Post(globalData.Operator.ServerUrl, "WebServices/FENRIVEX/CardSynchronize", (object?)null, token: token).ConfigureAwait(continueOnCapturedContext: false);
+			await client.Post(globalData.Operator.ServerUrl, "WebServices/FENRIVEX/CardSynchronize", (object?)null, cancellationToken: token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 		catch (OperationCanceledException)
 		{

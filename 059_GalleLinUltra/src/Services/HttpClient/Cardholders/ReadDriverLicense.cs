@@ -1,10 +1,7 @@
 using GalleLin.Common.Interfaces;
-using GalleLin.Common.Tcp;
 using GalleLin.Ultra.Interfaces.ServerClient.Cardholders;
 using GalleLin.ClientCommon.DriverLicenseModel;
-using Common;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
-using GalleLin.ClientCommon.WebServiceModels.Lists;
 using GalleLin.Common;
 using GalleLin.Ultra.Models;
 using System;
@@ -41,7 +38,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                 logger.LogInformation($"{this.GetFullName()}");
                 // The HTTP timeout is TimeOut plus 10 seconds so the server can finish waiting on
                 // the reader and still answer; for TimeOut 30 the request waits 40 seconds.
-                return client.Get<DriverLicenseData>(globalData.Operator.ServerUrl, $"api/ReadDriverLicense", new Dictionary<string, string>() { { $"ID", $"{TimeOut}" } }, token: token, Timeout: (int)TimeSpan.FromSeconds(TimeOut + 10).TotalSeconds);
+                return client.Get<DriverLicenseData>(globalData.Operator.ServerUrl, $"api/ReadDriverLicense", new Dictionary<string, string>() { { $"ID", $"{TimeOut}" } }, cancellationToken: token, timeout: (int)TimeSpan.FromSeconds(TimeOut + 10).TotalSeconds);
             }
             catch (OperationCanceledException)
             {
@@ -60,7 +57,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             try
             {
                 logger.LogInformation($"{this.GetFullName()}");
-                return client.Get<DriverLicenseReaderQrCode>(globalData.Operator.ServerUrl, $"WebServices/DriverLicenseReader", token: token, Timeout: 100);
+                return client.Get<DriverLicenseReaderQrCode>(globalData.Operator.ServerUrl, $"WebServices/DriverLicenseReader", cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {

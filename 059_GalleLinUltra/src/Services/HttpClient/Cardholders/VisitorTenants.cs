@@ -28,9 +28,9 @@ public class VisitorTenants : IVisitorTenants
 			// URL is built with an empty segment.
 			if (CardholderID.HasValue)
 			{
-				return client.Get<VisitorTenantLimits>(globalData.Operator.ServerUrl, $"WebServices/VisitorTenants/cardholder/{CardholderID}", token: token);
+				return client.Get<VisitorTenantLimits>(globalData.Operator.ServerUrl, $"WebServices/VisitorTenants/cardholder/{CardholderID}", cancellationToken: token);
 			}
-			return client.Get<VisitorTenantLimits>(globalData.Operator.ServerUrl, $"WebServices/VisitorTenants/visitor/{VisitorID}", token: token);
+			return client.Get<VisitorTenantLimits>(globalData.Operator.ServerUrl, $"WebServices/VisitorTenants/visitor/{VisitorID}", cancellationToken: token);
 		}
 		catch (OperationCanceledException)
 		{
@@ -51,7 +51,7 @@ public class VisitorTenants : IVisitorTenants
 		{
 			logger.LogInformation(this.GetFullName());
 			// The flag picks the path segment: 1 when an employee ID is wanted, 0 otherwise.
-			return await client.Get<VisitorGeneratedValues>(globalData.Operator.ServerUrl, GenerateEmployeeID ? "api/VisitorManagement/1" : "api/VisitorManagement/0", token: token).ConfigureAwait(continueOnCapturedContext: false);
+			return await client.Get<VisitorGeneratedValues>(globalData.Operator.ServerUrl, GenerateEmployeeID ? "api/VisitorManagement/1" : "api/VisitorManagement/0", cancellationToken: token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 		catch (OperationCanceledException)
 		{
@@ -69,7 +69,7 @@ public class VisitorTenants : IVisitorTenants
 		try
 		{
 			logger.LogInformation(this.GetFullName());
-			return await client.Get<IEnumerable<BadgeCardExpiration>>(globalData.Operator.ServerUrl, "api/BadgeCardExpirations", token: token).ConfigureAwait(continueOnCapturedContext: false);
+			return await client.Get<IEnumerable<BadgeCardExpiration>>(globalData.Operator.ServerUrl, "api/BadgeCardExpirations", cancellationToken: token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 		catch (OperationCanceledException)
 		{

@@ -29,7 +29,7 @@ public class VisitorsBlocked : IVisitorsBlocked
 		try
 		{
 			logger.LogInformation(this.GetFullName());
-			return client.Get<IEnumerable<VisitorBlocked>>(globalData.Operator.ServerUrl, "WebServices/VisitorsBlocked", token: token);
+			return client.Get<IEnumerable<VisitorBlocked>>(globalData.Operator.ServerUrl, "WebServices/VisitorsBlocked", cancellationToken: token);
 		}
 		catch (OperationCanceledException)
 		{
@@ -50,7 +50,7 @@ public class VisitorsBlocked : IVisitorsBlocked
 		try
 		{
 			logger.LogInformation($"{this.GetFullName()}({visitor.ToJson()})");
-			return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/VisitorsBlocked", visitor, token: token);
+			return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/VisitorsBlocked", visitor, cancellationToken: token);
 		}
 		catch (OperationCanceledException)
 		{
@@ -70,7 +70,7 @@ public class VisitorsBlocked : IVisitorsBlocked
 		try
 		{
 			logger.LogInformation($"{this.GetFullName()}({visitor.ToJson()})");
-			return client.Put(globalData.Operator.ServerUrl, "WebServices/VisitorsBlocked", visitor, token: token);
+			return client.Put(globalData.Operator.ServerUrl, "WebServices/VisitorsBlocked", visitor, cancellationToken: token);
 		}
 		catch (OperationCanceledException)
 		{
@@ -89,7 +89,7 @@ public class VisitorsBlocked : IVisitorsBlocked
 		{
 			logger.LogInformation($"{this.GetFullName()}({ID})");
 			// The ID is placed in the path, not the body, because this is a DELETE request.
-			return client.Delete(globalData.Operator.ServerUrl, $"WebServices/VisitorsBlocked/{ID}", token: token);
+			return client.Delete(globalData.Operator.ServerUrl, $"WebServices/VisitorsBlocked/{ID}", cancellationToken: token);
 		}
 		catch (OperationCanceledException)
 		{

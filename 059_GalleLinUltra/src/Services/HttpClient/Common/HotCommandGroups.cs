@@ -13,6 +13,7 @@ using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services.HttpClient.Common
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Client for the hot command group endpoints on the operator's server. Every call resolves the
     /// server address from globalData.Operator.ServerUrl at call time, so a changed operator URL
@@ -42,7 +43,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
             try
             {
                 logger.LogInformation(Helpers.GetFullName(this, nameof(Add)) + "(" + command.ToJson() + ")");
-                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/HotCommandGroups", command, token: token);
+                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/HotCommandGroups", command, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -65,7 +66,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
             try
             {
                 logger.LogInformation(Helpers.GetFullName(this, nameof(GetList)));
-                return client.Get<IEnumerable<HotCommandGroup>>(globalData.Operator.ServerUrl, "WebServices/HotCommandGroups", token: token);
+                return client.Get<IEnumerable<HotCommandGroup>>(globalData.Operator.ServerUrl, "WebServices/HotCommandGroups", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -87,7 +88,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
             try
             {
                 logger.LogInformation(Helpers.GetFullName(this, nameof(Update)) + "(" + command.ToJson() + ")");
-                return client.Put(globalData.Operator.ServerUrl, "WebServices/HotCommandGroups", command, token: token);
+                return client.Put(globalData.Operator.ServerUrl, "WebServices/HotCommandGroups", command, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -109,7 +110,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
             try
             {
                 logger.LogInformation(Helpers.GetFullName(this, nameof(Delete)) + $"({ID})");
-                return client.Delete(globalData.Operator.ServerUrl, "WebServices/HotCommandGroups/" + ID, token: token);
+                return client.Delete(globalData.Operator.ServerUrl, "WebServices/HotCommandGroups/" + ID, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -130,7 +131,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
             try
             {
                 logger.LogInformation(Helpers.GetFullName(this, nameof(Get)));
-                return client.Get<HotCommandGroup>(globalData.Operator.ServerUrl, "WebServices/HotCommandGroups/" + ID, token: token);
+                return client.Get<HotCommandGroup>(globalData.Operator.ServerUrl, "WebServices/HotCommandGroups/" + ID, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {

@@ -13,6 +13,7 @@ using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services.HttpClient.Common
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Client for the hot command endpoints. It mirrors HotCommandGroups route for route, and adds
     /// a pre-delete check.
@@ -39,7 +40,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
             try
             {
                 logger.LogInformation(Helpers.GetFullName(this, nameof(Add)) + "(" + command.ToJson() + ")");
-                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/HotCommands", command, token: token);
+                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/HotCommands", command, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -61,7 +62,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
             try
             {
                 logger.LogInformation(Helpers.GetFullName(this, nameof(GetList)));
-                return client.Get<IEnumerable<HotCommand>>(globalData.Operator.ServerUrl, "WebServices/HotCommands", token: token);
+                return client.Get<IEnumerable<HotCommand>>(globalData.Operator.ServerUrl, "WebServices/HotCommands", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -82,7 +83,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
             try
             {
                 logger.LogInformation(Helpers.GetFullName(this, nameof(Update)) + "(" + command.ToJson() + ")");
-                return client.Put(globalData.Operator.ServerUrl, "WebServices/HotCommands", command, token: token);
+                return client.Put(globalData.Operator.ServerUrl, "WebServices/HotCommands", command, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -103,7 +104,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
             try
             {
                 logger.LogInformation(Helpers.GetFullName(this, nameof(Delete)) + $"({ID})");
-                return client.Delete(globalData.Operator.ServerUrl, "WebServices/HotCommands/" + ID, token: token);
+                return client.Delete(globalData.Operator.ServerUrl, "WebServices/HotCommands/" + ID, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -128,7 +129,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
                 // The server text arrives with literal backslash-r and backslash-n pairs, which
                 // are turned into real line breaks. "a\\r\\nb" becomes "a", CR LF, "b". A null
                 // response throws here, and that exception is logged and rethrown below.
-                return (await client.Get<string>(globalData.Operator.ServerUrl, $"WebServices/HotCommands/{ID}/CheckForDelete", token: token).ConfigureAwait(false)).Replace("\\r", "\r").Replace("\\n", "\n");
+                return (await client.Get<string>(globalData.Operator.ServerUrl, $"WebServices/HotCommands/{ID}/CheckForDelete", cancellationToken: token).ConfigureAwait(false)).Replace("\\r", "\r").Replace("\\n", "\n");
             }
             catch (OperationCanceledException)
             {

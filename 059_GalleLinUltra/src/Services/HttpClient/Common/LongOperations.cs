@@ -10,6 +10,7 @@ using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services.HttpClient.Common
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Reads progress of a server-side long operation, chosen by its type.
     /// </summary>
@@ -34,7 +35,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
             try
             {
                 logger.LogInformation(Helpers.GetFullName(this, nameof(Get)) + $"({OperationType})");
-                return client.Get<LongOperationInfo>(globalData.Operator.ServerUrl, $"WebServices/LongOperation/{(int)OperationType}", token: token);
+                return client.Get<LongOperationInfo>(globalData.Operator.ServerUrl, $"WebServices/LongOperation/{(int)OperationType}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {

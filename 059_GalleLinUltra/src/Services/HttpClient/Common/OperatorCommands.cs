@@ -12,6 +12,7 @@ using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services.HttpClient.Common
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Client for sending operator commands and reading their recorded list and results.
     /// </summary>
@@ -44,7 +45,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
                     param = new Dictionary<string, string>() {{ "SessionID", SessionID }};
 
                 }
-                return await client.Get<List<OperatorCommand>>(globalData.Operator.ServerUrl, "WebServices/OperatorCommand", param, token: token).ConfigureAwait(false);
+                return await client.Get<List<OperatorCommand>>(globalData.Operator.ServerUrl, "WebServices/OperatorCommand", param, cancellationToken: token).ConfigureAwait(false);
             }
             catch (OperationCanceledException)
             {
@@ -68,7 +69,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
                 logger.LogInformation(Helpers.GetFullName(this, nameof(SendOperatorCommand)) + "(" + message.ToJson() + ")");
                 // Not awaited, so the handlers only cover exceptions thrown before the task is
                 // returned.
-                return client.Post(globalData.Operator.ServerUrl, "WebServices/OperatorCommand", message, parameters, token: token);
+                return client.Post(globalData.Operator.ServerUrl, "WebServices/OperatorCommand", message, parameters, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -89,7 +90,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
             try
             {
                 logger.LogInformation(Helpers.GetFullName(this, nameof(SendMultiplyOperatorCommand)) + "(" + message.ToJson() + ")");
-                return client.Post(globalData.Operator.ServerUrl, "WebServices/OperatorCommand/Multiply", message, token: token);
+                return client.Post(globalData.Operator.ServerUrl, "WebServices/OperatorCommand/Multiply", message, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -113,7 +114,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
                 // The whole sequence is serialized for the log line, so large batches produce long
                 // log entries.
                 logger.LogInformation(Helpers.GetFullName(this, nameof(SendOperatorCommandMultiply)) + "(" + messages.ToJson() + ")");
-                return client.Post(globalData.Operator.ServerUrl, "api/OperatorControlMultiply", messages, token: token);
+                return client.Post(globalData.Operator.ServerUrl, "api/OperatorControlMultiply", messages, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -134,7 +135,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
             try
             {
                 logger.LogInformation(Helpers.GetFullName(this, nameof(GetResult)) + "(" + message.ToJson() + ")");
-                return client.Post<OperatorCommandResult>(globalData.Operator.ServerUrl, "WebServices/OperatorCommand/Result", message, token: token);
+                return client.Post<OperatorCommandResult>(globalData.Operator.ServerUrl, "WebServices/OperatorCommand/Result", message, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {

@@ -10,6 +10,7 @@ using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services.HttpClient.Common
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Client for server-side speech recognition. Audio is compressed before upload.
     /// </summary>
@@ -35,7 +36,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
             try
             {
                 logger.LogInformation(Helpers.GetFullName(this, nameof(IsEnabled)));
-                return await client.Get<bool>(globalData.Operator.ServerUrl, "api/SpeechToText", token: token).ConfigureAwait(false);
+                return await client.Get<bool>(globalData.Operator.ServerUrl, "api/SpeechToText", cancellationToken: token).ConfigureAwait(false);
             }
             catch (OperationCanceledException)
             {
@@ -67,7 +68,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
                     SamplesPerSecond = SamplesPerSecond,
                     Seconds = Seconds,
                     Sound = arrayCompression.Compress(Sound)
-                }, timeout: 290000, token: token).ConfigureAwait(false);
+                }, timeout: 290000, cancellationToken: token).ConfigureAwait(false);
             }
             catch (OperationCanceledException)
             {

@@ -9,6 +9,7 @@ using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services.HttpClient.Common
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Checks whether the operator's server answers within a time limit.
     /// </summary>
@@ -46,7 +47,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
                     // The per-request timeout is the limit's whole seconds, truncated: 2.5 s gives
                     // 2, and anything under 1 s gives 0. The Get result itself becomes the answer,
                     // so a server reply of false also ends the loop with false.
-                    Available = await client.Get<bool>(globalData.Operator.ServerUrl, "WebServices/Tools", token: mergedTokenSource.Token, timeout: (int)TimeOut.TotalSeconds).ConfigureAwait(false);
+                    Available = await client.Get<bool>(globalData.Operator.ServerUrl, "WebServices/Tools", cancellationToken: mergedTokenSource.Token, timeout: (int)TimeOut.TotalSeconds).ConfigureAwait(false);
                     break;
                 }
                 catch

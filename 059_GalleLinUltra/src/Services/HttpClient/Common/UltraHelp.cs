@@ -9,6 +9,7 @@ using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services.HttpClient.Common
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Client that sends help questions to the server and returns its answer.
     /// </summary>
@@ -36,7 +37,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Common
                 logger.LogInformation(Helpers.GetFullName(this, nameof(GetAnswer)) + "())");
                 // Uses the same explicit 290000 timeout as speech recognition, because answers may
                 // take long to produce.
-                return await client.Post<ClientCommon.UltraHelp>(globalData.Operator.ServerUrl, "api/UltraHelp", new ClientCommon.UltraHelp() { Text = Question }, timeout: 290000, token: token).ConfigureAwait(false);
+                return await client.Post<ClientCommon.UltraHelp>(globalData.Operator.ServerUrl, "api/UltraHelp", new ClientCommon.UltraHelp() { Text = Question }, timeout: 290000, cancellationToken: token).ConfigureAwait(false);
             }
             catch (OperationCanceledException)
             {

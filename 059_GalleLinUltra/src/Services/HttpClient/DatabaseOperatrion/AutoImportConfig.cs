@@ -7,7 +7,7 @@ namespace GalleLin.Ultra.Services.HttpClient.DatabaseOperatrion;
 /// <summary>
 /// Reads and saves the auto-import configuration on the operator's server.
 /// </summary>
-public class AutoImportConfig(ILoggerAdapter<AutoImportConfig> logger, Common.Interfaces.IHttpClient client, Models.GlobalData globalData) : IAutoImportConfig
+public class AutoImportConfig(ILoggerAdapter<AutoImportConfig> logger, GalleLin.Common.Interfaces.IHttpClient client, Models.GlobalData globalData) : IAutoImportConfig
 {
 	/// <summary>
 	/// The return type is spelled out in full because this class has the same name as the model it

@@ -6,14 +6,14 @@ namespace GalleLin.Ultra.Services.HttpClient.Diagnostics;
 /// <summary>
 /// Reads the component version list from the server.
 /// </summary>
-public class ComponentVersion(ILoggerAdapter<ComponentVersion> logger, Common.Interfaces.IHttpClient client, Models.GlobalData globalData) : IComponentVersion
+public class ComponentVersion(ILoggerAdapter<ComponentVersion> logger, GalleLin.Common.Interfaces.IHttpClient client, Models.GlobalData globalData) : IComponentVersion
 {
-	public Task<IEnumerable<Common.ComponentVersion>> Get(CancellationToken token = default)
+	public Task<IEnumerable<GalleLin.Common.ComponentVersion>> Get(CancellationToken token = default)
 	{
 		try
 		{
 			logger.LogInformation("{Method}", this.GetFullName());
-			return client.Get<IEnumerable<Common.ComponentVersion>>
+			return client.Get<IEnumerable<GalleLin.Common.ComponentVersion>>
 			(
 				globalData.Operator.ServerUrl,
 				"WebServices/ComponentVersion",
@@ -24,7 +24,7 @@ public class ComponentVersion(ILoggerAdapter<ComponentVersion> logger, Common.In
 		}
 		catch (OperationCanceledException)
 		{
-			return Task.FromResult(Array.Empty<Common.ComponentVersion>() as IEnumerable<Common.ComponentVersion>);
+			return Task.FromResult(Array.Empty<GalleLin.Common.ComponentVersion>() as IEnumerable<GalleLin.Common.ComponentVersion>);
 		}
 #pragma warning disable CA1031 // Do not catch general exception types
 		catch (Exception ex)

@@ -7,14 +7,14 @@ namespace GalleLin.Ultra.Services.HttpClient.Diagnostics;
 /// <summary>
 /// Lists background task types through the communicators-restart service.
 /// </summary>
-internal class ExTasks(ILoggerAdapter<ExTasks> logger, Common.Interfaces.IHttpClient client, Models.GlobalData globalData) : IExTasks
+internal class ExTasks(ILoggerAdapter<ExTasks> logger, GalleLin.Common.Interfaces.IHttpClient client, Models.GlobalData globalData) : IExTasks
 {
-	public Task<IEnumerable<Common.ExTaskType>> GetList(CancellationToken token = default)
+	public Task<IEnumerable<GalleLin.Common.ExTaskType>> GetList(CancellationToken token = default)
 	{
 		try
 		{
 			logger.LogInformation("{Method}", this.GetFullName());
-			return client.Get<IEnumerable<Common.ExTaskType>>
+			return client.Get<IEnumerable<GalleLin.Common.ExTaskType>>
 			(
 				globalData.Operator.ServerUrl,
 				"WebServices/CommunicatorsRestart/ExTasks",
@@ -25,7 +25,7 @@ internal class ExTasks(ILoggerAdapter<ExTasks> logger, Common.Interfaces.IHttpCl
 		catch (OperationCanceledException)
 		{
 			// A cancel raised before the request starts gives an empty list, not null.
-			return Task.FromResult(Array.Empty<Common.ExTaskType>() as IEnumerable<Common.ExTaskType>);
+			return Task.FromResult(Array.Empty<GalleLin.Common.ExTaskType>() as IEnumerable<GalleLin.Common.ExTaskType>);
 		}
 #pragma warning disable CA1031 // Do not catch general exception types
 		catch (Exception ex)

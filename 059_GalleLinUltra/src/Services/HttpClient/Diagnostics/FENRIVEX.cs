@@ -7,7 +7,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Diagnostics;
 /// Reads the connection state of the mobile connector and restarts it, both on the same
 /// "WebServices/FENRIVEX" path.
 /// </summary>
-public class FENRIVEX(ILoggerAdapter<FENRIVEX> logger, Common.Interfaces.IHttpClient client, Models.GlobalData globalData) : IUMC
+public class FENRIVEX(ILoggerAdapter<FENRIVEX> logger, GalleLin.Common.Interfaces.IHttpClient client, Models.GlobalData globalData) : IUMC
 {
 	/// <summary>
 	/// A GET on this path reports whether the connector is connected. The POST in Restart uses the

@@ -7,7 +7,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Diagnostics;
 /// <summary>
 /// Asks the server to restart the communicators described by the model.
 /// </summary>
-public class RestartCommunicators(ILoggerAdapter<RestartCommunicators> logger, Common.Interfaces.IHttpClient client, Models.GlobalData globalData) : IRestartCommunicators
+public class RestartCommunicators(ILoggerAdapter<RestartCommunicators> logger, GalleLin.Common.Interfaces.IHttpClient client, Models.GlobalData globalData) : IRestartCommunicators
 {
 	public Task Restart(CommunicatorsToRestart model, CancellationToken token = default)
 	{

@@ -6,9 +6,9 @@ namespace GalleLin.Ultra.Services.HttpClient.Diagnostics;
 /// <summary>
 /// Asks the server to restart the listed services.
 /// </summary>
-public class RestartServices(ILoggerAdapter<RestartServices> logger, Common.Interfaces.IHttpClient client, Models.GlobalData globalData) : IRestartServices
+public class RestartServices(ILoggerAdapter<RestartServices> logger, GalleLin.Common.Interfaces.IHttpClient client, Models.GlobalData globalData) : IRestartServices
 {
-	public Task Restart(IEnumerable<Common.Services> Services, CancellationToken token = default)
+	public Task Restart(IEnumerable<GalleLin.Common.Services> Services, CancellationToken token = default)
 	{
 		try
 		{

@@ -9,6 +9,7 @@ using GalleLin.Ultra.Interfaces.ServerClient.EventMonitor;
 using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services.HttpClient.EventMonitor;
+using Helpers = GalleLin.Common.Helpers;
 /// <summary>
 /// Client for reading a cardholder's access history from the operator's server.
 /// </summary>

@@ -9,7 +9,7 @@ namespace GalleLin.Ultra.Services.HttpClient.EventMonitor;
 /// Thin wrapper over the server's Dashboard web services. Every call targets the signed-in
 /// operator's ServerUrl, so GlobalData.Operator must be set before any method runs.
 /// </summary>
-public class Dashboard(ILoggerAdapter<Dashboard> logger, Common.Interfaces.IHttpClient client, Models.GlobalData globalData) : IDashboard
+public class Dashboard(ILoggerAdapter<Dashboard> logger, GalleLin.Common.Interfaces.IHttpClient client, Models.GlobalData globalData) : IDashboard
 {
 	/// <summary>
 	/// Interval goes into the URL path as-is and is not checked here. Any range limits are up to

@@ -7,7 +7,7 @@ namespace GalleLin.Ultra.Services.HttpClient.EventMonitor;
 /// <summary>
 /// Client for reading event-monitor messages, posting operator events and deleting alarms.
 /// </summary>
-public class EventMonitor(ILoggerAdapter<EventMonitor> logger, Common.Interfaces.IHttpClient client, Models.GlobalData globalData) : IEventMonitor
+public class EventMonitor(ILoggerAdapter<EventMonitor> logger, GalleLin.Common.Interfaces.IHttpClient client, Models.GlobalData globalData) : IEventMonitor
 {
 	/// <summary>
 	/// This method is async and awaits the post. That means a cancellation during the request is

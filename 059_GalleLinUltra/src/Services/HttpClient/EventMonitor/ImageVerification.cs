@@ -7,7 +7,7 @@ namespace GalleLin.Ultra.Services.HttpClient.EventMonitor;
 /// <summary>
 /// Saves image-verification settings with a PUT to the operator's server.
 /// </summary>
-public class ImageVerification(ILoggerAdapter<ImageVerification> logger, Common.Interfaces.IHttpClient client, Models.GlobalData globalData) : IImageVerification
+public class ImageVerification(ILoggerAdapter<ImageVerification> logger, GalleLin.Common.Interfaces.IHttpClient client, Models.GlobalData globalData) : IImageVerification
 {
 	/// <summary>
 	/// The method is async and awaits the PUT. A cancellation at any point ends quietly with no

@@ -8,6 +8,7 @@ using GalleLin.Ultra.Interfaces.ServerClient.ExternalSystems;
 using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services.HttpClient.ExternalSystems;
+using Helpers = GalleLin.Common.Helpers;
 
 /// <summary>
 /// Client for the Intercom2N web service on the operator's server. Every call logs, swallows

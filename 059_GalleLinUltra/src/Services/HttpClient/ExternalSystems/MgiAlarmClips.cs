@@ -7,6 +7,7 @@ using GalleLin.Ultra.Interfaces.ServerClient.ExternalSystems;
 using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services.HttpClient.ExternalSystems;
+using Helpers = GalleLin.Common.Helpers;
 
 /// <summary>
 /// Client for fetching the clip linked to an alarm on the operator's server.

@@ -9,6 +9,7 @@ using GalleLin.Ultra.Interfaces.ServerClient.ExternalSystems;
 using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services.HttpClient.ExternalSystems;
+using Helpers = GalleLin.Common.Helpers;
 
 /// <summary>
 /// Client for analytics reports and plugins on the operator's server. Cancellation is reported as a
@@ -107,7 +108,7 @@ public class Tableau : ITableau
         try
         {
             logger.LogInformation($"{Helpers.GetFullName(this, nameof(LoadPluginFile))}({FileName},{PluginID}, {IsGlobal})");
-            await client.GetReadAsFileAsync(globalData.Operator.ServerUrl, $"WebServices/TableauPlugin/{PluginID}", FileName, new Dictionary<string, string> { { "IsGlobal", IsGlobal.ToString().ToLower() } }, true, token: token).ConfigureAwait(false);
+            await client.GetReadAsFileAsync(globalData.Operator.ServerUrl, $"WebServices/TableauPlugin/{PluginID}", FileName, new Dictionary<string, string> { { "IsGlobal", IsGlobal.ToString().ToLower() } }, true, cancellationToken: token).ConfigureAwait(false);
         }
         catch (OperationCanceledException) { }
         catch (Exception ex)

@@ -8,6 +8,7 @@ using GalleLin.Ultra.Interfaces.ServerClient.ExternalSystems;
 using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services.HttpClient.ExternalSystems;
+using Helpers = GalleLin.Common.Helpers;
 
 /// <summary>
 /// Client for the stored reporting settings and the account checks made from the settings screen.
@@ -49,7 +50,7 @@ public class TableauSettings : ITableauSettings
         {
             // The whole settings object is logged as JSON, including anything it holds.
             logger.LogInformation(Helpers.GetFullName(this, nameof(Save)) + $"({settings.ToJson()})");
-            await client.Put(globalData.Operator.ServerUrl, "WebServices/TableauSettings", settings, token: token);
+            await client.Put(globalData.Operator.ServerUrl, "WebServices/TableauSettings", settings, cancellationToken: token);
         }
         catch (OperationCanceledException) { }
         catch (Exception ex)
@@ -68,7 +69,7 @@ public class TableauSettings : ITableauSettings
         try
         {
             logger.LogInformation(Helpers.GetFullName(this, nameof(GetProjects)) + "()");
-            return await client.Post<TableauResponse>(globalData.Operator.ServerUrl, "WebServices/TableauSettings/Projects", account, token: token);
+            return await client.Post<TableauResponse>(globalData.Operator.ServerUrl, "WebServices/TableauSettings/Projects", account, cancellationToken: token);
         }
         catch (OperationCanceledException) { return new TableauResponse(); }
         catch (Exception ex)

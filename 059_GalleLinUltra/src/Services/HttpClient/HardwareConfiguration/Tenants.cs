@@ -41,7 +41,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration
                 // fails.
                 logger.LogInformation($"{this.GetFullName()}({tenant.ToJson()})");
                 var id = await client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Tenants",
-                    tenant, ct: token).ConfigureAwait(false);
+                    tenant, cancellationToken: token).ConfigureAwait(false);
                 // The caller's object is changed in place. Code that holds this same instance sees
                 // the new id.
                 tenant.ID = id;
@@ -68,7 +68,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration
                 logger.LogInformation($"{this.GetFullName()}({ID})");
                 var result =
                     await client.Get<string>(globalData.Operator.ServerUrl,
-                        $"WebServices/Tenants/{ID}/CheckForDelete", ct: token).ConfigureAwait(false);
+                        $"WebServices/Tenants/{ID}/CheckForDelete", cancellationToken: token).ConfigureAwait(false);
                 // The text arrives with literal backslash sequences. For example, "In use\\nby 2
                 // doors" becomes two lines. The carriage return is replaced first, so "\\r\\n"
                 // becomes CR LF.
@@ -98,7 +98,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration
             {
                 logger.LogInformation($"{this.GetFullName()}({ID})");
                 return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Tenants/{ID}",
-                    ct: token);
+                    cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -117,7 +117,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration
             {
                 logger.LogInformation($"{this.GetFullName()}");
                 return await client.Get<IEnumerable<Tenant>>(globalData.Operator.ServerUrl,
-                    "WebServices/Tenants", ct: token).ConfigureAwait(false);
+                    "WebServices/Tenants", cancellationToken: token).ConfigureAwait(false);
             }
             catch (OperationCanceledException)
             {
@@ -142,7 +142,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration
             {
                 logger.LogInformation($"{this.GetFullName()}({tenant.ToJson()})");
                 await client.Put(globalData.Operator.ServerUrl, "WebServices/Tenants",
-                    tenant, ct: token).ConfigureAwait(false);
+                    tenant, cancellationToken: token).ConfigureAwait(false);
             }
             catch (OperationCanceledException)
             {

@@ -44,9 +44,9 @@ public class ReportsScheduled : IReportsScheduled
     {
         try
         {
-            logger.LogInformation(value: this.GetFullName());
+            logger.LogInformation(this.GetFullName());
             // The filter goes in a POST body, not the query string.
-            return await client.Post<IEnumerable<ReportExecuteResult>>(globalData.Operator.ServerUrl, _BaseReportScheduled, requestData, token: token);
+            return await client.Post<IEnumerable<ReportExecuteResult>>(globalData.Operator.ServerUrl, _BaseReportScheduled, requestData, cancellationToken: token);
         }
         catch (OperationCanceledException)
         {

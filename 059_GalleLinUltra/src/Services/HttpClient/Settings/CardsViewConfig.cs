@@ -40,7 +40,7 @@ public class CardsViewConfig : ICardsViewConfig
                 globalData.Operator.ServerUrl,
                 "WebServices/CardsView",
                 config,
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -64,7 +64,7 @@ public class CardsViewConfig : ICardsViewConfig
                 globalData.Operator.ServerUrl,
                 "WebServices/CardsView",
                 config,
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -85,7 +85,7 @@ public class CardsViewConfig : ICardsViewConfig
             return client.Delete(
                 globalData.Operator.ServerUrl,
                 $"WebServices/CardsView/{ID}",
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -110,7 +110,7 @@ public class CardsViewConfig : ICardsViewConfig
             return client.Get<IEnumerable<ClientCommon.WebServiceModels.Settings.CardsViewConfig>>(
                 globalData.Operator.ServerUrl,
                 "WebServices/CardsView",
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {

@@ -50,7 +50,7 @@ public class CustomerSettings : ICustomerSettings
                 globalData.Operator.ServerUrl,
                 "WebServices/CustomerSettings",
                 parameters,
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -75,7 +75,7 @@ public class CustomerSettings : ICustomerSettings
             return client.Get<BaseHardwareClass>(
                 globalData.Operator.ServerUrl,
                 $"WebServices/CustomerOptions/{(int)customerOption}",
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -101,7 +101,7 @@ public class CustomerSettings : ICustomerSettings
                 globalData.Operator.ServerUrl,
                 "WebServices/CustomerOptions",
                 option,
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -123,7 +123,7 @@ public class CustomerSettings : ICustomerSettings
                 globalData.Operator.ServerUrl,
                 "WebServices/CustomerSettings",
                 settings,
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {

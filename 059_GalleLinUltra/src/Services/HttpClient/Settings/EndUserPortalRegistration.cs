@@ -33,7 +33,7 @@ public class EndUserPortalRegistration : IEndUserPortalRegistration
             return client.Get<ClientCommon.WebServiceModels.Settings.EndUserPortalRegistration>(
                 globalData.Operator.ServerUrl,
                 "WebServices/EndUserPortalRegistration",
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -59,7 +59,7 @@ public class EndUserPortalRegistration : IEndUserPortalRegistration
                 globalData.Operator.ServerUrl,
                 "WebServices/EndUserPortalRegistration/Send",
                 registration,
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -85,7 +85,7 @@ public class EndUserPortalRegistration : IEndUserPortalRegistration
                 globalData.Operator.ServerUrl,
                 "WebServices/EndUserPortalRegistration",
                 registration,
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {

@@ -50,7 +50,7 @@ public class EventColors : IEventColors
                     globalData.Operator.ServerUrl,
                     "WebServices/EventColors",
                     parameters,
-                    token: token).ConfigureAwait(false);
+                    cancellationToken: token).ConfigureAwait(false);
         }
         catch (OperationCanceledException)
         {
@@ -76,7 +76,7 @@ public class EventColors : IEventColors
                 globalData.Operator.ServerUrl,
                 "WebServices/EventColors",
                 colors,
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {

@@ -37,7 +37,7 @@ public class EventsForCardsExpiration : IEventsForCardsExpiration
             return client.Get<EventsForCardsExpirationSettings>(
                 globalData.Operator.ServerUrl,
                 "WebServices/EventsForCardsExpiration",
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -59,7 +59,7 @@ public class EventsForCardsExpiration : IEventsForCardsExpiration
                 globalData.Operator.ServerUrl,
                 "WebServices/EventsForCardsExpiration",
                 events,
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {

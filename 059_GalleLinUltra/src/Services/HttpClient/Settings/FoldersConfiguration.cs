@@ -37,7 +37,7 @@ public class FoldersConfiguration : IFoldersConfiguration
             return client.Get<ClientCommon.WebServiceModels.FoldersConfiguration>(
                 globalData.Operator.ServerUrl,
                 "WebServices/FoldersConfiguration",
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -63,7 +63,7 @@ public class FoldersConfiguration : IFoldersConfiguration
                 globalData.Operator.ServerUrl,
                 "WebServices/FoldersConfiguration",
                 settings,
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {

@@ -34,7 +34,7 @@ public class GroupedSchedules : IGroupedSchedules
     {
         try
         {
-            logger.LogInformation(value: this.GetFullName());
+            logger.LogInformation(this.GetFullName());
             // The route text is sent exactly as written and must match the server's route; Add,
             // Update and GetList share it.
             return client.Get<IEnumerable<GroupedSchedule>>(globalData.Operator.ServerUrl, "WebServices/GrupedSchedules", null, token);
@@ -63,7 +63,7 @@ public class GroupedSchedules : IGroupedSchedules
             // The whole schedule is serialised into the log, so the log line grows with the
             // schedule's size.
             logger.LogInformation(this.GetFullName() + "(" + schedule.ToJson() + ")");
-            return client.Post<GroupScheduleCreateResponse>(globalData.Operator.ServerUrl, "WebServices/GrupedSchedules", schedule, token: token);
+            return client.Post<GroupScheduleCreateResponse>(globalData.Operator.ServerUrl, "WebServices/GrupedSchedules", schedule, cancellationToken: token);
         }
         catch (OperationCanceledException)
         {

@@ -32,7 +32,7 @@ public class HistoricalLogSettings : IHistoricalLogSettings
     /// </summary>
     public Task<HistoricalLogArchivingSettings> Get(CancellationToken token = default)
     {
-        logger.LogInformation(value: this.GetFullName());
+        logger.LogInformation(this.GetFullName());
         try
         {
             return client.Get<HistoricalLogArchivingSettings>(globalData.Operator.ServerUrl, "WebServices/HistoricalLogArchivingSettings", null, token);

@@ -30,7 +30,7 @@ public class License : ILicense
     {
         try
         {
-            logger.LogInformation(value: this.GetFullName());
+            logger.LogInformation(this.GetFullName());
             return client.Get<LicenseInfo>(globalData.Operator.ServerUrl, "WebServices/License", null, token);
         }
         catch (OperationCanceledException)
@@ -52,7 +52,7 @@ public class License : ILicense
     {
         try
         {
-            logger.LogInformation(value: this.GetFullName());
+            logger.LogInformation(this.GetFullName());
             return client.Post<LicenseInfo>(globalData.Operator.ServerUrl, "WebServices/License", SiteKey, null, token);
         }
         catch (OperationCanceledException)
@@ -73,7 +73,7 @@ public class License : ILicense
     {
         try
         {
-            logger.LogInformation(value: this.GetFullName());
+            logger.LogInformation(this.GetFullName());
             return client.Get<string>(globalData.Operator.ServerUrl, "WebServices/License/SiteCode", null, token);
         }
         catch (OperationCanceledException)
@@ -95,7 +95,7 @@ public class License : ILicense
     {
         try
         {
-            logger.LogInformation(value: this.GetFullName());
+            logger.LogInformation(this.GetFullName());
             // The flag travels as a query value built with bool.ToString(), so it arrives as
             // "True" or "False".
             return client.Get<LicenseCheck>(globalData.Operator.ServerUrl, "WebServices/License/CheckOnline", new Dictionary<string, string> { {

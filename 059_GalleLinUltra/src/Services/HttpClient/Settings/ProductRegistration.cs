@@ -28,7 +28,7 @@ public class ProductRegistration : IProductRegistration
     {
         try
         {
-            logger.LogInformation(value: this.GetFullName());
+            logger.LogInformation(this.GetFullName());
             return client.Get<CompanyInformation>(globalData.Operator.ServerUrl, "WebServices/CompanyInformation", null, token);
         }
         catch (OperationCanceledException)
@@ -49,7 +49,7 @@ public class ProductRegistration : IProductRegistration
     {
         try
         {
-            logger.LogInformation(value: this.GetFullName());
+            logger.LogInformation(this.GetFullName());
             return client.Put(globalData.Operator.ServerUrl, "WebServices/CompanyInformation", data, null, token);
         }
         catch (OperationCanceledException)

@@ -6,6 +6,7 @@ using GalleLin.Common;
 using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.Settings;
 using GalleLin.Ultra.Models;
+using System.Net.Http;
 
 namespace GalleLin.Ultra.Services.HttpClient.Settings;
 
@@ -29,7 +30,7 @@ public class Schedules : ISchedules
     {
         try
         {
-            logger.LogInformation(value: this.GetFullName());
+            logger.LogInformation(this.GetFullName());
             // The schedule type is sent as its integer value in the path, so renumbering the enum
             // changes which list the server returns.
             return client.Get<IEnumerable<ScheduledTask>>(globalData.Operator.ServerUrl, $"WebServices/Schedules/{(int)ScheduleType}", null, token);
@@ -62,7 +63,7 @@ public class Schedules : ISchedules
                 DateTimeZoneHandling = Newtonsoft.Json.DateTimeZoneHandling.Unspecified
             }), Encoding.UTF8, "application/json");
 
-            return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Schedules", content, token: token);
+            return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Schedules", content, cancellationToken: token);
         }
         catch (OperationCanceledException)
         {

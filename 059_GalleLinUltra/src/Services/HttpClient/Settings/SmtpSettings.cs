@@ -33,7 +33,7 @@ public class SmtpSettings : ISmtpSettings
         {
             // The address is written to the information log and, on failure, to the error log.
             logger.LogInformation(this.GetFullName() + "(" + EMail + ")");
-            return client.Post<string>(globalData.Operator.ServerUrl, "WebServices/SmtpSettings/SendTestEmail", EMail, token: token);
+            return client.Post<string>(globalData.Operator.ServerUrl, "WebServices/SmtpSettings/SendTestEmail", EMail, cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -53,7 +53,7 @@ public class SmtpSettings : ISmtpSettings
     {
         try
         {
-            logger.LogInformation(value: this.GetFullName());
+            logger.LogInformation(this.GetFullName());
             return client.Get<GalleLin.ClientCommon.WebServiceModels.Settings.SmtpSettings>(globalData.Operator.ServerUrl, "WebServices/SmtpSettings", null, token);
         }
         catch (OperationCanceledException)
@@ -74,7 +74,7 @@ public class SmtpSettings : ISmtpSettings
     {
         try
         {
-            logger.LogInformation(value: this.GetFullName());
+            logger.LogInformation(this.GetFullName());
             return client.Put(globalData.Operator.ServerUrl, "WebServices/SmtpSettings", settings, null, token);
         }
         catch (OperationCanceledException)

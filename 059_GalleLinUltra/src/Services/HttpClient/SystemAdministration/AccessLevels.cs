@@ -5,6 +5,7 @@ using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
 namespace GalleLin.Ultra.Services.HttpClient.SystemAdministration;
+using Helpers = GalleLin.Common.Helpers;
 
 /// <summary>
 /// Client for the access-level web services. The server address is read from globalData.Operator on
@@ -14,10 +15,10 @@ namespace GalleLin.Ultra.Services.HttpClient.SystemAdministration;
 public class AccessLevels : IAccessLevels
 {
     private readonly ILoggerAdapter<AccessLevels> logger;
-    private readonly Common.Interfaces.IHttpClient client;
+    private readonly GalleLin.Common.Interfaces.IHttpClient client;
     private readonly GlobalData globalData;
 
-    public AccessLevels(ILoggerAdapter<AccessLevels> logger, Common.Interfaces.IHttpClient client, GlobalData globalData)
+    public AccessLevels(ILoggerAdapter<AccessLevels> logger, GalleLin.Common.Interfaces.IHttpClient client, GlobalData globalData)
     {
         this.logger = logger;
         this.client = client;

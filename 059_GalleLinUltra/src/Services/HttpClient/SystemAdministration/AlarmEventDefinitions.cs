@@ -5,6 +5,8 @@ using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
 namespace GalleLin.Ultra.Services.HttpClient.SystemAdministration;
+using Helpers = GalleLin.Common.Helpers;
+using AlarmEventDefinition = GalleLin.ClientCommon.WebServiceModels.SystemAdministration.AlarmEventDefinition;
 
 /// <summary>
 /// Client for the alarm event definition web services. Each call logs its entry, and the server URL
@@ -13,10 +15,10 @@ namespace GalleLin.Ultra.Services.HttpClient.SystemAdministration;
 public class AlarmEventDefinitions : IAlarmEventDefinitions
 {
     private readonly ILoggerAdapter<AlarmEventDefinitions> logger;
-    private readonly Common.Interfaces.IHttpClient client;
+    private readonly GalleLin.Common.Interfaces.IHttpClient client;
     private readonly GlobalData globalData;
 
-    public AlarmEventDefinitions(ILoggerAdapter<AlarmEventDefinitions> logger, Common.Interfaces.IHttpClient client, GlobalData globalData)
+    public AlarmEventDefinitions(ILoggerAdapter<AlarmEventDefinitions> logger, GalleLin.Common.Interfaces.IHttpClient client, GlobalData globalData)
     {
         this.logger = logger;
         this.client = client;

@@ -5,6 +5,7 @@ using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
 namespace GalleLin.Ultra.Services.HttpClient.SystemAdministration;
+using Helpers = GalleLin.Common.Helpers;
 
 /// <summary>
 /// Client for the operator's favourite devices, read as a list and written back as a whole list.
@@ -12,10 +13,10 @@ namespace GalleLin.Ultra.Services.HttpClient.SystemAdministration;
 public class FavoriteDevices : IFavoriteDevices
 {
     private readonly ILoggerAdapter<FavoriteDevices> logger;
-    private readonly Common.Interfaces.IHttpClient client;
+    private readonly GalleLin.Common.Interfaces.IHttpClient client;
     private readonly GlobalData globalData;
 
-    public FavoriteDevices(ILoggerAdapter<FavoriteDevices> logger, Common.Interfaces.IHttpClient client, GlobalData globalData)
+    public FavoriteDevices(ILoggerAdapter<FavoriteDevices> logger, GalleLin.Common.Interfaces.IHttpClient client, GlobalData globalData)
     {
         this.logger = logger;
         this.client = client;

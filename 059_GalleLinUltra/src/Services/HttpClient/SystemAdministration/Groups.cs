@@ -5,6 +5,7 @@ using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
 namespace GalleLin.Ultra.Services.HttpClient.SystemAdministration;
+using Helpers = GalleLin.Common.Helpers;
 
 /// <summary>
 /// Client for the user-group web services, using the same pattern as the other system
@@ -13,10 +14,10 @@ namespace GalleLin.Ultra.Services.HttpClient.SystemAdministration;
 public class Groups : IGroups
 {
     private readonly ILoggerAdapter<Groups> logger;
-    private readonly Common.Interfaces.IHttpClient client;
+    private readonly GalleLin.Common.Interfaces.IHttpClient client;
     private readonly GlobalData globalData;
 
-    public Groups(ILoggerAdapter<Groups> logger, Common.Interfaces.IHttpClient client, GlobalData globalData)
+    public Groups(ILoggerAdapter<Groups> logger, GalleLin.Common.Interfaces.IHttpClient client, GlobalData globalData)
     {
         this.logger = logger;
         this.client = client;

@@ -5,6 +5,7 @@ using GalleLin.Common;
 using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.SystemAdministration;
 using GalleLin.Ultra.Models;
+using System.Net.Http;
 
 namespace GalleLin.Ultra.Services.HttpClient.SystemAdministration
 {

@@ -5,6 +5,7 @@ using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services.HttpClient.SystemAdministration;
+using Helpers = GalleLin.Common.Helpers;
 
 /// <summary>
 /// Thin client for the operator web services; every call goes to the server URL held on the current
@@ -13,10 +14,10 @@ namespace GalleLin.Ultra.Services.HttpClient.SystemAdministration;
 internal class Operators : Interfaces.ServerClient.SystemAdministration.IOperators
 {
     private readonly ILoggerAdapter<Operators> logger;
-    private readonly Common.Interfaces.IHttpClient client;
+    private readonly GalleLin.Common.Interfaces.IHttpClient client;
     private readonly GlobalData globalData;
 
-    public Operators(ILoggerAdapter<Operators> logger, Common.Interfaces.IHttpClient client, GlobalData globalData)
+    public Operators(ILoggerAdapter<Operators> logger, GalleLin.Common.Interfaces.IHttpClient client, GlobalData globalData)
     {
         this.logger = logger;
         this.client = client;
@@ -33,7 +34,7 @@ internal class Operators : Interfaces.ServerClient.SystemAdministration.IOperato
             // after; if Post throws, the clear is skipped and the option stays set for later
             // requests on the same client.
             client.RequestOptions["LoginMessage"] = "LoginMessage";
-            var res = await client.Post<LoginInformation>(globalData.Operator.ServerUrl, $"WebServices/Operators/Login", data, token: token).ConfigureAwait(false);
+            var res = await client.Post<LoginInformation>(globalData.Operator.ServerUrl, $"WebServices/Operators/Login", data, cancellationToken: token).ConfigureAwait(false);
             client.RequestOptions.Clear();
 
             return res;
@@ -57,7 +58,7 @@ internal class Operators : Interfaces.ServerClient.SystemAdministration.IOperato
             // alone, which keeps credentials out of the log.
             logger.LogInformation($"{Helpers.GetFullName(this, nameof(GetUrlSso))}({data.ToJson()})");
 
-            return await client.Post<string>(globalData.Operator.ServerUrl, $"WebServices/Operators/UrlSSO", data, token: token).ConfigureAwait(false);
+            return await client.Post<string>(globalData.Operator.ServerUrl, $"WebServices/Operators/UrlSSO", data, cancellationToken: token).ConfigureAwait(false);
         }
         catch (OperationCanceledException)
         {
@@ -78,7 +79,7 @@ internal class Operators : Interfaces.ServerClient.SystemAdministration.IOperato
 
             client.RequestOptions["LoginMessage"] = "LoginMessage";
             // The SSO token is sent as the SessionID argument, not as a request body.
-            var res = await client.Post<LoginInformation>(globalData.Operator.ServerUrl, $"WebServices/Operators/LoginSSO", args: new Dictionary<string, string> { { "SessionID", Token } }, token: token).ConfigureAwait(false);
+            var res = await client.Post<LoginInformation>(globalData.Operator.ServerUrl, $"WebServices/Operators/LoginSSO", null, new Dictionary<string, string> { { "SessionID", Token } }, cancellationToken: token).ConfigureAwait(false);
             client.RequestOptions.Clear();
 
             return res;
@@ -100,7 +101,7 @@ internal class Operators : Interfaces.ServerClient.SystemAdministration.IOperato
         {
             logger.LogInformation($"{Helpers.GetFullName(this, nameof(LogOff))}");
 
-            await client.Post(globalData.Operator.ServerUrl, $"WebServices/Operators/LogOff", args: new Dictionary<string, string> { { "SessionID", SessionID } }, token: token).ConfigureAwait(false);
+            await client.Post(globalData.Operator.ServerUrl, $"WebServices/Operators/LogOff", null, new Dictionary<string, string> { { "SessionID", SessionID } }, cancellationToken: token).ConfigureAwait(false);
         }
         catch (OperationCanceledException)
         {
@@ -118,7 +119,7 @@ internal class Operators : Interfaces.ServerClient.SystemAdministration.IOperato
         {
             logger.LogInformation($"{Helpers.GetFullName(this, nameof(ChangePassword))}");
 
-            await client.Post(globalData.Operator.ServerUrl, $"WebServices/Operators/ChangePassword", data, token: token).ConfigureAwait(false);
+            await client.Post(globalData.Operator.ServerUrl, $"WebServices/Operators/ChangePassword", data, cancellationToken: token).ConfigureAwait(false);
         }
         catch (OperationCanceledException)
         {
@@ -140,7 +141,7 @@ internal class Operators : Interfaces.ServerClient.SystemAdministration.IOperato
         {
             logger.LogInformation($"{Helpers.GetFullName(this, nameof(OperatorPasswordPolicy_Get))}");
 
-            return await client.Get<OperatorPasswordPolicy>(globalData.Operator.ServerUrl, $"WebServices/Operators/PasswordPolicy", token: token).ConfigureAwait(false);
+            return await client.Get<OperatorPasswordPolicy>(globalData.Operator.ServerUrl, $"WebServices/Operators/PasswordPolicy", cancellationToken: token).ConfigureAwait(false);
         }
         catch (Exception ex)
         {
@@ -157,7 +158,7 @@ internal class Operators : Interfaces.ServerClient.SystemAdministration.IOperato
 
             // The same TFA path is used with POST to verify a code and with GET to fetch the QR
             // image; a cancelled verify returns false, the same as a rejected code.
-            return await client.Post<bool>(globalData.Operator.ServerUrl, $"WebServices/Operators/TFA", VerificationToken, token: token).ConfigureAwait(false);
+            return await client.Post<bool>(globalData.Operator.ServerUrl, $"WebServices/Operators/TFA", VerificationToken, cancellationToken: token).ConfigureAwait(false);
         }
         catch (OperationCanceledException)
         {
@@ -176,7 +177,7 @@ internal class Operators : Interfaces.ServerClient.SystemAdministration.IOperato
         {
             logger.LogInformation($"{Helpers.GetFullName(this, nameof(Get_TFA_QrCode))}");
 
-            return await client.Get<byte[]>(globalData.Operator.ServerUrl, $"WebServices/Operators/TFA", token: token).ConfigureAwait(false);
+            return await client.Get<byte[]>(globalData.Operator.ServerUrl, $"WebServices/Operators/TFA", cancellationToken: token).ConfigureAwait(false);
         }
         catch (OperationCanceledException)
         {
@@ -203,7 +204,7 @@ internal class Operators : Interfaces.ServerClient.SystemAdministration.IOperato
         {
             logger.LogInformation($"{Helpers.GetFullName(this, nameof(GetList))}");
 
-            return client.Get<IEnumerable<Operator>>(globalData.Operator.ServerUrl, $"WebServices/Operators", token: token);
+            return client.Get<IEnumerable<Operator>>(globalData.Operator.ServerUrl, $"WebServices/Operators", cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -222,7 +223,7 @@ internal class Operators : Interfaces.ServerClient.SystemAdministration.IOperato
         {
             logger.LogInformation($"{Helpers.GetFullName(this, nameof(Add))}({oper.ToJson()})");
 
-            return client.Post<Operator>(globalData.Operator.ServerUrl, $"WebServices/Operators", oper, token: token);
+            return client.Post<Operator>(globalData.Operator.ServerUrl, $"WebServices/Operators", oper, cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -241,7 +242,7 @@ internal class Operators : Interfaces.ServerClient.SystemAdministration.IOperato
         {
             logger.LogInformation($"{Helpers.GetFullName(this, nameof(Update))}({oper.ToJson()})");
 
-            return client.Put(globalData.Operator.ServerUrl, $"WebServices/Operators", oper, token: token);
+            return client.Put(globalData.Operator.ServerUrl, $"WebServices/Operators", oper, cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -262,7 +263,7 @@ internal class Operators : Interfaces.ServerClient.SystemAdministration.IOperato
 
             // The operator ID goes in the path, so a delete of an unknown ID is decided by the
             // server.
-            return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Operators/{ID}", token: token);
+            return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Operators/{ID}", cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -283,7 +284,7 @@ internal class Operators : Interfaces.ServerClient.SystemAdministration.IOperato
 
             // The token argument is not passed on, so this request cannot be cancelled by the
             // caller.
-            return client.Put(globalData.Operator.ServerUrl, $"WebServices/Operators/TFA/{OperatorID}");
+            return client.Put(globalData.Operator.ServerUrl, $"WebServices/Operators/TFA/{OperatorID}", null);
         }
         catch (OperationCanceledException)
         {
@@ -304,7 +305,7 @@ internal class Operators : Interfaces.ServerClient.SystemAdministration.IOperato
 
             // The token argument is not passed on here either, so the upgrade request always runs
             // to completion or failure.
-            return client.Post(globalData.Operator.ServerUrl, $"WebServices/Operators/StartSystemUpgrade");
+            return client.Post(globalData.Operator.ServerUrl, $"WebServices/Operators/StartSystemUpgrade", null);
         }
         catch (OperationCanceledException)
         {

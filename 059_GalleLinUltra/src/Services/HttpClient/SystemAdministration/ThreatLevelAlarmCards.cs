@@ -4,6 +4,7 @@ using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services.HttpClient.SystemAdministration;
+using Helpers = GalleLin.Common.Helpers;
 
 /// <summary>
 /// Client for the alarm cards linked to threat levels. Calls return the client's task unawaited, so
@@ -32,7 +33,7 @@ public class ThreatLevelAlarmCards : Interfaces.ServerClient.SystemAdministratio
         {
             logger.LogInformation($"{Helpers.GetFullName(this, nameof(CardsGetList))}");
 
-            return client.Get<IEnumerable<CardholderBase>>(globalData.Operator.ServerUrl, $"WebServices/ThreatLevels/AlarmCards/AvailableCards/{firstLetter}", token: token);
+            return client.Get<IEnumerable<CardholderBase>>(globalData.Operator.ServerUrl, $"WebServices/ThreatLevels/AlarmCards/AvailableCards/{firstLetter}", cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -51,7 +52,7 @@ public class ThreatLevelAlarmCards : Interfaces.ServerClient.SystemAdministratio
         {
             logger.LogInformation($"{Helpers.GetFullName(this, nameof(CardsGetList))}");
 
-            return client.Get<IEnumerable<CardholderBase>>(globalData.Operator.ServerUrl, $"WebServices/ThreatLevels/AlarmCards/AvailableCards", token: token);
+            return client.Get<IEnumerable<CardholderBase>>(globalData.Operator.ServerUrl, $"WebServices/ThreatLevels/AlarmCards/AvailableCards", cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -70,7 +71,7 @@ public class ThreatLevelAlarmCards : Interfaces.ServerClient.SystemAdministratio
         {
             logger.LogInformation($"{Helpers.GetFullName(this, nameof(GetList))}");
 
-            return client.Get<IEnumerable<ClientCommon.WebServiceModels.SystemAdministration.ThreatLevelAlarmCards>>(globalData.Operator.ServerUrl, $"WebServices/ThreatLevels/AlarmCards", token: token);
+            return client.Get<IEnumerable<ClientCommon.WebServiceModels.SystemAdministration.ThreatLevelAlarmCards>>(globalData.Operator.ServerUrl, $"WebServices/ThreatLevels/AlarmCards", cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -93,7 +94,7 @@ public class ThreatLevelAlarmCards : Interfaces.ServerClient.SystemAdministratio
 
             // The whole alarm-card object is sent with PUT, so the server receives the full set
             // and not a change list.
-            return client.Put(globalData.Operator.ServerUrl, $"WebServices/ThreatLevels/AlarmCards", alarmCards, token: token);
+            return client.Put(globalData.Operator.ServerUrl, $"WebServices/ThreatLevels/AlarmCards", alarmCards, cancellationToken: token);
         }
         catch (OperationCanceledException)
         {

@@ -4,6 +4,7 @@ using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services.HttpClient.SystemAdministration;
+using Helpers = GalleLin.Common.Helpers;
 
 /// <summary>
 /// Client for the events that trigger threat levels; tasks are returned unawaited, so later
@@ -28,7 +29,7 @@ public class ThreatLevelEventTriggers : Interfaces.ServerClient.SystemAdministra
         {
             logger.LogInformation($"{Helpers.GetFullName(this, nameof(GetList))}");
 
-            return client.Get<IEnumerable<ThreatLevelEventTrigger>>(globalData.Operator.ServerUrl, $"WebServices/ThreatLevels/Events", token: token);
+            return client.Get<IEnumerable<ThreatLevelEventTrigger>>(globalData.Operator.ServerUrl, $"WebServices/ThreatLevels/Events", cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -49,7 +50,7 @@ public class ThreatLevelEventTriggers : Interfaces.ServerClient.SystemAdministra
 
             // The full trigger collection goes in one PUT, so callers should pass every trigger
             // they want kept, not only the changed ones.
-            return client.Put(globalData.Operator.ServerUrl, $"WebServices/ThreatLevels/Events", triggers, token: token);
+            return client.Put(globalData.Operator.ServerUrl, $"WebServices/ThreatLevels/Events", triggers, cancellationToken: token);
         }
         catch (OperationCanceledException)
         {

@@ -5,6 +5,7 @@ using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services.HttpClient.SystemAdministration;
+using Helpers = GalleLin.Common.Helpers;
 
 /// <summary>
 /// Client for the site threat level and its per-level settings; tasks are returned unawaited, so
@@ -29,7 +30,7 @@ public class ThreatLevels : Interfaces.ServerClient.SystemAdministration.IThreat
         {
             logger.LogInformation($"{Helpers.GetFullName(this, nameof(GetCurrent))}");
 
-            return client.Get<ThreatLevelCurrent>(globalData.Operator.ServerUrl, $"WebServices/ThreatLevels/Current", token: token);
+            return client.Get<ThreatLevelCurrent>(globalData.Operator.ServerUrl, $"WebServices/ThreatLevels/Current", cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -69,7 +70,7 @@ public class ThreatLevels : Interfaces.ServerClient.SystemAdministration.IThreat
         {
             logger.LogInformation($"{Helpers.GetFullName(this, nameof(GetSettings))}");
 
-            return client.Get<IEnumerable<ThreatLevelSettings>>(globalData.Operator.ServerUrl, $"WebServices/ThreatLevels/Settings", token: token);
+            return client.Get<IEnumerable<ThreatLevelSettings>>(globalData.Operator.ServerUrl, $"WebServices/ThreatLevels/Settings", cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -90,7 +91,7 @@ public class ThreatLevels : Interfaces.ServerClient.SystemAdministration.IThreat
             // payload.
             logger.LogInformation($"{Helpers.GetFullName(this, nameof(UpdateSettings))}");
 
-            return client.Put(globalData.Operator.ServerUrl, $"WebServices/ThreatLevels/Settings", settings, token: token);
+            return client.Put(globalData.Operator.ServerUrl, $"WebServices/ThreatLevels/Settings", settings, cancellationToken: token);
         }
         catch (OperationCanceledException)
         {

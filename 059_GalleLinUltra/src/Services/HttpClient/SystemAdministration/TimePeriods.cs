@@ -41,7 +41,7 @@ public class TimePeriods : ITimePeriods
                 globalData.Operator.ServerUrl,
                 "WebServices/TimePeriods/",
                 timePeriod,
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -71,7 +71,7 @@ public class TimePeriods : ITimePeriods
             return (await client.Get<string>(
                 globalData.Operator.ServerUrl,
                 $"WebServices/TimePeriods/{ID}/CheckForDelete",
-                token: token).ConfigureAwait(false))
+                cancellationToken: token).ConfigureAwait(false))
                     .Replace("\\r", "\r")
                     .Replace("\\n", "\n");
         }
@@ -94,7 +94,7 @@ public class TimePeriods : ITimePeriods
             return client.Delete(
                 globalData.Operator.ServerUrl,
                 $"WebServices/TimePeriods/{ID}",
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -115,7 +115,7 @@ public class TimePeriods : ITimePeriods
             return client.Get<IEnumerable<TimePeriod>>(
                 globalData.Operator.ServerUrl,
                 "WebServices/TimePeriods/",
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -140,7 +140,7 @@ public class TimePeriods : ITimePeriods
             return client.Get<TimePeriod>(
                 globalData.Operator.ServerUrl,
                 $"WebServices/TimePeriods/{ID}",
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
@@ -164,7 +164,7 @@ public class TimePeriods : ITimePeriods
                 globalData.Operator.ServerUrl,
                 "WebServices/TimePeriods/",
                 timePeriod,
-                token: token);
+                cancellationToken: token);
         }
         catch (OperationCanceledException)
         {

@@ -4,6 +4,7 @@ using GalleLin.Ultra.Interfaces.ServerClient.Update;
 using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.Services.HttpClient.Update;
+using Helpers = GalleLin.Common.Helpers;
 
 /// <summary>
 /// Client for the server's update web service. Every call posts the file name to a path under the
@@ -12,10 +13,10 @@ namespace GalleLin.Ultra.Services.HttpClient.Update;
 public class Update : IUpdate
 {
     private readonly ILoggerAdapter<Update> logger;
-    private readonly Common.Interfaces.IHttpClient client;
+    private readonly GalleLin.Common.Interfaces.IHttpClient client;
     private readonly GlobalData globalData;
 
-    public Update(ILoggerAdapter<Update> logger, Common.Interfaces.IHttpClient client, GlobalData globalData)
+    public Update(ILoggerAdapter<Update> logger, GalleLin.Common.Interfaces.IHttpClient client, GlobalData globalData)
     {
         this.logger = logger;
         this.client = client;

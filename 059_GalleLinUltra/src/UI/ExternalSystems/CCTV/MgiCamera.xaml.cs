@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media.Animation;
-using Theme = DevExpress.Xpf.Core.Theme;
 using GalleLin.Ultra.Models;
 using GalleLin.Common;
 using DevExpress.Xpf.Core;

@@ -21,6 +21,7 @@ using GalleLin.ClientCommon.WebServiceModels.Interfaces;
 
 namespace GalleLin.Ultra.UI.ExternalSystems.CCTV
 {
+    using Helpers = GalleLin.Common.Helpers;
 	/// <summary>
 	/// Holds the face-recognition settings for the settings page, and runs the server calls for
 	/// reading, saving and synchronising. Each call is bracketed by a LongTask start and finish on

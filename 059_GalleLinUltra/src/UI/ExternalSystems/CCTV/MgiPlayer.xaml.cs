@@ -31,7 +31,6 @@ using CameraData = GalleLin.ExTasks.SoltaVo.Models.CameraData;
 using GalleLin.Ultra.Models;
 using GalleLin.Ultra.Helpers;
 using DevExpress.Xpf.Docking;
-using DevExpress.Mvvm.POCO;
 using GalleLin.Ultra.Interfaces;
 using System.Web;
 using GalleLin.ExTasks.SoltaVo.Defaults;

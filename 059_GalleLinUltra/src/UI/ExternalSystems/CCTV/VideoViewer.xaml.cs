@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using DevExpress.Xpf.Docking;
-using DevExpress.XtraPrinting.Native;
 using Microsoft.Extensions.DependencyInjection;
 using GalleLin.Ultra.Enums;
 using GalleLin.Ultra.Extentions;

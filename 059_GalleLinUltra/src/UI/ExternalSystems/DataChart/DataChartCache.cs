@@ -14,6 +14,7 @@ using WebServiceModels = GalleLin.ClientCommon.WebServiceModels;
 
 namespace GalleLin.Ultra.UI.ExternalSystems.DataChart
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Класс описывающий кэширование графиков данных
     /// </summary>

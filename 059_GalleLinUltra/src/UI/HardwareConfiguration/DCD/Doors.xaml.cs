@@ -1,5 +1,4 @@
 using DevExpress.Xpf.Core;
-using DevExpress.Xpf.Core.ServerMode;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Win32;
 using GalleLin.Common;

@@ -1,4 +1,3 @@
-using DevExpress.Utils.Commands;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Editors;

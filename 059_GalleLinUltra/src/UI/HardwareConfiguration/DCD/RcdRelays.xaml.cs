@@ -1,6 +1,5 @@
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors.Settings;
-using ScottPlot.Plottables;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

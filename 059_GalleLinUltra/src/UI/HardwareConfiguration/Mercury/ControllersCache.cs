@@ -1,7 +1,6 @@
 namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
 {
     using DevExpress.Xpf.Core;
-    using DevExpress.Xpf.LayoutControl;
     using Microsoft.Extensions.DependencyInjection;
     using Serilog;
     using System;

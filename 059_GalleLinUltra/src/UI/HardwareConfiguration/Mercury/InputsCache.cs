@@ -1,4 +1,3 @@
-using DevExpress.Mvvm.ModuleInjection;
 using DevExpress.Xpf.Core;
 using Microsoft.Extensions.DependencyInjection;
 using GalleLin.ClientCommon;

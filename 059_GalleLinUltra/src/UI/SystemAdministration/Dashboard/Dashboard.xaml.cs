@@ -15,7 +15,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Core.Native;
-using DevExpress.Xpf.Core.ServerMode;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Printing;

@@ -1,6 +1,4 @@
-using DevExpress.Xpf.Bars.Customization;
 using Microsoft.Extensions.DependencyInjection;
-using ScottPlot.Plottables;
 using System;
 using System.Windows;
 using System.Windows.Controls;

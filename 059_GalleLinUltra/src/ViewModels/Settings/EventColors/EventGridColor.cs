@@ -1,5 +1,5 @@
 using GalleLin.Common;
-using GalleLin.ClientCommon.EventNamesHelper;
+using static GalleLin.ClientCommon.EventNamesHelper;
 
 namespace GalleLin.Ultra.ViewModels.Settings.EventColors
 {

@@ -56,7 +56,7 @@ namespace GalleLin.Ultra.ViewModels.Settings.EventColors
             ID = int.MaxValue;
             // Entries with category 0 are left out, and each entry is cloned so edits here do not
             // change the shared list in globalData.
-            Init(globalData.EventColors.Where(x => x.EventCategoryID != 0).Select(x => x.Clone()));
+            Init(globalData.EventColors.Where(x => x.EventCategoryID != 0).Select(x => (ServiceEventColor)x.Clone()));
         }
 
         #endregion

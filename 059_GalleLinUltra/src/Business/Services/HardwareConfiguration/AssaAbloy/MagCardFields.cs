@@ -7,7 +7,6 @@ using GalleLin.Common;
 using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Models;
 
-using GalleLin.ClientCommon.Models;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.AssaAbloy;
 
@@ -20,6 +19,7 @@ using GalleLin.Ultra.Extentions;
 
 namespace GalleLin.Ultra.Business.Services.HardwareConfiguration.AssaAbloy
 {
+    using Helpers = GalleLin.Common.Helpers;
 	/// <summary>
 	/// للتعامل مع حقول بطاقات الممغنطة 
 	/// </summary>

@@ -1,3 +1,7 @@
+using System.Collections.ObjectModel;
+using System.Windows;
+using GalleLin.Common.Interfaces;
+using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Extentions;
 
 namespace GalleLin.Ultra.Business.Services.HardwareConfiguration.DCD

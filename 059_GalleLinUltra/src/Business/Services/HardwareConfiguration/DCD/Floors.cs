@@ -10,6 +10,7 @@ using GalleLin.Ultra.Interfaces;
 
 namespace GalleLin.Ultra.Business.Services.HardwareConfiguration.DCD
 {
+    using Helpers = GalleLin.Common.Helpers;
     public class Floors : IFloors
     {
         private readonly ILoggerAdapter<Floors> logger;

@@ -10,6 +10,7 @@ using GalleLin.Ultra.Interfaces;
 
 namespace GalleLin.Ultra.Business.Services.HardwareConfiguration.DCD
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Loads controllers and marks each one as fully loaded and unchanged.
     /// </summary>

@@ -11,6 +11,7 @@ using GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.DCD;
 
 namespace GalleLin.Ultra.Business.Services.HardwareConfiguration.DCD
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Loads controller relays, marks each one unchanged and returns an empty collection on
     /// failure.

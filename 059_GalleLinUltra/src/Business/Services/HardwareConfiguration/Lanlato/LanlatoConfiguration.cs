@@ -10,7 +10,6 @@ using GalleLin.Common;
 using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Models;
 
-using GalleLin.ClientCommon.Models;
 using GalleLin.ClientCommon.WebServiceModels.Lanlato;
 
 
@@ -26,6 +25,7 @@ using LanlatoConfigurationModel = GalleLin.ClientCommon.WebServiceModels.Lanlato
 
 namespace GalleLin.Ultra.Business.Services.HardwareConfiguration.Lanlato
 {
+    using Helpers = GalleLin.Common.Helpers;
 	/// <summary>
 	/// Loads the lock-system settings and shows progress on the owner while the request runs.
 	/// </summary>

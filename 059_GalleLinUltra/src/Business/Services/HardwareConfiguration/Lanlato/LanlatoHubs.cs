@@ -7,7 +7,6 @@ using GalleLin.Common;
 using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Models;
 
-using GalleLin.ClientCommon.Models;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Lanlato;
 
@@ -19,6 +18,7 @@ using GalleLin.Ultra.Extentions;
 
 namespace GalleLin.Ultra.Business.Services.HardwareConfiguration.Lanlato
 {
+    using Helpers = GalleLin.Common.Helpers;
 	/// <summary>
 	/// للتعامل مع أجهزة الأبواب
 	/// </summary>

@@ -13,6 +13,7 @@ using GalleLin.Ultra.Interfaces;
 
 namespace GalleLin.Ultra.Business.Services.HardwareConfiguration.Lanlato
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Wraps the server client for Lanlato locks so callers get a progress indicator, logging and a
     /// user error report. Failures are never rethrown.

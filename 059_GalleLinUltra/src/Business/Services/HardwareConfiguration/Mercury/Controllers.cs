@@ -11,6 +11,7 @@ using I_C = GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.Mercury
 
 namespace GalleLin.Ultra.Business.Services.HardwareConfiguration.Mercury
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Loads the panel controller list for a view. Errors are logged and shown through the owner,
     /// and they are not rethrown.

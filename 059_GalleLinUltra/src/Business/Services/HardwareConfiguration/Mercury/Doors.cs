@@ -11,6 +11,7 @@ using System.Collections.ObjectModel;
 
 namespace GalleLin.Ultra.Business.Services.HardwareConfiguration.Mercury
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Loads the door list for a view. Errors are logged and shown through the owner, and they are
     /// not rethrown.

@@ -12,6 +12,7 @@ using GalleLin.Ultra.ViewModels.Mercury;
 
 namespace GalleLin.Ultra.Business.Services.HardwareConfiguration.Mercury
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Client service that loads the configured outputs and prepares them for editing in the UI.
     /// </summary>

@@ -1,8 +1,7 @@
+using GalleLin.Common;
 using System.Windows;
 
-using GalleLin.ClientCommon.Extentions;
 using GalleLin.ClientCommon.WebServiceModels.MobileLockOne;
-using GalleLin.Common.Extentions;
 using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.MobileLockOne;
 using GalleLin.Ultra.Extentions;
@@ -16,22 +15,22 @@ namespace GalleLin.Ultra.Business.Services.HardwareConfiguration.MobileLockOne
     public class MobileLockOneConfiguration : IMobileLockOneConfiguration
     {
         private readonly ILoggerAdapter<MobileLockOneConfiguration> logger;
-        private readonly Interfaces.ServerClient.HardwareConfiguration.MobileLockOne.IMobileLockOneConfiguration bussines;
+        private readonly Ultra.Interfaces.ServerClient.HardwareConfiguration.MobileLockOne.IMobileLockOneConfiguration bussines;
 
         public MobileLockOneConfiguration(ILoggerAdapter<MobileLockOneConfiguration> logger,
-            Interfaces.ServerClient.HardwareConfiguration.MobileLockOne.IMobileLockOneConfiguration bussines)
+            Ultra.Interfaces.ServerClient.HardwareConfiguration.MobileLockOne.IMobileLockOneConfiguration bussines)
         {
             this.logger = logger;
             this.bussines = bussines;
         }
 
-        public async Task<ClientCommon.WebServiceModels.MobileLockOne.MobileLockOneConfiguration?> Get(UIElement owner, Interfaces.ILongTask? LongTask = null)
+        public async Task<ClientCommon.WebServiceModels.MobileLockOne.MobileLockOneConfiguration?> Get(UIElement owner, Ultra.Interfaces.ILongTask? LongTask = null)
         {
             ClientCommon.WebServiceModels.MobileLockOne.MobileLockOneConfiguration? result = null;
 
             // The owner takes precedence over the LongTask argument when it implements ILongTask.
-            if (owner is Interfaces.ILongTask)
-                LongTask = (Interfaces.ILongTask)owner;
+            if (owner is Ultra.Interfaces.ILongTask)
+                LongTask = (Ultra.Interfaces.ILongTask)owner;
 
             LongTask?.LongTask?.Start(LongTaskType.LoadConfiguration);
 
@@ -45,7 +44,7 @@ namespace GalleLin.Ultra.Business.Services.HardwareConfiguration.MobileLockOne
             catch (Exception ex)
             {
                 logger.LogError(ex, this.GetFullName());
-                ex.RequestErrorParce(owner);
+                owner.RequestErrorParce(ex);
             }
             finally
             {

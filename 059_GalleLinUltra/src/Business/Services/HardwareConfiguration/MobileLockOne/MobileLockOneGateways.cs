@@ -10,6 +10,7 @@ using System.Collections.ObjectModel;
 
 namespace GalleLin.Ultra.Business.Services.HardwareConfiguration.MobileLockOne
 {
+    using Helpers = GalleLin.Common.Helpers;
     /// <summary>
     /// Loads the wireless lock gateway list for a view. It never throws to the caller and never
     /// returns null.

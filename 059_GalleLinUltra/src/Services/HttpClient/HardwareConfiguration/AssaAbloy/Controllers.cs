@@ -13,11 +13,11 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
     /// </summary>
     public class Controllers : IControllers
     {
-        private readonly Common.Interfaces.ILoggerAdapter<Controllers> logger;
-        private readonly Common.Interfaces.IHttpClient client;
+        private readonly GalleLin.Common.Interfaces.ILoggerAdapter<Controllers> logger;
+        private readonly GalleLin.Common.Interfaces.IHttpClient client;
         private readonly GlobalData globalData;
 
-        public Controllers(Common.Interfaces.ILoggerAdapter<Controllers> logger, Common.Interfaces.IHttpClient client, GlobalData globalData)
+        public Controllers(GalleLin.Common.Interfaces.ILoggerAdapter<Controllers> logger, GalleLin.Common.Interfaces.IHttpClient client, GlobalData globalData)
         {
             this.logger = logger;
             this.client = client;
@@ -55,7 +55,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
         {
             try
             {
-                logger.LogInformation($"{Common.Helpers.GetFullName(this)}({ID})");
+                logger.LogInformation($"{GalleLin.Common.Helpers.GetFullName(this)}({ID})");
                 // The awaited text is transformed here, so this method has to be async.
                 // ConfigureAwait(false) keeps the string work off the UI thread.
                 return (await client.Get<string>(globalData.Operator.ServerUrl, $"WebServices/Hardware/AssaAbloy/Controllers/{ID}/CheckForDelete", null, token, 100).ConfigureAwait(false))
@@ -67,7 +67,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
             }
             catch (Exception ex)
             {
-                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}({ID})");
+                logger.LogError(ex, $"{GalleLin.Common.Helpers.GetFullName(this)}({ID})");
                 throw;
             }
         }
@@ -80,7 +80,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
         {
             try
             {
-                logger.LogInformation($"{Common.Helpers.GetFullName(this)}({ID})");
+                logger.LogInformation($"{GalleLin.Common.Helpers.GetFullName(this)}({ID})");
                 return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/AssaAbloy/Controllers/{ID}", null, token, 100);
             }
             catch (OperationCanceledException)
@@ -89,7 +89,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
             }
             catch (Exception ex)
             {
-                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}({ID})");
+                logger.LogError(ex, $"{GalleLin.Common.Helpers.GetFullName(this)}({ID})");
                 throw;
             }
         }
@@ -101,7 +101,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
         {
             try
             {
-                logger.LogInformation($"{Common.Helpers.GetFullName(this)}");
+                logger.LogInformation($"{GalleLin.Common.Helpers.GetFullName(this)}");
                 return client.Get<IEnumerable<ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyController>>(globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Controllers", null, token, 100);
             }
             catch (OperationCanceledException)
@@ -110,7 +110,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
             }
             catch (Exception ex)
             {
-                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}");
+                logger.LogError(ex, $"{GalleLin.Common.Helpers.GetFullName(this)}");
                 throw;
             }
         }

@@ -10,10 +10,10 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
     /// </summary>
     public class Doors : IDoors
     {
-        private readonly Common.Interfaces.ILoggerAdapter<Doors> logger;
-        private readonly Common.Interfaces.IHttpClient client;
+        private readonly GalleLin.Common.Interfaces.ILoggerAdapter<Doors> logger;
+        private readonly GalleLin.Common.Interfaces.IHttpClient client;
         private readonly GlobalData globalData;
-        public Doors(Common.Interfaces.ILoggerAdapter<Doors> logger, Common.Interfaces.IHttpClient client, GlobalData globalData)
+        public Doors(GalleLin.Common.Interfaces.ILoggerAdapter<Doors> logger, GalleLin.Common.Interfaces.IHttpClient client, GlobalData globalData)
         {
             this.logger = logger;
             this.client = client;
@@ -49,7 +49,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
         {
             try
             {
-                logger.LogInformation($"{Common.Helpers.GetFullName(this)}");
+                logger.LogInformation($"{GalleLin.Common.Helpers.GetFullName(this)}");
                 return client.Get<IEnumerable<ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyDoor>>(globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Doors", null, token, 100);
             }
             catch (OperationCanceledException)
@@ -58,7 +58,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
             }
             catch (Exception ex)
             {
-                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}");
+                logger.LogError(ex, $"{GalleLin.Common.Helpers.GetFullName(this)}");
                 throw;
             }
         }
@@ -91,7 +91,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
         {
             try
             {
-                logger.LogInformation($"{Common.Helpers.GetFullName(this)}({ID})");
+                logger.LogInformation($"{GalleLin.Common.Helpers.GetFullName(this)}({ID})");
                 return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/AssaAbloy/Doors/{ID}", null, token, 100);
             }
             catch (OperationCanceledException)
@@ -100,7 +100,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
             }
             catch (Exception ex)
             {
-                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}({ID})");
+                logger.LogError(ex, $"{GalleLin.Common.Helpers.GetFullName(this)}({ID})");
                 throw;
             }
         }

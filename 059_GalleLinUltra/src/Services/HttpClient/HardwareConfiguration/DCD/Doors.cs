@@ -2,8 +2,8 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
 {
     using ClientCommon.WebServiceModels;
     using ClientCommon.WebServiceModels.DCD;
-    using Common;
-    using Common.Interfaces;
+    using GalleLin.Common;
+    using GalleLin.Common.Interfaces;
     using GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.DCD;
     using GalleLin.Ultra.Models;
 
@@ -14,10 +14,10 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
     public class Doors : IDoors
     {
         private readonly ILoggerAdapter<Doors> logger;
-        private readonly Common.Interfaces.IHttpClient client;
+        private readonly GalleLin.Common.Interfaces.IHttpClient client;
         private readonly GlobalData globalData;
 
-        public Doors(ILoggerAdapter<Doors> logger, Common.Interfaces.IHttpClient client, GlobalData globalData)
+        public Doors(ILoggerAdapter<Doors> logger, GalleLin.Common.Interfaces.IHttpClient client, GlobalData globalData)
         {
             this.logger = logger;
             this.client = client;

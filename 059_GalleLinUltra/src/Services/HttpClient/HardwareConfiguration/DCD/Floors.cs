@@ -1,8 +1,8 @@
 namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
 {
     using ClientCommon.WebServiceModels.DCD;
-    using Common;
-    using Common.Interfaces;
+    using GalleLin.Common;
+    using GalleLin.Common.Interfaces;
     using GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.DCD;
     using GalleLin.Ultra.Models;
 
@@ -13,10 +13,10 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
     public class Floors : IFloors
     {
         private readonly ILoggerAdapter<Floors> logger;
-        private readonly Common.Interfaces.IHttpClient client;
+        private readonly GalleLin.Common.Interfaces.IHttpClient client;
         private readonly GlobalData globalData;
 
-        public Floors(ILoggerAdapter<Floors> logger, Common.Interfaces.IHttpClient client, GlobalData globalData)
+        public Floors(ILoggerAdapter<Floors> logger, GalleLin.Common.Interfaces.IHttpClient client, GlobalData globalData)
         {
             this.logger = logger;
             this.client = client;

@@ -11,11 +11,11 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
     /// </summary>
     public class RCDs : IRCDs
     {
-        private readonly Common.Interfaces.ILoggerAdapter<RCDs> logger;
-        private readonly Common.Interfaces.IHttpClient client;
+        private readonly GalleLin.Common.Interfaces.ILoggerAdapter<RCDs> logger;
+        private readonly GalleLin.Common.Interfaces.IHttpClient client;
         private readonly GlobalData globalData;
 
-        public RCDs(Common.Interfaces.ILoggerAdapter<RCDs> logger, Common.Interfaces.IHttpClient client, GlobalData globalData)
+        public RCDs(GalleLin.Common.Interfaces.ILoggerAdapter<RCDs> logger, GalleLin.Common.Interfaces.IHttpClient client, GlobalData globalData)
         {
             this.logger = logger;
             this.client = client;
@@ -51,7 +51,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
         {
             try
             {
-                logger.LogInformation($"{Common.Helpers.GetFullName(this)}");
+                logger.LogInformation($"{GalleLin.Common.Helpers.GetFullName(this)}");
                 return client.Get<IEnumerable<ClientCommon.WebServiceModels.DCD.DCDRcd>>(globalData.Operator.ServerUrl, "WebServices/Hardware/DCD/Rcds", null, token, 100);
             }
             catch (OperationCanceledException)
@@ -60,7 +60,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
             }
             catch (Exception ex)
             {
-                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}");
+                logger.LogError(ex, $"{GalleLin.Common.Helpers.GetFullName(this)}");
                 throw;
             }
         }
@@ -94,7 +94,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
         {
             try
             {
-                logger.LogInformation($"{Common.Helpers.GetFullName(this)}({ID})");
+                logger.LogInformation($"{GalleLin.Common.Helpers.GetFullName(this)}({ID})");
                 return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/DCD/Rcds/{ID}", null, token, 100);
             }
             catch (OperationCanceledException)
@@ -103,7 +103,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
             }
             catch (Exception ex)
             {
-                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}({ID})");
+                logger.LogError(ex, $"{GalleLin.Common.Helpers.GetFullName(this)}({ID})");
                 throw;
             }
         }

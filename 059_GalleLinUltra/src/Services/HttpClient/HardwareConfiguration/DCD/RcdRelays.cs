@@ -11,11 +11,11 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
     /// </summary>
     public class RcdRelays : IRcdRelays
     {
-        private readonly Common.Interfaces.ILoggerAdapter<RcdRelays> logger;
-        private readonly Common.Interfaces.IHttpClient client;
+        private readonly GalleLin.Common.Interfaces.ILoggerAdapter<RcdRelays> logger;
+        private readonly GalleLin.Common.Interfaces.IHttpClient client;
         private readonly GlobalData globalData;
 
-        public RcdRelays(Common.Interfaces.ILoggerAdapter<RcdRelays> logger, Common.Interfaces.IHttpClient client, GlobalData globalData)
+        public RcdRelays(GalleLin.Common.Interfaces.ILoggerAdapter<RcdRelays> logger, GalleLin.Common.Interfaces.IHttpClient client, GlobalData globalData)
         {
             this.logger = logger;
             this.client = client;
@@ -58,7 +58,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
         {
             try
             {
-                logger.LogInformation($"{Common.Helpers.GetFullName(this)}");
+                logger.LogInformation($"{GalleLin.Common.Helpers.GetFullName(this)}");
                 return client.Get<IEnumerable<ClientCommon.WebServiceModels.DCD.DCDRcdRelay>>(globalData.Operator.ServerUrl, "WebServices/Hardware/DCD/RcdRelays", null, token, 100);
             }
             catch (OperationCanceledException)
@@ -67,7 +67,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
             }
             catch (Exception ex)
             {
-                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}");
+                logger.LogError(ex, $"{GalleLin.Common.Helpers.GetFullName(this)}");
                 throw;
             }
         }
@@ -102,7 +102,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
         {
             try
             {
-                logger.LogInformation($"{Common.Helpers.GetFullName(this)}({ID})");
+                logger.LogInformation($"{GalleLin.Common.Helpers.GetFullName(this)}({ID})");
                 return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/DCD/RcdRelays/{ID}", null, token, 100);
             }
             catch (OperationCanceledException)
@@ -111,7 +111,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
             }
             catch (Exception ex)
             {
-                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}({ID})");
+                logger.LogError(ex, $"{GalleLin.Common.Helpers.GetFullName(this)}({ID})");
                 throw;
             }
         }
@@ -124,7 +124,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
         {
             try
             {
-                logger.LogInformation($"{Common.Helpers.GetFullName(this)}");
+                logger.LogInformation($"{GalleLin.Common.Helpers.GetFullName(this)}");
                 return client.Get<ClientCommon.WebServiceModels.DCD.DCDRcdRelay>(globalData.Operator.ServerUrl, $"WebServices/Hardware/DCD/RcdRelays/{ID}", null, token, 100);
             }
             catch (OperationCanceledException)
@@ -133,7 +133,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
             }
             catch (Exception ex)
             {
-                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}");
+                logger.LogError(ex, $"{GalleLin.Common.Helpers.GetFullName(this)}");
                 throw;
             }
         }
@@ -146,7 +146,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
         {
             try
             {
-                logger.LogInformation($"{Common.Helpers.GetFullName(this)}");
+                logger.LogInformation($"{GalleLin.Common.Helpers.GetFullName(this)}");
                 return client.Get<ClientCommon.WebServiceModels.DCD.SiteEventAlarms>(globalData.Operator.ServerUrl, $"WebServices/Hardware/DCD/RcdRelays/EventsAlarms/{SiteID}",
                     null, token, 100);
             }
@@ -156,7 +156,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
             }
             catch (Exception ex)
             {
-                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}");
+                logger.LogError(ex, $"{GalleLin.Common.Helpers.GetFullName(this)}");
                 throw;
             }
         }

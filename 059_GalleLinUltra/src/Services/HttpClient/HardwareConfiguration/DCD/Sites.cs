@@ -10,11 +10,11 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
     /// </summary>
     public class Sites : ISites
     {
-        private readonly Common.Interfaces.ILoggerAdapter<Sites> logger;
-        private readonly Common.Interfaces.IHttpClient client;
+        private readonly GalleLin.Common.Interfaces.ILoggerAdapter<Sites> logger;
+        private readonly GalleLin.Common.Interfaces.IHttpClient client;
         private readonly GlobalData globalData;
 
-        public Sites(Common.Interfaces.ILoggerAdapter<Sites> logger, Common.Interfaces.IHttpClient client, GlobalData globalData)
+        public Sites(GalleLin.Common.Interfaces.ILoggerAdapter<Sites> logger, GalleLin.Common.Interfaces.IHttpClient client, GlobalData globalData)
         {
             this.logger = logger;
             this.client = client;
@@ -51,7 +51,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
         {
             try
             {
-                logger.LogInformation($"{Common.Helpers.GetFullName(this)}({ID})");
+                logger.LogInformation($"{GalleLin.Common.Helpers.GetFullName(this)}({ID})");
                 // The server's text carries the two-character sequences backslash-r and
                 // backslash-n, not real line breaks. They are turned into CR and LF, so "a\nb"
                 // sent as text becomes two lines. The carriage-return replacement runs first, so a
@@ -67,7 +67,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
             }
             catch (Exception ex)
             {
-                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}({ID})");
+                logger.LogError(ex, $"{GalleLin.Common.Helpers.GetFullName(this)}({ID})");
                 throw;
             }
         }
@@ -80,7 +80,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
         {
             try
             {
-                logger.LogInformation($"{Common.Helpers.GetFullName(this)}({ID})");
+                logger.LogInformation($"{GalleLin.Common.Helpers.GetFullName(this)}({ID})");
                 return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/DCD/Sites/{ID}", null, token, 100);
             }
             catch (OperationCanceledException)
@@ -89,7 +89,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
             }
             catch (Exception ex)
             {
-                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}({ID})");
+                logger.LogError(ex, $"{GalleLin.Common.Helpers.GetFullName(this)}({ID})");
                 throw;
             }
         }
@@ -101,7 +101,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
         {
             try
             {
-                logger.LogInformation($"{Common.Helpers.GetFullName(this)}");
+                logger.LogInformation($"{GalleLin.Common.Helpers.GetFullName(this)}");
                 return client.Get<IEnumerable<ClientCommon.WebServiceModels.DCD.DCDSite>>(globalData.Operator.ServerUrl, "WebServices/Hardware/DCD/Sites", null, token, 100);
             }
             catch (OperationCanceledException)
@@ -110,7 +110,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.DCD
             }
             catch (Exception ex)
             {
-                logger.LogError(ex, $"{Common.Helpers.GetFullName(this)}");
+                logger.LogError(ex, $"{GalleLin.Common.Helpers.GetFullName(this)}");
                 throw;
             }
         }

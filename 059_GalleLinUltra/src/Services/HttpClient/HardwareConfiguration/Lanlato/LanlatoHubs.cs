@@ -12,7 +12,7 @@ using GalleLin.Ultra.Models;
 namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Lanlato;
 
 /// <summary>
-/// Client for wireless lock hubs. It only lists and deletes them.
+/// Client for wireless lock hubs: list, add, update and delete.
 /// </summary>
 public class LanlatoHubs : ILanlatoHubs {
   private const string Route = "WebServices/Hardware/Lanlato/Hubs";
@@ -52,6 +52,34 @@ public class LanlatoHubs : ILanlatoHubs {
     catch (OperationCanceledException) {
       // An empty sequence is returned on a synchronous cancellation, never null.
       return Task.FromResult(Array.Empty<LanlatoHub>().AsEnumerable());
+    }
+    catch (Exception ex) {
+      this.logger.LogError(ex, this.GetFullName());
+      throw;
+    }
+  }
+
+  /// <summary>
+  /// POSTs the new item; the server answers with its ID.
+  /// </summary>
+  public Task<int> Add(LanlatoHub hub, CancellationToken token = default) {
+    try {
+      logger.LogInformation($"{this.GetFullName()}({hub.ToJson()})");
+      return this.client.Post<int>(this.globalData.Operator.ServerUrl, LanlatoHubs.Route, hub, null, token);
+    }
+    catch (Exception ex) {
+      this.logger.LogError(ex, this.GetFullName());
+      throw;
+    }
+  }
+
+  /// <summary>
+  /// PUTs the whole item.
+  /// </summary>
+  public Task Update(LanlatoHub hub, CancellationToken token = default) {
+    try {
+      logger.LogInformation($"{this.GetFullName()}({hub.ToJson()})");
+      return this.client.Put(this.globalData.Operator.ServerUrl, LanlatoHubs.Route, hub, null, token);
     }
     catch (Exception ex) {
       this.logger.LogError(ex, this.GetFullName());

@@ -12,7 +12,7 @@ using GalleLin.Ultra.Models;
 namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Lanlato;
 
 /// <summary>
-/// Client for wireless locks. It only lists and deletes them.
+/// Client for wireless locks: list, add, update and delete.
 /// </summary>
 public class LanlatoLocks : ILanlatoLocks {
   private const string Route = "WebServices/Hardware/Lanlato/Locks";
@@ -52,6 +52,34 @@ public class LanlatoLocks : ILanlatoLocks {
     catch (OperationCanceledException) {
       // A cancellation caught here yields an empty sequence, never null.
       return Task.FromResult(Array.Empty<LanlatoLock>().AsEnumerable());
+    }
+    catch (Exception ex) {
+      this.logger.LogError(ex, this.GetFullName());
+      throw;
+    }
+  }
+
+  /// <summary>
+  /// POSTs the new item; the server answers with its ID.
+  /// </summary>
+  public Task<int> Add(LanlatoLock @lock, CancellationToken token = default) {
+    try {
+      logger.LogInformation($"{this.GetFullName()}({@lock.ToJson()})");
+      return this.client.Post<int>(this.globalData.Operator.ServerUrl, LanlatoLocks.Route, @lock, null, token);
+    }
+    catch (Exception ex) {
+      this.logger.LogError(ex, this.GetFullName());
+      throw;
+    }
+  }
+
+  /// <summary>
+  /// PUTs the whole item.
+  /// </summary>
+  public Task Update(LanlatoLock @lock, CancellationToken token = default) {
+    try {
+      logger.LogInformation($"{this.GetFullName()}({@lock.ToJson()})");
+      return this.client.Put(this.globalData.Operator.ServerUrl, LanlatoLocks.Route, @lock, null, token);
     }
     catch (Exception ex) {
       this.logger.LogError(ex, this.GetFullName());

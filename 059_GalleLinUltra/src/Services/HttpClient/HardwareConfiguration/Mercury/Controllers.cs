@@ -30,7 +30,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             {
                 logger.LogInformation($"{this.GetFullName()}({Controller.ToJson()})");
                 return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Controllers",
-                    Controller, ct: token);
+                    Controller, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -56,7 +56,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
                 logger.LogInformation($"{this.GetFullName()}({ID})");
                 var result =
                     await client.Get<string>(globalData.Operator.ServerUrl,
-                        $"WebServices/Hardware/Mercury/Controllers/{ID}/CheckForDelete", ct: token)!
+                        $"WebServices/Hardware/Mercury/Controllers/{ID}/CheckForDelete", cancellationToken: token)!
                         .ConfigureAwait(false);
                 // Turns escaped "\\r" and "\\n" from the response into real line breaks. For
                 // example, "a\\r\\nb" becomes "a", CR LF, "b".
@@ -83,7 +83,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             {
                 logger.LogInformation($"{this.GetFullName()}({ID})");
                 return client.Delete(globalData.Operator.ServerUrl,
-                    $"WebServices/Hardware/Mercury/Controllers/{ID}", ct: token);
+                    $"WebServices/Hardware/Mercury/Controllers/{ID}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -102,7 +102,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             {
                 logger.LogInformation($"{this.GetFullName()}");
                 return client.Get<IEnumerable<MercuryController>>(globalData.Operator.ServerUrl,
-                    "WebServices/Hardware/Mercury/Controllers", ct: token);
+                    "WebServices/Hardware/Mercury/Controllers", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -126,7 +126,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             {
                 logger.LogInformation($"{this.GetFullName()}({Controller.ToJson()})");
                 return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Controllers",
-                    Controller, ct: token);
+                    Controller, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {

@@ -29,7 +29,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             {
                 logger.LogInformation($"{this.GetFullName()}({Door.ToJson()})");
                 return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Doors",
-                    Door, ct: token);
+                    Door, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -52,7 +52,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             {
                 logger.LogInformation($"{this.GetFullName()}({ID})");
                 return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Doors/{ID}",
-                    ct: token);
+                    cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -71,7 +71,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             {
                 logger.LogInformation($"{this.GetFullName()}");
                 return client.Get<IEnumerable<MercuryDoor>>(globalData.Operator.ServerUrl,
-                    "WebServices/Hardware/Mercury/Doors", ct: token);
+                    "WebServices/Hardware/Mercury/Doors", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -95,7 +95,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             {
                 logger.LogInformation($"{this.GetFullName()}({Door.ToJson()})");
                 return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Doors",
-                    Door, ct: token);
+                    Door, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {

@@ -30,7 +30,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             {
                 logger.LogInformation($"{this.GetFullName()}({Elevator.ToJson()})");
                 return client.Post<MercuryElevator>(globalData.Operator.ServerUrl,
-                    "WebServices/Hardware/Mercury/Elevators", Elevator, ct: token);
+                    "WebServices/Hardware/Mercury/Elevators", Elevator, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -55,7 +55,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             {
                 logger.LogInformation($"{this.GetFullName()}({ID})");
                 return client.Delete(globalData.Operator.ServerUrl,
-                    $"WebServices/Hardware/Mercury/Elevators/{ID}", ct: token);
+                    $"WebServices/Hardware/Mercury/Elevators/{ID}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -74,7 +74,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             {
                 logger.LogInformation($"{this.GetFullName()}");
                 return client.Get<IEnumerable<MercuryElevator>>(globalData.Operator.ServerUrl,
-                    "WebServices/Hardware/Mercury/Elevators", ct: token);
+                    "WebServices/Hardware/Mercury/Elevators", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -97,7 +97,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             {
                 logger.LogInformation($"{this.GetFullName()}({Elevator.ToJson()})");
                 return client.Put<MercuryElevator>(globalData.Operator.ServerUrl,
-                    "WebServices/Hardware/Mercury/Elevators", Elevator, ct: token);
+                    "WebServices/Hardware/Mercury/Elevators", Elevator, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {

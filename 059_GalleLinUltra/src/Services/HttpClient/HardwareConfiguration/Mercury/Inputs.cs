@@ -50,7 +50,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
                 logger.LogInformation("this.GetFullName(" + Input.ToJson() + ")");
                 // The server URL is read from the operator on every call, so a change to it
                 // applies to the next request without rebuilding this service.
-                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Inputs", Input, token: token);
+                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Inputs", Input, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -74,7 +74,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
                 logger.LogInformation($"{this.GetFullName("CheckForDelete")}({ID})");
                 // ConfigureAwait(false) lets the rest run off the WPF UI thread. Nothing after it
                 // touches the UI.
-                string result = await client.Get<string>(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Inputs/{ID}/CheckForDelete", token: token).ConfigureAwait(false);
+                string result = await client.Get<string>(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Inputs/{ID}/CheckForDelete", cancellationToken: token).ConfigureAwait(false);
                 // The reply carries line breaks as the two-character escapes \r and \n. These turn
                 // them into real line breaks, e.g. "In use\\nDoor 1" becomes two lines. A null
                 // reply throws here, and that error is logged and rethrown below.
@@ -99,7 +99,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
                 logger.LogInformation($"{this.GetFullName("Delete")}({ID})");
                 // Only synchronous cancellation reaches the catch below. Cancellation during the
                 // request faults the returned task.
-                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Inputs/{ID}", token: token);
+                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Inputs/{ID}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -119,7 +119,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
                 logger.LogInformation(this.GetFullName("GetList"));
                 // Cancellation during the request surfaces through this task. The empty result
                 // below covers only cancellation thrown before it is returned.
-                return client.Get<IEnumerable<MercuryInput>>(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Inputs", token: token);
+                return client.Get<IEnumerable<MercuryInput>>(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Inputs", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -139,7 +139,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             try
             {
                 logger.LogInformation("this.GetFullName(" + Input.ToJson() + ")");
-                return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Inputs", Input, token: token);
+                return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Inputs", Input, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {

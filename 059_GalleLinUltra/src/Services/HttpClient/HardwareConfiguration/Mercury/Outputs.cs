@@ -49,7 +49,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             {
                 logger.LogInformation("this.GetFullName(" + Output.ToJson() + ")");
                 // The server URL comes from the current operator on each call.
-                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Outputs", Output, token: token);
+                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Outputs", Output, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -75,7 +75,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
                 logger.LogInformation($"{this.GetFullName("CheckForDelete")}({ID})");
                 // ConfigureAwait(false) avoids resuming on the WPF UI thread. The code after it
                 // does not need that thread.
-                string result = await client.Get<string>(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Outputs/{ID}/CheckForDelete", token: token).ConfigureAwait(false);
+                string result = await client.Get<string>(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Outputs/{ID}/CheckForDelete", cancellationToken: token).ConfigureAwait(false);
                 // Converts the literal escapes \r and \n sent by the server into real line breaks
                 // for display. A null reply throws here and is logged and rethrown.
                 return result.Replace(@"\r", "\r").Replace(@"\n", "\n");
@@ -99,7 +99,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
                 logger.LogInformation($"{this.GetFullName("Delete")}({ID})");
                 // Cancellation during the request faults the returned task. Only synchronous
                 // cancellation is turned into a completed task below.
-                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Outputs/{ID}", token: token);
+                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Outputs/{ID}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -117,7 +117,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             try
             {
                 logger.LogInformation(this.GetFullName("GetList"));
-                return client.Get<IEnumerable<MercuryOutput>>(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Outputs", token: token);
+                return client.Get<IEnumerable<MercuryOutput>>(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Outputs", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -137,7 +137,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             try
             {
                 logger.LogInformation("this.GetFullName(" + Output.ToJson() + ")");
-                return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Outputs", Output, token: token);
+                return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Outputs", Output, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {

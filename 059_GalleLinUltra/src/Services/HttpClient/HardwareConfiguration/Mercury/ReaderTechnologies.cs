@@ -49,7 +49,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             {
                 logger.LogInformation("this.GetFullName(" + Controller.ToJson() + ")");
                 // The server URL is taken from the current operator each time.
-                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/ReaderTechnologies", Controller, token: token);
+                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/ReaderTechnologies", Controller, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -74,7 +74,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             {
                 logger.LogInformation($"{this.GetFullName("CheckForDelete")}({ID})");
                 // ConfigureAwait(false) lets the continuation run without the WPF UI thread.
-                string result = await client.Get<string>(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/ReaderTechnologies/{ID}/CheckForDelete", token: token).ConfigureAwait(false);
+                string result = await client.Get<string>(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/ReaderTechnologies/{ID}/CheckForDelete", cancellationToken: token).ConfigureAwait(false);
                 // The server encodes line breaks as the literal text \r and \n. These become real
                 // line breaks for display. A null reply throws here and is logged and rethrown.
                 return result.Replace(@"\r", "\r").Replace(@"\n", "\n");
@@ -98,7 +98,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
                 logger.LogInformation($"{this.GetFullName("Delete")}({ID})");
                 // Cancellation during the request arrives through the returned task, not the catch
                 // below.
-                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/ReaderTechnologies/{ID}", token: token);
+                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/ReaderTechnologies/{ID}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -118,7 +118,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
                 logger.LogInformation(this.GetFullName("GetList"));
                 // Errors and cancellation during the request come back through this task. The
                 // catch blocks only see exceptions raised while starting it.
-                return client.Get<IEnumerable<MercuryReaderTechnology>>(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/ReaderTechnologies", token: token);
+                return client.Get<IEnumerable<MercuryReaderTechnology>>(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/ReaderTechnologies", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -138,7 +138,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             try
             {
                 logger.LogInformation("this.GetFullName(" + Controller.ToJson() + ")");
-                return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/ReaderTechnologies", Controller, token: token);
+                return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/ReaderTechnologies", Controller, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {

@@ -49,7 +49,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             {
                 logger.LogInformation("this.GetFullName(" + Reader.ToJson() + ")");
                 // The operator's current server URL is read on every call.
-                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Readers", Reader, token: token);
+                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Readers", Reader, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -74,7 +74,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             {
                 logger.LogInformation($"{this.GetFullName("CheckForDelete")}({ID})");
                 // ConfigureAwait(false) avoids resuming on the WPF UI thread.
-                string result = await client.Get<string>(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Readers/{ID}/CheckForDelete", token: token).ConfigureAwait(false);
+                string result = await client.Get<string>(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Readers/{ID}/CheckForDelete", cancellationToken: token).ConfigureAwait(false);
                 // Turns the literal two-character escapes \r and \n in the reply into real line
                 // breaks. A null reply throws here and is logged and rethrown.
                 return result.Replace(@"\r", "\r").Replace(@"\n", "\n");
@@ -98,7 +98,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
                 logger.LogInformation($"{this.GetFullName("Delete")}({ID})");
                 // Only synchronous cancellation is caught below. Cancellation during the request
                 // faults this task.
-                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Readers/{ID}", token: token);
+                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Readers/{ID}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -116,7 +116,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             try
             {
                 logger.LogInformation(this.GetFullName("GetList"));
-                return client.Get<IEnumerable<MercuryReader>>(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Readers", token: token);
+                return client.Get<IEnumerable<MercuryReader>>(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Readers", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -136,7 +136,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             try
             {
                 logger.LogInformation("this.GetFullName(" + Reader.ToJson() + ")");
-                return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Readers", Reader, token: token);
+                return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Readers", Reader, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {

@@ -48,7 +48,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             {
                 logger.LogInformation("this.GetFullName(" + Region.ToJson() + ")");
                 // The operator's server URL is read on each call.
-                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Regions", Region, token: token);
+                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Regions", Region, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -70,7 +70,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
                 logger.LogInformation($"{this.GetFullName("Delete")}({ID})");
                 // Only synchronous cancellation is caught below. Cancellation during the request
                 // faults the returned task.
-                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Regions/{ID}", token: token);
+                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Regions/{ID}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -88,7 +88,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
             try
             {
                 logger.LogInformation(this.GetFullName("GetList"));
-                return client.Get<IEnumerable<MercuryRegion>>(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Regions", token: token);
+                return client.Get<IEnumerable<MercuryRegion>>(globalData.Operator.ServerUrl, $"WebServices/Hardware/Mercury/Regions", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -110,7 +110,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.Mercury
                 logger.LogInformation("this.GetFullName(" + Region.ToJson() + ")");
                 // Cancellation or failure during the request surfaces through the returned task
                 // rather than these catch blocks.
-                return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Regions", Region, token: token);
+                return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/Mercury/Regions", Region, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {

@@ -11,7 +11,8 @@ using GalleLin.Ultra.Models;
 namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.MobileLockOne
 {
     /// <summary>
-    /// Reads the server's single configuration record for these locks.
+    /// Reads and saves the server's single configuration record for these locks, and starts the
+    /// synchronization.
     /// </summary>
     public class MobileLockOneConfiguration : IMobileLockOneConfiguration
     {
@@ -42,13 +43,48 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.MobileLockOne
                 logger.LogInformation($"{this.GetFullName()}");
                 return client.Get<ClientCommon.WebServiceModels.MobileLockOne.MobileLockOneConfiguration>(
                     globalData.Operator.ServerUrl, "WebServices/Hardware/MLO/Configuration",
-                    ct: token);
+                    cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
                 // A cancelled request yields a new default configuration, not null, so callers can
                 // read its properties without a null check.
                 return Task.FromResult(new ClientCommon.WebServiceModels.MobileLockOne.MobileLockOneConfiguration());
+            }
+            catch (Exception e)
+            {
+                logger.LogError(e, $"{this.GetFullName()}");
+                throw;
+            }
+        }
+
+
+        /// <summary>
+        /// PUTs the whole item.
+        /// </summary>
+        public Task Update(ClientCommon.WebServiceModels.MobileLockOne.MobileLockOneConfiguration config, CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"{this.GetFullName()}({config.ToJson()})");
+                return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/MLO/Configuration", config, cancellationToken: token);
+            }
+            catch (Exception e)
+            {
+                logger.LogError(e, $"{this.GetFullName()}");
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Asks the server to synchronize the locks with the saved configuration (POST, no body).
+        /// </summary>
+        public Task Synchronize(CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"{this.GetFullName()}");
+                return client.Post(globalData.Operator.ServerUrl, "WebServices/Hardware/MLO/Synchronize", null, cancellationToken: token);
             }
             catch (Exception e)
             {

@@ -13,7 +13,7 @@ using GalleLin.Ultra.Models;
 namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.MobileLockOne
 {
     /// <summary>
-    /// Client for listing and deleting lock gateways. No add or update calls are made from here.
+    /// Client of the lock gateways: list, add, update and delete.
     /// </summary>
     public class MobileLockOneGateways : IMobileLockOneGateways
     {
@@ -42,7 +42,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.MobileLockOne
             {
                 logger.LogInformation($"{this.GetFullName()}({id})");
                 return client.Delete(globalData.Operator.ServerUrl,
-                    $"WebServices/Hardware/MLO/Gateways/{id}", ct: token);
+                    $"WebServices/Hardware/MLO/Gateways/{id}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -61,13 +61,48 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.MobileLockOne
             {
                 logger.LogInformation($"{this.GetFullName()}");
                 return client.Get<IEnumerable<MobileLockOneGateway>>(globalData.Operator.ServerUrl,
-                    "WebServices/Hardware/MLO/Gateways", ct: token);
+                    "WebServices/Hardware/MLO/Gateways", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
                 // AsEnumerable is needed so the task's result type matches IEnumerable rather than
                 // the array type.
                 return Task.FromResult(Array.Empty<MobileLockOneGateway>().AsEnumerable());
+            }
+            catch (Exception e)
+            {
+                logger.LogError(e, $"{this.GetFullName()}");
+                throw;
+            }
+        }
+
+
+        /// <summary>
+        /// POSTs the new item; the server answers with its ID.
+        /// </summary>
+        public Task<int> Add(MobileLockOneGateway gateway, CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"{this.GetFullName()}({gateway.ToJson()})");
+                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/MLO/Gateways", gateway, cancellationToken: token);
+            }
+            catch (Exception e)
+            {
+                logger.LogError(e, $"{this.GetFullName()}");
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// PUTs the whole item.
+        /// </summary>
+        public Task Update(MobileLockOneGateway gateway, CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"{this.GetFullName()}({gateway.ToJson()})");
+                return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/MLO/Gateways", gateway, cancellationToken: token);
             }
             catch (Exception e)
             {

@@ -13,7 +13,7 @@ using GalleLin.Ultra.Models;
 namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.MobileLockOne
 {
     /// <summary>
-    /// Client for listing and deleting locks, built the same way as the gateways client.
+    /// Client of the locks, built the same way as the gateways client.
     /// </summary>
     public class MobileLockOneLocks : IMobileLockOneLocks
     {
@@ -41,7 +41,7 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.MobileLockOne
             {
                 logger.LogInformation($"{this.GetFullName()}({id})");
                 return client.Delete(globalData.Operator.ServerUrl,
-                    $"WebServices/Hardware/MLO/Locks/{id}", ct: token);
+                    $"WebServices/Hardware/MLO/Locks/{id}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
@@ -60,13 +60,48 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.MobileLockOne
             {
                 logger.LogInformation($"{this.GetFullName()}");
                 return client.Get<IEnumerable<MobileLockOneLock>>(globalData.Operator.ServerUrl,
-                    "WebServices/Hardware/MLO/Locks", ct: token);
+                    "WebServices/Hardware/MLO/Locks", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
                 // AsEnumerable gives Task<IEnumerable<...>>. Task.FromResult on the bare array
                 // would produce the wrong task type.
                 return Task.FromResult(Array.Empty<MobileLockOneLock>().AsEnumerable());
+            }
+            catch (Exception e)
+            {
+                logger.LogError(e, $"{this.GetFullName()}");
+                throw;
+            }
+        }
+
+
+        /// <summary>
+        /// POSTs the new item; the server answers with its ID.
+        /// </summary>
+        public Task<int> Add(MobileLockOneLock @lock, CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"{this.GetFullName()}({@lock.ToJson()})");
+                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/MLO/Locks", @lock, cancellationToken: token);
+            }
+            catch (Exception e)
+            {
+                logger.LogError(e, $"{this.GetFullName()}");
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// PUTs the whole item.
+        /// </summary>
+        public Task Update(MobileLockOneLock @lock, CancellationToken token = default)
+        {
+            try
+            {
+                logger.LogInformation($"{this.GetFullName()}({@lock.ToJson()})");
+                return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/MLO/Locks", @lock, cancellationToken: token);
             }
             catch (Exception e)
             {

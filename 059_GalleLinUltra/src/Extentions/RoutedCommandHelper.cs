@@ -6,7 +6,7 @@ using CommonHelp = GalleLin.Common.AttributeHelper;
 
 namespace GalleLin.Ultra.Extentions
 {
-    public static class AttributeHelper
+    public static class RoutedCommandHelper
     {
         /// <summary>
         /// Looks up the resource key named by the enum value's RoutedCommandAttribute. Returns null

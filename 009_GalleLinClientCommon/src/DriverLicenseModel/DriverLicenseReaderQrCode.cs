@@ -1,0 +1,7 @@
+using GalleLin.Common;
+
+namespace GalleLin.ClientCommon.DriverLicenseModel;
+
+public class DriverLicenseReaderQrCode
+{
+}

@@ -1,0 +1,7 @@
+using GalleLin.Common;
+
+namespace GalleLin.ClientCommon.WebServiceModels.Cardholders;
+
+public class DoorForCardEnroll
+{
+}

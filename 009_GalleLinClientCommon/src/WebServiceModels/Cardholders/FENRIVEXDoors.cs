@@ -1,0 +1,18 @@
+using GalleLin.Common;
+using System.Collections.ObjectModel;
+
+namespace GalleLin.ClientCommon.WebServiceModels.Cardholders;
+
+/// <summary>
+/// The doors with FENRIVEX tags.
+/// </summary>
+public class FENRIVEXDoors : BaseClass
+{
+    private ObservableCollection<FENRIVEXDoor> doors = new();
+    public ObservableCollection<FENRIVEXDoor> Doors
+    {
+        get { return doors; }
+        set { Set(ref doors, value); }
+    }
+
+}

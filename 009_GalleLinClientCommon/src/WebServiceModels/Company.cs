@@ -1,0 +1,11 @@
+using GalleLin.Common;
+
+namespace GalleLin.ClientCommon.WebServiceModels;
+
+/// <summary>
+/// A company, by name (single sign-on).
+/// </summary>
+public class Company
+{
+    public string CompanyName { get; set; }
+}

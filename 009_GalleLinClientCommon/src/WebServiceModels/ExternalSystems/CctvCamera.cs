@@ -1,0 +1,72 @@
+using Newtonsoft.Json;
+using GalleLin.Common;
+using DigitalWatchdogCameraModel = GalleLin.ExTasks.DigitalWatchDogCommon.Camera;
+using MgiCameraModel = GalleLin.ExTasks.SoltaVo.Models.Camera;
+
+namespace GalleLin.ClientCommon.WebServiceModels.ExternalSystems;
+
+/// <summary>
+/// A CCTV camera. Extra holds, as JSON, the settings of the camera in its own system (CCTVType);
+/// MGICamera and DigitalWatchdogCamera are those settings, read from Extra and written back to it.
+/// </summary>
+public class CctvCamera : BaseHardwareClass
+{
+    private CCTVType cctvType;
+    private string extra;
+    private MgiCameraModel mgiCamera;
+    private DigitalWatchdogCameraModel digitalWatchdogCamera;
+
+    public CCTVType CCTVType
+    {
+        get { return cctvType; }
+        set { Set(ref cctvType, value); }
+    }
+
+    public string Extra
+    {
+        get
+        {
+            if (mgiCamera != null)
+            {
+                return JsonConvert.SerializeObject(mgiCamera);
+            }
+            if (digitalWatchdogCamera != null)
+            {
+                return JsonConvert.SerializeObject(digitalWatchdogCamera);
+            }
+            return extra;
+        }
+        set
+        {
+            mgiCamera = null;
+            digitalWatchdogCamera = null;
+            Set(ref extra, value);
+        }
+    }
+
+    [JsonIgnore]
+    public MgiCameraModel MGICamera
+    {
+        get
+        {
+            if (mgiCamera == null && CCTVType == CCTVType.MGI)
+            {
+                mgiCamera = JsonConvert.DeserializeObject<MgiCameraModel>(extra ?? string.Empty) ?? new MgiCameraModel();
+            }
+            return mgiCamera;
+        }
+    }
+
+    [JsonIgnore]
+    public DigitalWatchdogCameraModel DigitalWatchdogCamera
+    {
+        get
+        {
+            if (digitalWatchdogCamera == null && CCTVType == CCTVType.DigitalWatchDog)
+            {
+                digitalWatchdogCamera = JsonConvert.DeserializeObject<DigitalWatchdogCameraModel>(extra ?? string.Empty) ?? new DigitalWatchdogCameraModel();
+            }
+            return digitalWatchdogCamera;
+        }
+    }
+}

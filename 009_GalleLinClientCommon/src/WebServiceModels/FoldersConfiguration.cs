@@ -1,0 +1,11 @@
+using GalleLin.Common;
+
+namespace GalleLin.ClientCommon.WebServiceModels;
+
+/// <summary>
+/// The server's folders.
+/// </summary>
+public class FoldersConfiguration : BaseClass
+{
+
+}

@@ -1,0 +1,12 @@
+using GalleLin.Common;
+
+namespace GalleLin.ClientCommon.WebServiceModels;
+
+/// <summary>
+/// A door whose card events are verified by image.
+/// </summary>
+public class ImageVerificationDoor
+{
+    public int ObjectID { get; set; }
+    public HardwareType HardwareType { get; set; }
+}

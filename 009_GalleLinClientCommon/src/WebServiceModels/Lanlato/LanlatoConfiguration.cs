@@ -1,0 +1,11 @@
+using GalleLin.Common;
+
+namespace GalleLin.ClientCommon.WebServiceModels.Lanlato;
+
+/// <summary>
+/// The Lanlato cloud connection.
+/// </summary>
+public class LanlatoConfiguration : BaseClass
+{
+
+}

@@ -1,0 +1,11 @@
+using GalleLin.Common;
+
+namespace GalleLin.ClientCommon.WebServiceModels.MobileLockOne;
+
+/// <summary>
+/// The MobileLockOne cloud connection.
+/// </summary>
+public class MobileLockOneConfiguration : BaseClass
+{
+
+}

@@ -1,0 +1,108 @@
+using GalleLin.Common;
+
+namespace GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
+
+/// <summary>
+/// Which event of which object raises an alarm, and what the alarm then does.
+/// </summary>
+public class AlarmEventDefinition : BaseHardwareClass
+{
+    private int objectID;
+    public int ObjectID
+    {
+        get { return objectID; }
+        set { Set(ref objectID, value); }
+    }
+
+    private GlobalHardwareType groupType;
+    public GlobalHardwareType GroupType
+    {
+        get { return groupType; }
+        set { Set(ref groupType, value); }
+    }
+
+    private int eventSourceID;
+    public int EventSourceID
+    {
+        get { return eventSourceID; }
+        set { Set(ref eventSourceID, value); }
+    }
+
+    private ObjectType eventSourceObjectType;
+    public ObjectType EventSourceObjectType
+    {
+        get { return eventSourceObjectType; }
+        set { Set(ref eventSourceObjectType, value); }
+    }
+
+    private BaseHardwareClass inputObject;
+    public BaseHardwareClass InputObject
+    {
+        get { return inputObject; }
+        set { Set(ref inputObject, value); }
+    }
+
+    private ObjectType inputObjectType;
+    public ObjectType InputObjectType
+    {
+        get { return inputObjectType; }
+        set { Set(ref inputObjectType, value); }
+    }
+
+    private bool isAlarm;
+    public bool IsAlarm
+    {
+        get { return isAlarm; }
+        set { Set(ref isAlarm, value); }
+    }
+
+    private int cameraID;
+    public int CameraID
+    {
+        get { return cameraID; }
+        set { Set(ref cameraID, value); }
+    }
+
+    private int playSoundID = -1;
+    public int PlaySoundID
+    {
+        get { return playSoundID; }
+        set { Set(ref playSoundID, value); }
+    }
+
+    private bool showPopUp;
+    public bool ShowPopUp
+    {
+        get { return showPopUp; }
+        set { Set(ref showPopUp, value); }
+    }
+
+    private bool popupLiveVideo;
+    public bool PopupLiveVideo
+    {
+        get { return popupLiveVideo; }
+        set { Set(ref popupLiveVideo, value); }
+    }
+
+    private string sourceName;
+    public string SourceName
+    {
+        get { return sourceName; }
+        set { Set(ref sourceName, value); }
+    }
+
+    private int acknowledgementTemplateID;
+    public int AcknowledgementTemplateID
+    {
+        get { return acknowledgementTemplateID; }
+        set { Set(ref acknowledgementTemplateID, value); }
+    }
+
+    private int routingTemplateID;
+    public int RoutingTemplateID
+    {
+        get { return routingTemplateID; }
+        set { Set(ref routingTemplateID, value); }
+    }
+
+}

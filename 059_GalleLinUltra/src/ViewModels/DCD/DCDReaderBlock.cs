@@ -1,0 +1,5 @@
+namespace GalleLin.Ultra.ViewModels.DCD;
+
+public class DCDReaderBlock
+{
+}

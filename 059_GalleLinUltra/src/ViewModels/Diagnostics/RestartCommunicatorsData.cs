@@ -1,0 +1,10 @@
+namespace GalleLin.Ultra.ViewModels.Diagnostics;
+
+/// <summary>
+/// The communicators and ExTask modules chosen for restart (comma separated).
+/// </summary>
+public class RestartCommunicatorsData
+{
+    public string RestartCommunicators { get; set; } = string.Empty;
+    public string RestartExTaskModules { get; set; } = string.Empty;
+}

@@ -1,0 +1,5 @@
+namespace GalleLin.Ultra.ViewModels.ExternalSystems;
+
+public class Intercom2NCardholderFloorViewModel
+{
+}

@@ -1,0 +1,5 @@
+namespace GalleLin.Ultra.ViewModels.Mercury;
+
+public class MercuryInputOutputLink
+{
+}
