@@ -33,15 +33,15 @@ namespace GalleLin.UltraRoutingManager
 		public static IHost BuildHost(string[] args)
 		{
 			return new HostBuilder()
-				.ConfigureHostConfiguration(BuildConfiguration)
+				.ConfigureHostConfiguration(builder => { BuildConfiguration(builder); builder.AddCommandLine(args); })
 				.UseWindowsService()
 				.UseSystemd()
-				.ConfigureServices((services) =>
+				.ConfigureServices((context, services) =>
 				{
 					services.AddSingleton(typeof(ILoggerAdapter<>), typeof(LoggerAdapter<>));
-					services.AddUltraRoutingManagerService(configurationRoot);
-					services.AddUltraControllerManagerClient(configurationRoot);
-					services.AddUltraExTaskManagerClient(configurationRoot);
+					services.AddUltraRoutingManagerService(context.Configuration);
+					services.AddUltraControllerManagerClient(context.Configuration);
+					services.AddUltraExTaskManagerClient(context.Configuration);
 					services.AddHostedService<GrpcServer>();
 				})
 				.UseSerilog()

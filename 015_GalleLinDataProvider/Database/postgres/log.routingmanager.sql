@@ -163,7 +163,7 @@ LANGUAGE sql AS $$
     SELECT h.alarmid, h.id FROM h;
 $$;
 -- 015 passes the routing level as "RoutingLevel" (Alarms_Update) or "RoutingLevelID" (its async twin).
-CREATE OR REPLACE FUNCTION alarms_update("AlarmID" integer, "AlarmStateID" smallint DEFAULT NULL, "RoutingLevel" integer DEFAULT NULL,
+CREATE OR REPLACE FUNCTION alarms_update("AlarmID" integer, "AlarmStateID" integer DEFAULT NULL, "RoutingLevel" integer DEFAULT NULL,
     "AckCount" smallint DEFAULT NULL, "Acknowlegements" smallint DEFAULT NULL, "Comments" text DEFAULT NULL,
     "MellaTorClipID" integer DEFAULT NULL, "RoutingLevelID" integer DEFAULT NULL)
 RETURNS integer
@@ -217,4 +217,15 @@ CREATE OR REPLACE FUNCTION eventtypes_delete()
 RETURNS void
 LANGUAGE sql AS $$
     DELETE FROM eventtypes;
+$$;
+
+-- Tenants_Add (CustomerEventProcessor.WriteTenant): the tenants an event is filed under.
+CREATE TABLE IF NOT EXISTS eventtenants (
+    eventid integer,
+    tenantid integer
+);
+CREATE OR REPLACE FUNCTION tenants_add("EventID" integer, "TenantID" integer)
+RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO eventtenants VALUES ($1, $2);
 $$;

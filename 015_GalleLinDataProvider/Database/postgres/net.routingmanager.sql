@@ -57,6 +57,7 @@ CREATE TABLE IF NOT EXISTS alarmeventdefinitions (
     objecttypeid integer,
     globalobjecttypeid integer,
     tenantid integer,
+    acknowledgementtemplateid integer,
     eventsourceid integer,
     eventsourceobjecttypeid integer,
     isalarm boolean,
@@ -96,14 +97,15 @@ LANGUAGE sql STABLE AS $$
     SELECT * FROM cardeventexpirations;
 $$;
 
+-- name: the option's name as 015 passes it (GalleLin.Common.CustomerOption, e.g. 'SmtpServer').
 CREATE TABLE IF NOT EXISTS customeroptions (
-    name integer,
-    value integer
+    name text,
+    value text
 );
 CREATE OR REPLACE FUNCTION customeroptions_getlist("Name" text DEFAULT NULL)
 RETURNS SETOF customeroptions
 LANGUAGE sql STABLE AS $$
-    SELECT * FROM customeroptions;
+    SELECT * FROM customeroptions t WHERE customeroptions_getlist."Name" IS NULL OR t.name = customeroptions_getlist."Name";
 $$;
 
 CREATE TABLE IF NOT EXISTS dcdtimeperiodvacations (
@@ -418,4 +420,41 @@ CREATE OR REPLACE FUNCTION eventtypes_add("EventTypeID" integer, "EventText" tex
 RETURNS void
 LANGUAGE sql AS $$
     INSERT INTO eventtypes (eventcategoryid, eventtypeid, eventtext, backgroundcolor, foregroundcolor) VALUES ($5, $1, $2, $3, $4);
+$$;
+
+-- Objects_GetAltTenant (CustomerEventProcessor.WriteTenant): an object's alternate tenant, if it has one.
+CREATE TABLE IF NOT EXISTS objectalttenants (
+    objectid integer,
+    objecttypeid integer,
+    alttenantid integer,
+    PRIMARY KEY (objectid, objecttypeid)
+);
+-- SETOF: no row when the object has none (015 reads a missing row as null, a NULL value not).
+CREATE OR REPLACE FUNCTION objects_getalttenant("ObjectID" integer, "ObjectTypeID" integer)
+RETURNS SETOF integer
+LANGUAGE sql STABLE AS $$
+    SELECT alttenantid FROM objectalttenants WHERE objectid = $1 AND objecttypeid = $2;
+$$;
+
+-- RoutingTemplatesTargets_GetList (AlarmProcessor.WriteRouting): whom a routing template reaches, and when.
+CREATE TABLE IF NOT EXISTS routingtemplatestargets (
+    id integer,
+    routingtemplateid integer,
+    templateid integer,
+    targettype smallint,
+    targetid integer,
+    timeperiodid integer,
+    operatorid integer,
+    inputid integer,
+    outputid integer,
+    enabled boolean,
+    failroutingstep smallint,
+    failroutingtemplateid integer,
+    routinglevelid integer,
+    routinglevel integer
+);
+CREATE OR REPLACE FUNCTION routingtemplatestargets_getlist("TemplateID" integer DEFAULT NULL)
+RETURNS SETOF routingtemplatestargets
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM routingtemplatestargets t WHERE routingtemplatestargets_getlist."TemplateID" IS NULL OR t.routingtemplateid = routingtemplatestargets_getlist."TemplateID";
 $$;

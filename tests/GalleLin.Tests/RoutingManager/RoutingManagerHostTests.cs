@@ -1,0 +1,289 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using GalleLin.Common;
+using GalleLin.Common.Interfaces;
+using GalleLin.GrpcRoutingManagerClient.Infrastructure;
+using GalleLin.ServerCommon.Interfaces;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Grpc.Core;
+using Npgsql;
+using Xunit;
+
+namespace GalleLin.Tests.RoutingManager
+{
+    /// <summary>
+    /// The routing manager host (060 BuildHost) on loopback against PostgreSQL: its own databases
+    /// (t13_MillenniumMaster, t13_net, t13_log) loaded with the schema files as create-databases.sh
+    /// loads them, and company 1. Called through the routing manager's client (032).
+    /// </summary>
+    public sealed class RoutingManagerHostFixture : IDisposable
+    {
+        private const string Prefix = "t13_";
+        private const string Admin = "Host=127.0.0.1;Username=ultra;Password=ultra;Database=";
+        public const string Net = Prefix + "net", Log = Prefix + "log";
+        public IHost Host { get; }
+        public IHardwareEventMessage Events { get; }
+        public IControllerManager Commands { get; }
+        public int ControllerManagerPort { get; } = FreePort();
+        public RecordingControllerManager ControllerManager { get; } = new RecordingControllerManager();
+        private readonly Server controllerManagerServer;
+
+        public RoutingManagerHostFixture()
+        {
+            string master = Prefix + "MillenniumMaster";
+            using (var conn = new NpgsqlConnection(Admin + "postgres"))
+            {
+                conn.Open();
+                foreach (var db in new[] { master, Net, Log })
+                {
+                    new NpgsqlCommand($"DROP DATABASE IF EXISTS \"{db}\" WITH (FORCE)", conn).ExecuteNonQuery();
+                    new NpgsqlCommand($"CREATE DATABASE \"{db}\"", conn).ExecuteNonQuery();
+                }
+            }
+            Load(master, "master*.sql");
+            Load(Net, "net*.sql");
+            Load(Log, "log*.sql");
+            Execute(master, "INSERT INTO companies(id, name, databasename, historicallog) VALUES (1, 'Company 1', @net, @log)",
+                ("net", Net), ("log", Log));
+            SeedEventNames();
+            // One alarm: a DCD door's REX on any DCD door, always (time period -1), one acknowledgement.
+            Execute(Net, "INSERT INTO acknowledgementtemplates(id, name, acknowledgements, primarytime, secondarytime) VALUES (1, 'One', 1, '2000-01-01 01:00', '2000-01-01 01:00')");
+            Execute(Net, "INSERT INTO routingtemplates(id, name, isactive) VALUES (1, 'Operators', true)");
+            Execute(Net, "INSERT INTO alarmeventdefinitions(id, eventcategoryid, eventtypeid, objectid, objecttypeid, acknowledgementtemplateid, isalarm, name, timeperiodid, alarmtriggerdelay, routingtemplateid) "
+                + "VALUES (1, @c, @v, 0, @t, 1, true, 'REX', -1, 0, 1)",
+                ("c", (int)EventStateIDs.DCDDoorStatus), ("v", (int)EventStateValue.DCDDoor.DoorStatus.ValueIDs.REXisActive), ("t", (int)ObjectType.DCDDoor));
+
+            // The controller manager's end: a gRPC ControllerManager service on loopback, with the
+            // TLS pair the services embed (060's), as 029's client reaches it.
+            string Resource(string name)
+            {
+                using var reader = new StreamReader(typeof(UltraRoutingManager.GrpcServer).Assembly.GetManifestResourceStream("GalleLin.UltraRoutingManager." + name));
+                return reader.ReadToEnd();
+            }
+            controllerManagerServer = new Server
+            {
+                Ports = { new ServerPort("localhost", ControllerManagerPort, new SslServerCredentials(new[] { new KeyCertificatePair(Resource("cert.server.crt"), Resource("cert.server.key")) })) },
+                Services = { GalleLin.Grpc.ControllerManager.ControllerManager.BindService(ControllerManager) },
+            };
+            controllerManagerServer.Start();
+
+            int port = FreePort();
+            Host = UltraRoutingManager.Program.BuildHost(new[]
+            {
+                "--ConnectionStrings:PostgreConnection=Host=127.0.0.1;Database=" + Prefix + "{0};Username=ultra;Password=ultra;Application Name={1}",
+                "--Ultra:ServerType=PostgreSql",
+                "--Ultra:ServicesConfiguration:MultiCustomerMode=false",
+                "--Ultra:ServicesConfiguration:ServerPort=" + port,
+                "--Ultra:ServicesConfiguration:ExTaskManager=https://localhost:1",
+                "--Ultra:ServicesConfiguration:ControllerManager=https://localhost:" + ControllerManagerPort,
+                "--Ultra:ServicesConfiguration:PushNotifications=https://localhost:1",
+            });
+            Host.Start();
+
+            var config = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
+            {
+                ["Ultra:ServicesConfiguration:RoutingManager"] = $"https://localhost:{port}",
+            }).Build();
+            var services = new ServiceCollection().AddLogging();
+            services.AddSingleton(typeof(ILoggerAdapter<>), typeof(LoggerAdapter<>));
+            services.AddUltraRoutingManagerClient(config);
+            var provider = services.BuildServiceProvider();
+            Events = provider.GetRequiredService<IHardwareEventMessage>();
+            Commands = provider.GetRequiredService<IControllerManager>();
+        }
+
+        /// <summary>
+        /// The event categories and types the code defines, as a migrated database holds them
+        /// (the host writes only the missing ones, and cannot write every one: see the report).
+        /// </summary>
+        private static void SeedEventNames()
+        {
+            foreach (EventStateIDs id in Enum.GetValues<EventStateIDs>().Where(x => x != 0))
+                foreach (var db in new[] { Net, Log })
+                    Execute(db, "INSERT INTO eventcategories(id, name) VALUES (@id, @name)", ("id", (int)id), ("name", id.ToString()));
+            var types = new List<(int Category, short Value)>();
+            void Walk(Type type)
+            {
+                Type values = type.GetNestedType("ValueIDs");
+                if (values == null) { foreach (var nested in type.GetNestedTypes()) Walk(nested); return; }
+                foreach (object value in Enum.GetValues(values))
+                    types.Add(((int)((BaseEventValue)Activator.CreateInstance(type, value)).StateID, Convert.ToInt16(value)));
+            }
+            Walk(typeof(EventStateValue));
+            foreach (var (category, value) in types.Distinct())
+            {
+                Execute(Net, "INSERT INTO eventtypes(eventcategoryid, eventtypeid, eventtext) VALUES (@c, @v, 'event')", ("c", category), ("v", (int)value));
+                Execute(Log, "INSERT INTO eventtypes(eventcategoryid, eventid, eventtext) VALUES (@c, @v, 'event')", ("c", category), ("v", (int)value));
+            }
+        }
+
+        public static void Execute(string db, string sql, params (string Name, object Value)[] values)
+        {
+            using var conn = new NpgsqlConnection(Admin + db);
+            conn.Open();
+            using var cmd = new NpgsqlCommand(sql, conn);
+            foreach (var (name, value) in values)
+                cmd.Parameters.AddWithValue(name, value);
+            cmd.ExecuteNonQuery();
+        }
+
+        public static object Scalar(string db, string sql, params (string Name, object Value)[] values)
+        {
+            using var conn = new NpgsqlConnection(Admin + db);
+            conn.Open();
+            using var cmd = new NpgsqlCommand(sql, conn);
+            foreach (var (name, value) in values)
+                cmd.Parameters.AddWithValue(name, value);
+            return cmd.ExecuteScalar();
+        }
+
+        private static void Load(string db, string pattern)
+        {
+            foreach (var file in Directory.GetFiles(SchemaDir(), pattern).OrderBy(x => x, StringComparer.Ordinal))
+                Execute(db, File.ReadAllText(file));
+        }
+
+        private static string SchemaDir()
+        {
+            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                var path = Path.Combine(dir.FullName, "015_GalleLinDataProvider", "Database", "postgres");
+                if (Directory.Exists(path))
+                    return path;
+            }
+            throw new DirectoryNotFoundException("015_GalleLinDataProvider/Database/postgres");
+        }
+
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        public void Dispose()
+        {
+            Host.StopAsync().Wait(TimeSpan.FromSeconds(10));
+            Host.Dispose();
+            controllerManagerServer.ShutdownAsync().Wait(TimeSpan.FromSeconds(10));
+        }
+    }
+
+    /// <summary>
+    /// Records the commands the routing manager hands the controller manager.
+    /// </summary>
+    public sealed class RecordingControllerManager : GalleLin.Grpc.ControllerManager.ControllerManager.ControllerManagerBase
+    {
+        public readonly List<GalleLin.Grpc.ControllerManager.CommandMessage> Commands = new List<GalleLin.Grpc.ControllerManager.CommandMessage>();
+
+        public override Task<Google.Protobuf.WellKnownTypes.Empty> SendCommandMessage(GalleLin.Grpc.ControllerManager.SendCommandMessageRequest request, ServerCallContext context)
+        {
+            lock (Commands)
+                Commands.AddRange(request.Commands);
+            return Task.FromResult(new Google.Protobuf.WellKnownTypes.Empty());
+        }
+    }
+
+    public class RoutingManagerHostTests : IClassFixture<RoutingManagerHostFixture>
+    {
+        private readonly RoutingManagerHostFixture fixture;
+
+        public RoutingManagerHostTests(RoutingManagerHostFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        [Fact]
+        public async Task Send_StoresTheEventInTheLog_AndAnswersTheWaitingWaitMessage()
+        {
+            int lastID = Convert.ToInt32(RoutingManagerHostFixture.Scalar(RoutingManagerHostFixture.Log, "SELECT coalesce(max(id), 0) FROM events"));
+            var wait = fixture.Events.WaitMessage(1, lastID, int.MaxValue, TimeSpan.FromSeconds(20));
+
+            await fixture.Events.Send(new HardwareEventMessage
+            {
+                CompanyID = 1, ObjectTypeID = ObjectType.DCDDoor, ObjectID = 701, ObjectName = "Door 701", HardwareTypeID = HardwareType.DCD,
+                StateValueID = new EventStateValue.DCDDoor.DoorStatus(EventStateValue.DCDDoor.DoorStatus.ValueIDs.Open),
+            });
+
+            var answer = await wait;
+            Assert.True(answer.EventID > lastID, "WaitMessage did not answer with the new event");
+            Assert.Equal(701, RoutingManagerHostFixture.Scalar(RoutingManagerHostFixture.Log, "SELECT objectid FROM events WHERE id = @id", ("id", answer.EventID)));
+        }
+
+        [Fact]
+        public async Task SendCommandMessage_NotTheRoutingManagers_ReachesTheControllerManager()
+        {
+            await fixture.Commands.SendCommandMessage(new[]
+            {
+                new CommandMessage { CompanyID = 1, CommandID = HardwareCommands.Door_Unlock, ObjectID = 704, ObjectType = ObjectType.DCDDoor, HardwareType = HardwareType.DCD },
+            });
+
+            var until = DateTime.Now.AddSeconds(10);
+            Func<GalleLin.Grpc.ControllerManager.CommandMessage, bool> unlock = c => c.ObjectID == 704 && c.CommandID == (int)HardwareCommands.Door_Unlock;
+            while (!fixture.ControllerManager.Commands.ToArray().Any(unlock) && DateTime.Now < until)
+                await Task.Delay(50);
+            Assert.Contains(fixture.ControllerManager.Commands.ToArray(), c => unlock(c));
+        }
+
+        /// <summary>
+        /// Sends the alarm's event (REX on a DCD door) and waits through WaitMessage for the alarm's
+        /// history row; answers the alarm's id.
+        /// </summary>
+        private async Task<int> RaiseAlarm(int doorID)
+        {
+            const string log = RoutingManagerHostFixture.Log;
+            int lastHistoryID = Convert.ToInt32(RoutingManagerHostFixture.Scalar(log, "SELECT coalesce(max(id), 0) FROM alarmhistory"));
+            await fixture.Events.Send(new HardwareEventMessage
+            {
+                CompanyID = 1, ObjectTypeID = ObjectType.DCDDoor, ObjectID = doorID, ObjectName = "Door", HardwareTypeID = HardwareType.DCD, Tenants = new List<int> { 1 },
+                StateValueID = new EventStateValue.DCDDoor.DoorStatus(EventStateValue.DCDDoor.DoorStatus.ValueIDs.REXisActive),
+            });
+            var until = DateTime.Now.AddSeconds(20);
+            var answer = new LastAlarmEvent();
+            while (answer.AlarmHistoryID <= lastHistoryID && DateTime.Now < until)
+                answer = await fixture.Events.WaitMessage(1, int.MaxValue, lastHistoryID, TimeSpan.FromSeconds(5));
+            Assert.True(answer.AlarmHistoryID > lastHistoryID, "WaitMessage did not answer with the alarm");
+            return Convert.ToInt32(RoutingManagerHostFixture.Scalar(log, "SELECT alarmid FROM alarmhistory WHERE id = @id", ("id", answer.AlarmHistoryID)));
+        }
+
+        [Fact]
+        public async Task Send_EventDefinedAsAlarm_RaisesTheAlarm()
+        {
+            int alarmID = await RaiseAlarm(702);
+
+            Assert.Equal(702, RoutingManagerHostFixture.Scalar(RoutingManagerHostFixture.Log,
+                "SELECT e.objectid FROM alarms a JOIN events e ON e.id = a.eventid WHERE a.alarmid = @id", ("id", alarmID)));
+            Assert.Equal((int)AlarmState.Ready, RoutingManagerHostFixture.Scalar(RoutingManagerHostFixture.Log, "SELECT alarmstate FROM alarms WHERE alarmid = @id", ("id", alarmID)));
+        }
+
+        [Fact]
+        public async Task AcknowledgeAlarm_ThroughCommandProcessor_UpdatesTheAlarm()
+        {
+            int alarmID = await RaiseAlarm(703);
+
+            var ack = new CommandMessage { CompanyID = 1, CommandID = HardwareCommands.AcknowledgeAlarm, ObjectID = alarmID };
+            ack.AdditionalParameters[CommandMessage.AdditionalParametersEnum.Comment] = "seen";
+            await fixture.Commands.SendCommandMessage(new[] { ack });
+
+            // One acknowledgement is all the template asks: the alarm turns Active, its comment kept.
+            var until = DateTime.Now.AddSeconds(10);
+            object state = null;
+            while (!Equals(state, (int)AlarmState.Active) && DateTime.Now < until)
+            {
+                await Task.Delay(100);
+                state = RoutingManagerHostFixture.Scalar(RoutingManagerHostFixture.Log, "SELECT alarmstate FROM alarms WHERE alarmid = @id", ("id", alarmID));
+            }
+            Assert.Equal((int)AlarmState.Active, state);
+            Assert.Contains("seen", (string)RoutingManagerHostFixture.Scalar(RoutingManagerHostFixture.Log, "SELECT comments FROM alarms WHERE alarmid = @id", ("id", alarmID)));
+        }
+    }
+}
