@@ -14,6 +14,23 @@ public class LicenseInfo : BaseClass
     private DateTime systemFreezeDate;
     private bool isDemoVersion;
 
+    public LicenseInfo()
+    {
+    }
+
+    /// <summary>
+    /// The client view of the server's license: its feature levels as hardware quantities, its
+    /// optional features and its demo flag.
+    /// </summary>
+    public LicenseInfo(GalleLin.Common.License license) : this()
+    {
+        foreach (var item in license.LicenseFeatureLevel)
+            Hardware.Add(new HardwareLicense { Hardware = item.Key, Quantity = item.Value });
+        foreach (var item in license.OptionalFeatures)
+            OptionalFeatures.Add(new OptionalFeatureLicense { Feature = item.Key, IsEnabled = item.Value });
+        IsDemoVersion = license.IsDemoVersion;
+    }
+
     public ObservableCollection<HardwareLicense> Hardware { get; set; } = new();
 
     public ObservableCollection<OptionalFeatureLicense> OptionalFeatures { get; set; } = new();
