@@ -22,7 +22,7 @@ public class FenrivexNotification : Grpc.FenrivexNotification.FenrivexNotificati
 		this.fenrivexNotification = fenrivexNotification;
 	}
 
-	public async override Task<IsConnectedRespnonse> IsConnected(IsConnectedRequest request, ServerCallContext context)
+	public async override Task<IsConnectedResponse> IsConnected(IsConnectedRequest request, ServerCallContext context)
 	{
 		logger.LogInformation(Helpers.GetMethodFullName(this, "IsConnected") + $"({request.ToJson()}); called");
 
@@ -30,7 +30,7 @@ public class FenrivexNotification : Grpc.FenrivexNotification.FenrivexNotificati
 		{
 			// The response is built inside the try, so a failing IsConnected call is logged before
 			// the exception propagates.
-			return new IsConnectedRespnonse() { Result = await fenrivexNotification.IsConnected(request.CompanyID) };
+			return new IsConnectedResponse() { Result = await fenrivexNotification.IsConnected(request.CompanyID) };
 		}
 		catch (Exception ex)
 		{

@@ -17,6 +17,7 @@ using FENRIVEX.APIMobile;
 using FENRIVEX.APIModels;
 using MobileLockOneCommon.API.Models.LockRecords;
 using Card = GalleLin.DataProvider.Models.MillenniumNet.Card;
+using VisitorCreateRequest = FENRIVEX.APIModels.VisitorCreateRequest;
 
 namespace GalleLin.Services.Scheduler
 {

@@ -3,7 +3,7 @@ using Grpc.Core;
 using Grpc.Net.ClientFactory;
 using Microsoft.Extensions.DependencyInjection;
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue;
+using static GalleLin.Common.EventStateValue;
 using GalleLin.Common.Interfaces;
 using GalleLin.GrpcCommon;
 using GalleLin.ServerCommon;

@@ -12,7 +12,7 @@ using Microsoft.Extensions.DependencyInjection;
 using GalleLin.Common;
 using GalleLin.Common.HistoricalLog;
 using GalleLin.Common.Interfaces;
-using GalleLin.Common.LongOperationInfo;
+using static GalleLin.Common.LongOperationInfo;
 using GalleLin.DataProvider.Interfaces;
 using GalleLin.DataProvider.Interfaces.MillenniumLog;
 using GalleLin.DataProvider.Interfaces.MillenniumNet;
@@ -69,7 +69,7 @@ namespace GalleLin.Services.Scheduler
             DateTime StartTime,
             DateTime EndTime,
             string FileName,
-            Func<IMillenniumLog, IEnumerable<int>, Task<IList<HistoricalLog>>> GetFromDb,
+            Func<IMillenniumLog, IEnumerable<int>, Task<IList<GalleLin.DataProvider.Models.MillenniumLog.HistoricalLog>>> GetFromDb,
             Func<XmlReader, IEnumerable<int>, IEnumerable<HistoricalLogRow>> GetFromFile,
             string WebBasePath,
             LongOperationType OperationType)

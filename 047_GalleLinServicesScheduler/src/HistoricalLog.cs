@@ -11,6 +11,7 @@ using GalleLin.Common.HistoricalLog;
 using GalleLin.DataProvider.Interfaces.MillenniumLog;
 using GalleLin.DataProvider.Models.MillenniumLog;
 using GalleLin.ServerCommon.Interfaces;
+using ObjectType = GalleLin.Common.ObjectType;
 
 namespace GalleLin.Services.Scheduler
 {

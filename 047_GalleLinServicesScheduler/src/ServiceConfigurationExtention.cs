@@ -44,7 +44,7 @@ namespace GalleLin.Services.Scheduler
 
             // The database context lifetime follows Ultra:ServerType: only MSSQLServer gets a
             // scoped context, every other server type gets a new context per resolution.
-            if (Converter.ToEnum<SqlServerType>(Configuration["Ultra:ServerType"]) == SqlServerType.MSSQLServer)
+            if (Converter.ToEnum<SqlServerType>(Configuration["Ultra:ServerType"]) == SqlServerType.MsSqlServer)
             {
                 // The scheduler's display name from PublicConst.Services is passed so the database
                 // registration can identify this service.

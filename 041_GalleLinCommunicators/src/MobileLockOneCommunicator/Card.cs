@@ -224,7 +224,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
 
                             // This sends an Error status early. The final status sent at the end
                             // of this method comes after it.
-                            if (mlxEx.ErrorCode == DataValidationError.ErrCode.OutOfStorageCardCapacity)
+                            if (mlxEx.ErrorCode == ErrorCode.RunOutOfMemory)
                             {
                                 // Could be overwritten with the Full download
                                 await MobileLockOneCommunicator.Instance.EventSender.SendLockDownloadStatus(
@@ -456,10 +456,10 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
                     MobileLockOneCommunicator.Instance.ClientManager.Token,
                     lockId,
                     lockCardId,
-                    ChangeType.SetPart);
+                    ChangeType.viaGateway);
             // ResourceNotFound counts as success, because the card is already gone from the lock.
             // The map row is still removed so both sides agree.
-            if (resp.errcode != 0 && resp.ErrorCode != DataValidationError.ErrCode.ResourceNotFound)
+            if (resp.errcode != 0 && resp.ErrorCode != ErrorCode.ICCardDoesNotExist)
             {
                 throw new Exception($"{resp.errcode} - {resp.errmsg}");
             }
@@ -480,7 +480,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
                     card.endDate,
                     card.CardType,
                     card.CyclicConfig,
-                    ChangeType.SetPart
+                    ChangeType.viaGateway
                 );
             // MLOException carries the lock's error code so the caller can detect the
             // out-of-capacity condition.
@@ -503,8 +503,8 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
                     MobileLockOneCommunicator.Instance.ClientManager.Token,
                     lockId,
                     card.LockCardID,
-                    ChangeType.SetPart);
-            if (resp.errcode != 0 && resp.ErrorCode != DataValidationError.ErrCode.ResourceNotFound)
+                    ChangeType.viaGateway);
+            if (resp.errcode != 0 && resp.ErrorCode != ErrorCode.ICCardDoesNotExist)
             {
                 throw new Exception($"{resp.errcode} - {resp.errmsg}");
             }
@@ -628,7 +628,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
             /// </summary>
             public long endDate { get => Activation != default ? ((new DateTimeOffset?(Expiration.GetValueOrDefault()) > DateTimeOffset.MaxValue) ? 0 : ((DateTimeOffset)Expiration.Value).ToUnixTimeMilliseconds()) : 0; }
             public bool Active { get; set; }
-            public CardType CardType => (CyclicConfig != null && CyclicConfig.Length > 0) ? CardType.Cyclic : CardType.Specified;
+            public CardType CardType => (CyclicConfig != null && CyclicConfig.Length > 0) ? CardType.Cyclic : CardType.Normal;
             public CyclicConfig[] CyclicConfig { get; set; }
 
 

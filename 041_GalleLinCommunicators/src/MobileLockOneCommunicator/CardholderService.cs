@@ -39,7 +39,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
     public async Task<int> GetCardholderId(int cardId)
     {
       // Returns 0 when no card matches, so 0 stands for "no cardholder".
-      Card card = (await MobileLockOneCommunicator.Instance.SqlAccess.Cards_GetListAsync(cardId))?.FirstOrDefault();
+      GalleLin.DataProvider.Models.MillenniumNet.Card card = (await MobileLockOneCommunicator.Instance.SqlAccess.Cards_GetListAsync(cardId))?.FirstOrDefault();
 
       if (card == null)
         return 0;
@@ -73,7 +73,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
     private async Task<string> _GetPrefix()
     {
       // Trying from the database first.
-      MobileLockOneConfigurationItem prefixConfigItem = await MobileLockOneCommunicator.Instance.SqlAccess.MobileLockOne_GetConfigurationOptionAsync(ConfigurationOption.UserNamePrefix);
+      MobileLockOneConfigurationItem prefixConfigItem = await MobileLockOneCommunicator.Instance.SqlAccess.MobileLockOne_GetConfigurationOptionAsync(ConfigurationOption.UsernamePrefix);
 
       // A row whose value is empty counts as missing, so the cloud is asked in that case too.
       if ((prefixConfigItem == null) || string.IsNullOrEmpty(prefixConfigItem.Value))
@@ -99,7 +99,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
       if (response == null)
         throw new Exception("Empty API result");
 
-      if (response.ErrorCode != GalleLin.Communicators.MobileLockOneCommon.API.Models.ErrorCode.None)
+      if (response.ErrorCode != GalleLin.Communicators.MobileLockOneCommon.API.Models.ErrorCode.OK)
         throw new Exception($"{response.errcode} - {response.errmsg}");
 
       User firstUser = response.list?.FirstOrDefault();
@@ -134,10 +134,10 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
       try
       {
         // Checking if there's already a prefix saved.
-        if (await MobileLockOneCommunicator.Instance.SqlAccess.MobileLockOne_GetConfigurationOptionAsync(ConfigurationOption.UserNamePrefix) == null)
+        if (await MobileLockOneCommunicator.Instance.SqlAccess.MobileLockOne_GetConfigurationOptionAsync(ConfigurationOption.UsernamePrefix) == null)
         {
           // Writes only when no row exists. An existing row with an empty value stays as it is.
-          await MobileLockOneCommunicator.Instance.SqlAccess.MobileLockOne_SaveConfigurationOptionAsync(ConfigurationOption.UserNamePrefix, prefix);
+          await MobileLockOneCommunicator.Instance.SqlAccess.MobileLockOne_SaveConfigurationOptionAsync(ConfigurationOption.UsernamePrefix, prefix);
           CompanyLog.Instance.Log.Information("New username prefix (" + prefix + ") has been saved");
         }
       }

@@ -7,6 +7,7 @@ using Serilog;
 
 using GalleLin.Communicators.MobileLockOneCommunicator.Common;
 using GalleLin.Communicators.MobileLockOneCommunicator.Models;
+using Lock = GalleLin.Communicators.MobileLockOneCommunicator.Models.Lock;
 
 namespace GalleLin.Communicators.MobileLockOneCommunicator
 {

@@ -66,11 +66,11 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
 				{
 					if (WeekDays == null || WeekDays.Length == 0)
 					{
-						return EKeyType.Permanent;
+						return EKeyType.Normal;
 					}
 					else
 					{
-						return EKeyType.Cycle;
+						return EKeyType.Cyclic;
 					}
 				}
 			}
@@ -388,7 +388,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
 
 			// A key already gone from the server counts as deleted, so the map row is still
 			// removed.
-			if (r.errcode != 0 && r.ErrorCode != ErrorCode.ErrorEkeyNotFindInServer)
+			if (r.errcode != 0 && r.ErrorCode != ErrorCode.NotExistsKey)
 			{
 				throw new Exception($"{r.errcode} - {r.errmsg}");
 			}
@@ -405,7 +405,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
 			// window to the cycle fields and put today's date plus the daily start and end times
 			// into startDate/endDate; for example startDay 08:00 and endDay 17:00 on today give
 			// today 08:00 and today 17:00 in local time as Unix milliseconds.
-			if (eKey.EKeyType == EKeyType.Permanent)
+			if (eKey.EKeyType == EKeyType.Normal)
 			{
 				startDate = eKey.startDate;
 				endDate = eKey.endDate;
@@ -420,8 +420,8 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
 			}
 
 			var r = await MobileLockOneCommunicator.Instance.ClientManager.Client.Ekeys.Send(MobileLockOneCommunicator.Instance.ClientManager.Token, lockId, username, _GetKeyName(eKey),
-				startDate, endDate, cycleStartDate, cycleEndDate, MobileLockOneCommon.API.Utils.WeekDays(eKey.WeekDays), string.Empty, eKey.RemoteUnlock ? RemoteUnlock.On : RemoteUnlock.Off, eKey.EKeyType,
-				AuthorizedEKey.Off);
+				startDate, endDate, cycleStartDate, cycleEndDate, MobileLockOneCommon.API.Utils.WeekDays(eKey.WeekDays), string.Empty, eKey.RemoteUnlock ? RemoteUnlock.Yes : RemoteUnlock.No, eKey.EKeyType,
+				AuthorizedEKey.No);
 
 			if (r.errcode != 0)
 			{
@@ -439,7 +439,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
 			Int64 endDate = 0;
 			Int64 cycleStartDate = 0;
 			Int64 cycleEndDate = 0;
-			if (eKey.EKeyType == EKeyType.Permanent)
+			if (eKey.EKeyType == EKeyType.Normal)
 			{
 				startDate = eKey.startDate;
 				endDate = eKey.endDate;
@@ -461,7 +461,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
 				// When the server reports the key missing or the parameters rejected, the map row
 				// is dropped instead of failing, so the card is sent as a new key on the next
 				// download.
-				if (r.ErrorCode == ErrorCode.ErrorEkeyNotExist || r.ErrorCode == ErrorCode.ErrorParam)
+				if (r.ErrorCode == ErrorCode.EKeyDoesNotExist || r.ErrorCode == ErrorCode.InvalidParameter)
 				{
 					await Map.Remove(lockId, eKey.LockEKeyID);
 				}
@@ -479,7 +479,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
 		private static async Task _ModifyEKeyRemoteUnlock(EKeyItem eKey)
 		{
 			var r = await MobileLockOneCommunicator.Instance.ClientManager.Client.Ekeys.Update(MobileLockOneCommunicator.Instance.ClientManager.Token, eKey.LockEKeyID, _GetKeyName(eKey),
-				eKey.RemoteUnlock ? RemoteUnlock.On : RemoteUnlock.Off);
+				eKey.RemoteUnlock ? RemoteUnlock.Yes : RemoteUnlock.No);
 
 			if (r.errcode != 0)
 			{
@@ -585,7 +585,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
 		{
 			using (new StopwatchUsing($"LockID:{lockId} - Getting eKyes from the lock"))
 			{
-				var eKys = await MobileLockOneCommunicator.Instance.ClientManager.ReadAllPages(async (cm, pageNo, pageSize) =>
+				var eKys = await MobileLockOneCommunicator.Instance.ClientManager.ReadAllPages<LockEKey>(async (cm, pageNo, pageSize) =>
 				{
 					var r = await cm.Client.Ekeys.GetLockEKeys(cm.Token, lockId, pageNo, pageSize);
 					return r;
@@ -613,7 +613,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
 					};
 					// Any status other than normal or authorised sets Active to false to mark the
 					// key for removal.
-					if (item.KeyStatus != KeyStatus.KeyNormal && item.KeyStatus != KeyStatus.KeyAuthori)
+					if (item.KeyStatus != KeyStatus.Normal && item.KeyStatus != KeyStatus.KeyAuthori)
 					{
 						CompanyLog.Instance.Log.Information($"eKey {item.keyId} has status {item.KeyStatus}. It will be marked as Inactive to force delete it from a lock.");
 						r.Active = false;

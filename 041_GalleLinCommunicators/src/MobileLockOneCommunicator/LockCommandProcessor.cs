@@ -5,7 +5,7 @@ using GalleLin.Communicators.MobileLockOneCommon.API.Models.Locks;
 using GalleLin.Communicators.MobileLockOneCommon.API.Models.Query;
 using GalleLin.Communicators.MobileLockOneCommunicator.API;
 using GalleLin.Communicators.MobileLockOneCommunicator.Common;
-using GalleLin.Communicators.MobileLockOneCommunicator.Common.Utils;
+using static GalleLin.Communicators.MobileLockOneCommunicator.Common.Utils;
 using Threading;
 
 namespace GalleLin.Communicators.MobileLockOneCommunicator;
@@ -137,7 +137,7 @@ internal class LockCommandProcessor
                 await Card.ProcessDownload(cmd, lockId, isFull);
             }
 
-            if (features.Contains(FeatureValue.KeyPad))
+            if (features.Contains(FeatureValue.Passcode))
             {
                 await Passcode.ProcessDownload(cmd, lockId, isFull);
             }

@@ -37,11 +37,11 @@ public class MLOMillenniumNet
     /// <param name="cardId"></param>
     /// <param name="ct"></param>
     /// <returns></returns>
-    public async Task<IList<Card>> Cards_GetListAsync(int? cardId = null, CancellationToken ct = default)
+    public async Task<IList<GalleLin.DataProvider.Models.MillenniumNet.Card>> Cards_GetListAsync(int? cardId = null, CancellationToken ct = default)
     {
         // A null cardId is passed through as is; per the summary, all downloaded cards are then
         // returned.
-        return await _DoAction(async m => await m.Cards_GetListAsync(cardId: cardId, ct: ct)).ConfigureAwait(false);
+        return await _DoAction(async m => await m.Cards_GetListAsync(ID: cardId, ct: ct)).ConfigureAwait(false);
     }
 
     /// <summary>

@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 using GalleLin.Common;
 using GalleLin.Communicators.MobileLockOneCommunicator.API;
 using GalleLin.Communicators.MobileLockOneCommunicator.Common;
-using GalleLin.Communicators.MobileLockOneCommunicator.Common.Utils;
+using static GalleLin.Communicators.MobileLockOneCommunicator.Common.Utils;
 using GalleLin.Communicators.MobileLockOneCommunicator.Models;
 using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Interfaces;
@@ -92,7 +92,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
 
     public Task<GalleLin.Common.ComponentVersion> GetVersion()
     {
-      return Task.FromResult(new GalleLin.Common.ComponentVersion(ComponentCategories.Communicator)
+      return Task.FromResult(new GalleLin.Common.ComponentVersion(ComponentCategories.Communicators)
       {
         ProductName = Assembly.GetAssembly(GetType()).GetCustomAttribute<AssemblyTitleAttribute>().Title,
         ProductVersion = Assembly.GetAssembly(GetType()).GetName().Version

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using GalleLin.Common;
-using GalleLin.Common.EventStateValue;
+using static GalleLin.Common.EventStateValue;
 using GalleLin.Communicators.MobileLockOneCommunicator.Common;
 using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Interfaces;

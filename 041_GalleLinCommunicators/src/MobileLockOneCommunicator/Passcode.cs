@@ -341,7 +341,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
                 lockId: lockId,
                 keyboardPwd: pwd.keyboardPwd,
                 keyboardPwdName: null,
-                keyboardPwdType: GalleLin.Communicators.MobileLockOneCommon.API.Models.Passcode.KeyboardPwdType.Permanent,
+                keyboardPwdType: GalleLin.Communicators.MobileLockOneCommon.API.Models.Passcode.KeyboardPwdType.permanent,
                 startDate: pwd.Activation == null ? 0 : pwd.Activation.Value.ToUnixTimeMilliseconds(),
                 endDate: pwd.Expiration == null ? 0 : pwd.Expiration.Value.ToUnixTimeMilliseconds());
             if(response.errcode != 0)
@@ -382,8 +382,8 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
             using (var t = new StopwatchUsing($"LockID:{lockId} - Getting passcodes to download to the lock", () => passcodesCount.ToString()))
             {
                 var passcodesToDwl = await MobileLockOneCommunicator.Instance.SqlAccess.MobileLockOneCard_GetToDownloadListAsync(
-                    lockId: lockId, 
-                    load4Statistic: false);
+                    lockID: lockId, 
+                    fenrivexCardholdersOnly: false);
                 
                 var passcodeList = passcodesToDwl
                     .Select(v =>
@@ -414,7 +414,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
             using (var t = new StopwatchUsing($"LockID:{lockId} - Getting passcodes from the lock", () => passcodesCount.ToString()))
             {
                 var passcodesFromLock = await MobileLockOneCommunicator.Instance.ClientManager.ReadAllPages<GalleLin.Communicators.MobileLockOneCommon.API.Models.Passcode.KeyboardPwd>(
-                    listPageRead: async (cm, pageNo, pageSize) => { return await cm.Client.Passcodes.GetPasscodes(cm.Token, lockId, pageNo, pageSize); },
+                    getListMethod: async (cm, pageNo, pageSize) => { return await cm.Client.Passcodes.GetPasscodes(cm.Token, lockId, pageNo, pageSize); },
                     onError: async (e) => 
                     { 
                         CommonLog.Instance.WriteError($"LockID:{lockId} - Getting passcodes failed: {e.errcode} - {e.errmsg}");

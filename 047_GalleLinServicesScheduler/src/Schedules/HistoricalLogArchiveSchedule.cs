@@ -20,6 +20,8 @@ using GalleLin.DataProvider.Interfaces.MillenniumNet;
 using GalleLin.DataProvider.Models.MillenniumLog;
 using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.ServerCommon.Interfaces;
+using EventCategory = GalleLin.DataProvider.Models.MillenniumLog.EventCategory;
+using EventType = GalleLin.DataProvider.Models.MillenniumLog.EventType;
 
 namespace GalleLin.Services.Scheduler.Schedules
 {

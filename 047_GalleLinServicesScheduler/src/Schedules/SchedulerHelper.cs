@@ -247,7 +247,7 @@ namespace GalleLin.Services.Scheduler.Schedules
         /// The weekday suffix keeps each day's job name unique; without it the jobs for one task
         /// would share a name.
         /// </summary>
-        private void AddWeekDayTask(IJob job, int CompanyID, DayOfWeek day, ScheduledTask schedule, TimeZoneInfo timeZone)
+        private void AddWeekDayTask(IJob job, int CompanyID, System.DayOfWeek day, ScheduledTask schedule, TimeZoneInfo timeZone)
         {
             if (schedule.PeriodicSchedule.Occur == OccurType.RunAt)
             {

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using Microsoft.Extensions.Configuration;
 using GalleLin.DataProvider.Models.MillenniumNet;
 using Serilog;
-using GalleLin.Common.EventStateValue;
+using static GalleLin.Common.EventStateValue;
 using GalleLin.Communicators.MobileLockOneCommon.API;
 using GalleLin.Communicators.MobileLockOneCommon.API.Models;
 using GalleLin.Communicators.MobileLockOneCommon.API.Interfaces;
@@ -73,7 +73,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator.API
 
             CompanyLog.Instance.Log.Information($"The API token received and will expire on {_TokenExpirationTime:f}");
 
-            MobileLockOneCommunicator.Instance.EventSender.SendConfigCommunicationStatus(MobileLockOneConfig.CommunicationStatus.ValueIDs.Connected, null);
+            MobileLockOneCommunicator.Instance.EventSender.SendConfigCommunicationStatus(MobileLockOneConfig.CommunicationStatus.ValueIDs.Online, null);
         }
 
         public async Task CheckToken()
@@ -175,7 +175,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator.API
 
                     // Reports Error with the service message, then sets the status back to
                     // InProgress, which reads as a pending retry.
-                    MobileLockOneCommunicator.Instance.EventSender.SendConfigCommunicationStatus(MobileLockOneConfig.CommunicationStatus.ValueIDs.Error, resultToken.errmsg);
+                    MobileLockOneCommunicator.Instance.EventSender.SendConfigCommunicationStatus(MobileLockOneConfig.CommunicationStatus.ValueIDs.Failed, resultToken.errmsg);
                     MobileLockOneCommunicator.Instance.EventSender.SendConfigCommunicationStatus(MobileLockOneConfig.CommunicationStatus.ValueIDs.InProgress, null);
 
                     return null;
@@ -217,7 +217,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator.API
                 {
                     CommonLog.Instance.WriteError($"RefreshToken failed: {resultToken.errcode} - {resultToken.errmsg}", null);
 
-                    MobileLockOneCommunicator.Instance.EventSender.SendConfigCommunicationStatus(MobileLockOneConfig.CommunicationStatus.ValueIDs.Error, resultToken.errmsg);
+                    MobileLockOneCommunicator.Instance.EventSender.SendConfigCommunicationStatus(MobileLockOneConfig.CommunicationStatus.ValueIDs.Failed, resultToken.errmsg);
                     MobileLockOneCommunicator.Instance.EventSender.SendConfigCommunicationStatus(MobileLockOneConfig.CommunicationStatus.ValueIDs.InProgress, null);
 
                     return null;

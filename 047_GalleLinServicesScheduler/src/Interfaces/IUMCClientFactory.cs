@@ -1,0 +1,7 @@
+namespace GalleLin.Services.Scheduler.Interfaces
+{
+    public interface IUMCClientFactory
+    {
+        IUMCClient CreateInstance(int CompanyID, string DatabaseName, string CompanyName, string Token);
+    }
+}
