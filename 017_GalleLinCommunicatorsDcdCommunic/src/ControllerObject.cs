@@ -137,17 +137,17 @@ namespace GalleLin.Communicators.DcdCommunicator
                             await StopPolling();
                         dcdObject = siteObject;
                         break;
-                    case ObjectType.Door:
+                    case ObjectType.DCDDoor:
                         dcdObject = new DoorObject(this);
                         break;
-                    case ObjectType.ReaderControlDevice:
+                    case ObjectType.DCDRcd:
                     case ObjectType.CardReaderDevice:
                         dcdObject = new RCDObject(this);
                         break;
-                    case ObjectType.Elevator:
+                    case ObjectType.DCDElevator:
                         dcdObject = new ElevatorObject(this);
                         break;
-                    case ObjectType.Floor:
+                    case ObjectType.DCDFloor:
                         dcdObject = new FloorObject(this);
                         break;
                     case ObjectType.ElevatorControlDevice:
@@ -168,10 +168,10 @@ namespace GalleLin.Communicators.DcdCommunicator
                     case ObjectType.Holiday:
                         dcdObject = HolidayMap;
                         break;
-                    case ObjectType.DoorAlarm:
+                    case ObjectType.DCDDoorAlarm:
                         dcdObject = new DoorAlarmObject(this);
                         break;
-                    case ObjectType.GroupAlarm:
+                    case ObjectType.DCDElevatorAlarm:
                         dcdObject = new ElevatorAlarmObject(this);
                         break;
                     default:
@@ -651,10 +651,10 @@ namespace GalleLin.Communicators.DcdCommunicator
             {
                 new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.Holiday },
                 new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.TimePeriod },
-                new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.Door },
-                new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.ReaderControlDevice },
-                new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.Elevator },
-                new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.Floor },
+                new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.DCDDoor },
+                new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.DCDRcd },
+                new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.DCDElevator },
+                new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.DCDFloor },
                 new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.ElevatorControlDevice  },
                 new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.AccessLevel },
                 new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.Cardholder }
@@ -935,7 +935,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             for (int ecuAddr = 0; ecuAddr < EcuMap.NumEcu; ecuAddr++)
             {
                 byte ecu = EcuMap.EcuAddress2Number(ecuAddr);
-                bool isExist = deviceMap.IsDeviceExist(ObjectType.Elevator, ID, ecuAddr);
+                bool isExist = deviceMap.IsDeviceExist(ObjectType.DCDElevator, ID, ecuAddr);
 
                 if (controllerMap.DeviceMap[ecu] != isExist)
                 {
@@ -945,12 +945,12 @@ namespace GalleLin.Communicators.DcdCommunicator
                 }
                 if (isExist && !boardState.IsVersionSet(ecu) &&
                     (cmndMsg.ObjectType == ObjectType.Null ||
-                    (cmndMsg.ObjectType == ObjectType.Elevator && (cmndAddress == -1 || cmndAddress == ecu) ||
+                    (cmndMsg.ObjectType == ObjectType.DCDElevator && (cmndAddress == -1 || cmndAddress == ecu) ||
                     cmndMsg.ObjectType == ObjectType.ElevatorControlDevice)))
                 {
                     await fakeCmnd.RequestDeviceStatus(
-                        deviceMap.Millennium2iAccess(ObjectType.Elevator, ID, ecuAddr, ecuAddr, ObjectType.Elevator),
-                        ObjectType.Elevator, false);
+                        deviceMap.Millennium2iAccess(ObjectType.DCDElevator, ID, ecuAddr, ecuAddr, ObjectType.DCDElevator),
+                        ObjectType.DCDElevator, false);
                 }
                 // Tracks the highest version reported by any elevator board. That version decides
                 // the elevator-control mode below.
@@ -961,7 +961,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             for (int ecuAddr = 0; ecuAddr <= 20; ecuAddr++)
             {
                 int ecu = RCDObject.Address2Board(ecuAddr);
-                bool isExist = deviceMap.IsDeviceExist(ObjectType.ReaderControlDevice, ID, ecuAddr);
+                bool isExist = deviceMap.IsDeviceExist(ObjectType.DCDRcd, ID, ecuAddr);
 
                 if (controllerMap.DeviceMap[ecu] != isExist)
                 {
@@ -972,9 +972,9 @@ namespace GalleLin.Communicators.DcdCommunicator
 
                 if (isExist && !boardState.IsVersionSet(ecu) &&
                      (cmndMsg.ObjectType == ObjectType.Null ||
-                     cmndMsg.ObjectType == ObjectType.ReaderControlDevice && (cmndAddress == -1 || cmndAddress == ecu)))
+                     cmndMsg.ObjectType == ObjectType.DCDRcd && (cmndAddress == -1 || cmndAddress == ecu)))
                 {
-                    await fakeCmnd.RequestDeviceStatus(deviceMap.Millennium2iAccess(ObjectType.ReaderControlDevice, ID, ecuAddr, ecuAddr, ObjectType.ReaderControlDevice), ObjectType.ReaderControlDevice, false);
+                    await fakeCmnd.RequestDeviceStatus(deviceMap.Millennium2iAccess(ObjectType.DCDRcd, ID, ecuAddr, ecuAddr, ObjectType.DCDRcd), ObjectType.DCDRcd, false);
                 }
             }
 
@@ -1008,7 +1008,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                     if (isExist && !boardState.IsVersionSet(ecuAddr) &&
                          (cmndMsg.ObjectType == ObjectType.Null ||
                          cmndMsg.ObjectType == ObjectType.ElevatorControlDevice && (cmndAddress == -1 || cmndAddress == ecuAddr) ||
-                         cmndMsg.ObjectType == ObjectType.Elevator))
+                         cmndMsg.ObjectType == ObjectType.DCDElevator))
                     {
                         await fakeCmnd.RequestDeviceStatus(deviceMap.Millennium2iAccess(ObjectType.ElevatorControlDevice, ID, ecdAddr, ecdAddr, ObjectType.ElevatorControlDevice), ObjectType.ElevatorControlDevice, false);
                     }
@@ -1022,7 +1022,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 
             for (int doorAddr = 0; doorAddr <= lastDoor; doorAddr++)
             {
-                bool isExist = deviceMap.IsDeviceExist(ObjectType.Door, ID, doorAddr);
+                bool isExist = deviceMap.IsDeviceExist(ObjectType.DCDDoor, ID, doorAddr);
                 if (controllerMap.DeviceMap[doorAddr] != isExist)
                 {
                     controllerMap.DeviceMap[doorAddr] = isExist;
@@ -1032,10 +1032,10 @@ namespace GalleLin.Communicators.DcdCommunicator
                 if (isExist && !boardState.IsVersionSet(doorAddr))
                 {
                     if (cmndMsg.ObjectType == ObjectType.Null ||
-                          cmndMsg.ObjectType == ObjectType.Door && (cmndAddress == -1 || cmndAddress == doorAddr))
+                          cmndMsg.ObjectType == ObjectType.DCDDoor && (cmndAddress == -1 || cmndAddress == doorAddr))
                     {
                         bEnableSend = true;
-                        await fakeCmnd.RequestDeviceStatus(deviceMap.Millennium2iAccess(ObjectType.Door, ID, doorAddr, doorAddr, ObjectType.Door), ObjectType.Door, false);
+                        await fakeCmnd.RequestDeviceStatus(deviceMap.Millennium2iAccess(ObjectType.DCDDoor, ID, doorAddr, doorAddr, ObjectType.DCDDoor), ObjectType.DCDDoor, false);
                     }
                 }
             }

@@ -259,14 +259,14 @@ namespace GalleLin.Communicators.DcdCommunicator
 			var hardwareCommand = false;
 			switch (cmnd.ObjectType)
 			{
-				case ObjectType.Controller:
+				case ObjectType.DCDSite:
 				case ObjectType.Board:
-				case ObjectType.Door:
-				case ObjectType.Reader:
+				case ObjectType.DCDDoor:
+				case ObjectType.DCDRcd:
 				case ObjectType.Input:
 				case ObjectType.Output:
 				case ObjectType.Relay:
-				case ObjectType.Elevator:
+				case ObjectType.DCDElevator:
 				case ObjectType.DcdLink:
 					hardwareCommand = true;
 					break;
@@ -304,7 +304,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 
 			switch(cmnd.ObjectType)
 			{
-				case ObjectType.Controller:
+				case ObjectType.DCDSite:
 					// AutoConfig can take over a controller command entirely.
 					if (AutoConfig.AutoConfig.Instance.SendCommandMessage(cmnd))
 					{
@@ -423,7 +423,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 					}));
 				ControllerObject.ControllerFactory.RemoveUnused();
 				// Clears the device map entries for controllers that were removed.
-				await Task.WhenAll(DeviceMap.GetRemovedDeviceList(0, ObjectType.Controller).Select(item =>
+				await Task.WhenAll(DeviceMap.GetRemovedDeviceList(0, ObjectType.DCDSite).Select(item =>
 						DeviceMap.Update(item.ObjectID, item.ObjectTypeID)));
 			}
 			finally
@@ -445,7 +445,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 
 		internal void SetNETDcd2Support(int controllerID, int objectID, ObjectType typeID, RETURNEDDEVICESTATUS.DistributorMode bDistributorMode)
 		{
-			if (typeID == ObjectType.Controller)
+			if (typeID == ObjectType.DCDSite)
 			{
 				if (bDistributorMode == RETURNEDDEVICESTATUS.DistributorMode.Distributor)
 				{

@@ -260,13 +260,13 @@ namespace GalleLin.Communicators.DcdCommunicator {
             cmd.wSiteNumber = controllerObject.Config.Address;
             // The site controller is always addressed as 127. Other objects are looked up in the
             // device map, which returns a negative number for objects it does not address.
-            int deviceNumber = objectType == ObjectType.SITE_CONTROLLER ? 127 : deviceMap.iAccess2Millennium(objectID, objectType);
+            int deviceNumber = objectType == ObjectType.DCDSite ? 127 : deviceMap.iAccess2Millennium(objectID, objectType);
             if (deviceNumber < 0) {
                 throw new DeviceStatusException(false, "Disable");
             }
 
             // Convert to ECU notation (convert from Number to Address)
-            if (objectType == ObjectType.ELEVATOR_CAR) {
+            if (objectType == ObjectType.DCDElevatorCar) {
                 // Elevator cars are sent as ECU numbers and converted back after validation,
                 // because the answer echoes the ECU number.
                 deviceNumber = controllerObject.EcuMap.EcdNumber2EcuNumber(deviceNumber);
@@ -282,7 +282,7 @@ namespace GalleLin.Communicators.DcdCommunicator {
                 // An empty answer from the site controller is taken as an unsupported command.
                 // From any other device it means offline, and that is retryable.
                 if (answer.Length == 0) {
-                    if (objectType == ObjectType.SITE_CONTROLLER) {
+                    if (objectType == ObjectType.DCDSite) {
                         throw new DeviceStatusException(false, "Status is not supported", true);
                     } else {
                         throw new DeviceStatusException(true, "Offline");
@@ -314,7 +314,7 @@ namespace GalleLin.Communicators.DcdCommunicator {
                 throw new DeviceStatusException(true, "Invalid Status " + answer.ToString(), true);
             }
 
-            if (objectType == ObjectType.ELEVATOR_CAR) {
+            if (objectType == ObjectType.DCDElevatorCar) {
                 status.bDeviceNumber = controllerObject.EcuMap.EcuNumber2EcdNumber(deviceNumber);
             }
 
@@ -330,7 +330,7 @@ namespace GalleLin.Communicators.DcdCommunicator {
                 int nLength = answer.Length - 6/*avoid site, time stamp and CRC*/;
 #pragma warning disable CS0162 // Unreachable code detected
                 switch (objectType) {
-                    case ObjectType.SITE_CONTROLLER: {
+                    case ObjectType.DCDSite: {
                             // Checks run from newest to oldest layout, and each one also fills in
                             // the fields of the older layouts below it.
                             if (nLength >= (int) DeviceStatusSCUPacket.SIZEV3) { // SCU V 1.3
@@ -345,7 +345,7 @@ namespace GalleLin.Communicators.DcdCommunicator {
                             }
                         }
                         break;
-                    case ObjectType.DOOR: {
+                    case ObjectType.DCDDoor: {
                             // The DCD link is marked used only when the answer carries link
                             // versions (nLength 44 or more).
                             DcdCommunicator.Instance.SetDcdLinkUsed(controllerObject.ID, objectID, objectType, nLength >= (int) DeviceStatusDCDPacket.SIZEV5);
@@ -400,7 +400,7 @@ namespace GalleLin.Communicators.DcdCommunicator {
                             }
                         }
                         break;
-                    case ObjectType.RCD: {
+                    case ObjectType.DCDRcd: {
                             // The V2 layout is tested first because its SIZEV1 (22) is above the
                             // old SIZE (21). A 21-byte answer therefore falls to the 8-relay
                             // branch.
@@ -423,7 +423,7 @@ namespace GalleLin.Communicators.DcdCommunicator {
                             }
                         }
                         break;
-                    case ObjectType.ELEVATOR_CAR: {
+                    case ObjectType.DCDElevatorCar: {
                             // Car answers are matched by exact length, either the elevator V4
                             // SIZEV1 (47) or the car layout (20).
                             if (nLength == (int) DeviceStatusECUPacketV4.SIZEV1) {
@@ -453,7 +453,7 @@ namespace GalleLin.Communicators.DcdCommunicator {
                             }
                         }
                         break;
-                    case ObjectType.ELEVATOR: {
+                    case ObjectType.DCDElevator: {
                             bool isEcu = false;
 
                             // Elevator layouts are told apart by exact nLength: 139/131 V5, 55/47
@@ -624,14 +624,14 @@ namespace GalleLin.Communicators.DcdCommunicator {
             em.TimeOffset = controllerObject.GetTimeOffset(em.Time);
             em.Tenants = new List<int>() { controllerObject.Config.TenantID };
             switch (objectType) {
-                case ObjectType.SITE_CONTROLLER:
+                case ObjectType.DCDSite:
                     await WriteDeviceStatus(controllerObject.ID, objectType, status);
                     break;
 
                 // Handle evaluation of door status
-                case ObjectType.DOOR:
-                    em.ObjectID = deviceMap.Millennium2iAccess(ObjectType.DOOR, controllerObject.ID, status.bDeviceNumber, status.bDeviceNumber, ObjectType.DOOR, false);
-                    em.ObjectTypeID = ObjectType.DOOR;
+                case ObjectType.DCDDoor:
+                    em.ObjectID = deviceMap.Millennium2iAccess(ObjectType.DCDDoor, controllerObject.ID, status.bDeviceNumber, status.bDeviceNumber, ObjectType.DCDDoor, false);
+                    em.ObjectTypeID = ObjectType.DCDDoor;
 
                     if (em.ObjectID == -1)
                         break;
@@ -649,7 +649,7 @@ namespace GalleLin.Communicators.DcdCommunicator {
 
                     break;
 
-                case ObjectType.ELEVATOR_CAR:
+                case ObjectType.DCDElevatorCar:
                     // Example: device number 191 maps to car 1.
                     int accessNumber = status.bDeviceNumber - 190;
                     em.ObjectID = deviceMap.Millennium2iAccess(objectType, controllerObject.ID, accessNumber, accessNumber, objectType);
@@ -659,9 +659,9 @@ namespace GalleLin.Communicators.DcdCommunicator {
                     break;
 
                 // Write status to window
-                case ObjectType.ELEVATOR: {
+                case ObjectType.DCDElevator: {
 
-                        em.ObjectTypeID = ObjectType.FLOOR;
+                        em.ObjectTypeID = ObjectType.DCDFloor;
                         int EcuBoard = controllerObject.EcuMap.EcuNumber2Address(status.bDeviceNumber);
                         int EcuID = deviceMap.Millennium2iAccess(objectType, controllerObject.ID, EcuBoard, EcuBoard, objectType);
                         if (EcuID == -1) {
@@ -691,8 +691,8 @@ namespace GalleLin.Communicators.DcdCommunicator {
                         break;
                     }
 
-                case ObjectType.RCD: {
-                        em.ObjectTypeID = ObjectType.RCD_RELAY;
+                case ObjectType.DCDRcd: {
+                        em.ObjectTypeID = ObjectType.DCDRcdRelay;
                         int RcdBoard = RCDObject.Board2Address(status.bDeviceNumber);
                         int RcdID = deviceMap.Millennium2iAccess(objectType, controllerObject.ID, RcdBoard, RcdBoard, objectType);
                         if (RcdID == -1) {
@@ -704,7 +704,7 @@ namespace GalleLin.Communicators.DcdCommunicator {
                         // Runs over the whole relay array (8 entries), including relays the
                         // current layout did not fill.
                         for (int i = 0; i < status.abRelay.Length; ++i) {
-                            em.ObjectID = deviceMap.Millennium2iAccess(em.ObjectTypeID, controllerObject.ID, RcdBoard, i, ObjectType.RCD);
+                            em.ObjectID = deviceMap.Millennium2iAccess(em.ObjectTypeID, controllerObject.ID, RcdBoard, i, ObjectType.DCDRcd);
                             if (em.ObjectID != -1) {
                                 if (operatorCommand) {
                                     if (status.abRelay[i]) {
@@ -776,11 +776,11 @@ namespace GalleLin.Communicators.DcdCommunicator {
 
             if (status.szVersion.Length > 1) {
                 switch (typeID) {
-                    case ObjectType.SITE_CONTROLLER:
+                    case ObjectType.DCDSite:
                         await WriteAlarmStatus(ds, status, typeID, 0);
                         break;
 
-                    case ObjectType.DOOR:
+                    case ObjectType.DCDDoor:
                         WriteReaderStatus(ds, status);
                         if (NeedCheckReader) {
                             CheckReader(ds, status);
@@ -790,13 +790,13 @@ namespace GalleLin.Communicators.DcdCommunicator {
                         cardStatus = await WriteUserCount(ds, status, objectID, typeID);
                         break;
 
-                    case ObjectType.RCD:
+                    case ObjectType.DCDRcd:
                         // Versions that sort before "1A" report 8 relays, the rest 4.
                         WriteRelayStatus(ds, status, typeID, (ds.Version.CompareTo("1A") < 0) ? 8 : 4);
                         await WriteAlarmStatus(ds, status, typeID, 0);
                         break;
 
-                    case ObjectType.ELEVATOR:
+                    case ObjectType.DCDElevator:
                         ds.ElevatorBypass = status.bElevatorBypass;
                         WriteReaderStatus(ds, status);
                         WriteRelayStatus(ds, status, typeID, status.abRelay.Length);
@@ -804,7 +804,7 @@ namespace GalleLin.Communicators.DcdCommunicator {
                         cardStatus = await WriteUserCount(ds, status, objectID, typeID);
                         break;
 
-                    case ObjectType.ELEVATOR_CAR:
+                    case ObjectType.DCDElevatorCar:
                         WriteReaderStatus(ds, status);
                         break;
                 }
@@ -885,7 +885,7 @@ namespace GalleLin.Communicators.DcdCommunicator {
 
         public Task CheckDoorReader(int ObjectID) {
             NeedCheckReader = true;
-            return RequestDeviceStatus(ObjectID, ObjectType.DOOR, true);
+            return RequestDeviceStatus(ObjectID, ObjectType.DCDDoor, true);
         }
 
         /// <summary>
@@ -919,13 +919,13 @@ namespace GalleLin.Communicators.DcdCommunicator {
                 alarmState.No = alarmId;
                 alarmState.Name = "Unused Alarm " + alarmId.ToString();
 
-                if (ds.TypeID == ObjectType.DOOR) {
+                if (ds.TypeID == ObjectType.DCDDoor) {
                     // For doors, doorId keeps the last input's lookup after the loop. That value
                     // decides the ajar check below.
-                    doorId = deviceMap.Millennium2iAccess(ObjectType.ALARM_INPUT, controllerObject.ID, status.bDeviceNumber, alarmId, objectType);
+                    doorId = deviceMap.Millennium2iAccess(ObjectType.DCDDoorAlarm, controllerObject.ID, status.bDeviceNumber, alarmId, objectType);
 
                     if (doorId > 0) {
-                        alarmState.Name = deviceMap.GetObjectName(doorId, ObjectType.ALARM_INPUT);
+                        alarmState.Name = deviceMap.GetObjectName(doorId, ObjectType.DCDDoorAlarm);
                     }
                 } else {
                     doorId = deviceMap.Millennium2iAccess(ObjectType.FLOOR_INPUT, controllerObject.ID, controllerObject.EcuMap.EcuNumber2Address(status.bDeviceNumber), alarmId, objectType);
@@ -1018,7 +1018,7 @@ namespace GalleLin.Communicators.DcdCommunicator {
             string name = "Unused Relay " + relayAddress.ToString();
 
             switch (objectType) {
-                case ObjectType.DOOR:
+                case ObjectType.DCDDoor:
                     if (relayAddress == 0) {
                         name = "First Relay";
                     } else {
@@ -1026,27 +1026,27 @@ namespace GalleLin.Communicators.DcdCommunicator {
                     }
                     break;
 
-                case ObjectType.RCD:
-                    relayID = deviceMap.Millennium2iAccess(ObjectType.RCD_RELAY,
+                case ObjectType.DCDRcd:
+                    relayID = deviceMap.Millennium2iAccess(ObjectType.DCDRcdRelay,
                         controllerObject.ID,
                         RCDObject.Board2Address(status.bDeviceNumber),
                         relayAddress,
                         objectType);
 
                     if (relayID > 0) {
-                        name = deviceMap.GetObjectName(relayID, ObjectType.RCD_RELAY);
+                        name = deviceMap.GetObjectName(relayID, ObjectType.DCDRcdRelay);
                     }
                     break;
 
-                case ObjectType.ELEVATOR:
-                    relayID = deviceMap.Millennium2iAccess(ObjectType.FLOOR,
+                case ObjectType.DCDElevator:
+                    relayID = deviceMap.Millennium2iAccess(ObjectType.DCDFloor,
                                                          controllerObject.ID,
                                                          controllerObject.EcuMap.EcuNumber2Address(status.bDeviceNumber),
                                                          relayAddress,
                                                          objectType);
 
                     if (relayID > 0) {
-                        name = deviceMap.GetObjectName(relayID, ObjectType.FLOOR);
+                        name = deviceMap.GetObjectName(relayID, ObjectType.DCDFloor);
                     }
                     break;
 
@@ -1062,38 +1062,38 @@ namespace GalleLin.Communicators.DcdCommunicator {
         /// the full status text.
         /// </summary>
         private async Task saveStatus(DCDDeviceStatus ds, string version) {
-            controllerObject.SetDeviceOnline((ds.TypeID == ObjectType.SITE_CONTROLLER) ? 127 : ds.Address, ds.Online);
+            controllerObject.SetDeviceOnline((ds.TypeID == ObjectType.DCDSite) ? 127 : ds.Address, ds.Online);
             BaseEventValue baseStatusValue = new BaseEventValue();
 
             // Types without a case keep the plain BaseEventValue.
             switch (ds.TypeID) {
                 #region Set object status
 
-                case ObjectType.SITE_CONTROLLER:
+                case ObjectType.DCDSite:
                     baseStatusValue = new DCDSite.CommunicationStatus(ds.Online
                         ? DCDSite.CommunicationStatus.ValueIDs.Online
                         : DCDSite.CommunicationStatus.ValueIDs.Offline);
                     break;
 
-                case ObjectType.DOOR:
+                case ObjectType.DCDDoor:
                     baseStatusValue = new DCDDoor.CommunicationStatus(ds.Online
                         ? DCDDoor.CommunicationStatus.ValueIDs.Online
                         : DCDDoor.CommunicationStatus.ValueIDs.Offline);
                     break;
 
-                case ObjectType.RCD:
+                case ObjectType.DCDRcd:
                     baseStatusValue = new DCDRcd.CommunicationStatus(ds.Online
                         ? DCDRcd.CommunicationStatus.ValueIDs.Online
                         : DCDRcd.CommunicationStatus.ValueIDs.Offline);
                     break;
 
-                case ObjectType.ELEVATOR:
+                case ObjectType.DCDElevator:
                     baseStatusValue = new DCDElevator.CommunicationStatus(ds.Online
                         ? DCDElevator.CommunicationStatus.ValueIDs.Online
                         : DCDElevator.CommunicationStatus.ValueIDs.Offline);
                     break;
 
-                case ObjectType.ELEVATOR_CAR:
+                case ObjectType.DCDElevatorCar:
                     baseStatusValue = new DCDElevatorCar.CommunicationStatus(ds.Online
                         ? DCDElevatorCar.CommunicationStatus.ValueIDs.Online
                         : DCDElevatorCar.CommunicationStatus.ValueIDs.Offline);

@@ -85,69 +85,69 @@ namespace GalleLin.Communicators.DcdCommunicator
                cmndMsg.eventMessage.StateValueID = new DownloadStatus(DownloadStatus.ValueIDs.DUS_DoorFirmware);
                await FirmwareDownload();
                break;
-            case HardwareCommands.ClearScheduledOverride:
+            case HardwareCommands.Door_Normal:
                cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Normal);
                await SetOverride(OVERRIDE.OverrideMode.None, OVERRIDE.Relay.Primary);
                break;
-            case HardwareCommands.UnlockDoor:
+            case HardwareCommands.Door_Unlock:
                cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Unlock);
                await SetOverride(OVERRIDE.OverrideMode.Unlocked, OVERRIDE.Relay.Primary);
                break;
-            case HardwareCommands.LockDoor:
+            case HardwareCommands.Door_Lock:
                cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Lock);
                await SetOverride(OVERRIDE.OverrideMode.Locked, OVERRIDE.Relay.Primary);
                break;
-            case HardwareCommands.ClearScheduledOverrideRelay2:
+            case HardwareCommands.Door_SecondaryNormal:
                cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_SecondaryNormal);
                await SetOverride(OVERRIDE.OverrideMode.None, OVERRIDE.Relay.Secondary);
                break;
-            case HardwareCommands.UnlockDoorRelay2:
+            case HardwareCommands.Door_SecondaryUnlock:
                cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_SecondaryUnlock);
                await SetOverride(OVERRIDE.OverrideMode.Unlocked, OVERRIDE.Relay.Secondary);
                break;
-            case HardwareCommands.LockDoorRelay2:
+            case HardwareCommands.Door_SecondaryLock:
                cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_SecondaryLock);
                await SetOverride(OVERRIDE.OverrideMode.Locked, OVERRIDE.Relay.Secondary);
                break;
-            case HardwareCommands.MomentaryUnlock:
+            case HardwareCommands.Door_Momentary:
                cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Momentary);
                await Momentary();
                break;
-            case HardwareCommands.ForgiveAPB:
+            case HardwareCommands.Door_Forgive_APB:
                cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_ForgiveAPB);
                await ForgiveAPB();
                break;
-            case HardwareCommands.Lockdown:
+            case HardwareCommands.Door_Lockdown:
                cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Lockdown);
                await Lockdown();
                break;
-            case HardwareCommands.ConditionalLockdown:
+            case HardwareCommands.Door_ConditionalLockdown:
                cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_ConditionalLockdown);
                await ConditionalLockdown();
                break;
-            case HardwareCommands.UnLockdown:
+            case HardwareCommands.Door_UnLockdown:
                cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_UnLockdown);
                await UnLockdown();
                break;
-            case HardwareCommands.ToggleOn:
+            case HardwareCommands.Door_ToggleOn:
                cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_ToggleOn);
                await ToggleOn();
                break;
-            case HardwareCommands.ToggleOff:
+            case HardwareCommands.Door_ToggleOff:
                cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_ToggleOff);
                await ToggleOff();
                break;
-            case HardwareCommands.EmergencyOn:
+            case HardwareCommands.Enable_Emergency_Mode:
                cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Enable_Emergency_Mode);
                await SetEmergencyMode(true);
                break;
-            case HardwareCommands.EmergencyOff:
+            case HardwareCommands.Disable_Emergency_Mode:
                cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Disable_Emergency_Mode);
                await SetEmergencyMode(false);
                break;
             // All three remote-unlock variants run the same card and time-period check; only the
             // reported state value differs.
-            case HardwareCommands.FENRIVEXDoorMomential:
+            case HardwareCommands.FENRIVEX_Momentary:
                cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_FENRIVEX_Momentary);
                await FENRIVEXMomentary();
                break;
@@ -179,9 +179,9 @@ namespace GalleLin.Communicators.DcdCommunicator
          this.cmndMsg = cmndMsg;
          if (cmndMsg.ObjectID > 0)
          {
-            if (DcdCommunicator.Instance.IsDisableNETDcd2Support(cmndMsg.ObjectID, ObjectType.Door))
+            if (DcdCommunicator.Instance.IsDisableNETDcd2Support(cmndMsg.ObjectID, ObjectType.DCDDoor))
             {
-               await new DeviceStatus(controllerObject).WriteDeviceStatus(cmndMsg.ObjectID, ObjectType.Door, NETDCD2Msg, false);
+               await new DeviceStatus(controllerObject).WriteDeviceStatus(cmndMsg.ObjectID, ObjectType.DCDDoor, NETDCD2Msg, false);
                await cmndMsg.SendEvent(EventType.Starting);
                cmndMsg.AdditionalInfo.Append(LogLevel.Debug, NETDCD2Msg);
             }
@@ -229,13 +229,13 @@ namespace GalleLin.Communicators.DcdCommunicator
          // send only the door packets.
          if ((cmndMsg.ObjectID > 0) && (cmndMsg.CommandID != HardwareCommands.DownloadAlarms))
          {
-            if (DcdCommunicator.Instance.IsDisableNETDcd2Support(cmndMsg.ObjectID, ObjectType.Door))
+            if (DcdCommunicator.Instance.IsDisableNETDcd2Support(cmndMsg.ObjectID, ObjectType.DCDDoor))
             {
-               await new DeviceStatus(controllerObject).WriteDeviceStatus(cmndMsg.ObjectID, ObjectType.Door, NETDCD2Msg, false);
+               await new DeviceStatus(controllerObject).WriteDeviceStatus(cmndMsg.ObjectID, ObjectType.DCDDoor, NETDCD2Msg, false);
                await cmndMsg.SendEvent(EventType.Starting);
                cmndMsg.AdditionalInfo.Append(LogLevel.Debug, NETDCD2Msg);
             }
-            else if (deviceMap.IsDeviceUpdated(cmndMsg.ObjectID, ObjectType.Door))
+            else if (deviceMap.IsDeviceUpdated(cmndMsg.ObjectID, ObjectType.DCDDoor))
             {
                await controllerObject.HolidayMap.IncrementalDownload(cmndMsg);
                await controllerObject.TimePeriodsMap.IncrementalDownload(cmndMsg);
@@ -308,26 +308,26 @@ namespace GalleLin.Communicators.DcdCommunicator
          await deleteUnusedDoors();
          bool checkReader = false;
          // An incremental download stops early when no door on this controller is marked updated.
-         if ((mode == Mode.Incremental) && !deviceMap.IsAnyDeviceUpdated(controllerObject.ID, ObjectType.Door))
+         if ((mode == Mode.Incremental) && !deviceMap.IsAnyDeviceUpdated(controllerObject.ID, ObjectType.DCDDoor))
          {
             return checkReader;
          }
          foreach (DCDDoor doorRow in await sqlAccess.DCDDoors_GetListAsync(
-                  cmndMsg.ObjectType == ObjectType.Door && cmndMsg.ObjectID != 0 ? cmndMsg.ObjectID : default(int?),
+                  cmndMsg.ObjectType == ObjectType.DCDDoor && cmndMsg.ObjectID != 0 ? cmndMsg.ObjectID : default(int?),
                   null, controllerObject.ID))
          {
             int DoorID = doorRow.ID;
-            if ((mode != Mode.Incremental) || deviceMap.IsDeviceUpdated(DoorID, ObjectType.Door))
+            if ((mode != Mode.Incremental) || deviceMap.IsDeviceUpdated(DoorID, ObjectType.DCDDoor))
             {
                // Offline doors and unsupported doors only get a status entry. Their packets are
                // not sent and their updated flag is left set.
                if (!doorRow.OnLine)
                {
-                  await new DeviceStatus(controllerObject).WriteDeviceStatus(DoorID, ObjectType.Door, "Offline", false);
+                  await new DeviceStatus(controllerObject).WriteDeviceStatus(DoorID, ObjectType.DCDDoor, "Offline", false);
                }
-               else if (DcdCommunicator.Instance.IsDisableNETDcd2Support(DoorID, ObjectType.Door))
+               else if (DcdCommunicator.Instance.IsDisableNETDcd2Support(DoorID, ObjectType.DCDDoor))
                {
-                  await new DeviceStatus(controllerObject).WriteDeviceStatus(DoorID, ObjectType.Door, NETDCD2Msg, false);
+                  await new DeviceStatus(controllerObject).WriteDeviceStatus(DoorID, ObjectType.DCDDoor, NETDCD2Msg, false);
                   await cmndMsg.SendEvent(EventType.Starting);
                   cmndMsg.AdditionalInfo.Append(LogLevel.Error, NETDCD2Msg);
                }
@@ -347,7 +347,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                   await downloadRelay(doorRow, LockdownMode.Off);
                   await new ReaderObject(controllerObject).Download(cmndMsg, doorRow, ReaderObject.Mode.Door);
                   // The door is marked as downloaded only after all of its packets have been sent.
-                  await SetUpdateDevice(DoorID, ObjectType.Door, true);
+                  await SetUpdateDevice(DoorID, ObjectType.DCDDoor, true);
                }
             }
          }
@@ -374,7 +374,7 @@ namespace GalleLin.Communicators.DcdCommunicator
          }
          else
          {
-            i = deviceMap.iAccess2Millennium(i, ObjectType.Door);
+            i = deviceMap.iAccess2Millennium(i, ObjectType.DCDDoor);
          }
          cmd.bDeviceNumberExit = (byte)i;
 
@@ -532,14 +532,14 @@ namespace GalleLin.Communicators.DcdCommunicator
          {
             ToggleStatus toggleStatus = new ToggleStatus(status);
             int doorId = doorRow.ID;
-            await sqlAccess.ObjectStatus_UpdateAsync(doorId, toggleStatus.StateID, ObjectType.Door,
+            await sqlAccess.ObjectStatus_UpdateAsync(doorId, toggleStatus.StateID, ObjectType.DCDDoor,
                Convert.ToInt16(toggleStatus.ValueID));
          }
       }
 
       private async Task deleteUnusedDoors()
       {
-         List<DeviceMapItem> list = deviceMap.GetRemovedDeviceList(controllerObject.ID, ObjectType.Door);
+         List<DeviceMapItem> list = deviceMap.GetRemovedDeviceList(controllerObject.ID, ObjectType.DCDDoor);
          foreach (var item in list)
          {
             await deviceMap.Update(controllerObject.ID, item.ObjectID, item.ObjectTypeID);
@@ -633,21 +633,21 @@ namespace GalleLin.Communicators.DcdCommunicator
          }
          OVERRIDE cmd = new OVERRIDE();
          cmd.wSiteNumber = controllerObject.Config.Address;
-         cmd.bDeviceNumber = (byte)deviceMap.iAccess2Millennium(cmndMsg.ObjectID, ObjectType.Door);
+         cmd.bDeviceNumber = (byte)deviceMap.iAccess2Millennium(cmndMsg.ObjectID, ObjectType.DCDDoor);
          cmd.bMode = Mode;
          cmd.bHours = length;
          cmd.bRelay = relay;
          // The door's updated flag is cleared before the disabled and protocol checks, so it is
          // cleared even when no packet goes out.
-         await SetUpdateDevice(cmndMsg.ObjectID, ObjectType.Door, false);
+         await SetUpdateDevice(cmndMsg.ObjectID, ObjectType.DCDDoor, false);
 
          if (cmd.bDeviceNumber == 255)
          {
             throw new DCDObjectException("Door is disabled");
          }
-         if (DcdCommunicator.Instance.IsDisableNETDcd2Support(cmndMsg.ObjectID, ObjectType.Door))
+         if (DcdCommunicator.Instance.IsDisableNETDcd2Support(cmndMsg.ObjectID, ObjectType.DCDDoor))
          {
-            await new DeviceStatus(controllerObject).WriteDeviceStatus(cmndMsg.ObjectID, ObjectType.Door, NETDCD2Msg, false);
+            await new DeviceStatus(controllerObject).WriteDeviceStatus(cmndMsg.ObjectID, ObjectType.DCDDoor, NETDCD2Msg, false);
             await cmndMsg.SendEvent(EventType.Starting);
             cmndMsg.AdditionalInfo.Append(LogLevel.Debug, NETDCD2Msg);
             return;
@@ -664,15 +664,15 @@ namespace GalleLin.Communicators.DcdCommunicator
       {
          REMOTEUNLOCK cmd = new REMOTEUNLOCK();
          cmd.wSiteNumber = controllerObject.Config.Address;
-         cmd.bDeviceNumber = (byte)deviceMap.iAccess2Millennium(cmndMsg.ObjectID, ObjectType.Door);
-         await SetUpdateDevice(cmndMsg.ObjectID, ObjectType.Door, false);
+         cmd.bDeviceNumber = (byte)deviceMap.iAccess2Millennium(cmndMsg.ObjectID, ObjectType.DCDDoor);
+         await SetUpdateDevice(cmndMsg.ObjectID, ObjectType.DCDDoor, false);
          if (cmd.bDeviceNumber == 255)
          {
             throw new DCDObjectException("Door is disable");
          }
-         if (DcdCommunicator.Instance.IsDisableNETDcd2Support(cmndMsg.ObjectID, ObjectType.Door))
+         if (DcdCommunicator.Instance.IsDisableNETDcd2Support(cmndMsg.ObjectID, ObjectType.DCDDoor))
          {
-            await new DeviceStatus(controllerObject).WriteDeviceStatus(cmndMsg.ObjectID, ObjectType.Door, NETDCD2Msg, false);
+            await new DeviceStatus(controllerObject).WriteDeviceStatus(cmndMsg.ObjectID, ObjectType.DCDDoor, NETDCD2Msg, false);
             await cmndMsg.SendEvent(EventType.Starting);
             cmndMsg.AdditionalInfo.Append(LogLevel.Debug, NETDCD2Msg);
             return;
@@ -764,15 +764,15 @@ namespace GalleLin.Communicators.DcdCommunicator
       {
          FORGIVE forgive = new FORGIVE();
          forgive.wSiteNumber = controllerObject.Config.Address;
-         forgive.bDeviceNumber = (byte)deviceMap.iAccess2Millennium(cmndMsg.ObjectID, ObjectType.Door);
-         await SetUpdateDevice(cmndMsg.ObjectID, ObjectType.Door, false);
+         forgive.bDeviceNumber = (byte)deviceMap.iAccess2Millennium(cmndMsg.ObjectID, ObjectType.DCDDoor);
+         await SetUpdateDevice(cmndMsg.ObjectID, ObjectType.DCDDoor, false);
          if (forgive.bDeviceNumber == 255)
          {
             throw new DCDObjectException("Door is disabled");
          }
-         if (DcdCommunicator.Instance.IsDisableNETDcd2Support(cmndMsg.ObjectID, ObjectType.Door))
+         if (DcdCommunicator.Instance.IsDisableNETDcd2Support(cmndMsg.ObjectID, ObjectType.DCDDoor))
          {
-            await new DeviceStatus(controllerObject).WriteDeviceStatus(cmndMsg.ObjectID, ObjectType.Door, NETDCD2Msg, false);
+            await new DeviceStatus(controllerObject).WriteDeviceStatus(cmndMsg.ObjectID, ObjectType.DCDDoor, NETDCD2Msg, false);
             await cmndMsg.SendEvent(EventType.Starting);
             cmndMsg.AdditionalInfo.Append(LogLevel.Debug, NETDCD2Msg);
             return;
@@ -822,9 +822,9 @@ namespace GalleLin.Communicators.DcdCommunicator
       /// </summary>
       async Task SetLockdown(LockdownMode lockdowndMode)
       {
-         if (DcdCommunicator.Instance.IsDisableNETDcd2Support(cmndMsg.ObjectID, ObjectType.Door))
+         if (DcdCommunicator.Instance.IsDisableNETDcd2Support(cmndMsg.ObjectID, ObjectType.DCDDoor))
          {
-            await new DeviceStatus(controllerObject).WriteDeviceStatus(cmndMsg.ObjectID, ObjectType.Door, NETDCD2Msg, false);
+            await new DeviceStatus(controllerObject).WriteDeviceStatus(cmndMsg.ObjectID, ObjectType.DCDDoor, NETDCD2Msg, false);
             await cmndMsg.SendEvent(EventType.Starting);
             cmndMsg.eventMessage.AdditionalInfo = NETDCD2Msg;
             return;
@@ -836,7 +836,7 @@ namespace GalleLin.Communicators.DcdCommunicator
          {
             if (doorRow.OnLine)
             {
-               await SetUpdateDevice(cmndMsg.ObjectID, ObjectType.Door, false);
+               await SetUpdateDevice(cmndMsg.ObjectID, ObjectType.DCDDoor, false);
                await downloadRelay(doorRow, lockdowndMode);
                await GetStatus();
             }

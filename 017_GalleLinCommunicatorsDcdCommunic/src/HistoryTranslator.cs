@@ -379,7 +379,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             {
                 em.ParentInfo += string.Format(",{0}:{1}", (int)em.OriginTypeID, em.OriginID);
             }
-            if ((em.ObjectTypeID != ObjectType.Controller) && (em.ObjectTypeID != ObjectType.Surrogate))
+            if ((em.ObjectTypeID != ObjectType.DCDSite) && (em.ObjectTypeID != ObjectType.Surrogate))
             {
                 em.ParentInfo += string.Format(",{0}:{1}", (int)em.ObjectTypeID, em.ObjectID);
             }
@@ -443,7 +443,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                 case HistoryActionType.H_UNLOCK:
                 case HistoryActionType.H_UNLOCK_END:
                     {
-                        if (em.ObjectTypeID == ObjectType.Door)
+                        if (em.ObjectTypeID == ObjectType.DCDDoor)
                         {
                             await ProcessToggleMode(em, ha.HistoryAction);
                         }
@@ -531,7 +531,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             if (currentStatus != EventStateValue.DCDDoor.ToggleStatus.ValueIDs.NoEvent && currentStatus != lastStatus)
             {
                 var statusState = new EventStateValue.DCDDoor.ToggleStatus(currentStatus);
-                await sqlAccess.ObjectStatus_UpdateAsync(em.ObjectID, statusState.StateID, ObjectType.Door, Convert.ToInt16(statusState.ValueID));
+                await sqlAccess.ObjectStatus_UpdateAsync(em.ObjectID, statusState.StateID, ObjectType.DCDDoor, Convert.ToInt16(statusState.ValueID));
 
                 var commands = new CommandMessage[]
                 {
@@ -545,7 +545,7 @@ namespace GalleLin.Communicators.DcdCommunicator
         private async Task ProcessInvalidUser(HardwareEventMessage em, int CardID)
         {
             bool tryDownload = false;
-            if (em.OriginTypeID == ObjectType.Door)
+            if (em.OriginTypeID == ObjectType.DCDDoor)
             {
                 // If parking handles the card, no download is attempted.
                 if(await parkingCard.ProcessInvalidCard(em))
@@ -562,7 +562,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                     tryDownload = true;
                 }
             }
-            else if (em.OriginTypeID == ObjectType.Elevator)
+            else if (em.OriginTypeID == ObjectType.DCDElevator)
             {
                 var ddCars = (await sqlAccess.DCDElevatorCarFloor_GetListAsync(em.OriginID));
                 foreach (var ddCar in ddCars)
@@ -742,7 +742,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                 if (!DoorCardFormatsCache.TryGetValue(objectTypeID, out cardFormats))
                 {
                     IList<DCDCardFormatByDevice> CardFmt = null;
-                    if (ObjectType.Door == (ObjectType)TypeID)
+                    if (ObjectType.DCDDoor == (ObjectType)TypeID)
                     {
                         CardFmt = await sqlAccess.DCDCardFormats_GetListByDoorIDAsync(ObjectID);
                     }

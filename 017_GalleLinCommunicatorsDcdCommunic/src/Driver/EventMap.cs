@@ -44,13 +44,13 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
             // With no address given, the item keeps Address -1. The same action can be listed once
             // per board type, and GetMap returns only the items for the board it is asked about.
             AddMap(HistoryActionType.ActivatedTamper, ObjectType.DCDDoor, EventStateValue.DCDDoor.TamperStatus.ValueIDs.On);
-            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DcdReader, EventStateValue.DCDRcd.TamperStatus.ValueIDs.On);
+            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DCDRcd, EventStateValue.DCDRcd.TamperStatus.ValueIDs.On);
             AddMap(HistoryActionType.ActivatedTamper, ObjectType.DCDElevator, EventStateValue.DCDElevator.TamperStatus.ValueIDs.On);
             AddMap(HistoryActionType.ActivatedTamper, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.TamperStatus.ValueIDs.On);
 
             AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDSite, EventStateValue.DCDSite.TamperStatus.ValueIDs.Off);
             AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDDoor, EventStateValue.DCDDoor.TamperStatus.ValueIDs.Off);
-            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DcdReader, EventStateValue.DCDRcd.TamperStatus.ValueIDs.Off);
+            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDRcd, EventStateValue.DCDRcd.TamperStatus.ValueIDs.Off);
             AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDElevator, EventStateValue.DCDElevator.TamperStatus.ValueIDs.Off);
             AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.TamperStatus.ValueIDs.Off);
 
@@ -137,32 +137,32 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
 
             // Outputs
 
-            AddMap(HistoryActionType.DeactivatedRelay1, ObjectType.DcdReader, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 0);
+            AddMap(HistoryActionType.DeactivatedRelay1, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 0);
             // Relay addresses start at 0, so relay N is stored as address N-1. For example,
             // ActivatedRelay1 gives address 0 and ActivatedRelay8 gives address 7. Input alarms,
             // by contrast, keep their 1-based number.
-            AddMap(HistoryActionType.ActivatedRelay1, ObjectType.DcdReader, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 0);
+            AddMap(HistoryActionType.ActivatedRelay1, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 0);
 
-            AddMap(HistoryActionType.DeactivatedRelay2, ObjectType.DcdReader, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 1);
-            AddMap(HistoryActionType.ActivatedRelay2, ObjectType.DcdReader, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 1);
+            AddMap(HistoryActionType.DeactivatedRelay2, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 1);
+            AddMap(HistoryActionType.ActivatedRelay2, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 1);
 
-            AddMap(HistoryActionType.DeactivatedRelay3, ObjectType.DcdReader, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 2);
-            AddMap(HistoryActionType.ActivatedRelay3, ObjectType.DcdReader, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 2);
+            AddMap(HistoryActionType.DeactivatedRelay3, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 2);
+            AddMap(HistoryActionType.ActivatedRelay3, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 2);
 
-            AddMap(HistoryActionType.DeactivatedRelay4, ObjectType.DcdReader, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 3);
-            AddMap(HistoryActionType.ActivatedRelay4, ObjectType.DcdReader, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 3);
+            AddMap(HistoryActionType.DeactivatedRelay4, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 3);
+            AddMap(HistoryActionType.ActivatedRelay4, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 3);
 
-            AddMap(HistoryActionType.DeactivatedRelay5, ObjectType.DcdReader, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 4);
-            AddMap(HistoryActionType.ActivatedRelay5, ObjectType.DcdReader, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 4);
+            AddMap(HistoryActionType.DeactivatedRelay5, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 4);
+            AddMap(HistoryActionType.ActivatedRelay5, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 4);
 
-            AddMap(HistoryActionType.DeactivatedRelay6, ObjectType.DcdReader, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 5);
-            AddMap(HistoryActionType.ActivatedRelay6, ObjectType.DcdReader, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 5);
+            AddMap(HistoryActionType.DeactivatedRelay6, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 5);
+            AddMap(HistoryActionType.ActivatedRelay6, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 5);
 
-            AddMap(HistoryActionType.DeactivatedRelay7, ObjectType.DcdReader, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 6);
-            AddMap(HistoryActionType.ActivatedRelay7, ObjectType.DcdReader, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 6);
+            AddMap(HistoryActionType.DeactivatedRelay7, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 6);
+            AddMap(HistoryActionType.ActivatedRelay7, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 6);
 
-            AddMap(HistoryActionType.DeactivatedRelay8, ObjectType.DcdReader, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 7);
-            AddMap(HistoryActionType.ActivatedRelay8, ObjectType.DcdReader, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 7);
+            AddMap(HistoryActionType.DeactivatedRelay8, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 7);
+            AddMap(HistoryActionType.ActivatedRelay8, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 7);
 
 
             // Events
@@ -217,43 +217,43 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
 
             AddMap(HistoryActionType.SiteCommunicationProblem, ObjectType.DCDSite, EventStateValue.DCDSite.CommunicationStatus.ValueIDs.Error);
             AddMap(HistoryActionType.SiteCommunicationProblem, ObjectType.DCDDoor, EventStateValue.DCDDoor.CommunicationStatus.ValueIDs.Error);
-            AddMap(HistoryActionType.SiteCommunicationProblem, ObjectType.DcdReader, EventStateValue.DCDRcd.CommunicationStatus.ValueIDs.Error);
+            AddMap(HistoryActionType.SiteCommunicationProblem, ObjectType.DCDRcd, EventStateValue.DCDRcd.CommunicationStatus.ValueIDs.Error);
             AddMap(HistoryActionType.SiteCommunicationProblem, ObjectType.DCDElevator, EventStateValue.DCDElevator.CommunicationStatus.ValueIDs.Error);
             AddMap(HistoryActionType.SiteCommunicationProblem, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.CommunicationStatus.ValueIDs.Error);
 
             AddMap(HistoryActionType.RestoreSiteCommunication, ObjectType.DCDSite, EventStateValue.DCDSite.CommunicationStatus.ValueIDs.Normal);
             AddMap(HistoryActionType.RestoreSiteCommunication, ObjectType.DCDDoor, EventStateValue.DCDDoor.CommunicationStatus.ValueIDs.Normal);
-            AddMap(HistoryActionType.RestoreSiteCommunication, ObjectType.DcdReader, EventStateValue.DCDRcd.CommunicationStatus.ValueIDs.Normal);
+            AddMap(HistoryActionType.RestoreSiteCommunication, ObjectType.DCDRcd, EventStateValue.DCDRcd.CommunicationStatus.ValueIDs.Normal);
             AddMap(HistoryActionType.RestoreSiteCommunication, ObjectType.DCDElevator, EventStateValue.DCDElevator.CommunicationStatus.ValueIDs.Normal);
             AddMap(HistoryActionType.RestoreSiteCommunication, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.CommunicationStatus.ValueIDs.Normal);
 
             AddMap(HistoryActionType.SetCentralAlarmState, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.SetMC);
             AddMap(HistoryActionType.SetCentralAlarmState, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.SetMC);
-            AddMap(HistoryActionType.SetCentralAlarmState, ObjectType.DcdReader, EventStateValue.DCDRcd.RcdStatus.ValueIDs.SetMC);
+            AddMap(HistoryActionType.SetCentralAlarmState, ObjectType.DCDRcd, EventStateValue.DCDRcd.RcdStatus.ValueIDs.SetMC);
             AddMap(HistoryActionType.SetCentralAlarmState, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.SetMC);
             AddMap(HistoryActionType.SetCentralAlarmState, ObjectType.DCDElevator, EventStateValue.DCDElevator.Status.ValueIDs.SetMC);
 
             AddMap(HistoryActionType.ClearCentralAlarmState, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.UnsetMC);
             AddMap(HistoryActionType.ClearCentralAlarmState, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.UnsetMC);
-            AddMap(HistoryActionType.ClearCentralAlarmState, ObjectType.DcdReader, EventStateValue.DCDRcd.RcdStatus.ValueIDs.UnsetMC);
+            AddMap(HistoryActionType.ClearCentralAlarmState, ObjectType.DCDRcd, EventStateValue.DCDRcd.RcdStatus.ValueIDs.UnsetMC);
             AddMap(HistoryActionType.ClearCentralAlarmState, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.UnsetMC);
             AddMap(HistoryActionType.ClearCentralAlarmState, ObjectType.DCDElevator, EventStateValue.DCDElevator.Status.ValueIDs.UnsetMC);
 
             AddMap(HistoryActionType.SetBypassCentralAlarmState, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.SetBypassMC);
             AddMap(HistoryActionType.SetBypassCentralAlarmState, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.SetBypassMC);
-            AddMap(HistoryActionType.SetBypassCentralAlarmState, ObjectType.DcdReader, EventStateValue.DCDRcd.RcdStatus.ValueIDs.SetBypassMC);
+            AddMap(HistoryActionType.SetBypassCentralAlarmState, ObjectType.DCDRcd, EventStateValue.DCDRcd.RcdStatus.ValueIDs.SetBypassMC);
             AddMap(HistoryActionType.SetBypassCentralAlarmState, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.SetBypassMC);
             AddMap(HistoryActionType.SetBypassCentralAlarmState, ObjectType.DCDElevator, EventStateValue.DCDElevator.Status.ValueIDs.SetBypassMC);
 
             AddMap(HistoryActionType.ClearBypassCentralAlarmState, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.UnsetBypassMC);
             AddMap(HistoryActionType.ClearBypassCentralAlarmState, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.UnsetBypassMC);
-            AddMap(HistoryActionType.ClearBypassCentralAlarmState, ObjectType.DcdReader, EventStateValue.DCDRcd.RcdStatus.ValueIDs.UnsetBypassMC);
+            AddMap(HistoryActionType.ClearBypassCentralAlarmState, ObjectType.DCDRcd, EventStateValue.DCDRcd.RcdStatus.ValueIDs.UnsetBypassMC);
             AddMap(HistoryActionType.ClearBypassCentralAlarmState, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.UnsetBypassMC);
             AddMap(HistoryActionType.ClearBypassCentralAlarmState, ObjectType.DCDElevator, EventStateValue.DCDElevator.Status.ValueIDs.UnsetBypassMC);
 
             AddMap(HistoryActionType.ResetCentralAlarmState, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.ResetMC);
             AddMap(HistoryActionType.ResetCentralAlarmState, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.ResetMC);
-            AddMap(HistoryActionType.ResetCentralAlarmState, ObjectType.DcdReader, EventStateValue.DCDRcd.RcdStatus.ValueIDs.ResetMC);
+            AddMap(HistoryActionType.ResetCentralAlarmState, ObjectType.DCDRcd, EventStateValue.DCDRcd.RcdStatus.ValueIDs.ResetMC);
             AddMap(HistoryActionType.ResetCentralAlarmState, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.ResetMC);
             AddMap(HistoryActionType.ResetCentralAlarmState, ObjectType.DCDElevator, EventStateValue.DCDElevator.Status.ValueIDs.ResetMC);
 
@@ -308,16 +308,16 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
             AddMap(HistoryActionType.CardUserPassword, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.CardUserPassword);
             AddMap(HistoryActionType.CardUserPassword, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.CardUserPassword);
 
-            AddMap(HistoryActionType.AlarmStatusApi, ObjectType.DcdReader, EventStateValue.DCDRcd.CommunicationStatus.ValueIDs.CommunicationArming);
+            AddMap(HistoryActionType.AlarmStatusApi, ObjectType.DCDRcd, EventStateValue.DCDRcd.CommunicationStatus.ValueIDs.CommunicationArming);
 
             AddMap(HistoryActionType.SiteArmed, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.Arming);
             AddMap(HistoryActionType.SiteArmed, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.Arming);
             AddMap(HistoryActionType.SiteArmed, ObjectType.DCDElevator, EventStateValue.DCDElevator.Status.ValueIDs.Arming);
-            AddMap(HistoryActionType.SiteArmed, ObjectType.DcdReader, EventStateValue.DCDRcd.RcdStatus.ValueIDs.Arming);
+            AddMap(HistoryActionType.SiteArmed, ObjectType.DCDRcd, EventStateValue.DCDRcd.RcdStatus.ValueIDs.Arming);
             AddMap(HistoryActionType.SiteDisArmed, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.DisArming);
             AddMap(HistoryActionType.SiteDisArmed, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.DisArming);
             AddMap(HistoryActionType.SiteDisArmed, ObjectType.DCDElevator, EventStateValue.DCDElevator.Status.ValueIDs.DisArming);
-            AddMap(HistoryActionType.SiteDisArmed, ObjectType.DcdReader, EventStateValue.DCDRcd.RcdStatus.ValueIDs.DisArming);
+            AddMap(HistoryActionType.SiteDisArmed, ObjectType.DCDRcd, EventStateValue.DCDRcd.RcdStatus.ValueIDs.DisArming);
 
             AddMap(HistoryActionType.FloorInWork, ObjectType.DCDFloor, EventStateValue.DCDFloor.Status.ValueIDs.InWork);
             AddMap(HistoryActionType.FloorInWork, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.Serviced);

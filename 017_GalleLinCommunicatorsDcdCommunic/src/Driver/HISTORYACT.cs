@@ -291,17 +291,17 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
                 }
                 else
                 {
-                    BoardType = ObjectType.Controller;
+                    BoardType = ObjectType.DCDSite;
                 }
             }
             else if (100 <= BoardID && BoardID <= 109)
             {
-                BoardType = ObjectType.Reader;
+                BoardType = ObjectType.DCDRcd;
                 BoardID = RCDObject.Board2Address(BoardID);
             }
             else if (117 <= BoardID && BoardID <= 126)
             {
-                BoardType = ObjectType.Reader;
+                BoardType = ObjectType.DCDRcd;
                 BoardID = RCDObject.Board2Address(BoardID);
             }
             else if (110 <= BoardID && BoardID <= 116)
@@ -317,7 +317,7 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
             }
             else
             {
-                BoardType = ObjectType.Site;
+                BoardType = ObjectType.DCDSite;
             }
 
             // Device defaults to the board; Init6 may later replace it with a relay.
