@@ -90,6 +90,34 @@ namespace GalleLin.ClientCommon.WebServiceModels
         /// Indicates that the operator may access the object
         /// </summary>
         public bool IsAuthorized { get; set; }
+
+        private GalleLin.ClientCommon.WebServiceModels.BaseClass baseClass;
+        public GalleLin.ClientCommon.WebServiceModels.BaseClass BaseClass
+        {
+            get { return baseClass; }
+            set { Set(ref baseClass, value); }
+        }
+
+        private string displayLabel;
+        public string DisplayLabel
+        {
+            get { return displayLabel; }
+            set { Set(ref displayLabel, value); }
+        }
+
+        private bool isOldVersion;
+        public bool IsOldVersion
+        {
+            get { return isOldVersion; }
+            set { Set(ref isOldVersion, value); }
+        }
+
+        private bool isSelected;
+        public bool IsSelected
+        {
+            get { return isSelected; }
+            set { Set(ref isSelected, value); }
+        }
     }
 
     /// <summary>
@@ -106,6 +134,13 @@ namespace GalleLin.ClientCommon.WebServiceModels
         {
             get { return controllerID; }
             set { Set(ref controllerID, value); }
+        }
+
+        private int objectID;
+        public int ObjectID
+        {
+            get { return objectID; }
+            set { Set(ref objectID, value); }
         }
     }
 }

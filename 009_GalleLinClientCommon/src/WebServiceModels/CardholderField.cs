@@ -15,5 +15,10 @@ namespace GalleLin.ClientCommon.WebServiceModels
         /// Data type of the field
         /// </summary>
         public CardholderFieldType FieldType { get; set; }
+        public string FieldTypeLanguageString { get; set; }
+        public bool IsAssignedToImage { get; set; }
+        public bool IsDefaultField { get; set; }
+        public int NotesCount { get; set; }
+        public GalleLin.Common.ObjectType ObjectTypeID { get; set; }
     }
 }

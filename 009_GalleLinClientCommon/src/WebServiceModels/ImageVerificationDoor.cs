@@ -9,4 +9,5 @@ public class ImageVerificationDoor
 {
     public int ObjectID { get; set; }
     public HardwareType HardwareType { get; set; }
+    public int DoorID { get; set; }
 }

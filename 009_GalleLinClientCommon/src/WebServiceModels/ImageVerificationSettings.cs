@@ -59,4 +59,53 @@ public class ImageVerificationSettings : BaseClass
         public short[] AllowedEvents { get; set; } = [];
         public short[] ValidCards { get; set; } = [];
     }
+
+    private System.DateTime configuredDate;
+    public System.DateTime ConfiguredDate
+    {
+        get { return configuredDate; }
+        set { Set(ref configuredDate, value); }
+    }
+
+    private bool faceOneToNCompare;
+    public bool FaceOneToNCompare
+    {
+        get { return faceOneToNCompare; }
+        set { Set(ref faceOneToNCompare, value); }
+    }
+
+    private bool ignoreCaseSensitivity;
+    public bool IgnoreCaseSensitivity
+    {
+        get { return ignoreCaseSensitivity; }
+        set { Set(ref ignoreCaseSensitivity, value); }
+    }
+
+    private System.Collections.Generic.List<ImageVerificationDoor> imageVerificationDoors;
+    public System.Collections.Generic.List<ImageVerificationDoor> ImageVerificationDoors
+    {
+        get { return imageVerificationDoors; }
+        set { Set(ref imageVerificationDoors, value); }
+    }
+
+    private bool isRead;
+    public bool IsRead
+    {
+        get { return isRead; }
+        set { Set(ref isRead, value); }
+    }
+
+    private bool isWrite;
+    public bool IsWrite
+    {
+        get { return isWrite; }
+        set { Set(ref isWrite, value); }
+    }
+
+    private bool requireUCCompare;
+    public bool RequireUCCompare
+    {
+        get { return requireUCCompare; }
+        set { Set(ref requireUCCompare, value); }
+    }
 }

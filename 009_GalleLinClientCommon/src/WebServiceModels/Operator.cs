@@ -97,4 +97,116 @@ public class Operator : BaseHardwareClass
     /// </summary>
     [Newtonsoft.Json.JsonIgnore]
     public Func<Operator, string, string> ValidateOperator { get; set; }
+
+    private string cHUID;
+    public string CHUID
+    {
+        get { return cHUID; }
+        set { Set(ref cHUID, value); }
+    }
+
+    private int eventFilterId;
+    public int EventFilterId
+    {
+        get { return eventFilterId; }
+        set { Set(ref eventFilterId, value); }
+    }
+
+    private System.Collections.Generic.List<int> filters;
+    public System.Collections.Generic.List<int> Filters
+    {
+        get { return filters; }
+        set { Set(ref filters, value); }
+    }
+
+    private System.Collections.Generic.List<int> groups;
+    public System.Collections.Generic.List<int> Groups
+    {
+        get { return groups; }
+        set { Set(ref groups, value); }
+    }
+
+    private bool isActive;
+    public bool IsActive
+    {
+        get { return isActive; }
+        set { Set(ref isActive, value); }
+    }
+
+    private bool isAssignedToImage;
+    public bool IsAssignedToImage
+    {
+        get { return isAssignedToImage; }
+        set { Set(ref isAssignedToImage, value); }
+    }
+
+    private bool isSecondTfa;
+    public bool IsSecondTfa
+    {
+        get { return isSecondTfa; }
+        set { Set(ref isSecondTfa, value); }
+    }
+
+    private object maxThreatLevel;
+    public object MaxThreatLevel
+    {
+        get { return maxThreatLevel; }
+        set { Set(ref maxThreatLevel, value); }
+    }
+
+    private int maxThreatLevelId;
+    public int MaxThreatLevelId
+    {
+        get { return maxThreatLevelId; }
+        set { Set(ref maxThreatLevelId, value); }
+    }
+
+    private GalleLin.Common.ObjectType objectTypeID;
+    public GalleLin.Common.ObjectType ObjectTypeID
+    {
+        get { return objectTypeID; }
+        set { Set(ref objectTypeID, value); }
+    }
+
+    private int operatorID;
+    public int OperatorID
+    {
+        get { return operatorID; }
+        set { Set(ref operatorID, value); }
+    }
+
+    private object parameters;
+    public object Parameters
+    {
+        get { return parameters; }
+        set { Set(ref parameters, value); }
+    }
+
+    private string primaryEmail;
+    public string PrimaryEmail
+    {
+        get { return primaryEmail; }
+        set { Set(ref primaryEmail, value); }
+    }
+
+    private string secondaryEmail;
+    public string SecondaryEmail
+    {
+        get { return secondaryEmail; }
+        set { Set(ref secondaryEmail, value); }
+    }
+
+    private byte[] thumbnail;
+    public byte[] Thumbnail
+    {
+        get { return thumbnail; }
+        set { Set(ref thumbnail, value); }
+    }
+
+    private string userName;
+    public string UserName
+    {
+        get { return userName; }
+        set { Set(ref userName, value); }
+    }
 }

@@ -52,4 +52,60 @@ public class OperatorLevel : BaseClass
             ReportRights.Add(rights);
         }
     }
+
+    private string description;
+    public string Description
+    {
+        get { return description; }
+        set { Set(ref description, value); }
+    }
+
+    private System.Collections.Generic.List<int> groups;
+    public System.Collections.Generic.List<int> Groups
+    {
+        get { return groups; }
+        set { Set(ref groups, value); }
+    }
+
+    private GalleLin.Common.HardwareType hardwareType;
+    public GalleLin.Common.HardwareType HardwareType
+    {
+        get { return hardwareType; }
+        set { Set(ref hardwareType, value); }
+    }
+
+    private bool isActive;
+    public bool IsActive
+    {
+        get { return isActive; }
+        set { Set(ref isActive, value); }
+    }
+
+    private bool isAssignedToImage;
+    public bool IsAssignedToImage
+    {
+        get { return isAssignedToImage; }
+        set { Set(ref isAssignedToImage, value); }
+    }
+
+    private GalleLin.Common.ObjectType objectTypeID;
+    public GalleLin.Common.ObjectType ObjectTypeID
+    {
+        get { return objectTypeID; }
+        set { Set(ref objectTypeID, value); }
+    }
+
+    private object parent;
+    public object Parent
+    {
+        get { return parent; }
+        set { Set(ref parent, value); }
+    }
+
+    private System.Collections.Generic.List<ReportCategory> reportCategoryList;
+    public System.Collections.Generic.List<ReportCategory> ReportCategoryList
+    {
+        get { return reportCategoryList; }
+        set { Set(ref reportCategoryList, value); }
+    }
 }

@@ -212,5 +212,26 @@ namespace GalleLin.ClientCommon.WebServiceModels
             }
             return rights;
         }
+
+        private string objectName;
+        public string ObjectName
+        {
+            get { return objectName; }
+            set { Set(ref objectName, value); }
+        }
+
+        private GalleLin.Common.Rights rightID;
+        public GalleLin.Common.Rights RightID
+        {
+            get { return rightID; }
+            set { Set(ref rightID, value); }
+        }
+
+        private GalleLin.Common.UIInterface uIInterfaceID;
+        public GalleLin.Common.UIInterface UIInterfaceID
+        {
+            get { return uIInterfaceID; }
+            set { Set(ref uIInterfaceID, value); }
+        }
     }
 }

@@ -7,9 +7,7 @@ using Reports = GalleLin.ClientCommon.WebServiceModels.Reports;
 using GalleLin.ClientCommon.WebServiceModels.Maps;
 using StatisticsDTO = GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using FloorMapDTO = GalleLin.ClientCommon.WebServiceModels.Maps;
-using GalleLin.ClientCommon.WebServiceModels.System;
 using GalleLin.ClientCommon.WebServiceModels.Settings;
-using GalleLin.ClientCommon.WebServiceModels.Hardware;
 
 namespace GalleLin.ReportServerCommon.Infrastructure
 {
@@ -20,7 +18,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
         /// configuration validation reports it as unmapped. Ignored members keep their default
         /// values.
         /// </summary>
-        public AutoMapperProfile()
+        private void CreateMaps10()
         {
 
             // Every access level sent to clients is stamped with HardwareType.Cards and
@@ -93,8 +91,8 @@ namespace GalleLin.ReportServerCommon.Infrastructure
                 .ForMember(c => c.HardwareType, x => x.Ignore())
                 .ForMember(c => c.BaseObject, x => x.Ignore())
                 .ForMember(c => c.IsSelected, x => x.Ignore())
-                .ForMember(c => c.AccessLevels, x => x.MapFrom(d => string.Join(",", d.AccessLevels)))
-                .ForMember(c => c.CardNumbers, x => x.MapFrom(d => string.Join(",", d.CardNumbers)))
+                .ForMember(c => c.AccessLevels, x => x.MapFrom(d => string.Join(",", new object[] { d.AccessLevels })))
+                .ForMember(c => c.CardNumbers, x => x.MapFrom(d => string.Join(",", new object[] { d.CardNumbers })))
                 .ForMember(c => c.Statuses, x => x.Ignore())
                 .ForMember(c => c.ObjectIDs, x => x.Ignore())
                 .ForMember(c => c.AccessGroups, x => x.Ignore())

@@ -13,7 +13,7 @@ public partial class AutoMapperProfile : Profile {
   /// <summary>
   /// Each map pairs a database record with its client model; reversed maps also serve saves.
   /// </summary>
-  public AutoMapperProfile() {
+  private void CreateMaps11() {
     // The ignored members are client state with no database column; MemberList.None skips
     // validation, so the explicit ignores only document that.
     this.CreateMap<VisitorBlocked, ClientCommon.WebServiceModels.Cardholders.VisitorBlocked>(MemberList.None)

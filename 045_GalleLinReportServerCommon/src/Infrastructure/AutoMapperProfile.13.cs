@@ -1,109 +1,17 @@
 using AutoMapper;
 using GalleLin.ClientCommon.WebServiceModels;
-using GalleLin.ClientCommon.WebServiceModels.Abov;
-using GalleLin.ClientCommon.WebServiceModels.AccessControl;
-using GalleLin.ClientCommon.WebServiceModels.Alarm;
-using GalleLin.ClientCommon.WebServiceModels.Analytics;
-using GalleLin.ClientCommon.WebServiceModels.Attendance;
-using GalleLin.ClientCommon.WebServiceModels.Attendance.AccessControl;
-using GalleLin.ClientCommon.WebServiceModels.Attendance.UA;
-using GalleLin.ClientCommon.WebServiceModels.Authentication;
-using GalleLin.ClientCommon.WebServiceModels.Authorization;
-using GalleLin.ClientCommon.WebServiceModels.BLE;
-using GalleLin.ClientCommon.WebServiceModels.BleSolution;
-using GalleLin.ClientCommon.WebServiceModels.BRXAlarm;
-using GalleLin.ClientCommon.WebServiceModels.BRXWind;
-using GalleLin.ClientCommon.WebServiceModels.CCTV;
-using GalleLin.ClientCommon.WebServiceModels.Cloud;
-using GalleLin.ClientCommon.WebServiceModels.CloudSolution;
-using GalleLin.ClientCommon.WebServiceModels.CloudSolution.Ado;
-using GalleLin.ClientCommon.WebServiceModels.Common;
-using GalleLin.ClientCommon.WebServiceModels.Dahua;
-using GalleLin.ClientCommon.WebServiceModels.Dahua.Station;
-using GalleLin.ClientCommon.WebServiceModels.DahuaGate;
-using GalleLin.ClientCommon.WebServiceModels.Gallery;
-using GalleLin.ClientCommon.WebServiceModels.Help;
-using GalleLin.ClientCommon.WebServiceModels.Identity;
-using GalleLin.ClientCommon.WebServiceModels.Integration;
-using GalleLin.ClientCommon.WebServiceModels.Intelligence;
-using GalleLin.ClientCommon.WebServiceModels.Localiztion;
-using GalleLin.ClientCommon.WebServiceModels.Map;
 using GalleLin.ClientCommon.WebServiceModels.Mercury;
-using GalleLin.ClientCommon.WebServiceModels.MobilePassCard;
-using GalleLin.ClientCommon.WebServiceModels.Model;
-using GalleLin.ClientCommon.WebServiceModels.NowSecure;
-using GalleLin.ClientCommon.WebServiceModels.ObjectManagement;
-using GalleLin.ClientCommon.WebServiceModels.OCPP;
-using GalleLin.ClientCommon.WebServiceModels.PhysicalHardware;
-using GalleLin.ClientCommon.WebServiceModels.PhysicalHardware.DahuaStation;
-using GalleLin.ClientCommon.WebServiceModels.Reconciliation.Mercury;
 using GalleLin.ClientCommon.WebServiceModels.Reports;
-using GalleLin.ClientCommon.WebServiceModels.Reports.Analytic;
-using GalleLin.ClientCommon.WebServiceModels.Reports.Designer;
-using GalleLin.ClientCommon.WebServiceModels.ScheduleManagement;
-using GalleLin.ClientCommon.WebServiceModels.Security;
-using GalleLin.ClientCommon.WebServiceModels.Security.Dto;
-using GalleLin.ClientCommon.WebServiceModels.SensorNetwork;
-using GalleLin.ClientCommon.WebServiceModels.Sickness;
-using GalleLin.ClientCommon.WebServiceModels.SkyDeck;
-using GalleLin.ClientCommon.WebServiceModels.Smoke;
-using GalleLin.ClientCommon.WebServiceModels.Storage;
-using GalleLin.ClientCommon.WebServiceModels.TimeSync;
-using GalleLin.ClientCommon.WebServiceModels.UA;
-using GalleLin.ClientCommon.WebServiceModels.Weather;
 using GalleLin.Common;
-using GalleLin.Common.Analytics;
-using GalleLin.Common.Analytics.DbFilters;
-using GalleLin.Common.Analytics.DbOrders;
 using GalleLin.Common.Mercury;
-using GalleLin.DataProvider.Models.Abov;
-using GalleLin.DataProvider.Models.AccessControl;
-using GalleLin.DataProvider.Models.Analytic;
-using GalleLin.DataProvider.Models.Attendance;
-using GalleLin.DataProvider.Models.Authentication;
-using GalleLin.DataProvider.Models.BLE;
-using GalleLin.DataProvider.Models.BleSolution;
-using GalleLin.DataProvider.Models.BRXWind;
-using GalleLin.DataProvider.Models.CCTV;
-using GalleLin.DataProvider.Models.Cloud;
-using GalleLin.DataProvider.Models.CloudSolution;
-using GalleLin.DataProvider.Models.CloudSolution.Ado;
-using GalleLin.DataProvider.Models.Common;
-using GalleLin.DataProvider.Models.Dahua;
-using GalleLin.DataProvider.Models.Dahua.Station;
-using GalleLin.DataProvider.Models.DahuaGate;
-using GalleLin.DataProvider.Models.Gallery;
-using GalleLin.DataProvider.Models.Identity;
-using GalleLin.DataProvider.Models.Integration;
-using GalleLin.DataProvider.Models.Localization;
 using GalleLin.DataProvider.Models.MillenniumNet;
-using GalleLin.DataProvider.Models.MobilePassCard;
-using GalleLin.DataProvider.Models.OCPP;
-using GalleLin.DataProvider.Models.PhysicalHardware;
-using GalleLin.DataProvider.Models.PhysicalHardware.DahuaStation;
-using GalleLin.DataProvider.Models.Reporting;
-using GalleLin.DataProvider.Models.ScheduleManagement;
-using GalleLin.DataProvider.Models.Security;
-using GalleLin.DataProvider.Models.Security.Dto;
-using GalleLin.DataProvider.Models.SensorNetwork;
-using GalleLin.DataProvider.Models.Sickness;
-using GalleLin.DataProvider.Models.SkyDeck;
-using GalleLin.DataProvider.Models.Storage;
-using GalleLin.DataProvider.Models.TimeSync;
-using GalleLin.DataProvider.Models.UA;
-using GalleLin.Utils;
-using ConstantValues = GalleLin.Common.ConstantValues;
-using Event = GalleLin.DataProvider.Models.SensorNetwork.Event;
-using EventView = GalleLin.DataProvider.Models.Smoke.EventView;
-using ReconciliationEvent = GalleLin.DataProvider.Models.MillenniumNet.ReconciliationEvent;
-using Report = GalleLin.DataProvider.Models.UA.Report;
 
 namespace GalleLin.ReportServerCommon.Infrastructure
 {
     /// <summary>
     ///     映射配置
     /// </summary>
-    public class AutoMapperProfile : Profile
+    public partial class AutoMapperProfile : Profile
     {
         /// <summary>
         /// Each Mercury map below pins ObjectType, and all but the reader also pin HardwareType, to
@@ -113,7 +21,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
         /// validation from reporting them as unmapped members, so a new destination property must
         /// be either mapped or ignored for validation to pass.
         /// </summary>
-        public AutoMapperProfile(IConfigurationProvider anAutoMapper)
+        private void CreateMaps13()
         {
             #region Mercury管理位置
             // Unlike the other Mercury maps here, the reader map sets only ObjectType and leaves

@@ -1,73 +1,20 @@
 using AutoMapper;
 using Newtonsoft.Json;
 using GalleLin.ClientCommon.WebServiceModels;
-using GalleLin.ClientCommon.WebServiceModels.Alv;
 using GalleLin.ClientCommon.WebServiceModels.AssaAbloy;
-using GalleLin.ClientCommon.WebServiceModels.Attendance;
-using GalleLin.ClientCommon.WebServiceModels.AuditTrail;
-using GalleLin.ClientCommon.WebServiceModels.Authentication;
-using GalleLin.ClientCommon.WebServiceModels.EmergencyClient;
-using GalleLin.ClientCommon.WebServiceModels.Evolis;
 using GalleLin.ClientCommon.WebServiceModels.ExternalSystems;
-using GalleLin.ClientCommon.WebServiceModels.Guard;
-using GalleLin.ClientCommon.WebServiceModels.Hardware;
-using GalleLin.ClientCommon.WebServiceModels.Hikvision;
-using GalleLin.ClientCommon.WebServiceModels.Lenel;
 using GalleLin.ClientCommon.WebServiceModels.Mercury;
-using GalleLin.ClientCommon.WebServiceModels.Mws;
-using GalleLin.ClientCommon.WebServiceModels.Mx80;
-using GalleLin.ClientCommon.WebServiceModels.Patroller;
-using GalleLin.ClientCommon.WebServiceModels.Remainder;
 using GalleLin.ClientCommon.WebServiceModels.Reports;
-using GalleLin.ClientCommon.WebServiceModels.Rise;
-using GalleLin.ClientCommon.WebServiceModels.SingleEmbedded.Api;
-using GalleLin.ClientCommon.WebServiceModels.SingleEmbedded.Model;
-using GalleLin.ClientCommon.WebServiceModels.Watchman;
 using AssaAbloyController = GalleLin.DataProvider.Models.MillenniumNet.AssaAbloyController;
-using AssaAbloyHoliday = GalleLin.DataProvider.Models.MillenniumNet.AssaAbloyHoliday;
 using AssaAbloyReader = GalleLin.DataProvider.Models.MillenniumNet.AssaAbloyReader;
-using AssaAbloyScheduleInterval = GalleLin.DataProvider.Models.MillenniumNet.AssaAbloyScheduleInterval;
-using AssaAbloySpecialDayBindingModel = GalleLin.ClientCommon.WebServiceModels.AssaAbloy.AssaAbloySpecialDayBindingModel;
-using AssaAbloyTimeZone = GalleLin.DataProvider.Models.MillenniumNet.AssaAbloyTimeZone;
-using AssaAbloyTimeZoneInterval = GalleLin.DataProvider.Models.MillenniumNet.AssaAbloyTimeZoneInterval;
-using CvsLenelAcessCardModel = GalleLin.ClientCommon.WebServiceModels.Mws.CvsLenelAcessCardModel;
 using AssaAbloyMagCardField = GalleLin.DataProvider.Models.MillenniumNet.AssaAbloyMagCardField;
 using AssaAbloySchedule = GalleLin.DataProvider.Models.MillenniumNet.AssaAbloySchedule;
-using AssaAbloySpecialDay = GalleLin.DataProvider.Models.MillenniumNet.AssaAbloySpecialDay;
 using GalleLin.Common;
-using GalleLin.Common.Lenel;
-using GalleLin.Common.M_X80;
 using GalleLin.Common.Models;
 using GalleLin.Common.Mercury;
-using GalleLin.Common.Watchman;
 using GalleLin.DataProvider.Models.MillenniumNet;
-using UltraModels;
-using WatchmanState = GalleLin.Common.Watchman.Rooster;
-using EnumConfigurationType = GalleLin.DataProvider.Models.MillenniumNet.EnumConfigurationType;
 using DataChart = GalleLin.ClientCommon.WebServiceModels.ExternalSystems.DataChart;
-using EnergyMeter = GalleLin.DataProvider.Models.MillenniumNet.EnergyMeter;
-using Controller = UltraModels.Controller;
-using ControllerHikvision = GalleLin.ClientCommon.WebServiceModels.Hikvision.Controller;
-using DoorGroup = GalleLin.DataProvider.Models.MillenniumNet.DoorGroup;
-using DoorGroupType = GalleLin.Common.DoorGroupType;
-using EnumModel = GalleLin.ClientCommon.WebServiceModels.Common.EnumModel;
-using LiftControlMode = GalleLin.Common.LiftControlMode;
 using MercuryRegion = GalleLin.DataProvider.Models.MillenniumNet.MercuryRegion;
-using Reader = UltraModels.Reader;
-using TimeZone = UltraModels.TimeZone;
-using WatchmanTimesheet = GalleLin.DataProvider.Models.MillenniumNet.WatchmanTimesheet;
-using ModuleStatusType = GalleLin.ClientCommon.WebServiceModels.ExternalSystems.ModuleStatusType;
-using ModuleType = GalleLin.ClientCommon.WebServiceModels.ExternalSystems.ModuleType;
-using Operator = GalleLin.DataProvider.Models.ApplicationRelated.Operator;
-using ReaderInfo = GalleLin.ClientCommon.WebServiceModels.ExternalSystems.ReaderInfo;
-using ReportFilterCategory = GalleLin.DataProvider.Models.ApplicationRelated.ReportFilterCategory;
-using ReportResultColoredValue = GalleLin.DataProvider.Models.MillenniumNet.ReportResultColoredValue;
-using ReportTaskResult = GalleLin.DataProvider.Models.MillenniumNet.ReportTaskResult;
-using ScheduleInterval = UltraModels.ScheduleInterval;
-using SpecialDay = GalleLin.ClientCommon.WebServiceModels.ExternalSystems.SpecialDay;
-using StoredFile = GalleLin.DataProvider.Models.MillenniumNet.StoredFile;
-using TimeZoneType = GalleLin.Common.TimeZoneType;
-using DTOOperator = GalleLin.Common.WebServiceModels.DTO.Operator;
 
 namespace GalleLin.ReportServerCommon.Infrastructure
 {
@@ -79,7 +26,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
         /// member would be reported as an error, so a member added to a client model needs one of
         /// these three here.
         /// </summary>
-        public AutoMapperProfile()
+        private void CreateMaps14()
         {
             //Пример
             CreateMap<MercuryRegion, ClientCommon.WebServiceModels.Mercury.MercuryRegion>().ForMember(opt => opt.Policy,

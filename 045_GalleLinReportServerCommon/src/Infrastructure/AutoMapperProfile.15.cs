@@ -1,15 +1,7 @@
 using AutoMapper;
-using CommonLibrary.ClientCommon.Common;
 using GalleLin.ClientCommon.WebServiceModels;
-using GalleLin.ClientCommon.WebServiceModels.AccessLevel;
-using GalleLin.ClientCommon.WebServiceModels.AlarmMonitoring;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
-using GalleLin.ClientCommon.WebServiceModels.Devices;
-using GalleLin.ClientCommon.WebServiceModels.EventManagement;
-using GalleLin.ClientCommon.WebServiceModels.OperatorLogs;
-using GalleLin.ClientCommon.WebServiceModels.ReactionPlans;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
-using GalleLin.ClientCommon.WebServiceModels.Visitors;
 using GalleLin.Common;
 using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.DataProvider.Models.MillenniumNet.Reports;
@@ -21,9 +13,9 @@ namespace GalleLin.ReportServerCommon.Infrastructure
     /// AutoMapper profile turning data-provider records into client web-service models; each map
     /// fixes ObjectType and HardwareType from the map itself, not from the source row.
     /// </summary>
-    public class AutoMapperProfile : Profile
+    public partial class AutoMapperProfile : Profile
     {
-        public AutoMapperProfile()
+        private void CreateMaps15()
         {
             // DatabaseConnectionName has no source member here and is left unset so the caller can
             // fill it after mapping.

@@ -11,7 +11,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure;
 /// <summary>
 /// The profile is registered under its own class name.
 /// </summary>
-public class AutoMapperProfile : Profile
+public partial class AutoMapperProfile : Profile
 {
     /// <summary>
     /// AutoMapperProfile Constructor
@@ -151,5 +151,18 @@ public class AutoMapperProfile : Profile
             .ForMember(m => m.MaxThreatLevelId, opt => opt.MapFrom(s => s.MaxThreatLevelID))
             .ForMember(m => m.EventFilterId, opt => opt.MapFrom(s => s.EventFilterID));
 
+        // The maps of the other parts of this class (AutoMapperProfile.*.cs)
+        CreateMaps1();
+        CreateMaps3();
+        CreateMaps6();
+        Cardholders();
+        AlarmEventDefinition();
+        CreateMaps8();
+        CreateMaps9();
+        CreateMaps10();
+        CreateMaps11();
+        CreateMaps13();
+        CreateMaps14();
+        CreateMaps15();
     }
 }

@@ -1,21 +1,15 @@
 using AutoMapper;
-using static GalleLin.ClientCommon.WebServiceModels.ReportParameter;
 using GalleLin.ClientCommon.WebServiceModels;
-using GalleLin.ClientCommon.WebServiceModels.ReportParameterFilter;
-using GalleLin.Common.ReportParameterConfiguration;
 using WebServiceModel = GalleLin.ClientCommon.WebServiceModels;
 using DataProviderModels = GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.Common;
-using GalleLin.Common.ReportServerCommon;
-using GalleLin.Common.ReportServerCommon.ReportModels;
 using GalleLin.ClientCommon.WebServiceModels.EventMonitor;
-using GalleLin.DataProvider.MillenniumNet;
 
 namespace GalleLin.ReportServerCommon.Infrastructure
 {
     public partial class AutoMapperProfile : Profile
     {
-        public AutoMapperProfile()
+        private void CreateMaps3()
         {
             #region EventMonitor
             // Converts a stored operator into the client model. Every ignored member keeps its

@@ -5,14 +5,13 @@ using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.Common;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
-using CredentialType = GalleLin.Common.AssaAbloy.CredentialType;
 
 namespace GalleLin.ReportServerCommon.Infrastructure
 {
     public partial class AutoMapperProfile : Profile
     {   
         /// <exclude/>
-        public AutoMapperProfile()
+        private void CreateMaps6()
         {
             // The stored numeric lock type ID is cast to AccessLevelType, and any number outside
             // the enum becomes an unnamed enum value instead of failing. The reverse map converts

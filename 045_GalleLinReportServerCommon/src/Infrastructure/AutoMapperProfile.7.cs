@@ -3,7 +3,6 @@ using System;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.AlarmEventDefinition;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
-using GalleLin.ClientCommon.WebServiceModels.Zoning;
 using GalleLin.Common;
 using GalleLin.Common.AssaAbloy;
 using AlarmEventDefinition = GalleLin.ClientCommon.WebServiceModels.AlarmEventDefinition;
@@ -13,7 +12,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
 {
     public partial class AutoMapperProfile : Profile
     {
-        partial void Cardholders()
+        private void Cardholders()
         {
             // Custom field data travels as a generic hardware item, with FieldID carried in ID and
             // Value carried in Name. ForPath restates the renames for the reverse map, so both
@@ -91,7 +90,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
         /// target back to a stored record has no map in this method. Target lists are ignored and
         /// must be filled separately.
         /// </summary>
-        partial void AlarmEventDefinition()
+        private void AlarmEventDefinition()
         {
             CreateMap<DataProvider.Models.MillenniumNet.RoutingTemplate, AlarmEventDefinition.RoutingTemplate>()
                 .ForMember(opt => opt.IsSelected, opt2 => opt2.Ignore())

@@ -3,7 +3,6 @@ using AutoMapper;
 using GalleLin.Common;
 using GalleLin.ReportServerCommon.Infrastructure;
 using GalleLin.DataProvider.Models.MillenniumNet;
-using GalleLin.DataProvider.Models.Report;
 
 
 namespace GalleLin.ReportServerCommon.Infrastructure
@@ -12,7 +11,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
     /// Holds only map definitions and no state, so one instance can serve the whole mapper
     /// configuration.
     /// </summary>
-    public class AutoMapperProfile : Profile
+    public partial class AutoMapperProfile : Profile
     {
         /// <summary>
         /// Registers every map in one place. The Ignore calls cover destination members with no
@@ -25,7 +24,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
         /// record. The closing self-map uses ExplicitExpansion, so in query projections no member
         /// is filled unless the caller names it; plain Map calls are unaffected.
         /// </summary>
-        public AutoMapperProfile()
+        private void CreateMaps8()
         {
             // Compare with Database table [RoutingTemplate_Target]
             CreateMap<ClientCommon.WebServiceModels.AlarmEventDefinition.RoutingTemplateTarget, DataProvider.Models.MillenniumNet.RoutingTemplatesTarget>()
@@ -84,7 +83,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
 
             // Compare with Database table [Event_Type_Definition] 
             CreateMap<DataProvider.Models.MillenniumNet.AlarmEventDefinition, ClientCommon.WebServiceModels.SystemAdministration.AlarmEventDefinition>()
-                .ForMember(c => c.Key, opt => opt.MapFrom(c => new ClientCommon.WebServiceModels.SystemAdministration.AlarmEventKey
+                .ForMember(c => c.Key, opt => opt.MapFrom(c => new ClientCommon.WebServiceModels.Settings.AlarmEventKey
                 {
                     EventTypeID = c.EventTypeID,
                     EventCategoryID = c.EventCategoryID

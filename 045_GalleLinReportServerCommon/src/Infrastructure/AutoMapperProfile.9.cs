@@ -2,32 +2,15 @@ using AutoMapper;
 
 using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.ClientCommon.WebServiceModels;
-using GalleLin.ClientCommon.WebServiceModels.Dahua;
 using GalleLin.ClientCommon.WebServiceModels.DCD;
-using GalleLin.ClientCommon.WebServiceModels.DCDWeb;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
-using GalleLin.ClientCommon.WebServiceModels.ParkingSolution;
-using GalleLin.ClientCommon.WebServiceModels.ReportOption;
-using GalleLin.ClientCommon.WebServiceModels.DeviceConfigurations;
-using GalleLin.ClientCommon.WebServiceModels.ReportServices;
-using GalleLin.ClientCommon.WebServiceModels.ReportServices.ReportData;
-using GalleLin.ClientCommon.WebServiceModels.TimeAttendance;
-using GalleLin.ClientCommon.WebServiceModels.PermissionConfigs;
-using GalleLin.ClientCommon.WebServiceModels.Tasks;
-using GalleLin.ClientCommon.WebServiceModels.VideoSearch;
-using GalleLin.ClientCommon.WebServiceModels.ElevatorMPanel;
 using GalleLin.Common;
-using GalleLin.ClientCommon.WebServiceModels.LiveView.Common;
-using GalleLin.ClientCommon.WebServiceModels.LiveView.EquipmentManagement;
-using GalleLin.DataProvider.Models.Dahua;
-using GalleLin.DataProvider.Storages;
-using GalleLin.Common.Utility;
 
 namespace GalleLin.ReportServerCommon.Infrastructure;
 
-public class AutoMapperProfile : Profile // inherit Profile from AutoMapper
+public partial class AutoMapperProfile : Profile // inherit Profile from AutoMapper
 {
-    public AutoMapperProfile()
+    private void CreateMaps9()
     {
         // Database-to-client map. The ignored members are client-side or display-only and are left
         // at their defaults. GroupType is filled from GlobalObjectTypeID.

@@ -3,30 +3,21 @@ using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.DataProvider.Models.MillenniumNet.Reports;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
-using GalleLin.ClientCommon.WebServiceModels.ClientLicense;
 using GalleLin.ClientCommon.WebServiceModels.DCD;
 using GalleLin.ClientCommon.WebServiceModels.Reports;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.ServerCommon;
 using GalleLin.Common;
 using GalleLin.ReportCommon.Models;
-using GalleLin.ReportServerCommon.Models;
 using Cardholder = GalleLin.DataProvider.Models.MillenniumNet.Cardholder;
 using CardholderDropDownEntity = GalleLin.DataProvider.Models.MillenniumNet.CardholderDropDownEntity;
-using Credential = GalleLin.ClientCommon.WebServiceModels.Credentials.Credential;
-using Group = GalleLin.ClientCommon.WebServiceModels.Groups.Group;
-using Panel = GalleLin.ClientCommon.WebServiceModels.Panels.Panel;
-using GalleLin.ClientCommon.WebServiceModels.Notification;
-using Server = GalleLin.ClientCommon.WebServiceModels.Servers.Server;
-using SystemUsers = GalleLin.DataProvider.Models.MillenniumNet.SystemUsers;
-using GalleLin.ClientCommon.WebServiceModels.LocalRegistration;
 
 namespace GalleLin.ReportServerCommon.Infrastructure
 {
-    public class AutoMapperProfile : Profile
+    public partial class AutoMapperProfile : Profile
     {
         /// <summary>Default constructor.</summary>
-        public AutoMapperProfile()
+        private void CreateMaps1()
         {
                 // Every tenant is stamped with ObjectType.Tenant whatever the source holds.
                 // Members that exist only on the client model are ignored so that configuration

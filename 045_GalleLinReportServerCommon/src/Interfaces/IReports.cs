@@ -7,6 +7,14 @@ using GalleLin.ClientCommon.WebServiceModels.Reports;
 using GalleLin.Common;
 using GalleLin.DataProvider.Models.MillenniumNet.Reports;
 using GalleLin.ReportCommon.Models;
+using ReportTimePeriod = GalleLin.DataProvider.Models.MillenniumNet.Reports.ReportTimePeriod;
+using ReportTimePeriodUsage = GalleLin.DataProvider.Models.MillenniumNet.Reports.ReportTimePeriodUsage;
+using ElevatorStatus = GalleLin.DataProvider.Models.MillenniumNet.Reports.ElevatorStatus;
+using DoorsConfig = GalleLin.DataProvider.Models.MillenniumNet.Reports.DoorsConfig;
+using ReportVisitor = GalleLin.DataProvider.Models.MillenniumNet.Reports.ReportVisitor;
+using DoorByTenant = GalleLin.DataProvider.Models.MillenniumNet.Reports.DoorByTenant;
+using Cardholder = GalleLin.ClientCommon.WebServiceModels.Cardholders.Cardholder;
+using OperatorLevel = GalleLin.DataProvider.Models.MillenniumNet.Reports.OperatorLevel;
 
 namespace GalleLin.ReportServerCommon.Interfaces
 {

@@ -1,5 +1,4 @@
 using AutoMapper;
-using DevExpress.Data.Linq;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Localization;
 using System.Collections.Concurrent;
@@ -21,8 +20,13 @@ using GalleLin.ReportCommon;
 using GalleLin.ReportCommon.Interfaces;
 using GalleLin.ReportCommon.Models;
 using GalleLin.ServerCommon;
-using GalleLin.ServerCommon.Helpers;
 using GalleLin.ServerCommon.Interfaces;
+using Tenant = GalleLin.ClientCommon.WebServiceModels.Tenant;
+using Group = GalleLin.ClientCommon.WebServiceModels.SystemAdministration.Group;
+using Cardholder = GalleLin.ClientCommon.WebServiceModels.Cardholders.Cardholder;
+using CardholderBase = GalleLin.ClientCommon.WebServiceModels.Cardholders.CardholderBase;
+using CardholderDropDownEntity = GalleLin.ClientCommon.WebServiceModels.Cardholders.CardholderDropDownEntity;
+using ReportType = GalleLin.ClientCommon.WebServiceModels.Reports.ReportType;
 
 namespace GalleLin.ReportServerCommon.Services
 {

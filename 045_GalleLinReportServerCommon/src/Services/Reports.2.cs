@@ -4,9 +4,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.Common;
-using GalleLin.Common.Attributes;
 using GalleLin.Common.Interfaces;
-using GalleLin.ClientCommon.Global.Extensions;
 using GalleLin.DataProvider.Extensions;
 using GalleLin.DataProvider.Interfaces;
 using GalleLin.DataProvider.Interfaces.MillenniumNet;
@@ -14,14 +12,12 @@ using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.DataProvider.Models.MillenniumNet.Reports;
 using GalleLin.ReportCommon.Models;
 using GalleLin.ReportServerCommon.Interfaces;
-using GalleLin.ServerCommon.Common;
-using GalleLin.ServerCommon.Enums;
-using GalleLin.ServerCommon.Extensions;
 using GalleLin.ServerCommon.Models;
+using ReportVisitor = GalleLin.DataProvider.Models.MillenniumNet.Reports.ReportVisitor;
 
 namespace GalleLin.ReportServerCommon.Services;
 
-public partial class Reports : IReports {
+public partial class Reports : Interfaces.IReports {
 
 	private IList<ReportCardholderGrouped> _CardholderFilterByCardFormat(IMillenniumNet c, IList<ReportCardholderGrouped> result, int filterBy) {
 		if (filterBy == 0) {

@@ -12,8 +12,6 @@ using System.Reflection;
 using GalleLin.ReportCommon.Models;
 using GalleLin.DataProvider.Interfaces.MillenniumNet;
 using GalleLin.ReportCommon;
-using GalleLin.ClientCommon.Models;
-using DevExpress.XtraPrinting;
 
 namespace GalleLin.ReportServerCommon.Services
 {

@@ -14,6 +14,7 @@ using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.DataProvider.Models.MillenniumNet.Reports;
 using GalleLin.ReportCommon.Models;
 using GalleLin.ReportServerCommon.Interfaces;
+using DoorByTenant = GalleLin.DataProvider.Models.MillenniumNet.Reports.DoorByTenant;
 
 namespace GalleLin.ReportServerCommon.Services;
 

@@ -13,6 +13,11 @@ using GalleLin.Common.Interfaces;
 using GalleLin.DataProvider.Interfaces;
 using GalleLin.ServerCommon.Interfaces;
 using ClientReportServerCommon = GalleLin.ClientCommon.WebServiceModels.Reports;
+using OperatorLevel = GalleLin.DataProvider.Models.MillenniumNet.Reports.OperatorLevel;
+using Group = GalleLin.DataProvider.Models.MillenniumNet.Reports.Group;
+using Holiday = GalleLin.DataProvider.Models.MillenniumNet.Reports.Holiday;
+using RoutingTemplate = GalleLin.DataProvider.Models.MillenniumNet.Reports.RoutingTemplate;
+using AcknowledgementTemplate = GalleLin.DataProvider.Models.MillenniumNet.Reports.AcknowledgementTemplate;
 
 namespace GalleLin.ReportServerCommon.Services
 {

@@ -7,5 +7,9 @@ namespace GalleLin.ClientCommon.WebServiceModels.AssaAbloy
     /// </summary>
     public class AssaAbloyController : BaseHardwareClass
     {
+        public bool ComIsFree { get; set; }
+        public bool IsOnline { get; set; }
+        public string ObjectName { get; set; }
+        public int ReadersCount { get; set; }
     }
 }

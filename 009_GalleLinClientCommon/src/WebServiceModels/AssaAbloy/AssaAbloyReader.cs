@@ -7,5 +7,8 @@ namespace GalleLin.ClientCommon.WebServiceModels.AssaAbloy
     /// </summary>
     public class AssaAbloyReader : BaseHardwareOnControllerClass
     {
+        public bool ComIsFree { get; set; }
+        public bool IsMainReader { get; set; }
+        public string ObjectName { get; set; }
     }
 }

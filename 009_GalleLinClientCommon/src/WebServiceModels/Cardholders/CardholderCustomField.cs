@@ -8,4 +8,8 @@ namespace GalleLin.ClientCommon.WebServiceModels.Cardholders;
 public class CardholderCustomField : BaseHardwareClass
 {
 
+    public int HardwareIndexNr { get; set; }
+    public bool IsInherited { get; set; }
+    public object Owner { get; set; }
+    public object OwnerClass { get; set; }
 }

@@ -5,5 +5,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.Cardholders
     /// </summary>
     public class CardholderDropDownEntity : BaseHardwareClass
     {
+        public string FullName { get; set; }
+        public int TenantSerialNumber { get; set; }
     }
 }

@@ -8,4 +8,10 @@ namespace GalleLin.ClientCommon.WebServiceModels.Cardholders;
 public class VisitorBlocked : BaseHardwareClass
 {
 
+    public string CabinetName { get; set; }
+    public bool HadAssign { get; set; }
+    public bool IsChecked { get; set; }
+    public string LockerName { get; set; }
+    public string ObjectName { get; set; }
+    public int UOID { get; set; }
 }

@@ -7,5 +7,9 @@ namespace GalleLin.ClientCommon.WebServiceModels.DCD
     /// </summary>
     public class DCDInput : BaseHardwareOnControllerClass
     {
+        public object CurrentProperty { get; set; }
+        public int DCDHardwareID { get; set; }
+        public GalleLin.Common.HardwareType DeviceType { get; set; }
+        public string Remark { get; set; }
     }
 }

@@ -69,4 +69,39 @@ public class CctvCamera : BaseHardwareClass
             return digitalWatchdogCamera;
         }
     }
+
+    private object cameraField;
+    public object Camera
+    {
+        get { return cameraField; }
+        set { Set(ref cameraField, value); }
+    }
+
+    private string cctvServerName;
+    public string CctvServerName
+    {
+        get { return cctvServerName; }
+        set { Set(ref cctvServerName, value); }
+    }
+
+    private string doorObjectName;
+    public string DoorObjectName
+    {
+        get { return doorObjectName; }
+        set { Set(ref doorObjectName, value); }
+    }
+
+    private GalleLin.Common.ObjectType doorObjectType;
+    public GalleLin.Common.ObjectType DoorObjectType
+    {
+        get { return doorObjectType; }
+        set { Set(ref doorObjectType, value); }
+    }
+
+    private bool isChecked;
+    public bool IsChecked
+    {
+        get { return isChecked; }
+        set { Set(ref isChecked, value); }
+    }
 }

@@ -21,4 +21,32 @@ public class DataChart : BaseHardwareClass
         set { Set(ref tabTitle, value); }
     }
 
+
+    private int activatedControllerCount;
+    public int ActivatedControllerCount
+    {
+        get { return activatedControllerCount; }
+        set { Set(ref activatedControllerCount, value); }
+    }
+
+    private bool isModuleConnected;
+    public bool IsModuleConnected
+    {
+        get { return isModuleConnected; }
+        set { Set(ref isModuleConnected, value); }
+    }
+
+    private bool isSimpleInterface;
+    public bool IsSimpleInterface
+    {
+        get { return isSimpleInterface; }
+        set { Set(ref isSimpleInterface, value); }
+    }
+
+    private string password;
+    public string Password
+    {
+        get { return password; }
+        set { Set(ref password, value); }
+    }
 }

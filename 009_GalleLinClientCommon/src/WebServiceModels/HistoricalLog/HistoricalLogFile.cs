@@ -8,4 +8,6 @@ namespace GalleLin.ClientCommon.WebServiceModels.HistoricalLog;
 public class HistoricalLogFile
 {
     public string FileName { get; set; }
+    public System.DateTime FiledBegin { get; set; }
+    public System.DateTime FiledEnd { get; set; }
 }

@@ -8,4 +8,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.Maps;
 public class FloorMap : BaseHardwareClass
 {
 
+    public object BaseObject { get; set; }
+    public bool IsAltered { get; set; }
+    public string SubPath { get; set; }
 }

@@ -27,5 +27,8 @@ namespace GalleLin.ClientCommon.WebServiceModels.Mercury
         /// Secondary shunt relay output
         /// </summary>
         public int? SecondaryShuntRelayID { get; set; }
+        public object BaseCommand { get; set; }
+        public object Command { get; set; }
+        public bool IsChecked { get; set; }
     }
 }

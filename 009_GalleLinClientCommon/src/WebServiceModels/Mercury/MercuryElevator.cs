@@ -7,5 +7,9 @@ namespace GalleLin.ClientCommon.WebServiceModels.Mercury
     /// </summary>
     public class MercuryElevator : BaseHardwareOnControllerClass
     {
+        public object BaseCommand { get; set; }
+        public object Command { get; set; }
+        public bool IsChecked { get; set; }
+        public System.Collections.Generic.List<MercuryElevatorFloor> MercuryElevatorFloors { get; set; }
     }
 }

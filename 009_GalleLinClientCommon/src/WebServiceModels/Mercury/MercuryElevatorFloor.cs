@@ -23,5 +23,10 @@ namespace GalleLin.ClientCommon.WebServiceModels.Mercury
         /// Floor output
         /// </summary>
         public int OutputID { get; set; }
+        public object BaseCommand { get; set; }
+        public object Command { get; set; }
+        public string ControllerName { get; set; }
+        public string ElevatorName { get; set; }
+        public bool IsChecked { get; set; }
     }
 }

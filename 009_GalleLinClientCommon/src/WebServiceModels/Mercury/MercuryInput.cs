@@ -7,5 +7,9 @@ namespace GalleLin.ClientCommon.WebServiceModels.Mercury
     /// </summary>
     public class MercuryInput : BaseHardwareOnControllerClass
     {
+        public object BaseCommand { get; set; }
+        public object Command { get; set; }
+        public bool IsChecked { get; set; }
+        public System.Collections.Generic.List<MercuryInputOutputLink> MercuryInputOutputLinks { get; set; }
     }
 }

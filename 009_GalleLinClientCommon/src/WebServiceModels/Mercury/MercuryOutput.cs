@@ -7,5 +7,8 @@ namespace GalleLin.ClientCommon.WebServiceModels.Mercury
     /// </summary>
     public class MercuryOutput : BaseHardwareOnControllerClass
     {
+        public object BaseCommand { get; set; }
+        public object Command { get; set; }
+        public bool IsChecked { get; set; }
     }
 }

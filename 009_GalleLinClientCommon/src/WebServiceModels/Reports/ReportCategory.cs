@@ -5,5 +5,6 @@ namespace GalleLin.ClientCommon.WebServiceModels.Reports
     /// </summary>
     public class ReportCategory : BaseHardwareClass
     {
+        public System.Collections.Generic.List<ReportType> OpeatorReportTypes { get; set; }
     }
 }

@@ -5,5 +5,6 @@ namespace GalleLin.ClientCommon.WebServiceModels.Reports
     /// </summary>
     public class ReportType : BaseHardwareClass
     {
+        public int ReportCategory { get; set; }
     }
 }

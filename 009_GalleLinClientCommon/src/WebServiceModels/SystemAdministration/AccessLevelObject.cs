@@ -35,5 +35,8 @@ namespace GalleLin.ClientCommon.WebServiceModels.SystemAdministration
         /// Time period name
         /// </summary>
         public string TimePeriodName { get; set; }
+        public string GlobalHardwareType { get; set; }
+        public string HardwareName { get; set; }
+        public string ObjectName { get; set; }
     }
 }

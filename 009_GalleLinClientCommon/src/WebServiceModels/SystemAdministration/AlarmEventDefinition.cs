@@ -105,4 +105,102 @@ public class AlarmEventDefinition : BaseHardwareClass
         set { Set(ref routingTemplateID, value); }
     }
 
+
+    private string cardFavoriteDevice;
+    public string CardFavoriteDevice
+    {
+        get { return cardFavoriteDevice; }
+        set { Set(ref cardFavoriteDevice, value); }
+    }
+
+    private string cardSchedule;
+    public string CardSchedule
+    {
+        get { return cardSchedule; }
+        set { Set(ref cardSchedule, value); }
+    }
+
+    private object category;
+    public object Category
+    {
+        get { return category; }
+        set { Set(ref category, value); }
+    }
+
+    private GalleLin.ClientCommon.EventNamesHelper.EventType eventType;
+    public GalleLin.ClientCommon.EventNamesHelper.EventType EventType
+    {
+        get { return eventType; }
+        set { Set(ref eventType, value); }
+    }
+
+    private string firstLetter;
+    public string FirstLetter
+    {
+        get { return firstLetter; }
+        set { Set(ref firstLetter, value); }
+    }
+
+    private GalleLin.Common.HardwareType hardwareTypeID;
+    public GalleLin.Common.HardwareType HardwareTypeID
+    {
+        get { return hardwareTypeID; }
+        set { Set(ref hardwareTypeID, value); }
+    }
+
+    private int inputCommand;
+    public int InputCommand
+    {
+        get { return inputCommand; }
+        set { Set(ref inputCommand, value); }
+    }
+
+    private bool isNew;
+    public bool IsNew
+    {
+        get { return isNew; }
+        set { Set(ref isNew, value); }
+    }
+
+    private bool isSaved;
+    public bool IsSaved
+    {
+        get { return isSaved; }
+        set { Set(ref isSaved, value); }
+    }
+
+    private GalleLin.ClientCommon.WebServiceModels.Settings.AlarmEventKey key;
+    public GalleLin.ClientCommon.WebServiceModels.Settings.AlarmEventKey Key
+    {
+        get { return key; }
+        set { Set(ref key, value); }
+    }
+
+    private System.Guid objectGuid;
+    public System.Guid ObjectGuid
+    {
+        get { return objectGuid; }
+        set { Set(ref objectGuid, value); }
+    }
+
+    private GalleLin.Common.ObjectType objectTypeID;
+    public GalleLin.Common.ObjectType ObjectTypeID
+    {
+        get { return objectTypeID; }
+        set { Set(ref objectTypeID, value); }
+    }
+
+    private int outputCommand;
+    public int OutputCommand
+    {
+        get { return outputCommand; }
+        set { Set(ref outputCommand, value); }
+    }
+
+    private GalleLin.Common.ObjectType outputObjectType;
+    public GalleLin.Common.ObjectType OutputObjectType
+    {
+        get { return outputObjectType; }
+        set { Set(ref outputObjectType, value); }
+    }
 }

@@ -16,5 +16,10 @@ namespace GalleLin.ClientCommon.WebServiceModels.SystemAdministration
         /// Member objects
         /// </summary>
         public ObservableCollection<BaseHardwareClass> Objects { get; set; } = new ObservableCollection<BaseHardwareClass>();
+        public System.Collections.Generic.List<BaseHardwareClass> Hardware { get; set; }
+        public bool IsChecked { get; set; }
+        public int ParentGroupID { get; set; }
+        public object TreeElement { get; set; }
+        public bool bExpand { get; set; }
     }
 }

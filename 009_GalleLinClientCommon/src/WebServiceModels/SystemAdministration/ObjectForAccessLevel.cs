@@ -8,4 +8,11 @@ namespace GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 public class ObjectForAccessLevel : BaseHardwareClass
 {
 
+    public object BaseObject { get; set; }
+    public bool IsAltered { get; set; }
+    public int ObjectId { get; set; }
+    public string SubPath { get; set; }
+    public int TenantHardwareId { get; set; }
+    public int TenantSerialNumber { get; set; }
+    public string TranslatedName { get; set; }
 }

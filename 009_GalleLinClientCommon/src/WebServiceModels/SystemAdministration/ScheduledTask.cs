@@ -96,5 +96,9 @@ namespace GalleLin.ClientCommon.WebServiceModels.SystemAdministration
             public int ObjectID { get; set; }
             public ObjectType ObjectType { get; set; }
         }
+        public string CurrentState { get; set; }
+        public System.TimeSpan IntervalAfterMidnight { get; set; }
+        public string IntervalDescription { get; set; }
+        public System.DateTime NextAccessTime { get; set; }
     }
 }
