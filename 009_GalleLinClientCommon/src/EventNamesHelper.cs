@@ -17,6 +17,7 @@ public static class EventNamesHelper
     /// </summary>
     public class EventType
     {
+        public EventStateIDs EventCategoryID { get; set; }
         public int EventTypeID { get; set; }
         public string Name { get; set; }
         public List<HardwareType> Hardware { get; set; } = new();

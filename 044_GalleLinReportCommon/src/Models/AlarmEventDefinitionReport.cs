@@ -9,6 +9,12 @@ namespace GalleLin.ReportCommon.Models
     /// </summary>
     public class AlarmEventDefinitionReport
     {
+        public string MessageEvent { get; set; }
+        public HardwareType HardwareType { get; set; }
+        public DateTime SiteTime { get; set; }
+        public DateTime StationTime { get; set; }
+        public string ObjectIdName { get; set; }
+        public string HardwareIdName { get; set; }
         /// <summary>
         /// Name
         /// </summary>

@@ -6,6 +6,7 @@ namespace GalleLin.ReportCommon.Models
 {
     public class ControllersConfig
     {
+        public HardwareType HardwareType { get; set; }
         public string Name { get; set; }
         public bool OnLine { get; set; }
         public string Tenant { get; set; }

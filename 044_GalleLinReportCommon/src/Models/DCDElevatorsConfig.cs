@@ -9,6 +9,7 @@ namespace GalleLin.ReportCommon.Models
     /// </summary>
     public class DCDElevatorsConfig
     {
+        public HardwareType HardwareType { get; set; }
         public string Name { get; set; }
         public string Site { get; set; }
         public bool OnLine { get; set; }

@@ -9,6 +9,7 @@ namespace GalleLin.ReportCommon.Models
     /// </summary>
     public class DCDInputConfig
     {
+        public HardwareType HardwareType { get; set; }
         public string Name { get; set; }
         public string DoorName { get; set; }
         public byte Number { get; set; }

@@ -8,6 +8,7 @@ namespace GalleLin.ReportCommon.Models
     /// </summary>
     public class DCDOutputConfig
     {
+        public string NewDoorState { get; set; }
         public string Name { get; set; }
         public string RCDName { get; set; }
         public byte Address { get; set; }

@@ -13,6 +13,11 @@ namespace GalleLin.ReportCommon.Models
     /// </summary>
     public class DoorStatus : BaseHardwareClass, IComparable<DoorStatus>
     {
+        public int ClientId { get; set; }
+        public string IconColor { get; set; }
+        public string Status { get; set; }
+        public bool IsChecked { get; set; }
+        public bool bStatus { get; set; }
         public byte Address { get; set; }
         public bool Online { get; set; }
         public ReaderType ReaderType { get; set; }

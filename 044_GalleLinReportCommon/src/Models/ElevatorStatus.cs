@@ -14,6 +14,11 @@ namespace GalleLin.ReportCommon.Models
     /// </summary>
     public class ElevatorStatus : BaseHardwareClass, IComparable<ElevatorStatus>
     {
+        public int ClientId { get; set; }
+        public string IconColor { get; set; }
+        public string Status { get; set; }
+        public bool IsChecked { get; set; }
+        public bool bStatus { get; set; }
         public byte Address { get; set; }
         public bool Online { get; set; }
         public int CompareTo(ElevatorStatus other)

@@ -13,5 +13,9 @@ namespace GalleLin.ReportCommon.Models
         public string ObjectSiteName { get; set; }
         public string OriginTenantName { get; set; }
         public string OriginSiteName { get; set; }
+        /// <summary>
+        /// DateAdd shifted by LocalTimeOffset (minutes), or by the event's own offset when none is set.
+        /// </summary>
+        public System.DateTime LocalTime => DateAdd.AddMinutes(LocalTimeOffset ?? EventTimeOffset);
     }
 }

@@ -5,6 +5,8 @@ namespace GalleLin.ReportCommon.Models
     /// </summary>
     public class ReportCardholderGrouped : ReportCardholder
     {
+        public string CardholderGroup { get; set; }
+        public byte[] Photo { get; set; }
         /// <summary>
         /// First letter of the last name
         /// </summary>

@@ -8,6 +8,7 @@ using GalleLin.ClientCommon.WebServiceModels.HistoricalLog;
 using GalleLin.Common;
 using GalleLin.DataProvider.Models.MillenniumLog;
 using GalleLin.DataProvider.Models.MillenniumNet;
+using ObjectType = GalleLin.Common.ObjectType;
 
 public partial class AutoMapperProfile : Profile {
   /// <summary>

@@ -5,6 +5,12 @@ using GalleLin.ClientCommon.WebServiceModels.Reports;
 using GalleLin.Common;
 using GalleLin.Common.Mercury;
 using GalleLin.DataProvider.Models.MillenniumNet;
+using MercuryOutput = GalleLin.DataProvider.Models.MillenniumNet.MercuryOutput;
+using MercuryInput = GalleLin.DataProvider.Models.MillenniumNet.MercuryInput;
+using MercuryInputOutputLink = GalleLin.DataProvider.Models.MillenniumNet.MercuryInputOutputLink;
+using MercuryDoor = GalleLin.DataProvider.Models.MillenniumNet.MercuryDoor;
+using MercuryElevator = GalleLin.DataProvider.Models.MillenniumNet.MercuryElevator;
+using MercuryElevatorFloor = GalleLin.DataProvider.Models.MillenniumNet.MercuryElevatorFloor;
 
 namespace GalleLin.ReportServerCommon.Infrastructure
 {

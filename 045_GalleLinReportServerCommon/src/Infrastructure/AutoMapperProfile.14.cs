@@ -30,9 +30,9 @@ namespace GalleLin.ReportServerCommon.Infrastructure
         {
             //Пример
             CreateMap<MercuryRegion, ClientCommon.WebServiceModels.Mercury.MercuryRegion>().ForMember(opt => opt.Policy,
-                opt => opt.MapFrom(c => c.Policy))
+                opt => opt.MapFrom(c => c.PolicyID))
                 .ReverseMap()
-                .ForPath(o => o.Policy, opt => opt.MapFrom(c => c.Policy));
+                .ForPath(o => o.PolicyID, opt => opt.MapFrom(c => c.Policy));
             #region DataChart
 
             // The stored data chart carries no hardware or object kind, so both are set to
@@ -62,7 +62,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
                 .ForMember(s => s.ReadersCount, opt => opt.MapFrom(s => 0))
                 .ForMember(c => c.HardwareType, o => o.MapFrom(c => Common.HardwareType.AssaAbloy))
                 .ForMember(c => c.ObjectName, o => o.Ignore())
-                .ForMember(s => s.ObjectType, o => o.MapFrom(s => Common.ObjectType.AAController))
+                .ForMember(s => s.ObjectType, o => o.MapFrom(s => Common.ObjectType.AssaAbloyController))
                 .ForMember(c => c.ComIsFree, o => o.Ignore())
                 .ForMember(c => c.BaseClass, opt => opt.Ignore())
                 .ForMember(c => c.IsOnline, opt => opt.Ignore());
@@ -78,7 +78,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
                     ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyReader>()
                 .ForMember(o => o.HardwareType, opt => opt.MapFrom(c => Common.HardwareType.AssaAbloy))
                 .ForMember(o => o.ComIsFree, opt => opt.Ignore())
-                .ForMember(s => s.ObjectType, o => o.MapFrom(s => Common.ObjectType.AAReader))
+                .ForMember(s => s.ObjectType, o => o.MapFrom(s => Common.ObjectType.AssaAbloyReader))
                 .ForMember(o => o.BaseClass, opt => opt.Ignore())
                 .ForMember(o => o.IsMainReader, opt => opt.Ignore())
                 .ForMember(o => o.ObjectName, opt => opt.Ignore());
@@ -93,7 +93,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
             CreateMap<AssaAbloyMagCardField, ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyMagCardField>()
                 .ForMember(o => o.HardwareType, opt => opt.MapFrom(c => Common.HardwareType.AssaAbloy))
                 .ForMember(o => o.ComIsFree, opt => opt.Ignore())
-                .ForMember(s => s.ObjectType, o => o.MapFrom(s => Common.ObjectType.AAMagCardField))
+                .ForMember(s => s.ObjectType, o => o.MapFrom(s => Common.ObjectType.AssaAbloyMagCardField))
                 .ForMember(o => o.BaseClass, opt => opt.Ignore())
                 .ForMember(o => o.ObjectName, opt => opt.Ignore())
                 .ForMember(o => o.Mc1Enabled, opt => opt.Ignore())
@@ -118,7 +118,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
             CreateMap<AssaAbloySchedule, ClientCommon.WebServiceModels.AssaAbloy.AssaAbloySchedule>()
                 .ForMember(o => o.HardwareType, opt => opt.MapFrom(c => Common.HardwareType.AssaAbloy))
                 .ForMember(o => o.ComIsFree, opt => opt.Ignore())
-                .ForMember(s => s.ObjectType, o => o.MapFrom(s => Common.ObjectType.AASchedule))
+                .ForMember(s => s.ObjectType, o => o.MapFrom(s => Common.ObjectType.AssaAbloySchedule))
                 .ForMember(o => o.BaseClass, opt => opt.Ignore())
                 .ForMember(o => o.ObjectName, opt => opt.Ignore())
                 .ForMember(o => o.Monday, opt => opt.Ignore())

@@ -6,6 +6,7 @@ using GalleLin.Common;
 using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.DataProvider.Models.MillenniumNet.Reports;
 using GalleLin.ReportCommon.Models;
+using Tenant = GalleLin.DataProvider.Models.MillenniumNet.Tenant;
 
 namespace GalleLin.ReportServerCommon.Infrastructure
 {

@@ -66,7 +66,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
                 .ForMember(d => d.IgnoreCaseSensitivity, opt => opt.Ignore())
                 .ForMember(d => d.IsRead, opt => opt.Ignore())
                 .ForMember(d => d.IsWrite, opt => opt.Ignore())
-                .ForMember(d => d.ImageVerificationEvents, opt => opt.Ignore())
+                .ForMember(d => d.Events, opt => opt.Ignore())
 
                 .ForMember(d => d.RequireUCCompare, opt => opt.Ignore())
                 .ForMember(d => d.FaceOneToNCompare, opt => opt.Ignore()); 

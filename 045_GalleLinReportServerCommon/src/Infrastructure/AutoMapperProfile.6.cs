@@ -5,6 +5,8 @@ using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.Common;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
+using Cardholder = GalleLin.DataProvider.Models.MillenniumNet.Cardholder;
+using CardholderBase = GalleLin.ClientCommon.WebServiceModels.Cardholders.CardholderBase;
 
 namespace GalleLin.ReportServerCommon.Infrastructure
 {

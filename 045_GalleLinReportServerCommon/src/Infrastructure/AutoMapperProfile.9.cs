@@ -5,6 +5,8 @@ using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.DCD;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.Common;
+using DCDDoorAlarm = GalleLin.DataProvider.Models.MillenniumNet.DCDDoorAlarm;
+using DCDElevatorAlarm = GalleLin.DataProvider.Models.MillenniumNet.DCDElevatorAlarm;
 
 namespace GalleLin.ReportServerCommon.Infrastructure;
 
@@ -28,17 +30,17 @@ public partial class AutoMapperProfile : Profile // inherit Profile from AutoMap
         // map reads GroupType from GlobalObjectTypeID, so a record that makes the round trip does
         // not keep the same pair of IDs.
         CreateMap<ClientCommon.WebServiceModels.SystemAdministration.AlarmEventDefinition, DataProvider.Models.MillenniumNet.AlarmEventDefinition>()
-            .ForPath(c => c.EventStateCategoryID, opt => opt.MapFrom(
+            .ForPath(c => c.EventCategoryID, opt => opt.MapFrom(
                 c => c.EventType.EventCategoryID))
             .ForPath(c => c.EventTypeID, opt =>
                 opt.MapFrom(c => c.EventType.EventTypeID))
             .ForPath(c => c.GlobalObjectTypeID, opt =>
             opt.MapFrom(c => c.OutputObjectType))
-                .ForPath(c => c.OutputCommand, opt =>
+                .ForPath(c => c.OutputCommandID, opt =>
                 opt.MapFrom(c => c.OutputCommand))
                 .ForPath(c => c.InputObjectTypeID, opt =>
                 opt.MapFrom(c => c.InputObjectType))
-                .ForPath(c => c.InputCommand, opt =>
+                .ForPath(c => c.InputCommandID, opt =>
                 opt.MapFrom(c => c.InputCommand))
                  .ForPath(c => c.EventSourceObjectTypeID, opt =>
                 opt.MapFrom(c => c.EventSourceObjectType))

@@ -75,7 +75,7 @@ namespace GalleLin.ReportServerCommon.Services
                 // Tenants with ID below 1 come first, then the rest by name. For example, IDs 0
                 // "Zeta", 4 "Alpha" and 2 "Beta" are listed as Zeta, Alpha, Beta.
                 foreach (var item in (await _MillenniumContext
-                                         .Tenants_GetListAsync(operatorID: OperatorID).ConfigureAwait(false))
+                                         .Tenants_GetListAsync(OperatorID: OperatorID).ConfigureAwait(false))
                          .OrderBy(x => x.ID < 1 ? 1 : 2).ThenBy(x => x.Name))
                     lst.Add(new DeviceMapItem(item.ID, ObjectType.Tenant)
                     {
@@ -158,18 +158,18 @@ namespace GalleLin.ReportServerCommon.Services
                 var hardwares = new List<DeviceMapItem>();
                 var assaAbloyReaders = _Mapper.Map<IList<DataProviderAssaAbloyReader>, IList<AssaAbloyReader>>(
                     await _MillenniumContext.AssaAbloyReaders_GetListAsync(
-                        controllerID: null,
-                        operatorID: OperatorID
+                        ControllerID: null,
+                        OperatorID: OperatorID
                     ).ConfigureAwait(false));
                 foreach (var item in _Mapper.Map<IList<DataProviderAssaAbloyController>, IList<AssaAbloyController>>(
-                             await _MillenniumContext.AssaAbloyControllers_GetListAsync(operatorID: OperatorID)
+                             await _MillenniumContext.AssaAbloyControllers_GetListAsync(OperatorID: OperatorID)
                                  .ConfigureAwait(false)))
                 {
                     var hw = new DeviceMapItem(item.ID, item.ObjectType)
                     {
                         Device = item,
                         IconVisible = true,
-                        HardwareType = GlobalHardwareType.Controller,
+                        HardwareType = GlobalHardwareType.Controllers,
                         DeviceType = AttributeHelper.GetDescriptionAttribute(item.ObjectType)
                     };
                     if (isTennatEnabled)
@@ -194,7 +194,7 @@ namespace GalleLin.ReportServerCommon.Services
 
                 foreach (var item in _Mapper.Map<IList<DataProviderAssaAbloyDoor>, IList<AssaAbloyDoor>>(
                              await _MillenniumContext.AssaAbloyDoors_GetListAsync(
-                                 operatorID: OperatorID
+                                 OperatorID: OperatorID
                              ).ConfigureAwait(false)).OrderBy(x => x, new ByNameSorterGeneric()))
                 {
                     // The type check is needed because IDs from different tables can be equal. A
@@ -253,24 +253,24 @@ namespace GalleLin.ReportServerCommon.Services
                 var hardwares = new List<DeviceMapItem>();
                 //inputs
                 var Inputs = _Mapper.Map<IList<DataProviderMercuryInput>, IList<MercuryInput>>(await _MillenniumContext
-                    .MercuryInputs_GetListAsync(operatorID: OperatorID).ConfigureAwait(false));
+                    .MercuryInputs_GetListAsync(OperatorID: OperatorID).ConfigureAwait(false));
                 //outputs
                 var Outputs = _Mapper.Map<IList<DataProviderMercuryOutput>, IList<MercuryOutput>>(await _MillenniumContext
-                    .MercuryOutputs_GetListAsync(operatorID: OperatorID).ConfigureAwait(false));
+                    .MercuryOutputs_GetListAsync(OperatorID: OperatorID).ConfigureAwait(false));
                 //Floors
                 var Floors = _Mapper.Map<IList<DataProviderMercuryElevatorFloor>, IList<MercuryElevatorFloor>>(
-                    await _MillenniumContext.MercuryElevatorFloors_GetListAsync(operatorID: OperatorID)
+                    await _MillenniumContext.MercuryElevatorFloors_GetListAsync(OperatorID: OperatorID)
                         .ConfigureAwait(false));
                 foreach (var item in _Mapper.Map<IList<DataProviderMercuryController>, IList<MercuryController>>(
                              await _MillenniumContext.MercuryControllers_GetListAsync(
-                                 operatorID: OperatorID
+                                 OperatorID: OperatorID
                              ).ConfigureAwait(false)))
                 {
                     var con = new DeviceMapItem(item.ID, item.ObjectType)
                     {
                         Device = item,
                         IconVisible = true,
-                        HardwareType = GlobalHardwareType.Controller,
+                        HardwareType = GlobalHardwareType.Controllers,
                         DeviceType = AttributeHelper.GetDescriptionAttribute(item.ObjectType)
                     };
                     if (isTennatEnabled)
@@ -290,7 +290,7 @@ namespace GalleLin.ReportServerCommon.Services
                 }
 
                 foreach (var item in _Mapper.Map<IList<DataProviderMercuryDoor>, IList<MercuryDoor>>(await _MillenniumContext
-                             .MercuryDoors_GetListAsync(operatorID: OperatorID).ConfigureAwait(false)).OrderBy(x => x,
+                             .MercuryDoors_GetListAsync(OperatorID: OperatorID).ConfigureAwait(false)).OrderBy(x => x,
                              new ByNameSorterGeneric()))
                 {
                     var parent = hardwares.FirstOrDefault(x =>
@@ -341,7 +341,7 @@ namespace GalleLin.ReportServerCommon.Services
 
                 foreach (var elevator in _Mapper.Map<IList<DataProviderMercuryElevator>, IList<MercuryElevator>>(
                              await _MillenniumContext.MercuryElevators_GetListAsync(
-                                 operatorID: OperatorID
+                                 OperatorID: OperatorID
                              ).ConfigureAwait(false)).OrderBy(x => x, new ByNameSorterGeneric()))
                 {
                     var parent = hardwares.FirstOrDefault(x =>
@@ -353,7 +353,7 @@ namespace GalleLin.ReportServerCommon.Services
                         {
                             Device = elevator,
                             IconVisible = true,
-                            HardwareType = GlobalHardwareType.Elevator,
+                            HardwareType = GlobalHardwareType.Elevators,
                             DeviceType = AttributeHelper.GetDescriptionAttribute(elevator.ObjectType)
                         };
                         parent.Child.Add(el);
@@ -429,23 +429,23 @@ namespace GalleLin.ReportServerCommon.Services
                 var DCDInputs =
                     _Mapper.Map<IList<DataProviderDCDDoorAlarm>, IList<DCDInput>>(
                             await _MillenniumContext.DCDDoorAlarms_GetListAsync(
-                                operatorID: OperatorID
+                                OperatorID: OperatorID
                             ).ConfigureAwait(false))
                         .Union(_Mapper.Map<IList<DataProviderDCDElevatorAlarm>, IList<DCDInput>>(
                             await _MillenniumContext.DCDElevatorAlarms_GetListAsync(
-                                operatorID: OperatorID
+                                OperatorID: OperatorID
                             ).ConfigureAwait(false)));
 
                 foreach (var site in _Mapper.Map<IList<DataProviderDCDSite>, IList<DCDSite>>(
                              await _MillenniumContext.DCDSites_GetListAsync(
-                                 operatorID: OperatorID
+                                 OperatorID: OperatorID
                              ).ConfigureAwait(false)))
                 {
                     using var cDCDSite = new DeviceMapItem(site.ID, site.ObjectType)
                     {
                         Device = site,
                         IconVisible = true,
-                        HardwareType = GlobalHardwareType.Controller,
+                        HardwareType = GlobalHardwareType.Controllers,
                         DeviceType = AttributeHelper.GetDescriptionAttribute(site.ObjectType)
                     };
                     if (isTenantEnabled)
@@ -468,7 +468,7 @@ namespace GalleLin.ReportServerCommon.Services
 
                 foreach (var item in _Mapper.Map<IList<DataProviderDCDDoor>, IList<DCDDoor>>(
                              await _MillenniumContext.DCDDoors_GetListAsync(
-                                 operatorID: OperatorID
+                                 OperatorID: OperatorID
                              ).ConfigureAwait(false)).OrderBy(x => x, new ByNameSorterGeneric()))
                 {
                     var parent = hardwires.FirstOrDefault(x =>
@@ -504,7 +504,7 @@ namespace GalleLin.ReportServerCommon.Services
 
                 foreach (var item in _Mapper.Map<IList<DataProviderDCDElevator>, IList<DCDElevator>>(
                              await _MillenniumContext.DCDElevators_GetListAsync(
-                                 operatorID: OperatorID
+                                 OperatorID: OperatorID
                              ).ConfigureAwait(false)).OrderBy(x => x, new ByNameSorterGeneric()))
                 {
                     var parent = hardwires.FirstOrDefault(x =>
@@ -515,7 +515,7 @@ namespace GalleLin.ReportServerCommon.Services
                         {
                             Device = item,
                             IconVisible = true,
-                            HardwareType = GlobalHardwareType.Elevator,
+                            HardwareType = GlobalHardwareType.Elevators,
                             DeviceType = AttributeHelper.GetDescriptionAttribute(item.ObjectType)
                         };
                         parent.Child.Add(dar);
@@ -538,7 +538,7 @@ namespace GalleLin.ReportServerCommon.Services
 
                 foreach (var item in _Mapper.Map<IList<DataProviderDCDFloor>, IList<DCDFloor>>(
                              await _MillenniumContext.DCDFloors_GetListAsync(
-                                 operatorID: OperatorID
+                                 OperatorID: OperatorID
                              ).ConfigureAwait(false)).OrderBy(x => x, new ByNameSorterGeneric()))
                 {
                     // A floor's parent is its DCD elevator, not the site, so elevators must
@@ -561,7 +561,7 @@ namespace GalleLin.ReportServerCommon.Services
 
                 foreach (var item in _Mapper.Map<IList<DataProviderDCDRcd>, IList<DCDRcd>>(
                              await _MillenniumContext.DCDRcds_GetListAsync(
-                                 operatorID: OperatorID
+                                 OperatorID: OperatorID
                              ).ConfigureAwait(false)).OrderBy(x => x, new ByNameSorterGeneric()))
                 {
                     var parent = hardwires.FirstOrDefault(x =>
@@ -583,7 +583,7 @@ namespace GalleLin.ReportServerCommon.Services
 
                 foreach (var item in _Mapper.Map<IList<DataProviderDCDRcdRelay>, IList<DCDRcdRelay>>(
                              await _MillenniumContext.DCDRcdRelays_GetListAsync(
-                                 operatorID: OperatorID
+                                 OperatorID: OperatorID
                              ).ConfigureAwait(false)).OrderBy(x => x, new ByNameSorterGeneric()))
                 {
                     // A relay's parent is found by RCDID among the RCD nodes added in the previous
@@ -606,7 +606,7 @@ namespace GalleLin.ReportServerCommon.Services
 
                 foreach (var item in _Mapper.Map<IList<DataProviderDCDElevatorCar>, IList<DCDElevatorCar>>(
                              await _MillenniumContext.DCDElevatorCars_GetListAsync(
-                                 operatorID: OperatorID
+                                 OperatorID: OperatorID
                              ).ConfigureAwait(false)).OrderBy(x => x, new ByNameSorterGeneric()))
                 {
                     var parent = hardwires.FirstOrDefault(x =>
@@ -617,7 +617,7 @@ namespace GalleLin.ReportServerCommon.Services
                         {
                             Device = item,
                             IconVisible = false,
-                            HardwareType = GlobalHardwareType.ElevatorCar,
+                            HardwareType = GlobalHardwareType.ElevatorCars,
                             DeviceType = AttributeHelper.GetDescriptionAttribute(item.ObjectType)
                         };
                         parent.Child.Add(dar);
@@ -763,7 +763,7 @@ namespace GalleLin.ReportServerCommon.Services
             _MillenniumContext.ChangeDatabase(DatabaseName);
             return _Mapper.Map<IList<DataProvider.Models.MillenniumNet.ObjectStatus>, IList<DeviceStatus>>(
                 await _MillenniumContext
-                    .ObjectStatus_GetListAsync(objectID, objectTypeID: objectTypeID).ConfigureAwait(false));
+                    .ObjectStatus_GetListAsync(objectID, ObjectTypeID: objectTypeID).ConfigureAwait(false));
         }
     }
 }

@@ -62,7 +62,7 @@ namespace GalleLin.ReportServerCommon.Services
                 // The context is switched to the report's database before any query, so all
                 // lookups below read from that database.
                 _MillenniumContext.ChangeDatabase(databaseName);
-                var cardholdersLight = await _MillenniumContext.Cardholders_GetListAsync(operatorID: operatorID, cardholderType: null).ConfigureAwait(false);
+                var cardholdersLight = await _MillenniumContext.Cardholders_GetListAsync(OperatorID: operatorID, cardholdersType: null).ConfigureAwait(false);
                 switch(category)
                 {
                     case FilterCategory.VisitorVisitorReport:
@@ -379,22 +379,22 @@ namespace GalleLin.ReportServerCommon.Services
                 // to an empty site name.
                 Dictionary<int, string> tenantNames = await _IdsToNames(async () =>
                 {
-                    return _Mapper.Map<IList<Tenant>>(await millenniumContext.Tenants_GetListAsync(tenantId: null, operatorId: operatorID));
+                    return _Mapper.Map<IList<Tenant>>(await millenniumContext.Tenants_GetListAsync(ID: null, OperatorID: operatorID));
                 });
                 if (lics.IsHardwareEnabled(HardwareType.Engines))
                 {
                     // Sites are fetched once and handed to all four object types through
                     // Task.FromResult, which avoids repeating the same query.
-                    var dcdSites = _Mapper.Map<IList<DCDSite>>(await millenniumContext.DCDSites_GetListAsync(siteId: null, operatorId: operatorID));
+                    var dcdSites = _Mapper.Map<IList<DCDSite>>(await millenniumContext.DCDSites_GetListAsync(ID: null, OperatorID: operatorID));
                     await _FillSiteDoors<DCDSite, DCDDoor> (millenniumContext, tenantID, siteID, ObjectType.Door, tenantNames, 
                     getSites: async c => await Task.FromResult(dcdSites),
                     getDoors: async c =>
                      {
-                         return _Mapper.Map<IList<DCDDoor>>(await c.DCDDoors_GetListAsync(doorId: null, operatorId: operatorID, siteId: null));
+                         return _Mapper.Map<IList<DCDDoor>>(await c.DCDDoors_GetListAsync(ID: null, OperatorID: operatorID, ControllerID: null));
                      },
                     getDoorsBySite: async (c, siteId) =>
                     {
-                        return _Mapper.Map<IList<DCDDoor>>(await c.DCDDoors_GetListAsync(doorId: null, operatorId: operatorID, siteId));
+                        return _Mapper.Map<IList<DCDDoor>>(await c.DCDDoors_GetListAsync(ID: null, OperatorID: operatorID, siteId));
                     });
 
                     // Floors and elevator cars pass no per-site loader. With a site ID set,
@@ -404,23 +404,23 @@ namespace GalleLin.ReportServerCommon.Services
                     async c => await Task.FromResult(dcdSites),
                     async c =>
                     {
-                        return _Mapper.Map<IList<DCDFloor>>(await c.DCDFloors_GetListAsync(floorId: null, operatorId: operatorID, siteId: null, groupId: null));
+                        return _Mapper.Map<IList<DCDFloor>>(await c.DCDFloors_GetListAsync(ID: null, OperatorID: operatorID, ControllerID: null, ElevatorID: null));
                     });
                     await _FillSiteDoors<DCDSite, DCDElevator>(millenniumContext, tenantID, siteID, ObjectType.Elevator, tenantNames,
                     async c => await Task.FromResult(dcdSites),
                     async c =>
                     {
-                        return _Mapper.Map<IList<DCDElevator>>(await c.DCDElevators_GetListAsync(elevId: null, operatorId: operatorID, siteId: null));
+                        return _Mapper.Map<IList<DCDElevator>>(await c.DCDElevators_GetListAsync(ID: null, OperatorID: operatorID, ControllerID: null));
                     },
                     async (c, siteId) =>
                     {
-                        return _Mapper.Map<IList<DCDElevator>>(await c.DCDElevators_GetListAsync(elevId: null, operatorId: operatorID, siteId));
+                        return _Mapper.Map<IList<DCDElevator>>(await c.DCDElevators_GetListAsync(ID: null, OperatorID: operatorID, siteId));
                     });
                     await _FillSiteDoors<DCDSite, DCDElevatorCar>(millenniumContext, tenantID, siteID, ObjectType.ElevatorCar, tenantNames,
                     async c => await Task.FromResult(dcdSites),
                     async c =>
                     {
-                        return _Mapper.Map<IList<DCDElevatorCar>>(await c.DCDElevatorCars_GetListAsync(elevCarId: null, operatorId: operatorID, siteId: null));
+                        return _Mapper.Map<IList<DCDElevatorCar>>(await c.DCDElevatorCars_GetListAsync(ID: null, OperatorID: operatorID, ControllerID: null));
                     });
                 }
             }

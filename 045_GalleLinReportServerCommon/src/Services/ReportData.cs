@@ -27,6 +27,7 @@ using Cardholder = GalleLin.ClientCommon.WebServiceModels.Cardholders.Cardholder
 using CardholderBase = GalleLin.ClientCommon.WebServiceModels.Cardholders.CardholderBase;
 using CardholderDropDownEntity = GalleLin.ClientCommon.WebServiceModels.Cardholders.CardholderDropDownEntity;
 using ReportType = GalleLin.ClientCommon.WebServiceModels.Reports.ReportType;
+using CustomerOption = GalleLin.Common.CustomerOption;
 
 namespace GalleLin.ReportServerCommon.Services
 {
@@ -704,7 +705,7 @@ namespace GalleLin.ReportServerCommon.Services
 
 					switch (singleCategory)
 					{
-						case FilterCategory.Cardholders:
+						case FilterCategory.Cardholder:
 						case FilterCategory.DCDFloors:
 						case FilterCategory.DCDElevatorCarFloor:
 							// ToDictionary throws on a duplicate cardholder ID, so the short list

@@ -94,7 +94,7 @@ public partial class Reports : IReports
 
             // Each group half is read by its own schedule ID; FirstOrDefault leaves the half unset
             // when the lookup returns nothing.
-            var startSchedule = (await scheduleHelper.ReadSchedules(millenniumContext, ScheduleID: item.StartScheduleID).ConfigureAwait(false)).FirstOrDefault();
+            var startSchedule = (await scheduleHelper.ReadSchedules(millenniumContext, ID: item.StartScheduleID).ConfigureAwait(false)).FirstOrDefault();
 
             if (startSchedule != null)
             {
@@ -106,7 +106,7 @@ public partial class Reports : IReports
                 schedule.StartSchedule.Database = string.Empty;
             };
 
-            var endSchedule = (await scheduleHelper.ReadSchedules(millenniumContext, ScheduleID: item.EndScheduleID).ConfigureAwait(false)).FirstOrDefault();
+            var endSchedule = (await scheduleHelper.ReadSchedules(millenniumContext, ID: item.EndScheduleID).ConfigureAwait(false)).FirstOrDefault();
             if (endSchedule != null)
             {
                 schedule.EndSchedule = mapper.Map<ScheduledTask, WebServiceModels.SystemAdministration.ScheduledTask>(endSchedule);

@@ -50,7 +50,7 @@ namespace GalleLin.ReportServerCommon.Services
 							getDeviceNames.Add(millenniumContext.DCDDoors_GetListAsync(OperatorID: OperatorID).ContinueWith(_CollectNames<GalleLin.DataProvider.Models.MillenniumNet.DCDDoor>(deviceNames, hType)));
 							break;
 
-						case GlobalHardwareType.Elevator:
+						case GlobalHardwareType.Elevators:
 							getDeviceNames.Add(millenniumContext.DCDElevators_GetListAsync(OperatorID: OperatorID).ContinueWith(_CollectNames<GalleLin.DataProvider.Models.MillenniumNet.DCDElevator>(deviceNames, hType)));
 							break;
 
@@ -238,7 +238,16 @@ namespace GalleLin.ReportServerCommon.Services
 					// Filtering runs after the range filters and before grouping, and uses the
 					// chosen groupBy.
 					if (filter.FilterBy.HasValue)
-						items = _CardholderFilterBy(millenniumContext, items, filter.groupBy, filter.FilterBy);
+						items = filter.groupBy switch
+						{
+							CardholderGroupBy.CardFormat => _CardholderFilterByCardFormat(millenniumContext, items, filter.FilterBy.Value),
+							CardholderGroupBy.CardClass => _CardholderFilterBy(millenniumContext, items, GalleLin.Common.CardholderField.CardClass, filter.FilterBy.Value, x => x.CardClass),
+							CardholderGroupBy.BadgeType => _CardholderFilterBy(millenniumContext, items, GalleLin.Common.CardholderField.BadgeType, filter.FilterBy.Value, x => x.BadgeType),
+							CardholderGroupBy.Department => _CardholderFilterBy(millenniumContext, items, GalleLin.Common.CardholderField.Department, filter.FilterBy.Value, x => x.Department),
+							CardholderGroupBy.PrimaryLocation => _CardholderFilterBy(millenniumContext, items, GalleLin.Common.CardholderField.PrimaryLocation, filter.FilterBy.Value, x => x.PrimaryLocation),
+							CardholderGroupBy.EmployeeClass => _CardholderFilterBy(millenniumContext, items, GalleLin.Common.CardholderField.EmployeeClass, filter.FilterBy.Value, x => x.EmployeeClass),
+							_ => items
+						};
 
 					switch (filter.groupBy)
 					{
@@ -267,7 +276,7 @@ namespace GalleLin.ReportServerCommon.Services
 							// grouped under "<Not set>".
 							return items.Select(i => { i.Group = i.ExpirationDate.HasValue ? i.ExpirationDate.Value.ToString("d", CultureInfo.InvariantCulture) : "<Not set>"; return i; }).ToList();
 
-						case CardholderGroupBy.LastName:
+						case CardholderGroupBy.Letter:
 						// An unknown or missing groupBy falls back to grouping by Letter.
 						default:
 							return items.Select(i => { i.Group = i.Letter; return i; }).ToList();

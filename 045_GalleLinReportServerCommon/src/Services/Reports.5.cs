@@ -165,7 +165,7 @@ public partial class Reports : IReports {
     public async Task<IEnumerable<ClientCommon.WebServiceModels.Cardholders.CardholderDropDownEntity>> DropDownEntitiesGetList(string DatabaseName, Common.CardholderField FetchedFields) {
         logger.LogInformation($"{Helpers.GetFullName(this, nameof(DropDownEntitiesGetList))}()");
         try {
-            return mapper.Map<IList<DataProvider.Models.MillenniumNet.CardholderDropDownEntity>, IList<ClientCommon.WebServiceModels.Cardholders.CardholderDropDownEntity>>((await GetDbData(DatabaseName, async (c) => await c.DropDownEntities_GetListAsync(FetchedFields: (Int32)FetchedFields).ConfigureAwait(false)).ConfigureAwait(false)));
+            return mapper.Map<IList<DataProvider.Models.MillenniumNet.CardholderDropDownEntity>, IList<ClientCommon.WebServiceModels.Cardholders.CardholderDropDownEntity>>((await GetDbData<DataProvider.Models.MillenniumNet.CardholderDropDownEntity>(DatabaseName, async (c) => (await c.CardholderDropDownEntities_GetListAsync().ConfigureAwait(false)).Where(x => x.FieldID == FetchedFields).ToList()).ConfigureAwait(false)));
         } catch (Exception ex) {
             logger.LogError(ex, Helpers.GetFullName(this, nameof(DropDownEntitiesGetList)));
             throw;
@@ -185,7 +185,7 @@ public partial class Reports : IReports {
         try {
             // int.MaxValue as top means the list is not truncated; an id narrows it to one
             // cardholder.
-            return mapper.Map<IList<DataProvider.Models.MillenniumNet.Cardholder>, IList<ClientCommon.WebServiceModels.Cardholders.Cardholder>>((await GetDbData(DatabaseName, async (c) => await c.Cardholders_GetListAsync(ID: id, OperatorID: OperatorID,top: int.MaxValue).ConfigureAwait(false)).ConfigureAwait(false)));
+            return mapper.Map<IList<DataProvider.Models.MillenniumNet.Cardholder>, IList<ClientCommon.WebServiceModels.Cardholders.Cardholder>>((await GetDbData(DatabaseName, async (c) => await c.Cardholders_GetListAsync(ID: id, OperatorID: OperatorID,RowsToRead: int.MaxValue).ConfigureAwait(false)).ConfigureAwait(false)));
         } catch (Exception ex) {
             logger.LogError(ex, Helpers.GetFullName(this, nameof(CardholdersShortList)));
             throw;

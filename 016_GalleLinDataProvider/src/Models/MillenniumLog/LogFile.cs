@@ -35,6 +35,7 @@ namespace GalleLin.DataProvider.Models.MillenniumLog
         public DateTime DateFrom { get; set; } // datetime, not null
 
         public DateTime DateTo { get; set; } // datetime, not null
+        public string DateRange { get; set; }
 
         public DateTime DateAdded { get; set; } // datetime, not null
 

@@ -14,6 +14,7 @@ namespace GalleLin.DataProvider.Models.MillenniumNet
         public int ObjectID { get; set; }
         public ObjectType ObjectTypeID { get; set; }
         public GlobalHardwareType GlobalObjectTypeID { get; set; }
+        public GlobalHardwareType GlobalHardwareTypeID { get; set; }
         public int TenantID { get; set; }
         public int AcknowledgementTemplateID { get; set; }
         public int EventSourceID { get; set; }

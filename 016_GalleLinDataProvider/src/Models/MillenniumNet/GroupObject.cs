@@ -15,6 +15,8 @@ namespace GalleLin.DataProvider.Models.MillenniumNet
 
         public Common.ObjectType ObjectTypeID { get; set; }
 
+        public int ParentID { get; set; }
+
         /// <summary>
         /// Equality uses only ObjectID and ObjectTypeID, so the same object in different groups
         /// compares equal.

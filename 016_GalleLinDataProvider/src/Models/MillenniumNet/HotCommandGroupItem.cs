@@ -12,6 +12,7 @@ public class HotCommandGroupItem
     /// Идентификатор группы
     /// </summary>
     public int GroupID { get; set; }
+    public int ID { get; set; }
 
     /// <summary>
     /// Идентификатор команды оборудования

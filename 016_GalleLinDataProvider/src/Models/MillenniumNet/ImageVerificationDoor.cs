@@ -16,6 +16,7 @@ public class ImageVerificationDoor
     /// Идентификатор двери
     /// </summary>
     public int DoorID { get; set; }
+    public int ObjectID { get; set; }
 
     /// <summary>
     /// Идентификатор типа оборудования

@@ -100,6 +100,9 @@ public class Operator
     /// Идентификатор фильтра событий
     /// </summary>
     public int EventFilterID { get; set; }
+    public int OperatorFilterID { get; set; }
+    public ThreatLevel MaxThreatLevel { get; set; }
+    public string Name { get; set; }
 
     /// <summary>
     /// Признак принадлежности операторской учетной записи домену 
