@@ -276,7 +276,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
 
                     // The item is created before the door is resolved, so an unresolved door still
                     // leaves an item with no doors that will be downloaded.
-                    string addressDoor = dsr.mapDevice.FindAddress(GalleLin.Common.ObjectType.Door, toDownload.Door);
+                    string addressDoor = dsr.mapDevice.FindAddress(GalleLin.Common.ObjectType.AssaAbloyDoor, toDownload.Door);
                     if (addressDoor != Guid.Empty.ToString())
                     {
                         find.Doors.Add(addressDoor);

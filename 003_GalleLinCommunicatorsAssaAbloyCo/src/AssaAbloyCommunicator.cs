@@ -362,11 +362,11 @@ public class AssaAbloyCommunicator : MarshalByRefObject, ICommunicator, IVersion
 
     private void ProcessCommand(CommandMessage cmd)
     {
-        if (cmd.ObjectType == ObjectType.Dsr)
+        if (cmd.ObjectType == ObjectType.AssaAbloyController)
         {
             _ProcessDsrCommand(cmd);
         }
-        else if (cmd.ObjectID != 0 && (cmd.ObjectType == ObjectType.Reader || cmd.ObjectType == ObjectType.Door))
+        else if (cmd.ObjectID != 0 && (cmd.ObjectType == ObjectType.AssaAbloyReader || cmd.ObjectType == ObjectType.AssaAbloyDoor))
         {
             Dsr dsr = null;
             // EmergencyStatus finds its Dsr by scanning every controller's device map for the
@@ -587,7 +587,7 @@ public class AssaAbloyCommunicator : MarshalByRefObject, ICommunicator, IVersion
                 }
                 break;
 
-            case HardwareCommands.SynchronizeReaders:
+            case HardwareCommands.AssaAbloyImportReaders:
                 Dsr dsrReader = _dsrManager.FindByID(cmd.ObjectID);
                 if (dsrReader == null)
                 {

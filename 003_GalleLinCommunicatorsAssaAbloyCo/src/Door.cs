@@ -71,7 +71,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
 
             try
             {
-                IEnumerable<DeviceMap.Item> mapController_ListDoor = DeviceMap.GetList(dsr.ID, ObjectType.Door);
+                IEnumerable<DeviceMap.Item> mapController_ListDoor = DeviceMap.GetList(dsr.ID, ObjectType.AssaAbloyDoor);
                 IEnumerable<Item> controller_ListDoor = GetToDownloadList(dsr);
 
                 //To Remove
@@ -118,7 +118,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                         // kept, so the same door is picked up for deletion again on the next pass.
                         RemoveFromAllDoorAccessPointMode(dsr, v.Address, mapHardwareAccessLevel, mapHardwareDoorAccessPointMode);
 
-                        DeviceMap.Remove(dsr.ID, v.ID, ObjectType.Door);
+                        DeviceMap.Remove(dsr.ID, v.ID, ObjectType.AssaAbloyDoor);
 
                         var rdMapItem = dsr.mapReader.Find(v.Address);
                         if (rdMapItem != null)
@@ -145,7 +145,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     {
                         Modify(dsr, v);
 
-                        DeviceMap.Update(dsr.ID, v.ID, ObjectType.Door, v.Address);
+                        DeviceMap.Update(dsr.ID, v.ID, ObjectType.AssaAbloyDoor, v.Address);
 
                         eMsgObj.Dsr.Send(cmd, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs.DownloadItem, "", v.Name);
                         addListSuccess.Add(v.ToString());
@@ -166,7 +166,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     {
                         Modify(dsr, v);
 
-                        DeviceMap.Update(dsr.ID, v.ID, ObjectType.Door, v.Address);
+                        DeviceMap.Update(dsr.ID, v.ID, ObjectType.AssaAbloyDoor, v.Address);
 
                         eMsgObj.Dsr.Send(cmd, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs.DownloadItem, "", v.Name);
                         updateListSuccess.Add(v.ToString());
@@ -190,14 +190,14 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                             // On a full download aimed at one door, every other unchanged door is
                             // skipped. An ObjectID of 0, or a command for a different object type,
                             // re-sends all unchanged doors.
-                            if((cmd.ObjectType == ObjectType.Door) && (cmd.ObjectID != 0) && (cmd.ObjectID != v.ID))
+                            if((cmd.ObjectType == ObjectType.AssaAbloyDoor) && (cmd.ObjectID != 0) && (cmd.ObjectID != v.ID))
                             {
                                 continue;
                             }
 
                             Modify(dsr, v);
 
-                            DeviceMap.Update(dsr.ID, v.ID, ObjectType.Door, v.Address);
+                            DeviceMap.Update(dsr.ID, v.ID, ObjectType.AssaAbloyDoor, v.Address);
 
                             eMsgObj.Dsr.Send(cmd, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs.DownloadItem, "", v.Name);
                             reDownloadListSuccess.Add(v.ToString());
@@ -217,7 +217,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
 
                 // The device map is reloaded after all the updates so that the access point mode
                 // step below sees the new door set.
-                dsr.mapDevice.Reload(ObjectType.Door);
+                dsr.mapDevice.Reload(ObjectType.AssaAbloyDoor);
 
                 DownloadResult doorAccessPointMode = DoorAccessPointMode.ProcessDownload(cmd, dsr, full);
                 Util.AppenLine(errorList, doorAccessPointMode.Error);
@@ -262,7 +262,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             {
                 ID = v.ID,
                 Name = v.Name,
-                Address = dsr.mapDevice.FindAddress(ObjectType.DoorReader, v.ReaderID),
+                Address = dsr.mapDevice.FindAddress(ObjectType.AssaAbloyReader, v.ReaderID),
                 ShuntTime = v.ShuntTime,
                 UnlockTime = v.UnlockTime,
                 AlternateUnlockTime = v.AlternateUnlockTime,
@@ -436,7 +436,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             {
                 int doorID = cmd.ObjectID;
 
-                var DoorAddress = dsr.mapDevice.FindAddress(ObjectType.Door, doorID);
+                var DoorAddress = dsr.mapDevice.FindAddress(ObjectType.AssaAbloyDoor, doorID);
                 // FindAddress signals a door with no mapping by returning the text form of the
                 // empty Guid. That comparison is the only not-found test used by these commands.
                 if (DoorAddress == Guid.Empty.ToString())
@@ -477,7 +477,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             {
                 int doorID = cmd.ObjectID;
 
-                var DoorAddress = dsr.mapDevice.FindAddress(ObjectType.Door, doorID);
+                var DoorAddress = dsr.mapDevice.FindAddress(ObjectType.AssaAbloyDoor, doorID);
                 if (DoorAddress == Guid.Empty.ToString())
                 {
                     string str = string.Format("Cannot find address for door {0} on Controller {1}", doorID, dsr.ID);
@@ -505,7 +505,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             {
                 int doorID = cmd.ObjectID;
 
-                var DoorAddress = dsr.mapDevice.FindAddress(ObjectType.Door, doorID);
+                var DoorAddress = dsr.mapDevice.FindAddress(ObjectType.AssaAbloyDoor, doorID);
                 if (DoorAddress == Guid.Empty.ToString())
                 {
                     string str = string.Format("Cannot find address for door {0} on Controller {1}", doorID, dsr.ID);
@@ -533,7 +533,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             {
                 int doorID = cmd.ObjectID;
 
-                var DoorAddress = dsr.mapDevice.FindAddress(ObjectType.Door, doorID);
+                var DoorAddress = dsr.mapDevice.FindAddress(ObjectType.AssaAbloyDoor, doorID);
                 if (DoorAddress == Guid.Empty.ToString())
                 {
                     string str = string.Format("Cannot find address for door {0} on Controller {1}", doorID, dsr.ID);
@@ -565,7 +565,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 // therefore shows Started followed by Error.
                 eMsgObj.Door.Send(doorID, cmd, EventStateValue.AssaAbloyDoor.ControlStatus.ValueIDs.LockDownStarted, "");
 
-                var DoorAddress = dsr.mapDevice.FindAddress(ObjectType.Door, doorID);
+                var DoorAddress = dsr.mapDevice.FindAddress(ObjectType.AssaAbloyDoor, doorID);
                 if (DoorAddress == Guid.Empty.ToString())
                 {
                     string str = string.Format("Cannot find address for door {0} on Controller {1}", doorID, dsr.ID);
@@ -610,7 +610,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 int doorID = cmd.ObjectID;
                 eMsgObj.Door.Send(doorID, cmd, EventStateValue.AssaAbloyDoor.ControlStatus.ValueIDs.UnLockDownStarted, "");
 
-                var DoorAddress = dsr.mapDevice.FindAddress(ObjectType.Door, doorID);
+                var DoorAddress = dsr.mapDevice.FindAddress(ObjectType.AssaAbloyDoor, doorID);
                 if (DoorAddress == Guid.Empty.ToString())
                 {
                     string str = string.Format("Cannot find address for door {0} on Controller {1}", doorID, dsr.ID);
@@ -653,7 +653,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
 
                 eMsgObj.Door.Send(doorID, cmd, EventStateValue.AssaAbloyDoor.ControlStatus.ValueIDs.ReloadDataStarted, "");
 
-                var DoorAddress = dsr.mapDevice.FindAddress(ObjectType.Door, doorID);
+                var DoorAddress = dsr.mapDevice.FindAddress(ObjectType.AssaAbloyDoor, doorID);
                 if (DoorAddress == Guid.Empty.ToString())
                 {
                     string str = string.Format("Cannot find address for door {0} on Controller {1}", doorID, dsr.ID);

@@ -251,7 +251,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 // Doors whose reader is unmapped or unconfirmed are skipped without error.
                 if (readerMap == null || !readerMap.Confirmed) { continue; }
 
-                string addressDoor = dsr.mapDevice.FindAddress(ObjectType.Door, door.ID);
+                string addressDoor = dsr.mapDevice.FindAddress(ObjectType.AssaAbloyDoor, door.ID);
                 // A confirmed reader whose door has no device address aborts the whole download.
                 if (addressDoor == Guid.Empty.ToString()) throw new Exception(string.Format("DoorAccessPointMode.GetToDownload(): Cannot find address for door {0}:{1} on controller {2}:{3}", door.Name, door.ID, dsr.Name, dsr.ID));
 

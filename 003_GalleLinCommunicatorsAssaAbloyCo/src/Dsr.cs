@@ -481,7 +481,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 case ObjectType.ReaderPowerSchedule:
                     this._ProcessReaderPowerScheduleCommand(cmd);
                     break;
-                case ObjectType.MagCardField:
+                case ObjectType.AssaAbloyMagCardField:
                     this._ProcessMagCardFieldCommand(cmd);
                     break;
                 case ObjectType.CardFormat:
@@ -525,25 +525,25 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     AccessLevel.ProcessDownload(cmd, this, false);
                     Door.Reload(cmd, this);
                     break;
-                case HardwareCommands.Pulse:
+                case HardwareCommands.Door_Momentary:
                     Door.Pulse(cmd, this);
                     break;
-                case HardwareCommands.Lock:
+                case HardwareCommands.Door_Lock:
                     Door.Lock(cmd, this);
                     break;
-                case HardwareCommands.Unlock:
+                case HardwareCommands.Door_Unlock:
                     Door.Unlock(cmd, this);
                     break;
-                case HardwareCommands.Normal:
+                case HardwareCommands.Door_Normal:
                     Door.Reset(cmd, this);
                     break;
-                case HardwareCommands.LockDown:
+                case HardwareCommands.Door_Lockdown:
                     Door.LockDown(cmd, this);
                     break;
-                case HardwareCommands.UnLockDown:
+                case HardwareCommands.Door_UnLockdown:
                     Door.UnLockDown(cmd, this);
                     break;
-                case HardwareCommands.Reload:
+                case HardwareCommands.AssaAbloyAccessPoint_Reload:
                     Door.Reload(cmd, this);
                     break;
                 default:
@@ -563,19 +563,19 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 case HardwareCommands.Sync:
                     Reader.ProcessDownload(cmd, this, false);
                     break;
-                case HardwareCommands.Enable:
+                case HardwareCommands.AssaAbloyReader_Enable:
                     Reader.Enable(cmd, this, true);
                     break;
-                case HardwareCommands.Disable:
+                case HardwareCommands.AssaAbloyReader_Disable:
                     Reader.Disable(cmd, this, true);
                     break;
-                case HardwareCommands.Confirm:
+                case HardwareCommands.AssaAbloyConfirmReader:
                     Reader.Confirm(cmd, this, true);
                     break;
-                case HardwareCommands.Clear:
+                case HardwareCommands.AssaAbloyReader_Clear:
                     Reader.Clear(cmd, this, true);
                     break;
-                case HardwareCommands.SetDateTime:
+                case HardwareCommands.AssaAbloyReader_SetDateTime:
                     Reader.SetDateTime(cmd, this, true);
                     break;
                 case HardwareCommands.Delete:

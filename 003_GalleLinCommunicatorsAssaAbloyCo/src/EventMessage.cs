@@ -54,7 +54,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             if (evnt.ObjectTypeID == ObjectType.Cardholder)
             {
                 evnt.ObjectID     = cardholderID;
-                evnt.OriginTypeID = ObjectType.Door;
+                evnt.OriginTypeID = ObjectType.AssaAbloyDoor;
                 evnt.OriginID     = doorID;
             }
             else
@@ -72,7 +72,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             evnt.StateValueID = stateValueID;
             // ParentInfo is "type:id,type:id" with the Dsr first and the event's own object
             // second; for cardholder events the second pair is the cardholder, not the door.
-            evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.Dsr, dsr.ID, (int)evnt.ObjectTypeID, evnt.ObjectID);
+            evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, dsr.ID, (int)evnt.ObjectTypeID, evnt.ObjectID);
             // Events with no object id (zero or negative) are built but never sent, so a door
             // event without a door or a cardholder event without a cardholder is dropped silently.
             if (evnt.ObjectID > 0)
@@ -97,7 +97,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 _defEvent.CompanyID = AssaAbloyCommunicator.Instance.CustomerID;
                 _defEvent.HardwareTypeID = HardwareType.AssaAbloy;
                 _defEvent.Tenants = new List<int>() { _dsr.TenantID };
-                _defEvent.ObjectTypeID = ObjectType.Dsr;
+                _defEvent.ObjectTypeID = ObjectType.AssaAbloyController;
             }
 
             public void Send(Dsr.CommunicationStatus status, string detail="")
@@ -109,7 +109,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 // The communication status is converted through Util.ToMillenium before being
                 // wrapped, unlike the other state values, which are passed straight in.
                 evnt.StateValueID = new Common.EventStateValue.AssaAbloyController.CommunicationStatus(Util.ToMillenium(status));
-                evnt.ParentInfo   = string.Format("{0}:{1}", (int) ObjectType.Dsr, _dsr.ID);
+                evnt.ParentInfo   = string.Format("{0}:{1}", (int) ObjectType.AssaAbloyController, _dsr.ID);
                 evnt.AdditionalInfo = detail;
                 evnt.Time = DateTime.Now;
                 AssaAbloyCommunicator.Instance.ModulesHolder.SendEvent(evnt);
@@ -124,7 +124,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 var evnt = (HardwareEventMessage) _defEvent.Clone();
                 evnt.ObjectID    = _dsr.ID;
                 evnt.StateValueID = new EventStateValue.AssaAbloyController.DownloadStatus(status);
-                evnt.ParentInfo   = string.Format("{0}:{1}", (int)ObjectType.Dsr, _dsr.ID);
+                evnt.ParentInfo   = string.Format("{0}:{1}", (int)ObjectType.AssaAbloyController, _dsr.ID);
                 evnt.Time = DateTime.Now;
                 if (cmd.SenderID > 0)
                     evnt.AdditionalInfo = "Operator " + Util.DB.GetOperatorName(cmd.SenderID);
@@ -155,9 +155,9 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 evnt.HardwareTypeID = HardwareType.AssaAbloy;
                 evnt.Tenants = new List<int>() { 0 };
                 evnt.ObjectID = dsrID;
-                evnt.ObjectTypeID = ObjectType.Dsr;
+                evnt.ObjectTypeID = ObjectType.AssaAbloyController;
                 evnt.StateValueID = new EventStateValue.AssaAbloyController.DownloadStatus(status);
-                evnt.ParentInfo = string.Format("{0}:{1}", (int)ObjectType.Dsr, dsrID);
+                evnt.ParentInfo = string.Format("{0}:{1}", (int)ObjectType.AssaAbloyController, dsrID);
                 evnt.Time = DateTime.Now;
                 if (cmd.SenderID > 0)
                     evnt.AdditionalInfo = "Operator " + Util.DB.GetOperatorName(cmd.SenderID);
@@ -189,7 +189,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 _defEvent.CompanyID = AssaAbloyCommunicator.Instance.CustomerID;
                 _defEvent.HardwareTypeID = HardwareType.AssaAbloy;
                 _defEvent.Tenants = new List<int>() { _dsr.TenantID };
-                _defEvent.ObjectTypeID = ObjectType.EReader;
+                _defEvent.ObjectTypeID = ObjectType.AssaAbloyReader;
             }
 
             public void Send(int id, Common.EventStateValue.AssaAbloyReader.CommunicationStatus.ValueIDs status, string detail="")
@@ -197,7 +197,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 var evnt          = (HardwareEventMessage) _defEvent.Clone();
                 evnt.ObjectID     = id;
                 evnt.StateValueID = new Common.EventStateValue.AssaAbloyReader.CommunicationStatus(status);
-                evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.Dsr, _dsr.ID, (int)ObjectType.EReader, id);
+                evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, _dsr.ID, (int)ObjectType.AssaAbloyReader, id);
                 // Appends to whatever AdditionalInfo the cloned template holds rather than
                 // replacing it.
                 evnt.AdditionalInfo += detail;
@@ -210,7 +210,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 var evnt          = (HardwareEventMessage) _defEvent.Clone();
                 evnt.ObjectID     = id;
                 evnt.StateValueID = new Common.EventStateValue.AssaAbloyReader.SynchronizationStatus(status);
-                evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.Dsr, _dsr.ID, (int)ObjectType.EReader, id);
+                evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, _dsr.ID, (int)ObjectType.AssaAbloyReader, id);
                 evnt.AdditionalInfo += detail;
                 evnt.Time = DateTime.Now;
                 AssaAbloyCommunicator.Instance.ModulesHolder.SendEvent(evnt);
@@ -225,7 +225,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 var evnt = (HardwareEventMessage)_defEvent.Clone();
                 evnt.ObjectID = id;
                 evnt.StateValueID = new Common.EventStateValue.AssaAbloyReader.ControlStatus(status);
-                evnt.ParentInfo = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.Dsr, _dsr.ID, (int)ObjectType.EReader, id);
+                evnt.ParentInfo = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, _dsr.ID, (int)ObjectType.AssaAbloyReader, id);
                 evnt.Time = DateTime.Now;
                 if (cmd.SenderID > 0)
                     evnt.AdditionalInfo = "Operator " + Util.DB.GetOperatorName(cmd.SenderID) + " ";
@@ -251,7 +251,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 _defEvent.CompanyID = AssaAbloyCommunicator.Instance.CustomerID;
                 _defEvent.HardwareTypeID = HardwareType.AssaAbloy;
                 _defEvent.Tenants = new List<int>() { _dsr.TenantID };
-                _defEvent.ObjectTypeID = ObjectType.Door;
+                _defEvent.ObjectTypeID = ObjectType.AssaAbloyDoor;
             }
 
             /// <summary>
@@ -263,7 +263,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 var evnt = (HardwareEventMessage)_defEvent.Clone();
                 evnt.ObjectID = id;
                 evnt.StateValueID = new Common.EventStateValue.AssaAbloyDoor.ControlStatus(status);
-                evnt.ParentInfo = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.Dsr, _dsr.ID, (int)ObjectType.Door, id);
+                evnt.ParentInfo = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, _dsr.ID, (int)ObjectType.AssaAbloyDoor, id);
                 evnt.AdditionalInfo += detail;
                 evnt.Time = DateTime.Now;
                 if (cmd.SenderID > 0)
@@ -276,7 +276,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 var evnt          = (HardwareEventMessage) _defEvent.Clone();
                 evnt.ObjectID     = id;
                 evnt.StateValueID = new LockStatus(status);
-                evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.Dsr, _dsr.ID, (int)ObjectType.Door, id);
+                evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, _dsr.ID, (int)ObjectType.AssaAbloyDoor, id);
                 evnt.AdditionalInfo += detail;
                 evnt.Time = DateTime.Now;
                 AssaAbloyCommunicator.Instance.ModulesHolder.SendEvent(evnt);
@@ -287,7 +287,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 var evnt          = (HardwareEventMessage) _defEvent.Clone();
                 evnt.ObjectID     = id;
                 evnt.StateValueID = new ContactStatus(status);
-                evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.Dsr, _dsr.ID, (int)ObjectType.Door, id);
+                evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, _dsr.ID, (int)ObjectType.AssaAbloyDoor, id);
                 evnt.AdditionalInfo += detail;
                 evnt.Time = DateTime.Now;
                 AssaAbloyCommunicator.Instance.ModulesHolder.SendEvent(evnt);
@@ -302,7 +302,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 var evnt          = (HardwareEventMessage) _defEvent.Clone();
                 evnt.ObjectID     = id;
                 evnt.StateValueID = status;
-                evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.Dsr, _dsr.ID, (int)ObjectType.Door, id);
+                evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, _dsr.ID, (int)ObjectType.AssaAbloyDoor, id);
                 evnt.AdditionalInfo += detail;
                 evnt.Time = dtTime;
                 AssaAbloyCommunicator.Instance.ModulesHolder.SendEvent(evnt);
@@ -316,7 +316,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 var evnt          = (HardwareEventMessage) _defEvent.Clone();
                 evnt.ObjectID     = id;
                 evnt.StateValueID = status;
-                evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.Dsr, _dsr.ID, (int)ObjectType.Door, id);
+                evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, _dsr.ID, (int)ObjectType.AssaAbloyDoor, id);
                 evnt.AdditionalInfo += detail;
                 evnt.Time = dtTime;
                 AssaAbloyCommunicator.Instance.ModulesHolder.SendEvent(evnt);
@@ -336,7 +336,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     evnt.OriginTypeID = ObjectType.Cardholder;
                 }
                 evnt.StateValueID = status;
-                evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.Dsr, _dsr.ID, (int)ObjectType.Door, id);
+                evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, _dsr.ID, (int)ObjectType.AssaAbloyDoor, id);
                 evnt.AdditionalInfo += detail;
                 evnt.Time = dtTime;
                 AssaAbloyCommunicator.Instance.ModulesHolder.SendEvent(evnt);
@@ -372,13 +372,13 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 var evnt          = (HardwareEventMessage) _defEvent.Clone();
                 evnt.ObjectID     = cardholderID;
                 evnt.OriginID     = doorID;
-                evnt.OriginTypeID = ObjectType.Door;
+                evnt.OriginTypeID = ObjectType.AssaAbloyDoor;
                 evnt.StateValueID = status;
                 evnt.AdditionalInfo = detail;
                 evnt.Time         = dtTime;
                 // ParentInfo names the door, not the cardholder, so these events sit under Dsr and
                 // door in the hierarchy.
-                evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.Dsr, _dsr.ID, (int)ObjectType.Door, doorID);
+                evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, _dsr.ID, (int)ObjectType.AssaAbloyDoor, doorID);
                 AssaAbloyCommunicator.Instance.ModulesHolder.SendEvent(evnt);
             }
         }

@@ -68,7 +68,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
 
             try
             {
-                var map = DeviceMap.GetList(dsr.ID, ObjectType.Reader);
+                var map = DeviceMap.GetList(dsr.ID, ObjectType.AssaAbloyReader);
                 var list = GetToDownloadList(dsr);
                 var readers = dsr.clientManagement.listAllAccessPoints();
 
@@ -107,7 +107,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     {
                         // The map entry is dropped before the device call. A reader missing from
                         // the controller still leaves the map, and the device call is skipped.
-                        DeviceMap.Remove(dsr.ID, reader.ID, ObjectType.Reader);
+                        DeviceMap.Remove(dsr.ID, reader.ID, ObjectType.AssaAbloyReader);
                         if (readers.FirstOrDefault(a => a.id == reader.Address) != null)
                         {
                             dsr.clientManagement.removeAccessPoint(reader.Address);
@@ -144,13 +144,13 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                                 // configured. The next pass then finds it in the intersection
                                 // instead of adding it again, and it is reported as unconfirmed
                                 // from there.
-                                DeviceMap.Update(dsr.ID, reader.ID, ObjectType.Reader, reader.Address);
+                                DeviceMap.Update(dsr.ID, reader.ID, ObjectType.AssaAbloyReader, reader.Address);
                                 continue;
                             }
 
                         }
                         Modify(dsr, reader, magCards, power);
-                        DeviceMap.Update(dsr.ID, reader.ID, ObjectType.Reader, reader.Address);
+                        DeviceMap.Update(dsr.ID, reader.ID, ObjectType.AssaAbloyReader, reader.Address);
                         evt.Dsr.Send(cmd, ReaderStatusOk, "", reader.Name);
                         addedlist.Add(reader.ToString());
                     }
@@ -174,7 +174,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                             continue;
                         }
                         Modify(dsr, reader, magCards, power);
-                        DeviceMap.Update(dsr.ID, reader.ID, ObjectType.Reader, reader.Address);
+                        DeviceMap.Update(dsr.ID, reader.ID, ObjectType.AssaAbloyReader, reader.Address);
                         evt.Dsr.Send(cmd, ReaderStatusOk, "", reader.Name);
                         modifiedlist.Add(reader.ToString());
                     }
@@ -199,7 +199,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                                 continue;
                             }
                             Modify(dsr, reader, magCards, power);
-                            DeviceMap.Update(dsr.ID, reader.ID, ObjectType.Reader, reader.Address);
+                            DeviceMap.Update(dsr.ID, reader.ID, ObjectType.AssaAbloyReader, reader.Address);
                             evt.Dsr.Send(cmd, ReaderStatusOk, "", reader.Name);
                             redownloadlist.Add(reader.ToString());
                         }
@@ -227,7 +227,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 }
                 // Both caches are rebuilt after the device calls, so lookups reflect the readers
                 // just deleted, added or changed.
-                dsr.mapDevice.Reload(ObjectType.Reader);
+                dsr.mapDevice.Reload(ObjectType.AssaAbloyReader);
                 dsr.mapReader.Reload();
             }
             catch (Exception ex)

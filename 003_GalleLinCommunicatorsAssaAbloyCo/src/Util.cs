@@ -253,10 +253,10 @@ static class Util
 				var result = 0;
 				switch (cmd.ObjectType)
 				{
-					case ObjectType.Controller:
+					case ObjectType.AssaAbloyController:
 						// For a controller, the object id itself is the DSR id.
 						return cmd.ObjectID;
-					case ObjectType.Door:
+					case ObjectType.AssaAbloyDoor:
 					{
 						// Only the first matching row is used, and a missing door is logged and
 						// gives 0.
@@ -267,7 +267,7 @@ static class Util
 							l_Logger.LogError("DB.GetDsrID(): Cannot find door:{0} for command:{1}", cmd.ObjectID, cmd);
 					}
 						break;
-					case ObjectType.Reader:
+					case ObjectType.AssaAbloyReader:
 					{
 						var t = AssaAbloyCommunicator.Instance.SqlAccess.AssaAbloyReaders_GetList(cmd.ObjectID).FirstOrDefault();
 						if (t != null)

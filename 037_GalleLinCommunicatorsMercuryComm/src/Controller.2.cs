@@ -147,7 +147,7 @@ internal sealed partial class Controller
       // While not online, only System-group or Communicator commands pass this first gate;
       // everything else is logged and dropped rather than queued.
       if ( State != ControllerState.Online  &&  cmndMsg.GroupType is not GlobalHardwareType.System
-                                           &&  cmndMsg.ObjectType is not ObjectType.Communicator )
+                                           &&  cmndMsg.ObjectType is not ObjectType.MercuryController )
       {
         _logger.LogInformation (
             "Command is not executed\r\n\tController={0}, State={1}\r\n\t\r\n\t{2}" ,
@@ -161,7 +161,7 @@ internal sealed partial class Controller
       // Second gate: when bOnlineOffline is zero, even System-group commands are dropped while not
       // online; only Communicator commands (download, online, offline and the like) reach the
       // panel in that case.
-      if ( State != ControllerState.Online  &&  bOnlineOffline == 0  &&  cmndMsg.ObjectType is not ObjectType.Communicator )
+      if ( State != ControllerState.Online  &&  bOnlineOffline == 0  &&  cmndMsg.ObjectType is not ObjectType.MercuryController )
       {
         _logger.LogInformation (
             "Command is not executed\r\n\tController={0}, State={1}\r\n\t\r\n\t{2}" ,
@@ -177,17 +177,17 @@ internal sealed partial class Controller
       // ignored.
       switch ( cmndMsg.ObjectType )
       {
-        case ObjectType.Communicator :
+        case ObjectType.MercuryController :
           _ControllerCmnd ( cmndMsg , _RootCmndTag ) ;
 
           break ;
 
-        case ObjectType.Controller :
+        case ObjectType.MercurySio :
           _SioCmnd ( cmndMsg , _RootCmndTag ) ;
 
           break ;
 
-        case ObjectType.SIO :
+        case ObjectType.MercuryDoor :
           _DoorCmnd ( cmndMsg , _RootCmndTag , true ) ;
 
           break ;
@@ -202,17 +202,17 @@ internal sealed partial class Controller
 
           break ;
 
-        case ObjectType.Input :
+        case ObjectType.MercuryInput :
           _InputCmnd ( cmndMsg , _RootCmndTag ) ;
 
           break ;
 
-        case ObjectType.Output :
+        case ObjectType.MercuryOutput :
           _OutputCmnd ( cmndMsg , _RootCmndTag ) ;
 
           break ;
 
-        case ObjectType.Reader :
+        case ObjectType.MercuryReader :
           _ReaderCmnd ( cmndMsg , _RootCmndTag ) ;
 
           break ;
@@ -237,7 +237,7 @@ internal sealed partial class Controller
 
           break ;
 
-        case ObjectType.Elevator :
+        case ObjectType.MercuryElevator :
           _ElevatorCmnd ( cmndMsg , _RootCmndTag ) ;
 
           break ;

@@ -382,7 +382,7 @@ internal sealed partial class Controller
                     packetTag?.Clear();
                 }
                 break;
-            case HardwareCommands.CardHolderInOut:
+            case HardwareCommands.Cardholder_Cardholder_InOut:
                 try
                 {
                     // This event overload also takes -1 and the company. It differs from the other

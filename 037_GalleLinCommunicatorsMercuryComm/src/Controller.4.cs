@@ -142,7 +142,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
                     break;
                 }
-                case HardwareCommands.ElevatorMomentaryUnlock:
+                case HardwareCommands.Elevator_Momentary:
                 {
                     try
                     {

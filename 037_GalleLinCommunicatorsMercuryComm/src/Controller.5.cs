@@ -264,7 +264,7 @@ internal sealed partial class Controller {
 
         // The identity summary replaces the controller status record, and its text includes the
         // version of the driver library in use.
-        SqlConn.ObjectStatus_Update( ID, EventStateIDs.ControllerStatus, ObjectType.Controller, 1, null, sts.ToString());
+        SqlConn.ObjectStatus_Update( ID, EventStateIDs.ControllerStatus, ObjectType.MercuryController, 1, null, sts.ToString());
 
 	}
 

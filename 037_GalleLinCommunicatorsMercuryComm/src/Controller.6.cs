@@ -569,6 +569,6 @@ internal sealed partial class Controller
     {
         // The door-open value is stored as a short under the door sensor supervisory state ID,
         // stamped with the report time.
-        SqlConn.ObjectStatus_Update(doorObjectID, (EventStateIDs)DoorMercury.SensorSupervisory.ID, ObjectType.Door, (short)value, dt);
+        SqlConn.ObjectStatus_Update(doorObjectID, (EventStateIDs)DoorMercury.SensorSupervisory.ID, ObjectType.MercuryDoor, (short)value, dt);
     }
 }

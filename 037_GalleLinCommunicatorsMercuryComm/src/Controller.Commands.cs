@@ -135,7 +135,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 						}
 					}
 					break;
-				case HardwareCommands.DoorMomentaryUnlock:
+				case HardwareCommands.Door_Momentary:
 					try
 					{
 						Event.Door.Send(this, cmndMsg.ObjectID, Company, GalleLin.Common.EventStateValue.MercuryDoor.ControlStatus.ValueIDs.Grant, _communicator, DateTime.Now, cmndMsg.SenderID, null);    // Log event.
@@ -179,7 +179,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 						}
 					}
 					break;
-				case HardwareCommands.DoorFenrivexMomentaryUnlock:
+				case HardwareCommands.FENRIVEX_Momentary:
 					try
 					{
 						Event.Door.Send(this, cmndMsg.ObjectID, Company, GalleLin.Common.EventStateValue.MercuryDoor.ControlStatus.ValueIDs.FenrivexGrant, _communicator, DateTime.Now, cmndMsg.SenderID, null);    // Log event.
@@ -250,7 +250,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 						}
 					}
 					break;
-				case HardwareCommands.DoorLPRMomentaryUnlock:
+				case HardwareCommands.LPR_Momentary:
 					try
 					{
 						Event.Door.Send(this, cmndMsg.ObjectID, Company, GalleLin.Common.EventStateValue.MercuryDoor.ControlStatus.ValueIDs.LprGrant, _communicator, DateTime.Now, cmndMsg.SenderID, null);    // Log event.
@@ -478,7 +478,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 					// changed region.
 					Device.Hardware.Download(this, MercuryDeviceType.Door, parentTag, true, false, cmndMsg.SenderID);                                   // Send door packet too so door point will process region.
 					break;
-				case HardwareCommands.RegionReset:
+				case HardwareCommands.Region_Reset_Count:
 					try
 					{
 						Event.Region.Send(this, cmndMsg.ObjectID, Company, GalleLin.Common.EventStateValue.MercuryRegion.ControlStatus.ValueIDs.Resetting, _communicator, DateTime.Now, cmndMsg.SenderID);                                        // Log event.
@@ -509,7 +509,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 						}
 					}
 					break;
-				case HardwareCommands.RegionResetMax:
+				case HardwareCommands.Region_Set_to_Maximum_Count:
 					try
 					{
 						Event.Region.Send(this, cmndMsg.ObjectID, Company, GalleLin.Common.EventStateValue.MercuryRegion.ControlStatus.ValueIDs.ResettingMax, _communicator, DateTime.Now, cmndMsg.SenderID);                                        // Log event.

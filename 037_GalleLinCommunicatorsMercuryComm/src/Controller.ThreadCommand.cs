@@ -210,7 +210,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 #region Output state commands...
                 // Switching back to normal state is done by downloading the output's configuration
                 // again, not by a separate command.
-                case HardwareCommands.Output_Switch_To_Normal_State:
+                case HardwareCommands.Output_Normal:
                     try
                     {
                         // Notify the system

@@ -141,7 +141,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             // here throw, while a missing record leaves the address cleared.
             switch (DeviceMap.DeviceMapType2ObjectType(deviceType))
             {
-                case ObjectType.ObjectType_MRInput:
+                case ObjectType.MercuryInput:
                     {
                         // Only the first record returned is used. An empty list yields null.
                         MercuryInput r = sqlConn.MercuryInputs_GetList(objectID).FirstOrDefault();
@@ -158,7 +158,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                         return;
                     }
 
-                case ObjectType.ObjectType_MROutput:
+                case ObjectType.MercuryOutput:
                     {
                         MercuryOutput r = sqlConn.MercuryOutputs_GetList(objectID).FirstOrDefault();
                         if (r == null)
@@ -172,7 +172,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                         return;
                     }
 
-                case ObjectType.ObjectType_MRReader:
+                case ObjectType.MercuryReader:
                     {
                         MercuryReader r = sqlConn.MercuryReaders_GetList(objectID).FirstOrDefault();
                         if (r == null)
@@ -186,7 +186,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                         return;
                     }
 
-                case ObjectType.ObjectType_MRDoor:
+                case ObjectType.MercuryDoor:
                     {
                         MercuryDoor r = sqlConn.MercuryDoors_GetList(objectID).FirstOrDefault();
                         if (r == null)
@@ -200,7 +200,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                         return;
                     }
 
-                case ObjectType.ObjectType_MRFloor:
+                case ObjectType.MercuryFloor:
                     {
                         MercuryFloor r = sqlConn.MercuryFloors_GetList(objectID).FirstOrDefault();
                         if (r == null)
@@ -209,7 +209,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                         return;
                     }
 
-                case ObjectType.ObjectType_MRElevator:
+                case ObjectType.MercuryElevator:
                     {
                         return;
                     }

@@ -43,7 +43,7 @@ internal sealed partial class Event
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
             // Two-level parent chain, separated by a comma. For example, controller 12 and card 40
             // give "<(int)Controller>:12,<(int)Card>:40".
-            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.Controller}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
+            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int> { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
 
@@ -72,7 +72,7 @@ internal sealed partial class Event
             HardwareEventMessage.StateValueID = new ControlStatus(msg);
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
-            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.Controller}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
+            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
 
@@ -92,10 +92,10 @@ internal sealed partial class Event
             HardwareEventMessage.ObjectTypeID = ObjectType.Card;
             HardwareEventMessage.StateValueID = new ControlStatus(msg);
             HardwareEventMessage.OriginID = controller.ID;
-            HardwareEventMessage.OriginTypeID = ObjectType.Controller;
+            HardwareEventMessage.OriginTypeID = ObjectType.MercuryController;
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
-            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.Controller}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
+            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
 

@@ -27,11 +27,11 @@ internal sealed partial class Event
             HardwareEventMessage.ObjectID = objectID;
             HardwareEventMessage.CompanyID = companyID;
             HardwareEventMessage.CardNumber = cardNumber;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Door;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryDoor;
             HardwareEventMessage.StateValueID = new DoorStatus(msg);
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
-            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.Controller}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
+            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
             DebugLogger.Write(HardwareEventMessage.ToString(), controller.Scp);
@@ -53,11 +53,11 @@ internal sealed partial class Event
             HardwareEventMessage.ObjectID = objectID;
             HardwareEventMessage.CompanyID = companyID;
             HardwareEventMessage.CardNumber = cardNumber;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Door;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryDoor;
             HardwareEventMessage.StateValueID = new DoorOpenStatus(msg);
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
-            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.Controller}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
+            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
 
@@ -83,14 +83,14 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = objectID;
             HardwareEventMessage.CompanyID = companyID;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Door;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryDoor;
             HardwareEventMessage.StateValueID = new ControlStatus(msg);
             HardwareEventMessage.OriginID = operatorID;
             HardwareEventMessage.OriginTypeID = ObjectType.Operator;
             HardwareEventMessage.AdditionalInfo = addtionalInfo;
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
-            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.Controller}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
+            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
 
@@ -113,11 +113,11 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = objectID;
             HardwareEventMessage.CompanyID = companyID;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Door;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryDoor;
             HardwareEventMessage.StateValueID = new SecurityMode(msg);
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
-            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.Controller}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
+            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
             DebugLogger.Write(HardwareEventMessage.ToString(), controller.Scp);
@@ -141,11 +141,11 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = objectID;
             HardwareEventMessage.CompanyID = companyID;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Door;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryDoor;
             HardwareEventMessage.StateValueID = new CommunicationStatus(msg);
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
-            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.Controller}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
+            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
             DebugLogger.Write(HardwareEventMessage.ToString(), controller.Scp);

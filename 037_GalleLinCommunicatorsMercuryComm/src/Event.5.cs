@@ -24,11 +24,11 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = objectID;
             HardwareEventMessage.CompanyID = companyID;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Output;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryOutput;
             HardwareEventMessage.StateValueID = new OutputStatus(msg);
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
-            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.Controller}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
+            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
 
@@ -52,13 +52,13 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = objectID;
             HardwareEventMessage.CompanyID = companyID;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Output;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryOutput;
             HardwareEventMessage.StateValueID = new ControlStatus(msg);
             HardwareEventMessage.OriginID = operatorID;
             HardwareEventMessage.OriginTypeID = ObjectType.Operator;
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
-            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.Controller}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
+            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
 

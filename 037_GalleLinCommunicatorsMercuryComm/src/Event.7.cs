@@ -25,13 +25,13 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = objectID;
             HardwareEventMessage.CompanyID = companyID;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Region;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryRegion;
             HardwareEventMessage.StateValueID = new ControlStatus(msg);
             HardwareEventMessage.OriginID = operatorID;
             HardwareEventMessage.OriginTypeID = ObjectType.Operator;
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
-            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.Controller}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
+            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
 
@@ -51,11 +51,11 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = objectID;
             HardwareEventMessage.CompanyID = companyID;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Region;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryRegion;
             HardwareEventMessage.StateValueID = new RegionStatus(msg);
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
-            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.Controller}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
+            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
 
@@ -76,13 +76,13 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = objectID;
             HardwareEventMessage.CompanyID = controller.Company;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Region;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryRegion;
             HardwareEventMessage.OriginID = controller.ID;
-            HardwareEventMessage.OriginTypeID = ObjectType.Controller;
+            HardwareEventMessage.OriginTypeID = ObjectType.MercuryController;
             HardwareEventMessage.StateValueID = new RegionStatus(msg);
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
-            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.Controller}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
+            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
 

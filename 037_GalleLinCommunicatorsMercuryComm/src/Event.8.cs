@@ -29,14 +29,14 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = objectID;
             HardwareEventMessage.CompanyID = companyID;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Elevator;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryElevator;
             HardwareEventMessage.StateValueID = new ControlStatus(msg);
             HardwareEventMessage.OriginID = operatorID;
             HardwareEventMessage.OriginTypeID = ObjectType.Operator;
             HardwareEventMessage.AdditionalInfo = additionalInfo;
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
-            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.Controller}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
+            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
 
@@ -60,11 +60,11 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = objectID;
             HardwareEventMessage.CompanyID = companyID;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Elevator;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryElevator;
             HardwareEventMessage.StateValueID = new SecurityMode(msg);
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
-            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.Controller}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
+            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
             DebugLogger.Write(HardwareEventMessage.ToString(), controller.Scp);
@@ -86,11 +86,11 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = objectID;
             HardwareEventMessage.CompanyID = companyID;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Elevator;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryElevator;
             HardwareEventMessage.StateValueID = new ElevatorStatus(msg);
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
-            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.Controller}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
+            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
 
@@ -114,11 +114,11 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = objectID;
             HardwareEventMessage.CompanyID = companyID;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Elevator;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryElevator;
             HardwareEventMessage.StateValueID = new CommunicationStatus(msg);
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
-            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.Controller}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
+            HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
             DebugLogger.Write(HardwareEventMessage.ToString(), controller.Scp);

@@ -28,7 +28,7 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = controller.ID;
             HardwareEventMessage.CompanyID = controller.Company;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Controller;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryController;
             HardwareEventMessage.StateValueID = new CommunicationStatus(msg);
             HardwareEventMessage.Time = dt;
             // The offset is cast to short, so it is taken as a count of minutes. For example,
@@ -56,7 +56,7 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = objectID;
             HardwareEventMessage.CompanyID = companyID;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Controller;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryController;
             HardwareEventMessage.StateValueID = new CommunicationStatus(msg);
             HardwareEventMessage.Time = dt;
             // With no controller to ask, the offset comes from the server's local time zone for
@@ -80,7 +80,7 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = controller.ID;
             HardwareEventMessage.CompanyID = controller.Company;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Controller;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryController;
             HardwareEventMessage.StateValueID = new ControlStatus(msg);
             HardwareEventMessage.OriginID = operatorID;
             HardwareEventMessage.OriginTypeID = ObjectType.Operator;
@@ -103,7 +103,7 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = objectID;
             HardwareEventMessage.CompanyID = companyID;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Controller;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryController;
             HardwareEventMessage.StateValueID = new ControlStatus(msg);
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.ParentInfo = $"{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
@@ -122,7 +122,7 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = controller.ID;
             HardwareEventMessage.CompanyID = controller.Company;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Controller;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryController;
             HardwareEventMessage.StateValueID = new DownloadStatus(msg);
             HardwareEventMessage.OriginID = operatorID;
             HardwareEventMessage.OriginTypeID = ObjectType.Operator;
@@ -143,7 +143,7 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = objectID;
             HardwareEventMessage.CompanyID = companyID;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Controller;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryController;
             HardwareEventMessage.StateValueID = new DownloadStatus(msg);
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.ParentInfo = $"{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
@@ -162,7 +162,7 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = controller.ID;
             HardwareEventMessage.CompanyID = controller.Company;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Controller;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryController;
             HardwareEventMessage.StateValueID = new LocalMonitor(msg);
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
@@ -183,7 +183,7 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = controller.ID;
             HardwareEventMessage.CompanyID = controller.Company;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Controller;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryController;
             HardwareEventMessage.StateValueID = new PowerTamper(msg);
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
@@ -204,7 +204,7 @@ internal sealed partial class Event
             HardwareEventMessage HardwareEventMessage = new HardwareEventMessage();
             HardwareEventMessage.ObjectID = controller.ID;
             HardwareEventMessage.CompanyID = controller.Company;
-            HardwareEventMessage.ObjectTypeID = ObjectType.Controller;
+            HardwareEventMessage.ObjectTypeID = ObjectType.MercuryController;
             HardwareEventMessage.StateValueID = new CabinetTamper(msg);
             HardwareEventMessage.Time = dt;
             HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
