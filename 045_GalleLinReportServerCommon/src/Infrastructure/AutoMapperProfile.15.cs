@@ -7,6 +7,10 @@ using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.DataProvider.Models.MillenniumNet.Reports;
 using GalleLin.ReportCommon.Models;
 using Tenant = GalleLin.DataProvider.Models.MillenniumNet.Tenant;
+using DoorsConfig = GalleLin.DataProvider.Models.MillenniumNet.Reports.DoorsConfig;
+using OnlineStatus = GalleLin.ClientCommon.OnlineStatus;
+using DeviceOnlineStatus = GalleLin.ClientCommon.WebServiceModels.Maps.DeviceOnlineStatus;
+using DeviceStatus = GalleLin.ClientCommon.WebServiceModels.Maps.DeviceStatus;
 
 namespace GalleLin.ReportServerCommon.Infrastructure
 {

@@ -20,7 +20,9 @@ namespace GalleLin.ClientCommon.WebServiceModels.Cardholders
         public byte[] CurrentImage { get; set; }
         public byte[] CurrentImageSafe { get; set; }
         public byte[] Fingerprint { get; set; }
+        public string FirstName { get; set; }
         public string FullName { get; set; }
+        public string LastName { get; set; }
         public System.Collections.Generic.List<BaseHardwareClass> Hardware { get; set; }
         public System.Collections.Generic.List<byte[]> Images { get; set; }
         public bool IsChecked { get; set; }

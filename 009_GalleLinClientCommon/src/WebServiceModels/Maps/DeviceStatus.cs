@@ -32,5 +32,41 @@ namespace GalleLin.ClientCommon.WebServiceModels.Maps
         /// Event name
         /// </summary>
         public string EventName { get; set; }
+        /// <summary>
+        /// Device name
+        /// </summary>
+        public string Name { get; set; }
+        /// <summary>
+        /// Object type
+        /// </summary>
+        public ObjectType ObjectType { get; set; }
+        /// <summary>
+        /// Hardware type
+        /// </summary>
+        public HardwareType HardwareType { get; set; }
+        /// <summary>
+        /// Device status, as a number
+        /// </summary>
+        public int Status { get; set; }
+        /// <summary>
+        /// Online status, as a number
+        /// </summary>
+        public int OnlineStatus { get; set; }
+        /// <summary>
+        /// Devices this one depends on
+        /// </summary>
+        public string DependentDevice { get; set; }
+        /// <summary>
+        /// Status of the devices this one depends on
+        /// </summary>
+        public string DependenceDeviceStatus { get; set; }
+        /// <summary>
+        /// Status text
+        /// </summary>
+        public string Information { get; set; }
+        /// <summary>
+        /// Time of the status text
+        /// </summary>
+        public DateTime? InformationTime { get; set; }
     }
 }

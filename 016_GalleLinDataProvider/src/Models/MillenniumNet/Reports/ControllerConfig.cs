@@ -17,5 +17,12 @@ namespace GalleLin.DataProvider.Models.MillenniumNet.Reports
         public bool DayLightSavingEnabled { get; set; }
         public string TimeZoneID { get; set; }
         public bool EnableCardTimeExpiration { get; set; }
+        public int Status { get; set; }
+        public int OnlineStatus { get; set; }
+        public string DependentDevices { get; set; }
+        public string DependentDeviceStatus { get; set; }
+        public string status { get; set; }
+        public System.DateTime? statusTime { get; set; }
+        public GalleLin.Common.HardwareType HardwareTypeID { get; set; }
     }
 }

@@ -15,5 +15,11 @@ namespace GalleLin.DataProvider.Models.MillenniumNet.Reports
         public string CardFormat { get; set; }
         public WeigandMode WeigandMode { get; set; }
         public ABAMode ABAMode { get; set; }
+        public int Status { get; set; }
+        public int OnlineStatus { get; set; }
+        public string DependentDevices { get; set; }
+        public string DependentDeviceStatus { get; set; }
+        public string status { get; set; }
+        public System.DateTime? statusTime { get; set; }
     }
 }

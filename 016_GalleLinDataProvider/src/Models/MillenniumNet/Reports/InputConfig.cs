@@ -15,5 +15,13 @@ namespace GalleLin.DataProvider.Models.MillenniumNet.Reports
         public AlarmPointMode AlarmPointMode { get; set; }
         public short AjarTime { get; set; }
         public byte Priority { get; set; }
+        public int Status { get; set; }
+        public int OnlineStatus { get; set; }
+        public string DependentDevices { get; set; }
+        public string DependentDeviceStatus { get; set; }
+        public string status { get; set; }
+        public System.DateTime? statusTime { get; set; }
+        public GalleLin.Common.ObjectType ObjectType { get; set; }
+        public GalleLin.Common.HardwareType HardwareType { get; set; }
     }
 }

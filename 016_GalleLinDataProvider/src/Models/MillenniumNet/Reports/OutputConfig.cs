@@ -16,4 +16,10 @@ public class OutputConfig
     public RcdRelayMode Mode { get; set; }
     public string TimePeriod { get; set; }
     public byte TimeValue { get; set; }
+    public int Status { get; set; }
+    public int OnlineStatus { get; set; }
+    public string DependentDevices { get; set; }
+    public string DependentDeviceStatus { get; set; }
+    public string status { get; set; }
+    public System.DateTime? statusTime { get; set; }
 }
