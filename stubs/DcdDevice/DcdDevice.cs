@@ -17,7 +17,7 @@ namespace DcdDevice
     public sealed class DcdDeviceStub : IDisposable
     {
         private const byte STX = 0x02, ETX = 0x03, ACK = 0x06, MSOM9 = 0xD8;
-        private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        private readonly TcpListener listener;
         private readonly CancellationTokenSource stop = new CancellationTokenSource();
         private byte[] pendingHistory;
 
@@ -25,8 +25,10 @@ namespace DcdDevice
         public BlockingCollection<byte[]> Requests { get; } = new BlockingCollection<byte[]>();
         public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
 
-        public DcdDeviceStub()
+        /// <summary>Listens on the given loopback port (0: any free one); a site's port is a smallint in the database.</summary>
+        public DcdDeviceStub(int port = 0)
         {
+            listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             _ = Task.Run(AcceptLoop);
         }

@@ -76,3 +76,8 @@ CREATE OR REPLACE FUNCTION dcdaccesslevelobjectsmap_getlist("SiteID" integer DEF
 RETURNS TABLE (siteid integer) LANGUAGE sql STABLE AS $$ SELECT 0 WHERE false; $$;
 CREATE OR REPLACE FUNCTION parkinggates_getblokedlist("ObjectTypeID" smallint DEFAULT NULL)
 RETURNS TABLE (objectid integer) LANGUAGE sql STABLE AS $$ SELECT 0 WHERE false; $$;
+-- Called when the communicator stops, to reset its communication states; this schema keeps no
+-- DCD object status, so there is nothing to reset.
+CREATE OR REPLACE FUNCTION objectstatus_dcdupdate("SiteID" integer, "DCDCommunicationStatus" integer, "RCDCommunicationStatus" integer,
+    "ECUCommunicationStatus" integer, "DeviceStatusCategoryID" integer)
+RETURNS void LANGUAGE sql AS $$ SELECT; $$;
