@@ -33,7 +33,8 @@ namespace GalleLin.Common
         Lost = 13,
         None = 14,
         Nothing = 15,
-        Passed = 16,
+        // An alarm that has passed its trigger delay: the state the routing manager sets as Ready.
+        Passed = Ready,
         Ready = 17,
         Timeout = 18,
         Verified = 19,

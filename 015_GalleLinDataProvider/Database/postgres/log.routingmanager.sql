@@ -182,7 +182,7 @@ CREATE OR REPLACE FUNCTION routing_addxml("xml" xml)
 RETURNS void
 LANGUAGE sql AS $$
     INSERT INTO routing (alarmid, operatorid)
-    SELECT (xpath('@AlarmID', r))[1]::text::integer, (xpath('@OperatorID', r))[1]::text::integer
+    SELECT (xpath('/row/@AlarmID', r))[1]::text::integer, (xpath('/row/@OperatorID', r))[1]::text::integer
     FROM unnest(xpath('//*[@AlarmID]', $1)) r;
 $$;
 CREATE OR REPLACE FUNCTION routing_delete("AlarmID" integer, "OperatorID" integer)

@@ -228,10 +228,10 @@ CREATE TABLE IF NOT EXISTS operatortenants (
     operatorid integer,
     tenantid integer
 );
-CREATE OR REPLACE FUNCTION operatortenants_getlist()
+CREATE OR REPLACE FUNCTION operatortenants_getlist("OperatorID" integer DEFAULT NULL)
 RETURNS SETOF operatortenants
 LANGUAGE sql STABLE AS $$
-    SELECT * FROM operatortenants;
+    SELECT * FROM operatortenants t WHERE $1 IS NULL OR t.operatorid = $1;
 $$;
 
 CREATE TABLE IF NOT EXISTS operators (

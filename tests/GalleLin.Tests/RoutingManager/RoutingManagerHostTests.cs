@@ -13,6 +13,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Grpc.Core;
+using netDumbster.smtp;
 using Npgsql;
 using Xunit;
 
@@ -33,6 +34,7 @@ namespace GalleLin.Tests.RoutingManager
         public IControllerManager Commands { get; }
         public int ControllerManagerPort { get; } = FreePort();
         public RecordingControllerManager ControllerManager { get; } = new RecordingControllerManager();
+        public SimpleSmtpServer Smtp { get; } = SimpleSmtpServer.Start(FreePort());
         private readonly Server controllerManagerServer;
 
         public RoutingManagerHostFixture()
@@ -59,6 +61,11 @@ namespace GalleLin.Tests.RoutingManager
             Execute(Net, "INSERT INTO alarmeventdefinitions(id, eventcategoryid, eventtypeid, objectid, objecttypeid, acknowledgementtemplateid, isalarm, name, timeperiodid, alarmtriggerdelay, routingtemplateid) "
                 + "VALUES (1, @c, @v, 0, @t, 1, true, 'REX', -1, 0, 1)",
                 ("c", (int)EventStateIDs.DCDDoorStatus), ("v", (int)EventStateValue.DCDDoor.DoorStatus.ValueIDs.REXisActive), ("t", (int)ObjectType.DCDDoor));
+            // The template reaches operator 1 by e-mail, through the SMTP server the customer options name.
+            Execute(Net, "INSERT INTO operators(id, login, firstname, primaryemail) VALUES (1, 'op', 'Operator', 'op@example.com')");
+            Execute(Net, "INSERT INTO routingtemplatestargets(id, routingtemplateid, timeperiodid, operatorid, routinglevelid) VALUES (1, 1, -1, 1, @level)", ("level", (int)RoutingLevel.Alarm));
+            foreach (var (name, value) in new[] { ("SmtpServer", "127.0.0.1"), ("SMTPPort", Smtp.Configuration.Port.ToString()), ("SystemEmail", "system@example.com") })
+                Execute(Net, "INSERT INTO customeroptions(name, value) VALUES (@name, @value)", ("name", name), ("value", value));
 
             // The controller manager's end: a gRPC ControllerManager service on loopback, with the
             // TLS pair the services embed (060's), as 029's client reaches it.
@@ -175,6 +182,7 @@ namespace GalleLin.Tests.RoutingManager
             Host.StopAsync().Wait(TimeSpan.FromSeconds(10));
             Host.Dispose();
             controllerManagerServer.ShutdownAsync().Wait(TimeSpan.FromSeconds(10));
+            Smtp.Stop();
         }
     }
 
@@ -256,13 +264,20 @@ namespace GalleLin.Tests.RoutingManager
         }
 
         [Fact]
-        public async Task Send_EventDefinedAsAlarm_RaisesTheAlarm()
+        public async Task Send_EventDefinedAsAlarm_RaisesTheAlarm_AndEmailsTheRoutedOperator()
         {
             int alarmID = await RaiseAlarm(702);
 
             Assert.Equal(702, RoutingManagerHostFixture.Scalar(RoutingManagerHostFixture.Log,
                 "SELECT e.objectid FROM alarms a JOIN events e ON e.id = a.eventid WHERE a.alarmid = @id", ("id", alarmID)));
             Assert.Equal((int)AlarmState.Ready, RoutingManagerHostFixture.Scalar(RoutingManagerHostFixture.Log, "SELECT alarmstate FROM alarms WHERE alarmid = @id", ("id", alarmID)));
+
+            // Routed to operator 1: its e-mail reaches the SMTP server.
+            var until = DateTime.Now.AddSeconds(20);
+            while (fixture.Smtp.ReceivedEmailCount == 0 && DateTime.Now < until)
+                await Task.Delay(100);
+            var mail = Assert.Single(fixture.Smtp.ReceivedEmail.Where(m => m.Subject == "Millennium Ultra Alarm Message" && m.MessageParts[0].BodyData.Contains("Door")).Take(1));
+            Assert.Equal("op@example.com", mail.ToAddresses[0].Address);
         }
 
         [Fact]
