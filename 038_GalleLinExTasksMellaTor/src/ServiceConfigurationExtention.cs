@@ -1,4 +1,5 @@
 using Grpc.Net.ClientFactory;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using RALNERIX.FaceRecognitionCommon.Cameras;
 using RALNERIX.FaceRecognitionCommon.Collections;
@@ -48,9 +49,9 @@ namespace GalleLin.ExTasks.MellaTor
             // gRPC clients.
             serviceCollection.AddMgi();
 
-            serviceCollection.AddGrpcClient<CollectionService.CollectionServiceClient>(o =>
+            serviceCollection.AddGrpcClient<CollectionService.CollectionServiceClient>((sp, o) =>
             {
-                o.Address = new Uri("https://vision-a.example:17700");
+                o.Address = Address(sp, "FaceRecognitionServer", "https://vision-a.example:17700");
             }).ConfigurePrimaryHttpMessageHandler(() =>
             {
                 // Each client gets its own handler, and all of them present the same client
@@ -69,9 +70,9 @@ namespace GalleLin.ExTasks.MellaTor
                 };
             });
 
-            serviceCollection.AddGrpcClient<CameraService.CameraServiceClient>(o =>
+            serviceCollection.AddGrpcClient<CameraService.CameraServiceClient>((sp, o) =>
             {
-                o.Address = new Uri("https://vision-a.example:17700");
+                o.Address = Address(sp, "FaceRecognitionServer", "https://vision-a.example:17700");
             }).ConfigurePrimaryHttpMessageHandler(() =>
             {
                 return new SocketsHttpHandler
@@ -87,9 +88,9 @@ namespace GalleLin.ExTasks.MellaTor
                 };
             });
 
-            serviceCollection.AddGrpcClient<FaceService.FaceServiceClient>(o =>
+            serviceCollection.AddGrpcClient<FaceService.FaceServiceClient>((sp, o) =>
             {
-                o.Address = new Uri("https://vision-a.example:17700");
+                o.Address = Address(sp, "FaceRecognitionServer", "https://vision-a.example:17700");
             }).ConfigurePrimaryHttpMessageHandler(() =>
                 {
                     return new SocketsHttpHandler
@@ -108,9 +109,9 @@ namespace GalleLin.ExTasks.MellaTor
             // A named client, because both notification services generate a class called
             // NotificationServiceClient. The name must match the one the consumer asks the client
             // factory for.
-            serviceCollection.AddGrpcClient<RALNERIX.FaceRecognitionCommon.Notification.NotificationService.NotificationServiceClient>("FaceRecognitionNotification", o =>
+            serviceCollection.AddGrpcClient<RALNERIX.FaceRecognitionCommon.Notification.NotificationService.NotificationServiceClient>("FaceRecognitionNotification", (sp, o) =>
             {
-                o.Address = new Uri("https://vision-a.example:17700");
+                o.Address = Address(sp, "FaceRecognitionServer", "https://vision-a.example:17700");
             }).ConfigurePrimaryHttpMessageHandler(() =>
             {
                 return new SocketsHttpHandler
@@ -128,9 +129,9 @@ namespace GalleLin.ExTasks.MellaTor
 
             // Licence-plate notifications go to a different host from all of the face services
             // above.
-            serviceCollection.AddGrpcClient<Ultra.LPRRecognitionCommon.Notification.NotificationService.NotificationServiceClient>("LPRNotification", o =>
+            serviceCollection.AddGrpcClient<Ultra.LPRRecognitionCommon.Notification.NotificationService.NotificationServiceClient>("LPRNotification", (sp, o) =>
             {
-                o.Address = new Uri("https://vision-b.example:17700");
+                o.Address = Address(sp, "LPRServer", "https://vision-b.example:17700");
             }).ConfigurePrimaryHttpMessageHandler(() =>
             {
                 return new SocketsHttpHandler
@@ -145,6 +146,15 @@ namespace GalleLin.ExTasks.MellaTor
                     },
                 };
             });
+        }
+
+        /// <summary>
+        /// The recognition server's address from the host's settings
+        /// (Ultra:ServicesConfiguration:FaceRecognitionServer / LPRServer), else the built-in one.
+        /// </summary>
+        static Uri Address(IServiceProvider serviceProvider, string name, string defaultAddress)
+        {
+            return new Uri(serviceProvider.GetService<IConfiguration>()?["Ultra:ServicesConfiguration:" + name] ?? defaultAddress);
         }
 
         /// <summary>
