@@ -83,9 +83,11 @@ namespace GalleLin.Common
         BeginEdit = 58,
         CancelEdit = 59,
         CardID = 60,
-        Card_AccessLevel0 = 61,
+        // A card's access-level columns are 200 + slot; a level's activation and expiration date
+        // columns are that ID | 256 and | 512 (the import, the export and the client build them so).
+        Card_AccessLevel0 = 200,
         Card_ActivationDate = 62,
-        Card_ActivationDateAccessLevel0 = 63,
+        Card_ActivationDateAccessLevel0 = 256,
         Card_Active = 64,
         Card_AssaAbloyUserFlag = 65,
         Card_BadgeType = 66,
@@ -93,7 +95,7 @@ namespace GalleLin.Common
         Card_CardFormat = 68,
         Card_EncodedCardNumber = 69,
         Card_ExpirationDate = 70,
-        Card_ExpirationDateAccessLevel0 = 71,
+        Card_ExpirationDateAccessLevel0 = 512,
         Card_FacilityCode = 72,
         Card_IssueCode = 73,
         Card_PINCode = 74,
