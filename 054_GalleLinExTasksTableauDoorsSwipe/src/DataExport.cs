@@ -63,6 +63,32 @@ ObjectTypes ot2 on ot2.ID = e.OriginTypeID inner join
 HardwareTypes h on h.ID = e.HardwareTypeID
 where e.EventCategoryID = 5
 and e.DateAdd between @StartDate and @EndDate";
+                // On PostgreSQL (Ultra:ServerType PostgreSql) the same query in its dialect.
+                if (cmd.Connection is Npgsql.NpgsqlConnection)
+                    cmd.CommandText =
+@"select
+ec.name as ""EventCategory"",
+coalesce(e.customtext, et.eventtext) as ""EventName"",
+'' as ""CustomText"",
+coalesce(ot2.name, '') as ""OriginTypeName"",
+coalesce(e.originid, 0) as ""OriginID"",
+coalesce(e.originname, '') as ""OriginName"",
+ot.name as ""ObjectType"",
+e.objectid as ""ObjectID"",
+case when e.objecttypeid = 17 then e.objectname || coalesce(' (' || coalesce(cast(e.facilitycode as varchar(50)) || '-', '') || cast(e.encodedcardnumber as varchar(50)) || ')', '')
+		else e.objectname end as ""ObjectName"",
+coalesce(e.encodedcardnumber, 0) as ""EncodedCardNumber"",
+coalesce(e.facilitycode, 0) as ""FacilityCode"",
+e.dateadd - make_interval(mins => e.servertimeoffset) + make_interval(mins => e.timeoffset) as ""EventTime""
+
+from events e inner join
+eventcategories ec on ec.id = e.eventcategoryid inner join
+eventtypes et on et.eventcategoryid = e.eventcategoryid and et.eventid = e.eventid inner join
+objecttypes ot on ot.id = e.objecttypeid inner join
+objecttypes ot2 on ot2.id = e.origintypeid inner join
+hardwaretypes h on h.id = e.hardwaretypeid
+where e.eventcategoryid = 5
+and e.dateadd between @StartDate and @EndDate";
                 cmd
                 .WithSqlParam("StartDate", DbType.DateTime, StartTime)
                 .WithSqlParam("EndDate", DbType.DateTime,  EndTime);
