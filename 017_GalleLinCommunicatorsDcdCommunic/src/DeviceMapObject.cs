@@ -286,6 +286,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                     return ObjectID;
                 }
 
+                case ObjectType.DCDDoor:
                 case ObjectType.DCDDCM:
                 case ObjectType.DCDDCR:
                 case ObjectType.DCDEcd:
