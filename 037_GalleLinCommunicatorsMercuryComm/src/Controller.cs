@@ -637,7 +637,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             scpcmnd.command = CommandType.ScpSpecification;
             scpcmnd.cu.scp_scp.number = this.Scp;
             // EP-1502 and EP2500 are configured with 2 on nMsp1Port; every other type with 1.
-            scpcmnd.cu.scp_scp.nMsp1Port = (Int16)((Type == ControllerType.Mercury_EP_1502 || Type == ControllerType.Mercury_EP2500) ? 2 : 1);
+            scpcmnd.cu.scp_scp.nMsp1Port = (Int16)((Type == ControllerType.EP1502 || Type == ControllerType.EP2500) ? 2 : 1);
             scpcmnd.cu.scp_scp.nTransactions = 5000;
             // Always 0x20 here. The tagged version doubles it for EP2500.
             scpcmnd.cu.scp_scp.nSio = 0x20;
@@ -850,7 +850,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
         {   // SCP
             // EP2500 gets twice the SIO count of the other types (0x40 instead of 0x20).
             Int16 nSio = 0x20;
-            if (Type == ControllerType.Mercury_EP2500)
+            if (Type == ControllerType.EP2500)
             {
                 nSio *= 2;
             }
@@ -858,7 +858,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             scpcmnd = new SCP_CMND();
             scpcmnd.command = CommandType.ScpSpecification;
             scpcmnd.cu.scp_scp.number = this.Scp;
-            scpcmnd.cu.scp_scp.nMsp1Port = (Int16)((Type == ControllerType.Mercury_EP_1502 || Type == ControllerType.Mercury_EP2500) ? 2 : 1);
+            scpcmnd.cu.scp_scp.nMsp1Port = (Int16)((Type == ControllerType.EP1502 || Type == ControllerType.EP2500) ? 2 : 1);
             scpcmnd.cu.scp_scp.nTransactions = 5000;
             scpcmnd.cu.scp_scp.nSio = nSio;
             scpcmnd.cu.scp_scp.nMp = 128;

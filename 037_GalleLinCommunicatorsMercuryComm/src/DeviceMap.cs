@@ -38,7 +38,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
         /// </summary>
         public bool IsExist
         {
-            get { return DeviceType != MercuryDeviceType.NONE; }
+            get { return DeviceType != MercuryDeviceType.Undefined; }
         }
 
         #endregion
@@ -230,8 +230,8 @@ namespace GalleLin.Communicators.MercuryCommunicator
                     return ObjectType.IfcMercuryMillennium;
                 case MercuryDeviceType.FACE_TERMINAL:
                     return ObjectType.FaceTerminal;
-                case MercuryDeviceType.NONE:
-                    return ObjectType.NONE;
+                case MercuryDeviceType.Undefined:
+                    return ObjectType.Undefined;
                 case MercuryDeviceType.AUXILIARYCONTROLLERINPUT:
                 case MercuryDeviceType.RADIOCHANNEL:
                 default:
@@ -338,7 +338,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
         {
             ControllerID = 0;
             ObjectID = 0;
-            DeviceType = MercuryDeviceType.NONE;
+            DeviceType = MercuryDeviceType.Undefined;
             SioModel = MRModel.MRNONE;
             Sio = -1;
             DeviceNumber = -1;
@@ -520,7 +520,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 // помимо правильных прошивок контроллера, есть и неправильно работающие, которые не поддерживают AUXILIARYCONTROLLER
                 // проверяем графу на существование плат
                 var sioMap = GetItem(controller, MercuryDeviceType.AUXILIARYCONTROLLER, sio.Sio + 32 * sio.Channel, false);
-                if (sioMap.DeviceType == MercuryDeviceType.NONE)
+                if (sioMap.DeviceType == MercuryDeviceType.Undefined)
                 {
                     _Add(controller.SqlConn, controller.ID, sio.Sio + 32 * sio.Channel, MercuryDeviceType.AUXILIARYCONTROLLER, sio.Sio + 32 * sio.Channel, sio);
                 }

@@ -11,7 +11,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
         /// </summary>
         public static Tag Download(Controller controller, Tag parentTag)
         {
-            if (controller.Type == ControllerType.Mercury_EP_1502 || controller.Type == ControllerType.Mercury_EP2500)
+            if (controller.Type == ControllerType.EP1502 || controller.Type == ControllerType.EP2500)
             {
                 parentTag = Download(controller, true, parentTag);
             }
@@ -41,12 +41,12 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
             switch (controller.Type)
             {
-                case ControllerType.Mercury_SCP_512:
-                case ControllerType.Mercury_SCP_1Mb:
+                case ControllerType.SCP512:
+                case ControllerType.SCP1024:
                     cmdMsp1.cu.msp1.msp1_number = 0;
                     cmdMsp1.cu.msp1.port_number = 1;
                     break;
-                case ControllerType.Mercury_EP2500:
+                case ControllerType.EP2500:
                     // On EP2500 the internal port is number 0 on port 1 and the second is number 1
                     // on port 2. On EP-1502 the port numbers are the other way round, 3 and then
                     // 1.
@@ -61,7 +61,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                         cmdMsp1.cu.msp1.port_number = 2;
                     }
                     break;
-                case ControllerType.Mercury_EP_1502:
+                case ControllerType.EP1502:
                     if (internalMsp == true)
                     {
                         cmdMsp1.cu.msp1.msp1_number = 0;

@@ -11,6 +11,7 @@ namespace GalleLin.Communicators.MobileLockOneCommon.API.Models.Ekey
         Pending = 110402,
         Freezed = 110405,
         Deleted = 110408,
-        Reseted = 110410
+        Reseted = 110410,
+        KeyAuthori = 110411 // no file gives the service's code for an authorised eKey; stubs/MobileLockOneCloud answers with this one
     }
 }

@@ -18,7 +18,8 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator.API
     public class APIClientManager
     {
         /// <summary>
-        /// Fixed regional endpoint; every client this manager builds uses it.
+        /// Fixed regional endpoint; every client this manager builds uses it, unless the setting
+        /// "ApiUrl" of MobileLockOneSettings.json names another.
         /// </summary>
         private const string ApiUrl = "https://euapi.ttlock.com/";
         private MLOMillenniumNet _SqlAccess;
@@ -55,7 +56,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator.API
                 return;
             }
 
-            Client = new MobileLockOneClient(ApiUrl, cred.ClientID, cred.ClientSecret);
+            Client = new MobileLockOneClient(MobileLockOneSettings.Default.Configuration?["ApiUrl"] ?? ApiUrl, cred.ClientID, cred.ClientSecret);
 
             var token = await _GetToken(cred.Username, cred.Password);
             if (token == null || string.IsNullOrEmpty(token.access_token))

@@ -1,0 +1,130 @@
+-- Mercury communicator (037 MercuryMillenniumNet): what its start, a controller coming online, an
+-- output command and the controller's transactions read and write in a company database. Columns
+-- named as 016's models (MercuryController, MercurySetting, MercuryOutput, MercuryDeviceMap,
+-- MercuryControllerType, MercuryCardFormat). The device map ties an object to its number on a
+-- controller (DeviceType = 025's MercuryDeviceType: 5 Output, 240 ControlPoint, ...) and its
+-- hardware address (MRModelID, Channel, Sio, Number; Number -1: none). An output's control point
+-- carries the output's number (Output.Download/Activate) and has its own row, without an address,
+-- through which a control point's transaction finds its output. Settings are stored by 025's
+-- MercuryOption name. The time periods and object status this start also touches stand in
+-- net.routingmanager.sql. Parameters by 015's quoted names.
+CREATE TABLE IF NOT EXISTS mercurycontrollers (
+    id                       integer PRIMARY KEY,
+    name                     text NOT NULL,
+    description              text,
+    tenantid                 integer NOT NULL DEFAULT 0,
+    online                   boolean NOT NULL DEFAULT false,
+    typeid                   integer NOT NULL DEFAULT 1,
+    address                  smallint NOT NULL DEFAULT 0,
+    enablecardtimeexpiration boolean NOT NULL DEFAULT false,
+    timezoneid               text NOT NULL DEFAULT 'UTC',
+    daylightsavingenabled    boolean NOT NULL DEFAULT false,
+    username                 text,
+    password                 text,
+    controllertohost         boolean NOT NULL DEFAULT false,
+    ipaddress                text,
+    ipport                   smallint NOT NULL DEFAULT 0,
+    macaddress               text,
+    comment                  text
+);
+CREATE OR REPLACE FUNCTION mercurycontrollers_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS SETOF mercurycontrollers
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM mercurycontrollers t WHERE mercurycontrollers_getlist."ID" IS NULL OR t.id = mercurycontrollers_getlist."ID";
+$$;
+
+CREATE TABLE IF NOT EXISTS mercurysettings (
+    name  text PRIMARY KEY,
+    value text
+);
+CREATE OR REPLACE FUNCTION mercurysettings_getlist("Name" text DEFAULT NULL)
+RETURNS SETOF mercurysettings
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM mercurysettings t WHERE mercurysettings_getlist."Name" IS NULL OR t.name = mercurysettings_getlist."Name";
+$$;
+
+CREATE TABLE IF NOT EXISTS mercuryoutputs (
+    id                  integer PRIMARY KEY,
+    name                text NOT NULL,
+    description         text,
+    controllerid        integer NOT NULL,
+    online              boolean NOT NULL DEFAULT true,
+    mrmodelid           smallint NOT NULL DEFAULT 0,
+    channel             smallint NOT NULL DEFAULT 0,
+    sio                 smallint NOT NULL DEFAULT 0,
+    number              smallint NOT NULL DEFAULT 0,
+    isfailsafe          boolean NOT NULL DEFAULT false,
+    pulsetype           integer NOT NULL DEFAULT 0,
+    pulseduration       smallint NOT NULL DEFAULT 0,
+    repeatpulseduration smallint NOT NULL DEFAULT 0,
+    autoontimeperiodid  integer NOT NULL DEFAULT 0,
+    comment             text,
+    tenantid            integer NOT NULL DEFAULT 0
+);
+CREATE OR REPLACE FUNCTION mercuryoutputs_getlist("ID" integer DEFAULT NULL, "ControllerID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS SETOF mercuryoutputs
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM mercuryoutputs t
+    WHERE (mercuryoutputs_getlist."ID" IS NULL OR t.id = mercuryoutputs_getlist."ID")
+      AND (mercuryoutputs_getlist."ControllerID" IS NULL OR t.controllerid = mercuryoutputs_getlist."ControllerID");
+$$;
+
+CREATE TABLE IF NOT EXISTS mercurydevicemap (
+    controllerid integer NOT NULL,
+    objectid     integer NOT NULL,
+    devicetype   integer NOT NULL,
+    devicenumber integer NOT NULL,
+    mrmodelid    smallint NOT NULL DEFAULT 0,
+    channel      smallint NOT NULL DEFAULT 0,
+    sio          smallint NOT NULL DEFAULT 0,
+    number       smallint NOT NULL DEFAULT -1,
+    PRIMARY KEY (controllerid, devicetype, objectid)
+);
+CREATE OR REPLACE FUNCTION mercurydevicemap_getitem("ControllerID" integer, "ObjectType" integer, "ObjectID" integer DEFAULT NULL, "DeviceNumber" integer DEFAULT NULL)
+RETURNS SETOF mercurydevicemap
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM mercurydevicemap t
+    WHERE t.controllerid = mercurydevicemap_getitem."ControllerID" AND t.devicetype = mercurydevicemap_getitem."ObjectType"
+      AND (mercurydevicemap_getitem."ObjectID" IS NULL OR t.objectid = mercurydevicemap_getitem."ObjectID")
+      AND (mercurydevicemap_getitem."DeviceNumber" IS NULL OR t.devicenumber = mercurydevicemap_getitem."DeviceNumber");
+$$;
+-- Called when a controller has taken its download; this schema keeps no download state.
+CREATE OR REPLACE FUNCTION mercurydevicemap_checkcomplete("ControllerID" integer)
+RETURNS void LANGUAGE sql AS $$ SELECT; $$;
+
+-- Controller types (MaxCardsOnController sizes the card database) and card formats (their widest
+-- code sizes the PIN digits): the SCP database specification a controller is sent.
+CREATE TABLE IF NOT EXISTS mercurycontrollertypes (
+    id                   integer PRIMARY KEY,
+    name                 text NOT NULL,
+    maxcardsoncontroller integer NOT NULL DEFAULT 0
+);
+CREATE OR REPLACE FUNCTION mercurycontrollertypes_getlist()
+RETURNS SETOF mercurycontrollertypes
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM mercurycontrollertypes;
+$$;
+
+CREATE TABLE IF NOT EXISTS mercurycardformats (
+    id                 integer PRIMARY KEY,
+    facilitycode       smallint NOT NULL DEFAULT 0,
+    idoffset           smallint NOT NULL DEFAULT 0,
+    flagbyte           smallint NOT NULL DEFAULT 0,
+    minimumbits        smallint NOT NULL DEFAULT 0,
+    maximumbits        smallint NOT NULL DEFAULT 0,
+    evenparitylength   smallint NOT NULL DEFAULT 0,
+    evenparitystart    smallint NOT NULL DEFAULT 0,
+    oddparitylength    smallint NOT NULL DEFAULT 0,
+    oddparitystart     smallint NOT NULL DEFAULT 0,
+    facilitycodelength smallint NOT NULL DEFAULT 0,
+    facilitycodestart  smallint NOT NULL DEFAULT 0,
+    cardcodelength     smallint NOT NULL DEFAULT 0,
+    cardcodestart      smallint NOT NULL DEFAULT 0,
+    issuecodelength    smallint NOT NULL DEFAULT 0,
+    issuecodestart     smallint NOT NULL DEFAULT 0
+);
+CREATE OR REPLACE FUNCTION mercurycardformats_getlist("CardFormatID" integer DEFAULT NULL)
+RETURNS SETOF mercurycardformats
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM mercurycardformats t WHERE mercurycardformats_getlist."CardFormatID" IS NULL OR t.id = mercurycardformats_getlist."CardFormatID";
+$$;

@@ -1,0 +1,96 @@
+using System;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading.Tasks;
+using GalleLin.Common;
+using GalleLin.Common.Mercury;
+using GalleLin.Communicators.MercuryCommunicator;
+using MercuryScpDriver;
+using Xunit;
+using OutputControl = GalleLin.Common.EventStateValue.MercuryOutput.ControlStatus.ValueIDs;
+using OutputStatus = GalleLin.Common.EventStateValue.MercuryOutput.OutputStatus.ValueIDs;
+
+namespace GalleLin.Tests.Mercury
+{
+    /// <summary>
+    /// The Mercury communicator (037) behind the controller manager, driving the SCP driver
+    /// stand-in (stubs/MercuryScpDriver), which keeps the simulated controller and answers from the
+    /// commands it gets. The company database holds one online controller (SCP 1) with one output
+    /// on control point 3.
+    /// </summary>
+    public sealed class MercuryJobFixture : CommunicatorJobFixture
+    {
+        public const int ControllerID = 1, OutputID = 21, ControlPoint = 3;
+        public const short PulseDuration = 5;
+
+        protected override string Prefix => "mercurytest ";
+        protected override HardwareType HardwareType => HardwareType.Mercury;
+        protected override string Module => "GalleLin.Communicators.MercuryCommunicator";
+        protected override string Class => "GalleLin.Communicators.MercuryCommunicator.ControllerManager";
+
+        protected override async Task PrepareAsync(string net)
+        {
+            // The communicator shares the driver the host has loaded, as it would the native one.
+            ScpDriver.Received();
+            await Execute(net, "INSERT INTO mercurycontrollers (id, name, online, typeid, address, timezoneid, username, password, ipaddress, ipport) VALUES (@p0, 'Panel', true, 1, 0, 'UTC', 'admin', 'pass', '127.0.0.1', 3001)", ControllerID);
+            await Execute(net, "INSERT INTO mercuryoutputs (id, name, controllerid, mrmodelid, channel, sio, number, pulsetype, pulseduration) VALUES (@p0, 'Siren', @p1, 82, 0, 0, 1, 0, @p2)", OutputID, ControllerID, PulseDuration);
+            await Execute(net, "INSERT INTO mercurydevicemap (controllerid, objectid, devicetype, devicenumber, mrmodelid, channel, sio, number) VALUES (@p0, @p1, 5, @p2, 82, 0, 0, 1), (@p0, @p1, 240, @p2, 0, 0, 0, -1)", ControllerID, OutputID, ControlPoint);
+        }
+    }
+
+    public class MercuryJobTests : IClassFixture<MercuryJobFixture>
+    {
+        private readonly MercuryJobFixture fixture;
+
+        public MercuryJobTests(MercuryJobFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        /// <summary>The control point command 037 builds for the output (CC_CP_CTL), as the driver gets its record.</summary>
+        private static byte[] ControlPointCommand(CPCommandType command)
+        {
+            var cmnd = new SCP_CMND { command = CommandType.ControlPointCmnd };
+            cmnd.cu.cp_ctl = new CC_CP_CTL { scp_number = MercuryJobFixture.ControllerID, cp_number = MercuryJobFixture.ControlPoint, command = command, on_time = MercuryJobFixture.PulseDuration };
+            return MemoryMarshal.AsBytes(MemoryMarshal.CreateSpan(ref cmnd, 1)).Slice(4).ToArray();
+        }
+
+        private async Task<ReceivedCommand> CommandAsync(byte[] record)
+        {
+            for (var i = 0; i < 200; i++)
+            {
+                var found = ScpDriver.Received().FirstOrDefault(c => c.Command == (int)CommandType.ControlPointCmnd && c.Record.SequenceEqual(record));
+                if (found != null)
+                    return found;
+                await Task.Delay(100);
+            }
+            return null;
+        }
+
+        [Fact]
+        public async Task Output_activate_over_grpc_reaches_the_driver_as_the_control_point_command_and_the_controllers_transaction_comes_back_as_an_event()
+        {
+            await fixture.Send(HardwareCommands.Output_Activate, ObjectType.MercuryOutput, MercuryJobFixture.OutputID);
+
+            var command = await CommandAsync(ControlPointCommand(CPCommandType.Activate));
+            Assert.NotNull(command);
+            Assert.Equal(MercuryJobFixture.ControllerID, command.Scp);
+            // The controller's acknowledgement of the command's sequence number finishes it.
+            Assert.NotNull(await fixture.EventAsync(e => e.ObjectID == MercuryJobFixture.OutputID && e.StateValueID.Value.EndsWith("." + OutputControl.Activate_Finish)));
+            // Its change-of-state transaction for control point 3 is the output's state.
+            var state = await fixture.EventAsync(e => e.ObjectID == MercuryJobFixture.OutputID && e.StateValueID.Value.EndsWith("." + OutputStatus.Latched));
+            Assert.NotNull(state);
+            Assert.Equal((int)ObjectType.MercuryOutput, state.ObjectTypeID);
+            Assert.Equal((int)HardwareType.Mercury, state.HardwareTypeID);
+        }
+
+        [Fact]
+        public async Task A_control_point_released_to_secure_maps_to_the_outputs_normal_state()
+        {
+            await fixture.Send(HardwareCommands.Output_DeActivate, ObjectType.MercuryOutput, MercuryJobFixture.OutputID);
+
+            Assert.NotNull(await CommandAsync(ControlPointCommand(CPCommandType.Deactivate)));
+            Assert.NotNull(await fixture.EventAsync(e => e.ObjectID == MercuryJobFixture.OutputID && e.StateValueID.Value.EndsWith("." + OutputStatus.Normal)));
+        }
+    }
+}
