@@ -13,6 +13,10 @@ namespace GalleLin.ServerCommon
 
         private readonly AssemblyDependencyResolver? resolver;
 
+        private static readonly HashSet<string> HostAssemblies = new HashSet<string>(
+            ((string?)AppContext.GetData("TRUSTED_PLATFORM_ASSEMBLIES") ?? "").Split(Path.PathSeparator).Select(Path.GetFileNameWithoutExtension).OfType<string>(),
+            StringComparer.OrdinalIgnoreCase);
+
         public static WeakReference GetWeakContext(string DllPath)
         {
             return new WeakReference(new AssemblyLoader(DllPath));
@@ -43,9 +47,10 @@ namespace GalleLin.ServerCommon
 
         protected override Assembly? Load(AssemblyName assemblyName)
         {
-            // What the host has loaded already (its shared contracts) comes from the default
-            // context, so the module's classes implement the host's own interfaces.
-            if (Default.Assemblies.Any(x => string.Equals(x.GetName().Name, assemblyName.Name, StringComparison.OrdinalIgnoreCase)))
+            // What the host has loaded already or ships itself (its shared contracts) comes from the
+            // default context, so the module's classes implement the host's own interfaces.
+            if (Default.Assemblies.Any(x => string.Equals(x.GetName().Name, assemblyName.Name, StringComparison.OrdinalIgnoreCase))
+                || HostAssemblies.Contains(assemblyName.Name ?? ""))
             {
                 return null;
             }

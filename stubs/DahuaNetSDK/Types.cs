@@ -1,5 +1,8 @@
 // Stand-in for the Dahua NetSDK C# wrapper's enums and structs that 013 DahuaHelper uses (only the
-// members it reads or sets).
+// members it reads or sets); the event structs are laid out for marshalling, as the SDK hands them
+// over as pointers.
+using System.Runtime.InteropServices;
+
 namespace NetSDKCS
 {
     public enum EM_LOGIN_SPAC_CAP_TYPE
@@ -74,6 +77,7 @@ namespace NetSDKCS
         public EM_CFG_TIME_ZONE_TYPE emTimeZoneType;
     }
 
+    [StructLayout(LayoutKind.Sequential)]
     public struct NET_TIME_EX
     {
         public uint dwYear;
@@ -90,11 +94,14 @@ namespace NetSDKCS
         }
     }
 
+    [StructLayout(LayoutKind.Sequential)]
     public struct NET_TRAFFICCAR_INFO
     {
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
         public string szPlateNumber;
     }
 
+    [StructLayout(LayoutKind.Sequential)]
     public struct NET_DEV_EVENT_TRAFFICJUNCTION_INFO
     {
         public NET_TIME_EX UTC;

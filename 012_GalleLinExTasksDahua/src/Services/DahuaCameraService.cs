@@ -404,7 +404,7 @@ namespace GalleLin.ExTasks.Dahua.Services
                 {
                     var typeOptions = new TypeConverterOptions
                     {
-                        Formats = new[] { "yyyy-MM-dd hh:mm:ss" }
+                        Formats = new[] { "yyyy-MM-dd HH:mm:ss" }
                     };
                     csv.Context.TypeConverterOptionsCache.AddOptions<DateTime>(typeOptions);
                     csv.Context.RegisterClassMap<DahuaCameraCarDownloadMap>();
@@ -503,7 +503,7 @@ namespace GalleLin.ExTasks.Dahua.Services
                     {
                         var typeOptions = new TypeConverterOptions
                         {
-                            Formats =new[] { "yyyy-MM-dd hh:mm:ss" }
+                            Formats =new[] { "yyyy-MM-dd HH:mm:ss" }
                         };
                         csv.Context.TypeConverterOptionsCache.AddOptions<DateTime>(typeOptions);
                         csv.Context.RegisterClassMap<DahuaCameraCarDownloadMap>();

@@ -1,0 +1,62 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using DahuaNetSDK;
+using GalleLin.Common;
+using NetSDKCS;
+using Xunit;
+
+namespace GalleLin.Tests.Dahua
+{
+    /// <summary>
+    /// The Dahua module (012, its helper 013 at extaskmodules/submodules/DahuaHelper.dll) behind the
+    /// gate in the external-task manager (ExTaskJobHost), with the company's Dahua camera at the door
+    /// of a cardholder's card; the camera is the NetSDK stand-in's TrafficCamera at the address and
+    /// with the login of the camera's settings.
+    /// </summary>
+    public sealed class DahuaJobTests : IAsyncLifetime
+    {
+        private const int DoorID = 5;
+        private readonly ExTaskJobHost host = new ExTaskJobHost("dahuatest ");
+        private readonly TrafficCamera camera = new TrafficCamera("127.0.0.1", 37777, "admin", "secret");
+
+        public Task InitializeAsync() => host.StartAsync(async () =>
+        {
+            var net = host.NetDatabase;
+            await ExTaskJobHost.Execute(net, "INSERT INTO cctvcameras (id, name, cctvtype, extra, doorid, doorobjecttypeid) VALUES (1, 'Gate', @p0, @p1, @p2, @p3)",
+                (int)CCTVType.DahuaCamera, "{\"IPAddress\":\"127.0.0.1\",\"Port\":37777,\"LoginName\":\"admin\",\"Password\":\"secret\"}", DoorID, (int)ObjectType.DCDDoor);
+            await ExTaskJobHost.Execute(net, "INSERT INTO cardholders (id, firstname, lastname, licenseplateno) VALUES (1, 'John', 'Smith', 'AB123CD')");
+            await ExTaskJobHost.Execute(net, "INSERT INTO cards (id, cardholderid, cardnumber, encodedcardnumber, activationdate, expirationdate) VALUES (1, 1, 1, 4242, '2025-01-01 09:30', '2030-01-01 18:30')");
+            await ExTaskJobHost.Execute(net, "INSERT INTO cardaccesslevels (cardid, accesslevelid, accesslevelnameid) VALUES (1, 7, 7)");
+            await ExTaskJobHost.Execute(net, "INSERT INTO accesslevelobjects (accesslevelid, objectid, objecttypeid, hardwaretypeid) VALUES (7, @p0, 1, @p1)", DoorID, (int)HardwareType.DCD);
+        });
+
+        public async Task DisposeAsync()
+        {
+            await host.StopAsync();
+            camera.Dispose();
+        }
+
+        [Fact]
+        public async Task A_plate_read_by_the_camera_reaches_the_routing_manager_and_the_doors_cars_are_uploaded_to_the_camera()
+        {
+            await host.LoadBehindTheGate("GalleLin.ExTasks.Dahua", "GalleLin.ExTasks.Dahua.ExTask", ExTaskType.DahuaCamera,
+                ("GalleLin.ExTasks.Dahua.DahuaHelper.dll", "submodules/DahuaHelper.dll"));
+            await ExTaskJobHost.WaitUntil(() => camera.HasSubscription(EM_EVENT_IVS_TYPE.TRAFFICJUNCTION));
+
+            camera.DetectPlate("XY987ZZ");
+
+            await ExTaskJobHost.WaitUntil(() => host.RoutingManager.Events.Any(e => e.AdditionalInfo == "XY987ZZ"));
+            var plate = host.RoutingManager.Events.First(e => e.AdditionalInfo == "XY987ZZ");
+            Assert.Equal((int)EventStateIDs.DahuaCameraEvent, plate.StateValueID.StateID);
+            Assert.EndsWith(".LicensePlateDetected", plate.StateValueID.Value);
+            Assert.Equal(1, plate.ObjectID);
+
+            // The door's cars, sent to the camera as its white list, are then kept as the camera's list.
+            await ExTaskJobHost.WaitUntil(() => camera.WhiteList.Count > 0);
+            var car = Assert.Single(camera.WhiteList);
+            Assert.Equal(("AB123CD", "4242", "John Smith", "2030-01-01 18:30:00"), (car["Plate No."], car["Card No."], car["Owner Name"], car["End Time"]));
+            await ExTaskJobHost.WaitUntil(() => host.Query("SELECT licenseplate FROM dahuacameracars WHERE cameraid = 1").Result.Count == 1);
+        }
+    }
+}
