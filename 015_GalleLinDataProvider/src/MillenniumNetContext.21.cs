@@ -217,7 +217,17 @@ namespace GalleLin.DataProvider
 			try
 			{
 				return ExecutionExceptionHelper.ExecuteCode(this, () => { 
-
+					// The new row's ID comes back as the procedure's single value.
+					command ??= this.LoadStoredProc("CCTVCameras_Add")
+						.WithSqlParam("Name", DbType.String, camera.Name, param => param.Size = 150)
+						.WithSqlParam("Description", DbType.String, camera.Description, param => param.Size = 150)
+						.WithSqlParam("CCTVType", DbType.Int32, (int)camera.CCTVType)
+						.WithSqlParam("TenantID", DbType.Int32, camera.TenantID)
+						.WithSqlParam("Extra", DbType.String, camera.Extra)
+						.WithSqlParam("DoorID", DbType.Int32, camera.DoorID)
+						.WithSqlParam("DoorObjectTypeID", DbType.Int16, camera.DoorObjectTypeID.HasValue ? (int)camera.DoorObjectTypeID : null);
+					camera.ID = Convert.ToInt32(command.ExecuteScalar());
+					logger.LogDebug($"CCTVCameras_Add {camera.ToJson()}");
 					return camera; });
 			}
 			catch (Exception ex)
@@ -237,6 +247,16 @@ namespace GalleLin.DataProvider
 			{
 				return await ExecutionExceptionHelper.ExecuteCodeAsync(this, async () =>
 				{
+					command ??= this.LoadStoredProc("CCTVCameras_Add")
+						.WithSqlParam("Name", DbType.String, camera.Name, param => param.Size = 150)
+						.WithSqlParam("Description", DbType.String, camera.Description, param => param.Size = 150)
+						.WithSqlParam("CCTVType", DbType.Int32, (int)camera.CCTVType)
+						.WithSqlParam("TenantID", DbType.Int32, camera.TenantID)
+						.WithSqlParam("Extra", DbType.String, camera.Extra)
+						.WithSqlParam("DoorID", DbType.Int32, camera.DoorID)
+						.WithSqlParam("DoorObjectTypeID", DbType.Int16, camera.DoorObjectTypeID.HasValue ? (int)camera.DoorObjectTypeID : null);
+					camera.ID = Convert.ToInt32(await command.ExecuteScalarAsync(ct).ConfigureAwait(false));
+					logger.LogDebug($"CCTVCameras_Add {camera.ToJson()}");
 					return camera;
 				}, ct).ConfigureAwait(false);
 			}

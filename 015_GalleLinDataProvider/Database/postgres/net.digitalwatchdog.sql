@@ -33,6 +33,13 @@ LANGUAGE sql AS $$
     UPDATE cctvcameras SET name = $2, description = $3, tenantid = $4, extra = $5, doorid = $6, doorobjecttypeid = $7
     WHERE id = $1;
 $$;
+CREATE OR REPLACE FUNCTION cctvcameras_add("Name" text, "Description" text DEFAULT NULL, "CCTVType" integer DEFAULT 0, "TenantID" integer DEFAULT 0,
+    "Extra" text DEFAULT NULL, "DoorID" integer DEFAULT NULL, "DoorObjectTypeID" integer DEFAULT NULL)
+RETURNS integer
+LANGUAGE sql AS $$
+    INSERT INTO cctvcameras (name, description, cctvtype, tenantid, extra, doorid, doorobjecttypeid)
+    VALUES ($1, $2, $3, $4, $5, $6, $7) RETURNING id;
+$$;
 CREATE OR REPLACE FUNCTION cctvcameras_delete("ID" integer)
 RETURNS void
 LANGUAGE sql AS $$

@@ -25,7 +25,7 @@ namespace GalleLin.Tests.DigitalWatchDog
             server.Cameras.Add(new DwServer.Camera("{0002}", "Yard", "192.168.1.21"));
             var net = host.NetDatabase;
             await ExTaskJobHost.Execute(net, "INSERT INTO cctvsettings (name, value) VALUES ('DigitalWatchDog_Address', @p0), ('DigitalWatchDog_Login', 'admin'), ('DigitalWatchDog_Password', 'secret')", server.Url);
-            await ExTaskJobHost.Execute(net, "INSERT INTO cctvcameras (id, name, cctvtype, extra) VALUES (1, 'Lobby', @p0, '{\"Id\":\"{0001}\",\"IPAddress\":\"10.0.0.1\"}'), (2, 'Old', @p0, '{\"Id\":\"{0009}\"}')", (int)CCTVType.DigitalWatchDog);
+            await ExTaskJobHost.Execute(net, "INSERT INTO cctvcameras (id, name, cctvtype, extra) VALUES (101, 'Lobby', @p0, '{\"Id\":\"{0001}\",\"IPAddress\":\"10.0.0.1\"}'), (102, 'Old', @p0, '{\"Id\":\"{0009}\"}')", (int)CCTVType.DigitalWatchDog);
         });
 
         public async Task DisposeAsync()
@@ -41,10 +41,11 @@ namespace GalleLin.Tests.DigitalWatchDog
 
             await host.Client.ExecuteExTaskCommandAsync(new ExTaskCommand { CompanyID = 1, ExTaskType = ExTaskType.DigitalWatchDogCCTV, CommandID = ExTaskCommandType.CameraSynchronization });
 
-            // A camera the server no longer has goes; a camera it has takes the server's data and time zone.
-            await ExTaskJobHost.WaitUntil(() => host.Query("SELECT id FROM cctvcameras WHERE id = 2").Result.Count == 0);
-            var extra = JObject.Parse((string)Assert.Single(await host.Query("SELECT extra FROM cctvcameras WHERE id = 1"))[0]);
+            // A camera the server no longer has goes; one it has takes the server's data and time zone; a new one is added.
+            await ExTaskJobHost.WaitUntil(() => host.Query("SELECT id FROM cctvcameras WHERE id = 102").Result.Count == 0);
+            var extra = JObject.Parse((string)Assert.Single(await host.Query("SELECT extra FROM cctvcameras WHERE id = 101"))[0]);
             Assert.Equal(("{0001}", "Lobby", "192.168.1.20", 7200000L), ((string)extra["Id"], (string)extra["Name"], (string)extra["IPAddress"], (long)extra["TimeZoneOffset"]));
+            Assert.Single(await host.Query("SELECT id FROM cctvcameras WHERE name = 'Yard'"));
         }
     }
 }
