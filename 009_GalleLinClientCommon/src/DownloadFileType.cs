@@ -18,5 +18,6 @@ namespace GalleLin.ClientCommon
     CardholdersDelete,
     InActiveCards,
     Temporary,
+    MapItemPicture,
   }
 }

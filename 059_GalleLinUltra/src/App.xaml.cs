@@ -2,9 +2,6 @@ using System.IO;
 using System.Windows;
 using Microsoft.Extensions.DependencyInjection;
 using Serilog.Core;
-using GalleLin.Ultra.Interfaces;
-using GalleLin.Ultra.Services;
-using GalleLin.Ultra.UI.ModalWindows;
 
 namespace GalleLin.Ultra
 {
@@ -30,46 +27,11 @@ namespace GalleLin.Ultra
         /// </summary>
         public string AlarmSoundFolder { get; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Millennium Ultra", "AlarmSounds");
 
-        protected override void OnStartup(StartupEventArgs e)
-        {
-            base.OnStartup(e);
-
-            new ApplicationConfigurator().Configure((provider, levelSwitch) =>
-            {
-                serviceProvider = provider;
-                LevelSwitch = levelSwitch;
-            });
-            Directory.CreateDirectory(AlarmSoundFolder);
-
-            var login = serviceProvider.GetRequiredService<LoginForm>();
-            if (login.ShowDialog() != true)
-            {
-                Shutdown();
-                return;
-            }
-
-            var mainWindow = serviceProvider.GetRequiredService<IMainWindow>().Window;
-            MainWindow = mainWindow;
-            ShutdownMode = ShutdownMode.OnMainWindowClose;
-            mainWindow.Show();
-        }
-
         protected override void OnExit(ExitEventArgs e)
         {
             serviceProvider?.Dispose();
             Serilog.Log.CloseAndFlush();
             base.OnExit(e);
-        }
-
-        /// <summary>
-        /// The server is upgrading from the uploaded package: the main window gives way to the upgrade
-        /// window, which waits for the result and then ends the application.
-        /// </summary>
-        public void RunUpgrade(string FileName)
-        {
-            ShutdownMode = ShutdownMode.OnExplicitShutdown;
-            MainWindow?.Hide();
-            new SystemUpgrade(FileName).Show();
         }
 
         public void CloseApplication()

@@ -20,5 +20,10 @@ namespace GalleLin.ClientCommon.WebServiceModels
         public bool IsDefaultField { get; set; }
         public int NotesCount { get; set; }
         public GalleLin.Common.ObjectType ObjectTypeID { get; set; }
+        /// <summary>
+        /// Whether the field is shown on the cardholder form, and on the visitor form
+        /// </summary>
+        public bool Visibility { get; set; }
+        public bool VisitorVisibility { get; set; }
     }
 }

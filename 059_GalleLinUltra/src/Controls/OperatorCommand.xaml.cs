@@ -82,9 +82,9 @@ public partial class OperatorCommand : UserControl
             Name = @"All controllers",
             TenantID = 0,
             ObjectType = ObjectType.NotDefined
-        }, GlobalHardwareType.Controller, ObjectType.NotDefined, 0);
+        }, GlobalHardwareType.Controllers, ObjectType.NotDefined, 0);
         Controllers.Add(allControllers);
-        CurrentCommand.DeviceType = GlobalHardwareType.Controller;
+        CurrentCommand.DeviceType = GlobalHardwareType.Controllers;
         commands = new ObservableCollection<OperatorCommandView>();
         DevicesSource.Source = Devices;
         DevicesSourceView = (ListCollectionView)DevicesSource.View;
@@ -171,7 +171,7 @@ public partial class OperatorCommand : UserControl
             // disabled for them and DeviceFilter skips its check.
             ControllerList.IsEnabled = CurrentCommand.DeviceType != GlobalHardwareType.Camera &&
                                        CurrentCommand.DeviceType != GlobalHardwareType.Group &&
-                                       CurrentCommand.DeviceType != GlobalHardwareType.Controller;
+                                       CurrentCommand.DeviceType != GlobalHardwareType.Controllers;
 
             // Waits for any running load before starting another, so two loads of one device type
             // cannot both pass the LoadedTypes check and add the same devices twice.
@@ -361,7 +361,7 @@ public partial class OperatorCommand : UserControl
             await taskQueue;
             ControllerList.IsEnabled = hotCommand.GlobalHardwareTypeID is not GlobalHardwareType.Camera &&
                                        hotCommand.GlobalHardwareTypeID is not GlobalHardwareType.Group &&
-                                       hotCommand.GlobalHardwareTypeID is not GlobalHardwareType.Controller;
+                                       hotCommand.GlobalHardwareTypeID is not GlobalHardwareType.Controllers;
             FilterByController = allControllers;
         }
     }
@@ -464,7 +464,7 @@ public partial class OperatorCommand : UserControl
         // A count of 1 means only the "All controllers" entry is present, so controllers are
         // fetched once per control.
         if (Controllers.Count == 1)
-            taskQueue = operatorCommandHelper.GetDevices(GlobalHardwareType.Controller, parentWindow, parentWindow)
+            taskQueue = operatorCommandHelper.GetDevices(GlobalHardwareType.Controllers, parentWindow, parentWindow)
                 .ContinueWith(r =>
                 {
                     foreach (var baseHardwareClassOperatorCommand in r.Result)

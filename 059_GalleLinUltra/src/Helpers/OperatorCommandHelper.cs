@@ -25,6 +25,7 @@ using GalleLin.Ultra.Interfaces.ServerClient.Cardholders;
 using GalleLin.Ultra.Business.Interfaces.ExternalSystems;
 using Microsoft.Extensions.DependencyInjection;
 using GalleLin.Common;
+using MercuryReader = GalleLin.Ultra.ViewModels.Mercury.MercuryReader;
 
 namespace GalleLin.Ultra.Helpers;
 
@@ -910,13 +911,13 @@ public class OperatorCommandHelper : IOperatorCommandHelper
                     {
                         foreach (var item in t.Result)
                         {
-                            Devices.Add(new BaseHardwareClassOperatorCommand(item, GlobalHardwareType.RCDGROUP, ObjectType.DCDRCD,
+                            Devices.Add(new BaseHardwareClassOperatorCommand(item, GlobalHardwareType.RCDGROUP, ObjectType.DCDRcd,
                                 item.TenantID));
                         }
                     }));
                 }
             }
-            if (globalHardwareType == GlobalHardwareType.ElevatorCar || globalHardwareType == GlobalHardwareType.None)
+            if (globalHardwareType == GlobalHardwareType.ElevatorCars || globalHardwareType == GlobalHardwareType.None)
             {
                 if (allowDCD)
                 {
@@ -925,7 +926,7 @@ public class OperatorCommandHelper : IOperatorCommandHelper
                     {
                         foreach (var item in t.Result)
                         {
-                            Devices.Add(new BaseHardwareClassOperatorCommand(item, GlobalHardwareType.ElevatorCar, ObjectType.DCDElevatorCar,
+                            Devices.Add(new BaseHardwareClassOperatorCommand(item, GlobalHardwareType.ElevatorCars, ObjectType.DCDElevatorCar,
                                 item.TenantID));
                         }
                     }));
@@ -977,7 +978,7 @@ public class OperatorCommandHelper : IOperatorCommandHelper
                         {
                             // Cardholder groups are left out, so that only hardware groups are
                             // offered for commands.
-                            if (item.GroupType != GlobalHardwareType.CardHolders)
+                            if (item.GroupType != GlobalHardwareType.Cardholders)
                             {
                                 Devices.Add(new BaseHardwareClassOperatorCommand(item, GlobalHardwareType.Groups, ObjectType.Group,
                                     item.TenantID));

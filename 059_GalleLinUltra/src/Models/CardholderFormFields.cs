@@ -233,7 +233,7 @@ namespace GalleLin.Ultra.Models
                            Phone = itm.Name + ":";
                            PhoneVisibility = itm.Visibility;
                            break;
-                    case Common.CardholderField.Birthday:
+                    case Common.CardholderField.BirthDay:
                            Birthday = itm.Name + ":";
                            BirthdayVisibility = itm.Visibility;
                            break;
@@ -277,7 +277,7 @@ namespace GalleLin.Ultra.Models
                            CardClass = itm.Name + ":";
                            CardClassVisibility = itm.Visibility;
                            break;
-                    case Common.CardholderField.PINCode:
+                    case Common.CardholderField.PinCode:
                            PINCode = itm.Name + ":";
                            PINCodeVisibility = itm.Visibility;
                            break;
@@ -325,7 +325,7 @@ namespace GalleLin.Ultra.Models
                            Comment1 = itm.Name + ":";
                            Comment1Visibility = itm.Visibility;
                            break;
-                    case Common.CardholderField.ADAShunt:
+                    case Common.CardholderField.AdaShunt:
                            ADAShunt = itm.Name + ":";
                            ADAShuntVisibility = itm.Visibility;
                            break;

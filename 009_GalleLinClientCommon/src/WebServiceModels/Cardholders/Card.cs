@@ -26,6 +26,7 @@ public class Card
     public int? IssueCode { get; set; }
     public CardUserFlag AssaAbloyCardUserFlag { get; set; }
     public List<CardAccessLevel> CardAccessLevel_List { get; set; }
+    public List<CardAccessLevel> AccessLevels { get; set; }
     public int Cy { get; set; }
     public bool DeletedAtClient { get; set; }
     public bool EditMode { get; set; }

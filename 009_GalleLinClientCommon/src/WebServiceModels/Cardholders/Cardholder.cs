@@ -16,7 +16,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.Cardholders
         /// </summary>
         public CardholderType CardholderType { get; set; }
         public string CardholderTypeName { get; set; }
-        public System.Collections.Generic.List<string> Cards { get; set; }
+        public System.Collections.Generic.List<Card> Cards { get; set; }
         public byte[] CurrentImage { get; set; }
         public byte[] CurrentImageSafe { get; set; }
         public byte[] Fingerprint { get; set; }
@@ -31,11 +31,12 @@ namespace GalleLin.ClientCommon.WebServiceModels.Cardholders
         public string PersonNumber { get; set; }
         public string TenantNames { get; set; }
         public int TenantSerialNumber { get; set; }
-        public System.Collections.Generic.List<string> Tenants { get; set; }
+        public System.Collections.Generic.List<int> Tenants { get; set; }
         public object ThreatLevel { get; set; }
         public int ThreatLevelId { get; set; }
         public string ThreatLevellName { get; set; }
         public object TreeElement { get; set; }
         public bool bExpand { get; set; }
+        public int ClientTimeOffset { get; set; }
     }
 }

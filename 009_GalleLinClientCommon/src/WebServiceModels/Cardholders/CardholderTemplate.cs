@@ -7,5 +7,4 @@ namespace GalleLin.ClientCommon.WebServiceModels.Cardholders;
 /// </summary>
 public class CardholderTemplate : Cardholder
 {
-    public int ClientTimeOffset { get; set; }
 }

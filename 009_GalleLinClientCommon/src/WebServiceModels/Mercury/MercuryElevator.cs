@@ -11,5 +11,9 @@ namespace GalleLin.ClientCommon.WebServiceModels.Mercury
         public object Command { get; set; }
         public bool IsChecked { get; set; }
         public System.Collections.Generic.List<MercuryElevatorFloor> MercuryElevatorFloors { get; set; }
+        /// <summary>
+        /// The floors the client edits and lists
+        /// </summary>
+        public System.Collections.ObjectModel.ObservableCollection<MercuryElevatorFloor> Floors { get; set; } = new();
     }
 }

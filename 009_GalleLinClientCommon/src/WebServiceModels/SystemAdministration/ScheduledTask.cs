@@ -95,10 +95,35 @@ namespace GalleLin.ClientCommon.WebServiceModels.SystemAdministration
         {
             public int ObjectID { get; set; }
             public ObjectType ObjectType { get; set; }
+            public HardwareType HardwareType { get; set; }
         }
         public string CurrentState { get; set; }
         public System.TimeSpan IntervalAfterMidnight { get; set; }
         public string IntervalDescription { get; set; }
         public System.DateTime NextAccessTime { get; set; }
+        /// <summary>
+        /// Time zone the schedule runs in
+        /// </summary>
+        public string TimeZone { get; set; }
+        /// <summary>
+        /// Stores a task parameter under its name
+        /// </summary>
+        protected void UpdateParameters(string name, string value)
+        {
+            Parameters[name] = value;
+        }
+        protected bool isDisposed;
+        /// <summary>
+        /// Lets a schedule detach the handlers it attached
+        /// </summary>
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+        protected virtual void Dispose(bool disposing)
+        {
+            isDisposed = true;
+        }
     }
 }

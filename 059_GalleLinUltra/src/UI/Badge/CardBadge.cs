@@ -1,4 +1,3 @@
-using Common.Models;
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;

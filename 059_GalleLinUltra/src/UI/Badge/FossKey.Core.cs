@@ -1,4 +1,3 @@
-using MgiCommon;
 using System;
 using System.ComponentModel;
 using System.IO;

@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using System.IO;
 using System.Security.Cryptography;
 
-using MgiCommon;
 
 namespace GalleLin.Ultra.UI.Badge
 {

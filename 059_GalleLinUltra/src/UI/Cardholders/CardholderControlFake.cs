@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using System.Windows;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
+using GalleLin.ClientCommon.WebServiceModels.BLOB;
 
 namespace GalleLin.Ultra.UI.Cardholders;
 public class CardholderControlFake : ICardholderControl

@@ -16,11 +16,11 @@ using GalleLin.Ultra.Interfaces.ServerClient.Cardholders;
 using GalleLin.Ultra.Interfaces.ServerClient.Settings;
 using GalleLin.Ultra.Models;
 using GalleLin.Ultra.UI.Cardholders;
-using GalleLin.Ultra.ViewModels.Cardholders;
 using DevExpress.Xpf.Core;
 using System.Windows.Controls;
 using System.ComponentModel;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
+using GalleLin.Ultra.Helpers;
 
 namespace GalleLin.Ultra.UI.Cardholders
 {

@@ -6,7 +6,6 @@ using GalleLin.Ultra.Interfaces.ServerClient.Maps;
 using GalleLin.Ultra.Interfaces.ServerClient;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.UI.IP;
 using GalleLin.Common.Interfaces;
 using static GalleLin.Ultra.UI.Maps.MapsCache;
 using static GalleLin.ClientCommon.WebServiceModels.Maps.DeviceMapItem;

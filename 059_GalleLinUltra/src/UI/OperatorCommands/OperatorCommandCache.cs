@@ -13,7 +13,6 @@ using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.Common;
 using GalleLin.Ultra.Models;
 using GalleLin.Ultra.ViewModels.Common;
-using GalleLin.Ultra.ViewModels.Devices;
 
 namespace GalleLin.Ultra.UI.OperatorCommands
 {  

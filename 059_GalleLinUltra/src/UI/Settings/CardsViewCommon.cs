@@ -1,6 +1,5 @@
 namespace GalleLin.Ultra.UI.Settings {
     using ClientCommon.WebServiceModels.Cardholders;
-    using Exception;
     using Models;
     using System;
     using System.Collections;

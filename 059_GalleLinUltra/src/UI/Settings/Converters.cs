@@ -2,8 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Data;
 using System.Collections.ObjectModel;
-using GalleLin.ClientCommon.WebServiceModels.SystemAdministration.ScheduledTask;
-using GalleLin.Ultra.Commands;
+using static GalleLin.ClientCommon.WebServiceModels.SystemAdministration.ScheduledTask;
 using System.Windows;
 
 namespace GalleLin.Ultra.UI.Settings

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using GalleLin.ClientCommon.WebServiceModels;
-using GalleLin.ClientCommon.WebServiceModels.BaseClasses;
 using GalleLin.ClientCommon.WebServiceModels.Interfaces;
 using GalleLin.ClientCommon.WebServiceModels.Settings;
 using GalleLin.Ultra.Extentions;

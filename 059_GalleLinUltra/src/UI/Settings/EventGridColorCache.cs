@@ -19,9 +19,6 @@ using System.Windows.Data;
 using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Docking;
 using Microsoft.Extensions.DependencyInjection.Extensions;
-using GalleLin.ClientCommon.WebServiceModels.AccessControl.WatchLists;
-using GalleLin.Ultra.ViewModels.Settings.WatchLists;
-using GalleLin.Ultra.Business.Interfaces.AccessControl;
 using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels.Interfaces;
 // ReSharper disable StringLiteralTypo

@@ -1,11 +1,10 @@
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Settings;
-using GalleLin.ClientCommon.WebServiceModels.SystemAdministration.ScheduledTask;
+using static GalleLin.ClientCommon.WebServiceModels.SystemAdministration.ScheduledTask;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.Settings;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.UI.Elements;
 using GalleLin.Ultra.ViewModels.Settings;
 using System;
 using System.Collections;
@@ -23,11 +22,10 @@ using Microsoft.Extensions.DependencyInjection;
 using DevExpress.Xpf.Core;
 using GalleLin.Ultra.ViewModels;
 using GalleLin.Common;
-using GalleLin.Ultra.Classes;
 using GalleLin.Ultra.Business.Interfaces.Settings;
 using GalleLin.Ultra.Business.Interfaces.HardwareConfiguration;
-using Ultrav7MobileAPI.HelperClasses;
 using GalleLin.ClientCommon;
+using IBaseClass = GalleLin.ClientCommon.WebServiceModels.Interfaces.IBaseClass;
 
 namespace GalleLin.Ultra.UI.Settings
 {

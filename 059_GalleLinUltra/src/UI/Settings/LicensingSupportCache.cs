@@ -4,7 +4,6 @@ using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Interfaces;
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
-using GalleLin.GuardProvider;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.Settings;

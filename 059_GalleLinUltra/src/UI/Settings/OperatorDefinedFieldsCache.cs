@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Interfaces;
-using GalleLin.GuardProvider;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;

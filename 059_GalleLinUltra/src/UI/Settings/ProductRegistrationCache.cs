@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using GalleLin.ClientCommon.WebServiceModels.Interfaces;
 using GalleLin.ClientCommon.WebServiceModels.Settings;
-using GalleLin.ClientCommon.WebServiceModels.Validation;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.Settings;

@@ -12,7 +12,6 @@ using GalleLin.Common;
 using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.DCD;
-using GalleLin.ClientCommon.WebServiceModels.HardwareConfiguration;
 using GalleLin.ClientCommon.WebServiceModels.Interfaces;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.Ultra.Business.Interfaces.SystemAdministration;
@@ -20,7 +19,6 @@ using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Helpers;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.SystemAdministration;
-using GalleLin.Ultra.Logger;
 using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.UI.SystemAdministration

@@ -12,7 +12,6 @@ using GalleLin.ClientCommon.WebServiceModels.Interfaces;
 using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.Ultra.Business.Interfaces.EventMonitor;
-using GalleLin.Ultra.UI.Common;
 using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.UI.SystemAdministration

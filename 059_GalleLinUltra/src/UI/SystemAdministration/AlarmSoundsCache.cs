@@ -17,7 +17,6 @@ using GalleLin.ClientCommon.WebServiceModels.Interfaces;
 
 using GalleLin.Ultra.Business.Interfaces.EventMonitor;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.UI.Views.SystemAdministration;
 
 namespace GalleLin.Ultra.UI.SystemAdministration
 {

@@ -11,7 +11,6 @@ namespace GalleLin.Ultra.UI.SystemAdministration
     using GalleLin.Common;
     using GalleLin.ClientCommon;
     using GalleLin.ClientCommon.WebServiceModels;
-    using GalleLin.ClientCommon.WebServiceModels.Enums;
     using GalleLin.ClientCommon.WebServiceModels.Interfaces;
     using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
     using GalleLin.Ultra.Models;
@@ -20,7 +19,6 @@ namespace GalleLin.Ultra.UI.SystemAdministration
     using GalleLin.Ultra.Interfaces;
     using DevExpress.Xpf.Core;
     using System.Windows;
-    using GalleLin.Ultra.Interfaces.DTO.Response;
     using System.Windows.Data;
     using GalleLin.Ultra.ViewModels.Common;
 

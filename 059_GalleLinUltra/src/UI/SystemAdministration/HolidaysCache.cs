@@ -13,14 +13,10 @@ using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces.ServerClient.SystemAdministration;
 using GalleLin.Ultra.Models;
 using GalleLin.Ultra.UI.HardwareConfiguration;
-using GalleLin.Ultra.UI.QueryElements;
-using GalleLin.Ultra.UI.UserControls;
 using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.Common;
-using GalleLin.Ultra.Business.Interfaces.QueryElements;
-using GalleLin.Ultra.Interfaces.ServerClient.QueryElements;
 
 namespace GalleLin.Ultra.UI.SystemAdministration
 {

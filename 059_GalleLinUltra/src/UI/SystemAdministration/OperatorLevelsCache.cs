@@ -23,11 +23,7 @@ using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.Reports;
 using GalleLin.Ultra.Interfaces.ServerClient.SystemAdministration;
-using GalleLin.Ultra.Interfaces.ServerClient.Video;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.Models.Video;
-using GalleLin.Ultra.Struct;
-using GalleLin.Ultra.UI.Interfaces;
 
 namespace GalleLin.Ultra.UI.SystemAdministration;
 

@@ -5,10 +5,6 @@ using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces.ServerClient.SystemAdministration;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.Models.SystemHardware;
-using GalleLin.Ultra.Properties;
-using GalleLin.Ultra.ServerClient;
-using GalleLin.Ultra.ServerClient.MgiServices.Badging;
 
 namespace GalleLin.Ultra.UI.SystemAdministration
 {

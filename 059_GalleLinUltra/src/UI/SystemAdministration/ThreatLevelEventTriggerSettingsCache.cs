@@ -7,7 +7,6 @@ using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.SystemAdministration;
 using GalleLin.Ultra.Models;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
-using GalleLin.Ultra.UI.Functions;
 using System.Windows.Data;
 using GalleLin.ClientCommon;
 

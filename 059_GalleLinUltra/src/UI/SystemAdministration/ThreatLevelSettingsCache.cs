@@ -8,7 +8,6 @@ using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.SystemAdministration;
 using GalleLin.Ultra.Models;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
-using GalleLin.Ultra.UI.Functions;
 using GalleLin.Ultra.Helpers;
 
 namespace GalleLin.Ultra.UI.SystemAdministration

@@ -89,7 +89,7 @@ public class AlarmEventDefinitions : IAlarmEventDefinitions
         var lst=await GetList(owner, LongTask);
         // Only items with IsAlarm set are kept. Each becomes a new BaseHardwareClass carrying ID,
         // TenantID and Name, tagged with ObjectType.AlarmEventDefenition.
-        return new ObservableCollection<BaseHardwareClass>(lst.Where(x=>x.IsAlarm).Select(x=>new BaseHardwareClass() { ID= x.ID, TenantID=x.TenantID, Name=x.Name, ObjectType= ObjectType.AlarmEventDefenition }));
+        return new ObservableCollection<BaseHardwareClass>(lst.Where(x=>x.IsAlarm).Select(x=>new BaseHardwareClass() { ID= x.ID, TenantID=x.TenantID, Name=x.Name, ObjectType= ObjectType.AlarmEventDefinition }));
     }
     /// <summary>
     /// Keys for the progress indicator. Start and Finish must use the same value.

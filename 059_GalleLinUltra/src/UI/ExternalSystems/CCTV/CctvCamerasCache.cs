@@ -18,7 +18,6 @@ using GalleLin.Ultra.Business.Interfaces.HardwareConfiguration;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.Structures;
 using GalleLin.Ultra.ViewModels.Common;
 using GalleLin.Ultra.ViewModels.ExternalSystems;
 

@@ -22,6 +22,7 @@ using GalleLin.ClientCommon.WebServiceModels.Interfaces;
 namespace GalleLin.Ultra.UI.ExternalSystems.CCTV
 {
     using Helpers = GalleLin.Common.Helpers;
+    using ICctvCameras = GalleLin.Ultra.Business.Interfaces.ExternalSystems.ICctvCameras;
 	/// <summary>
 	/// Holds the face-recognition settings for the settings page, and runs the server calls for
 	/// reading, saving and synchronising. Each call is bracketed by a LongTask start and finish on

@@ -5,9 +5,7 @@ using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon;
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
-using GalleLin.Environment;
 using GalleLin.Ultra.Business.Interfaces.HardwareConfiguration;
-using GalleLin.Ultra.Controls.ProgressButton;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.ExternalSystems;
@@ -16,7 +14,6 @@ using DevExpress.Xpf.Core;
 using System.Windows;
 using System.Linq;
 using GalleLin.ClientCommon.WebServiceModels.ExternalSystems;
-using BadgingSolutions;
 using System.Collections.ObjectModel;
 
 namespace GalleLin.Ultra.UI.ExternalSystems.Intercom2N

@@ -5,7 +5,6 @@ using GalleLin.ClientCommon.WebServiceModels.AssaAbloy;
 using GalleLin.ClientCommon.WebServiceModels.Interfaces;
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
-using GalleLin.Ultra.AppConfiguration;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.Common;

@@ -16,6 +16,7 @@ using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.AssaAbloy;
 using GalleLin.Ultra.Models;
+using IBaseClass = GalleLin.ClientCommon.WebServiceModels.Interfaces.IBaseClass;
 
 namespace GalleLin.Ultra.UI.HardwareConfiguration.AssaAbloy
 {

@@ -18,8 +18,6 @@ using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Interfaces;
 using GalleLin.ClientCommon.WebServiceModels.DCD;
-using GalleLin.Common.HardwareFirmwareTypes;
-using GalleLin.Ultra.Extentions.WpfExtentions;
 using GalleLin.Ultra.Interfaces.ServerClient.Settings;
 using GalleLin.Ultra.Business.Interfaces.SystemAdministration;
 using CommonEscort = GalleLin.Common;

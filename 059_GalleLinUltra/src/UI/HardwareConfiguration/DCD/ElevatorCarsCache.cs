@@ -1,6 +1,5 @@
 using DevExpress.Xpf.Core;
 using Microsoft.Extensions.DependencyInjection;
-using Tableau.Common;
 using System.Windows;
 using System.Windows.Data;
 using GalleLin.ClientCommon;
@@ -12,7 +11,6 @@ using GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.DCD;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.Objects.HardwareConfiguration.DCD;
 
 namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD;
 

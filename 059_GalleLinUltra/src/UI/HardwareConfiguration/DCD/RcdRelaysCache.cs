@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.DCD;
-using GalleLin.Ultra.ClientCommon.BaseClasses;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.DCD;
 using GalleLin.ClientCommon.WebServiceModels.Interfaces;

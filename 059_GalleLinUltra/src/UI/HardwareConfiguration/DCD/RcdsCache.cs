@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using GalleLin.Ultra.Bundles.WndCommon;
 using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.DCD;
@@ -17,7 +16,6 @@ using System.Windows.Data;
 using GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.DCD;
 using Microsoft.Extensions.DependencyInjection;
 using DevExpress.Xpf.Core;
-using GalleLin.ClientCommon.WebServiceModels.IngressECP;
 
 namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
 {

@@ -15,8 +15,6 @@ using GalleLin.Common.Interfaces;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.UI.FormTypes;
-using GalleLin.Ultra.UI.UserControls.Ribbons;
 using ITenants = GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.ITenants;
 using ISitesList = GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.DCD.ISites;
 using ISitesWeb = GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.DCD.ISites;

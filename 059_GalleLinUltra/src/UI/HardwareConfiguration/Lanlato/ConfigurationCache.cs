@@ -6,7 +6,6 @@ using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Lanlato;
 using GalleLin.ClientCommon.WebServiceModels.Interfaces;
-using GalleLin.ClientModels;
 using GalleLin.Ultra.Business.Interfaces.HardwareConfiguration;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;

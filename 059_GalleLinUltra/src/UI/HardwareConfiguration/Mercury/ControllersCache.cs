@@ -19,7 +19,6 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
     using GalleLin.Ultra.Business.Interfaces.HardwareConfiguration;
     using GalleLin.Ultra.Extentions;
     using GalleLin.Ultra.Interfaces;
-    using GalleLin.Ultra.Interfaces.ManualCommand;
     using GalleLin.Ultra.Models;
 
     public class ControllersCache : CacheBase

@@ -18,6 +18,7 @@ using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels.Mercury;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.ClientCommon.WebServiceModels;
+using IDoors = GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.Mercury.IDoors;
 
 namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
 {

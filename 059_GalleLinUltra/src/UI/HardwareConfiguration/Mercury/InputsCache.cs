@@ -4,15 +4,12 @@ using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Interfaces;
 using GalleLin.ClientCommon.WebServiceModels.Mercury;
-using GalleLin.Common.Enums;
 using GalleLin.Common.Interfaces;
 using GalleLin.Common.Mercury;
 using GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.Mercury;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
-using GalleLin.Ultra.Interfaces.ClientAO;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.Models.Enums;
 
 namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury;
 

@@ -10,7 +10,6 @@ using GalleLin.Common;
 using GalleLin.Common.Interfaces;
 using GalleLin.Common.Mercury;
 using GalleLin.ClientCommon;
-using GalleLin.ClientCommon.RequestParams;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Interfaces;
 using GalleLin.ClientCommon.WebServiceModels.Mercury;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
-using GalleLin.Ultra.Interfaces.ServerClient.Calendars;
 using GalleLin.Ultra.Interfaces.ServerClient.Cardholders;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
 using GalleLin.Common;

@@ -118,7 +118,7 @@ namespace GalleLin.Ultra.ViewModels.Settings.Schedules
                     return (ReportFileType)Converter.ToInt32(Parameters["EmailFileType"], 0);
                 }
 
-                return ReportFileType.PDF;
+                return ReportFileType.pdf;
             }
 
             set
@@ -158,7 +158,7 @@ namespace GalleLin.Ultra.ViewModels.Settings.Schedules
                 // with the ReportID set above.
                 ReportName = AttributeHelper.GetDescriptionAttribute(ReportTypes.EventLog);
                 Email = string.Empty;
-                EmailFileType = ReportFileType.PDF;
+                EmailFileType = ReportFileType.pdf;
                 ScheduleType = ScheduleType.OneTime;
             }
 

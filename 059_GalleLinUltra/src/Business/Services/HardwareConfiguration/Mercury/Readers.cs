@@ -13,6 +13,7 @@ using GalleLin.Ultra.ViewModels.Mercury;
 namespace GalleLin.Ultra.Business.Services.HardwareConfiguration.Mercury
 {
     using Helpers = GalleLin.Common.Helpers;
+    using MercuryReader = GalleLin.Ultra.ViewModels.Mercury.MercuryReader;
     /// <summary>
     /// Client service that loads the configured card readers and prepares them for editing in the
     /// UI.

@@ -1,5 +1,4 @@
 using GalleLin.Common;
-using GalleLin.Ultra.ViewModels.SystemAdministration;
 using System.Collections.ObjectModel;
 
 namespace GalleLin.ClientCommon.WebServiceModels.AlarmEventDefinition;
@@ -15,5 +14,11 @@ public class RoutingTemplate : BaseHardwareClass
         get { return targets; }
         set { Set(ref targets, value); }
     }
+
+    public int Cy { get; set; }
+    public bool IsInherited { get; set; }
+    public object Owner { get; set; }
+    public object OwnerClass { get; set; }
+    public List<RoutingTemplateTarget> RoutingTemplateTarget_List { get; set; }
 
 }

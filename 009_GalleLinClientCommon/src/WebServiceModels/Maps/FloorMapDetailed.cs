@@ -22,4 +22,9 @@ public class FloorMapDetailed : BaseHardwareClass
         set { Set(ref items, value); }
     }
 
+    public object BaseObject { get; set; }
+    public bool IsAltered { get; set; }
+    public string SubPath { get; set; }
+    public object LayoutServiceDto { get; set; }
+
 }

@@ -1,4 +1,4 @@
-namespace GalleLin.Ultra.ViewModels.Mercury;
+namespace GalleLin.ClientCommon.WebServiceModels.Mercury;
 
 /// <summary>
 /// A reader of a Mercury region.

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using GalleLin.Common;
 
-namespace GalleLin.Ultra.ViewModels.SystemAdministration
+namespace GalleLin.ClientCommon.WebServiceModels.AlarmEventDefinition
 {
     /// <summary>
     /// View model for one routing target. Every property goes through Set, so only real value

@@ -1,5 +1,4 @@
 using GalleLin.Common;
-using System.Windows.Media;
 
 namespace GalleLin.ClientCommon.WebServiceModels.Maps;
 
@@ -15,11 +14,16 @@ public class FloorMapItemImage : BaseClass
         set { Set(ref imageType, value); }
     }
 
-    private ImageSource imageSource;
-    public ImageSource ImageSource
+    // The client's WPF image (System.Windows.Media.ImageSource), which this library can't name.
+    private object imageSource;
+    public object ImageSource
     {
         get { return imageSource; }
         set { Set(ref imageSource, value); }
     }
+
+    public object Image { get; set; }
+    public object BaseObject { get; set; }
+    public bool IsAltered { get; set; }
 
 }

@@ -78,4 +78,8 @@ public class FloorMapItem : BaseClass
         set { Set(ref images, value); }
     }
 
+    public object BaseObject { get; set; }
+    public bool IsAltered { get; set; }
+    public object State { get; set; }
+
 }

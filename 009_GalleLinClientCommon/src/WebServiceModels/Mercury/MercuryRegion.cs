@@ -1,5 +1,4 @@
 using GalleLin.Common;
-using GalleLin.Ultra.ViewModels.Mercury;
 using System.Collections.ObjectModel;
 
 namespace GalleLin.ClientCommon.WebServiceModels.Mercury;
@@ -15,5 +14,14 @@ public class MercuryRegion : BaseHardwareClass
         get { return readers; }
         set { Set(ref readers, value); }
     }
+
+    public GalleLin.Common.Mercury.RegionAccessPolicy AccessPolicy { get; set; }
+    public GalleLin.Common.Mercury.RegionAccessPolicy Policy { get; set; }
+    public object BaseCommand { get; set; }
+    public object Command { get; set; }
+    public bool IsChecked { get; set; }
+    public List<MercuryRegionReader> MercuryRegionReaders { get; set; }
+    public DateTime? CreateTime { get; set; }
+    public DateTime? UpdateTime { get; set; }
 
 }
