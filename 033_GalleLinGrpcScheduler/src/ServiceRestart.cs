@@ -31,7 +31,7 @@ public class ServiceRestart : Grpc.ServiceRestart.ServiceRestart.ServiceRestartB
 		{
 			// GetService returns null when IServiceRestart is not registered; the resulting
 			// NullReferenceException is caught, logged and rethrown like any other error.
-			await serviceProvider.GetService<IServiceRestart>().RestartServices(request.Services.Select(x => (Services)x));
+			await serviceProvider.GetService<IServiceRestart>().RestartServices(request.Services.Select(x => (GalleLin.Common.Services)x));
 		}
 		catch (Exception ex)
 		{
@@ -48,7 +48,7 @@ public class ServiceRestart : Grpc.ServiceRestart.ServiceRestart.ServiceRestartB
 
 		try
 		{
-			await serviceProvider.GetService<IServiceRestart>().StartServices(request.Services.Select(x => (Services)x));
+			await serviceProvider.GetService<IServiceRestart>().StartServices(request.Services.Select(x => (GalleLin.Common.Services)x));
 		}
 		catch (Exception ex)
 		{
@@ -65,7 +65,7 @@ public class ServiceRestart : Grpc.ServiceRestart.ServiceRestart.ServiceRestartB
 
 		try
 		{
-			await serviceProvider.GetService<IServiceRestart>().StopServices(request.Services.Select(x => (Services)x));
+			await serviceProvider.GetService<IServiceRestart>().StopServices(request.Services.Select(x => (GalleLin.Common.Services)x));
 		}
 		catch (Exception ex)
 		{

@@ -51,11 +51,11 @@ namespace GalleLin.Services.Scheduler
             #region determine visitor device access
 
             List<HardwareDevice> allowedDevices = new List<HardwareDevice>();
-            var accessLevels = await millenniumContext.CardAccessLevels_GetListAsync(cardID: visitorCreateRequest.CardID)
+            var accessLevels = await millenniumContext.CardAccessLevels_GetListAsync(CardID: visitorCreateRequest.CardID)
                 .ConfigureAwait(false);
             foreach (var accessLevel in accessLevels)
             {
-                allowedDevices.AddRange((await millenniumContext.AccessLevelObjects_GetListAsync(accessLevelID: accessLevel.AccessLevelID)
+                allowedDevices.AddRange((await millenniumContext.AccessLevelObjects_GetListAsync(AccessLevelID: accessLevel.AccessLevelID)
                     .ConfigureAwait(false))
                     .Select(x => new HardwareDevice { ID = x.ObjectID, TypeID = AccessLevelObject2ObjectType(x), TenantID = accessLevel.TenantID }));
             }
@@ -78,7 +78,7 @@ namespace GalleLin.Services.Scheduler
             }
 
             //get the owner card
-            var cards = await millenniumContext.Cards_GetListAsync(cardID: visitorCreateRequest.CardID).ConfigureAwait(false);
+            var cards = await millenniumContext.Cards_GetListAsync(ID: visitorCreateRequest.CardID).ConfigureAwait(false);
             Card ownerCard = cards.FirstOrDefault();
             if (ownerCard == null)
             {
@@ -196,12 +196,12 @@ namespace GalleLin.Services.Scheduler
                     CompanyID = companyID,
                     HardwareType = HardwareType.Unknown,
                     ObjectID = visitor.ID,
-                    ObjectType = ObjectType.Cardholders,
+                    ObjectType = ObjectType.Cardholder,
                     SenderID = 0
                 };
                 commandMessage.AdditionalParameters.Add(CommandMessage.AdditionalParametersEnum.FullName, visitor.LastName + " " + visitor.FirstName);
                 var controllerManager = serviceProvider.GetRequiredService<IControllerManager>();
-                await controllerManager.SendCommandMessage(commandMessage);
+                await controllerManager.SendCommandMessage(new[] { commandMessage });
                 #endregion send command
 
                 await SendResultToFENRIVEX(serviceProvider, visitorCreateRequest.CompanyToken, visitorCreateRequest.RequestID, VisitorCreateStatus.Approved, visitor.ID).ConfigureAwait(false);
@@ -210,10 +210,10 @@ namespace GalleLin.Services.Scheduler
 
         private async Task<bool> _CardHasAccessToDevice(IMillenniumNet oConn, int cardID, int deviceID, ObjectType deviceType)
         {
-            var accessLevels = await oConn.CardAccessLevels_GetListAsync(cardID: cardID).ConfigureAwait(false);
+            var accessLevels = await oConn.CardAccessLevels_GetListAsync(CardID: cardID).ConfigureAwait(false);
             foreach (var accessLevel in accessLevels)
             {
-                var accessLevelObjects = await oConn.AccessLevelObjects_GetListAsync(accessLevelID: accessLevel.AccessLevelID).ConfigureAwait(false);
+                var accessLevelObjects = await oConn.AccessLevelObjects_GetListAsync(AccessLevelID: accessLevel.AccessLevelID).ConfigureAwait(false);
                 if (accessLevelObjects.Any(x => x.ObjectID == deviceID && AccessLevelObject2ObjectType(x) == deviceType))
                 {
                     return true;
@@ -266,7 +266,7 @@ namespace GalleLin.Services.Scheduler
             {
                 var client = serviceProvider.GetRequiredService<GalleLin.Common.Interfaces.IHttpClient>();
                 client.ClientName = "FenrivexHttpClient";
-                await client.Post("https://mobile-cloud.example/", $"api/VisitorCreateStatus/{Token}/{RequestID}/{(int)status}{(VisitorID == null ? "" : "/" + VisitorID)}").ConfigureAwait(false);
+                await client.Post("https://mobile-cloud.example/", $"api/VisitorCreateStatus/{Token}/{RequestID}/{(int)status}{(VisitorID == null ? "" : "/" + VisitorID)}", null).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
@@ -279,7 +279,7 @@ namespace GalleLin.Services.Scheduler
             var millenniumContext = serviceProvider.GetRequiredService<IMillenniumNet>();
             millenniumContext.ChangeDatabase(databaseName);
 
-            var result = await millenniumContext.Cardholders_GetListAsync(cardholderID: visitorID).ConfigureAwait(false);
+            var result = await millenniumContext.Cardholders_GetListAsync(ID: visitorID).ConfigureAwait(false);
             var visitor = result.FirstOrDefault();
             if (visitor == null || visitor.EmployeeID != string.Format(EmployeeIDTemplate, requestID))
             {
@@ -314,12 +314,12 @@ namespace GalleLin.Services.Scheduler
                 CompanyID = companyID,
                 HardwareType = HardwareType.Unknown,
                 ObjectID = visitor.ID,
-                ObjectType = ObjectType.Cardholders,
+                ObjectType = ObjectType.Cardholder,
                 SenderID = 0
             };
             commandMessage.AdditionalParameters.Add(CommandMessage.AdditionalParametersEnum.FullName, visitor.LastName + " " + visitor.FirstName);
             var controllerManager = serviceProvider.GetRequiredService<GalleLin.ServerCommon.Interfaces.IControllerManager>();
-            await controllerManager.SendCommandMessage(commandMessage);
+            await controllerManager.SendCommandMessage(new[] { commandMessage });
             #endregion send command
 
             await SendResultToFENRIVEX(serviceProvider, companyToken, requestID, VisitorCreateStatus.Canceled, visitor.ID).ConfigureAwait(false);
@@ -354,7 +354,7 @@ namespace GalleLin.Services.Scheduler
                         await oConn.OpenAsync().ConfigureAwait(false);
                         foreach (var card in cards)
                         {
-                            var cardInDB = (await oConn.Cards_GetListAsync(cardholderID: card.CardholderID, cardID: card.CardID).ConfigureAwait(false)).FirstOrDefault();
+                            var cardInDB = (await oConn.Cards_GetListAsync(CardholderID: card.CardholderID, ID: card.CardID).ConfigureAwait(false)).FirstOrDefault();
                             if (cardInDB == null)
                             {
                                 cardsToDelete.Add(card.ID);
@@ -402,11 +402,11 @@ namespace GalleLin.Services.Scheduler
                     await oConn.OpenAsync().ConfigureAwait(false);
                     foreach (var cardID in request.Cards)
                     {
-                        var cardInDB = (await oConn.Cards_GetListAsync(cardID: cardID).ConfigureAwait(false)).FirstOrDefault();
+                        var cardInDB = (await oConn.Cards_GetListAsync(ID: cardID).ConfigureAwait(false)).FirstOrDefault();
                         var cardholderId = cardInDB?.CardholderID ?? 0;
                         if (cardholderId > 0)
                         {
-                            var cardholderInDB = (await oConn.Cardholders_GetListAsync(cardholderID: cardholderId).ConfigureAwait(false)).FirstOrDefault();
+                            var cardholderInDB = (await oConn.Cardholders_GetListAsync(ID: cardholderId).ConfigureAwait(false)).FirstOrDefault();
                             if (cardholderInDB != null && !string.IsNullOrWhiteSpace(cardholderInDB.CompanyEMail))
                             {
                                 CardInformation cardInformation = new CardInformation
@@ -482,7 +482,7 @@ namespace GalleLin.Services.Scheduler
                     var oConn = scope.ServiceProvider.GetRequiredService<IMillenniumNet>();
                     oConn.ChangeDatabase(DatabaseName);
                     await oConn.OpenAsync().ConfigureAwait(false);
-                    int CardholderID = (await oConn.Cards_GetListAsync(cardID: request.CardID).ConfigureAwait(false)).FirstOrDefault()?.CardholderID ?? 0;
+                    int CardholderID = (await oConn.Cards_GetListAsync(ID: request.CardID).ConfigureAwait(false)).FirstOrDefault()?.CardholderID ?? 0;
                     if (CardholderID == 0)
                     {
                         var eventSender = scope.ServiceProvider.GetRequiredService<IEventSender>();
@@ -500,7 +500,7 @@ namespace GalleLin.Services.Scheduler
                     }
                     if (string.IsNullOrEmpty(request.TagHash))
                     {
-                        var fenrivexDoor = (await oConn.FENRIVEXDoors_SearchAsync(deviceObjectId: request.DoorID, deviceObjectTypeID: type).ConfigureAwait(false)).FirstOrDefault();
+                        var fenrivexDoor = (await oConn.FENRIVEXDoors_SearchAsync(TagHash: null, DoorID: request.DoorID, objectType: type).ConfigureAwait(false)).FirstOrDefault();
                         if (fenrivexDoor == null)
                         {
                             var eventSender = scope.ServiceProvider.GetRequiredService<IEventSender>();
@@ -521,7 +521,7 @@ namespace GalleLin.Services.Scheduler
                         request.DoorID = fenrivexDoor.ID;
                         request.TypeID = (int)fenrivexDoor.ObjectType;
                         type = fenrivexDoor.ObjectType;
-                        if (fenrivexDoor.OpenOption.ToEnum<OpenDoorOption>() == OpenDoorOption.FENRIVEXAppCanOpenTheDoorOnlyWhenTheReaderAndControllerAreNearby)
+                        if (fenrivexDoor.OpenOption.ToEnum<OpenDoorOption>() == OpenDoorOption.RequeryNfcTag)
                         {
                             var eventSender = scope.ServiceProvider.GetRequiredService<IEventSender>();
                             HardwareEventMessage hardwareEventMessage = new HardwareEventMessage
@@ -541,7 +541,7 @@ namespace GalleLin.Services.Scheduler
                     }
                     else
                     {
-                        var fenrivexDoor = (await oConn.FENRIVEXDoors_SearchAsync(tagHash: request.TagHash).ConfigureAwait(false)).FirstOrDefault();
+                        var fenrivexDoor = (await oConn.FENRIVEXDoors_SearchAsync(TagHash: request.TagHash, DoorID: null, objectType: null).ConfigureAwait(false)).FirstOrDefault();
                         if (fenrivexDoor == null)
                         {
                             var eventSender = scope.ServiceProvider.GetRequiredService<IEventSender>();
@@ -589,7 +589,7 @@ namespace GalleLin.Services.Scheduler
                     switch (type)
                     {
                         case ObjectType.DCDFloor:
-                            var dcdFloor = (await oConn.DCDFloors_GetListAsync(floorId: request.DoorID).ConfigureAwait(false)).FirstOrDefault();
+                            var dcdFloor = (await oConn.DCDFloors_GetListAsync(ID: request.DoorID).ConfigureAwait(false)).FirstOrDefault();
                             if (dcdFloor != null)
                             {
                                 TenantID = dcdFloor.TenantID;
@@ -597,7 +597,7 @@ namespace GalleLin.Services.Scheduler
                             }
                             break;
                         case ObjectType.DCDDoor:
-                            var dcdDoor = (await oConn.DCDDoors_GetListAsync(doorId: request.DoorID).ConfigureAwait(false)).FirstOrDefault();
+                            var dcdDoor = (await oConn.DCDDoors_GetListAsync(ID: request.DoorID).ConfigureAwait(false)).FirstOrDefault();
                             if (dcdDoor != null)
                             {
                                 TenantID = dcdDoor.TenantID;
@@ -605,7 +605,7 @@ namespace GalleLin.Services.Scheduler
                             }
                             break;
                         case ObjectType.AssaAbloyDoor:
-                            var assaAbloyDoor = (await oConn.AssaAbloyDoors_GetListAsync(doorId: request.DoorID).ConfigureAwait(false)).FirstOrDefault();
+                            var assaAbloyDoor = (await oConn.AssaAbloyDoors_GetListAsync(ID: request.DoorID).ConfigureAwait(false)).FirstOrDefault();
                             if (assaAbloyDoor != null)
                             {
                                 TenantID = assaAbloyDoor.TenantID;
@@ -613,7 +613,7 @@ namespace GalleLin.Services.Scheduler
                             }
                             break;
                         case ObjectType.SaltoDoor:
-                            var saltoDoor = (await oConn.SaltoDoors_GetListAsync(doorId: request.DoorID).ConfigureAwait(false)).FirstOrDefault();
+                            var saltoDoor = (await oConn.SaltoDoors_GetListAsync(ID: request.DoorID).ConfigureAwait(false)).FirstOrDefault();
                             if (saltoDoor != null)
                             {
                                 TenantID = saltoDoor.TenantID;
@@ -691,7 +691,7 @@ namespace GalleLin.Services.Scheduler
                     };
                     commandMessage.AdditionalParameters.Add(CommandMessage.AdditionalParametersEnum.CardsWithAccessIDs, new int[] { request.CardID });
                     commandMessage.AdditionalParameters.Add(CommandMessage.AdditionalParametersEnum.CardholderID3, CardholderID);
-                    await controllerManager.SendCommandMessage(commandMessage).ConfigureAwait(false);
+                    await controllerManager.SendCommandMessage(new[] { commandMessage }).ConfigureAwait(false);
                 }
             }
             catch (Exception ex)
@@ -721,7 +721,7 @@ namespace GalleLin.Services.Scheduler
                     oConn.ChangeDatabase(DatabaseName);
                     await oConn.OpenAsync().ConfigureAwait(false);
                     int cardholderID = 0;
-                    var card = (await oConn.Cards_GetListAsync(cardID: request.CardID).ConfigureAwait(false)).FirstOrDefault();
+                    var card = (await oConn.Cards_GetListAsync(ID: request.CardID).ConfigureAwait(false)).FirstOrDefault();
                     if (card != null)
                     {
                         cardholderID = card.CardholderID;
@@ -742,7 +742,7 @@ namespace GalleLin.Services.Scheduler
                                 $"Requested CardholderID={request.CardholderID} but CardID belongs to another CardholderID={cardholderID}. " +
                                 $"CompanyID: {CompanyID}");
                         }
-                        var cardHolder = (await oConn.Cardholders_GetListAsync(cardholderID: cardholderID).ConfigureAwait(false)).FirstOrDefault();
+                        var cardHolder = (await oConn.Cardholders_GetListAsync(ID: cardholderID).ConfigureAwait(false)).FirstOrDefault();
                         if (cardHolder != null)
                         {
                             response.EmployeeID = cardHolder.EmployeeID;
@@ -760,7 +760,7 @@ namespace GalleLin.Services.Scheduler
 
                                 if (lic.OptionalFeatures.Any(x => x.Key == OptionalFeatures.FENRIVEX && x.Value))
                                 {
-                                    if (lic.LicenseFeatureLevel.Any(x => x.Key == LicenseFeature.FossAndFlutter && x.Value > 0))
+                                    if (lic.LicenseFeatureLevel.Any(x => x.Key == GalleLin.Common.LicenseFeature.FossAndFlutter && x.Value > 0))
                                     {
                                         try
                                         {
@@ -791,6 +791,50 @@ namespace GalleLin.Services.Scheduler
                 logger.LogError(ex, $"FENRIVEX integration. Get Cards for CardID={request.CardID}. CompanyID: {CompanyID}. Thread Id={Thread.CurrentThread.ManagedThreadId}");
             }
         }
+        /// <summary>
+        /// Sends FENRIVEX the doors the card may open (each FENRIVEX door to which one of the card's
+        /// access levels gives access), as GetCards sends the card list.
+        /// </summary>
+        public async Task GetDoors(int CompanyID, string DatabaseName, SendDoorsListRequest request)
+        {
+            if (request.CardID < 1)
+            {
+                logger.LogError($"Get Doors list for CardID:{request.CardID}. Thread Id={Thread.CurrentThread.ManagedThreadId}");
+                return;
+            }
+            try
+            {
+                CardholderDoors response = new CardholderDoors { CardID = request.CardID, Token = request.CompanyToken };
+                List<FENRIVEX.APIMobile.Door> doors = new List<FENRIVEX.APIMobile.Door>();
+                using (var scope = serviceProvider.CreateScope())
+                {
+                    var oConn = scope.ServiceProvider.GetRequiredService<IMillenniumNet>();
+                    oConn.ChangeDatabase(DatabaseName);
+                    await oConn.OpenAsync().ConfigureAwait(false);
+                    foreach (var door in await oConn.FENRIVEXDoors_GetListAsync().ConfigureAwait(false))
+                    {
+                        if (await _CardHasAccessToDevice(oConn, request.CardID, door.ID, door.ObjectType).ConfigureAwait(false))
+                        {
+                            doors.Add(new FENRIVEX.APIMobile.Door { ID = door.ID, TypeID = (int)door.ObjectType, OpenOption = door.OpenOption.ToEnum<OpenDoorOption>() });
+                        }
+                    }
+                    response.Doors = doors;
+
+                    var client = scope.ServiceProvider.GetRequiredService<GalleLin.Common.Interfaces.IHttpClient>();
+                    client.ClientName = "FenrivexHttpClient";
+                    await client.Post(
+                        "https://mobile-cloud.example/",
+                        "api/Doors",
+                        response
+                    ).ConfigureAwait(false);
+                }
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, $"FENRIVEX integration. Get Doors for CardID={request.CardID}. CompanyID: {CompanyID}. Thread Id={Thread.CurrentThread.ManagedThreadId}");
+            }
+        }
+
         public async Task GetLiveView(int companyID, string databaseName, GetLiveViewRequest request)
         {
             if (request == null || request.CardholderID < 1 || request.DoorID < 1 || request.TypeID < 1)
@@ -855,7 +899,7 @@ namespace GalleLin.Services.Scheduler
                     return null;//no image available due to misconfiguration
 
                 }
-                var images = await oConn.CardholderImages_GetListAsync(cardholderID: cardholderID, imageType: ImageType.Image).ConfigureAwait(false);
+                var images = await oConn.CardholderImages_GetListAsync(CardholderID: cardholderID, imageTypeID: ImageType.Image).ConfigureAwait(false);
                 string filename = images.FirstOrDefault()?.FileName ?? string.Empty;//get the first image
                 if (filename == null)
                 {
@@ -1027,8 +1071,8 @@ namespace GalleLin.Services.Scheduler
                         {
                             testEvent = new LockRecord
                             {
-                                recordTypeFromLock = RecordTypeFromLock.Undefined,
-                                recordType = LockRecordType.Undefined
+                                recordTypeFromLock = RecordTypeFromLock.Unknown,
+                                recordType = LockRecordType.Unknown
                             };
                         }
                         _SendLockEvent(eventSender, virtualLock, testEvent, companyID);
@@ -1126,7 +1170,7 @@ namespace GalleLin.Services.Scheduler
 
         private async Task<GalleLin.DataProvider.Models.MillenniumNet.MobileLockOneLock> _GetMobileLockOneLock(IMillenniumNet oConn, int lockId)
         {
-            return (await oConn.MobileLockOneLocks_GetListAsync(lockId: lockId).ConfigureAwait(false)).FirstOrDefault();
+            return (await oConn.MobileLockOneLocks_GetListAsync(id: lockId).ConfigureAwait(false)).FirstOrDefault();
         }
 
         public async Task SendMobileLockOneCredentials(int companyID, string databaseName, MobileLockOneCredentials mobileLockOneCredentials)
@@ -1189,7 +1233,7 @@ namespace GalleLin.Services.Scheduler
                     ObjectType = ObjectType.MobileLockOneConfiguration,
                     SenderID = 0
                 };
-                await controllerManager.SendCommandMessage(commandMessage);
+                await controllerManager.SendCommandMessage(new[] { commandMessage });
             }
             catch (Exception ex)
             {

@@ -94,7 +94,7 @@ namespace GalleLin.Services.Scheduler
 
                         if (IsOnline)
                         {
-                            SendEvent(FENRIVEXStatus.ValueIDs.FENRIVEXDisconnected);
+                            SendEvent(FENRIVEXStatus.ValueIDs.OffLine);
                             IsOnline = false;
                         }
                     }
@@ -128,15 +128,15 @@ namespace GalleLin.Services.Scheduler
             {
                 this.cancellationTokenSource.Cancel();
                 this.Token = string.Empty;
-				SendEvent(FENRIVEXStatus.ValueIDs.TokenReset);
-				SendEvent(FENRIVEXStatus.ValueIDs.FENRIVEXDisconnected);
+				SendEvent(FENRIVEXStatus.ValueIDs.WrongTicket);
+				SendEvent(FENRIVEXStatus.ValueIDs.OffLine);
                 return Close();
 			}
 
 			logger.LogError(error, $"FENRIVEX connection lost. Start new connection. Company={CompanyName}. Thread Id={System.Threading.Thread.CurrentThread.ManagedThreadId}");
             if (IsOnline)
             {
-                SendEvent(FENRIVEXStatus.ValueIDs.FENRIVEXDisconnected);
+                SendEvent(FENRIVEXStatus.ValueIDs.OffLine);
                 IsOnline = false;
             }
 
@@ -281,7 +281,7 @@ namespace GalleLin.Services.Scheduler
                     if (!alreadyConnected)
                     {
                         logger.LogWarning($"FENRIVEX connection established. Company=" + CompanyName);
-                        SendEvent(FENRIVEXStatus.ValueIDs.FENRIVEXConnected);
+                        SendEvent(FENRIVEXStatus.ValueIDs.OnLine);
                     }
                     IsOnline = true;
                     break;
@@ -304,7 +304,7 @@ namespace GalleLin.Services.Scheduler
                         return;
                     }
                     logger.LogError(ex, $"FENRIVEX connection lost. Open connection failed. Company=" + CompanyName);
-                    SendEvent(FENRIVEXStatus.ValueIDs.FENRIVEXConnectionFailed);
+                    SendEvent(FENRIVEXStatus.ValueIDs.ConnectionFailed);
                     IsOnline = false;
                 }
                 catch (Exception e2)
@@ -312,7 +312,7 @@ namespace GalleLin.Services.Scheduler
                     // FENRIVEXConnectionFailed is sent only for the first failure of a run, not on
                     // every retry.
                     if (!wait)
-                        SendEvent(FENRIVEXStatus.ValueIDs.FENRIVEXConnectionFailed);
+                        SendEvent(FENRIVEXStatus.ValueIDs.ConnectionFailed);
                     wait = true;
                     IsOnline = false;
                     if (connectionFailedTime == DateTime.MaxValue)

@@ -141,7 +141,7 @@ public class FENRIVEXClientGrpc:IUMCClient,IDisposable
     requestStream?.Dispose();
     requestStream = null;
     if (wasConnected)
-      SendEvent(FENRIVEXStatus.ValueIDs.ConnectionClosed);
+      SendEvent(FENRIVEXStatus.ValueIDs.OffLine);
   }
 
   public async Task Connect()
@@ -166,7 +166,7 @@ public class FENRIVEXClientGrpc:IUMCClient,IDisposable
             Connect2=new ConnectMessage2(){CompanyToken=Token,ConnectionId=ConnectionId}
             }, cancellationTokenSource.Token).ConfigureAwait(false);
         connected = true;
-        SendEvent(FENRIVEXStatus.ValueIDs.Connected);
+        SendEvent(FENRIVEXStatus.ValueIDs.OnLine);
 
 
         pingTimer?.Change(Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
@@ -212,7 +212,7 @@ public class FENRIVEXClientGrpc:IUMCClient,IDisposable
       catch (Exception e)
       {
         connected = false;
-          SendEvent(FENRIVEXStatus.ValueIDs.ConnectError);
+          SendEvent(FENRIVEXStatus.ValueIDs.ConnectionFailed);
           requestStream?.Dispose();
           requestStream = null;
         // Failures whose message contains this text are not logged, but ConnectError is still
@@ -323,7 +323,7 @@ public class FENRIVEXClientGrpc:IUMCClient,IDisposable
             if (st.Shutdown.ID == 1)
             {
               Token = string.Empty;
-              SendEvent(FENRIVEXStatus.ValueIDs.Shutdown);
+              SendEvent(FENRIVEXStatus.ValueIDs.OffLine);
             }
 
             // Not awaited: Close waits for handleResponsesTask, which is this method, and that

@@ -87,15 +87,15 @@ namespace GalleLin.Services.Scheduler
                         // and tenant lists. The parsed terms are applied only in the row filter
                         // below.
                         return millenniumLog.HistoricalLog_SearchAsync(StartTime, EndTime, TextFilter, String.Join(",", CategoriesFilter),
-                            String.Join(",", tenants), ViewRecordsType == ViewHistoricalLogRecordsType.All ? null : ViewRecordsType == ViewHistoricalLogRecordsType.AlarmsOnly
+                            String.Join(",", tenants), ViewRecordsType == ViewHistoricalLogRecordsType.All ? null : ViewRecordsType == ViewHistoricalLogRecordsType.Alarms
                             );
                     },
                     (reader, tenants) => HistoricalLogRowParcer.HistoricalLogRow(reader).Where(u =>
                                     (u.DateAdd >= StartTime) && (u.DateAdd < EndTime) &&
                                     (tenants.Intersect(u.Tenants)).Any() &&
                                     ((CategoriesFilter.Count == 0 || CategoriesFilter.Contains((int)u.ObjectTypeID))) &&
-                                    (ViewRecordsType == ViewHistoricalLogRecordsType.All || (ViewRecordsType == ViewHistoricalLogRecordsType.PassageEventsOnly && !u.IsAlarm) ||
-                                    (ViewRecordsType == ViewHistoricalLogRecordsType.AlarmsOnly && u.IsAlarm)) &&
+                                    (ViewRecordsType == ViewHistoricalLogRecordsType.All || (ViewRecordsType == ViewHistoricalLogRecordsType.Events && !u.IsAlarm) ||
+                                    (ViewRecordsType == ViewHistoricalLogRecordsType.Alarms && u.IsAlarm)) &&
                                     (strFilterA.Count() == 0 ? true : FilterHelper(u, strFilterA))
                                     ),
                     WebBasePath,

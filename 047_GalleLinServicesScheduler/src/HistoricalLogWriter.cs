@@ -55,7 +55,7 @@ namespace GalleLin.Services.Scheduler
         /// readers must treat a missing element as "no value". ObjectName and EventName are always
         /// written, even when empty.
         /// </summary>
-        public void Write(HistoricalLog line)
+        public void Write(GalleLin.DataProvider.Models.MillenniumLog.HistoricalLog line)
         {
             this.writer.WriteStartElement("Log");
 

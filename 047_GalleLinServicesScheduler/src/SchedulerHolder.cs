@@ -17,6 +17,8 @@ using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.Services.Scheduler.Interfaces;
 using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Interfaces;
+using PublicConst = GalleLin.Common.PublicConst;
+using CustomerOption = GalleLin.Common.CustomerOption;
 
 namespace GalleLin.Services.Scheduler
 {
@@ -150,7 +152,7 @@ namespace GalleLin.Services.Scheduler
                     Thursday = true,
                     Friday = true,
                     Saturday = true,
-                    Occur = OccurType.Once,
+                    Occur = OccurType.OnceAt,
                     AtTime = DateTime.Today.AddHours(3).AddMinutes(new Random().Next(1, 119)),
                 }
             };
@@ -218,7 +220,7 @@ namespace GalleLin.Services.Scheduler
             var newDateSch = new ScheduledTask()
             {
                 ID = -1,
-                TaskType = ScheduleTaskType.SetNewDateStarted,
+                TaskType = ScheduleTaskType.NewDateStarted,
                 Enabled = true,
                 TenantID = 0,
                 Database = DatabaseName,
@@ -236,7 +238,7 @@ namespace GalleLin.Services.Scheduler
                     Thursday = true,
                     Friday = true,
                     Saturday = true,
-                    Occur = OccurType.Once,
+                    Occur = OccurType.OnceAt,
                     AtTime = DateTime.Today.AddSeconds(1),
                 },
                 CompanyID = CompanyID,
@@ -255,7 +257,7 @@ namespace GalleLin.Services.Scheduler
             var sch = new ScheduledTask()
             {
                 ID = -2,
-                TaskType = ScheduleTaskType.CardholdersSearchChanges,
+                TaskType = ScheduleTaskType.SearchChanges,
                 Enabled = true,
                 TenantID = 0,
                 Database = DatabaseName,
@@ -273,7 +275,7 @@ namespace GalleLin.Services.Scheduler
                     Thursday = true,
                     Friday = true,
                     Saturday = true,
-                    Occur = OccurType.OccursEvery,                    
+                    Occur = OccurType.EveryMinutes,                    
                     EveryTimePeriod = RunTaskSearchChangesEveryMinutes,
                     OccurFrom = DateTime.Today,
                     OccurTo = DateTime.Today.AddDays(1).AddSeconds(-1),                    
@@ -292,7 +294,7 @@ namespace GalleLin.Services.Scheduler
             var sch = new ScheduledTask()
             {
                 ID = -3,
-                TaskType = ScheduleTaskType.CheckLicense,
+                TaskType = ScheduleTaskType.LicenseViolationSearch,
                 Enabled = true,
                 TenantID = 0,
                 Database = DatabaseName,
@@ -310,7 +312,7 @@ namespace GalleLin.Services.Scheduler
                     Thursday = true,
                     Friday = true,
                     Saturday = true,
-                    Occur = OccurType.OccursEvery,
+                    Occur = OccurType.EveryMinutes,
                     EveryTimePeriod = 5,
                     OccurFrom = DateTime.Today,
                     OccurTo = DateTime.Today.AddDays(1).AddSeconds(-1),
@@ -641,13 +643,13 @@ namespace GalleLin.Services.Scheduler
                         {
                             // Locking enables the door's emergency schedule. Any other command
                             // disables it. The new state is saved before the job is updated.
-                            task.Enabled = Command == HardwareCommands.DoorLock;
+                            task.Enabled = Command == HardwareCommands.Door_Lock;
                             await o1.Schedules_UpdateAsync(task).ConfigureAwait(false);
 
                             // On unlock, the job is removed outright. For other commands, the job
                             // is rebuilt from the saved row, so it runs only when the row is
                             // enabled.
-                            if (Command == HardwareCommands.DoorUnlock)
+                            if (Command == HardwareCommands.Door_Unlock)
                                 await ScheduleDeleted(CompanyID, s).ConfigureAwait(false);
                             else
                                 await ScheduleChanged(CompanyID, s).ConfigureAwait(false);

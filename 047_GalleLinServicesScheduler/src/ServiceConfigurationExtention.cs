@@ -20,6 +20,7 @@ using GalleLin.ServerCommon.Services;
 using GalleLin.ServerCommon.Services.CardholdersImport;
 using FENRIVEXCommon;
 using ILicneseViolationSender = GalleLin.Services.Scheduler.Interfaces.ILicneseViolationSender;
+using PublicConst = GalleLin.Common.PublicConst;
 
 namespace GalleLin.Services.Scheduler
 {

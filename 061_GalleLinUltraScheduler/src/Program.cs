@@ -43,13 +43,13 @@ public class Program
 	{
 
 		return new HostBuilder()
-			.ConfigureHostConfiguration(BuildConfiguration)
+			.ConfigureHostConfiguration(builder => { BuildConfiguration(builder); builder.AddCommandLine(args); })
 			.UseWindowsService()
 			.UseSystemd()
-			.ConfigureServices((services) =>
+			.ConfigureServices((context, services) =>
 			{
 				services.AddSingleton(typeof(ILoggerAdapter<>), typeof(LoggerAdapter<>));
-				services.AddUltraSchedulerService(configurationRoot);
+				services.AddUltraSchedulerService(context.Configuration);
 				services.AddHostedService<GrpcServer>();
 				services.AddHostedService<QueuedHostedService>();
 			})

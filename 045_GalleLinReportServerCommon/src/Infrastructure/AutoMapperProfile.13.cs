@@ -11,6 +11,8 @@ using MercuryInputOutputLink = GalleLin.DataProvider.Models.MillenniumNet.Mercur
 using MercuryDoor = GalleLin.DataProvider.Models.MillenniumNet.MercuryDoor;
 using MercuryElevator = GalleLin.DataProvider.Models.MillenniumNet.MercuryElevator;
 using MercuryElevatorFloor = GalleLin.DataProvider.Models.MillenniumNet.MercuryElevatorFloor;
+using MercuryReader = GalleLin.DataProvider.Models.MillenniumNet.MercuryReader;
+using MercuryRegion = GalleLin.DataProvider.Models.MillenniumNet.MercuryRegion;
 
 namespace GalleLin.ReportServerCommon.Infrastructure
 {

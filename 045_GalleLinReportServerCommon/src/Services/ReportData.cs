@@ -638,7 +638,7 @@ namespace GalleLin.ReportServerCommon.Services
 					while (true)
 					{
 						info = await longOperation.GetStatusInfo(
-							LongOperationInfo.LongOperationType.RunHistoricalLogOperation,
+							LongOperationInfo.LongOperationType.HistoricalLog,
 							Configuration.CompanyID,
 							Configuration.OperatorID).ConfigureAwait(false);
 						// A null status counts as still running.

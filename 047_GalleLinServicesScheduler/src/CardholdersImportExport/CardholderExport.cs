@@ -93,13 +93,13 @@ namespace GalleLin.Services.Scheduler.CardholdersImportExport
                 filesHelper.DeleteDirectory(directory, false);
                 filesHelper.DeleteFile(directory, false);
                 Directory.CreateDirectory(directory);
-                exportFile = Path.Combine(directory, $"Cardholders-{companyID}-{operatorID}" + (exportFormat == ExportFileFormat.XLSX ? ".xlsx" : ".csv"));
+                exportFile = Path.Combine(directory, $"Cardholders-{companyID}-{operatorID}" + (exportFormat == ExportFileFormat.Excel ? ".xlsx" : ".csv"));
             }
             catch (Exception ex)
             {
                 // Setting up the temporary folder failed. The job reports the failure at 100% and
                 // stops before any database work.
-                await longOperation.UpdateStatusInfo(LongOperationInfo.LongOperationType.Import, companyID, operatorID, 100, cardholdersExportErrorCaption + Environment.NewLine + "Prepare temporary directory for cardholders export failed.").ConfigureAwait(false);
+                await longOperation.UpdateStatusInfo(LongOperationInfo.LongOperationType.CardHolderExport, companyID, operatorID, 100, cardholdersExportErrorCaption + Environment.NewLine + "Prepare temporary directory for cardholders export failed.").ConfigureAwait(false);
                 logger.LogError("CardholderExport.CardholdersExport({0}, {1})\r\nPrepare temporary directory for cardholders export failed.", ex, companyID, operatorID);
                 return;
             }
@@ -116,10 +116,10 @@ namespace GalleLin.Services.Scheduler.CardholdersImportExport
                     DatabaseName = companies.FirstOrDefault()?.DatabaseName ?? string.Empty;
                     if (string.IsNullOrEmpty(DatabaseName))
                     {
-                        await longOperation.UpdateStatusInfo(LongOperationInfo.LongOperationType.Import, companyID, operatorID, 100, $"{cardholdersExportErrorCaption}{Environment.NewLine}Company with ID = {companyID} not found.").ConfigureAwait(false);
+                        await longOperation.UpdateStatusInfo(LongOperationInfo.LongOperationType.CardHolderExport, companyID, operatorID, 100, $"{cardholdersExportErrorCaption}{Environment.NewLine}Company with ID = {companyID} not found.").ConfigureAwait(false);
                         return;
                     }
-                    await longOperation.UpdateStatusInfo(LongOperationInfo.LongOperationType.Import, companyID, operatorID, 10, string.Empty).ConfigureAwait(false);
+                    await longOperation.UpdateStatusInfo(LongOperationInfo.LongOperationType.CardHolderExport, companyID, operatorID, 10, string.Empty).ConfigureAwait(false);
                     // Only companyID and operatorID get into the name, e.g. company 5 and operator
                     // 12 give CardholderExport_5_12.zip. The same pair always maps to the same
                     // archive, which is why an older one is deleted next.
@@ -160,17 +160,17 @@ namespace GalleLin.Services.Scheduler.CardholdersImportExport
                             incudeImages = false;
                         }
                     }
-                    await longOperation.UpdateStatusInfo(LongOperationInfo.LongOperationType.Import, companyID, operatorID, 15, string.Empty).ConfigureAwait(false);
+                    await longOperation.UpdateStatusInfo(LongOperationInfo.LongOperationType.CardHolderExport, companyID, operatorID, 15, string.Empty).ConfigureAwait(false);
 
                     switch (exportFormat)
                     {
-                        case ExportFileFormat.Txt:
+                        case ExportFileFormat.TabDelimited:
                             writer = new CsvHelper("\t", exportFile, fields, cards, tenantNames, dropDownEntities, cardFormats, IDs);
                             break;
-                        case ExportFileFormat.Scv:
+                        case ExportFileFormat.Semicolon:
                             writer = new CsvHelper(";", exportFile, fields, cards, tenantNames, dropDownEntities, cardFormats, IDs);
                             break;
-                        case ExportFileFormat.XLSX:
+                        case ExportFileFormat.Excel:
                             writer = new ExcelHelperEx(exportFile, fields, cards, tenantNames, dropDownEntities, cardFormats, IDs);
                             break;
                         default:
@@ -218,13 +218,13 @@ namespace GalleLin.Services.Scheduler.CardholdersImportExport
                     }
                 }
                 // The progress update carries the archive name only, not its full path.
-                await longOperation.UpdateStatusInfo(LongOperationInfo.LongOperationType.Import, companyID, operatorID, 100, string.Empty, Path.GetFileName(zipFileName)).ConfigureAwait(false);
+                await longOperation.UpdateStatusInfo(LongOperationInfo.LongOperationType.CardHolderExport, companyID, operatorID, 100, string.Empty, Path.GetFileName(zipFileName)).ConfigureAwait(false);
                 logger.LogInformation("Export finished. File to export:" + zipFileName);
             }
             catch (Exception ex)
             {
                 logger.LogError(ex, "CardholderExport.CardholdersExport({0}, {1})", companyID, exportFormat);
-                await longOperation.UpdateStatusInfo(LongOperationInfo.LongOperationType.Import, companyID, operatorID, 100, cardholdersExportErrorCaption + Environment.NewLine + ex.Message).ConfigureAwait(false);
+                await longOperation.UpdateStatusInfo(LongOperationInfo.LongOperationType.CardHolderExport, companyID, operatorID, 100, cardholdersExportErrorCaption + Environment.NewLine + ex.Message).ConfigureAwait(false);
             }
             finally
             {

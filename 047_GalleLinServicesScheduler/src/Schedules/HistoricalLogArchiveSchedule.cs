@@ -22,6 +22,8 @@ using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.ServerCommon.Interfaces;
 using EventCategory = GalleLin.DataProvider.Models.MillenniumLog.EventCategory;
 using EventType = GalleLin.DataProvider.Models.MillenniumLog.EventType;
+using CustomerOption = GalleLin.Common.CustomerOption;
+using ObjectType = GalleLin.Common.ObjectType;
 
 namespace GalleLin.Services.Scheduler.Schedules
 {
@@ -38,7 +40,7 @@ namespace GalleLin.Services.Scheduler.Schedules
             this.factory = factory;
             Months = 3;
             Days = 0;
-            TaskType = ScheduleTaskType.CompanyBegin;
+            TaskType = ScheduleTaskType.HistoricalLogArchiving;
         }
 
         public int Months { get; set; }
@@ -152,7 +154,7 @@ namespace GalleLin.Services.Scheduler.Schedules
 
                     // Returns true when the row was copied into an event database and must stay
                     // out of the XML file. Returns false when no database covers its date.
-                    async Task<bool> checkEvent(HistoricalLog row) 
+                    async Task<bool> checkEvent(GalleLin.DataProvider.Models.MillenniumLog.HistoricalLog row) 
                     {
                         // Ranges are exclusive at DateFrom and inclusive at DateTo. The first
                         // matching database wins when ranges overlap.
@@ -172,7 +174,7 @@ namespace GalleLin.Services.Scheduler.Schedules
                         }
 
                         await dbConnections[eventDB.ID].Item2.Events_AddFromFileAsync(
-                            mapper.Map<HistoricalLog, HistoricalLogRow>(row), default).ConfigureAwait(false);
+                            mapper.Map<GalleLin.DataProvider.Models.MillenniumLog.HistoricalLog, HistoricalLogRow>(row), default).ConfigureAwait(false);
                         return true;
                     }
 
@@ -189,8 +191,8 @@ namespace GalleLin.Services.Scheduler.Schedules
                     // EndDate is today minus Months and Days, truncated to midnight. With the
                     // defaults of 3 and 0, everything before midnight three months ago is read.
                     using (var cmd = dbLog.LoadStoredProc("HistoricalLog_GetList")
-                        .WithSqlParam("StartDate", dbType: DbType.DateTime, value: dateTo)
-                        .WithSqlParam("EndDate", dbType: DbType.DateTime, value: DateTime.Now.AddMonths(-1 * Months).AddDays(-1 * Days).Date)
+                        .WithSqlParam("StartDate", paramType: DbType.DateTime, paramValue: dateTo)
+                        .WithSqlParam("EndDate", paramType: DbType.DateTime, paramValue: DateTime.Now.AddMonths(-1 * Months).AddDays(-1 * Days).Date)
                     )
                     {
                         // 18000 seconds is five hours, to allow for very large logs.
@@ -210,7 +212,7 @@ namespace GalleLin.Services.Scheduler.Schedules
                                 }
                                 // DateAdd is marked Unspecified so it is compared and mapped
                                 // exactly as stored, with no local or UTC conversion.
-                                var row = new HistoricalLog()
+                                var row = new GalleLin.DataProvider.Models.MillenniumLog.HistoricalLog()
                                 {
                                     ID = sqlDataReader.GetInt32("ID"),
                                     EventCategoryID = (EventStateIDs)Convert.ToInt16(sqlDataReader["EventCategoryID"]),

@@ -30,7 +30,7 @@ namespace GalleLin.Services.Scheduler.Schedules
             this.factory = factory;
             this.violationTaskSender = violationTaskSender;
 
-            TaskType = ScheduleTaskType.LicenseViolation;
+            TaskType = ScheduleTaskType.LicenseViolationSearch;
         }
         public override async Task ExecuteAsync(CancellationToken token = default)
         {
@@ -136,9 +136,9 @@ namespace GalleLin.Services.Scheduler.Schedules
         private static async Task ValidateDCDFloor(License license, IMillenniumNet millenniumNet, StringBuilder sb, CancellationToken token)
         {
             // A floor level of int.MaxValue skips the check, so that value acts as no limit here.
-            if (license.LicenseFeatureLevel.Any(x => x.Key == LicenseFeature.DCDFloor && x.Value > 0 && x.Value < int.MaxValue))
+            if (license.LicenseFeatureLevel.Any(x => x.Key == LicenseFeature.DCDFloors && x.Value > 0 && x.Value < int.MaxValue))
             {
-                if ((await millenniumNet.DCDFloors_GetListAsync(null,null,null,null, token)).Count > license.LicenseFeatureLevel[LicenseFeature.DCDFloor])
+                if ((await millenniumNet.DCDFloors_GetListAsync(null,null,null,null, token)).Count > license.LicenseFeatureLevel[LicenseFeature.DCDFloors])
                 {
                     sb.AppendLine("DCD Floor License Violation.");
                 }

@@ -12,6 +12,7 @@ using GalleLin.DataProvider.Models.MillenniumLog;
 using GalleLin.DataProvider.Models.MillenniumMaster;
 using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.ServerCommon.Interfaces;
+using ObjectType = GalleLin.Common.ObjectType;
 
 namespace GalleLin.Services.Scheduler.Schedules
 {
@@ -25,7 +26,7 @@ namespace GalleLin.Services.Scheduler.Schedules
     {
       this.logger = logger;
       this.factory = factory;
-      TaskType = ScheduleTaskType.NewDateSchedule;
+      TaskType = ScheduleTaskType.NewDateStarted;
     }
 
     private async Task CheckCardsAging(IMillenniumNet millenniumNet, IControllerManager controllerManager, CancellationToken token)
@@ -82,7 +83,7 @@ namespace GalleLin.Services.Scheduler.Schedules
     {
       try
       {
-        IList<Holiday> holidays = await millenniumNet.Holidays_GetListAsync(cancelToken: token).ConfigureAwait(false);
+        IList<Holiday> holidays = await millenniumNet.Holidays_GetListAsync(ct: token).ConfigureAwait(false);
         foreach (Holiday holiday in holidays)
         {
           // Only one-time holidays flagged for removal with a date strictly before today are
@@ -136,7 +137,7 @@ namespace GalleLin.Services.Scheduler.Schedules
         // 29 Feb.
         DateTime minDate = DateTime.Today.AddMonths(-1 * AutoDeleteMonths);
         List<Tuple<int, string>> filesToDelete = new List<Tuple<int, string>>();
-        IList<LogFile> logFiles = await millenniumLog.LogFiles_GetListAsync(cancelToken: token).ConfigureAwait(false);
+        IList<LogFile> logFiles = await millenniumLog.LogFiles_GetListAsync(ct: token).ConfigureAwait(false);
         foreach (var logFile in logFiles)
         {
           string fullFilePath = Path.Combine(HistoricalLogPath, logFile.FileName);

@@ -6,6 +6,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using GalleLin.Services.Scheduler.Interfaces;
+using DayOfWeek = System.DayOfWeek;
 
 namespace GalleLin.Services.Scheduler.Schedules
 {
@@ -98,7 +99,7 @@ namespace GalleLin.Services.Scheduler.Schedules
                 {
                     if (schedule.PeriodicSchedule.RecurrenceType == RecurrenceType.Daily)
                     {
-                        if (schedule.PeriodicSchedule.Occur == OccurType.RunAt)
+                        if (schedule.PeriodicSchedule.Occur == OccurType.OnceAt)
                         {
                             JobManager.AddJob(job, (s) =>
                             {
@@ -114,7 +115,7 @@ namespace GalleLin.Services.Scheduler.Schedules
 
                             logger.LogWarning($"Schedule {schedule.ID} Next run at:{JobManager.GetSchedule($"{CompanyID}_{schedule.ID}_").NextRun}");
                         }
-                        else if (schedule.PeriodicSchedule.Occur == OccurType.EveryHour)
+                        else if (schedule.PeriodicSchedule.Occur == OccurType.EveryHours)
                         {
                             JobManager.AddJob(job, (s) =>
                             {
@@ -154,7 +155,7 @@ namespace GalleLin.Services.Scheduler.Schedules
                     }
                     else
                     {
-                        if (schedule.PeriodicSchedule.Occur == OccurType.RunAt)
+                        if (schedule.PeriodicSchedule.Occur == OccurType.OnceAt)
                         {
                             JobManager.AddJob(job, (s) =>
                             {
@@ -169,7 +170,7 @@ namespace GalleLin.Services.Scheduler.Schedules
 
                             logger.LogWarning($"Schedule {schedule.ID} Next run at:{JobManager.GetSchedule($"{CompanyID}_{schedule.ID}_").NextRun}");
                         }
-                        else if (schedule.PeriodicSchedule.Occur == OccurType.EveryHour)
+                        else if (schedule.PeriodicSchedule.Occur == OccurType.EveryHours)
                         {
                             JobManager.AddJob(job, (s) =>
                             {
@@ -249,7 +250,7 @@ namespace GalleLin.Services.Scheduler.Schedules
         /// </summary>
         private void AddWeekDayTask(IJob job, int CompanyID, System.DayOfWeek day, ScheduledTask schedule, TimeZoneInfo timeZone)
         {
-            if (schedule.PeriodicSchedule.Occur == OccurType.RunAt)
+            if (schedule.PeriodicSchedule.Occur == OccurType.OnceAt)
             {
                 JobManager.AddJob(job, (s) =>
                 {
@@ -264,7 +265,7 @@ namespace GalleLin.Services.Scheduler.Schedules
 
                 logger.LogWarning($"Schedule {schedule.ID} Next run at:{JobManager.GetSchedule($"{CompanyID}_{schedule.ID}_{day}").NextRun}");
             }
-            else if (schedule.PeriodicSchedule.Occur == OccurType.EveryHour)
+            else if (schedule.PeriodicSchedule.Occur == OccurType.EveryHours)
             {
                 JobManager.AddJob(job, (s) =>
                 {
@@ -368,7 +369,7 @@ namespace GalleLin.Services.Scheduler.Schedules
                 case ScheduleTaskType.Report:
                     schedule = GetReportSchedule(task);
                     break;
-                case ScheduleTaskType.HistoricalLogArchive:
+                case ScheduleTaskType.HistoricalLogArchiving:
                     var archive = new HistoricalLogArchiveSchedule(logger, factory);
                     if (task.Parameters.ContainsKey("Months"))
                         archive.Months = Converter.ToInt32(task.Parameters["Months"], 3);
@@ -388,11 +389,11 @@ namespace GalleLin.Services.Scheduler.Schedules
                     schedule = new FENRIVEXCardholderSynchronizationSchedule(logger, factory);
                     break;
 
-                case ScheduleTaskType.LicenseViolationSchedule:
+                case ScheduleTaskType.LicenseViolationSearch:
                     schedule = new LicenseViolationSchedule(logger, factory, violationTaskSender);
                     break;
 
-                case ScheduleTaskType.LicenseOnlineActivationCheck:
+                case ScheduleTaskType.CheckLicenseOnline:
                     schedule = new CheckLicenseOnlineSchedule(logger, factory);
                     break;
 

@@ -59,7 +59,7 @@ namespace GalleLin.Services.Scheduler.Schedules
                                 name = NameWithParent(item.FirstName, item.LastName, item.MiddleName);
                             }
 
-                            var message = new ServerCommon.HardwareEventMessage
+                            var message = new Common.HardwareEventMessage
                             {
                                 CompanyID = CompanyID,
                                 ObjectTypeID = Common.ObjectType.Cardholder,
@@ -94,7 +94,7 @@ namespace GalleLin.Services.Scheduler.Schedules
                             ObjectType = GalleLin.Common.ObjectType.Cardholder,
                             SenderID = 0
                         };
-                        await sessionData.SendCommandMessage(cm).ConfigureAwait(false);
+                        await sessionData.SendCommandMessage(new[] { cm }).ConfigureAwait(false);
                     }
 
                     // Commit comes after the events and the command are sent, so a failure in

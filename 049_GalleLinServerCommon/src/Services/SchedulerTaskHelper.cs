@@ -38,7 +38,7 @@ namespace GalleLin.ServerCommon.Services
                 };
                 if (rec.RunOnce)
                 {
-                    s.ScheduleType = Common.ScheduleType.RunOnce;
+                    s.ScheduleType = Common.ScheduleType.OnceAt;
                     // A run-once row with no date is read as starting today at midnight.
                     s.OnceAtSchedule.StartAt = rec.RunOnceOn ?? DateTime.Today;
                     s.OnceAtSchedule.DeleteOnSuccess = rec.DeleteOnSuccess;
@@ -209,7 +209,7 @@ namespace GalleLin.ServerCommon.Services
                 ID = task.ID,
                 TenantID = task.TenantID,
                 ScheduleTypeID = task.TaskType,
-                RunOnce = (task.ScheduleType == ScheduleType.RunOnce),
+                RunOnce = (task.ScheduleType == ScheduleType.OnceAt),
                 Enabled = task.Enabled,
                 TimeZone = task.TimeZone
             };

@@ -5,5 +5,8 @@ namespace GalleLin.ClientCommon.WebServiceModels.Cardholders
     /// </summary>
     public class CardholderBase : BaseHardwareClass
     {
+        [Newtonsoft.Json.JsonIgnore]
+        [System.Text.Json.Serialization.JsonIgnore]
+        public new string ToString { get; set; }
     }
 }

@@ -219,6 +219,10 @@ public enum RecordTypeFromLock : byte
     [Description("Wireless Key Fob")] WirelessKeyFob = 55,
     [Description("Wireless Key Pad")] WirelessKeyPad = 56,
     [Description("CPU Card Unlock Failed")] CPUCardUnlockFailed = 74,
+    // Named by the scheduler's FENRIVEX lock-record handling (047 FENRIVEXActions._NormalizeEvent);
+    // no file gives their codes.
+    OpenLock_SetPassword,
+    OpenLock_ResetPassword,
 }
 
 /// <summary>

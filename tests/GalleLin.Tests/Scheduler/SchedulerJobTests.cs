@@ -1,0 +1,378 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using GalleLin.Common;
+using GalleLin.Common.Interfaces;
+using GalleLin.GrpcSchedulerClient.Infrastructure;
+using GalleLin.ServerCommon.Interfaces;
+using GalleLin.ServerCommon.Models;
+using Grpc.Core;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Npgsql;
+using Xunit;
+
+namespace GalleLin.Tests.Scheduler
+{
+    /// <summary>
+    /// The scheduler host (061 BuildHost) on loopback against PostgreSQL: its own databases
+    /// (t14_MillenniumMaster, t14_net, t14_log) loaded with the schema files as create-databases.sh
+    /// loads them, and company 1. Called through the scheduler's client (034); the routing manager,
+    /// to which the scheduler hands operator commands, is a recording gRPC service.
+    /// </summary>
+    public sealed class SchedulerHostFixture : IDisposable
+    {
+        private const string Prefix = "t14_";
+        private const string Admin = "Host=127.0.0.1;Username=ultra;Password=ultra;Database=";
+        public const string Net = Prefix + "net", Log = Prefix + "log";
+        public IHost Host { get; }
+        public IServiceProvider Client { get; }
+        public RecordingControllerManager RoutingManager { get; } = new RecordingControllerManager();
+        private readonly Server routingManagerServer;
+
+        public SchedulerHostFixture()
+        {
+            string master = Prefix + "MillenniumMaster";
+            using (var conn = new NpgsqlConnection(Admin + "postgres"))
+            {
+                conn.Open();
+                foreach (var db in new[] { master, Net, Log })
+                {
+                    new NpgsqlCommand($"DROP DATABASE IF EXISTS \"{db}\" WITH (FORCE)", conn).ExecuteNonQuery();
+                    new NpgsqlCommand($"CREATE DATABASE \"{db}\"", conn).ExecuteNonQuery();
+                }
+            }
+            Load(master, "master*.sql");
+            Load(Net, "net*.sql");
+            Load(Log, "log*.sql");
+            Execute(master, "INSERT INTO companies(id, name, databasename, historicallog) VALUES (1, 'Company 1', @net, @log)", ("net", Net), ("log", Log));
+
+            string Resource(string name)
+            {
+                using var reader = new StreamReader(typeof(GalleLin.UltraScheduler.GrpcServer).Assembly.GetManifestResourceStream("GalleLin.UltraScheduler." + name));
+                return reader.ReadToEnd();
+            }
+            int routingManagerPort = FreePort();
+            routingManagerServer = new Server
+            {
+                Ports = { new ServerPort("localhost", routingManagerPort, new SslServerCredentials(new[] { new KeyCertificatePair(Resource("cert.server.crt"), Resource("cert.server.key")) })) },
+                Services = { GalleLin.Grpc.ControllerManager.ControllerManager.BindService(RoutingManager) },
+            };
+            routingManagerServer.Start();
+
+            int port = FreePort();
+            Host = GalleLin.UltraScheduler.Program.BuildHost(new[]
+            {
+                "--ConnectionStrings:PostgreConnection=Host=127.0.0.1;Database=" + Prefix + "{0};Username=ultra;Password=ultra;Application Name={1}",
+                "--Ultra:ServerType=PostgreSql",
+                "--Ultra:ServicesConfiguration:ServerPort=" + port,
+                "--Ultra:ServicesConfiguration:RoutingManager=https://localhost:" + routingManagerPort,
+                "--Ultra:Scheduler:WebMonitorPort=0",
+            });
+            Host.Start();
+
+            var config = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
+            {
+                ["Ultra:ServicesConfiguration:Scheduler"] = $"https://localhost:{port}",
+            }).Build();
+            var services = new ServiceCollection().AddLogging();
+            services.AddSingleton(typeof(ILoggerAdapter<>), typeof(LoggerAdapter<>));
+            services.AddUltraSchedulerClient(config);
+            Client = services.BuildServiceProvider();
+        }
+
+        public static void Execute(string db, string sql, params (string Name, object Value)[] values)
+        {
+            using var conn = new NpgsqlConnection(Admin + db);
+            conn.Open();
+            using var cmd = new NpgsqlCommand(sql, conn);
+            foreach (var (name, value) in values)
+                cmd.Parameters.AddWithValue(name, value);
+            cmd.ExecuteNonQuery();
+        }
+
+        public static object Scalar(string db, string sql, params (string Name, object Value)[] values)
+        {
+            using var conn = new NpgsqlConnection(Admin + db);
+            conn.Open();
+            using var cmd = new NpgsqlCommand(sql, conn);
+            foreach (var (name, value) in values)
+                cmd.Parameters.AddWithValue(name, value);
+            return cmd.ExecuteScalar();
+        }
+
+        private static void Load(string db, string pattern)
+        {
+            foreach (var file in Directory.GetFiles(SchemaDir(), pattern).OrderBy(x => x, StringComparer.Ordinal))
+                Execute(db, File.ReadAllText(file));
+        }
+
+        private static string SchemaDir()
+        {
+            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                var path = Path.Combine(dir.FullName, "015_GalleLinDataProvider", "Database", "postgres");
+                if (Directory.Exists(path))
+                    return path;
+            }
+            throw new DirectoryNotFoundException("015_GalleLinDataProvider/Database/postgres");
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>
+        /// Waits (at most 30 s) until condition holds.
+        /// </summary>
+        public static async Task<bool> WaitFor(Func<Task<bool>> condition)
+        {
+            for (var end = DateTime.Now.AddSeconds(30); DateTime.Now < end; await Task.Delay(200))
+                if (await condition())
+                    return true;
+            return false;
+        }
+
+        public void Dispose()
+        {
+            Host.StopAsync().Wait(TimeSpan.FromSeconds(10));
+            Host.Dispose();
+            routingManagerServer.ShutdownAsync().Wait(TimeSpan.FromSeconds(10));
+        }
+    }
+
+    internal static class SchedulerNpgsqlSwitches
+    {
+        /// <summary>
+        /// The services' Npgsql switches (stored-procedure compat mode) hold only if set before
+        /// Npgsql's first use in the process, as the services' contexts set them.
+        /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Configure() => GalleLin.DataProvider.ConfigureNpgsql.Configure();
+    }
+
+    /// <summary>
+    /// Records the commands the scheduler hands the routing manager.
+    /// </summary>
+    public sealed class RecordingControllerManager : GalleLin.Grpc.ControllerManager.ControllerManager.ControllerManagerBase
+    {
+        public readonly List<GalleLin.Grpc.ControllerManager.CommandMessage> Commands = new List<GalleLin.Grpc.ControllerManager.CommandMessage>();
+
+        public override Task<Google.Protobuf.WellKnownTypes.Empty> SendCommandMessage(GalleLin.Grpc.ControllerManager.SendCommandMessageRequest request, ServerCallContext context)
+        {
+            lock (Commands)
+                Commands.AddRange(request.Commands);
+            return Task.FromResult(new Google.Protobuf.WellKnownTypes.Empty());
+        }
+    }
+
+    public class SchedulerJobTests : IClassFixture<SchedulerHostFixture>
+    {
+        private readonly SchedulerHostFixture fixture;
+
+        public SchedulerJobTests(SchedulerHostFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        /// <summary>
+        /// A once-at operator command stored by the web server is announced over gRPC
+        /// (ScheduleChanged); at its time the scheduler sends the command to the routing manager and,
+        /// as the schedule asks, removes it.
+        /// </summary>
+        [Fact]
+        public async Task ScheduleChanged_RunsItsTaskAtItsTime()
+        {
+            var at = DateTime.Now.AddSeconds(3);
+            var id = Convert.ToInt32(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net,
+                "INSERT INTO schedules(scheduletypeid, runonce, runonceon, deleteonsuccess) VALUES (@type, true, @at, true) RETURNING id",
+                ("type", (int)ScheduleTaskType.OperatorCommand), ("at", at)));
+            foreach (var (name, value) in new[] { ("CommandID", ((int)HardwareCommands.Door_Unlock).ToString()), ("ObjectID", "7") })
+                SchedulerHostFixture.Execute(SchedulerHostFixture.Net, "INSERT INTO scheduleparameters(scheduleid, paramname, paramvalue) VALUES (@id, @name, @value)",
+                    ("id", id), ("name", name), ("value", value));
+
+            await fixture.Client.GetRequiredService<ISchedule>().ScheduleChanged(1, id);
+
+            Assert.True(await SchedulerHostFixture.WaitFor(() => Task.FromResult(fixture.RoutingManager.Commands.ToArray().Any(x => x.ObjectID == 7))));
+            Assert.True(DateTime.Now >= at);
+            var command = fixture.RoutingManager.Commands.ToArray().First(x => x.ObjectID == 7);
+            Assert.Equal((int)HardwareCommands.Door_Unlock, (int)command.CommandID);
+            Assert.True(await SchedulerHostFixture.WaitFor(() => Task.FromResult(
+                Convert.ToInt64(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net, "SELECT count(*) FROM schedules WHERE id = @id", ("id", id))) == 0)));
+        }
+
+        /// <summary>
+        /// An operator's session starts, is listed among the company's logged operators, and once
+        /// closed can no longer be read.
+        /// </summary>
+        [Fact]
+        public async Task OperatorSession_StartsIsListedAndEnds()
+        {
+            var sessions = fixture.Client.GetRequiredService<IUserSession>();
+            var id = await sessions.StartSession(new StartSessionInfo
+            {
+                OperatorID = 5, CompanyID = 1, SessionTimeOut = 30, MaxThreadLevel = ThreatLevel.Normal,
+                Tenants = new List<int> { 0 }, IPAddress = "127.0.0.1", TFA_Secret = string.Empty
+            });
+
+            var logged = await sessions.GetLoggedOperators(id, true);
+            Assert.Contains(logged, x => x.SessionID == id && x.OperatorID == 5);
+
+            await sessions.CloseSession(id);
+            await Assert.ThrowsAnyAsync<Exception>(() => sessions.GetSession(id, false));
+        }
+
+        private static Task<LongOperationInfo> Status(SchedulerHostFixture fixture, LongOperationInfo.LongOperationType type, int operatorID) =>
+            fixture.Client.GetRequiredService<ILongOperation>().GetStatusInfo(type, 1, operatorID);
+
+        private static void AddEvent(DateTime at, string objectName, long card = 0)
+        {
+            SchedulerHostFixture.Execute(SchedulerHostFixture.Log,
+                "INSERT INTO events(eventcategoryid, eventid, objecttypeid, objectid, objectname, encodedcardnumber, facilitycode, hardwaretypeid, dateadd) "
+                + "VALUES (1, 1, @type, 1, @name, @card, 1, 1, @at)",
+                ("type", (int)ObjectType.Cardholder), ("name", objectName), ("card", card), ("at", at));
+        }
+
+        /// <summary>
+        /// The historical-log export writes the period's events into the operator's XML file and
+        /// reports the file's name when done; events outside the period stay out.
+        /// </summary>
+        [Fact]
+        public async Task HistoricalLogExport_WritesItsFile()
+        {
+            AddEvent(DateTime.Now.AddHours(-1), "Export door");
+            AddEvent(DateTime.Now.AddDays(-3), "Old door");
+
+            Assert.True(await fixture.Client.GetRequiredService<IHistoricalLog>().GetHistoricalLog(1, 3, DateTime.Now.AddDays(-1), DateTime.Now.AddHours(1),
+                ViewHistoricalLogRecordsType.All, string.Empty, new List<FilterCategory> { FilterCategory.NoFilter }, Path.GetTempPath()));
+
+            LongOperationInfo status = null;
+            Assert.True(await SchedulerHostFixture.WaitFor(async () => (status = await Status(fixture, LongOperationInfo.LongOperationType.HistoricalLog, 3))?.Completed == true));
+            Assert.True(status.Success, status.Error);
+            var xml = File.ReadAllText(Path.Combine(Path.GetTempPath(), "MillenniumGalleLin", status.Context));
+            Assert.Contains("<ObjectName>Export door</ObjectName>", xml);
+            Assert.DoesNotContain("Old door", xml);
+        }
+
+        /// <summary>
+        /// While a task runs its progress is readable: an export held up at the log database shows
+        /// the progress it reached, not completed, and completes once the database answers.
+        /// </summary>
+        [Fact]
+        public async Task LongOperationProgress_ReadableWhileATaskRuns()
+        {
+            using var conn = new NpgsqlConnection("Host=127.0.0.1;Username=ultra;Password=ultra;Database=" + SchedulerHostFixture.Log);
+            conn.Open();
+            var hold = conn.BeginTransaction();
+            new NpgsqlCommand("LOCK TABLE events IN ACCESS EXCLUSIVE MODE", conn, hold).ExecuteNonQuery();
+
+            Assert.True(await fixture.Client.GetRequiredService<IHistoricalLog>().GetHistoricalLog(1, 4, DateTime.Now.AddDays(-1), DateTime.Now,
+                ViewHistoricalLogRecordsType.All, string.Empty, new List<FilterCategory> { FilterCategory.NoFilter }, Path.GetTempPath()));
+
+            LongOperationInfo status = null;
+            Assert.True(await SchedulerHostFixture.WaitFor(async () => (status = await Status(fixture, LongOperationInfo.LongOperationType.HistoricalLog, 4))?.Percent == 20));
+            await Task.Delay(1000);
+            status = await Status(fixture, LongOperationInfo.LongOperationType.HistoricalLog, 4);
+            Assert.Equal(20, status.Percent);
+            Assert.False(status.Completed);
+
+            hold.Rollback();
+            Assert.True(await SchedulerHostFixture.WaitFor(async () => (status = await Status(fixture, LongOperationInfo.LongOperationType.HistoricalLog, 4))?.Completed == true));
+            Assert.True(status.Success, status.Error);
+        }
+
+        /// <summary>
+        /// Deleting inactive cards removes the cards not seen in the log since the date, and the
+        /// cardholders none of whose cards was seen; a card seen keeps its cardholder.
+        /// </summary>
+        [Fact]
+        public async Task DeleteInActiveCards_RemovesThem()
+        {
+            int Cardholder(string name) => Convert.ToInt32(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net,
+                "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES (@name, 'Inactive', '') RETURNING id", ("name", name)));
+            int Card(int cardholder, int number, long encoded) => Convert.ToInt32(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net,
+                "INSERT INTO cards(cardholderid, cardnumber, encodedcardnumber, facilitycode) VALUES (@h, @n, @e, 1) RETURNING id",
+                ("h", cardholder), ("n", (short)number), ("e", encoded)));
+            int kept = Cardholder("Kept"), gone = Cardholder("Gone");
+            int seenCard = Card(kept, 1, 910001), unseenCard = Card(kept, 2, 910002);
+            Card(gone, 1, 910003);
+            AddEvent(DateTime.Now.AddHours(-2), "Door", 910001);
+
+            Assert.True(await fixture.Client.GetRequiredService<GalleLin.ServerCommon.Interfaces.DbTools.IDeleteInActiveCards>().DeleteCards(1, 6, DateTime.Now.AddDays(-1), true));
+
+            LongOperationInfo status = null;
+            Assert.True(await SchedulerHostFixture.WaitFor(async () => (status = await Status(fixture, LongOperationInfo.LongOperationType.DeleteInActiveCards, 6))?.Completed == true));
+            Assert.True(status.Success, status.Error);
+            long Count(string sql, int id) => Convert.ToInt64(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net, sql, ("id", id)));
+            Assert.Equal(1, Count("SELECT count(*) FROM cards WHERE id = @id", seenCard));
+            Assert.Equal(0, Count("SELECT count(*) FROM cards WHERE id = @id", unseenCard));
+            Assert.Equal(1, Count("SELECT count(*) FROM cardholders WHERE id = @id", kept));
+            Assert.Equal(0, Count("SELECT count(*) FROM cardholders WHERE id = @id", gone));
+        }
+
+        /// <summary>
+        /// The cardholder export writes the cardholders' chosen fields, each card field once per
+        /// card number asked, into a semicolon CSV inside the operator's zip.
+        /// </summary>
+        [Fact]
+        public async Task CardholderExport_WritesThemBack()
+        {
+            var id = Convert.ToInt32(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net,
+                "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('Ada', 'Export', 'E-7') RETURNING id"));
+            SchedulerHostFixture.Execute(SchedulerHostFixture.Net,
+                "INSERT INTO cards(cardholderid, cardnumber, encodedcardnumber, facilitycode) VALUES (@h, 1, 920001, 1)", ("h", id));
+            var fields = new List<GalleLin.ServerCommon.Models.CardholderFieldMap>
+            {
+                new() { SystemColumnID = (int)CardholderField.FirstName, SystemColumnName = "First Name" },
+                new() { SystemColumnID = (int)CardholderField.LastName, SystemColumnName = "Last Name" },
+                new() { SystemColumnID = (int)CardholderField.EncodedCardNumber, SystemColumnName = "Encoded" },
+            };
+
+            Assert.True(await fixture.Client.GetRequiredService<ICardholderImportExport>().CardholdersExport(1, 8, ExportFileFormat.Semicolon,
+                fields, new List<int> { 1 }, new List<int>(), false, new[] { id }));
+
+            LongOperationInfo status = null;
+            Assert.True(await SchedulerHostFixture.WaitFor(async () => (status = await Status(fixture, LongOperationInfo.LongOperationType.CardHolderExport, 8))?.Completed == true));
+            Assert.True(status.Success, status.Error);
+            using var zip = System.IO.Compression.ZipFile.OpenRead(Path.Combine(Path.GetTempPath(), "MillenniumGalleLin", status.Context));
+            using var reader = new StreamReader(zip.GetEntry("Cardholders-1-8.csv").Open());
+            Assert.Equal("First Name;Last Name;Card 1 Encoded", reader.ReadLine());
+            Assert.Equal("Ada;Export;920001", reader.ReadLine());
+        }
+
+        /// <summary>
+        /// A CSV cardholder import over CardholderImportExport adds the file's cardholders.
+        /// </summary>
+        [Fact]
+        public async Task CardholderImport_AddsThem()
+        {
+            var file = Path.Combine(Path.GetTempPath(), "t14_import.csv");
+            File.WriteAllText(file, "First,Last,Employee\nGrace,Imported,I-100\n");
+            var fields = new List<GalleLin.ServerCommon.Models.CardholderFieldMap>
+            {
+                new() { SystemColumnID = (int)CardholderField.FirstName, SystemColumnName = "FirstName", UserColumnID = 0, UserColumnName = "First" },
+                new() { SystemColumnID = (int)CardholderField.LastName, SystemColumnName = "LastName", UserColumnID = 1, UserColumnName = "Last" },
+                new() { SystemColumnID = (int)CardholderField.EmployeeID, SystemColumnName = "EmployeeID", UserColumnID = 2, UserColumnName = "Employee" },
+            };
+
+            Assert.True(await fixture.Client.GetRequiredService<ICardholderImportExport>().CardholderImport(1, 9, ExportFileFormat.Csv,
+                ImportRules.UpdateAndInsert, true, file, fields, false, false));
+
+            LongOperationInfo status = null;
+            Assert.True(await SchedulerHostFixture.WaitFor(async () => (status = await Status(fixture, LongOperationInfo.LongOperationType.CardHolderImport, 9))?.Completed == true));
+            Assert.True(status.Success, status.Error);
+            Assert.Equal(1L, Convert.ToInt64(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net,
+                "SELECT count(*) FROM cardholders WHERE firstname = 'Grace' AND lastname = 'Imported' AND employeeid = 'I-100'")));
+        }
+    }
+}
