@@ -354,10 +354,11 @@ namespace GalleLin.Tests.Scheduler
         /// A CSV cardholder import over CardholderImportExport adds the file's cardholders.
         /// </summary>
         [Fact]
-        public async Task CardholderImport_AddsThem()
+        public async Task CardholderImport_AddsThem_AndSkipsABadRow()
         {
             var file = Path.Combine(Path.GetTempPath(), "t14_import.csv");
-            File.WriteAllText(file, "First,Last,Employee\nGrace,Imported,I-100\n");
+            // The second row has no first name: a new cardholder needs both names, so it is skipped.
+            File.WriteAllText(file, "First,Last,Employee\nGrace,Imported,I-100\n,Nameless,I-101\n");
             var fields = new List<GalleLin.ServerCommon.Models.CardholderFieldMap>
             {
                 new() { SystemColumnID = (int)CardholderField.FirstName, SystemColumnName = "FirstName", UserColumnID = 0, UserColumnName = "First" },
@@ -373,6 +374,7 @@ namespace GalleLin.Tests.Scheduler
             Assert.True(status.Success, status.Error);
             Assert.Equal(1L, Convert.ToInt64(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net,
                 "SELECT count(*) FROM cardholders WHERE firstname = 'Grace' AND lastname = 'Imported' AND employeeid = 'I-100'")));
+            Assert.Equal(0L, Convert.ToInt64(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net, "SELECT count(*) FROM cardholders WHERE employeeid = 'I-101'")));
         }
     }
 }
