@@ -321,13 +321,15 @@ LANGUAGE sql AS $$
     SELECT count(*)::integer FROM gone;
 $$;
 
+-- With the card's cardholder, in cardholder order: the cardholder export reads them beside its cardholders.
 CREATE OR REPLACE FUNCTION cardaccesslevels_getlist("CardID" integer DEFAULT NULL, "CardholderID" integer DEFAULT NULL)
-RETURNS SETOF cardaccesslevels
+RETURNS TABLE (cardid integer, accesslevelid integer, accesslevelnameid integer, tenantid integer, activationtime timestamp, expirationtime timestamp, cardholderid integer)
 LANGUAGE sql STABLE AS $$
-    SELECT l.* FROM cardaccesslevels l JOIN cards c ON c.id = l.cardid
+    SELECT l.cardid, l.accesslevelid, l.accesslevelnameid, l.tenantid, l.activationtime, l.expirationtime, c.cardholderid
+    FROM cardaccesslevels l JOIN cards c ON c.id = l.cardid
     WHERE (cardaccesslevels_getlist."CardID" IS NULL OR l.cardid = cardaccesslevels_getlist."CardID")
       AND (cardaccesslevels_getlist."CardholderID" IS NULL OR c.cardholderid = cardaccesslevels_getlist."CardholderID")
-    ORDER BY l.cardid, l.accesslevelnameid;
+    ORDER BY c.cardholderid, l.cardid, l.accesslevelnameid;
 $$;
 CREATE OR REPLACE FUNCTION cardaccesslevels_cardholderimporthelper()
 RETURNS TABLE (cardholderid integer, cardid integer, accesslevelnameid integer, tenantid integer, accesslevelid integer, cardnumber smallint)

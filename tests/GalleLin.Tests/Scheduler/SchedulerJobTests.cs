@@ -329,25 +329,29 @@ namespace GalleLin.Tests.Scheduler
         {
             var id = Convert.ToInt32(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net,
                 "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('Ada', 'Export', 'E-7') RETURNING id"));
+            var card = Convert.ToInt32(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net,
+                "INSERT INTO cards(cardholderid, cardnumber, encodedcardnumber, facilitycode) VALUES (@h, 1, 920001, 1) RETURNING id", ("h", id)));
             SchedulerHostFixture.Execute(SchedulerHostFixture.Net,
-                "INSERT INTO cards(cardholderid, cardnumber, encodedcardnumber, facilitycode) VALUES (@h, 1, 920001, 1)", ("h", id));
+                "INSERT INTO cardaccesslevels(cardid, accesslevelid, accesslevelnameid, tenantid) VALUES (@c, 44, @n, 1)", ("c", card), ("n", (int)CardholderField.Card_AccessLevel0));
+            SchedulerHostFixture.Execute(SchedulerHostFixture.Net, "INSERT INTO tenants(id, name) VALUES (1, 'Main') ON CONFLICT DO NOTHING");
             var fields = new List<GalleLin.ServerCommon.Models.CardholderFieldMap>
             {
                 new() { SystemColumnID = (int)CardholderField.FirstName, SystemColumnName = "First Name" },
                 new() { SystemColumnID = (int)CardholderField.LastName, SystemColumnName = "Last Name" },
                 new() { SystemColumnID = (int)CardholderField.EncodedCardNumber, SystemColumnName = "Encoded" },
+                new() { SystemColumnID = (int)CardholderField.Card_AccessLevel0, SystemColumnName = "Level", SystemTenantID = 1 },
             };
 
             Assert.True(await fixture.Client.GetRequiredService<ICardholderImportExport>().CardholdersExport(1, 8, ExportFileFormat.Semicolon,
-                fields, new List<int> { 1 }, new List<int>(), false, new[] { id }));
+                fields, new List<int> { 1 }, new List<int> { 1 }, false, new[] { id }));
 
             LongOperationInfo status = null;
             Assert.True(await SchedulerHostFixture.WaitFor(async () => (status = await Status(fixture, LongOperationInfo.LongOperationType.CardHolderExport, 8))?.Completed == true));
             Assert.True(status.Success, status.Error);
             using var zip = System.IO.Compression.ZipFile.OpenRead(Path.Combine(Path.GetTempPath(), "MillenniumGalleLin", status.Context));
             using var reader = new StreamReader(zip.GetEntry("Cardholders-1-8.csv").Open());
-            Assert.Equal("First Name;Last Name;Card 1 Encoded", reader.ReadLine());
-            Assert.Equal("Ada;Export;920001", reader.ReadLine());
+            Assert.Equal("First Name;Last Name;Card 1 Encoded;Card 1 Level [Main]", reader.ReadLine());
+            Assert.Equal("Ada;Export;920001;44", reader.ReadLine());
         }
 
         /// <summary>
