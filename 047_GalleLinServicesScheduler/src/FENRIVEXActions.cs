@@ -266,7 +266,7 @@ namespace GalleLin.Services.Scheduler
             {
                 var client = serviceProvider.GetRequiredService<GalleLin.Common.Interfaces.IHttpClient>();
                 client.ClientName = "FenrivexHttpClient";
-                await client.Post("https://mobile-cloud.example/", $"api/VisitorCreateStatus/{Token}/{RequestID}/{(int)status}{(VisitorID == null ? "" : "/" + VisitorID)}", null).ConfigureAwait(false);
+                await client.Post(MobileCloud, $"api/VisitorCreateStatus/{Token}/{RequestID}/{(int)status}{(VisitorID == null ? "" : "/" + VisitorID)}", null).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
@@ -325,6 +325,11 @@ namespace GalleLin.Services.Scheduler
             await SendResultToFENRIVEX(serviceProvider, companyToken, requestID, VisitorCreateStatus.Canceled, visitor.ID).ConfigureAwait(false);
         }
 
+        /// <summary>
+        /// The cloud's REST address: Ultra:FENRIVEX:MobileCloud, else the fixed host.
+        /// </summary>
+        private string MobileCloud => serviceProvider.GetService<Microsoft.Extensions.Configuration.IConfiguration>()?["Ultra:FENRIVEX:MobileCloud"] ?? "https://mobile-cloud.example/";
+
         public FENRIVEXActions(IServiceProvider serviceProvider, ILoggerAdapter<FENRIVEXActions> logger)
         {
             this.serviceProvider = serviceProvider;
@@ -342,7 +347,7 @@ namespace GalleLin.Services.Scheduler
                     var client = scope.ServiceProvider.GetRequiredService<GalleLin.Common.Interfaces.IHttpClient>();
                     client.ClientName = "FenrivexHttpClient";
                     var cards = await client.Get<IEnumerable<CardRegistered>>(
-                            "https://mobile-cloud.example/",
+                            MobileCloud,
                             "api/CardSynchronize",
                             new Dictionary<string, string>() {
                                 { "Token", Token } }
@@ -364,7 +369,7 @@ namespace GalleLin.Services.Scheduler
                     if (cardsToDelete.Count > 0)
                     {
                         await client.Post(
-                            "https://mobile-cloud.example/",
+                            MobileCloud,
                             "api/CardSynchronize",
                             cardsToDelete,
                             new Dictionary<string, string>() {
@@ -427,7 +432,7 @@ namespace GalleLin.Services.Scheduler
                         var client = scope.ServiceProvider.GetRequiredService<GalleLin.Common.Interfaces.IHttpClient>();
                         client.ClientName = "FenrivexHttpClient";
                         await client.Post(
-                            "https://mobile-cloud.example/",
+                            MobileCloud,
                             "api/CompanySynchronization",
                             CompanyCardholders,
                             null
@@ -780,7 +785,7 @@ namespace GalleLin.Services.Scheduler
                     var client = scope.ServiceProvider.GetRequiredService<GalleLin.Common.Interfaces.IHttpClient>();
                     client.ClientName = "FenrivexHttpClient";
                     await client.Post(
-                        "https://mobile-cloud.example/",
+                        MobileCloud,
                         "api/Cards",
                         response
                     ).ConfigureAwait(false);
@@ -823,7 +828,7 @@ namespace GalleLin.Services.Scheduler
                     var client = scope.ServiceProvider.GetRequiredService<GalleLin.Common.Interfaces.IHttpClient>();
                     client.ClientName = "FenrivexHttpClient";
                     await client.Post(
-                        "https://mobile-cloud.example/",
+                        MobileCloud,
                         "api/Doors",
                         response
                     ).ConfigureAwait(false);
@@ -878,7 +883,7 @@ namespace GalleLin.Services.Scheduler
                     var client = scope.ServiceProvider.GetRequiredService<GalleLin.Common.Interfaces.IHttpClient>();
                     client.ClientName = "FenrivexHttpClient";
                     await client.Post(
-                            "https://mobile-cloud.example/",
+                            MobileCloud,
                             "api/LiveView",
                             response
                         ).ConfigureAwait(false);

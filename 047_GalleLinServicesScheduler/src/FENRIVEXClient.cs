@@ -190,7 +190,7 @@ namespace GalleLin.Services.Scheduler
                 if (Token.Length > 0)
                 {
                     if (connection == null)
-                        connection = new HubConnectionBuilder().WithUrl($"https://fenrivex.example//ultra?token=" + Token).Build();
+                        connection = new HubConnectionBuilder().WithUrl($"{configuration["Ultra:FENRIVEX:Hub"] ?? "https://fenrivex.example/"}/ultra?token=" + Token).Build();
 
                     if (!subscribed)
                         connection.Closed += Connection_Closed;

@@ -105,9 +105,9 @@ namespace GalleLin.Services.Scheduler
             serviceCollection.AddSingleton<IConcurentExecutor, ConcurentExecutor>();
             serviceCollection.AddTransient<IWebConsole, WebConsole>();
 
-            // The gRPC client is registered under the name "FENRIVEXClient" with a fixed address rather
-            // than one read from Configuration.
-            serviceCollection.RegisterGrpcClient<FENRIVEX.FENRIVEX.FENRIVEXClient>("https://fenrivex.example:18001", "FENRIVEXClient");
+            // The gRPC client is registered under the name "FENRIVEXClient" at Ultra:FENRIVEX:Grpc, the
+            // fixed address when that is not set.
+            serviceCollection.RegisterGrpcClient<FENRIVEX.FENRIVEX.FENRIVEXClient>(Configuration["Ultra:FENRIVEX:Grpc"] ?? "https://fenrivex.example:18001", "FENRIVEXClient");
 
             serviceCollection.AddSingleton<FENRIVEXActions>();
         }
