@@ -56,7 +56,7 @@ namespace GalleLin.Communicators.LanlatoCommunicator
 			{
 				CompanyLog.Instance.Log.Verbose($"{logPrefix} GRANTED (CardID: {card.ID}, CardNumber: {card.FacilityCode}-{card.EncodedCardNumber})");
 				// Only a grant raises an event. Denials are only logged at Verbose.
-				await LanlatoCommunicator.Instance.EventSender.Admitted(GalleLin.Common.EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted, Lock, card);
+				await LanlatoCommunicator.Instance.EventSender.Admitted(GalleLin.Common.EventStateValue.Cardholder.AccessStatus.ValueIDs.AccessGranted, Lock, card);
 				return true;
 			}
 

@@ -212,7 +212,7 @@ namespace GalleLin.Communicators.LanlatoCommunicator
         {
             switch (cmd.CommandID)
             {
-                case HardwareCommands.Remove:
+                case HardwareCommands.Removed:
                     DeviceMap.RemoveLock(cmd.ObjectID);
                     break;
 
@@ -256,11 +256,11 @@ namespace GalleLin.Communicators.LanlatoCommunicator
                 case ObjectType.Cardholder:
                     switch (cmd.CommandID)
                     {
-                        case HardwareCommands.Create:
+                        case HardwareCommands.Added:
                             await CardNumberMap.CardholderAdded(cmd.ObjectID);
                             break;
 
-                        case HardwareCommands.Remove:
+                        case HardwareCommands.Removed:
                             await CardNumberMap.CardholderRemoved(cmd.ObjectID);
                             break;
 
@@ -273,11 +273,11 @@ namespace GalleLin.Communicators.LanlatoCommunicator
                 case ObjectType.CardFormat:
                     switch (cmd.CommandID)
                     {
-                        case HardwareCommands.Create:
+                        case HardwareCommands.Added:
                             await CardNumberMap.CardFormatAdded(cmd.ObjectID);
                             break;
 
-                        case HardwareCommands.Remove:
+                        case HardwareCommands.Removed:
                             await CardNumberMap.CardFormatRemoved(cmd.ObjectID);
                             break;
 
@@ -290,8 +290,8 @@ namespace GalleLin.Communicators.LanlatoCommunicator
                 case ObjectType.BiometricCredential:
                     switch (cmd.CommandID)
                     {
-                        case HardwareCommands.Create:
-                        case HardwareCommands.Remove:
+                        case HardwareCommands.Added:
+                        case HardwareCommands.Removed:
                         case HardwareCommands.Update:
                         default:
                             await Task.CompletedTask;

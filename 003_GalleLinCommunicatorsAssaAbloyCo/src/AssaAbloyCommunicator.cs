@@ -417,7 +417,7 @@ public class AssaAbloyCommunicator : MarshalByRefObject, ICommunicator, IVersion
         {
             case HardwareCommands.DownloadConfiguration:
             case HardwareCommands.SyncTime:
-            case HardwareCommands.DownloadFirmware:
+            case HardwareCommands.FirmwareDownload:
                 // Items are handled in three passes: removals, then additions, then updates, so a
                 // removed ID is gone from the manager before new controllers are added.
                 IEnumerable<Dsr.Map.Item> listCmd = Dsr.Map.GetList(false);
@@ -563,7 +563,7 @@ public class AssaAbloyCommunicator : MarshalByRefObject, ICommunicator, IVersion
                     });
                 break;
 
-            case HardwareCommands.ResetController:
+            case HardwareCommands.Reset:
             case HardwareCommands.ClearAlarms:
                 // ObjectID 0 means every online controller; any other value targets that one
                 // controller.

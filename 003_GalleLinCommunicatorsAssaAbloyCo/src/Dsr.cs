@@ -498,7 +498,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
         {
             switch (cmd.CommandID)
             {
-                case HardwareCommands.Sync:
+                case HardwareCommands.Synchronize:
                     this.ProcessDownload(cmd, true);
                     break;
                 case HardwareCommands.Initialization:
@@ -511,14 +511,14 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
         {
             switch (cmd.CommandID)
             {
-                case HardwareCommands.Add:
-                case HardwareCommands.Edit:
-                case HardwareCommands.Delete:
+                case HardwareCommands.Added:
+                case HardwareCommands.Updated:
+                case HardwareCommands.Removed:
                     this.ProcessDownloadHolidayAndTimePeriods(cmd, false);
                     Door.ProcessDownload(cmd, this, false);
                     break;
                 
-                case HardwareCommands.Sync:
+                case HardwareCommands.Synchronize:
                     this.ProcessDownloadHolidayAndTimePeriods(cmd, true);
                     Door.ProcessDownload(cmd, this, true);
                     Card.ProcessDownload(cmd, this, false);
@@ -556,11 +556,11 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
         {
             switch (cmd.CommandID)
             {
-                case HardwareCommands.Edit:
+                case HardwareCommands.Updated:
                     this.ProcessDownloadHolidayAndTimePeriods(cmd, false);
                     Reader.ProcessDownload(cmd, this, false);
                     break;
-                case HardwareCommands.Sync:
+                case HardwareCommands.Synchronize:
                     Reader.ProcessDownload(cmd, this, false);
                     break;
                 case HardwareCommands.AssaAbloyReader_Enable:
@@ -578,7 +578,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 case HardwareCommands.AssaAbloyReader_SetDateTime:
                     Reader.SetDateTime(cmd, this, true);
                     break;
-                case HardwareCommands.Delete:
+                case HardwareCommands.Removed:
                     Reader.ProcessDownload(cmd, this, false);
                     break;
                 default:
@@ -591,12 +591,12 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
         {
             switch (cmd.CommandID)
             {
-                case HardwareCommands.Add:
-                case HardwareCommands.Edit:
-                case HardwareCommands.Delete:
+                case HardwareCommands.Added:
+                case HardwareCommands.Updated:
+                case HardwareCommands.Removed:
                     Holiday.ProcessDownload(cmd, this, false);
                     break;
-                case HardwareCommands.Sync:
+                case HardwareCommands.Synchronize:
                     Holiday.ProcessDownload(cmd, this, true);
                     break;
                 default:
@@ -609,20 +609,20 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
         {
             switch (cmd.CommandID)
             {
-                case HardwareCommands.Edit:
+                case HardwareCommands.Updated:
                     Holiday.ProcessDownload(cmd, this, false);
                     TimePeriod.ProcessDownload(cmd, this, false);
                     AccessLevel.ProcessDownload(cmd, this, false);
                     break;
-                case HardwareCommands.Delete:
+                case HardwareCommands.Removed:
                     Holiday.ProcessDownload(cmd, this, false);
                     TimePeriod.ProcessDownload(cmd, this, false);
                     break;
-                case HardwareCommands.Sync:
+                case HardwareCommands.Synchronize:
                     Holiday.ProcessDownload(cmd, this, false);
                     TimePeriod.ProcessDownload(cmd, this, true);
                     break;
-                case HardwareCommands.Add:
+                case HardwareCommands.Added:
                     // do not need
                     break;
                 default:
@@ -635,12 +635,12 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
         {
             switch (cmd.CommandID)
             {
-                case HardwareCommands.Edit:
+                case HardwareCommands.Updated:
                     ReaderPowerScheduler.Update(cmd, this, cmd.ObjectID);
                     break;
-                case HardwareCommands.Add:
+                case HardwareCommands.Added:
                     // do not need
-                case HardwareCommands.Delete:
+                case HardwareCommands.Removed:
                     break;
                 default:
                     this.DebugLogger.WriteError("DsrCommand._ProcessHolidayCommand(): Unsupported command {0}", cmd);
@@ -652,12 +652,12 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
         {
             switch (cmd.CommandID)
             {
-                case HardwareCommands.Edit:
+                case HardwareCommands.Updated:
                     MagCardField.Update(cmd, this, cmd.ObjectID);
                     break;
-                case HardwareCommands.Add:
+                case HardwareCommands.Added:
                     // do not need
-                case HardwareCommands.Delete:
+                case HardwareCommands.Removed:
                     break;
                 default:
                     this.DebugLogger.WriteError("DsrCommand._ProcessMagCardFieldCommand(): Unsupported command {0}", cmd);
@@ -669,12 +669,12 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
         {
             switch (cmd.CommandID)
             {
-                case HardwareCommands.Edit:
+                case HardwareCommands.Updated:
                     Card.ProcessDownload(cmd, this, false);
                     break;
-                case HardwareCommands.Add:
+                case HardwareCommands.Added:
                     // do not need
-                case HardwareCommands.Delete:
+                case HardwareCommands.Removed:
                     break;
                 default:
                     this.DebugLogger.WriteError("DsrCommand._ProcessCardFormatCommand(): Unsupported command {0}", cmd);

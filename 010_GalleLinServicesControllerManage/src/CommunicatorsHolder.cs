@@ -253,7 +253,7 @@ namespace GalleLin.Services.ControllerManager
                                                 ObjectID = obj.ObjectID,
                                                 ObjectType = obj.ObjectTypeID,
                                                 SenderID = message.SenderID,
-                                                GroupType = GlobalHardwareType.Default,
+                                                GroupType = GlobalHardwareType.Undefined,
                                                 Time = message.Time,
                                                 AdditionalParameters = message.AdditionalParameters,
                                                 HardwareType = communicator.HardwareType

@@ -42,8 +42,8 @@ public class ControllerManager : IControllerManagerServer
         {
             // Start, stop and reinit run right away and are removed from the batch; every other
             // command goes to the queue.
-            if (listCommands[i].CommandID == HardwareCommands.CompanyCommunicatorReInit || listCommands[i].CommandID == HardwareCommands.CompanyCommunicatorStop
-                || listCommands[i].CommandID == HardwareCommands.CompanyCommunicatorStart)
+            if (listCommands[i].CommandID == HardwareCommands.CommunicatorsRestart || listCommands[i].CommandID == HardwareCommands.CommunicatorsStop
+                || listCommands[i].CommandID == HardwareCommands.CommunicatorsStart)
             {
                 task = true;
                 HardwareType[] listHardwareTypes = null;
@@ -51,11 +51,11 @@ public class ControllerManager : IControllerManagerServer
                 // missing, the lookup throws.
                 listHardwareTypes = ((IEnumerable<HardwareType>)(listCommands[i].AdditionalParameters[CommandMessage.AdditionalParametersEnum.ListHardwareTypes])).ToArray();
                 // The returned task is not awaited, so a failure there never reaches the caller.
-                if (listCommands[i].CommandID == HardwareCommands.CompanyCommunicatorReInit)
+                if (listCommands[i].CommandID == HardwareCommands.CommunicatorsRestart)
                     CustomerReInit(listCommands[i].CompanyID, listHardwareTypes, listCommands[i]);
-                else if (listCommands[i].CommandID == HardwareCommands.CompanyCommunicatorStop)
+                else if (listCommands[i].CommandID == HardwareCommands.CommunicatorsStop)
                     CustomerCommunicatorStop(listCommands[i].CompanyID, listHardwareTypes, listCommands[i]);
-                else if (listCommands[i].CommandID == HardwareCommands.CompanyCommunicatorStart)
+                else if (listCommands[i].CommandID == HardwareCommands.CommunicatorsStart)
                     CustomerCommunicatorStart(listCommands[i].CompanyID, listHardwareTypes, listCommands[i]);
                 listCommands.RemoveAt(i);
             }
@@ -95,9 +95,9 @@ public class ControllerManager : IControllerManagerServer
     public Task<IList<ComponentVersion>> GetVersions(int CompanyID)
     {
         IList<ComponentVersion> list = new List<ComponentVersion>();
-        list.Add(new ComponentVersion(ComponentCategories.Services)
+        list.Add(new ComponentVersion(ComponentCategories.ControllerManager)
         {
-            Category = ComponentCategories.Services,
+            Category = ComponentCategories.ControllerManager,
             ProductName = PublicConst.Services[Common.Services.ControllerManagerService].DisplayName,
             ProductVersion = Assembly.GetAssembly(GetType()).GetName().Version
         });
@@ -119,7 +119,7 @@ public class ControllerManager : IControllerManagerServer
 
     public Task<ComponentVersion> GetVersion()
     {
-        return Task.FromResult(new ComponentVersion(ComponentCategories.Services)
+        return Task.FromResult(new ComponentVersion(ComponentCategories.ControllerManager)
         {
             ProductName = PublicConst.Services[Common.Services.ControllerManagerService].DisplayName,
             ProductVersion = Assembly.GetExecutingAssembly().GetName().Version

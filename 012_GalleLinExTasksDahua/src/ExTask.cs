@@ -42,7 +42,7 @@ namespace GalleLin.ExTasks.Dahua
         {
             logger.LogInformation(Helpers.GetFullName(this));
 
-            ComponentVersion ret = new ComponentVersion(ComponentCategories.ExternalTask);
+            ComponentVersion ret = new ComponentVersion(ComponentCategories.ExTask);
             // Reads the product name and version from this assembly's own attributes, so it
             // reports the module build, not the host's.
             var ass = System.Reflection.Assembly.GetAssembly(GetType());

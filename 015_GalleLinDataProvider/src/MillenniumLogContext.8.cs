@@ -43,7 +43,7 @@ namespace GalleLin.DataProvider
 								.WithSqlParam("EventID", DbType.Int16, record.EventID)
 								.WithSqlParam("EventName", DbType.String, record.EventName, p => p.Size = 1024)
 								.WithSqlParam("OriginTypeID", DbType.Int16,
-									record.OriginTypeID == ObjectType.Unknown ? null : (Int16)record.OriginTypeID)
+									record.OriginTypeID == ObjectType.Undefined ? null : (Int16)record.OriginTypeID)
 								.WithSqlParam("OriginID", DbType.Int32, record.OriginID == 0 ? null : record.OriginID)
 								.WithSqlParam("OriginName", DbType.String, String.IsNullOrEmpty(record.OriginName) ? null : record.OriginName,
 									p => p.Size = 150)
@@ -97,7 +97,7 @@ namespace GalleLin.DataProvider
 								.WithSqlParam("EventID", DbType.Int16, record.EventID)
 								.WithSqlParam("EventName", DbType.String, record.EventName, p => p.Size = 1024)
 								.WithSqlParam("OriginTypeID", DbType.Int16,
-									record.OriginTypeID == ObjectType.Unknown ? null : (Int16)record.OriginTypeID)
+									record.OriginTypeID == ObjectType.Undefined ? null : (Int16)record.OriginTypeID)
 								.WithSqlParam("OriginID", DbType.Int32, record.OriginID == 0 ? null : record.OriginID)
 								.WithSqlParam("OriginName", DbType.String, String.IsNullOrEmpty(record.OriginName) ? null : record.OriginName,
 									p => p.Size = 150)

@@ -81,7 +81,7 @@ namespace GalleLin.DataProvider
         {
             IUltraDbCommand command = null!;
             // Starts as None so a NULL result from the procedure maps to no state.
-            var state = AlarmState.None;
+            var state = AlarmState.Unknown;
             try
             {
                 return ExecutionExceptionHelper.ExecuteCode(this, () =>
@@ -95,7 +95,7 @@ namespace GalleLin.DataProvider
                     var result = command.ExecuteScalar();
                     // A NULL or missing value becomes AlarmState.None; any other value is
                     // converted to the enum.
-                    state = result == null || result == DBNull.Value ? AlarmState.None : Converter.ToEnum<AlarmState>(result);
+                    state = result == null || result == DBNull.Value ? AlarmState.Unknown : Converter.ToEnum<AlarmState>(result);
                     logger.LogDebug($"AlarmHistory_GetLastState @AlarmID={AlarmID}{Environment.NewLine}{state}");
                     return state;
                 });
@@ -113,7 +113,7 @@ namespace GalleLin.DataProvider
              CancellationToken ct = default)
         {
             IUltraDbCommand command = null!;
-            var state = AlarmState.None;
+            var state = AlarmState.Unknown;
             try
             {
                 // Unlike the other async methods, ct is not passed to ExecuteCodeAsync here, only
@@ -127,7 +127,7 @@ namespace GalleLin.DataProvider
                         ;
                     }
                     var result = await command.ExecuteScalarAsync(ct).ConfigureAwait(false);
-                    state = result == null || result == DBNull.Value ? AlarmState.None : Converter.ToEnum<AlarmState>(result);
+                    state = result == null || result == DBNull.Value ? AlarmState.Unknown : Converter.ToEnum<AlarmState>(result);
                     logger.LogDebug($"AlarmHistory_GetLastState @AlarmID={AlarmID}{Environment.NewLine}{state}");
                     return state;
                 }).ConfigureAwait(false);

@@ -247,7 +247,7 @@ namespace GalleLin.DataProvider
         /// <summary>
         /// Report 'Users by AccessPoint'
         /// </summary>
-        public IList<UserByAccessPoint> rpt_UserByAccessPoint(int? OperatorID = null, HardwareType HardwareTypeId = HardwareType.GlobalHardware, int? DeviceId = null, bool? IsActive = null, GlobalHardwareType GlobalHardwareType = GlobalHardwareType.None)
+        public IList<UserByAccessPoint> rpt_UserByAccessPoint(int? OperatorID = null, HardwareType HardwareTypeId = HardwareType.GlobalHardware, int? DeviceId = null, bool? IsActive = null, GlobalHardwareType GlobalHardwareType = GlobalHardwareType.Undefined)
         {
             IList<UserByAccessPoint>? result = null;
             IUltraDbCommand? command = null;
@@ -296,7 +296,7 @@ namespace GalleLin.DataProvider
         /// <summary>
         /// Report 'Users by AccessPoint'
         /// </summary>
-        public async Task<IList<UserByAccessPoint>> rpt_UserByAccessPointAsync(int? OperatorID = null, HardwareType HardwareTypeId = HardwareType.GlobalHardware, int? DeviceId = null, bool? IsActive = null, GlobalHardwareType GlobalHardwareType = GlobalHardwareType.None, CancellationToken ct = default)
+        public async Task<IList<UserByAccessPoint>> rpt_UserByAccessPointAsync(int? OperatorID = null, HardwareType HardwareTypeId = HardwareType.GlobalHardware, int? DeviceId = null, bool? IsActive = null, GlobalHardwareType GlobalHardwareType = GlobalHardwareType.Undefined, CancellationToken ct = default)
         {
             IList<UserByAccessPoint>? result = null;
             IUltraDbCommand? command = null;

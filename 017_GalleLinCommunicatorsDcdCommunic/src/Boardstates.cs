@@ -52,7 +52,7 @@ namespace GalleLin.Communicators.DcdCommunicator
         {
             // Controllers use fixed address 127; unmapped devices give a negative address and
             // count as online.
-            int Address = ((TypeID == ObjectType.Controller) ? 127 : deviceMap.iAccess2Millennium(ObjectID, TypeID));
+            int Address = ((TypeID == ObjectType.DCDSite) ? 127 : deviceMap.iAccess2Millennium(ObjectID, TypeID));
 
             return (Address < 0 || boardStates[Address].IsOnline);
         }
@@ -76,15 +76,15 @@ namespace GalleLin.Communicators.DcdCommunicator
                 Byte address = controllerObject.EcuMap.EcuAddress2Number(ecuAddress);
                 if (boardStates[address].IsOnline)
                 {
-                    int objectID = deviceMap.Millennium2iAccess(ObjectType.ECU, controllerObject.ID,
-                                                                (Byte)ecuAddress, (byte)ecuAddress, ObjectType.ECU, false);
+                    int objectID = deviceMap.Millennium2iAccess(ObjectType.DCDEcu, controllerObject.ID,
+                                                                (Byte)ecuAddress, (byte)ecuAddress, ObjectType.DCDEcu, false);
                     if (objectID != -1)
                     {
-                        yield return new OnlineState(objectID, ObjectType.ECU, address);
+                        yield return new OnlineState(objectID, ObjectType.DCDEcu, address);
                         for (int RelayNumber = 0; RelayNumber < controllerObject.EcuMap.NumEcuRelays; RelayNumber++)
                         {
                             int relayID = deviceMap.Millennium2iAccess(ObjectType.EcuRelay, controllerObject.ID,
-                                                                       (Byte)ecuAddress, RelayNumber, ObjectType.ECU, false);
+                                                                       (Byte)ecuAddress, RelayNumber, ObjectType.DCDEcu, false);
 
                             if (relayID != -1)
                             {

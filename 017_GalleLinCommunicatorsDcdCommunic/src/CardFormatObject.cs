@@ -102,7 +102,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 			var readerObject = new ReaderObject(controllerObject);
 			foreach (var doorRow in doors)
 			{
-				cmndMsg.ObjectType = ObjectType.Door;
+				cmndMsg.ObjectType = ObjectType.DCDDoor;
 				cmndMsg.ObjectID = doorRow.ID;
 				if (null != (
 					await sqlAccess.DCDDoorCardFormats_GetListAsync(cmndMsg.ObjectID))
@@ -127,7 +127,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 					if (null != elevatorFormatsDataSet
 						.FirstOrDefault(item => item.CardFormatID == cardFormatID))
 					{
-						cmndMsg.ObjectType = ObjectType.Elevator;
+						cmndMsg.ObjectType = ObjectType.DCDElevator;
 						cmndMsg.ObjectID = elevatorRow.ID;
 						await readerObject.Download(cmndMsg, elevatorRow, ReaderObject.Mode.Elevator);
 						if (!downloadCards) downloadCards = DcdCommunicator.Instance.CardFormatMap[cardFormatID]?.IsChanged ?? false;

@@ -122,7 +122,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                 return;
             }
             this.cmndMsg = cmndMsg;
-            if (cmndMsg.ObjectType == ObjectType.Door || cmndMsg.ObjectType == ObjectType.Elevator)
+            if (cmndMsg.ObjectType == ObjectType.DCDDoor || cmndMsg.ObjectType == ObjectType.DCDElevator)
             {
                 await Clear(cmndMsg, cmndMsg.ObjectID, cmndMsg.ObjectType);
                 await download(cmndMsg, Mode.Single);
@@ -212,7 +212,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             int LastCardID = 0;
             // A device-targeted incremental run is handled like a single-device run, so only that
             // device's levels are applied and counted.
-            bool isSingle = (mode == Mode.Single) || (mode == Mode.Incremental && (cmndMsg.ObjectType == ObjectType.Door || cmndMsg.ObjectType == ObjectType.Elevator));
+            bool isSingle = (mode == Mode.Single) || (mode == Mode.Incremental && (cmndMsg.ObjectType == ObjectType.DCDDoor || cmndMsg.ObjectType == ObjectType.DCDElevator));
             int DeviceAddr = isSingle ? deviceMap.iAccess2Millennium(cmndMsg.ObjectID, cmndMsg.ObjectType) : -1;
             var commands = new Dictionary<CardKey, SITEDUPDATEUSER>();
             DateTime? lastUpdateTime = null;
@@ -316,9 +316,9 @@ namespace GalleLin.Communicators.DcdCommunicator
                             // for a door the level's object must be that door.
                             if (isSingle)
                             {
-                                if (cmndMsg.ObjectType == ObjectType.Elevator)
+                                if (cmndMsg.ObjectType == ObjectType.DCDElevator)
                                 {
-                                    if (level.ObjectTypeID != ObjectType.Floor)
+                                    if (level.ObjectTypeID != ObjectType.DCDFloor)
                                     {
                                         continue;
                                     }
@@ -373,23 +373,23 @@ namespace GalleLin.Communicators.DcdCommunicator
                                 // Each level sets its bit in the DoorMap (0..99) of the packet
                                 // shared by its signifier and time zone.
                                 command.DoorMap[level.ObjectAddress] = true;
-                                if (level.ObjectTypeID == ObjectType.Door) // Door case
+                                if (level.ObjectTypeID == ObjectType.DCDDoor) // Door case
                                 {
                                     if (mode != Mode.Single || level.ObjectID == cmndMsg.ObjectID)
                                     {
-                                        dashboard.RefreshAdd(level.ObjectID, ObjectType.Door, startTime);
-                                        await SetUpdateDevice(level.ObjectID, ObjectType.Door, false);
+                                        dashboard.RefreshAdd(level.ObjectID, ObjectType.DCDDoor, startTime);
+                                        await SetUpdateDevice(level.ObjectID, ObjectType.DCDDoor, false);
                                     }
                                 }
                                 else //Floor Case
                                 {
-                                    var objItem = deviceMap.GetOwnerItemByObjectId(level.ObjectID, ObjectType.Floor);
+                                    var objItem = deviceMap.GetOwnerItemByObjectId(level.ObjectID, ObjectType.DCDFloor);
                                     if (objItem != null)
                                     {
                                         if (mode != Mode.Single || objItem.ObjectID == cmndMsg.ObjectID)
                                         {
-                                            dashboard.RefreshAdd(objItem.ObjectID, ObjectType.Elevator, startTime);
-                                            await SetUpdateDevice(objItem.ObjectID, ObjectType.Elevator, false);
+                                            dashboard.RefreshAdd(objItem.ObjectID, ObjectType.DCDElevator, startTime);
+                                            await SetUpdateDevice(objItem.ObjectID, ObjectType.DCDElevator, false);
                                         }
                                     }
                                 }
@@ -583,12 +583,12 @@ namespace GalleLin.Communicators.DcdCommunicator
                     {
                         if (command.suc.bTimezone != 0xFF)
                         {
-                            int OID = deviceMap.Millennium2iAccess(ObjectType.Door, controllerObject.ID, i, i, ObjectType.Door);
+                            int OID = deviceMap.Millennium2iAccess(ObjectType.DCDDoor, controllerObject.ID, i, i, ObjectType.DCDDoor);
                             if (OID < 0)
                             {
                                 int afAddr = controllerObject.EcuMap.GetEcuAddress(i);
                                 int anRelayNumber = controllerObject.EcuMap.GetEcuRelay(i);
-                                OID = deviceMap.Millennium2iAccess(ObjectType.Floor, controllerObject.ID, afAddr, anRelayNumber, ObjectType.Elevator, false);
+                                OID = deviceMap.Millennium2iAccess(ObjectType.DCDFloor, controllerObject.ID, afAddr, anRelayNumber, ObjectType.DCDElevator, false);
                                 cmndMsg.AdditionalInfo.Append(LogLevel.Warning, "The floor with ID={0}(Address={1}) is assigned a card {2}-{3} with different time intervals. TimezoneID {4} will be used", OID, anRelayNumber, command.suc.Facility, command.suc.CardNumber, timePeriodMap.HardwareID2TimePeriodID(check.suc.bTimezone)); // NO LOC
                             }
                             else
@@ -636,11 +636,11 @@ namespace GalleLin.Communicators.DcdCommunicator
                     }
                     catch (NoRoomException)
                     {
-                        int OID = deviceMap.Millennium2iAccess(ObjectType.Door, controllerObject.ID, Address, Address, ObjectType.Door);
+                        int OID = deviceMap.Millennium2iAccess(ObjectType.DCDDoor, controllerObject.ID, Address, Address, ObjectType.DCDDoor);
                         if (OID < 0)
                         {
                             int afAddr = controllerObject.EcuMap.GetEcuAddress(Address);
-                            OID = deviceMap.Millennium2iAccess(ObjectType.Elevator, controllerObject.ID, afAddr, afAddr, ObjectType.Elevator);
+                            OID = deviceMap.Millennium2iAccess(ObjectType.DCDElevator, controllerObject.ID, afAddr, afAddr, ObjectType.DCDElevator);
                             // The bit index comes from the ECU address: (6 - afAddr) * 16 - 12.
                             // For address 2 that gives 52, so bits 52..67 are marked.
                             int idx = 6 - afAddr;
@@ -674,7 +674,7 @@ namespace GalleLin.Communicators.DcdCommunicator
         {
             bool used = false;
             int nEcu = controllerObject.EcuMap.EcuNumber2Address(address);
-            if (deviceMap.IsDeviceExist(ObjectType.Elevator, controllerObject.ID, nEcu))
+            if (deviceMap.IsDeviceExist(ObjectType.DCDElevator, controllerObject.ID, nEcu))
             {
                 int nRelay = controllerObject.EcuMap.GetFloorAddress(nEcu, 0);
                 for (int i = nRelay + controllerObject.EcuMap.NumEcuRelays, relayAddress = nRelay; relayAddress < i; ++relayAddress)

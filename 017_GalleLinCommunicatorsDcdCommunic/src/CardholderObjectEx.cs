@@ -187,7 +187,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             // For a door or elevator, only that device's users are cleared and then reloaded.
             // Otherwise the whole site is cleared first. Clearing must come before download, or
             // old grants would stay on the controller.
-            if (cmndMsg.ObjectType == ObjectType.Door || cmndMsg.ObjectType == ObjectType.Elevator)
+            if (cmndMsg.ObjectType == ObjectType.DCDDoor || cmndMsg.ObjectType == ObjectType.DCDElevator)
             {
                 await Clear(cmndMsg, cmndMsg.ObjectID, cmndMsg.ObjectType);
                 await download(cmndMsg, Mode.Single, DCDSettings.Default.AutoSynhronize);
@@ -219,7 +219,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             Mode mode;
             IEnumerable<Tuple<int, ObjectType>> online;
 
-            if (cmndMsg.ObjectType == ObjectType.Controller)
+            if (cmndMsg.ObjectType == ObjectType.DCDSite)
             {
                 online = controllerObject.DeviceOnlineEnumerator().Select(o => Tuple.Create(o.Address, o.DeviceType));
                 mode = Mode.Full;
@@ -237,8 +237,8 @@ namespace GalleLin.Communicators.DcdCommunicator
             // Keeps door boards at version 6G or later, and elevator boards at 2A.008 up to but
             // not including 3A, or at 3A.004 and later. Others are dropped.
             var boards = online.Where(b =>
-                b.Item2 == ObjectType.Door && controllerObject.CompareDeviceVersion(b.Item1, "6G") >= 0 ||
-                b.Item2 == ObjectType.Elevator && ((controllerObject.CompareDeviceVersion(b.Item1, "2A.008") >= 0 && controllerObject.CompareDeviceVersion(b.Item1, "3A") < 0) || controllerObject.CompareDeviceVersion(b.Item1, "3A.004") >= 0)).Select(b => b.Item1);      
+                b.Item2 == ObjectType.DCDDoor && controllerObject.CompareDeviceVersion(b.Item1, "6G") >= 0 ||
+                b.Item2 == ObjectType.DCDElevator && ((controllerObject.CompareDeviceVersion(b.Item1, "2A.008") >= 0 && controllerObject.CompareDeviceVersion(b.Item1, "3A") < 0) || controllerObject.CompareDeviceVersion(b.Item1, "3A.004") >= 0)).Select(b => b.Item1);      
             // Nothing is sent when no board qualifies. The caller gets the exception instead.
             if (boards.Any() == false)
                 throw new Exception("Board(s) do not support this command");
@@ -362,9 +362,9 @@ namespace GalleLin.Communicators.DcdCommunicator
                                 // target.
                                 if (isSingle)
                                 {
-                                    if (cmndMsg.ObjectType == ObjectType.Elevator)
+                                    if (cmndMsg.ObjectType == ObjectType.DCDElevator)
                                     {
-                                        if (level.ObjectTypeID != ObjectType.Floor)
+                                        if (level.ObjectTypeID != ObjectType.DCDFloor)
                                             continue; 
                                         else
                                         if (deviceMap.GetOwnerItemByObjectId(level.ObjectID, level.ObjectTypeID)?.ObjectID != cmndMsg.ObjectID)
@@ -415,26 +415,26 @@ namespace GalleLin.Communicators.DcdCommunicator
                                     // Several levels that share a signifier and timezone turn on
                                     // more slots in the same packet.
                                     scSendCmd.DoorMap[level.ObjectAddress] = true;
-                                    if (level.ObjectTypeID == ObjectType.Door)
+                                    if (level.ObjectTypeID == ObjectType.DCDDoor)
                                     {
                                         // In single mode only the target device is marked for
                                         // dashboard refresh and update. Other doors on the same
                                         // levels are left alone.
                                         if (mode != Mode.Single || level.ObjectID == cmndMsg.ObjectID)
                                         {
-                                            dashboard.RefreshAdd(level.ObjectID, ObjectType.Door, startTime);
-                                            await SetUpdateDevice(level.ObjectID, ObjectType.Door, false);
+                                            dashboard.RefreshAdd(level.ObjectID, ObjectType.DCDDoor, startTime);
+                                            await SetUpdateDevice(level.ObjectID, ObjectType.DCDDoor, false);
                                         }
                                     }
                                     else
                                     {
-                                        var ownerItem = deviceMap.GetOwnerItemByObjectId(level.ObjectID, ObjectType.Floor);
+                                        var ownerItem = deviceMap.GetOwnerItemByObjectId(level.ObjectID, ObjectType.DCDFloor);
                                         if (ownerItem != null)
                                         {
                                             if (mode != Mode.Single || ownerItem.ObjectID == cmndMsg.ObjectID)
                                             {
-                                                dashboard.RefreshAdd(ownerItem.ObjectID, ObjectType.Elevator, startTime);
-                                                await SetUpdateDevice(ownerItem.ObjectID, ObjectType.Elevator, false);
+                                                dashboard.RefreshAdd(ownerItem.ObjectID, ObjectType.DCDElevator, startTime);
+                                                await SetUpdateDevice(ownerItem.ObjectID, ObjectType.DCDElevator, false);
                                             }
                                         }
                                     }
@@ -484,7 +484,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             var accessLevelMap = controllerObject.AccessLevelMap as AccessLevelMapEx;
             // An incremental command aimed at a door or elevator is handled like a single-device
             // download.
-            bool isSingle = mode == Mode.Single || (mode == Mode.Incremental && (cmndMsg.ObjectType == ObjectType.Door || cmndMsg.ObjectType == ObjectType.Elevator));
+            bool isSingle = mode == Mode.Single || (mode == Mode.Incremental && (cmndMsg.ObjectType == ObjectType.DCDDoor || cmndMsg.ObjectType == ObjectType.DCDElevator));
             
             // -1 means no device filter, and sendCard then counts every packet.
             int DeviceAddr = isSingle ? deviceMap.iAccess2Millennium(cmndMsg.ObjectID, cmndMsg.ObjectType) : -1;
@@ -700,12 +700,12 @@ namespace GalleLin.Communicators.DcdCommunicator
                     {
                         if (scSendCmd.suc.bTimezone != 255)
                         {
-                            int device = deviceMap.Millennium2iAccess(ObjectType.Door, controllerObject.ID, i, i, ObjectType.Door);
+                            int device = deviceMap.Millennium2iAccess(ObjectType.DCDDoor, controllerObject.ID, i, i, ObjectType.DCDDoor);
                             if (device < 0)
                             {
                                 int deviceAddr2 = controllerObject.EcuMap.GetEcuAddress(i);
                                 int doorAddr2 = controllerObject.EcuMap.GetEcuRelay(i);
-                                device = deviceMap.Millennium2iAccess(ObjectType.Floor, controllerObject.ID, deviceAddr2, doorAddr2, ObjectType.Elevator);
+                                device = deviceMap.Millennium2iAccess(ObjectType.DCDFloor, controllerObject.ID, deviceAddr2, doorAddr2, ObjectType.DCDElevator);
                                 cmndMsg.AdditionalInfo.Append(LogLevel.Warning, "The floor with ID={0}(Address={1}) is assigned a card {2}-{3} with different time intervals. TimezoneID {4} will be used",
                                     device, doorAddr2, scSendCmd.suc.Facility, scSendCmd.suc.CardNumber, timePeriodMap.HardwareID2TimePeriodID(check.suc.bTimezone));
                             }
@@ -749,11 +749,11 @@ namespace GalleLin.Communicators.DcdCommunicator
                     }
                     catch (NoRoomException)
                     {
-                        int device2 = deviceMap.Millennium2iAccess(ObjectType.Door, controllerObject.ID, deviceAddr, deviceAddr, ObjectType.Door);
+                        int device2 = deviceMap.Millennium2iAccess(ObjectType.DCDDoor, controllerObject.ID, deviceAddr, deviceAddr, ObjectType.DCDDoor);
                         if (device2 < 0)
                         {
                             int deviceAddr2 = controllerObject.EcuMap.GetEcuAddress(deviceAddr);
-                            device2 = deviceMap.Millennium2iAccess(ObjectType.Elevator, controllerObject.ID, deviceAddr2, deviceAddr2, ObjectType.Elevator);
+                            device2 = deviceMap.Millennium2iAccess(ObjectType.DCDElevator, controllerObject.ID, deviceAddr2, deviceAddr2, ObjectType.DCDElevator);
                             // Marks the elevator's 16 floor slots as full starting at
                             // (6-address)*16-12. For address 6 that is 84..99. Indices below 0 are
                             // skipped.
@@ -783,7 +783,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             // For an elevator, a packet counts as used if any slot in the ECU's relay range is
             // set. Otherwise the slot at the plain address decides.
             int deviceAddr = controllerObject.EcuMap.EcuNumber2Address(address);
-            if (deviceMap.IsDeviceExist(ObjectType.Elevator, controllerObject.ID, deviceAddr))
+            if (deviceMap.IsDeviceExist(ObjectType.DCDElevator, controllerObject.ID, deviceAddr))
             {
                 int floor = controllerObject.EcuMap.GetFloorAddress(deviceAddr, 0);
                 int last = floor + controllerObject.EcuMap.NumEcuRelays;

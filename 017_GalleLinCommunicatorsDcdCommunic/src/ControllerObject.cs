@@ -150,7 +150,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                     case ObjectType.DCDFloor:
                         dcdObject = new FloorObject(this);
                         break;
-                    case ObjectType.ElevatorControlDevice:
+                    case ObjectType.DCDEcd:
                         dcdObject = new ElevatorControlObject(this);
                         break;
                     case ObjectType.AccessLevel:
@@ -655,7 +655,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                 new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.DCDRcd },
                 new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.DCDElevator },
                 new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.DCDFloor },
-                new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.ElevatorControlDevice  },
+                new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.DCDEcd  },
                 new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.AccessLevel },
                 new CommandMessage{Time = time, CompanyID = customerId, CommandID = HardwareCommands.Update, ObjectType = ObjectType.Cardholder }
             },
@@ -944,9 +944,9 @@ namespace GalleLin.Communicators.DcdCommunicator
                     bSend = true;
                 }
                 if (isExist && !boardState.IsVersionSet(ecu) &&
-                    (cmndMsg.ObjectType == ObjectType.Null ||
+                    (cmndMsg.ObjectType == ObjectType.Undefined ||
                     (cmndMsg.ObjectType == ObjectType.DCDElevator && (cmndAddress == -1 || cmndAddress == ecu) ||
-                    cmndMsg.ObjectType == ObjectType.ElevatorControlDevice)))
+                    cmndMsg.ObjectType == ObjectType.DCDEcd)))
                 {
                     await fakeCmnd.RequestDeviceStatus(
                         deviceMap.Millennium2iAccess(ObjectType.DCDElevator, ID, ecuAddr, ecuAddr, ObjectType.DCDElevator),
@@ -971,7 +971,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                 }
 
                 if (isExist && !boardState.IsVersionSet(ecu) &&
-                     (cmndMsg.ObjectType == ObjectType.Null ||
+                     (cmndMsg.ObjectType == ObjectType.Undefined ||
                      cmndMsg.ObjectType == ObjectType.DCDRcd && (cmndAddress == -1 || cmndAddress == ecu)))
                 {
                     await fakeCmnd.RequestDeviceStatus(deviceMap.Millennium2iAccess(ObjectType.DCDRcd, ID, ecuAddr, ecuAddr, ObjectType.DCDRcd), ObjectType.DCDRcd, false);
@@ -997,7 +997,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                         lastDoor = EcuMap.EcdAddress2EcuNumber(0) - 1;
                     }
 
-                    bool isExist = deviceMap.IsDeviceExist(ObjectType.ElevatorControlDevice, ID, ecdAddr);
+                    bool isExist = deviceMap.IsDeviceExist(ObjectType.DCDEcd, ID, ecdAddr);
                     byte ecuAddr64 = EcuMap.EcdAddress2EcuNumber(ecdAddr);
                     if (Config.UseEECU && controllerMap.DeviceMap[ecuAddr64] != isExist)
                     {
@@ -1006,11 +1006,11 @@ namespace GalleLin.Communicators.DcdCommunicator
                         bSend = true;
                     }
                     if (isExist && !boardState.IsVersionSet(ecuAddr) &&
-                         (cmndMsg.ObjectType == ObjectType.Null ||
-                         cmndMsg.ObjectType == ObjectType.ElevatorControlDevice && (cmndAddress == -1 || cmndAddress == ecuAddr) ||
+                         (cmndMsg.ObjectType == ObjectType.Undefined ||
+                         cmndMsg.ObjectType == ObjectType.DCDEcd && (cmndAddress == -1 || cmndAddress == ecuAddr) ||
                          cmndMsg.ObjectType == ObjectType.DCDElevator))
                     {
-                        await fakeCmnd.RequestDeviceStatus(deviceMap.Millennium2iAccess(ObjectType.ElevatorControlDevice, ID, ecdAddr, ecdAddr, ObjectType.ElevatorControlDevice), ObjectType.ElevatorControlDevice, false);
+                        await fakeCmnd.RequestDeviceStatus(deviceMap.Millennium2iAccess(ObjectType.DCDEcd, ID, ecdAddr, ecdAddr, ObjectType.DCDEcd), ObjectType.DCDEcd, false);
                     }
                 }
                 else
@@ -1031,7 +1031,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                 }
                 if (isExist && !boardState.IsVersionSet(doorAddr))
                 {
-                    if (cmndMsg.ObjectType == ObjectType.Null ||
+                    if (cmndMsg.ObjectType == ObjectType.Undefined ||
                           cmndMsg.ObjectType == ObjectType.DCDDoor && (cmndAddress == -1 || cmndAddress == doorAddr))
                     {
                         bEnableSend = true;
@@ -1062,7 +1062,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             {
                 case HardwareCommands.Insert:
                 case HardwareCommands.Update:
-                case HardwareCommands.Delete:
+                case HardwareCommands.Removed:
                     // A cardholder or access-level command for one object gets CardUpdate
                     // priority. With no object ID it is a bulk CardDownload or CardsUpdate.
                     if (cmnd.ObjectType == ObjectType.Cardholder || cmnd.ObjectType == ObjectType.AccessLevel)

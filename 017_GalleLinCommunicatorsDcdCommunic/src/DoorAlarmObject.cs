@@ -56,7 +56,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             var doorAlarm = new SENDALARMSETUP(controllerObject);
 
             doorAlarm.wSiteNumber  = controllerObject.Config.Address;
-            doorAlarm.bDeviceNumber = (byte)deviceMap.iAccess2Millennium(DoorID, ObjectType.Door);
+            doorAlarm.bDeviceNumber = (byte)deviceMap.iAccess2Millennium(DoorID, ObjectType.DCDDoor);
             // Any mode other than the default needs both the door device at "1C" or later and
             // device 127 at "0V" or later; otherwise the download is refused before anything is
             // sent.
@@ -130,7 +130,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 
             foreach (DCDDoorAlarm item in AlarmSet)
             {
-                await SetUpdateDevice(DoorID, ObjectType.Door, item.ID, ObjectType.DoorAlarm);
+                await SetUpdateDevice(DoorID, ObjectType.DCDDoor, item.ID, ObjectType.DCDDoorAlarm);
             }
 
             // Runs after this door's alarms are marked, so only alarms no longer present are
@@ -199,12 +199,12 @@ namespace GalleLin.Communicators.DcdCommunicator
 
             switch (cmndMsg.CommandID)
             {
-                case HardwareCommands.ALARMSHUNT:
+                case HardwareCommands.Input_Shunt:
                     cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Shunt);
                     await Shunt();
                     break;
 
-                case HardwareCommands.ALARMUNSHUNT:
+                case HardwareCommands.Input_Clear_Shunt:
                     cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Unshunt);
                     await Unshunt();
                     break;
@@ -244,7 +244,7 @@ namespace GalleLin.Communicators.DcdCommunicator
         Task deleteUnusedAlarms()
         {
             return Task.WhenAll(
-                    deviceMap.GetRemovedDeviceList(controllerObject.ID, ObjectType.DoorAlarm).Select(item => deviceMap.Update(controllerObject.ID, item.ObjectID, item.ObjectTypeID)).ToArray()
+                    deviceMap.GetRemovedDeviceList(controllerObject.ID, ObjectType.DCDDoorAlarm).Select(item => deviceMap.Update(controllerObject.ID, item.ObjectID, item.ObjectTypeID)).ToArray()
             );
         }
 

@@ -81,7 +81,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                cmndMsg.eventMessage.StateValueID = new DownloadStatus(DownloadStatus.ValueIDs.DUS_DoorStatus);
                await GetStatus();
                break;
-            case HardwareCommands.DoorFirmwareDownload:
+            case HardwareCommands.FirmwareDownload:
                cmndMsg.eventMessage.StateValueID = new DownloadStatus(DownloadStatus.ValueIDs.DUS_DoorFirmware);
                await FirmwareDownload();
                break;
@@ -338,7 +338,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                   alarmObject = await DoorAlarmObject.Create(controllerObject, DoorID);
                   await downloadEvent(doorRow);
                   await alarmObject.Download(cmndMsg, doorRow.AlarmMode);
-                  if (doorRow.ReaderType != ReaderType.NoReader)
+                  if (doorRow.ReaderType != ReaderType.None)
                   {
                      checkReader = true;
                   }
@@ -497,7 +497,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             // selects the matching single-relay mode. Both firing keeps BothRelayActivation.
             if (!c)
             {
-               cmd.bProhibitRelayOnREX = (doorRow.ShuntType == ShuntType.ShuntOnActivation ? SENDACCESSPOINTRELAYS.RexMode.ShuntOnActivation : SENDACCESSPOINTRELAYS.RexMode.ShuntOnRelease);
+               cmd.bProhibitRelayOnREX = (doorRow.ShuntType == ShuntType.OnActivation ? SENDACCESSPOINTRELAYS.RexMode.ShuntOnActivation : SENDACCESSPOINTRELAYS.RexMode.ShuntOnRelease);
             }
             else if (a != b)
             {
@@ -505,7 +505,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                // Firmware "6F.017" and later can pair second-relay activation with
                // shunt-on-release.
                if (b && controllerObject.CompareDeviceVersion(cmd.bAccessPointNumber, "6F.017") >= 0 &&
-                  doorRow.ShuntType == ShuntType.ShuntOnRelease)
+                  doorRow.ShuntType == ShuntType.OnRelease)
                {
                   cmd.bProhibitRelayOnREX = SENDACCESSPOINTRELAYS.RexMode.SecondRelayActivationShuntOnRelease;
                }

@@ -55,11 +55,11 @@ namespace GalleLin.Communicators.DcdCommunicator
 
 			switch (cmndMsg.CommandID)
 			{
-				case Common.HardwareCommands.Hw_Cmd_DeviceShunt:
+				case Common.HardwareCommands.Input_Shunt:
 					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDElevatorAlarm.ControlStatus(Common.EventStateValue.DCDElevatorAlarm.ControlStatus.ValueIDs.Command_Shunt);
 					await Shunt();
 					break;
-				case Common.HardwareCommands.Hw_Cmd_DeviceUnshunt:
+				case Common.HardwareCommands.Input_Clear_Shunt:
 					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDElevatorAlarm.ControlStatus(Common.EventStateValue.DCDElevatorAlarm.ControlStatus.ValueIDs.Command_Unshunt);
 					await Unshunt();
 					break;
@@ -73,7 +73,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 			SENDALARMSETUP cmd = new SENDALARMSETUP(controllerObject);
 			cmd.wSiteNumber = controllerObject.Config.Address;
 
-			cmd.bDeviceNumber = (byte)deviceMap.iAccess2Millennium(ElevatorID, Common.ObjectType.Elevator);
+			cmd.bDeviceNumber = (byte)deviceMap.iAccess2Millennium(ElevatorID, Common.ObjectType.DCDElevator);
 
 			foreach (var alarmRow in AlarmSet)
 			{
@@ -115,7 +115,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 
 			// update DeviceMap
 			foreach (var item in AlarmSet)
-				await SetUpdateDevice(ElevatorID, Common.ObjectType.Elevator, item.ID, Common.ObjectType.ElevatorAlarm);
+				await SetUpdateDevice(ElevatorID, Common.ObjectType.DCDElevator, item.ID, Common.ObjectType.DCDElevatorAlarm);
 
 			// Runs after the map update so alarms no longer present are cleared from the device
 			// map.
@@ -166,7 +166,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 
 		private Task deleteUnusedAlarms()
 		{
-			return Task.WhenAll(deviceMap.GetRemovedDeviceList(controllerObject.ID, Common.ObjectType.ElevatorAlarm).Select(item => deviceMap.Update(controllerObject.ID, item.ObjectID, item.ObjectTypeID)));
+			return Task.WhenAll(deviceMap.GetRemovedDeviceList(controllerObject.ID, Common.ObjectType.DCDElevatorAlarm).Select(item => deviceMap.Update(controllerObject.ID, item.ObjectID, item.ObjectTypeID)));
 		}
 	}
 }

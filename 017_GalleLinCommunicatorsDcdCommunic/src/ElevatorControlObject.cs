@@ -41,10 +41,10 @@ namespace GalleLin.Communicators.DcdCommunicator
 				case HardwareCommands.Hw_Cmd_DeviceDownloadCardholders:
 					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDSite.DownloadStatus(Common.EventStateValue.DCDSite.DownloadStatus.ValueIDs.Cardholders);
 					return IncrementalDownload(cmndMsg);
-				case HardwareCommands.Hw_Cmd_DeviceGetStatus:
+				case HardwareCommands.GetStatus:
 					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDSite.DownloadStatus(Common.EventStateValue.DCDSite.DownloadStatus.ValueIDs.Starting_GetStatus);
 					return GetStatus(cmndMsg);
-				case HardwareCommands.Hw_Cmd_FirmwareDownload:
+				case HardwareCommands.FirmwareDownload:
 					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDSite.DownloadStatus(Common.EventStateValue.DCDSite.DownloadStatus.ValueIDs.Starting_FirmwareDownload);
 					return FirmwareDownload(cmndMsg);
 				default:
@@ -78,7 +78,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 			// early exit.
 			await deleteUnused();
 
-            if (mode == Mode.Incremental && !deviceMap.IsAnyDeviceUpdated(controllerObject.ID, Common.ObjectType.ElevatorControl))
+            if (mode == Mode.Incremental && !deviceMap.IsAnyDeviceUpdated(controllerObject.ID, Common.ObjectType.DCDElevatorCar))
             {
                 return;
             }
@@ -87,14 +87,14 @@ namespace GalleLin.Communicators.DcdCommunicator
 
             // A car ID is only used when the command targets a car; otherwise all cars of the
             // controller are loaded.
-            var controllerSet = await sqlAccess.DCDElevatorCars_GetListAsync((cmndMsg.ObjectType == Common.ObjectType.ElevatorControl && cmndMsg.ObjectID > 0) ? cmndMsg.ObjectID : (int?)null, ControllerID: controllerObject.ID);
+            var controllerSet = await sqlAccess.DCDElevatorCars_GetListAsync((cmndMsg.ObjectType == Common.ObjectType.DCDElevatorCar && cmndMsg.ObjectID > 0) ? cmndMsg.ObjectID : (int?)null, ControllerID: controllerObject.ID);
 
 			ECUREADERTORELAYMAP cmd = new ECUREADERTORELAYMAP(controllerObject);
 			cmd.wSiteNumber = controllerObject.Config.Address;
 			foreach (var controllerRow in controllerSet)
 			{
 				int ObjectID = controllerRow.ID;
-                if (mode == Mode.Incremental && !deviceMap.IsDeviceUpdated(ObjectID, Common.ObjectType.ElevatorControl))
+                if (mode == Mode.Incremental && !deviceMap.IsDeviceUpdated(ObjectID, Common.ObjectType.DCDElevatorCar))
                 {
                     continue;
                 }
@@ -111,7 +111,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 				await this.SendPacket(cmd);
 
 				// Readers are sent only once per car, for the elevator at address 0.
-				if (mode == Mode.Incremental || cmndMsg.ObjectType == Common.ObjectType.ElevatorControl)
+				if (mode == Mode.Incremental || cmndMsg.ObjectType == Common.ObjectType.DCDElevatorCar)
 				{
                     var elevatorSet = await sqlAccess.DCDElevators_GetListAsync(ControllerID: controllerObject.ID);
 					foreach (var elevatorRow in elevatorSet)
@@ -128,13 +128,13 @@ namespace GalleLin.Communicators.DcdCommunicator
 				// car inherits them.
 				Array.Clear(cmd.aRelay, 0, cmd.aRelay.Length);
 				// update DeviceMap
-				await SetUpdateDevice(ObjectID, Common.ObjectType.ElevatorControl, true);
+				await SetUpdateDevice(ObjectID, Common.ObjectType.DCDElevatorCar, true);
 			}
 		}
 
 		protected async Task deleteUnused()
 		{
-			foreach (DeviceMapItem item in deviceMap.GetRemovedDeviceList(controllerObject.ID, Common.ObjectType.ElevatorControl))
+			foreach (DeviceMapItem item in deviceMap.GetRemovedDeviceList(controllerObject.ID, Common.ObjectType.DCDElevatorCar))
 			{
 				// A packet with no relays set empties the reader map of a removed car.
 				ECUREADERTORELAYMAP cmd = new ECUREADERTORELAYMAP(controllerObject);
@@ -146,7 +146,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 				await this.SendPacket(cmd);
 
 				// update DeviceMap
-				await SetUpdateDevice(item.ObjectID, Common.ObjectType.ElevatorControl, true);
+				await SetUpdateDevice(item.ObjectID, Common.ObjectType.DCDElevatorCar, true);
 			}
 		}
 

@@ -54,11 +54,11 @@ namespace GalleLin.Communicators.DcdCommunicator
                 case HardwareCommands.Hw_Cmd_DownloadCredential:
                     await controllerObject.Cardholder.ProcessCommand(cmndMsg);
                     break;
-				case HardwareCommands.Hw_Cmd_DeviceGetStatus:
+				case HardwareCommands.GetStatus:
 					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDSite.DownloadStatus(Common.EventStateValue.DCDSite.DownloadStatus.ValueIDs.Starting_GetStatus);
 					await GetStatus(cmndMsg);
 					break;
-				case HardwareCommands.Hw_Cmd_FirmwareDownload:
+				case HardwareCommands.FirmwareDownload:
 					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDSite.DownloadStatus(Common.EventStateValue.DCDSite.DownloadStatus.ValueIDs.Starting_FirmwareDownload);
 					await FirmwareDownload();
 					break;
@@ -130,7 +130,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 
 			// Removed elevators are dropped from the map before this check, even when nothing was
 			// updated.
-			if (mode == Mode.Incremental && !deviceMap.IsAnyDeviceUpdated(controllerObject.ID, Common.ObjectType.Elevator))
+			if (mode == Mode.Incremental && !deviceMap.IsAnyDeviceUpdated(controllerObject.ID, Common.ObjectType.DCDElevator))
 			{
 				return;
 			}
@@ -140,7 +140,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 			foreach (var elevatorRow in elevatorSet)
 			{
 				int elevatorID = elevatorRow.ID;
-				if (mode == Mode.Incremental && !deviceMap.IsDeviceUpdated(elevatorID, Common.ObjectType.Elevator))
+				if (mode == Mode.Incremental && !deviceMap.IsDeviceUpdated(elevatorID, Common.ObjectType.DCDElevator))
 				{
 					continue;
 				}
@@ -149,7 +149,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 				// picked up on a later incremental run.
 				if (elevatorRow.OnLine == false)
 				{
-					await new DeviceStatus(controllerObject).WriteDeviceStatus(elevatorID, Common.ObjectType.Elevator, "Offline", false);
+					await new DeviceStatus(controllerObject).WriteDeviceStatus(elevatorID, Common.ObjectType.DCDElevator, "Offline", false);
 					continue;
 				}
 
@@ -173,16 +173,16 @@ namespace GalleLin.Communicators.DcdCommunicator
 					await controllerObject.Cardholder.IncrementalDownload(cmndMsg);
 				}
 
-				await cmndMsg.RequestDeviceStatus(elevatorID, Common.ObjectType.Elevator, true);
+				await cmndMsg.RequestDeviceStatus(elevatorID, Common.ObjectType.DCDElevator, true);
 
 				// update DeviceMap
-				await SetUpdateDevice(elevatorID, Common.ObjectType.Elevator, true);
+				await SetUpdateDevice(elevatorID, Common.ObjectType.DCDElevator, true);
 			}
 		}
 
 		private async Task deleteUnusedElevators()
 		{
-			List<DeviceMapItem> removedElevators = deviceMap.GetRemovedDeviceList(controllerObject.ID, Common.ObjectType.Elevator);
+			List<DeviceMapItem> removedElevators = deviceMap.GetRemovedDeviceList(controllerObject.ID, Common.ObjectType.DCDElevator);
 			foreach (DeviceMapItem item in removedElevators)
 			{
 				await deviceMap.Update(controllerObject.ID, item.ObjectID, item.ObjectTypeID);

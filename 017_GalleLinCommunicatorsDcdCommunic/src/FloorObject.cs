@@ -41,7 +41,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             switch (cmndMsg.CommandID)
             {
                 // A firmware download command is handled here as an incremental data download.
-                case HardwareCommands.DOWNLOAD_FIRMWARE:
+                case HardwareCommands.FirmwareDownload:
                     cmndMsg.eventMessage.StateValueID = new DownloadStatus(DownloadStatus.ValueIDs.Started);
                     await IncrementalDownload(cmndMsg);
                     return;
@@ -57,27 +57,27 @@ namespace GalleLin.Communicators.DcdCommunicator
                     cmndMsg.eventMessage.StateValueID = new DownloadStatus(DownloadStatus.ValueIDs.Partial);
                     await IncrementalDownload(cmndMsg);
                     return;
-                case HardwareCommands.FLOOR_CONTROL_NONE:
+                case HardwareCommands.Floor_None:
                     cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_None);
                     await None();
                     return;
-                case HardwareCommands.FLOOR_CONTROL_LOCK:
+                case HardwareCommands.Floor_Lock:
                     cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Lock);
                     await Lock();
                     return;
-                case HardwareCommands.FLOOR_CONTROL_UNLOCK:
+                case HardwareCommands.Floor_Unlock:
                     cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Unlock);
                     await Unlock();
                     return;
-                case HardwareCommands.FLOOR_CONTROL_REMOTE_UNLOCK:
+                case HardwareCommands.Floor_RemoteUnlock:
                     cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_RemoteUnlock);
                     await RemoteUnlock();
                     return;
-                case HardwareCommands.DCDSITE_EMERGENCY:
+                case HardwareCommands.Floor_Lockdown:
                     cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_Lockdown);
                     await Lockdown();
                     return;
-                case HardwareCommands.DCDSITE_NO_EMERGENCY:
+                case HardwareCommands.Floor_UnLockdown:
                     cmndMsg.eventMessage.StateValueID = new ControlStatus(ControlStatus.ValueIDs.Command_UnLockdown);
                     await UnLockdown();
                     return;
@@ -258,7 +258,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                         em.ObjectTypeID = em.OriginTypeID;
                         em.OriginID = cmndMsg.ObjectID;
                         em.OriginTypeID = cmndMsg.ObjectType;
-                        em.StateValueID = new AccessStatus(AccessStatus.ValueIDs.Granted);
+                        em.StateValueID = new AccessStatus(AccessStatus.ValueIDs.AccessGranted);
                         await RemoteUnlock();
                         em.SendEvent();
                         break;

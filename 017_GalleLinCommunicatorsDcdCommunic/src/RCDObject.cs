@@ -66,28 +66,28 @@ namespace GalleLin.Communicators.DcdCommunicator
                     await GetStatus();
                     break;
                 
-                case HardwareCommands.Activate:
+                case HardwareCommands.Output_Activate:
                     cmndMsg.eventMessage.StateValueID = new EventStateValue.DCDRcdRelay.ControlStatus(
                         EventStateValue.DCDRcdRelay.ControlStatus.ValueIDs.Command_Activate);
                     await Activate();
                     await GetStatus();
                     break;
 
-                case HardwareCommands.Deactivate:
+                case HardwareCommands.Output_DeActivate:
                     cmndMsg.eventMessage.StateValueID = new EventStateValue.DCDRcdRelay.ControlStatus(
                         EventStateValue.DCDRcdRelay.ControlStatus.ValueIDs.Command_Deactivate);
                     await Deactivate();
                     await GetStatus();
                     break;
 
-                case HardwareCommands.Pulse:
+                case HardwareCommands.Output_Pulse:
                     cmndMsg.eventMessage.StateValueID = new EventStateValue.DCDRcdRelay.ControlStatus(
                         EventStateValue.DCDRcdRelay.ControlStatus.ValueIDs.Command_Pulse);
                     await Pulse();
                     await GetStatus();
                     break;
                 
-                case HardwareCommands.Normal:
+                case HardwareCommands.Output_Normal:
                     cmndMsg.eventMessage.StateValueID = new EventStateValue.DCDRcdRelay.ControlStatus(
                         EventStateValue.DCDRcdRelay.ControlStatus.ValueIDs.Command_Normal);
                     // Normal already asks for status itself, so no second request follows here.
@@ -123,7 +123,7 @@ namespace GalleLin.Communicators.DcdCommunicator
         {
             await controllerObject.SetDeviceMap(false, cmndMsg);
 
-            if (cmndMsg.ObjectType == ObjectType.Rcd)
+            if (cmndMsg.ObjectType == ObjectType.DCDRcd)
             {
                 // For an RCD, a download requirement only refreshes the device map and sends
                 // nothing.
@@ -211,15 +211,15 @@ namespace GalleLin.Communicators.DcdCommunicator
 
             // The object in the message is rewritten in place, so every later step of this
             // command, including the status request, sees the owning RCD instead of the output.
-            if (typeID == ObjectType.RcdOutput)
+            if (typeID == ObjectType.DCDRcdRelay)
             {
                 // tunle jer output je logican, konvertujemo u fizican RCD
-                cmndMsg.ObjectType = ObjectType.Rcd;
+                cmndMsg.ObjectType = ObjectType.DCDRcd;
                 // zato mu dajemo objectID od vlasnika
                 cmndMsg.ObjectID = deviceMap.GetOwnerItemByObjectId(objectID, typeID).ObjectID;
                 // In incremental mode nothing is sent unless some output on this controller is
                 // flagged as updated.
-                if (mode == Mode.Incremental && !deviceMap.IsAnyDeviceUpdated(controllerObject.ID, ObjectType.RcdOutput))
+                if (mode == Mode.Incremental && !deviceMap.IsAnyDeviceUpdated(controllerObject.ID, ObjectType.DCDRcdRelay))
                 {
                     return;
                 }
@@ -228,7 +228,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             {
                 // In incremental mode nothing is sent, and removed boards are not cleared, unless
                 // some RCD on this controller is flagged as updated.
-                if (mode == Mode.Incremental && !deviceMap.IsAnyDeviceUpdated(controllerObject.ID, ObjectType.Rcd))
+                if (mode == Mode.Incremental && !deviceMap.IsAnyDeviceUpdated(controllerObject.ID, ObjectType.DCDRcd))
                 {
                     return;
                 }
@@ -245,7 +245,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             IList<DCDRcd> rcdSet = await sqlAccess.DCDRcds_GetListAsync(cmndMsg.ObjectID > 0 ? cmndMsg.ObjectID : (int?)null, default, default);
 
             IList<DCDRcdDownloadInfo> outputSet = await sqlAccess.DCDRcds_GetDownloadInfoAsync(controllerObject.ID, cmndMsg.ObjectID > 0 ? cmndMsg.ObjectID : (int?)null,
-                objectID > 0 && typeID == ObjectType.RcdOutput ? objectID : (int?)null);
+                objectID > 0 && typeID == ObjectType.DCDRcdRelay ? objectID : (int?)null);
 
             foreach (DCDRcd rcd in rcdSet)
             {
@@ -268,9 +268,9 @@ namespace GalleLin.Communicators.DcdCommunicator
 
                 // The board is marked as updated only when the whole RCD was downloaded, never
                 // when a single output was.
-                if (typeID == ObjectType.Rcd)
+                if (typeID == ObjectType.DCDRcd)
                 {
-                    await SetUpdateDevice(rcdID, ObjectType.Rcd, true);
+                    await SetUpdateDevice(rcdID, ObjectType.DCDRcd, true);
                 }
             }
         }
@@ -288,7 +288,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 
             // Full mode sends every output; incremental mode sends only outputs flagged in the
             // device map.
-            if(mode != Mode.Incremental || deviceMap.IsDeviceUpdated(ID, ObjectType.RcdOutput))
+            if(mode != Mode.Incremental || deviceMap.IsDeviceUpdated(ID, ObjectType.DCDRcdRelay))
             {
                 foreach (DCDRcdDownloadInfo row in outputGroup)
                 {
@@ -347,7 +347,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                             switch (row.DeviceTypeID)
                             {
                                 case DCD.RcdRelayDeviceType.Door:
-                                    id = deviceMap.iAccess2Millennium(id, ObjectType.Door);
+                                    id = deviceMap.iAccess2Millennium(id, ObjectType.DCDDoor);
                                     break;
 
                                 case DCD.RcdRelayDeviceType.Input_Point:
@@ -355,7 +355,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                                     break;
 
                                 case DCD.RcdRelayDeviceType.Rcd:
-                                    id = deviceMap.iAccess2Millennium(id, ObjectType.Rcd);
+                                    id = deviceMap.iAccess2Millennium(id, ObjectType.DCDRcd);
                                     break;
 
                                 default:
@@ -391,7 +391,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                 await SendPacket(rcdCmd);
 
                 // Flags both the output and its owning RCD as sent.
-                await SetUpdateDevice(RcdID, ObjectType.Rcd, ID, ObjectType.RcdOutput);
+                await SetUpdateDevice(RcdID, ObjectType.DCDRcd, ID, ObjectType.DCDRcdRelay);
             }
 
             return rcdUpdated;
@@ -400,7 +400,7 @@ namespace GalleLin.Communicators.DcdCommunicator
         protected async Task deleteUnusedOutputs(int rcdAddress)
         {
             // Only removed outputs whose owner has this RCD address are handled.
-            IEnumerable<DeviceMapItem> query = deviceMap.GetRemovedDeviceList(controllerObject.ID, ObjectType.RcdOutput).Where(item => item.OwnerAddress == rcdAddress);
+            IEnumerable<DeviceMapItem> query = deviceMap.GetRemovedDeviceList(controllerObject.ID, ObjectType.DCDRcdRelay).Where(item => item.OwnerAddress == rcdAddress);
 
             RCDRELAY ipcCmd = new RCDRELAY(controllerObject);
             ipcCmd.bSeconds = 1;
@@ -423,26 +423,26 @@ namespace GalleLin.Communicators.DcdCommunicator
                 await SendPacket(ipcCmd);
 
                 // update data for output old rcd table
-                DeviceMapItem oldItem = deviceMap.GetOwnerItemByObjectId(item.ObjectID, ObjectType.RcdOutput);
+                DeviceMapItem oldItem = deviceMap.GetOwnerItemByObjectId(item.ObjectID, ObjectType.DCDRcdRelay);
                 // If the output's owner is still in the map, both owner and output are flagged;
                 // otherwise only the output entry is updated.
                 if (oldItem != null)
                 {
-                    await SetUpdateDevice(oldItem.ObjectID, ObjectType.Rcd, item.ObjectID, ObjectType.RcdOutput);
+                    await SetUpdateDevice(oldItem.ObjectID, ObjectType.DCDRcd, item.ObjectID, ObjectType.DCDRcdRelay);
                 }
                 else
                 {
-                    await deviceMap.Update(controllerObject.ID, item.ObjectID, ObjectType.RcdOutput);
+                    await deviceMap.Update(controllerObject.ID, item.ObjectID, ObjectType.DCDRcdRelay);
                 }
             }
         }
 
         protected async Task deleteUnusedRcd()
         {
-            IEnumerable<DeviceMapItem> removeList = deviceMap.GetRemovedDeviceList(controllerObject.ID, ObjectType.Rcd);
+            IEnumerable<DeviceMapItem> removeList = deviceMap.GetRemovedDeviceList(controllerObject.ID, ObjectType.DCDRcd);
             foreach (DeviceMapItem item in removeList)
             {
-                await deviceMap.Update(controllerObject.ID, item.ObjectID, ObjectType.Rcd);
+                await deviceMap.Update(controllerObject.ID, item.ObjectID, ObjectType.DCDRcd);
             }
         }
 

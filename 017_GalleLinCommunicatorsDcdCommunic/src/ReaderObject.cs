@@ -95,10 +95,10 @@ namespace GalleLin.Communicators.DcdCommunicator
             type = (ReaderType)readerRow.ReaderType;
             switch (type)
             {
-                case ReaderType.RDR_MARLOK:
+                case ReaderType.Marlok:
                     readerSetup.bReader = READERSETUP.Signifier.Marlok;
                     break;
-                case ReaderType.RDR_ABA:
+                case ReaderType.MagStripe:
                     ABAMode abaMode = (ABAMode)readerRow.ABAMode;
                     readerSetup.bReader = READERSETUP.Signifier.ABA1;
                     // Invert swaps the reader signifier; Two_Signal keeps ABA1 and sets the A/B
@@ -111,7 +111,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                     readerSetup.bFormats = getCardFormats(
                         formatsDataSet, true, mode, name);
                     break;
-                case ReaderType.RDR_WIEGAND:
+                case ReaderType.Wiegand:
                     readerSetup.bReader = READERSETUP.Signifier.Wiegand1;
                     // Any nonzero WeigandMode marks the reader as an insert reader.
                     readerSetup.bInsertReader = readerRow.WeigandMode != 0;

@@ -77,19 +77,19 @@ namespace GalleLin.Communicators.DcdCommunicator
             // Addresses 0 to 99 hold doors, and 100 to 109 hold the RCD devices removed below.
             for (int door = 0; door <= 99; door++)
             {
-                if (deviceMap.IsDeviceExist(GalleLin.Common.ObjectType.Door, controllerObject.ID, door))
+                if (deviceMap.IsDeviceExist(GalleLin.Common.ObjectType.DCDDoor, controllerObject.ID, door))
                     await (new DoorObject(controllerObject)).DeleteDoor(cmndMsg, door);				
             }			
             for (int door = 100; door <= 109; door++)
             {
-                if (deviceMap.IsDeviceExist(GalleLin.Common.ObjectType.Door, controllerObject.ID, door))
+                if (deviceMap.IsDeviceExist(GalleLin.Common.ObjectType.DCDDoor, controllerObject.ID, door))
                     await (new RCDObject(controllerObject)).DeleteRcd(cmndMsg, door);				
             }
             // Upper bound is inclusive of NumEcu; each ECU address is turned into its number
             // before deletion.
             for (int door = 0; door <= controllerObject.EcuMap.NumEcu; door++)
             {
-                if (deviceMap.IsDeviceExist(GalleLin.Common.ObjectType.Ecu, controllerObject.ID, door))
+                if (deviceMap.IsDeviceExist(GalleLin.Common.ObjectType.DCDEcu, controllerObject.ID, door))
                 {
                     var ecuNumber = controllerObject.EcuMap.EcuAddress2Number(door);
                     await (new ElevatorObject(controllerObject)).DeleteElevator(cmndMsg, ecuNumber);

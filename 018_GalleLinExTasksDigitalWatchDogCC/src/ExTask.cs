@@ -35,7 +35,7 @@ public class ExTask:IExTask, IVersion
             logger?.LogInformation(this.GetFullName(nameof(GetVersion)));
         }
 
-        ComponentVersion version = new ComponentVersion(ComponentCategories.Point);
+        ComponentVersion version = new ComponentVersion(ComponentCategories.ExTask);
         var a = Assembly.GetAssembly(GetType())!;
 
         version!.ProductName = a.GetCustomAttribute<AssemblyTitleAttribute>()!.Title;

@@ -140,7 +140,7 @@ namespace GalleLin.Services.ExTaskManager
 			// visited.
 			for (var i = list.Count - 1; i >= 0; i--)
 			{
-				if (list[i].CommandID == HardwareCommands.CLIENT_REINIT || list[i].CommandID == HardwareCommands.CLIENT_COMMUNICATOR_STOP || list[i].CommandID == HardwareCommands.CLIENT_COMMUNICATOR_START)
+				if (list[i].CommandID == HardwareCommands.ExtTasksRestart || list[i].CommandID == HardwareCommands.ExtTasksStop || list[i].CommandID == HardwareCommands.ExtTasksStart)
 				{
 					procrssed = true;
 					ExTaskType[] exTasks = null;
@@ -158,11 +158,11 @@ namespace GalleLin.Services.ExTaskManager
 					var command = list[i];
 					// The reinit, stop and start calls each return a Task that is not awaited
 					// here, so their failures do not reach the caller.
-					if (command.CommandID == HardwareCommands.CLIENT_REINIT)
+					if (command.CommandID == HardwareCommands.ExtTasksRestart)
 						CustomerReInit(command.CompanyID, exTasks, command);
-					else if (command.CommandID == HardwareCommands.CLIENT_COMMUNICATOR_STOP)
+					else if (command.CommandID == HardwareCommands.ExtTasksStop)
 						CustomerCommunicatorStop(command.CompanyID, exTasks, command);
-					else if (command.CommandID == HardwareCommands.CLIENT_COMMUNICATOR_START)
+					else if (command.CommandID == HardwareCommands.ExtTasksStart)
 						CustomerCommunicatorStart(command.CompanyID, exTasks, command);
 					list.RemoveAt(i);
 				}

@@ -488,7 +488,7 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
                                         ObjectID = d1.ObjectID,
                                         ObjectType = (ObjectType)d1.ObjectTypeID,
                                         SenderID = om.SenderID,
-                                        GroupType = GlobalHardwareType.NotSet,
+                                        GroupType = GlobalHardwareType.Undefined,
                                         Time = om.Time,
                                         AdditionalParameters = (Dictionary<CommandMessage.AdditionalParametersEnum, object>)om.AdditionalParameters,
                                         HardwareType = (HardwareType)d1.HardwareTypeID

@@ -26,12 +26,10 @@ namespace GalleLin.Common
         [Display(Name = "Error")]
         Error = 7,
         Acknowledcged = 8,
-        Cleared = 9,
         Closed = 10,
         Deleted = 11,
         Disabled = 12,
         Lost = 13,
-        None = 14,
         Nothing = 15,
         // An alarm that has passed its trigger delay: the state the routing manager sets as Ready.
         Passed = Ready,

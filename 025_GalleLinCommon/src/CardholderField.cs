@@ -80,8 +80,6 @@ namespace GalleLin.Common
         AreaPrivileges = 55,
         AssaAbloyUserFlag = 56,
         BadgePrintDate = 57,
-        BeginEdit = 58,
-        CancelEdit = 59,
         CardID = 60,
         // A card's access-level columns are 200 + slot; a level's activation and expiration date
         // columns are that ID | 256 and | 512 (the import, the export and the client build them so).
@@ -103,23 +101,15 @@ namespace GalleLin.Common
         Card_TemporaryCardUse = 76,
         Control1 = 77,
         Control2 = 78,
-        Description = 79,
         DestCategory = 80,
         DestDevice = 81,
         DestLocation = 82,
-        HasChanges = 83,
-        ID = 84,
-        Name = 85,
         PIN = 86,
         Photo = 87,
-        PropertyChanged = 88,
-        Update = 89,
         UpdatedByControl = 90,
         UserFields1 = 91,
         UserFields2 = 92,
         UserFields3 = 93,
         UserTypeID = 94,
-        Visibility = 95,
-        VisitorVisibility = 96,
     }
 }

@@ -31,11 +31,6 @@ namespace GalleLin.Common
         C2K,
         DeviceSDKs,
         ExTasks,
-        ExternalTask,
-        Other,
-        Point,
-        SERVICE,
-        Services,
-        Workstation,
+        SERVICE = ExTaskManager,
     }
 }

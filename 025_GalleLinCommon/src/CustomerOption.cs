@@ -231,7 +231,6 @@ namespace GalleLin.Common
         ImagePath = 149,
         Intercom2NPasswordFormat = 150,
         MasterTandemConfig = 151,
-        Name = 152,
         OnlineService = 153,
         OwnerName = 154,
         ReportTableauLogin = 155,
@@ -239,7 +238,6 @@ namespace GalleLin.Common
         ReportTableauProjectName = 157,
         ReportTableauServerAddress = 158,
         ReportTableauSiteName = 159,
-        RequiredAuthentication = 160,
         SMTPPort = 161,
         SearchCardholders = 162,
         Setup_Card_Prop_Default_Expir = 163,
@@ -252,6 +250,5 @@ namespace GalleLin.Common
         UltraFoldersPath = 170,
         UltraHistoricalLogFolder = 171,
         UseSecureSocketLayer = 172,
-        Value = 173,
     }
 }

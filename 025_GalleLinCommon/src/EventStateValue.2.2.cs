@@ -52,12 +52,6 @@ namespace GalleLin.Common
                     Command_Offline,
                     Executed_Offline,
                     Failed_Offline,
-                    OfflineMomentary,
-                    OfflineMomentaryComplete,
-                    OfflineMomentaryError,
-                    OnlineMomentary,
-                    OnlineMomentaryComplete,
-                    OnlineMomentaryError,
                 };
 
                 public ControlStatus(ValueIDs valueID)

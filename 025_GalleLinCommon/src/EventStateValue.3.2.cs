@@ -85,18 +85,6 @@ namespace GalleLin.Common
                     Executed_ClearShunt,
                     Failed_ClearShunt,
                     Command_NoImplement,
-                    Offline_Failed,
-                    Offline_Finish,
-                    Offline_Start,
-                    Online_Failed,
-                    Online_Finish,
-                    Online_Start,
-                    Shunt_Failed,
-                    Shunt_Finish,
-                    Shunt_Start,
-                    UnShunt_Failed,
-                    UnShunt_Finish,
-                    UnShunt_Start,
                 };
 
                 public ControlStatus(ValueIDs valueID)

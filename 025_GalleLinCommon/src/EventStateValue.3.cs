@@ -88,7 +88,6 @@ namespace GalleLin.Common
 					Bypass,
 					[Description("Bypass Reset")]
 					BypassReset,
-					Bypassed = 3,
 					Normal = 4,
 				}
 			}
@@ -606,7 +605,6 @@ namespace GalleLin.Common
 					Bypass,
 					[Description("Bypass Reset")]
 					BypassReset,
-					Bypassed = 3,
 					Normal = 4,
 				}
 			}
@@ -710,14 +708,8 @@ namespace GalleLin.Common
 					[Description("No access Face Recognition Momentary")]
 					NoAccess_FaceRecognition_Momentary,
 					MOMENTARY_UNLOCK = 28,
-					Executed_MOMENTARY_UNLOCK = 29,
-					Failed_MOMENTARY_UNLOCK = 30,
 					PIN_MOMENTARY_UNLOCK = 31,
-					Executed_PIN_MOMENTARY_UNLOCK = 32,
-					Failed_PIN_MOMENTARY_UNLOCK = 33,
 					VERIFIED_MOMENTARY_UNLOCK = 34,
-					Executed_VERIFIED_MOMENTARY_UNLOCK = 35,
-					Failed_VERIFIED_MOMENTARY_UNLOCK = 36,
 				}
 			}
 		}
@@ -878,7 +870,6 @@ namespace GalleLin.Common
 					Bypass,
 					[Description("Bypass Reset")]
 					BypassReset,
-					Bypassed = 3,
 					Normal = 4,
 				}
 			}

@@ -57,9 +57,8 @@ namespace GalleLin.Common
         Dahua = 21,
         AlarmControllerWorkClip = 22,
         CCTV = 23,
-        DahuaCamera = 24,
+        DahuaCamera = Dahua,
         DigitalWatchDog = 25,
-        TableauTasks = 26,
         unknown = 27,
     }
 }

@@ -22,11 +22,10 @@ namespace GalleLin.Common
         Excel,
         ActivCSV,
         CSV,
-        Csv,
-        Scv,
-        SemicolonCsv,
-        TAB,
-        Txt,
-        XLSX,
+        Csv = CommaDelimited,
+        SemicolonCsv = Semicolon,
+        TAB = 10,
+        Txt = TabDelimited,
+        XLSX = 12,
     }
 }

@@ -16,10 +16,7 @@ namespace GalleLin.Common
         EveryHours,
         EveryStartAt,
         EveryWithinFrom,
-        OccursEvery,
-        Once,
-        OncePer,
-        RunAt,
-        WithTimePeriodWithin,
+        OncePer = 7,
+        WithTimePeriodWithin = 9,
     }
 }

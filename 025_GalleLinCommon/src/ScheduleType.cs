@@ -8,7 +8,6 @@ namespace GalleLin.Common {
         Once,
         OncePeriodic,
         OneTime,
-        RunOnce,
-        TimeSchedule,
+        TimeSchedule = 6,
     }
 }

@@ -30,12 +30,9 @@ namespace GalleLin.Common {
         ControllerManager,
         ControllerManagerService,
         ExTaskManager,
-        ExecuteTask,
-        GRPCServer,
-        IISHost,
-        RoutService,
-        RoutingManager,
-        Scheduler,
-        Ultra,
+        GRPCServer = 10,
+        RoutingManager = 13,
+        Scheduler = 14,
+        Ultra = 15,
     }
 }

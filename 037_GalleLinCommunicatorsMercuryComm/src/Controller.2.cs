@@ -278,7 +278,7 @@ internal sealed partial class Controller
       // A controller-level delete fans out to every object handler in this order, holidays and
       // time periods first and card holders last; each handler reports its own progress and
       // failure events.
-      case HardwareCommands.Delete :
+      case HardwareCommands.Removed :
         _HolidayCmnd ( cmndMsg , _RootCmndTag ) ;
         _TimePeriodCmnd ( cmndMsg , _RootCmndTag , true ) ;
         _SioCmnd ( cmndMsg , _RootCmndTag ) ;
@@ -515,7 +515,7 @@ internal sealed partial class Controller
 
         break ;
 
-      case HardwareCommands.StatusRequest :
+      case HardwareCommands.GetStatus :
         try
         {
           // Status requests for a panel that is not online are skipped silently, with no event or
@@ -621,7 +621,7 @@ internal sealed partial class Controller
 
     switch ( cmndMsg.CommandID )
     {
-      case HardwareCommands.Delete :
+      case HardwareCommands.Removed :
         try
         {
           Event.Controller.Send ( this ,

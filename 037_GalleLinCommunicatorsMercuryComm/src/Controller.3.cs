@@ -58,7 +58,7 @@ internal sealed partial class Controller
                     using (new EditingTag(packetTag))
                     {
                         packetTag.ObjectID = ID;
-                        packetTag.DeviceType = MercuryDeviceType.MercuryController;
+                        packetTag.DeviceType = MercuryDeviceType.Controller;
                         packetTag.CompanyID = cmndMsg.CompanyID;
                         packetTag.GrantMsg = new DownloadStatus(DownloadStatus.ValueIDs.DownloadSuccess);
                         packetTag.RejectMsg = new DownloadStatus(DownloadStatus.ValueIDs.DownloadFailed);
@@ -179,7 +179,7 @@ internal sealed partial class Controller
                     using (new EditingTag(packetTag))
                     {
                         packetTag.ObjectID = ID;
-                        packetTag.DeviceType = MercuryDeviceType.MercuryController;
+                        packetTag.DeviceType = MercuryDeviceType.Controller;
                         packetTag.CompanyID = cmndMsg.CompanyID;
                         if (showMsg)
                         {
@@ -293,7 +293,7 @@ internal sealed partial class Controller
                         tag.DeviceType = MercuryDeviceType.Cardholder;
                         tag.CompanyID = Company;
                         tag.OriginID = ID;
-                        tag.OriginTypeID = MercuryDeviceType.MercuryController;
+                        tag.OriginTypeID = MercuryDeviceType.Controller;
                         tag.GrantMsg = new ControlStatus(ControlStatus.ValueIDs.CancellationSuccess);
                         tag.RejectMsg = new ControlStatus(ControlStatus.ValueIDs.CancellationFailed);
 
@@ -328,7 +328,7 @@ internal sealed partial class Controller
                         tag.DeviceType = MercuryDeviceType.Cardholder;
                         tag.CompanyID = Company;
                         tag.OriginID = ID;
-                        tag.OriginTypeID = MercuryDeviceType.MercuryController;
+                        tag.OriginTypeID = MercuryDeviceType.Controller;
                         tag.GrantMsg = new ControlStatus(ControlStatus.ValueIDs.ActivateSuccess);
                         tag.RejectMsg = new ControlStatus(ControlStatus.ValueIDs.ActivateFailed);
 
@@ -361,7 +361,7 @@ internal sealed partial class Controller
                         tag.DeviceType = MercuryDeviceType.Cardholder;
                         tag.CompanyID = Company;
                         tag.OriginID = ID;
-                        tag.OriginTypeID = MercuryDeviceType.MercuryController;
+                        tag.OriginTypeID = MercuryDeviceType.Controller;
                         tag.GrantMsg = new ControlStatus(ControlStatus.ValueIDs.InactivateSuccess);
                         tag.RejectMsg = new ControlStatus(ControlStatus.ValueIDs.InactivateFailed);
 
@@ -396,7 +396,7 @@ internal sealed partial class Controller
                         tag.DeviceType = MercuryDeviceType.Cardholder;
                         tag.CompanyID = Company;
                         tag.OriginID = ID;
-                        tag.OriginTypeID = MercuryDeviceType.MercuryController;
+                        tag.OriginTypeID = MercuryDeviceType.Controller;
                         tag.GrantMsg = new ControlStatus(ControlStatus.ValueIDs.MarkInSuccess);
                         tag.RejectMsg = new ControlStatus(ControlStatus.ValueIDs.MarkInFailed);
 
@@ -476,7 +476,7 @@ internal sealed partial class Controller
                     using (new EditingTag(packetTag))
                     {
                         packetTag.ObjectID = cmndMsg.ObjectID;
-                        packetTag.DeviceType = MercuryDeviceType.MercuryController;
+                        packetTag.DeviceType = MercuryDeviceType.Controller;
                         packetTag.CompanyID = cmndMsg.CompanyID;
                         packetTag.AddCommit = _CompleteControllerCommand;
 

@@ -120,7 +120,7 @@ internal sealed partial class Controller
                         case TranCodeCardID.Rejected_DeActivated:
                         case TranCodeCardID.Rejected_BeforeActivationDate:
                         case TranCodeCardID.Rejected_AfterExpirationDate:
-                            cardholderStatus = EventStateValue.Cardholder.AccessStatus.ValueIDs.Expired;
+                            cardholderStatus = EventStateValue.Cardholder.AccessStatus.ValueIDs.AccessDenied_Expired;
                             break;
 
                         case TranCodeCardID.Rejected_InvalidTime:

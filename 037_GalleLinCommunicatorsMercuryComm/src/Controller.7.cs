@@ -22,7 +22,7 @@ internal sealed partial class Controller
     {
         // Carries over between links; every branch below reassigns it before use, except that the
         // AlarmSecure follow-up rule forces CP_ON.
-        var CP_CommandTypes = CPCommandType.CP_ON;
+        var CP_CommandTypes = CPCommandType.On;
 
         var cpNumber = (short)0;
         var nTriggerNumber = (short)0;
@@ -73,7 +73,7 @@ internal sealed partial class Controller
                                 break;
                             default:
                                 _logger.LogError("trigger. unknown pulse flag");
-                                CP_CommandTypes = CPCommandType.CP_ON;
+                                CP_CommandTypes = CPCommandType.On;
                                 break;
                         }
 
@@ -95,7 +95,7 @@ internal sealed partial class Controller
                         // the output back to CP_ON, using the next slot.
                         if (action == OutputAction.AlarmSecure)
                         {
-                            CP_CommandTypes = CPCommandType.CP_ON;
+                            CP_CommandTypes = CPCommandType.On;
                             _SetTriggerSpecMonitor(CodeMap.CoS_Secure, (short)inputDevice.DeviceNumber, cpNumber, nTriggerNumber);
                             cpNumber++;
                             _SetTriggerActionMonitor(nTriggerNumber, (short)outputDevice.DeviceNumber, CP_CommandTypes,
@@ -109,7 +109,7 @@ internal sealed partial class Controller
                     }
                     else if (action == OutputAction.Repair)
                     {
-                        CP_CommandTypes = CPCommandType.CP_ON;
+                        CP_CommandTypes = CPCommandType.On;
                         _SetTriggerSpecMonitor(CodeMap.CoS_Alarm, (short)inputDevice.DeviceNumber, cpNumber, nTriggerNumber);
                         cpNumber++;
                         _SetTriggerActionMonitor(nTriggerNumber, (short)outputDevice.DeviceNumber, CP_CommandTypes, (short)pulseDuration, (short)repeatPulseDuration);
@@ -142,7 +142,7 @@ internal sealed partial class Controller
                             break;
                         default:
                             _logger.LogError("trigger. unknown pulse flag");
-                            CP_CommandTypes = CPCommandType.CP_ON;
+                            CP_CommandTypes = CPCommandType.On;
                             break;
                     }
 
@@ -155,7 +155,7 @@ internal sealed partial class Controller
 
                     if (action == OutputAction.AlarmSecure)
                     {
-                        CP_CommandTypes = CPCommandType.CP_ON;
+                        CP_CommandTypes = CPCommandType.On;
                         _SetTriggerSpecMonitor(CodeMap.CoS_Secure, (short)inputDevice.DeviceNumber, cpNumber, nTriggerNumber);
                         cpNumber++;
                         _SetTriggerActionMonitor(nTriggerNumber, (short)outputDevice.DeviceNumber, CP_CommandTypes,
@@ -171,7 +171,7 @@ internal sealed partial class Controller
                         continue;
                     }
 
-                    CP_CommandTypes = CPCommandType.CP_ON;
+                    CP_CommandTypes = CPCommandType.On;
                     _SetTriggerSpecMonitor(CodeMap.CoS_Fault, (short)inputDevice.DeviceNumber, cpNumber, nTriggerNumber);
                     cpNumber++;
                     _SetTriggerActionMonitor(nTriggerNumber, (short)outputDevice.DeviceNumber, CP_CommandTypes, (short)pulseDuration, (short)repeatPulseDuration);
@@ -326,7 +326,7 @@ internal sealed partial class Controller
     /// </summary>
     private void _DownloadOutputAutoTriggers()
     {
-        var CP_CommandTypes = CPCommandType.CP_ON;
+        var CP_CommandTypes = CPCommandType.On;
 
         //Control point numbering starts at 32
         var nCPNum = (short)32;
@@ -377,7 +377,7 @@ internal sealed partial class Controller
                 nCPNum++;
                 // The inactive-period procedure always returns the output to CP_ON, whatever the
                 // pulse type.
-                _SetTriggerActionControl(0, nTriggerNumber, outputDevice.DeviceNumber, CPCommandType.CP_ON, (short)pulseType, (short)pulseDuration, (short)repeatPulseDuration);
+                _SetTriggerActionControl(0, nTriggerNumber, outputDevice.DeviceNumber, CPCommandType.On, (short)pulseType, (short)pulseDuration, (short)repeatPulseDuration);
                 nTriggerNumber++;
                 // Checked only after both slots are written; the count rises by 2 from an even
                 // start, so it reaches 64 exactly and never passes it.

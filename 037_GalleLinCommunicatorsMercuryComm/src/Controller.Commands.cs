@@ -66,7 +66,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 						}
 					}
 					break;
-				case HardwareCommands.Delete:
+				case HardwareCommands.Removed:
 				case HardwareCommands.Update:
 				case HardwareCommands.UpdateRelease:
 					TagCmndState = parentTag.AddChild(Tag.Value.Packet);
@@ -326,7 +326,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 					// them.
 					Device.Hardware.Download(this, MercuryDeviceType.Reader, parentTag, true, true, cmndMsg.SenderID);                                       // Send packet to reader device so destroy existing packets and send complete download.
 					break;
-				case HardwareCommands.Delete:
+				case HardwareCommands.Removed:
 				case HardwareCommands.Update:
 				case HardwareCommands.UpdateRelease:
 					// Door structure goes out before the reader packets, and time periods after,
@@ -370,20 +370,20 @@ namespace GalleLin.Communicators.MercuryCommunicator
 				case HardwareCommands.ReaderMomentaryOnline:
 					try
 					{
-						Event.Reader.Send(this, cmndMsg.ObjectID, Company, GalleLin.Common.EventStateValue.MercuryReader.ControlStatus.ValueIDs.OnlineMomentary, _communicator, DateTime.Now, cmndMsg.SenderID);  // Log event.
+						Event.Reader.Send(this, cmndMsg.ObjectID, Company, GalleLin.Common.EventStateValue.MercuryReader.ControlStatus.ValueIDs.Command_Online, _communicator, DateTime.Now, cmndMsg.SenderID);  // Log event.
 						Reader reader = new Reader(this, cmndMsg.ObjectID);
 						DeviceMap map = new DeviceMap(SqlConn, this, cmndMsg.ObjectID, MercuryDeviceType.Reader, reader.Number, reader.Address);
 						// Taking a reader momentarily online means downloading its configuration
 						// again. The map records completion on commit.
 						TagCmndState = reader.Download(parentTag);
 						TagCmndState.CompanyID = Company;
-						TagCmndState.GrantMsg = new GalleLin.Common.EventStateValue.MercuryReader.ControlStatus(GalleLin.Common.EventStateValue.MercuryReader.ControlStatus.ValueIDs.OnlineMomentaryComplete);
-						TagCmndState.RejectMsg = new GalleLin.Common.EventStateValue.MercuryReader.ControlStatus(GalleLin.Common.EventStateValue.MercuryReader.ControlStatus.ValueIDs.OnlineMomentaryError);
+						TagCmndState.GrantMsg = new GalleLin.Common.EventStateValue.MercuryReader.ControlStatus(GalleLin.Common.EventStateValue.MercuryReader.ControlStatus.ValueIDs.Executed_Online);
+						TagCmndState.RejectMsg = new GalleLin.Common.EventStateValue.MercuryReader.ControlStatus(GalleLin.Common.EventStateValue.MercuryReader.ControlStatus.ValueIDs.Failed_Online);
 						TagCmndState.AddCommit = new Tag.CommitDelegate(map.DownloadComplete);
 					}
 					catch (Exception exception)
 					{
-						Event.Reader.Send(this, cmndMsg.ObjectID, Company, GalleLin.Common.EventStateValue.MercuryReader.ControlStatus.ValueIDs.OnlineMomentaryError, _communicator, DateTime.Now, -1);    // Log event.
+						Event.Reader.Send(this, cmndMsg.ObjectID, Company, GalleLin.Common.EventStateValue.MercuryReader.ControlStatus.ValueIDs.Failed_Online, _communicator, DateTime.Now, -1);    // Log event.
 						if (State == ControllerState.Online)
 						{
 							_logger.LogError(exception, "ControllerThreadCommand._ReaderCmnd.Reader_Online: ");
@@ -397,7 +397,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 				case HardwareCommands.ReaderMomentaryOffline:
 					try
 					{
-						Event.Reader.Send(this, cmndMsg.ObjectID, Company, GalleLin.Common.EventStateValue.MercuryReader.ControlStatus.ValueIDs.OfflineMomentary, _communicator, DateTime.Now, cmndMsg.SenderID);  // Log event.
+						Event.Reader.Send(this, cmndMsg.ObjectID, Company, GalleLin.Common.EventStateValue.MercuryReader.ControlStatus.ValueIDs.Command_Offline, _communicator, DateTime.Now, cmndMsg.SenderID);  // Log event.
 						Reader reader = new Reader(this, cmndMsg.ObjectID);
 						DeviceMap map = new DeviceMap(SqlConn, this, cmndMsg.ObjectID, MercuryDeviceType.Reader, reader.Number, reader.Address);
 						// Taking a reader momentarily offline removes it from the controller by
@@ -406,14 +406,14 @@ namespace GalleLin.Communicators.MercuryCommunicator
 						TagCmndState = Reader.Remove(this, reader.Address.Channel, reader.Address.Sio, reader.Number, parentTag);
 						TagCmndState.ObjectID = reader.ID;
 						TagCmndState.CompanyID = Company;
-						TagCmndState.GrantMsg = new GalleLin.Common.EventStateValue.MercuryReader.ControlStatus(GalleLin.Common.EventStateValue.MercuryReader.ControlStatus.ValueIDs.OfflineMomentaryComplete);
-						TagCmndState.RejectMsg = new GalleLin.Common.EventStateValue.MercuryReader.ControlStatus(GalleLin.Common.EventStateValue.MercuryReader.ControlStatus.ValueIDs.OfflineMomentaryError);
+						TagCmndState.GrantMsg = new GalleLin.Common.EventStateValue.MercuryReader.ControlStatus(GalleLin.Common.EventStateValue.MercuryReader.ControlStatus.ValueIDs.Executed_Offline);
+						TagCmndState.RejectMsg = new GalleLin.Common.EventStateValue.MercuryReader.ControlStatus(GalleLin.Common.EventStateValue.MercuryReader.ControlStatus.ValueIDs.Failed_Offline);
 						// The map entry is removed only once the controller accepts the removal.
 						TagCmndState.AddCommit = new Tag.CommitDelegate(map.Remove);
 					}
 					catch (Exception exception)
 					{
-						Event.Reader.Send(this, cmndMsg.ObjectID, Company, GalleLin.Common.EventStateValue.MercuryReader.ControlStatus.ValueIDs.OfflineMomentaryError, _communicator, DateTime.Now, -1);    // Log event.
+						Event.Reader.Send(this, cmndMsg.ObjectID, Company, GalleLin.Common.EventStateValue.MercuryReader.ControlStatus.ValueIDs.Failed_Offline, _communicator, DateTime.Now, -1);    // Log event.
 						if (State == ControllerState.Online)
 						{
 							_logger.LogError(exception, "ControllerThreadCommand._ReaderCmnd.Reader_Offline: ");
@@ -444,7 +444,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 			switch (cmndMsg.CommandID)
 			{
 				// Send packets to controller (for time period and other necessary data)
-				case HardwareCommands.Delete:
+				case HardwareCommands.Removed:
 				case HardwareCommands.Update:
 				case HardwareCommands.UpdateRelease:
 					Device.System.Download(this, MercuryDeviceType.TimePeriod, parentTag, true, true, cmndMsg.SenderID);
@@ -470,7 +470,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 				case HardwareCommands.Download:
 					Device.System.Download(this, MercuryDeviceType.Region, parentTag, true, false, cmndMsg.SenderID);
 					break;
-				case HardwareCommands.Delete:
+				case HardwareCommands.Removed:
 				case HardwareCommands.Update:
 				case HardwareCommands.UpdateRelease:
 					Device.System.Download(this, MercuryDeviceType.Region, parentTag, false, true, cmndMsg.SenderID);

@@ -48,7 +48,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                     try
                     {
                         // Notify the system
-                        Event.Input.Send(this, cmndMsg.ObjectID, Company, InputStatus.ValueIDs.Online_Start, _communicator, DateTime.Now, cmndMsg.SenderID);
+                        Event.Input.Send(this, cmndMsg.ObjectID, Company, InputStatus.ValueIDs.Command_Online, _communicator, DateTime.Now, cmndMsg.SenderID);
                         // Request the Input to go online
                         Input input = new(this, cmndMsg.ObjectID);
                         // The map is looked up before anything is sent, so an exception here
@@ -57,8 +57,8 @@ namespace GalleLin.Communicators.MercuryCommunicator
                         DeviceMap map = DeviceMap.GetItem(this, cmndMsg.ObjectID, MercuryDeviceType.Input, true);
                         tag = input.Download(parentTag);
                         tag.CompanyID = this.Company;
-                        tag.GrantMsg = new InputStatus(InputStatus.ValueIDs.Online_Finish);
-                        tag.RejectMsg = new InputStatus(InputStatus.ValueIDs.Online_Failed);
+                        tag.GrantMsg = new InputStatus(InputStatus.ValueIDs.Executed_Online);
+                        tag.RejectMsg = new InputStatus(InputStatus.ValueIDs.Failed_Online);
                         // The device map is updated only through AddCommit, so the input counts as
                         // downloaded only after the tag commits; a rejected or cleared tag leaves
                         // the map unchanged.
@@ -69,7 +69,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                         // The failure event passes -1 as the sender instead of cmndMsg.SenderID,
                         // so this Failed event never carries the requester's ID, unlike the Start
                         // event.
-                        Event.Input.Send(this, cmndMsg.ObjectID, Company, InputStatus.ValueIDs.Online_Failed, _communicator, DateTime.Now, -1);
+                        Event.Input.Send(this, cmndMsg.ObjectID, Company, InputStatus.ValueIDs.Failed_Online, _communicator, DateTime.Now, -1);
                         // Errors are logged only while the controller is online; when offline the
                         // Failed event is still sent but the exception is not written to the log.
                         if (State == ControllerState.Online)
@@ -85,7 +85,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                     try
                     {
                         // Notify the system
-                        Event.Input.Send(this, cmndMsg.ObjectID, Company, InputStatus.ValueIDs.Offline_Start, _communicator, DateTime.Now, cmndMsg.SenderID);
+                        Event.Input.Send(this, cmndMsg.ObjectID, Company, InputStatus.ValueIDs.Command_Offline, _communicator, DateTime.Now, cmndMsg.SenderID);
                         // Request the Input to go offline
                         Input input = new(this, cmndMsg.ObjectID);
                         DeviceMap map = DeviceMap.GetItem(this, cmndMsg.ObjectID, MercuryDeviceType.Input, true);
@@ -98,15 +98,15 @@ namespace GalleLin.Communicators.MercuryCommunicator
                         tag.ObjectID = input.ID;
                         tag.DeviceType = MercuryDeviceType.Input;
                         tag.CompanyID = Company;
-                        tag.GrantMsg = new InputStatus(InputStatus.ValueIDs.Offline_Finish);
-                        tag.RejectMsg = new InputStatus(InputStatus.ValueIDs.Offline_Failed);
+                        tag.GrantMsg = new InputStatus(InputStatus.ValueIDs.Executed_Offline);
+                        tag.RejectMsg = new InputStatus(InputStatus.ValueIDs.Failed_Offline);
                         // The map entry is removed only through the commit, so an input whose
                         // offline request is rejected keeps its map entry.
                         tag.AddCommit = map.Remove;
                     }
                     catch (Exception ex)
                     {
-                        Event.Input.Send(this, cmndMsg.ObjectID, Company, InputStatus.ValueIDs.Offline_Failed, _communicator, DateTime.Now, -1);
+                        Event.Input.Send(this, cmndMsg.ObjectID, Company, InputStatus.ValueIDs.Failed_Offline, _communicator, DateTime.Now, -1);
                         if (State == ControllerState.Online)
                         {
                             _logger.LogError(ex, "ControllerThreadCommand._InputCmnd.Input_Offline: ");
@@ -121,19 +121,19 @@ namespace GalleLin.Communicators.MercuryCommunicator
                     try
                     {
                         // Notify the system
-                        Event.Input.Send(this, cmndMsg.ObjectID, Company, InputStatus.ValueIDs.Shunt_Start, _communicator, DateTime.Now, cmndMsg.SenderID);
+                        Event.Input.Send(this, cmndMsg.ObjectID, Company, InputStatus.ValueIDs.Command_Shunt, _communicator, DateTime.Now, cmndMsg.SenderID);
                         // Request the Input to be shunted
                         Input input = new(this, cmndMsg.ObjectID);
                         // Shunt and UnShunt change no map entry, so no AddCommit is set; only the
                         // grant and reject messages are attached.
                         tag = input.Shunt(parentTag);
                         tag.CompanyID = this.Company;
-                        tag.GrantMsg = new InputStatus(InputStatus.ValueIDs.Shunt_Finish);
-                        tag.RejectMsg = new InputStatus(InputStatus.ValueIDs.Shunt_Failed);
+                        tag.GrantMsg = new InputStatus(InputStatus.ValueIDs.Executed_Shunt);
+                        tag.RejectMsg = new InputStatus(InputStatus.ValueIDs.Failed_Shunt);
                     }
                     catch (Exception ex)
                     {
-                        Event.Input.Send(this, cmndMsg.ObjectID, Company, InputStatus.ValueIDs.Shunt_Failed, _communicator, DateTime.Now, -1);
+                        Event.Input.Send(this, cmndMsg.ObjectID, Company, InputStatus.ValueIDs.Failed_Shunt, _communicator, DateTime.Now, -1);
                         if (State == ControllerState.Online)
                         {
                             _logger.LogError(ex, "ControllerThreadCommand._InputCmnd.Input_Shunt: ");
@@ -145,17 +145,17 @@ namespace GalleLin.Communicators.MercuryCommunicator
                     try
                     {
                         // Notify the system
-                        Event.Input.Send(this, cmndMsg.ObjectID, Company, InputStatus.ValueIDs.UnShunt_Start, _communicator, DateTime.Now, cmndMsg.SenderID);
+                        Event.Input.Send(this, cmndMsg.ObjectID, Company, InputStatus.ValueIDs.Command_ClearShunt, _communicator, DateTime.Now, cmndMsg.SenderID);
                         // Request the Input to be un-shunted
                         Input input = new(this, cmndMsg.ObjectID);
                         tag = input.UnShunt(parentTag);
                         tag.CompanyID = this.Company;
-                        tag.GrantMsg = new InputStatus(InputStatus.ValueIDs.UnShunt_Finish);
-                        tag.RejectMsg = new InputStatus(InputStatus.ValueIDs.UnShunt_Failed);
+                        tag.GrantMsg = new InputStatus(InputStatus.ValueIDs.Executed_ClearShunt);
+                        tag.RejectMsg = new InputStatus(InputStatus.ValueIDs.Failed_ClearShunt);
                     }
                     catch (Exception ex)
                     {
-                        Event.Input.Send(this, cmndMsg.ObjectID, Company, InputStatus.ValueIDs.UnShunt_Failed, _communicator, DateTime.Now, -1);
+                        Event.Input.Send(this, cmndMsg.ObjectID, Company, InputStatus.ValueIDs.Failed_ClearShunt, _communicator, DateTime.Now, -1);
                         if (State == ControllerState.Online)
                         {
                             _logger.LogError(ex, "ControllerThreadCommand._InputCmnd.Input_UnShunt: ");

@@ -642,7 +642,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
             // An ObjectID of 0 always sends the message to _GenericCmnd, whatever its ObjectType.
             // This is how broadcast commands reach every controller.
-            switch (cmndMsg.ObjectID == 0 ? ObjectType.Unknown : cmndMsg.ObjectType)
+            switch (cmndMsg.ObjectID == 0 ? ObjectType.Undefined : cmndMsg.ObjectType)
             {
                 case ObjectType.MercuryController:
                     _ControllerCmnd(cmndMsg);
@@ -659,7 +659,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 case ObjectType.MercuryOutput:
                     _OutputCmnd(cmndMsg);
                     break;
-                case ObjectType.Unknown:
+                case ObjectType.Undefined:
                     _GenericCmnd(cmndMsg);
                     break;
                 case ObjectType.MercuryElevator:
@@ -703,7 +703,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 {
                     if (cmndMsg.ObjectType == ObjectType.MercuryController)
                     {
-                        if (DeviceMap.GetItem(_sqlConn, null, cmndMsg.ObjectID, MercuryDeviceType.MercuryController).IsExist)
+                        if (DeviceMap.GetItem(_sqlConn, null, cmndMsg.ObjectID, MercuryDeviceType.Controller).IsExist)
                         {
                             // controller is not exist at the moment
                             _controllers.Add(cmndMsg.ObjectID, false);
@@ -806,10 +806,10 @@ namespace GalleLin.Communicators.MercuryCommunicator
         {
             switch (cmndMsg.GroupType)
             {
-                case GlobalHardwareType.MercuryController:
+                case GlobalHardwareType.Controllers:
                     _GroupControllerCmnd(cmndMsg);
                     break;
-                case GlobalHardwareType.MercuryDoor:
+                case GlobalHardwareType.Doors:
                     _GroupDoorCmnd(cmndMsg);
                     break;
                 case GlobalHardwareType.MercuryControllerTimeZone:
@@ -1016,7 +1016,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
         private void _GroupControllerCmnd(CommandMessage cmndMsg)
         {
-            var group = new Group( _sqlConn, cmndMsg.ObjectID, GlobalHardwareType.MercuryController );
+            var group = new Group( _sqlConn, cmndMsg.ObjectID, GlobalHardwareType.Controllers );
 
             if (cmndMsg.CommandID == HardwareCommands.FullDownload)
             {
@@ -1078,7 +1078,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                     {
                         // The lookup uses the group ID rather than the member id, so whether a
                         // member is added depends on the group's DeviceMap entry.
-                        if (DeviceMap.GetItem(_sqlConn, null, cmndMsg.ObjectID, MercuryDeviceType.MercuryController).IsExist)
+                        if (DeviceMap.GetItem(_sqlConn, null, cmndMsg.ObjectID, MercuryDeviceType.Controller).IsExist)
                         {
                             _controllers.Add(id, false);
                             var command = cmndMsg.Clone();
@@ -1124,7 +1124,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             }
             else
             {
-                var group = new Group( _sqlConn, cmndMsg.ObjectID, GlobalHardwareType.MercuryDoor );
+                var group = new Group( _sqlConn, cmndMsg.ObjectID, GlobalHardwareType.Doors );
 
                 foreach (int id in group.Fields)
                 {

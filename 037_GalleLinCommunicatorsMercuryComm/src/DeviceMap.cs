@@ -339,7 +339,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             ControllerID = 0;
             ObjectID = 0;
             DeviceType = MercuryDeviceType.Undefined;
-            SioModel = MRModel.MRNONE;
+            SioModel = MRModel.None;
             Sio = -1;
             DeviceNumber = -1;
             Channel = -1;

@@ -121,13 +121,13 @@ namespace GalleLin.Communicators.MercuryCommunicator
             MonitorPoint monitorPoint = new MonitorPoint(_controller, this);
             // The monitor point number comes from the device map and not from the input number, so
             // this input needs a map entry before it is downloaded.
-            DeviceMap deviceMap = DeviceMap.GetItem(_controller, this.ID, MercuryDeviceType.Inputs);
+            DeviceMap deviceMap = DeviceMap.GetItem(_controller, this.ID, MercuryDeviceType.Input);
             // The monitor point command is chained under the input's tag, so it goes out after the
             // input configuration.
             monitorPoint.Download((short)deviceMap.DeviceNumber, tag);
 
             tag.ObjectID = this.ID;
-            tag.DeviceType = MercuryDeviceType.Inputs;
+            tag.DeviceType = MercuryDeviceType.Input;
 
             return tag;
         }
@@ -164,7 +164,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
         {
             if (parentTag == null) { throw new ArgumentNullException("Input.Shunt(): parentTag is null"); }
 
-            DeviceMap deviceMap = DeviceMap.GetItem(_controller, this.ID, MercuryDeviceType.Inputs);
+            DeviceMap deviceMap = DeviceMap.GetItem(_controller, this.ID, MercuryDeviceType.Input);
 
             SCP_CMND cmd = new SCP_CMND();
             int acr = this.InputIDToAcr(this.ID);
@@ -188,7 +188,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             if (tag == null) { throw new InvalidOperationException(string.Format("Input.Shunt(): Input Shunt is failed. controller:{0}, input:{1}, sio:{2}, number{3}", _controller.ID, ID, this.Sio, this.Number)); }
 
             tag.ObjectID = this.ID;
-            tag.DeviceType = MercuryDeviceType.Inputs;
+            tag.DeviceType = MercuryDeviceType.Input;
 
             return tag;
         }
@@ -197,7 +197,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
         {
             if (parentTag == null) { throw new ArgumentNullException("Input.UnShunt(): parentTag is null"); }
 
-            DeviceMap deviceMap = DeviceMap.GetItem(_controller, this.ID, MercuryDeviceType.Inputs);
+            DeviceMap deviceMap = DeviceMap.GetItem(_controller, this.ID, MercuryDeviceType.Input);
 
             SCP_CMND cmd = new SCP_CMND();
             int acr = InputIDToAcr(this.ID);
@@ -219,7 +219,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             if (tag == null) { throw new InvalidOperationException(string.Format("Input.UnShunt(): Input UnShunt is failed. controller:{0}, input:{1}, sio:{2}, number{3}", _controller.ID, ID, this.Sio, this.Number)); }
 
             tag.ObjectID = this.ID;
-            tag.DeviceType = MercuryDeviceType.Inputs;
+            tag.DeviceType = MercuryDeviceType.Input;
 
             return tag;
         }
@@ -237,7 +237,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             {
                 if (sqlModel.ContactMonitorID == InputID)
                 {
-                    acr = (int)DeviceMap.GetItem(_controller, sqlModel.ID, MercuryDeviceType.Doors).DeviceNumber;
+                    acr = (int)DeviceMap.GetItem(_controller, sqlModel.ID, MercuryDeviceType.Door).DeviceNumber;
                     break;
                 }
             }

@@ -173,13 +173,13 @@ namespace GalleLin.Communicators.MercuryCommunicator
             tmp.cu.cp_ctl.off_time = (short)RepeatPulseDuration;
             tmp.cu.cp_ctl.repeat = 0;
 
-            if (PulseMode == PulseType.Repeat)
+            if (PulseMode == PulseType.RepeatingPulse)
             {
-                tmp.cu.cp_ctl.command = CPCommandType.Repeat;
+                tmp.cu.cp_ctl.command = CPCommandType.RepeatPulse;
             }
-            else if (PulseMode == PulseType.Timed)
+            else if (PulseMode == PulseType.Pulse)
             {
-                tmp.cu.cp_ctl.command = CPCommandType.TimedOn;
+                tmp.cu.cp_ctl.command = CPCommandType.SinglePulse;
             }
             else
             {
@@ -239,13 +239,13 @@ namespace GalleLin.Communicators.MercuryCommunicator
             tmp.cu.cp_ctl.off_time = (short)RepeatPulseDuration;
             tmp.cu.cp_ctl.repeat = 1;
 
-            if (PulseMode == PulseType.Repeat)
+            if (PulseMode == PulseType.RepeatingPulse)
             {
-                tmp.cu.cp_ctl.command = CPCommandType.Repeat;
+                tmp.cu.cp_ctl.command = CPCommandType.RepeatPulse;
             }
             else
             {
-                tmp.cu.cp_ctl.command = CPCommandType.TimedOn;
+                tmp.cu.cp_ctl.command = CPCommandType.SinglePulse;
             }
 
             // In the default mode the stored duration is replaced by an on_time of 1, so the pulse

@@ -111,10 +111,10 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 case KeyPadType.MR50:
                     keypad_mode = KeyPadMode.NONE;
                     break;
-                case KeyPadType.MR20:
+                case KeyPadType.MR20_Tamper:
                     keypad_mode = KeyPadMode.MR20;
                     break;
-                case KeyPadType.MR20NT:
+                case KeyPadType.MR20_NoTamper:
                     keypad_mode = KeyPadMode.MR20NT;
                     break;
                 case KeyPadType.HID:
@@ -258,13 +258,13 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
             switch (PinRequired)
             {
-                case KeypadSettings.CardOnly:
+                case KeypadSettings.None_or_PIN_is_not_required:
                     Mode = ACRMode.CardOnly; break;
-                case KeypadSettings.PINOnly:
+                case KeypadSettings.PIN_only_is_required:
                     Mode = ACRMode.PINOnly; break;
-                case KeypadSettings.CardOrPIN:
+                case KeypadSettings.Card_or_PIN_is_required:
                     Mode = ACRMode.CardOrPIN; break;
-                case KeypadSettings.CardAndPIN:
+                case KeypadSettings.Card_and_PIN_is_required:
                     Mode = ACRMode.CardAndPIN; break;
                 default:
                     _logger.LogError("Reader.Reader._LoadAcrMode(): unknown PinRequired {0} in reader {1}", PinRequired.ToString(), ID);

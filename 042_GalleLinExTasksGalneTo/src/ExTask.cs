@@ -42,7 +42,7 @@ public class ExTask : IExTask
     {
         // Needs StartAsync to have run first, because logger is only assigned there.
         logger.LogInformation(Helpers.GetFullName(this, nameof(GetVersion)));
-        var version = new ComponentVersion(ComponentCategories.ExternalTask);
+        var version = new ComponentVersion(ComponentCategories.ExTask);
         var typeInfo = Assembly.GetAssembly(GetType());
         // Throws if the assembly has no AssemblyTitleAttribute, since the cast result is
         // dereferenced directly.

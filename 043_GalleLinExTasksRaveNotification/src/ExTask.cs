@@ -32,7 +32,7 @@ public class ExTask : IExTask, IVersion
   public Task<ComponentVersion> GetVersion()
   {
     logger.LogInformation(this.GetFullName("GetVersion"));
-    ComponentVersion componentVersion = new ComponentVersion(ComponentCategories.ExTasks);
+    ComponentVersion componentVersion = new ComponentVersion(ComponentCategories.ExTask);
     Assembly assembly = Assembly.GetAssembly(this.GetType());
     componentVersion.ProductName = assembly.GetCustomAttribute<AssemblyTitleAttribute>().Title;
     componentVersion.ProductVersion = assembly.GetName().Version;

@@ -102,7 +102,7 @@ namespace GalleLin.Services.RoutingManager
     internal void Load(ActiveAlarm activeAlarm)
     {
       AlarmSettingID = activeAlarm.AlarmSettingsID;
-      AlarmState = AlarmState.Cleared;
+      AlarmState = AlarmState.Clear;
       AlarmMessageFlag = true;
       EventID = activeAlarm.EventID;
       AlarmID = activeAlarm.AlarmID;
@@ -222,7 +222,7 @@ namespace GalleLin.Services.RoutingManager
       {
         AlarmHistoryID = sqlHisLog.Alarms_Update(AlarmID, AlarmState, RoutingLevel, AckCount, Acknowledgements,
           AdditionalInfo);
-        if (AlarmState == AlarmState.Cleared || AlarmState == AlarmState.Disabled)
+        if (AlarmState == AlarmState.Clear || AlarmState == AlarmState.Disabled)
         {
           alarmProcessor.UnRegActiveAlarm(this);
         }
@@ -250,7 +250,7 @@ namespace GalleLin.Services.RoutingManager
     internal void Clear(string Comment)
     {
       AddComment(Comment);
-      SetState(AlarmState.Cleared);
+      SetState(AlarmState.Clear);
     }
 
     internal void Erase()
@@ -295,7 +295,7 @@ namespace GalleLin.Services.RoutingManager
         case AlarmState.Active:
           if (ClearActiveFlag)
           {
-            SetState(AlarmState.Cleared);
+            SetState(AlarmState.Clear);
             break;
           }
           if (!deleteAllFlag)
@@ -305,7 +305,7 @@ namespace GalleLin.Services.RoutingManager
           }
           break;
         case AlarmState.Acknowledcged:
-          SetState(AlarmState.Cleared);
+          SetState(AlarmState.Clear);
           break;
         case AlarmState.Ready:
         case AlarmState.Timeout:

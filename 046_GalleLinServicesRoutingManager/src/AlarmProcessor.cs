@@ -282,7 +282,7 @@ namespace GalleLin.Services.RoutingManager
                 if (templObjectType == ObjectType.Group)
                 {
                     // Controller events are looked up with hardware type 0.
-                    var hwType = fullMessage.ObjectTypeID == ObjectType.Contoller ? 0 : fullMessage.HardwareTypeID;
+                    var hwType = fullMessage.ObjectTypeID == ObjectType.Controller ? 0 : fullMessage.HardwareTypeID;
                     var groups = SqlAccess.GroupObjects_GetByObjectID(fullMessage.ObjectID, fullMessage.ObjectTypeID, hwType);
 
                     foreach (var g in groups)

@@ -36,7 +36,7 @@ namespace GalleLin.Services.RoutingManager
             if (fullMessage.CardNumber > 0) // Link = { 193, ObjectType.Contoller, 0, ObjectType.Reader, 0, 0, 0, 0 },
             {
                 // если событие с Контроллера, то нам нужно разослать НВ карты
-                if (fullMessage.ObjectTypeID == ObjectType.Contoller)
+                if (fullMessage.ObjectTypeID == ObjectType.Controller)
                 {
                     // проверяем - у нас с такой картой уже было событие UpdateCardExpiration?
                     if (IsExpirationEvent(fullMessage) && ElvetiaNet.Cards_CheckExpiration(fullMessage.CardNumber, fullMessage.FacilityCode))
@@ -48,7 +48,7 @@ namespace GalleLin.Services.RoutingManager
                             CompanyID = CompanyID,
                             CommandID = HardwareCommands.EnrollDeviceCardsReload,
                             ObjectID = 0,
-                            ObjectType = ObjectType.Contoller,
+                            ObjectType = ObjectType.Controller,
                             SenderID = 0
                         };
                         CommandProcessor.Instance.SendCommandMessage(enrollDevicesToReloadCards);

@@ -70,8 +70,8 @@ namespace GalleLin.Services.RoutingManager
                     // Emergency mode changes also go to the schedule service whether or not the
                     // command was processed locally; a failure there is logged and does not stop
                     // the remaining commands.
-                    if (msgCommand.CommandID == HardwareCommands.EndEmergencyMode ||
-                        msgCommand.CommandID == HardwareCommands.StartEmergencyMode)
+                    if (msgCommand.CommandID == HardwareCommands.Disable_Emergency_Mode ||
+                        msgCommand.CommandID == HardwareCommands.Enable_Emergency_Mode)
                         try
                         {
                             serviceProvider.GetService<ISchedule>().EmergencyModeChanged(msgCommand.CommandID, msgCommand.CompanyID, msgCommand.ObjectID, msgCommand.ObjectType);
@@ -120,10 +120,10 @@ namespace GalleLin.Services.RoutingManager
 
         public Task<ComponentVersion> GetVersion()
         {
-            return Task.FromResult(new ComponentVersion(GalleLin.Common.ComponentCategories.Other)
+            return Task.FromResult(new ComponentVersion(GalleLin.Common.ComponentCategories.RoutingManager)
             {
                 ProductName =
-                    PublicConst.Services[GalleLin.Common.Services.RoutingManager].DisplayName,
+                    PublicConst.Services[GalleLin.Common.Services.RALNERIXRoutingManager].DisplayName,
                 ProductVersion = Assembly.GetExecutingAssembly().GetName().Version
             });
         }
@@ -241,7 +241,7 @@ namespace GalleLin.Services.RoutingManager
                         cep.GetAlarmProcessor().AlarmAcknowledge(cmnd);
                         result = true;
                         break;
-                    case HardwareCommands.DeleteAlarm:
+                    case HardwareCommands.Alarm_Delete:
                         cep.GetAlarmProcessor().AlarmDelete(cmnd);
                         result = true;
                         break;

@@ -423,7 +423,7 @@ namespace GalleLin.Services.RoutingManager
                 EventCategoryID = fullMessage.StateValueID.StateID,
                 EventID = Convert.ToInt16(fullMessage.StateValueID.ValueID),
                 EventName = fullMessage.CustomText,
-                OriginTypeID = fullMessage.OriginTypeID == ObjectType.UnknownObject ? default(ObjectType?) : fullMessage.OriginTypeID,
+                OriginTypeID = fullMessage.OriginTypeID == ObjectType.Undefined ? default(ObjectType?) : fullMessage.OriginTypeID,
                 OriginID = fullMessage.OriginID <= 0 ? default(int?) : fullMessage.OriginID,
                 OriginName = fullMessage.OriginName,
                 ObjectTypeID = fullMessage.ObjectTypeID,
@@ -634,7 +634,7 @@ namespace GalleLin.Services.RoutingManager
             
             // Array.Find returns default(ObjectType) when nothing matches; this check assumes
             // UnknownObject is that default.
-            if(currentTypeID != ObjectType.UnknownObject)
+            if(currentTypeID != ObjectType.Undefined)
             {
                 string enumPostfix = enumValue.Substring(currentTypeID.ToString().Length);
 

@@ -145,7 +145,7 @@ namespace GalleLin.Services.RoutingManager
                 smtpPort = Converter.ToInt32(
                     GetEmailConfigString(CustomerOption.SMTPPort), 25);
                 smtpRequiredAuth = Converter.ToBoolean(
-                    GetEmailConfigString(CustomerOption.RequiredAuthentication));
+                    GetEmailConfigString(CustomerOption.SmtpRequiredAuthentication));
                 smtpUseSsl = Converter.ToBoolean(
                     GetEmailConfigString(CustomerOption.UseSecureSocketLayer));
                 smtpLogin = GetEmailConfigString(CustomerOption.SmtpLogin);

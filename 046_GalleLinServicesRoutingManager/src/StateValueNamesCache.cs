@@ -196,7 +196,7 @@ namespace GalleLin.Services.RoutingManager
                     Name = category
                 });
             ObjectType objectTypeID =
-                stateID.GetHardwareAttribute()?.ObjectTypeID ?? ObjectType.None;
+                stateID.GetHardwareAttribute()?.ObjectTypeID ?? ObjectType.Undefined;
             millenniumNet.EventCategories_Add(new EventCategory_net
             {
                 ID = stateID,

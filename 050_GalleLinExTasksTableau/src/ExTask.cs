@@ -64,10 +64,10 @@ public class ExTask: IExTask, IVersion
             ObjectID = 0, 
             Time = DateTime.Now, 
             StateValueID = new EventStateValue.SoftwareConfiguration(EventStateValue.SoftwareConfiguration.ValueIDs.Stop),
-            ObjectName = ExTaskType.TableauTasks.GetDescriptionAttribute(),
+            ObjectName = ExTaskType.Tableau.GetDescriptionAttribute(),
             Tenants = new List<int> { 0 }, 
             CompanyID = this.CustomerID,
-            FormatArgs = new[] { ExTaskType.TableauTasks.GetDescriptionAttribute() }
+            FormatArgs = new[] { ExTaskType.Tableau.GetDescriptionAttribute() }
           });
           // The restart reuses the customer, database and holder saved by StartAsync, so the
           // module comes back with the same arguments it first started with.
@@ -78,10 +78,10 @@ public class ExTask: IExTask, IVersion
             ObjectID = 0, 
             Time = DateTime.Now, 
             StateValueID = new EventStateValue.SoftwareConfiguration(EventStateValue.SoftwareConfiguration.ValueIDs.Start),
-            ObjectName = ExTaskType.TableauTasks.GetDescriptionAttribute(),
+            ObjectName = ExTaskType.Tableau.GetDescriptionAttribute(),
             Tenants = new List<int> { 0 }, 
             CompanyID = CustomerID,
-            FormatArgs = new[] { ExTaskType.TableauTasks.GetDescriptionAttribute() }
+            FormatArgs = new[] { ExTaskType.Tableau.GetDescriptionAttribute() }
           });
         });
       }
@@ -112,10 +112,10 @@ public class ExTask: IExTask, IVersion
       ObjectID = 0, 
       Time = DateTime.Now, 
       StateValueID = new EventStateValue.SoftwareConfiguration(EventStateValue.SoftwareConfiguration.ValueIDs.Start),
-      ObjectName = ExTaskType.TableauTasks.GetDescriptionAttribute(),
+      ObjectName = ExTaskType.Tableau.GetDescriptionAttribute(),
       Tenants = new List<int> { 0 }, 
       CompanyID = CustomerID,
-      FormatArgs = new[] { ExTaskType.TableauTasks.GetDescriptionAttribute() }
+      FormatArgs = new[] { ExTaskType.Tableau.GetDescriptionAttribute() }
     });
     return Task.CompletedTask;
   }
@@ -132,10 +132,10 @@ public class ExTask: IExTask, IVersion
       ObjectID = 0, 
       Time = DateTime.Now, 
       StateValueID = new EventStateValue.SoftwareConfiguration(EventStateValue.SoftwareConfiguration.ValueIDs.Stop),
-      ObjectName = ExTaskType.TableauTasks.GetDescriptionAttribute(),
+      ObjectName = ExTaskType.Tableau.GetDescriptionAttribute(),
       Tenants = new List<int> { 0 }, 
       CompanyID = CustomerID,
-      FormatArgs = new[] { ExTaskType.TableauTasks.GetDescriptionAttribute() }
+      FormatArgs = new[] { ExTaskType.Tableau.GetDescriptionAttribute() }
     });
     return Task.CompletedTask;
   }

@@ -122,7 +122,7 @@ namespace GalleLin.ExTasks.Dahua.Services
                 return Task.FromResult(string.Empty);
             }
 
-            if (command.CommandID == ExTaskCommandType.ValidateCredential)
+            if (command.CommandID == ExTaskCommandType.Dahua_ValidateCredential)
             {
                 if(JsonConvert.DeserializeObject<Camera>(command.JsonParams) is not Camera camera)
                 {

@@ -137,49 +137,49 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
 
             // Outputs
 
-            AddMap(HistoryActionType.DeactivatedRelay1, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 0);
+            AddMap(HistoryActionType.DeactivatedRelay1, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Deactivated, 0);
             // Relay addresses start at 0, so relay N is stored as address N-1. For example,
             // ActivatedRelay1 gives address 0 and ActivatedRelay8 gives address 7. Input alarms,
             // by contrast, keep their 1-based number.
-            AddMap(HistoryActionType.ActivatedRelay1, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 0);
+            AddMap(HistoryActionType.ActivatedRelay1, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Activated, 0);
 
-            AddMap(HistoryActionType.DeactivatedRelay2, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 1);
-            AddMap(HistoryActionType.ActivatedRelay2, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 1);
+            AddMap(HistoryActionType.DeactivatedRelay2, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Deactivated, 1);
+            AddMap(HistoryActionType.ActivatedRelay2, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Activated, 1);
 
-            AddMap(HistoryActionType.DeactivatedRelay3, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 2);
-            AddMap(HistoryActionType.ActivatedRelay3, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 2);
+            AddMap(HistoryActionType.DeactivatedRelay3, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Deactivated, 2);
+            AddMap(HistoryActionType.ActivatedRelay3, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Activated, 2);
 
-            AddMap(HistoryActionType.DeactivatedRelay4, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 3);
-            AddMap(HistoryActionType.ActivatedRelay4, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 3);
+            AddMap(HistoryActionType.DeactivatedRelay4, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Deactivated, 3);
+            AddMap(HistoryActionType.ActivatedRelay4, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Activated, 3);
 
-            AddMap(HistoryActionType.DeactivatedRelay5, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 4);
-            AddMap(HistoryActionType.ActivatedRelay5, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 4);
+            AddMap(HistoryActionType.DeactivatedRelay5, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Deactivated, 4);
+            AddMap(HistoryActionType.ActivatedRelay5, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Activated, 4);
 
-            AddMap(HistoryActionType.DeactivatedRelay6, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 5);
-            AddMap(HistoryActionType.ActivatedRelay6, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 5);
+            AddMap(HistoryActionType.DeactivatedRelay6, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Deactivated, 5);
+            AddMap(HistoryActionType.ActivatedRelay6, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Activated, 5);
 
-            AddMap(HistoryActionType.DeactivatedRelay7, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 6);
-            AddMap(HistoryActionType.ActivatedRelay7, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 6);
+            AddMap(HistoryActionType.DeactivatedRelay7, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Deactivated, 6);
+            AddMap(HistoryActionType.ActivatedRelay7, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Activated, 6);
 
-            AddMap(HistoryActionType.DeactivatedRelay8, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Off, 7);
-            AddMap(HistoryActionType.ActivatedRelay8, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.On, 7);
+            AddMap(HistoryActionType.DeactivatedRelay8, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Deactivated, 7);
+            AddMap(HistoryActionType.ActivatedRelay8, ObjectType.DCDRcd, EventStateValue.DCDRcdRelay.OutputStatus.ValueIDs.Activated, 7);
 
 
             // Events
 
             // касается Cardholder'а (наследники BaseCardholder) и карточек
-            AddMap(HistoryActionType.ValidAccess, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted);
+            AddMap(HistoryActionType.ValidAccess, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.AccessGranted);
             // One action can produce several items for the same board. Here ValidAccess on DcdDoor
             // yields a Cardholder access status and a door status. Their TypeIDs differ, so a
             // consumer can tell them apart by TypeID even though Board is the same.
-            AddMap(HistoryActionType.ValidAccess, ObjectType.DCDElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted);
+            AddMap(HistoryActionType.ValidAccess, ObjectType.DCDElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.AccessGranted);
             // касается дверей, двери-лифта
             AddMap(HistoryActionType.ValidAccess, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.Closed);
             AddMap(HistoryActionType.ValidAccess, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.Closed);
 
             // касается Cardholder'а (наследники BaseCardholder) и карточек
-            AddMap(HistoryActionType.InvalidAccess, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied);
-            AddMap(HistoryActionType.InvalidAccess, ObjectType.DCDElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied);
+            AddMap(HistoryActionType.InvalidAccess, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.AccessDenied);
+            AddMap(HistoryActionType.InvalidAccess, ObjectType.DCDElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.AccessDenied);
             // касается дверей, двери-лифта
             AddMap(HistoryActionType.InvalidAccess, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.DeniedClosed);
             AddMap(HistoryActionType.InvalidAccess, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.DeniedClosed);
@@ -264,9 +264,9 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
             AddMap(HistoryActionType.DoorAlarmStatus, ObjectType.DCDElevator, EventStateValue.DCDElevator.BypassStatus.ValueIDs.Normal);
             AddMap(HistoryActionType.DoorAlarmStatus, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.BypassStatus.ValueIDs.Normal);
 
-            AddMap(HistoryActionType.DoorBypassStatus, ObjectType.DCDDoor, EventStateValue.DCDDoor.BypassStatus.ValueIDs.Bypassed);
-            AddMap(HistoryActionType.DoorBypassStatus, ObjectType.DCDElevator, EventStateValue.DCDElevator.BypassStatus.ValueIDs.Bypassed);
-            AddMap(HistoryActionType.DoorBypassStatus, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.BypassStatus.ValueIDs.Bypassed);
+            AddMap(HistoryActionType.DoorBypassStatus, ObjectType.DCDDoor, EventStateValue.DCDDoor.BypassStatus.ValueIDs.Bypass);
+            AddMap(HistoryActionType.DoorBypassStatus, ObjectType.DCDElevator, EventStateValue.DCDElevator.BypassStatus.ValueIDs.Bypass);
+            AddMap(HistoryActionType.DoorBypassStatus, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.BypassStatus.ValueIDs.Bypass);
 
             AddMap(HistoryActionType.DoorArmed, ObjectType.DCDDoor, EventStateValue.DCDDoor.SecurityMode.ValueIDs.ArmedLastUsingCard);
             AddMap(HistoryActionType.DoorDisArmed, ObjectType.DCDDoor, EventStateValue.DCDDoor.SecurityMode.ValueIDs.DisarmedLastUsingCard);
@@ -278,7 +278,7 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
 
 
             // касается только дверей
-            AddMap(HistoryActionType.DeniedByCardReader, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied);
+            AddMap(HistoryActionType.DeniedByCardReader, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.AccessDenied);
             // Both items for DeniedByCardReader share Board DcdDoor. GetMap returns them in the
             // order they were added: the access status first, then the security mode.
             AddMap(HistoryActionType.DeniedByCardReader, ObjectType.DCDDoor, EventStateValue.DCDDoor.SecurityMode.ValueIDs.Locked);
@@ -292,19 +292,19 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
             AddMap(HistoryActionType.ValidAccessButLocalReaderWasLocked, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_UnsuccessfulDoor);
 
             // касается Cardholder'а (наследники BaseCardholder) и карточек
-            AddMap(HistoryActionType.CardReaderSecurityMode, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted);
+            AddMap(HistoryActionType.CardReaderSecurityMode, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.AccessGranted);
             // On a floor, CardReaderSecurityMode maps to a cardholder status and a floor status,
             // just as it does on a door. Here Board is DcdFloor and TypeID comes from the enum's
             // container.
-            AddMap(HistoryActionType.CardReaderSecurityMode, ObjectType.DCDFloor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted);
+            AddMap(HistoryActionType.CardReaderSecurityMode, ObjectType.DCDFloor, EventStateValue.Cardholder.AccessStatus.ValueIDs.AccessGranted);
             AddMap(HistoryActionType.CardReaderSecurityMode, ObjectType.DCDDoor, EventStateValue.DCDDoor.SecurityMode.ValueIDs.DisarmedForTimespan);
             AddMap(HistoryActionType.CardReaderSecurityMode, ObjectType.DCDFloor, EventStateValue.DCDFloor.Status.ValueIDs.DisarmedForTimespan);
 
             AddMap(HistoryActionType.SiteDispatcherCalled, ObjectType.DCDSite, EventStateValue.DCDSite.SiteStatus.ValueIDs.DispatcherCall);
 
             // касается Cardholder'а (наследники BaseCardholder) и карточек
-            AddMap(HistoryActionType.CardUserPassword, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted);
-            AddMap(HistoryActionType.CardUserPassword, ObjectType.DCDElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.Granted);
+            AddMap(HistoryActionType.CardUserPassword, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.AccessGranted);
+            AddMap(HistoryActionType.CardUserPassword, ObjectType.DCDElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.AccessGranted);
             AddMap(HistoryActionType.CardUserPassword, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.CardUserPassword);
             AddMap(HistoryActionType.CardUserPassword, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.Status.ValueIDs.CardUserPassword);
 

@@ -204,7 +204,7 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
                 case HistoryActionType.H_1ST_KEY_UNLOCK:
                 case HistoryActionType.H_UNLOCK_END:
                 case HistoryActionType.H_OVERRIDE_END:
-                    if (BoardType == ObjectType.Ecu)
+                    if (BoardType == ObjectType.DCDEcu)
                     {
                         // For ECU unlock events the byte at 24 is an ECU number mapped to a relay,
                         // and the card code is cleared because no card was involved.
@@ -306,7 +306,7 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
             }
             else if (110 <= BoardID && BoardID <= 116)
             {
-                BoardType = ObjectType.Ecu;
+                BoardType = ObjectType.DCDEcu;
                 BoardID = controllerObject.EcuMap.EcuNumber2Address(BoardID);
             }
             else if (190 <= BoardID && BoardID <= 199)

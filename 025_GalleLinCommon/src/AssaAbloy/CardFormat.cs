@@ -30,9 +30,5 @@ namespace GalleLin.Common.AssaAbloy
 		CORPORATE_1000,
 		PROX_RAW,
 		MAGNETIC_TRACK_2,
-		CommonFormat44H00001 = 21,
-		DefinedBy88Bits = 22,
-		SimplifiedDefinedBy88Bits = 23,
-		Undefined = 24,
 	}
 }

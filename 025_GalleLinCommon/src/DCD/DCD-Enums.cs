@@ -350,8 +350,6 @@ namespace GalleLin.Common.DCD
     {        
         OnRelease = 0,
         OnActivation = 1,
-        ShuntOnActivation = 2,
-        ShuntOnRelease = 3,
     }
 
     public enum ReaderType : int
@@ -365,10 +363,6 @@ namespace GalleLin.Common.DCD
         [Description("Wiegand")]
         Wiegand = 3,
         DorPICS = 4,
-        NoReader = 5,
-        RDR_ABA = 6,
-        RDR_MARLOK = 7,
-        RDR_WIEGAND = 8,
     }
 
     public enum LockDeviceType : int

@@ -12,14 +12,11 @@ namespace GalleLin.Common.Mercury
         On = 2,
         SinglePulse = 3,
         RepeatPulse = 4,
-        Activate = 5,
-        CP_ON = 6,
+        Activate = On,
         CP_PULSEOFF = 7,
         CP_PULSEON = 8,
         CP_REPEATPULSEOFF = 9,
-        Deactivate = 10,
-        Repeat = 11,
-        TimedOn = 12,
+        Deactivate = Off,
     }
 
     /// <summary>
@@ -36,10 +33,6 @@ namespace GalleLin.Common.Mercury
         EP2500 = 3,
         [Description("Mercury EP-1502")]
         EP1502 = 4,
-        Mercury_EP2500 = 5,
-        Mercury_EP_1502 = 6,
-        Mercury_SCP_1Mb = 7,
-        Mercury_SCP_512 = 8,
     }
 
     public enum KeyPadType : Int32
@@ -65,8 +58,6 @@ namespace GalleLin.Common.Mercury
         [Description("Reserved Special 2")]
         Reserved2 = 7,
         HID = 8,
-        MR20 = 9,
-        MR20NT = 10,
         MR50 = 11,
         MRX1 = 12,
         MRXF1 = 13,
@@ -81,10 +72,6 @@ namespace GalleLin.Common.Mercury
         Card_and_PIN_is_required = 2,
         Card_or_PIN_is_required = 3,
         PIN_only_is_required = 4,
-        CardAndPIN = 5,
-        CardOnly = 6,
-        CardOrPIN = 7,
-        PINOnly = 8,
     }
 
     /// <summary>
@@ -118,7 +105,6 @@ namespace GalleLin.Common.Mercury
         AUXILIARYCONTROLLEROUTPUT = 254,
         AccessLevelTimezone = 255,
         DoorStructure = 256,
-        Doors = 257,
         EACT = 258,
         ElevatorAccessLevel = 259,
         FACE_TERMINAL = 260,
@@ -126,11 +112,8 @@ namespace GalleLin.Common.Mercury
         IDENTITY_TERMINAL = 262,
         IGNORERESTRICTIONREADER = 263,
         INTERFACE = 264,
-        Inputs = 265,
         LOCK_RELAY = 266,
         MULTITISKREADER = 267,
-        MercuryController = 268,
-        NONE = 269,
         OPTM = 270,
         Omnicard = 271,
         Organization = 272,
@@ -185,7 +168,6 @@ namespace GalleLin.Common.Mercury
         EP1501asMR51e = 89,
         MR1600 = 90,
         MR80 = 91,
-        MRNONE = 92,
         MercuryOutputs = 93,
         ioNET = 94,
     }
@@ -238,8 +220,6 @@ namespace GalleLin.Common.Mercury
         OffOn = 3,
         OffOnRepeat = 4,
         OnOff = 5,
-        Repeat = 6,
-        Timed = 7,
     }
 
     public enum RegionAccessPolicy : Int32

@@ -301,7 +301,7 @@ namespace GalleLin.ExTasks.MellaTor.Services
             string CameraName = string.Empty;
             int CameraTenant = 0;
             int DoorID = 0;
-            ObjectType DoorType = ObjectType.NothingSelected;
+            ObjectType DoorType = ObjectType.Undefined;
             string CardholderName = string.Empty;
             int[] cardholderCards = Array.Empty<int>();
 
@@ -323,7 +323,7 @@ namespace GalleLin.ExTasks.MellaTor.Services
                         CameraTenant = Camera.TenantID;
                         // A null DoorID becomes 0, which means no door is opened for this camera.
                         DoorID = Camera.DoorID ?? 0;
-                        DoorType = Camera.DoorObjectTypeID ?? ObjectType.NothingSelected;
+                        DoorType = Camera.DoorObjectTypeID ?? ObjectType.Undefined;
                     }
 
                     if (string.IsNullOrEmpty(CameraName))

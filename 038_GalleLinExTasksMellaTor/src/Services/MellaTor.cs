@@ -56,19 +56,19 @@ namespace GalleLin.ExTasks.MellaTor.Services
                         // flag inside CameraSynchronization.
                         _ = CameraSynchronization();
                         break;
-                    case ExTaskCommandType.FaceRecognitionCreateCollection:
+                    case ExTaskCommandType.MellaTor_CreateFaceCollection:
                         return await CreateCollection().ConfigureAwait(false);
-                    case ExTaskCommandType.FaceRecognitionDeleteCollection:
+                    case ExTaskCommandType.MellaTor_DeleteFaceCollection:
                         return await DeleteCollection().ConfigureAwait(false);
                     case ExTaskCommandType.FaceRecognitionSyncCameras:
                         return await CloudCameraSynchronization().ConfigureAwait(false);
-                    case ExTaskCommandType.FaceRecognitionSyncFaces:
+                    case ExTaskCommandType.MellaTor_SyncFaces:
                         return await SyncFaces(false).ConfigureAwait(false);
-                    case ExTaskCommandType.FaceRecognitionDeleteFace:
+                    case ExTaskCommandType.MellaTor_DeleteFace:
                         return await DeleteFace(command.JsonParams).ConfigureAwait(false);
-                    case ExTaskCommandType.FaceRecognitionAddFace:
+                    case ExTaskCommandType.MellaTor_AddFace:
                         return await AddFace(command.JsonParams).ConfigureAwait(false);
-                    case ExTaskCommandType.FaceRecognitionFullSyncFaces:
+                    case ExTaskCommandType.MellaTor_FullDownloadFaces:
                         return await SyncFaces(true).ConfigureAwait(false);
                     case ExTaskCommandType.CreateAlarmClip:
                         // Fire-and-forget: the clip request is not awaited, so any clip failure is

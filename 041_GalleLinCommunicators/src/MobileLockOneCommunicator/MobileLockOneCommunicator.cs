@@ -194,7 +194,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
             case HardwareCommands.Update:
               this.DeviceMap.UpdateGatewayFromDb(cmd.ObjectID).ConfigureAwait(false);
               break;
-            case HardwareCommands.Delete:
+            case HardwareCommands.Removed:
               this.DeviceMap.RemoveGateway(cmd.ObjectID);
               break;
           }
@@ -217,7 +217,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
           this.DeviceMap.UpdateLockFromDb(cmd.ObjectID).Wait();
           this._LockCommandProcessor.Rename(cmd.ObjectID).ConfigureAwait(false);
           break;
-        case HardwareCommands.Delete:
+        case HardwareCommands.Removed:
           this.DeviceMap.RemoveLock(cmd.ObjectID);
           break;
         case HardwareCommands.Download:
@@ -243,7 +243,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
           {
             switch (cmd.CommandID)
             {
-              case HardwareCommands.Delete:
+              case HardwareCommands.Removed:
                 await new FENRIVEXCardRegistrator().RemoveUser(cmd);
                 break;
               case HardwareCommands.UpdateCard:
@@ -282,14 +282,14 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
         case HardwareCommands.Update:
           await TimePeriod.ProcessDownload(cmd, this._LockCommandProcessor, false);
           break;
-        case HardwareCommands.Delete:
+        case HardwareCommands.Removed:
           await TimePeriod.ProcessDownload(cmd, this._LockCommandProcessor, false);
           break;
         case HardwareCommands.Download:
           await TimePeriod.ProcessDownload(cmd, this._LockCommandProcessor, true);
           break;
         // Add is accepted and deliberately does nothing, so it is not reported as unsupported.
-        case HardwareCommands.Add:
+        case HardwareCommands.Added:
           break;
         default:
           CommonLog.Instance.WriteError(string.Format("MobileLockOne.ProcessTimePeriodCommand(): Unsupported command {0}", (object)cmd), (Exception) null);

@@ -46,19 +46,19 @@ public class ServiceRestart : IServiceRestart
             string serviceName;
             switch (service)
             {
-                case Common.Services.Scheduler:
+                case Common.Services.RalnerixScheduler:
                     serviceName = "ultrascheduler";
                     schedulerServiceAction = true;
                     // The scheduler is held back and handled after all other services finish,
                     // because restarting it on Windows ends this process.
                     continue; //scheduler restarts last 
-                case Common.Services.ControllerManager:
+                case Common.Services.RALNERIXControllerManager:
                     serviceName = "ultracontrollermanager";
                     break;
-                case Common.Services.RoutService:
+                case Common.Services.RALNERIXRoutingManager:
                     serviceName = "ultraroutingmanager";
                     break;
-                case Common.Services.IISHost:
+                case Common.Services.W3SVC:
                     if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
                     {
                         serviceName = "w3svc"; //restart world wide web service
@@ -66,7 +66,7 @@ public class ServiceRestart : IServiceRestart
                     else
                        serviceName = "ultraweb";
                     break;
-                case Common.Services.ExecuteTask:
+                case Common.Services.RALNERIXExTaskManager:
                     serviceName = "ultraextaskmanager";
                     break;
                 // Services with no mapping are skipped without logging.
@@ -82,7 +82,7 @@ public class ServiceRestart : IServiceRestart
         }
         if (schedulerServiceAction)
         {
-            await ExecuteCommand(action, "ultrascheduler", Common.Services.Scheduler);
+            await ExecuteCommand(action, "ultrascheduler", Common.Services.RalnerixScheduler);
         }
     }
     public Task ExecuteCommand(IServiceRestart.ActionType action, string serviceName, Common.Services service)
@@ -117,7 +117,7 @@ public class ServiceRestart : IServiceRestart
         {
             if (action == IServiceRestart.ActionType.Restart) 
             {
-                if (service == Common.Services.Scheduler) //scheduler restarts himself a special way
+                if (service == Common.Services.RalnerixScheduler) //scheduler restarts himself a special way
                 {
                     // Restarting the scheduler on Windows exits the current process with code 1;
                     // no command is run for it.

@@ -66,9 +66,9 @@ namespace GalleLin.ExTasks.Tableau.Services
             // Credential validation and project listing are served even when Start did not
             // succeed. They use the account sent in the command, not the configured one, so they
             // work before configuration is complete.
-            if (command.CommandID == ExTaskCommandType.ReportValidateCredetial)
+            if (command.CommandID == ExTaskCommandType.Tableau_ValidateCredential)
                 result = (await ValidateCredential(command)).ToJson();
-            else if (command.CommandID == ExTaskCommandType.ReportGetPojectList)
+            else if (command.CommandID == ExTaskCommandType.Tableau_GetProjectList)
                 result = (await GetProjectList(command)).ToJson();
             else if (successfullyInit)
             {

@@ -81,8 +81,8 @@ public partial class OperatorCommand : UserControl
             ID = 0,
             Name = @"All controllers",
             TenantID = 0,
-            ObjectType = ObjectType.NotDefined
-        }, GlobalHardwareType.Controllers, ObjectType.NotDefined, 0);
+            ObjectType = ObjectType.Undefined
+        }, GlobalHardwareType.Controllers, ObjectType.Undefined, 0);
         Controllers.Add(allControllers);
         CurrentCommand.DeviceType = GlobalHardwareType.Controllers;
         commands = new ObservableCollection<OperatorCommandView>();
@@ -100,7 +100,7 @@ public partial class OperatorCommand : UserControl
                 .Select(t => new Tuple<GlobalHardwareType, string>(t.HardwareType, t.HardwareName)).Distinct().ToList();
             // The Groups entry is added by hand, because User types are excluded above and groups
             // have no hardware type of their own in this list.
-            DeviceTypesList.Add(new Tuple<GlobalHardwareType, string>(GlobalHardwareType.Group, @"Groups"));
+            DeviceTypesList.Add(new Tuple<GlobalHardwareType, string>(GlobalHardwareType.Groups, @"Groups"));
             DeviceTypeSource.Source = DeviceTypesList;
             foreach (var t in globalData.OperatorCommands.Select(t =>
                          new OperatorCommandView(t.HardwareType, t.ObjectType, t.Command, t.CommandName, false)))
@@ -170,7 +170,7 @@ public partial class OperatorCommand : UserControl
             // Cameras, groups and controllers are not narrowed by controller, so the filter is
             // disabled for them and DeviceFilter skips its check.
             ControllerList.IsEnabled = CurrentCommand.DeviceType != GlobalHardwareType.Camera &&
-                                       CurrentCommand.DeviceType != GlobalHardwareType.Group &&
+                                       CurrentCommand.DeviceType != GlobalHardwareType.Groups &&
                                        CurrentCommand.DeviceType != GlobalHardwareType.Controllers;
 
             // Waits for any running load before starting another, so two loads of one device type
@@ -201,8 +201,8 @@ public partial class OperatorCommand : UserControl
         else
         {
             hotCommand.ObjectID = 0;
-            hotCommand.ObjectType = ObjectType.NotDefined;
-            hotCommand.GlobalHardwareTypeID = GlobalHardwareType.NotDefined;
+            hotCommand.ObjectType = ObjectType.Undefined;
+            hotCommand.GlobalHardwareTypeID = GlobalHardwareType.Undefined;
             hotCommand.TenantID = 0;
         }
 
@@ -215,7 +215,7 @@ public partial class OperatorCommand : UserControl
         var res = false;
         if (!(o is OperatorCommandView ocv) || CurrentCommand.SelectedObject == null)
             return false;
-        var obj = GlobalHardwareType.NotDefined;
+        var obj = GlobalHardwareType.Undefined;
         // For a group, commands match on the group's member type; for anything else, on the object
         // type, and group variants are excluded.
         if (CurrentCommand.SelectedObject.ObjectType == ObjectType.OperatorCommand &&
@@ -287,7 +287,7 @@ public partial class OperatorCommand : UserControl
         }
 
 
-        if (CurrentCommand.DeviceType == GlobalHardwareType.NotDefined) return;
+        if (CurrentCommand.DeviceType == GlobalHardwareType.Undefined) return;
 
         // Devices are fetched once per type and accumulate in Devices; DeviceFilter shows only the
         // current type.
@@ -360,7 +360,7 @@ public partial class OperatorCommand : UserControl
             taskQueue = setDataTask(hotCommand);
             await taskQueue;
             ControllerList.IsEnabled = hotCommand.GlobalHardwareTypeID is not GlobalHardwareType.Camera &&
-                                       hotCommand.GlobalHardwareTypeID is not GlobalHardwareType.Group &&
+                                       hotCommand.GlobalHardwareTypeID is not GlobalHardwareType.Groups &&
                                        hotCommand.GlobalHardwareTypeID is not GlobalHardwareType.Controllers;
             FilterByController = allControllers;
         }

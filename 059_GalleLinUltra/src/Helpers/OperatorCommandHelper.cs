@@ -708,7 +708,7 @@ public class OperatorCommandHelper : IOperatorCommandHelper
             LongTask.LongTask.Start(LongTaskType.LoadDevices);
             // The controller category is tagged DCDKone for all three families, while each item
             // keeps its own ObjectType.
-            if (globalHardwareType == GlobalHardwareType.None || globalHardwareType == GlobalHardwareType.DCDKone)
+            if (globalHardwareType == GlobalHardwareType.Undefined || globalHardwareType == GlobalHardwareType.DCDKone)
             {
                 if (allowDCD)
                 {
@@ -751,7 +751,7 @@ public class OperatorCommandHelper : IOperatorCommandHelper
                     }));
                 }
             }
-            if (globalHardwareType == GlobalHardwareType.Doors || globalHardwareType == GlobalHardwareType.None)
+            if (globalHardwareType == GlobalHardwareType.Doors || globalHardwareType == GlobalHardwareType.Undefined)
             {
                 if (allowDCD)
                 {
@@ -792,7 +792,7 @@ public class OperatorCommandHelper : IOperatorCommandHelper
                     }));
                 }
             }
-            if (globalHardwareType == GlobalHardwareType.Elevators || globalHardwareType == GlobalHardwareType.None)
+            if (globalHardwareType == GlobalHardwareType.Elevators || globalHardwareType == GlobalHardwareType.Undefined)
             {
                 if (allowDCD)
                 {
@@ -820,7 +820,7 @@ public class OperatorCommandHelper : IOperatorCommandHelper
                     }));
                 }
             }
-            if (globalHardwareType == GlobalHardwareType.Readers || globalHardwareType == GlobalHardwareType.None)
+            if (globalHardwareType == GlobalHardwareType.Readers || globalHardwareType == GlobalHardwareType.Undefined)
             {
                 if (allowMercury)
                 {
@@ -848,7 +848,7 @@ public class OperatorCommandHelper : IOperatorCommandHelper
                     }));
                 }
             }
-            if (globalHardwareType == GlobalHardwareType.Inputes || globalHardwareType == GlobalHardwareType.None)
+            if (globalHardwareType == GlobalHardwareType.Inputs || globalHardwareType == GlobalHardwareType.Undefined)
             {
                 // Inputs go through Load_Inputs, limited to the licensed families. Because the
                 // list passed in is empty, the result holds only inputs.
@@ -869,12 +869,12 @@ public class OperatorCommandHelper : IOperatorCommandHelper
                     {
                         // ObjectType is taken from each item, because the inputs returned mix
                         // families.
-                        Devices.Add(new BaseHardwareClassOperatorCommand(item, GlobalHardwareType.Inputes, item.ObjectType,
+                        Devices.Add(new BaseHardwareClassOperatorCommand(item, GlobalHardwareType.Inputs, item.ObjectType,
                                 item.TenantID));
                     }
                 }));
             }
-            if (globalHardwareType == GlobalHardwareType.Outputs || globalHardwareType == GlobalHardwareType.None)
+            if (globalHardwareType == GlobalHardwareType.Outputs || globalHardwareType == GlobalHardwareType.Undefined)
             {
                 if (allowDCD)
                 {
@@ -902,7 +902,7 @@ public class OperatorCommandHelper : IOperatorCommandHelper
                     }));
                 }
             }
-            if (globalHardwareType == GlobalHardwareType.RCDGROUP || globalHardwareType == GlobalHardwareType.None)
+            if (globalHardwareType == GlobalHardwareType.RCDs || globalHardwareType == GlobalHardwareType.Undefined)
             {
                 if (allowDCD)
                 {
@@ -911,13 +911,13 @@ public class OperatorCommandHelper : IOperatorCommandHelper
                     {
                         foreach (var item in t.Result)
                         {
-                            Devices.Add(new BaseHardwareClassOperatorCommand(item, GlobalHardwareType.RCDGROUP, ObjectType.DCDRcd,
+                            Devices.Add(new BaseHardwareClassOperatorCommand(item, GlobalHardwareType.RCDs, ObjectType.DCDRcd,
                                 item.TenantID));
                         }
                     }));
                 }
             }
-            if (globalHardwareType == GlobalHardwareType.ElevatorCars || globalHardwareType == GlobalHardwareType.None)
+            if (globalHardwareType == GlobalHardwareType.ElevatorCars || globalHardwareType == GlobalHardwareType.Undefined)
             {
                 if (allowDCD)
                 {
@@ -932,7 +932,7 @@ public class OperatorCommandHelper : IOperatorCommandHelper
                     }));
                 }
             }
-            if (globalHardwareType == GlobalHardwareType.Floors || globalHardwareType == GlobalHardwareType.None)
+            if (globalHardwareType == GlobalHardwareType.Floors || globalHardwareType == GlobalHardwareType.Undefined)
             {
                 if (allowDCD)
                 {
@@ -969,7 +969,7 @@ public class OperatorCommandHelper : IOperatorCommandHelper
                     }));
                 }
             }
-            if (globalHardwareType == GlobalHardwareType.Groups || globalHardwareType == GlobalHardwareType.None)
+            if (globalHardwareType == GlobalHardwareType.Groups || globalHardwareType == GlobalHardwareType.Undefined)
             {
                 Tasks.Add(serviceProvider.GetRequiredService<IGroups>().GetList(window.FrameworkElement, LongTask)
                     .ContinueWith(t =>

@@ -20,7 +20,7 @@ namespace GalleLin.Ultra.Helpers
             string[] cells;
             try
             {
-                if (FileFormat == ExportFileFormat.Excel || FileFormat == ExportFileFormat.XLSX)
+                if (FileFormat == ExportFileFormat.Excel || FileFormat == ExportFileFormat.Excel)
                 {
                     using var workbook = new XLWorkbook(FileName);
                     var row = workbook.Worksheet(1).FirstRowUsed();
@@ -58,10 +58,8 @@ namespace GalleLin.Ultra.Helpers
             {
                 case ExportFileFormat.TabDelimited:
                 case ExportFileFormat.TAB:
-                case ExportFileFormat.Txt:
                     return '\t';
                 case ExportFileFormat.Semicolon:
-                case ExportFileFormat.SemicolonCsv:
                     return ';';
                 default:
                     return ',';

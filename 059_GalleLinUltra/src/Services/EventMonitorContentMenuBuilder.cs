@@ -45,7 +45,7 @@ namespace GalleLin.Ultra.Services
 
             switch (message.ObjectType)
             {
-                case ObjectType.None:
+                case ObjectType.Undefined:
                 case ObjectType.FindDevice:
                 case ObjectType.CAN1_CID:
                 case ObjectType.CAN2_CID:

@@ -28,7 +28,7 @@ public static class ServiceConfigurationExtention
     {
         serviceCollection.AddAutoMapper(typeof(RoutingManagerAutomapperProfile));
         serviceCollection.TryAddSingleton<ErrorHandlingInterceptor>();
-        serviceCollection.AddScopedMasterTransientDbContext(Configuration, PublicConst.Services[GalleLin.Common.Services.RoutingManager].DisplayName);
+        serviceCollection.AddScopedMasterTransientDbContext(Configuration, PublicConst.Services[GalleLin.Common.Services.RALNERIXRoutingManager].DisplayName);
         serviceCollection.AddSingleton(typeof(ILoggerAdapter<>), typeof(LoggerAdapter<>));
         serviceCollection.AddUltraRoutingManager(Configuration);
     }

@@ -131,8 +131,8 @@ public interface IReports
     /// Optional-parameter defaults are compiled into each call site, so changing eVVAny or None
     /// here only reaches callers once they are rebuilt.
     /// </summary>
-    IList<UserByAccessPoint> rpt_UserByAccessPoint(int? OperatorID = null, HardwareType HardwareTypeId = HardwareType.eVVAny, int? DeviceId = null, bool? IsActive = null, GlobalHardwareType GlobalHardwareType = GlobalHardwareType.None);
-    Task<IList<UserByAccessPoint>> rpt_UserByAccessPointAsync(int? OperatorID = null, HardwareType HardwareTypeId = HardwareType.eVVAny, int? DeviceId = null, bool? IsActive = null, GlobalHardwareType GlobalHardwareType = GlobalHardwareType.None, CancellationToken ct = default);
+    IList<UserByAccessPoint> rpt_UserByAccessPoint(int? OperatorID = null, HardwareType HardwareTypeId = HardwareType.eVVAny, int? DeviceId = null, bool? IsActive = null, GlobalHardwareType GlobalHardwareType = GlobalHardwareType.Undefined);
+    Task<IList<UserByAccessPoint>> rpt_UserByAccessPointAsync(int? OperatorID = null, HardwareType HardwareTypeId = HardwareType.eVVAny, int? DeviceId = null, bool? IsActive = null, GlobalHardwareType GlobalHardwareType = GlobalHardwareType.Undefined, CancellationToken ct = default);
 
     /// <summary>
     /// cardholderID has no default, so it must always be passed, even when null.

@@ -48,7 +48,7 @@ public class HistoricalLogViewModel : BaseClass, IDataErrorInfo
 
     public HistoricalLogViewModel()
     {
-        this.ObjectType = ObjectType.None;
+        this.ObjectType = ObjectType.Undefined;
         IsFullObject = true;
         // Holds the selection as it stood after the previous SelectedCategories change, so the
         // next change can be compared against it.

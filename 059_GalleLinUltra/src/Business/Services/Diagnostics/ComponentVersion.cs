@@ -55,7 +55,7 @@ namespace GalleLin.Ultra.Business.Services.Diagnostics
                 list = new ObservableCollection<GalleLin.Common.ComponentVersion>(data);
                 // The client appends its own entry after the server list, so the Workstation row
                 // is always last on success.
-                list.Add(new GalleLin.Common.ComponentVersion(ComponentCategories.Workstation)
+                list.Add(new GalleLin.Common.ComponentVersion(ComponentCategories.DesktopClient)
                 {
                     ProductName = "Desktop Client",
                     ProductVersion = System.Reflection.Assembly.GetAssembly(GetType())?.GetName()?.Version ?? new Version()

@@ -102,7 +102,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Maps
 			}
 			catch (OperationCanceledException)
 			{
-				return Task.FromResult(new DeviceMapItem(0, ObjectType.None));
+				return Task.FromResult(new DeviceMapItem(0, ObjectType.Undefined));
 			}
 			catch (Exception ex)
 			{

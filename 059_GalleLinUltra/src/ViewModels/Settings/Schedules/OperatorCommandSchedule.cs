@@ -40,7 +40,7 @@ namespace GalleLin.Ultra.ViewModels.Settings.Schedules
                 ID = this.ID,
                 HardwareType = HardwareType.INPUT,      // 通过 UpdateHotCommand 修改
                 ObjectType = ObjectType.INPUT,          // 通过 UpdateHotCommand 修改
-                GlobalHardwareTypeID = GlobalHardwareType.Input,
+                GlobalHardwareTypeID = GlobalHardwareType.Inputs,
                 CommandID = HardwareCommands.ManualSetDefend,   // 通过 Parameters 修改
             };
             // EndEdit runs before the handler is attached, so these defaults are committed without
@@ -172,7 +172,7 @@ namespace GalleLin.Ultra.ViewModels.Settings.Schedules
                 }
                 else
                 {
-                    HotCommand.GlobalHardwareTypeID = GlobalHardwareType.Input;
+                    HotCommand.GlobalHardwareTypeID = GlobalHardwareType.Inputs;
                 }
                 // 具体设备号
                 if (Parameters.ContainsKey(nameof(HotCommand.ObjectID)))
