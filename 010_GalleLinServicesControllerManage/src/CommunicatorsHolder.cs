@@ -103,8 +103,8 @@ namespace GalleLin.Services.ControllerManager
             Communicators = new List<CompanyCommunicatorInfo>();
             // Both queues persist to files named after the service, so their contents survive a
             // restart and are resumed in Initializator.
-            CommandQueue = new PersistQueue<CommandMessage[]>(loggerFactory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ControllerManager].Name + ".CommandQueue.bin");
-            EventQueue = new PersistQueue<HardwareEventMessage[]>(loggerFactory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ControllerManager].Name + ".EventQueue.bin");
+            CommandQueue = new PersistQueue<CommandMessage[]>(loggerFactory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXControllerManager].Name + ".CommandQueue.bin");
+            EventQueue = new PersistQueue<HardwareEventMessage[]>(loggerFactory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXControllerManager].Name + ".EventQueue.bin");
         }
 
         public static void SetServiceCollection(IServiceCollection services)

@@ -98,7 +98,7 @@ public class ControllerManager : IControllerManagerServer
         list.Add(new ComponentVersion(ComponentCategories.ControllerManager)
         {
             Category = ComponentCategories.ControllerManager,
-            ProductName = PublicConst.Services[Common.Services.ControllerManagerService].DisplayName,
+            ProductName = PublicConst.Services[Common.Services.RALNERIXControllerManager].DisplayName,
             ProductVersion = Assembly.GetAssembly(GetType()).GetName().Version
         });
         // Holding the holder's lock keeps the communicator list from changing during enumeration.
@@ -121,7 +121,7 @@ public class ControllerManager : IControllerManagerServer
     {
         return Task.FromResult(new ComponentVersion(ComponentCategories.ControllerManager)
         {
-            ProductName = PublicConst.Services[Common.Services.ControllerManagerService].DisplayName,
+            ProductName = PublicConst.Services[Common.Services.RALNERIXControllerManager].DisplayName,
             ProductVersion = Assembly.GetExecutingAssembly().GetName().Version
         });
     }

@@ -102,7 +102,7 @@ namespace GalleLin.Services.ExTaskManager
 		{
 			return Task.FromResult(new ComponentVersion(ComponentCategories.SERVICE)
 			{
-				ProductName = GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ExTaskManager].DisplayName,
+				ProductName = GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXExTaskManager].DisplayName,
 				ProductVersion = Assembly.GetExecutingAssembly().GetName().Version
 			});
 		}
@@ -113,7 +113,7 @@ namespace GalleLin.Services.ExTaskManager
 			versions.Add(new ComponentVersion(ComponentCategories.SERVICE)
 			{
 				Category = ComponentCategories.SERVICE,
-				ProductName = GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ExTaskManager].DisplayName,
+				ProductName = GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXExTaskManager].DisplayName,
 				ProductVersion = Assembly.GetAssembly(GetType()).GetName().Version
 			});
 

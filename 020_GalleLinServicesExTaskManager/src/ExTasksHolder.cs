@@ -62,10 +62,10 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
         : base()
     {
         ExTasks = new List<CompanyExTaskInfo>();
-        ReceiveCommandQueue = new PersistQueue<CommandMessage[]>(loggerFactory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ExTaskManager].Name + ".ReceiveCommandQueue.bin");
-        ReceiveEventQueue = new PersistQueue<HardwareEventMessage[]>(loggerFactory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ExTaskManager].Name + ".ReceiveEventQueue.bin");
-        SendCommandQueue = new PersistQueue<CommandMessage[]>(loggerFactory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ExTaskManager].Name + ".SendCommandQueue.bin");
-        SendEventQueue = new PersistQueue<HardwareEventMessage[]>(loggerFactory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ExTaskManager].Name + ".SendEventQueue.bin");
+        ReceiveCommandQueue = new PersistQueue<CommandMessage[]>(loggerFactory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXExTaskManager].Name + ".ReceiveCommandQueue.bin");
+        ReceiveEventQueue = new PersistQueue<HardwareEventMessage[]>(loggerFactory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXExTaskManager].Name + ".ReceiveEventQueue.bin");
+        SendCommandQueue = new PersistQueue<CommandMessage[]>(loggerFactory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXExTaskManager].Name + ".SendCommandQueue.bin");
+        SendEventQueue = new PersistQueue<HardwareEventMessage[]>(loggerFactory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXExTaskManager].Name + ".SendEventQueue.bin");
         this.logger = logger!;
         this.eventMessage = eventMessage;
         this.commandSender = commandSender;

@@ -831,8 +831,6 @@ namespace GalleLin.Common
                     Voltage = +9,
 
                     NonSettlingError = +10,
-                    Off = 11,
-                    On = 12,
                 };
             }
             /// <summary>

@@ -63,8 +63,6 @@ namespace GalleLin.Common
 					Alarm,
 					[Description("Tamper Alarm Reset")]
 					Reset,
-					Off = 10,
-					On = 11,
 				}
 			}
 
@@ -359,8 +357,6 @@ namespace GalleLin.Common
 					Alarm,
 					[Description("Tamper Alarm Reset")]
 					Reset,
-					Off = 3,
-					On = 4,
 				}
 			}
 
@@ -414,8 +410,6 @@ namespace GalleLin.Common
 					Activated,
 					[Description("Relay Released")]
 					Deactivated,
-					Off = 3,
-					On = 4,
 					output_Closed = 5,
 					output_NoLock = 6,
 				}
@@ -584,8 +578,6 @@ namespace GalleLin.Common
 					Alarm,
 					[Description("Tamper Alarm Reset")]
 					Reset,
-					Off = 3,
-					On = 4,
 				}
 			}
 
@@ -849,8 +841,6 @@ namespace GalleLin.Common
 					Alarm,
 					[Description("Tamper Alarm Reset")]
 					Reset,
-					Off = 3,
-					On = 4,
 				}
 			}
 

@@ -61,19 +61,7 @@ namespace GalleLin.Common
                     Failed_Pulse,
                     Command_Normal,
                     Executed_Normal,
-                    Failed_Normal,
-                    Activate_Failed,
-                    Activate_Finish,
-                    Activate_Start,
-                    DeActivate_Failed,
-                    DeActivate_Finish,
-                    DeActivate_Start,
-                    Pulse_Failed,
-                    Pulse_Finish,
-                    Pulse_Start,
-                    SwitchToNormalState_Failed,
-                    SwitchToNormalState_Finish,
-                    SwitchToNormalState_Start,
+                    Failed_Normal
                 };
 
                 public ControlStatus(ValueIDs valueID)

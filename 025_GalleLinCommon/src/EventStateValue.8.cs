@@ -115,7 +115,6 @@ namespace GalleLin.Common
                     Failed_Unlock,
                     OpeningRequestSent,
                     OpeningRequested,
-                    Unlock_Error,
                 };
 
                 public ControlStatus(ValueIDs valueID)

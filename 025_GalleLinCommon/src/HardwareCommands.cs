@@ -363,7 +363,6 @@ namespace GalleLin.Common
         ReaderMomentaryOnline = 266,
         RefreshCards = 267,
         RemoteUnlock = 271,
-        ResetConfiguration = 273,
         Reset_Configuration = 275,
         RoutingManagerToDbDisconnected = 276,
         SERIAL_CONTROLLER_ONLINE_DOWNLOAD = 277,

@@ -27,11 +27,7 @@ namespace GalleLin.Common {
 
         [Display(Name = "Tellus Configuration"), ServiceName("UltraTellusConfiguration")]
         TellusConfiguration,
-        ControllerManager,
-        ControllerManagerService,
-        ExTaskManager,
         GRPCServer = 10,
-        RoutingManager = 13,
         Scheduler = 14,
         Ultra = 15,
     }

@@ -214,7 +214,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                     try
                     {
                         // Notify the system
-                        Event.Output.Send(this, cmndMsg.ObjectID, Company, OutputStatus.ValueIDs.SwitchToNormalState_Start, _communicator, DateTime.Now, cmndMsg.SenderID);
+                        Event.Output.Send(this, cmndMsg.ObjectID, Company, OutputStatus.ValueIDs.Command_Normal, _communicator, DateTime.Now, cmndMsg.SenderID);
                         // Request the Output to switch to its normal state
                         Output output = new(this, cmndMsg.ObjectID);
                         tag = output.Download(parentTag);
@@ -223,14 +223,14 @@ namespace GalleLin.Communicators.MercuryCommunicator
                         // and reject status can be routed back to this output.
                         tag.ObjectID = cmndMsg.ObjectID;
                         tag.DeviceType = MercuryDeviceType.Output;
-                        tag.GrantMsg = new OutputStatus(OutputStatus.ValueIDs.SwitchToNormalState_Finish);
-                        tag.RejectMsg = new OutputStatus(OutputStatus.ValueIDs.SwitchToNormalState_Failed);
+                        tag.GrantMsg = new OutputStatus(OutputStatus.ValueIDs.Executed_Normal);
+                        tag.RejectMsg = new OutputStatus(OutputStatus.ValueIDs.Failed_Normal);
                     }
                     catch (Exception ex)
                     {
                         // As with inputs, the Failed event carries sender -1, and the exception is
                         // logged only when the controller is online.
-                        Event.Output.Send(this, cmndMsg.ObjectID, Company, OutputStatus.ValueIDs.SwitchToNormalState_Failed, _communicator, DateTime.Now, -1);
+                        Event.Output.Send(this, cmndMsg.ObjectID, Company, OutputStatus.ValueIDs.Failed_Normal, _communicator, DateTime.Now, -1);
                         if (State == ControllerState.Online)
                         {
                             _logger.LogError(ex, "ControllerThreadCommand._OutputCmnd.Output_Normal: ");
@@ -244,7 +244,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                     try
                     {
                         // Notify the system
-                        Event.Output.Send(this, cmndMsg.ObjectID, Company, OutputStatus.ValueIDs.Activate_Start, _communicator, DateTime.Now, cmndMsg.SenderID);
+                        Event.Output.Send(this, cmndMsg.ObjectID, Company, OutputStatus.ValueIDs.Command_Activate, _communicator, DateTime.Now, cmndMsg.SenderID);
                         // Request the Output to be activated
                         Output output = new(this, cmndMsg.ObjectID);
                         // Activate, DeActivate and Pulse build tags in the same way and differ
@@ -253,12 +253,12 @@ namespace GalleLin.Communicators.MercuryCommunicator
                         tag.CompanyID = this.Company;
                         tag.ObjectID = cmndMsg.ObjectID;
                         tag.DeviceType = MercuryDeviceType.Output;
-                        tag.GrantMsg = new OutputStatus(OutputStatus.ValueIDs.Activate_Finish);
-                        tag.RejectMsg = new OutputStatus(OutputStatus.ValueIDs.Activate_Failed);
+                        tag.GrantMsg = new OutputStatus(OutputStatus.ValueIDs.Executed_Activate);
+                        tag.RejectMsg = new OutputStatus(OutputStatus.ValueIDs.Failed_Activate);
                     }
                     catch (Exception ex)
                     {
-                        Event.Output.Send(this, cmndMsg.ObjectID, Company, OutputStatus.ValueIDs.Activate_Failed, _communicator, DateTime.Now, -1);
+                        Event.Output.Send(this, cmndMsg.ObjectID, Company, OutputStatus.ValueIDs.Failed_Activate, _communicator, DateTime.Now, -1);
                         if (State == ControllerState.Online)
                         {
                             _logger.LogError(ex, "ControllerThreadCommand._OutputCmnd.Output_Activate: ");
@@ -270,19 +270,19 @@ namespace GalleLin.Communicators.MercuryCommunicator
                     try
                     {
                         // Notify the system
-                        Event.Output.Send(this, cmndMsg.ObjectID, Company, OutputStatus.ValueIDs.DeActivate_Start, _communicator, DateTime.Now, cmndMsg.SenderID);
+                        Event.Output.Send(this, cmndMsg.ObjectID, Company, OutputStatus.ValueIDs.Command_Deactivate, _communicator, DateTime.Now, cmndMsg.SenderID);
                         // Request the Output to be deactivated
                         Output output = new(this, cmndMsg.ObjectID);
                         tag = output.DeActivate(parentTag);
                         tag.CompanyID = this.Company;
                         tag.ObjectID = cmndMsg.ObjectID;
                         tag.DeviceType = MercuryDeviceType.Output;
-                        tag.GrantMsg = new OutputStatus(OutputStatus.ValueIDs.DeActivate_Finish);
-                        tag.RejectMsg = new OutputStatus(OutputStatus.ValueIDs.DeActivate_Failed);
+                        tag.GrantMsg = new OutputStatus(OutputStatus.ValueIDs.Executed_Deactivate);
+                        tag.RejectMsg = new OutputStatus(OutputStatus.ValueIDs.Failed_Deactivate);
                     }
                     catch (Exception ex)
                     {
-                        Event.Output.Send(this, cmndMsg.ObjectID, Company, OutputStatus.ValueIDs.DeActivate_Failed, _communicator, DateTime.Now, -1);
+                        Event.Output.Send(this, cmndMsg.ObjectID, Company, OutputStatus.ValueIDs.Failed_Deactivate, _communicator, DateTime.Now, -1);
                         if (State == ControllerState.Online)
                         {
                             _logger.LogError(ex, "ControllerThreadCommand._OutputCmnd.Output_DeActivate: ");
@@ -294,19 +294,19 @@ namespace GalleLin.Communicators.MercuryCommunicator
                     try
                     {
                         // Notify the system
-                        Event.Output.Send(this, cmndMsg.ObjectID, Company, OutputStatus.ValueIDs.Pulse_Start, _communicator, DateTime.Now, cmndMsg.SenderID);
+                        Event.Output.Send(this, cmndMsg.ObjectID, Company, OutputStatus.ValueIDs.Command_Pulse, _communicator, DateTime.Now, cmndMsg.SenderID);
                         // Request the Output to be pulsed
                         Output output = new(this, cmndMsg.ObjectID);
                         tag = output.Pulse(parentTag);
                         tag.CompanyID = this.Company;
                         tag.ObjectID = cmndMsg.ObjectID;
                         tag.DeviceType = MercuryDeviceType.Output;
-                        tag.GrantMsg = new OutputStatus(OutputStatus.ValueIDs.Pulse_Finish);
-                        tag.RejectMsg = new OutputStatus(OutputStatus.ValueIDs.Pulse_Failed);
+                        tag.GrantMsg = new OutputStatus(OutputStatus.ValueIDs.Executed_Pulse);
+                        tag.RejectMsg = new OutputStatus(OutputStatus.ValueIDs.Failed_Pulse);
                     }
                     catch (Exception ex)
                     {
-                        Event.Output.Send(this, cmndMsg.ObjectID, Company, OutputStatus.ValueIDs.Pulse_Failed, _communicator, DateTime.Now, -1);
+                        Event.Output.Send(this, cmndMsg.ObjectID, Company, OutputStatus.ValueIDs.Failed_Pulse, _communicator, DateTime.Now, -1);
                         if (State == ControllerState.Online)
                         {
                             _logger.LogError(ex, "ControllerThreadCommand._OutputCmnd.Output_Pulse: ");

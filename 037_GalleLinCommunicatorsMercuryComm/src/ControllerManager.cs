@@ -579,7 +579,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                     case ObjectType.MercuryElevator:
                         switch (msg.CommandID)
                         {
-                            case HardwareCommands.ResetConfiguration:
+                            case HardwareCommands.Reset_Configuration:
                             case HardwareCommands.DeviceDownload:
                             case HardwareCommands.DeleteController:
                                 _GetSioCmnd(msg, downloadFlagList, newCommandMessages, false);
@@ -904,7 +904,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                     {
                         switch (cmndMsg.CommandID)
                         {
-                            case HardwareCommands.ResetConfiguration:
+                            case HardwareCommands.Reset_Configuration:
                             case HardwareCommands.DeviceDownload:
                             case HardwareCommands.DeleteController:
                                 IList<int> controllersDeviceNumbers = _sqlConn.MercuryCardsOnControllers_GetControllersToDownload();
@@ -935,7 +935,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                         switch (cmndMsg.CommandID)
                         {
                             // Device delete, Download, Configuration send immidialy command execution to controller
-                            case HardwareCommands.ResetConfiguration:
+                            case HardwareCommands.Reset_Configuration:
                             case HardwareCommands.DeviceDownload:
                             case HardwareCommands.DeleteController:
                                 // Controllers marked for deletion are stopped and dropped from the

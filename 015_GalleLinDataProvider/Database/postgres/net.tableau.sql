@@ -1,5 +1,5 @@
 -- 050 Tableau (ExTask of the external-task manager), what its start and its report job read from a company
--- database: CustomerOptions (ReportTableauLogin/SiteName/Password/ServerAddress/ProjectName, ChemicalHistoricalLogFolder)
+-- database: CustomerOptions (TableauLogin/SiteName/Password/ServerAddress/ProjectName, ChemicalHistoricalLogFolder)
 -- and the company's workbook reports (TableauReports_GetList: FileName names the plugin and its template).
 
 -- As net.routingmanager.sql defines them.

@@ -40,19 +40,19 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
             commonAssembly = Assembly.GetAssembly(typeof(EventStateValue));
 
             // TS
-            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DCDSite, EventStateValue.DCDSite.TamperStatus.ValueIDs.On);
+            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DCDSite, EventStateValue.DCDSite.TamperStatus.ValueIDs.Alarm);
             // With no address given, the item keeps Address -1. The same action can be listed once
             // per board type, and GetMap returns only the items for the board it is asked about.
-            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DCDDoor, EventStateValue.DCDDoor.TamperStatus.ValueIDs.On);
-            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DCDRcd, EventStateValue.DCDRcd.TamperStatus.ValueIDs.On);
-            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DCDElevator, EventStateValue.DCDElevator.TamperStatus.ValueIDs.On);
-            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.TamperStatus.ValueIDs.On);
+            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DCDDoor, EventStateValue.DCDDoor.TamperStatus.ValueIDs.Alarm);
+            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DCDRcd, EventStateValue.DCDRcd.TamperStatus.ValueIDs.Alarm);
+            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DCDElevator, EventStateValue.DCDElevator.TamperStatus.ValueIDs.Alarm);
+            AddMap(HistoryActionType.ActivatedTamper, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.TamperStatus.ValueIDs.Alarm);
 
-            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDSite, EventStateValue.DCDSite.TamperStatus.ValueIDs.Off);
-            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDDoor, EventStateValue.DCDDoor.TamperStatus.ValueIDs.Off);
-            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDRcd, EventStateValue.DCDRcd.TamperStatus.ValueIDs.Off);
-            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDElevator, EventStateValue.DCDElevator.TamperStatus.ValueIDs.Off);
-            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.TamperStatus.ValueIDs.Off);
+            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDSite, EventStateValue.DCDSite.TamperStatus.ValueIDs.Reset);
+            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDDoor, EventStateValue.DCDDoor.TamperStatus.ValueIDs.Reset);
+            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDRcd, EventStateValue.DCDRcd.TamperStatus.ValueIDs.Reset);
+            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDElevator, EventStateValue.DCDElevator.TamperStatus.ValueIDs.Reset);
+            AddMap(HistoryActionType.DeactivatedTamper, ObjectType.DCDElevatorCar, EventStateValue.DCDElevatorCar.TamperStatus.ValueIDs.Reset);
 
             // Alarms
             AddMap(HistoryActionType.Input1Alarm, ObjectType.DCDDoor, EventStateValue.DCDDoorAlarm.AlarmStatus.ValueIDs.Alarm, 1);

@@ -29,7 +29,7 @@ public static class ServiceConfigurationExtention
         serviceCollection.AddAutoMapper(typeof(ControllerManagerAutomapperProfile));
         serviceCollection.TryAddSingleton<ErrorHandlingInterceptor>();
         // The database context is named after the ControllerManager entry in PublicConst.Services.
-        serviceCollection.AddScopedMasterTransientDbContext(Configuration, PublicConst.Services[GalleLin.Common.Services.ControllerManager].DisplayName);
+        serviceCollection.AddScopedMasterTransientDbContext(Configuration, PublicConst.Services[GalleLin.Common.Services.RALNERIXControllerManager].DisplayName);
         serviceCollection.AddSingleton(typeof(ILoggerAdapter<>), typeof(LoggerAdapter<>));
         // Registers the IControllerManagerServer the gRPC service calls into.
         serviceCollection.AddUltraControllerManager(Configuration);

@@ -31,7 +31,7 @@ public static class ServiceConfigurationExtention
         serviceCollection.AddAutoMapper(typeof(ExTaskManagerAutomapperProfile));
         serviceCollection.TryAddSingleton<ErrorHandlingInterceptor>();
         // The database context is named after the ExTaskManager entry in PublicConst.Services.
-        serviceCollection.AddScopedMasterTransientDbContext(Configuration, PublicConst.Services[GalleLin.Common.Services.ExTaskManager].DisplayName);
+        serviceCollection.AddScopedMasterTransientDbContext(Configuration, PublicConst.Services[GalleLin.Common.Services.RALNERIXExTaskManager].DisplayName);
         // Open generic registration gives one logger adapter per class, such as
         // ILoggerAdapter<ExTaskManager>.
         serviceCollection.AddSingleton(typeof(ILoggerAdapter<>), typeof(LoggerAdapter<>));

@@ -52,13 +52,13 @@ internal class LockCommandProcessor
                 return;
 
             // A nonzero errcode means the cloud refused the request. The error message, not the
-            // operator name, goes out with the Unlock_Error event.
+            // operator name, goes out with the Failed_Unlock event.
             if (result.errcode != 0)
             {
                 CommonLog.Instance.WriteError($"Unlock lock failed: {result.errcode} - {result.errmsg}");
 
                 await MobileLockOneCommunicator.Instance.EventSender.SendLockControlStatus(
-                    EventStateValue.MobileLockOneLock.ControlStatus.ValueIDs.Unlock_Error,
+                    EventStateValue.MobileLockOneLock.ControlStatus.ValueIDs.Failed_Unlock,
                     lockId,
                     result.errmsg);
 

@@ -224,7 +224,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
           CompanyLog.Instance.Log.Information((string) string.Format("FullDownload command received (lockId: {0})", (object) cmd.ObjectID));
           this._LockCommandProcessor.FullDownload(cmd.ObjectID, cmd, true).ConfigureAwait(false);
           break;
-        case HardwareCommands.Unlock:
+        case HardwareCommands.Door_Unlock:
           CompanyLog.Instance.Log.Information((string)string.Format("Unlock lock command received (lockId: {0})", (object)cmd.ObjectID));
           this._LockCommandProcessor.Unlock(cmd.ObjectID, cmd.SenderID).ConfigureAwait(false);
           break;

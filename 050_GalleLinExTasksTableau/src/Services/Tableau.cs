@@ -439,11 +439,11 @@ namespace GalleLin.ExTasks.Tableau.Services
                     // this point, an exception is only logged.
                     dbOK = true;
 
-                    tableauAccount.Login = CustomerOptions.FirstOrDefault(x => x.Name == CustomerOption.ReportTableauLogin)?.Value ?? string.Empty;
-                    tableauAccount.SiteName = CustomerOptions.FirstOrDefault(x => x.Name == CustomerOption.ReportTableauSiteName)?.Value ?? string.Empty;
-                    tableauAccount.Password = CustomerOptions.FirstOrDefault(x => x.Name == CustomerOption.ReportTableauPassword)?.Value ?? string.Empty;
-                    tableauAccount.ServerAddress = CustomerOptions.FirstOrDefault(x => x.Name == CustomerOption.ReportTableauServerAddress)?.Value ?? string.Empty;
-                    tableauAccount.ProjectName = CustomerOptions.FirstOrDefault(x => x.Name == CustomerOption.ReportTableauProjectName)?.Value ?? string.Empty;
+                    tableauAccount.Login = CustomerOptions.FirstOrDefault(x => x.Name == CustomerOption.TableauLogin)?.Value ?? string.Empty;
+                    tableauAccount.SiteName = CustomerOptions.FirstOrDefault(x => x.Name == CustomerOption.TableauSiteName)?.Value ?? string.Empty;
+                    tableauAccount.Password = CustomerOptions.FirstOrDefault(x => x.Name == CustomerOption.TableauPassword)?.Value ?? string.Empty;
+                    tableauAccount.ServerAddress = CustomerOptions.FirstOrDefault(x => x.Name == CustomerOption.TableauServerAddress)?.Value ?? string.Empty;
+                    tableauAccount.ProjectName = CustomerOptions.FirstOrDefault(x => x.Name == CustomerOption.TableauProjectName)?.Value ?? string.Empty;
 
                     // All five options are required. Any one missing raises
                     // TableauConfigsAreMissing and leaves report commands disabled.

@@ -60,7 +60,7 @@ namespace GalleLin.Tests.ControllerManager
             // Main sets this before BuildHost; the test builds the host the same way.
             typeof(Program).GetField("configurationRoot", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, configuration);
             // The holder's queues persist beside the program; commands of an earlier run are not this run's.
-            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ControllerManager].Name + ".*Queue.bin"))
+            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXControllerManager].Name + ".*Queue.bin"))
                 File.Delete(file);
             Host = Program.BuildHost(Array.Empty<string>());
             await Host.StartAsync();
@@ -156,7 +156,7 @@ namespace GalleLin.Tests.ControllerManager
         {
             var version = await host.Client.GetVersion();
 
-            Assert.Equal(GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ControllerManagerService].DisplayName, version.ProductName);
+            Assert.Equal(GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXControllerManager].DisplayName, version.ProductName);
             Assert.True(CommunicatorsHolder.Instance.Initialized);
             Assert.DoesNotContain(CommunicatorsHolder.Instance.Communicators, c => c.CompanyID == 1);
         }
@@ -185,12 +185,12 @@ namespace GalleLin.Tests.ControllerManager
             await host.Client.SendCommandMessage(new[]
             {
                 // Company 1 is unlicensed: no communicator of it is loaded, so its command goes nowhere.
-                new GalleLin.Common.CommandMessage { CompanyID = 1, CommandID = HardwareCommands.ResetConfiguration, ObjectType = ObjectType.Controller, ObjectID = 7, HardwareType = HardwareType.Default },
-                new GalleLin.Common.CommandMessage { CompanyID = 3, CommandID = HardwareCommands.ResetConfiguration, ObjectType = ObjectType.Controller, ObjectID = 8, HardwareType = HardwareType.DCD },
+                new GalleLin.Common.CommandMessage { CompanyID = 1, CommandID = HardwareCommands.Reset_Configuration, ObjectType = ObjectType.Controller, ObjectID = 7, HardwareType = HardwareType.Default },
+                new GalleLin.Common.CommandMessage { CompanyID = 3, CommandID = HardwareCommands.Reset_Configuration, ObjectType = ObjectType.Controller, ObjectID = 8, HardwareType = HardwareType.DCD },
             });
             await Until(() => received.Count > 0);
             // A command a loaded module sends through the holder (IModulesHolder) takes the same way.
-            ((IModulesHolder)CommunicatorsHolder.Instance).SendCommand(new GalleLin.Common.CommandMessage { CompanyID = 3, CommandID = HardwareCommands.ResetConfiguration, ObjectType = ObjectType.Controller, ObjectID = 9, HardwareType = HardwareType.DCD });
+            ((IModulesHolder)CommunicatorsHolder.Instance).SendCommand(new GalleLin.Common.CommandMessage { CompanyID = 3, CommandID = HardwareCommands.Reset_Configuration, ObjectType = ObjectType.Controller, ObjectID = 9, HardwareType = HardwareType.DCD });
             await Until(() => received.Count > 1);
 
             Assert.Equal(new[] { 8, 9 }, received.SelectMany(batch => batch).Select(c => c.ObjectID));
@@ -204,7 +204,7 @@ namespace GalleLin.Tests.ControllerManager
             var versions = await host.Client.GetVersions(4);
             var unlicensed = await host.Client.GetVersions(1);
 
-            Assert.Equal(new[] { GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ControllerManagerService].DisplayName, "GalleLin.Communicators.DcdCommunicator" }, versions.Select(v => v.ProductName));
+            Assert.Equal(new[] { GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXControllerManager].DisplayName, "GalleLin.Communicators.DcdCommunicator" }, versions.Select(v => v.ProductName));
             Assert.Single(unlicensed);
         }
     }

@@ -81,7 +81,7 @@ namespace GalleLin.Tests.DcdCommunicator
             Program.BuildConfiguration = builder => builder.AddInMemoryCollection(settings);
             var configuration = new ConfigurationBuilder().AddInMemoryCollection(settings).Build();
             typeof(Program).GetField("configurationRoot", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, configuration);
-            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ControllerManager].Name + ".*Queue.bin"))
+            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXControllerManager].Name + ".*Queue.bin"))
                 File.Delete(file);
             host = Program.BuildHost(Array.Empty<string>());
             await host.StartAsync();
@@ -235,7 +235,7 @@ namespace GalleLin.Tests.DcdCommunicator
 
             // The site's tamper goes into its history; the driver's next history poll reads it.
             fixture.Device.QueueHistory(DcdJobFixture.SiteAddress, 0 /* H_TAMPER */, DateTime.UtcNow, DcdJobFixture.SiteBoard);
-            var tamper = typeof(EventStateValue.DCDSite.TamperStatus.ValueIDs).FullName + "." + EventStateValue.DCDSite.TamperStatus.ValueIDs.On;
+            var tamper = typeof(EventStateValue.DCDSite.TamperStatus.ValueIDs).FullName + "." + EventStateValue.DCDSite.TamperStatus.ValueIDs.Alarm;
             GalleLin.Grpc.HardwareEventMessageService.HardwareEventMessage received = null;
             for (var i = 0; i < 200 && received == null; i++)
             {

@@ -131,7 +131,7 @@ namespace GalleLin.Tests.ExTaskManager
             var versions = await fixture.Client.GetVersions(1);
 
             var service = Assert.Single(versions, v => v.Category == ComponentCategories.SERVICE);
-            Assert.Equal(GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ExTaskManager].DisplayName, service.ProductName);
+            Assert.Equal(GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXExTaskManager].DisplayName, service.ProductName);
         }
 
         [Fact]

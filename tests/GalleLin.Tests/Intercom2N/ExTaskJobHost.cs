@@ -89,7 +89,7 @@ namespace GalleLin.Tests.Intercom2N
             };
             routingManager.Start();
 
-            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ExTaskManager].Name + ".*Queue.bin"))
+            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXExTaskManager].Name + ".*Queue.bin"))
                 File.Delete(file);
             int port = FreePort();
             host = UltraExTaskManager.Program.BuildHost(new[]

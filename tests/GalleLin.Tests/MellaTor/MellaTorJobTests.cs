@@ -65,7 +65,7 @@ namespace GalleLin.Tests.MellaTor
             };
             routingManager.Start();
 
-            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ExTaskManager].Name + ".*Queue.bin"))
+            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXExTaskManager].Name + ".*Queue.bin"))
                 File.Delete(file);
             host = UltraExTaskManager.Program.BuildHost(new[]
             {

@@ -84,7 +84,7 @@ namespace GalleLin.Tests.Mercury
             Program.BuildConfiguration = builder => builder.AddInMemoryCollection(settings);
             var configuration = new ConfigurationBuilder().AddInMemoryCollection(settings).Build();
             typeof(Program).GetField("configurationRoot", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, configuration);
-            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.ControllerManager].Name + ".*Queue.bin"))
+            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXControllerManager].Name + ".*Queue.bin"))
                 File.Delete(file);
             host = Program.BuildHost(Array.Empty<string>());
             await host.StartAsync();

@@ -76,7 +76,7 @@ namespace GalleLin.Tests.Mercury
             Assert.NotNull(command);
             Assert.Equal(MercuryJobFixture.ControllerID, command.Scp);
             // The controller's acknowledgement of the command's sequence number finishes it.
-            Assert.NotNull(await fixture.EventAsync(e => e.ObjectID == MercuryJobFixture.OutputID && e.StateValueID.Value.EndsWith("." + OutputControl.Activate_Finish)));
+            Assert.NotNull(await fixture.EventAsync(e => e.ObjectID == MercuryJobFixture.OutputID && e.StateValueID.Value.EndsWith("." + OutputControl.Executed_Activate)));
             // Its change-of-state transaction for control point 3 is the output's state.
             var state = await fixture.EventAsync(e => e.ObjectID == MercuryJobFixture.OutputID && e.StateValueID.Value.EndsWith("." + OutputStatus.Latched));
             Assert.NotNull(state);

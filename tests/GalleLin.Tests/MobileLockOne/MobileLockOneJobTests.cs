@@ -68,7 +68,7 @@ namespace GalleLin.Tests.MobileLockOne
         [Fact]
         public async Task Unlock_over_grpc_reaches_the_cloud_with_the_token_the_communicator_obtained_and_opens_the_lock()
         {
-            await fixture.Send(HardwareCommands.Unlock, ObjectType.MobileLockOneLock, MobileLockOneJobFixture.LockID);
+            await fixture.Send(HardwareCommands.Door_Unlock, ObjectType.MobileLockOneLock, MobileLockOneJobFixture.LockID);
 
             var sent = await fixture.EventAsync(e => e.ObjectID == MobileLockOneJobFixture.LockID && e.StateValueID.Value.EndsWith("." + ControlStatus.OpeningRequestSent));
             Assert.NotNull(sent);
@@ -84,9 +84,9 @@ namespace GalleLin.Tests.MobileLockOne
         [Fact]
         public async Task An_unlock_the_cloud_refuses_comes_back_as_an_unlock_error_carrying_the_clouds_message()
         {
-            await fixture.Send(HardwareCommands.Unlock, ObjectType.MobileLockOneLock, MobileLockOneJobFixture.OfflineLockID);
+            await fixture.Send(HardwareCommands.Door_Unlock, ObjectType.MobileLockOneLock, MobileLockOneJobFixture.OfflineLockID);
 
-            var error = await fixture.EventAsync(e => e.ObjectID == MobileLockOneJobFixture.OfflineLockID && e.StateValueID.Value.EndsWith("." + ControlStatus.Unlock_Error));
+            var error = await fixture.EventAsync(e => e.ObjectID == MobileLockOneJobFixture.OfflineLockID && e.StateValueID.Value.EndsWith("." + ControlStatus.Failed_Unlock));
             Assert.NotNull(error);
             Assert.Equal("the gateway is offline. Please check and try again", error.AdditionalInfo);
             Assert.DoesNotContain(fixture.RoutingManager.Events, e => e.ObjectID == MobileLockOneJobFixture.OfflineLockID && e.StateValueID.Value.EndsWith("." + ControlStatus.OpeningRequestSent));

@@ -26,8 +26,8 @@ namespace GalleLin.Tests.Tableau
         {
             await Server.StartAsync();
             await Host.CreateDatabasesAsync(new[] { "net.tableau.sql" }, new[] { "log.tableau.sql" });
-            await ExTaskJobHost.Execute(Host.Net, @"INSERT INTO customeroptions (name, value) VALUES ('ReportTableauLogin', 'reports'), ('ReportTableauPassword', 'tableau-secret'),
-                ('ReportTableauSiteName', 'ultra'), ('ReportTableauServerAddress', @p0), ('ReportTableauProjectName', 'access control')", Server.Address);
+            await ExTaskJobHost.Execute(Host.Net, @"INSERT INTO customeroptions (name, value) VALUES ('TableauLogin', 'reports'), ('TableauPassword', 'tableau-secret'),
+                ('TableauSiteName', 'ultra'), ('TableauServerAddress', @p0), ('TableauProjectName', 'access control')", Server.Address);
             await ExTaskJobHost.Execute(Host.Net, "INSERT INTO tableaureports (id, name, filename, workbookname) VALUES (1, 'Doors swipes', 'DoorsSwipes', 'DoorsSwipes')");
             await ExTaskJobHost.Execute(Host.Log, @"INSERT INTO eventcategories (id, name) VALUES (5, 'Access Control'), (2, 'System');
                 INSERT INTO eventtypes (eventcategoryid, eventid, eventtext) VALUES (5, 1, 'Access granted'), (2, 1, 'Service started');
