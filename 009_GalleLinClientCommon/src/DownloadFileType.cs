@@ -19,5 +19,7 @@ namespace GalleLin.ClientCommon
     InActiveCards,
     Temporary,
     MapItemPicture,
+    Msi,
+    MgiDataBase,
   }
 }

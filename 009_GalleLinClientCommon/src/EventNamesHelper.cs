@@ -26,13 +26,30 @@ public static class EventNamesHelper
     /// <summary>
     /// A category with its events; the Selected lists hold what a screen has checked.
     /// </summary>
-    public class EventCategory
+    public class EventCategory : System.ComponentModel.INotifyPropertyChanged
     {
         public EventStateIDs Category { get; set; }
         public string Name { get; set; }
         public List<EventType> Events { get; set; } = new();
         public List<int> SelectedEventsList { get; set; } = new();
-        public List<object> SelectedEventsObjList { get; set; } = new();
+
+        private List<object> selectedEventsObjList = new();
+        /// <summary>
+        /// The checked event type IDs as the event list editor holds them; setting it also sets
+        /// SelectedEventsList and tells the listeners.
+        /// </summary>
+        public List<object> SelectedEventsObjList
+        {
+            get { return selectedEventsObjList; }
+            set
+            {
+                selectedEventsObjList = value ?? new();
+                SelectedEventsList = selectedEventsObjList.Select(x => Convert.ToInt32(x)).ToList();
+                PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(SelectedEventsObjList)));
+            }
+        }
+
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
     }
 
     private static readonly Dictionary<string, Type> valueEnums = typeof(EventStateValue)

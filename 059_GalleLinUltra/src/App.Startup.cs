@@ -36,16 +36,5 @@ namespace GalleLin.Ultra
             ShutdownMode = ShutdownMode.OnMainWindowClose;
             mainWindow.Show();
         }
-
-        /// <summary>
-        /// The server is upgrading from the uploaded package: the main window gives way to the upgrade
-        /// window, which waits for the result and then ends the application.
-        /// </summary>
-        public void RunUpgrade(string FileName)
-        {
-            ShutdownMode = ShutdownMode.OnExplicitShutdown;
-            MainWindow?.Hide();
-            new SystemUpgrade(FileName).Show();
-        }
     }
 }

@@ -13,6 +13,11 @@ namespace GalleLin.Ultra
     public partial class App : Application
     {
         /// <summary>
+        /// The running application as App (the screens read App.Current.serviceProvider).
+        /// </summary>
+        public static new App Current => (App)Application.Current;
+
+        /// <summary>
         /// The container built at start; the windows and caches are resolved from it.
         /// </summary>
         public ServiceProvider serviceProvider { get; private set; }

@@ -140,6 +140,13 @@ namespace GalleLin.ClientCommon.WebServiceModels
         }
 
         /// <summary>
+        /// Prepares a new object before its first edit; the base has nothing to prepare.
+        /// </summary>
+        public virtual void Init()
+        {
+        }
+
+        /// <summary>
         /// Whether leaving the object should ask to save it
         /// </summary>
         public virtual bool AskForSaving()

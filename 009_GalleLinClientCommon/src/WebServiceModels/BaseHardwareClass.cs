@@ -5,7 +5,7 @@ namespace GalleLin.ClientCommon.WebServiceModels
     /// <summary>
     /// Base of the client models of hardware and other tenant-owned objects.
     /// </summary>
-    public class BaseHardwareClass : BaseClass
+    public class BaseHardwareClass : BaseClass, GalleLin.ClientCommon.WebServiceModels.Interfaces.IGroupFilter
     {
         private int tenantID;
         private HardwareType hardwareType;

@@ -9,6 +9,7 @@ public class CardholderFieldMap : CardholderField
 {
     public int Card { get; set; }
     public string UserColumnName { get; set; }
+    public int UserColumnID { get; set; }
     public CardholderField UserField { get; set; }
     public string CardProdNumber { get; set; }
     public int ColumnID { get; set; }

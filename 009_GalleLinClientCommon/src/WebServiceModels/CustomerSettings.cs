@@ -6,7 +6,7 @@ namespace GalleLin.ClientCommon.WebServiceModels;
 /// <summary>
 /// The site settings read at sign-in and edited on the customer settings screen.
 /// </summary>
-public class CustomerSettings : BaseClass
+public class CustomerSettings : BaseHardwareClass
 {
     private DateTime defaultCardExpirationDate;
     public DateTime DefaultCardExpirationDate

@@ -5,7 +5,7 @@ namespace GalleLin.ClientCommon.WebServiceModels;
 /// <summary>
 /// The server's folders.
 /// </summary>
-public class FoldersConfiguration : BaseClass
+public class FoldersConfiguration : BaseHardwareClass
 {
 
 }

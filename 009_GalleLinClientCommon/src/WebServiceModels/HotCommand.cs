@@ -21,6 +21,13 @@ public class HotCommand : BaseHardwareClass
         set { Set(ref globalHardwareTypeID, value); }
     }
 
+    private int groupID;
+    public int GroupID
+    {
+        get { return groupID; }
+        set { Set(ref groupID, value); }
+    }
+
     private HardwareCommands commandID;
     public HardwareCommands CommandID
     {

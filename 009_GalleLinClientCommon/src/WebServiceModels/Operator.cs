@@ -6,8 +6,29 @@ namespace GalleLin.ClientCommon.WebServiceModels;
 /// <summary>
 /// An operator: sign-in, level, tenants and settings. SessionID is set on the operator returned at sign-in.
 /// </summary>
-public class Operator : BaseHardwareClass
+public class Operator : BaseHardwareClass, System.ComponentModel.IDataErrorInfo
 {
+    /// <summary>
+    /// The operators screen's check: the password and its confirmation must match (a domain
+    /// account has no password here). Other properties carry no rule.
+    /// </summary>
+    public string this[string columnName]
+    {
+        get
+        {
+            if ((columnName == nameof(Password) || columnName == nameof(ConfirmPwd))
+                && !IsDomainAccount && (Password ?? string.Empty) != (ConfirmPwd ?? string.Empty))
+            {
+                return "The password and its confirmation differ";
+            }
+            return null;
+        }
+    }
+
+    [Newtonsoft.Json.JsonIgnore]
+    [System.Text.Json.Serialization.JsonIgnore]
+    public string Error => null;
+
     private string password;
     public string Password
     {

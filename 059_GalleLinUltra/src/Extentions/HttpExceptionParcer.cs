@@ -16,6 +16,14 @@ namespace GalleLin.Ultra.Extentions
     {
         private static String ServerErrorMessage = "Wrong server response." + Environment.NewLine + "Check server Url or see server logs";
         private static String CheckUrl = Environment.NewLine + "Check server Url";
+        /// <summary>
+        /// The same, called on the exception with the owner element (some caches call it so).
+        /// </summary>
+        public static void RequestErrorParce(this Exception ex, UIElement owner, string Message = null)
+        {
+            owner.RequestErrorParce(ex, Message);
+        }
+
         public static void RequestErrorParce(this UIElement owner, Exception ex, string Message = null)
         {
             // Cancellation is expected and is never shown as an error.

@@ -56,7 +56,7 @@ namespace GalleLin.Ultra.Helpers
         {
             try
             {
-                MainWindow mainWindow = System.Windows.Application.Current.MainWindow as MainWindow;
+                IMainWindow mainWindow = System.Windows.Application.Current.MainWindow as IMainWindow;
                 if (mainWindow != null)
                 {
                     DevExpress.Xpf.Docking.LayoutPanel panel = mainWindow.DockManager.ActiveDockItem as DevExpress.Xpf.Docking.LayoutPanel;

@@ -84,7 +84,7 @@ namespace GalleLin.Ultra.Interfaces
         /// <param name="MgiClipID">
         /// Ид. видеоклипа.
         /// </param>
-        Task ShowHistoricalVideo(int AlarmID, int CameraID, DateTime? UtcTime, int MgiClipID);
+        Task ShowHistoricalVideo(int AlarmID, int CameraID, DateTime? UtcTime = null, int MgiClipID = 0);
 
         /// <summary>
         /// Доступ к текущему объекту журнала событий.

@@ -21,7 +21,7 @@ namespace GalleLin.Ultra.Interfaces
         /// <returns>
         /// Возвращает подготовленную информацию с определенными полями контроллеров.
         /// </returns>
-        Task<ObservableCollection<BaseHardwareClass>> Load_Controllers(List<HardwareType> AllowedHardwarwareType, ICacheConsumer window, ILongTask? LongTask, List<BaseHardwareClass> all);
+        Task<ObservableCollection<BaseHardwareClass>> Load_Controllers(List<HardwareType> hardwareFilter, ICacheConsumer imageVerForm, ILongTask? progressBarControl, List<BaseHardwareClass> monitorGroupHardware);
 
         /// <summary>
         /// Метод загрузки дверей контроллеров в представление.
@@ -29,7 +29,7 @@ namespace GalleLin.Ultra.Interfaces
         /// <returns>
         /// Возвращает подготовленную информацию с определенными полями дверей контроллеров.
         /// </returns>
-        Task<ObservableCollection<BaseHardwareClass>> Load_Doors(List<HardwareType> AllowedHardwarwareType, ICacheConsumer window, ILongTask? LongTask, List<BaseHardwareClass> all);
+        Task<ObservableCollection<BaseHardwareClass>> Load_Doors(List<HardwareType> hardwareFilter, ICacheConsumer imageVerForm, ILongTask? progressBarControl, List<BaseHardwareClass> monitorGroupHardware);
 
         /// <summary>
         /// Метод загрузки лифтов контроллеров в представление.

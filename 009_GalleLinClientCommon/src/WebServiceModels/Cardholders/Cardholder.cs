@@ -8,10 +8,6 @@ namespace GalleLin.ClientCommon.WebServiceModels.Cardholders
     public class Cardholder : CardholderBase
     {
         /// <summary>
-        /// Employee identificator
-        /// </summary>
-        public string EmployeeID { get; set; }
-        /// <summary>
         /// Cardholder type
         /// </summary>
         public CardholderType CardholderType { get; set; }
@@ -20,9 +16,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.Cardholders
         public byte[] CurrentImage { get; set; }
         public byte[] CurrentImageSafe { get; set; }
         public byte[] Fingerprint { get; set; }
-        public string FirstName { get; set; }
         public string FullName { get; set; }
-        public string LastName { get; set; }
         public System.Collections.Generic.List<BaseHardwareClass> Hardware { get; set; }
         public System.Collections.Generic.List<byte[]> Images { get; set; }
         public bool IsChecked { get; set; }
@@ -31,7 +25,6 @@ namespace GalleLin.ClientCommon.WebServiceModels.Cardholders
         public string PersonNumber { get; set; }
         public string TenantNames { get; set; }
         public int TenantSerialNumber { get; set; }
-        public System.Collections.Generic.List<int> Tenants { get; set; }
         public object ThreatLevel { get; set; }
         public int ThreatLevelId { get; set; }
         public string ThreatLevellName { get; set; }

@@ -7,5 +7,6 @@ namespace GalleLin.ClientCommon.WebServiceModels.Cardholders
     {
         public string FullName { get; set; }
         public int TenantSerialNumber { get; set; }
+        public GalleLin.Common.CardholderField FieldID { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.Cardholders;
 /// <summary>
 /// The doors with FENRIVEX tags.
 /// </summary>
-public class FENRIVEXDoors : BaseClass
+public class FENRIVEXDoors : BaseHardwareClass
 {
     private ObservableCollection<FENRIVEXDoor> doors = new();
     public ObservableCollection<FENRIVEXDoor> Doors

@@ -6,7 +6,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.DbOperatrion;
 /// <summary>
 /// The cardholders auto import: how the columns of the import file map to the cardholder fields.
 /// </summary>
-public class AutoImportConfig : BaseClass
+public class AutoImportConfig : BaseHardwareClass
 {
     public ObservableCollection<CardholderFieldMap> FieldMaps { get; set; } = new();
 }

@@ -6,7 +6,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.DbOperatrion;
 /// <summary>
 /// Importing cardholders from a file.
 /// </summary>
-public class CardholdersImportSettings : BaseClass
+public class CardholdersImportSettings : BaseHardwareClass
 {
     private string filePath;
     public string FilePath

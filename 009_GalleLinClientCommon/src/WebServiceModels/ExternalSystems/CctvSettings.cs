@@ -5,7 +5,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.ExternalSystems;
 /// <summary>
 /// The CCTV systems' connection settings.
 /// </summary>
-public class CctvSettings : BaseClass
+public class CctvSettings : BaseHardwareClass
 {
     private MgiCctvSettings mgi = new();
     public MgiCctvSettings Mgi
@@ -28,6 +28,10 @@ public class CctvSettings : BaseClass
     {
         public string GroupedToken { get; set; }
         public bool IsOnline { get; set; }
+        /// <summary>
+        /// Whether the Digital Watchdog server is reached through its cloud (the player checks it).
+        /// </summary>
+        public bool IsCloudBased { get; set; }
         public bool CreateClipOnAlarm { get; set; }
     }
     
@@ -39,5 +43,13 @@ public class CctvSettings : BaseClass
         public string Address { get; set; }
         public string Login { get; set; }
         public string Password { get; set; }
+        /// <summary>
+        /// Whether the server reached the Digital Watchdog server (the players check it).
+        /// </summary>
+        public bool IsOnline { get; set; }
+        /// <summary>
+        /// Whether the Digital Watchdog server is reached through its cloud (the player checks it).
+        /// </summary>
+        public bool IsCloudBased { get; set; }
     }
 }

@@ -14,4 +14,11 @@ public class FaceRecognitionCardholderGroup : BaseClass
         set { Set(ref groupID, value); }
     }
 
+    /// <summary>
+    /// A copy of the group, typed (the group edit dialog takes one).
+    /// </summary>
+    public override FaceRecognitionCardholderGroup Clone()
+    {
+        return (FaceRecognitionCardholderGroup)base.Clone();
+    }
 }

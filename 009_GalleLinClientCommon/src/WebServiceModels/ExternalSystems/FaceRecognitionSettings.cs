@@ -6,7 +6,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.ExternalSystems;
 /// <summary>
 /// The face recognition settings: the cardholder groups it knows.
 /// </summary>
-public class FaceRecognitionSettings : BaseClass
+public class FaceRecognitionSettings : BaseHardwareClass
 {
     private ObservableCollection<FaceRecognitionCardholderGroup> cadrholderGroups = new();
     public ObservableCollection<FaceRecognitionCardholderGroup> CadrholderGroups

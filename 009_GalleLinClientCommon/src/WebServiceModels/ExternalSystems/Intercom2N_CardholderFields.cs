@@ -5,7 +5,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.ExternalSystems;
 /// <summary>
 /// The cardholder fields sent to the 2N intercoms.
 /// </summary>
-public class Intercom2N_CardholderFields : BaseClass
+public class Intercom2N_CardholderFields : BaseHardwareClass
 {
 
 }

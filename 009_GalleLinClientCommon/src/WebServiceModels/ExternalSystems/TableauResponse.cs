@@ -7,7 +7,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.ExternalSystems;
 /// </summary>
 public class TableauResponse
 {
-    public string RequestID { get; set; }
+    public Guid RequestID { get; set; }
     public bool IsFinished { get; set; }
     public bool IsSuccess { get; set; }
     public string Message { get; set; }

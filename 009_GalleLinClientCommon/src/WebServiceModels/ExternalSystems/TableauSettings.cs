@@ -5,7 +5,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.ExternalSystems;
 /// <summary>
 /// The Tableau server and project the reports use.
 /// </summary>
-public class TableauSettings : BaseClass
+public class TableauSettings : BaseHardwareClass
 {
     private string serverAddress;
     public string ServerAddress

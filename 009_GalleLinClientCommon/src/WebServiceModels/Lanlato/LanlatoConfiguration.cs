@@ -5,7 +5,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.Lanlato;
 /// <summary>
 /// The Lanlato cloud connection.
 /// </summary>
-public class LanlatoConfiguration : BaseClass
+public class LanlatoConfiguration : BaseHardwareClass
 {
 
 }

@@ -5,7 +5,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.MobileLockOne;
 /// <summary>
 /// The MobileLockOne cloud connection.
 /// </summary>
-public class MobileLockOneConfiguration : BaseClass
+public class MobileLockOneConfiguration : BaseHardwareClass
 {
 
 }

@@ -5,7 +5,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.Settings;
 /// <summary>
 /// The product registration: the site, the company and its dealer.
 /// </summary>
-public class CompanyInformation : BaseClass
+public class CompanyInformation : BaseHardwareClass
 {
     private string systemSerialNumber;
     public string SystemSerialNumber

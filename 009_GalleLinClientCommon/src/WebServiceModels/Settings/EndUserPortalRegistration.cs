@@ -5,7 +5,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.Settings;
 /// <summary>
 /// The site's registration at the end user portal, with its two contacts.
 /// </summary>
-public class EndUserPortalRegistration : BaseClass
+public class EndUserPortalRegistration : BaseHardwareClass
 {
     private string siteName;
     public string SiteName

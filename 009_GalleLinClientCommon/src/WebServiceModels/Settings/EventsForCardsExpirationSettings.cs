@@ -6,7 +6,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.Settings;
 /// <summary>
 /// The events raised for cards about to expire.
 /// </summary>
-public class EventsForCardsExpirationSettings : BaseClass
+public class EventsForCardsExpirationSettings : BaseHardwareClass
 {
     private List<AlarmEventKey> assignedEvents = new();
     public List<AlarmEventKey> AssignedEvents

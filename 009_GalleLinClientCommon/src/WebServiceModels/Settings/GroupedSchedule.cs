@@ -15,5 +15,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.Settings
         /// Schedule that ends the command
         /// </summary>
         public ScheduledTask EndSchedule { get; set; }
+        public OperatorCommand StartCommand { get; set; }
+        public OperatorCommand EndCommand { get; set; }
     }
 }

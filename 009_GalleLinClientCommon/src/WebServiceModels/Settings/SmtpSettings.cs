@@ -5,7 +5,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.Settings;
 /// <summary>
 /// The mail server.
 /// </summary>
-public class SmtpSettings : BaseClass
+public class SmtpSettings : BaseHardwareClass
 {
     private bool smtpRequiredAuthentication;
     public bool SmtpRequiredAuthentication

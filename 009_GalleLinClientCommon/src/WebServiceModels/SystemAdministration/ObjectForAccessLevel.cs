@@ -5,7 +5,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 /// <summary>
 /// A device that can go into an access level.
 /// </summary>
-public class ObjectForAccessLevel : BaseHardwareClass
+public class ObjectForAccessLevel : BaseHardwareOnControllerClass
 {
 
     public object BaseObject { get; set; }
@@ -14,5 +14,6 @@ public class ObjectForAccessLevel : BaseHardwareClass
     public string SubPath { get; set; }
     public int TenantHardwareId { get; set; }
     public int TenantSerialNumber { get; set; }
+    public int AltTenantID { get; set; }
     public string TranslatedName { get; set; }
 }

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using GalleLin.Common;
 using GalleLin.Ultra.Interfaces;
-using GalleLin.Ultra.ViewModels.Cardholders;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.Ultra.Extentions;
 

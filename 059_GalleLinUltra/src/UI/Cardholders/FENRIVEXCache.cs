@@ -99,7 +99,7 @@ namespace GalleLin.Ultra.UI.Cardholders
                        });
                 }
 
-                if (deviceToLoad == GlobalHardwareType.Controller)
+                if (deviceToLoad == GlobalHardwareType.Controllers)
                 {
                     // The entry with ID -1 is passed as an extra "All controllers" choice ahead of
                     // the real controllers; it is not a device.
@@ -158,11 +158,11 @@ namespace GalleLin.Ultra.UI.Cardholders
         }
         public Task FENRIVEXDoorsPreLoadCache(ITreeForm form)
         {
-            return fenrivexPreLoadCache(form, GlobalHardwareType.Controller);
+            return fenrivexPreLoadCache(form, GlobalHardwareType.Controllers);
         }
         public Task FENRIVEXFloorsPreLoadCache(ITreeForm form)
         {
-            return fenrivexPreLoadCache(form, GlobalHardwareType.Elevator);
+            return fenrivexPreLoadCache(form, GlobalHardwareType.Elevators);
         }
         public async Task FENRIVEXTagsPreLoadCache(ITreeForm form)
         {

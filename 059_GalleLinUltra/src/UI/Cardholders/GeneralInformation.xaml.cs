@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using GalleLin.Common;
 using GalleLin.Ultra;
-using GalleLin.ClientCommon.Attributes;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
 using GalleLin.Ultra.Interfaces;

@@ -71,7 +71,7 @@ namespace GalleLin.Ultra.UI.DatabaseOperatrion
                 // tree form was found; without one SystemFields stays empty.
                 if (fieldsCache == null && treeForm != null)
                 {
-                    BaseHardwareClass config = await customerSettings.CustomerOption_Get(CustomerOption.EmployeeIDIsUnique);
+                    BaseHardwareClass config = await customerSettings.CustomerOption_Get(CustomerOption.IsEmployeeIDIsUnique);
                     IsEmployeeIDUnique = Converter.ToBoolean(config?.Description);
 
                     var cardholderFields = await this.cardholderFields.GetList(treeForm.ContentHolder, treeForm);

@@ -81,7 +81,7 @@ namespace GalleLin.Ultra.UI.DatabaseOperatrion
               }
             },
             DisableAllCall = false,
-            OperationType = LongOperationInfo.LongOperationType.CardholderExport
+            OperationType = LongOperationInfo.LongOperationType.CardHolderExport
           });
         }
         else
@@ -144,7 +144,7 @@ namespace GalleLin.Ultra.UI.DatabaseOperatrion
       }
 
       IFileUploader fileUploader = serviceProvider.GetService<IFileUploader>();
-      await fileUploader.DownloadFile(filename, DownloadFileType.ExportCardholder, dlg.FileName, true);
+      await fileUploader.DownloadFile(filename, DownloadFileType.CardholdersExport, dlg.FileName, true);
 
       form.ContentHolder.Dispatcher.BeginInvoke(() => ThemedMessageBox.Show(
         "Cardholders export",

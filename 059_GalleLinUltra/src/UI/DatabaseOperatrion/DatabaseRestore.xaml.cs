@@ -11,6 +11,7 @@ using System.Xml.Linq;
 
 using GalleLin.Common;
 using GalleLin.ClientCommon.WebServiceModels;
+using GalleLin.ClientCommon;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.Common;

@@ -96,7 +96,7 @@ namespace GalleLin.Ultra.UI.Diagnostics
 
     public UIInterface UIType
     {
-      get { return UIInterface.TwComponentVersions; }
+      get { return UIInterface.ComponentVersions; }
     }
 
     public BaseHardwareClass GetDataContext()

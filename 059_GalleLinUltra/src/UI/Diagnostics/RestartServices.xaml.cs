@@ -29,7 +29,7 @@ namespace GalleLin.Ultra.UI.Diagnostics
         private readonly GlobalData globalData;
         private readonly IUMC fenrivex;
         private readonly ICustomerSettings customerSettings;
-        public ObservableCollection<UniversalItem<Services>> ServicesSource { get; private set; }
+        public ObservableCollection<UniversalItem<GalleLin.Common.Services>> ServicesSource { get; private set; }
         private ITreeForm form;
         private RestartServicesData dataContext;
         Timer timer;
@@ -41,8 +41,8 @@ namespace GalleLin.Ultra.UI.Diagnostics
             this.customerSettings = customerSettings;
             ServicesSource = [];
             // Every Services value is offered; adding an enum member adds a list entry.
-            foreach (var item in Enum.GetValues<Services>())
-                ServicesSource.Add(new UniversalItem<Services>(item, AttributeHelper.GetDescriptionAttribute(item)));
+            foreach (var item in Enum.GetValues<GalleLin.Common.Services>())
+                ServicesSource.Add(new UniversalItem<GalleLin.Common.Services>(item, AttributeHelper.GetDescriptionAttribute(item)));
             dataContext = new RestartServicesData();
             InitializeComponent();
         }

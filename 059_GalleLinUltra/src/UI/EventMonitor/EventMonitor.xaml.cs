@@ -9,7 +9,6 @@ using System.Windows.Data;
 using System.Windows;
 using GalleLin.ClientCommon.WebServiceModels.EventMonitor;
 using GalleLin.Common;
-using GalleLin.Common.UIGlobals;
 using GalleLin.Ultra.Controls;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Helpers;
@@ -121,11 +120,11 @@ public partial class EventMonitor : UserControl, ITreeForm, IRemoveOnCloseEvent,
     /// </summary>
     public bool EventFilter(object o)
     {
-        if (FilterSettings.EventCategory == FilterObjectCategory.None) return true;
+        if (FilterSettings.EventCategory == FilterCategory.AllEvents) return true;
         if (o is not EventMessage eventMessage) return false;
         return eventMessage.ParentObjects.Any(x =>
         {
-            return (x.Item2 == FilterSettings.ObjectID || FilterSettings.ObjectID == 0) && availObjTypes.Contains(x.Item1);
+            return (x.ID == FilterSettings.ObjectID || FilterSettings.ObjectID == 0) && availObjTypes.Contains(x.ObjectType);
         });
     }
 

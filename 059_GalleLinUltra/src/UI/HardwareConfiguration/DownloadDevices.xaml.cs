@@ -106,7 +106,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration
 					DownloadCommand.CommandID = HardwareCommands.DownloadReset;
 				}
 				DownloadCommand.HardwareType = Hardware.ObjectType2HardwareType();
-				DownloadCommand.IDs = IDs;
+				DownloadCommand.IDs = IDs.ToArray();
 
 				try
 				{

@@ -1,6 +1,5 @@
 using GalleLin.ClientCommon.WebServiceModels.Maps;
 using GalleLin.Common;
-using GalleLin.Ultra.Managers.Maps;
 using GalleLin.Ultra.ViewModels.Maps;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -517,12 +517,12 @@ namespace GalleLin.Ultra.UI.Maps
                     }
 
                     break;
-                case FloorMapItemState.DMPPanel:
+                case FloorMapItemState.DmpPanel:
                     if (floorMapItem.IsSelected == false)
                     {
-                        if (floorMapItem.Images.Any(x => x.ImageType == FloorMapImageType.DMPPanel))
+                        if (floorMapItem.Images.Any(x => x.ImageType == FloorMapImageType.DmpPanel))
                         {
-                            image.Source = floorMapItem.Images.First(x => x.ImageType == FloorMapImageType.DMPPanel).ImageSource as BitmapImage;
+                            image.Source = floorMapItem.Images.First(x => x.ImageType == FloorMapImageType.DmpPanel).ImageSource as BitmapImage;
                         }
                         else
                         {
@@ -531,9 +531,9 @@ namespace GalleLin.Ultra.UI.Maps
                     }
                     else
                     {
-                        if (floorMapItem.Images.Any(x => x.ImageType == FloorMapImageType.DMPPanelSelected))
+                        if (floorMapItem.Images.Any(x => x.ImageType == FloorMapImageType.DmpPanelSelected))
                         {
-                            image.Source = floorMapItem.Images.First(x => x.ImageType == FloorMapImageType.DMPPanelSelected).ImageSource as BitmapImage;
+                            image.Source = floorMapItem.Images.First(x => x.ImageType == FloorMapImageType.DmpPanelSelected).ImageSource as BitmapImage;
                         }
                         else
                         {
@@ -542,7 +542,7 @@ namespace GalleLin.Ultra.UI.Maps
                     }
 
                     break;
-                case FloorMapItemState.Area:
+                case FloorMapItemState.DmpArea:
                     if (floorMapItem.IsSelected == false)
                     {
                         if (floorMapItem.Images.Any(x => x.ImageType == FloorMapImageType.Area))
@@ -567,7 +567,7 @@ namespace GalleLin.Ultra.UI.Maps
                     }
 
                     break;
-                case FloorMapItemState.AreaArmed:
+                case FloorMapItemState.DmpAreaArmed:
                     if (floorMapItem.IsSelected == false)
                     {
                         if (floorMapItem.Images.Any(x => x.ImageType == FloorMapImageType.AreaArmed))
@@ -592,12 +592,12 @@ namespace GalleLin.Ultra.UI.Maps
                     }
 
                     break;
-                case FloorMapItemState.DMPZone:
+                case FloorMapItemState.DmpZone:
                     if (floorMapItem.IsSelected == false)
                     {
-                        if (floorMapItem.Images.Any(x => x.ImageType == FloorMapImageType.DMPZone))
+                        if (floorMapItem.Images.Any(x => x.ImageType == FloorMapImageType.DmpZone))
                         {
-                            image.Source = floorMapItem.Images.First(x => x.ImageType == FloorMapImageType.DMPZone).ImageSource as BitmapImage;
+                            image.Source = floorMapItem.Images.First(x => x.ImageType == FloorMapImageType.DmpZone).ImageSource as BitmapImage;
                         }
                         else
                         {
@@ -606,9 +606,9 @@ namespace GalleLin.Ultra.UI.Maps
                     }
                     else
                     {
-                        if (floorMapItem.Images.Any(x => x.ImageType == FloorMapImageType.DMPZoneSelected))
+                        if (floorMapItem.Images.Any(x => x.ImageType == FloorMapImageType.DmpZoneSelected))
                         {
-                            image.Source = floorMapItem.Images.First(x => x.ImageType == FloorMapImageType.DMPZoneSelected).ImageSource as BitmapImage;
+                            image.Source = floorMapItem.Images.First(x => x.ImageType == FloorMapImageType.DmpZoneSelected).ImageSource as BitmapImage;
                         }
                         else
                         {
@@ -1013,13 +1013,13 @@ namespace GalleLin.Ultra.UI.Maps
                     item.ItemState = FloorMapItemState.CctvCamera;
                     goto case FloorMapItemType.Reader;
                 case FloorMapItemType.Panel:
-                    item.ItemState = FloorMapItemState.DMPPanel;
+                    item.ItemState = FloorMapItemState.DmpPanel;
                     goto case FloorMapItemType.Reader;
                 case FloorMapItemType.Area:
-                    item.ItemState = FloorMapItemState.Area;
+                    item.ItemState = FloorMapItemState.DmpArea;
                     goto case FloorMapItemType.Reader;
                 case FloorMapItemType.Zone:
-                    item.ItemState = FloorMapItemState.DMPZone;
+                    item.ItemState = FloorMapItemState.DmpZone;
                     goto case FloorMapItemType.Reader;
                 case FloorMapItemType.Anunciator:
                     item.ItemState = FloorMapItemState.Floor;

@@ -162,7 +162,7 @@ namespace GalleLin.Ultra.UI.Maps
             {
                 try
                 {
-                    await uploader.UploadFile(map.FloorImageFile, DownloadFileType.FloorMapImage, new Dictionary<string, string>
+                    await uploader.UploadFile(map.FloorImageFile, DownloadFileType.FloorMap, new Dictionary<string, string>
                 {
                     { "ID", map.ID.ToString() }
                 }, CancellationToken.None);

@@ -17,22 +17,11 @@ using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Helpers;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.UI.Pages.ControllersPage;
-using GalleLin.Ultra.UI.Pages.InputsPage;
-using GalleLin.Ultra.UI.Pages.OutputsPage;
-using GalleLin.Ultra.UI.Pages.ReadersPage;
-using GalleLin.Ultra.UI.Pages.RelayBoardsPage;
-using GalleLin.Ultra.UI.Pages.DoorsPage;
 using GalleLin.Ultra.ViewModels.Common;
 using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels;
 using System.Threading.Tasks;
 using GalleLin.Ultra.ViewModels.ExternalSystems;
-using Badging.POCOs.Events;
-using GalleLin.Ultra.UI.Pages.CardholdersPage;
-using GalleLin.Ultra.UI.Pages.ElevatorsPage;
-using Tableau.Common;
-using GalleLin.Ultra.Business.ExternalSystems;
 
 namespace GalleLin.Ultra.UI.ModalWindows
 {
@@ -515,7 +504,7 @@ namespace GalleLin.Ultra.UI.ModalWindows
                     ID = 0,
                     Name = "All Mercury Floors",
                     HardwareType = HardwareType.PAC3,
-                    ObjectType = ObjectType.Mercury_Floor,
+                    ObjectType = ObjectType.MercuryFloor,
                 });
             }
             return operatorCommandHelper.Load_Floors(AllowedHardwarwareType, this, this, addedItems);

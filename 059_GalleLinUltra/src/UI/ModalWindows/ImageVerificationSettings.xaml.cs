@@ -33,7 +33,7 @@ namespace GalleLin.Ultra.UI.ModalWindows
         };
 
         private readonly IOperatorCommandHelper commandHelper;
-        private readonly IImageVerification imageVerification;
+        private readonly Interfaces.ServerClient.EventMonitor.IImageVerification imageVerification;
         private readonly GlobalData globalData;
         private ClientCommon.WebServiceModels.ImageVerificationSettings data;
 
@@ -89,7 +89,7 @@ namespace GalleLin.Ultra.UI.ModalWindows
             }
         }
 
-        public ImageVerificationSettings(IOperatorCommandHelper commandHelper, IImageVerification imageVerification, GlobalData globalData)
+        public ImageVerificationSettings(IOperatorCommandHelper commandHelper, Interfaces.ServerClient.EventMonitor.IImageVerification imageVerification, GlobalData globalData)
         {
             this.commandHelper = commandHelper;
             this.imageVerification = imageVerification;

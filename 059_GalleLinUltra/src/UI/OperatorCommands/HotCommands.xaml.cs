@@ -18,10 +18,10 @@ namespace GalleLin.Ultra.UI.OperatorCommands
     /// </summary>
     public partial class HotCommands : UserControl, IValidateForm, IUIType, ICancelForm
     {
-        private readonly OperatorCommand operatorCommand;
+        private readonly GalleLin.Ultra.Controls.OperatorCommand operatorCommand;
         private readonly IOperatorCommands sendCommand;
 
-        public HotCommands(OperatorCommand operatorCommand, GlobalData globalData, IOperatorCommands sendCommand)
+        public HotCommands(GalleLin.Ultra.Controls.OperatorCommand operatorCommand, GlobalData globalData, IOperatorCommands sendCommand)
         {
             this.operatorCommand = operatorCommand;
             this.sendCommand = sendCommand;
@@ -31,14 +31,14 @@ namespace GalleLin.Ultra.UI.OperatorCommands
 
             // A missing rights list or no entry for this page counts the same as NoRights, so the
             // send button stays hidden unless a right is granted.
-            var userRight = globalData.OperatorRights?.OperatorRights?.FirstOrDefault(x => x.Page == UIInterface.HotCommands);
+            var userRight = globalData.OperatorRights?.OperatorRights?.FirstOrDefault(x => x.Page == UIInterface.HotCommand);
             if (userRight is null || userRight.Right == Rights.NoRights)
             {
                 SendCommandButton.Visibility = Visibility.Collapsed;
             }
         }
 
-        public UIInterface UIType => UIInterface.HotCommands;
+        public UIInterface UIType => UIInterface.HotCommand;
 
         public void Cancel()
         {

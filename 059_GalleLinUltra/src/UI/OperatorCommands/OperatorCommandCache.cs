@@ -29,7 +29,7 @@ namespace GalleLin.Ultra.UI.OperatorCommands
 
         internal Task GetItemsSource(ITreeForm form)
         {
-            var operatorCommand = new OperatorCommand()
+            var operatorCommand = new ViewModels.Common.OperatorCommand()
             {
                 Name = "Operator command"
             };
@@ -38,7 +38,7 @@ namespace GalleLin.Ultra.UI.OperatorCommands
             // The completely-set flag is cleared around the source swap and set again only after
             // sorting, so the form sees the list only once it is sorted.
             form.ItemsSortedSourceSorceCompletelySet = false;
-            form.ItemsSortedSource.Source = new ObservableCollection<OperatorCommand>() { operatorCommand};
+            form.ItemsSortedSource.Source = new ObservableCollection<ViewModels.Common.OperatorCommand>() { operatorCommand};
             ((ListCollectionView)form.ItemsSortedSource.View).CustomSort = new ByNameSorter();
             form.RefreshItemSorting();
 

@@ -1,12 +1,9 @@
 using DevExpress.Xpf.Docking.Base;
 using System.Windows;
 using System.Windows.Controls;
-using GalleLin.Common.Hardware;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.ViewModels.Common;
-using GalleLin.Ultra.ViewModels.Devices;
-using GalleLin.Ultra.UI.Forms;
 using GalleLin.Ultra.Controls;
 
 namespace GalleLin.Ultra.UI.OperatorCommands

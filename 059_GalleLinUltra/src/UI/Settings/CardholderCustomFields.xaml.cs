@@ -5,10 +5,8 @@ using System.Windows.Controls;
 using GalleLin.Common;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
-using GalleLin.Ultra.Logic;
 using GalleLin.Ultra.ViewModels;
 using FENRIVEX.APIModels;
-using FENRIVEX.UltraModels;
 
 namespace GalleLin.Ultra.UI.Settings
 {

@@ -2,13 +2,10 @@ namespace GalleLin.Ultra.UI.Settings {
     using ClientCommon;
     using ClientCommon.WebServiceModels;
     using ClientCommon.WebServiceModels.Cardholders;
-    using Exception;
-    using global::Ultra.Business;
     using Helpers;
     using Interfaces;
     using Models;
     using Newtonsoft.Json;
-    using Security.Models;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -20,14 +17,9 @@ namespace GalleLin.Ultra.UI.Settings {
     using DevExpress.Xpf.Core;
     using Extentions;
     using Microsoft.Extensions.DependencyInjection;
-    using Security;
     using UI;
-    using UI.Commands;
-    using UI.Converters;
-    using Security.Helpers;
     using DevExpress.Xpf.Grid;
     using GalleLin.Ultra.Business.Interfaces.Cardholders;
-    using GalleLin.ClientCommon.WebServiceModels.Images;
 
     /// <summary>
     /// Keeps the cardholder drop-down entries in the global cache and holds a cloned undo copy, so

@@ -2,7 +2,6 @@ using DevExpress.Xpf.Core;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Ultra.Fonts;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.Common;
 using GalleLin.Ultra.Extentions;

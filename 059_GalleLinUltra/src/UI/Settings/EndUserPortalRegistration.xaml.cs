@@ -5,6 +5,7 @@ using System.Web;
 using System.Windows;
 using System.Windows.Controls;
 using GalleLin.ClientCommon.WebServiceModels.Interfaces;
+using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.Common;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;

@@ -43,7 +43,7 @@ namespace GalleLin.Ultra.UI.Settings
 
             foreach (var eventId in EventNamesHelper.CardholderEvents(globalData.License))
             {
-                _allEvents.Add(new UniversalItem<short>((short)eventId,
+                _allEvents.Add(new UniversalItem<short>(Convert.ToInt16(eventId),
                     AttributeHelper.GetDescriptionAttribute(eventId)));
             }
 

@@ -14,13 +14,12 @@ using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Settings;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
-using GalleLin.ClientCommon.WebServiceModels.SystemAdministration.ScheduledTask;
+using ScheduleDevice = GalleLin.ClientCommon.WebServiceModels.SystemAdministration.ScheduledTask.ScheduleDevice;
 using GalleLin.Common;
 using Microsoft.Extensions.DependencyInjection;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Grid;
 using CommonExtentions = GalleLin.Ultra.Extentions.ContentExtention;
-using GalleLin.Ultra.Common;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Helpers;
 using GalleLin.Ultra.Interfaces;
@@ -28,7 +27,6 @@ using GalleLin.Ultra.Models;
 using GalleLin.Ultra.Business.Interfaces.SystemAdministration;
 using GalleLin.Ultra.ViewModels.Settings;
 using GalleLin.Ultra.Converters;
-using Log = GalleLin.Ultra.Common.Log;
 
 
 namespace GalleLin.Ultra.UI.Settings
@@ -191,7 +189,7 @@ namespace GalleLin.Ultra.UI.Settings
         bool FilterByControllerIsEnabled()
         {
             return !(CurrentViewModel.DeviceType?.ObjectType == ObjectType.Group ||
-            CurrentViewModel.DeviceType?.GroupType == GlobalHardwareType.Controller);
+            CurrentViewModel.DeviceType?.GroupType == GlobalHardwareType.Controllers);
         }
         /// <summary>
         /// Needs the parent ITreeForm for server calls. Until the control is in the tree, it
@@ -282,7 +280,7 @@ namespace GalleLin.Ultra.UI.Settings
             {
                 switch (CurrentViewModel.DeviceType.GroupType)
                 {
-                    case GlobalHardwareType.Controller:
+                    case GlobalHardwareType.Controllers:
                         {
                             var controllers = await Load_Controllers(win);
                             Level1Source.Source = controllers;
@@ -296,7 +294,7 @@ namespace GalleLin.Ultra.UI.Settings
                             AssignedSource.Source = doors;
                             break;
                         }
-                    case GlobalHardwareType.Elevator:
+                    case GlobalHardwareType.Elevators:
                         {
                             var elevators = await Load_Elevators(win);
                             Level1Source.Source = elevators;

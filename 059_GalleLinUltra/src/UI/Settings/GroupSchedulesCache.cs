@@ -62,11 +62,11 @@ namespace GalleLin.Ultra.UI.Settings
             endCommands.CustomSort = new OperatorCommandSorter();
             endCommands.Filter = owner.CommandFilter;
             //Add devices types
-            if (globalData.License.IsGlobalTypeEnabled(GlobalHardwareType.Controller))
+            if (globalData.License.IsGlobalTypeEnabled(GlobalHardwareType.Controllers))
             {
                 // Device types are added only for licensed hardware, devices first and then
                 // groups, which sets their display order.
-                owner.DeviceTypes.Add(new OperatorCommandDeviceType() { ObjectType = ObjectType.OperatorCommand, NameWithParent = "Controllers", GroupType = GlobalHardwareType.Controller });
+                owner.DeviceTypes.Add(new OperatorCommandDeviceType() { ObjectType = ObjectType.OperatorCommand, NameWithParent = "Controllers", GroupType = GlobalHardwareType.Controllers });
             }
 
             if (globalData.License.IsGlobalTypeEnabled(GlobalHardwareType.Door))
@@ -74,9 +74,9 @@ namespace GalleLin.Ultra.UI.Settings
                 owner.DeviceTypes.Add(new OperatorCommandDeviceType() { ObjectType = ObjectType.OperatorCommand, NameWithParent = "Doors", GroupType = GlobalHardwareType.Door });
             }
 
-            if (globalData.License.IsGlobalTypeEnabled(GlobalHardwareType.Elevator))
+            if (globalData.License.IsGlobalTypeEnabled(GlobalHardwareType.Elevators))
             {
-                owner.DeviceTypes.Add(new OperatorCommandDeviceType() { ObjectType = ObjectType.OperatorCommand, NameWithParent = "Elevators", GroupType = GlobalHardwareType.Elevator });
+                owner.DeviceTypes.Add(new OperatorCommandDeviceType() { ObjectType = ObjectType.OperatorCommand, NameWithParent = "Elevators", GroupType = GlobalHardwareType.Elevators });
             }
 
             if (globalData.License.IsGlobalTypeEnabled(GlobalHardwareType.Reader))
@@ -100,11 +100,11 @@ namespace GalleLin.Ultra.UI.Settings
             }
 
             //Add groups types
-            if (globalData.License.IsGlobalTypeEnabled(GlobalHardwareType.Controller))
+            if (globalData.License.IsGlobalTypeEnabled(GlobalHardwareType.Controllers))
             {
                 // Group entries repeat the licence checks with ObjectType.Group so groups can be
                 // targeted separately from single devices.
-                owner.DeviceTypes.Add(new OperatorCommandDeviceType() { ObjectType = ObjectType.Group, NameWithParent = "Controllers Groups", GroupType = GlobalHardwareType.Controller });
+                owner.DeviceTypes.Add(new OperatorCommandDeviceType() { ObjectType = ObjectType.Group, NameWithParent = "Controllers Groups", GroupType = GlobalHardwareType.Controllers });
             }
 
             if (globalData.License.IsGlobalTypeEnabled(GlobalHardwareType.Door))
@@ -112,9 +112,9 @@ namespace GalleLin.Ultra.UI.Settings
                 owner.DeviceTypes.Add(new OperatorCommandDeviceType() { ObjectType = ObjectType.Group, NameWithParent = "Doors Groups", GroupType = GlobalHardwareType.Door });
             }
 
-            if (globalData.License.IsGlobalTypeEnabled(GlobalHardwareType.Elevator))
+            if (globalData.License.IsGlobalTypeEnabled(GlobalHardwareType.Elevators))
             {
-                owner.DeviceTypes.Add(new OperatorCommandDeviceType() { ObjectType = ObjectType.Group, NameWithParent = "Elevators Groups", GroupType = GlobalHardwareType.Elevator });
+                owner.DeviceTypes.Add(new OperatorCommandDeviceType() { ObjectType = ObjectType.Group, NameWithParent = "Elevators Groups", GroupType = GlobalHardwareType.Elevators });
             }
 
             if (globalData.License.IsGlobalTypeEnabled(GlobalHardwareType.Reader))

@@ -89,7 +89,7 @@ namespace GalleLin.Ultra.UI.Settings
         {
             try
             {
-                return fileUploader.DownloadFile(FileName, DownloadFileType.ArchiveHistoricalLog);
+                return fileUploader.DownloadFile(FileName, DownloadFileType.HistoricalLogArchive);
             }
             catch
             {

@@ -15,6 +15,7 @@ using GalleLin.Ultra.Models;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using GalleLin.ClientCommon;
+using CardholderField = GalleLin.ClientCommon.WebServiceModels.CardholderField;
 
 namespace GalleLin.Ultra.UI.Settings
 {

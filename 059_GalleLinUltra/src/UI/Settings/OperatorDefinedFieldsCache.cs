@@ -1,3 +1,4 @@
+using OptionalFeatures = GalleLin.Common.OptionalFeatures;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

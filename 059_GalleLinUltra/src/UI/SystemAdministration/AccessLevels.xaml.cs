@@ -20,8 +20,6 @@ using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.SystemAdministration;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.UI.Home;
-using GalleLin.Ultra.UI.Controls;
 
 namespace GalleLin.Ultra.UI.SystemAdministration
 {

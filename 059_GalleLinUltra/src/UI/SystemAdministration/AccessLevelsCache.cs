@@ -20,6 +20,8 @@ using GalleLin.Ultra.Helpers;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.SystemAdministration;
 using GalleLin.Ultra.Models;
+using ITimePeriods = GalleLin.Ultra.Business.Interfaces.SystemAdministration.ITimePeriods;
+using IGroups = GalleLin.Ultra.Business.Interfaces.SystemAdministration.IGroups;
 
 namespace GalleLin.Ultra.UI.SystemAdministration
 {

@@ -2,10 +2,7 @@ using GalleLin.Common;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using GalleLin.Common.Model;
 using GalleLin.Ultra.Interfaces;
-using GalleLin.Ultra.Model;
-using GalleLin.Controller;
 using System.Windows.Data;
 
 namespace GalleLin.Ultra.UI.SystemAdministration

@@ -218,7 +218,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
 
         #region Implementation of IUIType
 
-        public UIInterface UIType => UIInterface.AlarmExternalCommands;
+        public UIInterface UIType => UIInterface.AlarmExternalCommand;
 
         #endregion
 

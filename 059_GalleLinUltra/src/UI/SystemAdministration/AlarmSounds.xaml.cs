@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.Common;
 using GalleLin.Ultra.Interfaces;
+using AlarmEventDefinition = GalleLin.ClientCommon.WebServiceModels.AlarmEventDefinition;
 
 namespace GalleLin.Ultra.UI.SystemAdministration;
 

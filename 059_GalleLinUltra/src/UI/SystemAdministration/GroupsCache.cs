@@ -38,7 +38,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
 
         #region Public Properties
 
-        public GlobalHardwareType GroupType { get; private set; } = GlobalHardwareType.Controller;
+        public GlobalHardwareType GroupType { get; private set; } = GlobalHardwareType.Controllers;
 
         public ObservableCollection<IGroupFilter> ControllersCache { get; private set; } = null;
         #endregion
@@ -264,9 +264,9 @@ namespace GalleLin.Ultra.UI.SystemAdministration
 
             // Controllers are loaded once and kept for the other hardware pages; the Controller
             // and Cardholder pages do not need them.
-            if (ControllersCache == null && hardwareType != GlobalHardwareType.Controller && hardwareType != GlobalHardwareType.Cardholder)
+            if (ControllersCache == null && hardwareType != GlobalHardwareType.Controllers && hardwareType != GlobalHardwareType.Cardholders)
             {
-                result.Add(operatorCommandHelper.GetDevices(GlobalHardwareType.Controller, form, form).ContinueWith((t) =>
+                result.Add(operatorCommandHelper.GetDevices(GlobalHardwareType.Controllers, form, form).ContinueWith((t) =>
                 {
                     if (t.Exception != null)
                     {
@@ -307,7 +307,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
 
         internal Task Controllers_PreLoadCache(ITreeForm form)
         {
-            return PreloadCache(GlobalHardwareType.Controller, form);
+            return PreloadCache(GlobalHardwareType.Controllers, form);
         }
 
         public bool Filter(global::GalleLin.ClientCommon.WebServiceModels.SystemAdministration.Group grp, global::GalleLin.ClientCommon.WebServiceModels.BaseHardwareClass tenant, GlobalHardwareType GroupType)
@@ -329,7 +329,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
 
         internal Task Elevators_PreLoadCache(ITreeForm form)
         {
-            return PreloadCache(GlobalHardwareType.Elevator, form);
+            return PreloadCache(GlobalHardwareType.Elevators, form);
         }
 
         internal Task Readers_PreLoadCache(ITreeForm form)
@@ -355,7 +355,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
         internal async Task Cardholders_PreLoadCache(ITreeForm form)
         {
             // Cardholder groups do not use hardware device lists, so only tenants are loaded here.
-            GroupType = GlobalHardwareType.Cardholder;
+            GroupType = GlobalHardwareType.Cardholders;
 
             var control = ((System.Windows.Controls.ContentControl)form.ContentHolder).Content as CardholderGroups;
             if (control == null){

@@ -17,6 +17,7 @@ using GalleLin.Ultra.Helpers;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
 using GalleLin.Ultra.ViewModels.SystemAdministration;
+using DayOfWeek = GalleLin.Common.DayOfWeek;
 
 namespace GalleLin.Ultra.UI.SystemAdministration;
 

@@ -1,4 +1,3 @@
-using Badging.DataProvider.Common.MgiCommon.Helpers;
 using Microsoft.Extensions.DependencyInjection;
 using System;
 using System.Collections.Generic;
@@ -14,7 +13,6 @@ using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.Common;
-using GalleLin.MgiCommon.Helpers;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Helpers;
 using GalleLin.Ultra.Interfaces;

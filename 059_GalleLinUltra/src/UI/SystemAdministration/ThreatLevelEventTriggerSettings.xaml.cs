@@ -8,7 +8,6 @@ using GalleLin.Common;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.Properties;
 using GalleLin.Ultra.ViewModels;
 using GalleLin.Ultra.ViewModels.SystemAdministration;
 

@@ -7,7 +7,6 @@ using System.Windows.Data;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.Common;
 using GalleLin.Ultra.Extentions;
-using GalleLin.Ultra.Functionality.Extentions;
 using GalleLin.Ultra.Helpers;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;

@@ -30,7 +30,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
         {
             get
             {
-                if (!globalData.License.OptionalFeatures.Any(x => x.IsEnabled && x.Feature == GalleLin.Common.OptionalFeatures.tenants))
+                if (!globalData.License.OptionalFeatures.Any(x => x.IsEnabled && x.Feature == GalleLin.Common.OptionalFeatures.Tenants))
                 {
                     return System.Windows.Visibility.Collapsed;
                 }

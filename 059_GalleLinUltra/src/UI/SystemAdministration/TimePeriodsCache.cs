@@ -118,7 +118,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
 
 			var serviceProvider = ((App)Application.Current).serviceProvider;
 			var tenants = serviceProvider.GetService<ITenants>();
-			var holidays = serviceProvider.GetService<IHolidays>();
+			var holidays = serviceProvider.GetService<Business.Interfaces.SystemAdministration.IHolidays>();
 
 			// Both lists load in parallel; the views are bound only after both finish.
 			await Task.WhenAll(

@@ -37,7 +37,7 @@ namespace GalleLin.Ultra.UI.ExternalSystems.CCTV
         /// </summary>
         public Visibility TenantVisibility => globalData.License.IsFeatureEnabled(OptionalFeatures.MultiSiteTenancy) ? Visibility.Visible : Visibility.Collapsed;
 
-		public UIInterface UIType => UIInterface.UiCctvCameras;
+		public UIInterface UIType => UIInterface.CctvCameras;
 
 		public CctvCameras(GlobalData globalData)
 		{

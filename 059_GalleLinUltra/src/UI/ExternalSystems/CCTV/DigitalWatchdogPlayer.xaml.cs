@@ -85,9 +85,9 @@ namespace GalleLin.Ultra.UI.ExternalSystems.CCTV
                 var isMessageShown = this.FindParent<IIsMessageShown>();
                 if (isMessageShown != null)
                 {
-                    if (isMessageShown.IsMessageShown.Contains(CCTVType.DigitalWatchdog))
+                    if (isMessageShown.IsMessageShown.Contains(CCTVType.DigitalWatchDog))
                         return;
-                    isMessageShown.IsMessageShown.Add(CCTVType.DigitalWatchdog);
+                    isMessageShown.IsMessageShown.Add(CCTVType.DigitalWatchDog);
                 }
 
                 if (cctvSettingsIsEmpty)

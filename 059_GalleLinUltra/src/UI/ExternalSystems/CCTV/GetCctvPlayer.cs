@@ -25,7 +25,7 @@ namespace GalleLin.Ultra.UI.ExternalSystems.CCTV
             CctvPlayerBase player = null;
             switch (camera.CCTVType)
             {
-                case CCTVType.DigitalWatchdog:
+                case CCTVType.DigitalWatchDog:
                     // The player is resolved from the container, so whether it is a new instance
                     // each time depends on how it is registered.
                     player = serviceProvider.GetRequiredService<DigitalWatchdogPlayer>();

@@ -18,6 +18,7 @@ using GalleLin.ClientCommon.WebServiceModels.ExternalSystems;
 using GalleLin.Ultra.Business.Interfaces.SystemAdministration;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.ClientCommon.WebServiceModels.Interfaces;
+using CctvCamera = GalleLin.Ultra.ViewModels.ExternalSystems.CctvCamera;
 
 namespace GalleLin.Ultra.UI.ExternalSystems.CCTV
 {

@@ -8,9 +8,7 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using GalleLin.Ultra.Business.Interfaces.ExternalSystems;
 using System.Runtime.InteropServices;
-using GalleLin.ExTasks.FenrivexApi;
 using GalleLin.ExTasks.SoltaVo;
-using Ultra.Models.Api;
 using System.ComponentModel;
 using System.Drawing;
 using Microsoft.Extensions.DependencyInjection;
@@ -19,13 +17,10 @@ using GalleLin.Ultra.Controls;
 using GalleLin.Ultra.Extentions;
 using Serilog;
 using System.Net.Http;
-using MgiCommon.UI.Controls;
 using GalleLin.ClientCommon.WebServiceModels.ExternalSystems;
 using System.Net.Http.Json;
 using System.Windows.Threading;
-using GalleLin.Ultra.DatabaseContexts;
 using GalleLin.ExTasks.SoltaVo.Interfaces;
-using GalleLin.ExTasks.SoltaVo.Common;
 using GalleLin.ExTasks.SoltaVo.Models;
 using CameraData = GalleLin.ExTasks.SoltaVo.Models.CameraData;
 using GalleLin.Ultra.Models;
@@ -33,10 +28,6 @@ using GalleLin.Ultra.Helpers;
 using DevExpress.Xpf.Docking;
 using GalleLin.Ultra.Interfaces;
 using System.Web;
-using GalleLin.ExTasks.SoltaVo.Defaults;
-using MgiCommon.INotification.Common;
-using MgiCommon.INotification.Model.Source;
-using Ultra.Models;
 
 
 namespace GalleLin.Ultra.UI.ExternalSystems.CCTV

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using DevExpress.Xpf.Docking;
 using Microsoft.Extensions.DependencyInjection;
-using GalleLin.Ultra.Enums;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Helpers;
 using GalleLin.Ultra.Interfaces;

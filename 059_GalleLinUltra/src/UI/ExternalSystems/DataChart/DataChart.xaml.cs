@@ -1,9 +1,6 @@
-using UltraBase.Core;
 using GalleLin.Ultra.Interfaces;
 using Uc = DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
-using Ult;
-using GalleLin.Ultra.ViewModels.ExternalSystems.DataChart;
 using System.Windows;
 
 namespace GalleLin.Ultra.UI.ExternalSystems.DataChart

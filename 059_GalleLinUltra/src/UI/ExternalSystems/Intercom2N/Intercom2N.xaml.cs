@@ -1,9 +1,19 @@
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using GalleLin.Common;
+using GalleLin.Ultra.Interfaces;
+using GalleLin.Ultra.Models;
+using GalleLin.Ultra.Helpers;
+using GalleLin.Ultra.Extentions;
+
 namespace GalleLin.Ultra.UI.ExternalSystems.Intercom2N;
 
 public partial class Intercom2N : UserControl, IValidateForm, IUIType
 {
     private readonly GlobalData globalData;
-    public UIInterface UIType => UIInterface.Intercom2N_ControlForm;
+    public UIInterface UIType => UIInterface.Intercom2N;
     public List<UniversalItem<bool>> ProtocolSource { get; private set; }
     public CollectionViewSource TenantsListSource { get; private set; }
     /// <summary>

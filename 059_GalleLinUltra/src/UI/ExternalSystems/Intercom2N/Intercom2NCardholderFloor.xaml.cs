@@ -71,7 +71,7 @@ namespace GalleLin.Ultra.UI.ExternalSystems.Intercom2N
             form.ChangeListControlVisibility(Visibility.Hidden, Visibility.Hidden);
         }
 
-        public GalleLin.Common.UIInterface UIType => GalleLin.Common.UIInterface.Intercom2NCardholderFloor;
+        public GalleLin.Common.UIInterface UIType => GalleLin.Common.UIInterface.Intercom2NCardholderFloors;
         /// <summary>
         /// Wraps the current cardholder-floor list in a view model. The fixed ID 1 is a constant
         /// identifier for this single record.

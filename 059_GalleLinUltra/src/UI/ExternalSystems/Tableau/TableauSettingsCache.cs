@@ -81,7 +81,7 @@ namespace GalleLin.Ultra.UI.ExternalSystems.Tableau
         /// </summary>
         public async Task Get(ITreeForm form)
         {
-            var settings = form.ContentHolder.Content as Settings;
+            var settings = form.ContentHolder.Content as Tableau.Settings;
             if (settings == null)
             {
                 return;

@@ -51,7 +51,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.AssaAbloy
         {
             get
             {
-                return Common.UIInterface.AssaAbloySchedule;
+                return Common.UIInterface.AssaAbloySchedules;
             }
         }
         public Schedules(GlobalData globalData)

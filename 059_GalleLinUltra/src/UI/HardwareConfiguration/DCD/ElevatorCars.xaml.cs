@@ -8,7 +8,6 @@ using System.Windows.Data;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.UI.HardwareConfiguration.Firmware;
 
 namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
 {

@@ -6,13 +6,11 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Lanlato;
-using GalleLin.ClientCommon.WebServiceModels.HID.VertX;
 using GalleLin.Ultra.Extentions;
 using DevExpress.Xpf.Docking.Base;
 using GalleLin.Ultra.Models;
 using System.Net.Http;
 using System.Text.Json;
-using GalleLin.Ultra.Elm.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace GalleLin.Ultra.UI.HardwareConfiguration.Lanlato

@@ -6,7 +6,6 @@ using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
 using UserControl = System.Windows.Controls.UserControl;
-using GalleLin.Ultra.ClientModels;
 
 namespace GalleLin.Ultra.UI.HardwareConfiguration.Lanlato;
 

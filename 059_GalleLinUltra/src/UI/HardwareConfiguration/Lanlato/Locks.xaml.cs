@@ -149,7 +149,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.Lanlato
                 CommandID = command,
                 ObjectID = ((LanlatoLock)DataContext).ID,
                 HardwareType = HardwareType.LanlatoECLock,
-                ObjectType = ObjectType.LanlatoECLock
+                ObjectType = ObjectType.LanlatoLock
             };
 
             Task.Run(() => this.SendCommandAsync(UnlockMessage));

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using GalleLin.CapiUI.Grid;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.Common;
 using GalleLin.Common.Mercury;
@@ -12,12 +11,10 @@ using GalleLin.ClientCommon.WebServiceModels.Mercury;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.UI.Config;
 using GalleLin.Ultra.UI.ModalWindows;
 using GalleLin.Ultra.Validators;
 using GalleLin.ClientCommon;
 using Microsoft.Extensions.DependencyInjection;
-using GalleLin.ClientCommon.WebServiceModels.ApiCore;
 
 namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
 {

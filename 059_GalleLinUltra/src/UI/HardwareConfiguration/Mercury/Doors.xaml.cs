@@ -13,7 +13,6 @@ using GalleLin.ClientCommon.WebServiceModels.Mercury;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
-using GalleLin.Ultra.UI.HardwareConfiguration.xLocknet;
 using GalleLin.Ultra.Models;
 using WebServiceModels = GalleLin.ClientCommon.WebServiceModels;
 

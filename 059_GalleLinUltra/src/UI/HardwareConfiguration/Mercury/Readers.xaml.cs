@@ -8,7 +8,6 @@ using GalleLin.Common;
 using GalleLin.Common.Mercury;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
-using GalleLin.Ultra.Tools.Layout;
 using GalleLin.Ultra.ViewModels.Mercury;
 using CardFormat = GalleLin.ClientCommon.WebServiceModels.CardFormat;
 

@@ -7,7 +7,6 @@ using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 using GalleLin.ClientCommon.WebServiceModels.Mercury;
 using GalleLin.Common;
-using GalleLin.Ultra.Extensions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
 using GalleLin.Ultra.ViewModels.Mercury;

@@ -40,7 +40,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.MobileLockOne
         private Window? _ParentForm;
         private IHttpClient _HttpClient;
         private readonly GlobalData _GlobalData;
-        private Timer _PasswordStatusTimer;
+        private System.Timers.Timer _PasswordStatusTimer;
         #endregion
 
         #region Public Properties

@@ -42,7 +42,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.MobileLockOne
         /// </summary>
         public UIInterface UIType
         {
-            get => UIInterface.MobileLockOneGateway;
+            get => UIInterface.MobileLockOneGateways;
         }
         #endregion
 

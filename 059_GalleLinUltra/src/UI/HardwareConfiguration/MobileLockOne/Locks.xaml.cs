@@ -140,7 +140,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.MobileLockOne
             { 
                 CommandID = command, ObjectID = ((MobileLockOneLock)DataContext).ID, 
                 HardwareType = HardwareType.MobileLockOne_Lock, 
-                ObjectType = ObjectType.MobileLockOne_Lock 
+                ObjectType = ObjectType.MobileLockOneLock 
             };
 
             // The click handler returns without waiting for the command result.

@@ -12,11 +12,7 @@ using GalleLin.Common;
 using GalleLin.ReportCommon.Filters;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
-using GalleLin.Ultra.IOC.Extentions;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.Models.Messages;
-using GalleLin.Ultra.Models.Messages.ReportBuilder;
-using GalleLin.ReportCommon.EventArgs;
 using GalleLin.Ultra.Business.Interfaces.HardwareConfiguration;
 using GalleLin.Ultra.Business.Interfaces.SystemAdministration;
 

@@ -7,10 +7,6 @@ using GalleLin.Common;
 using GalleLin.ReportCommon.Filters;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.Models.Messages;
-using GalleLin.Ultra.Models.Messages.ReportBuilder;
-using GalleLin.Ultra.IOC.Extentions;
-using GalleLin.ReportCommon.EventArgs;
 
 namespace GalleLin.Ultra.UI.Reports.Filters
 {

@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels;
-using GalleLin.ClientCommon.WebServiceModels.Badging;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
 using GalleLin.Common;
 using GalleLin.ReportCommon.Filters;

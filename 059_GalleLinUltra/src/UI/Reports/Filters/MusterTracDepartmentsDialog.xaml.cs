@@ -1,7 +1,6 @@
 using System.Windows;
 using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
-using GalleLin.CredentialsManagement;
 using GalleLin.ReportCommon;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Helpers;

@@ -34,10 +34,10 @@ using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Helpers;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.Diagnostics;
+using IComponentVersion = GalleLin.Ultra.Business.Interfaces.Diagnostics.IComponentVersion;
+using GalleLin.Ultra.ViewModels;
 using GalleLin.Ultra.Interfaces.ServerClient.EventMonitor;
 using GalleLin.Ultra.Models;
-using GalleLin.Ultra.UserForms.SystemAdministration;
-using GalleLin.Ultra.UserForms.SystemAdministration.MonitorEvents;
 using GalleLin.Ultra.ViewModels.ExternalSystems;
 using OptionalFeatures = GalleLin.Common.OptionalFeatures;
 using RadioButton = System.Windows.Controls.RadioButton;
@@ -834,7 +834,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration.Dashboard
                 {
                     switch (hwType)
                     {
-                        case GlobalHardwareType.Controller:
+                        case GlobalHardwareType.Controllers:
                             type = ObjectType.Controller;
                             break;
                         case GlobalHardwareType.DoorController:
@@ -851,7 +851,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration.Dashboard
                 {
                     switch (hwType)
                     {
-                        case GlobalHardwareType.Controller:
+                        case GlobalHardwareType.Controllers:
                             type = ObjectType.OSSController;
                             break;
                         case GlobalHardwareType.DoorController:
@@ -865,7 +865,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration.Dashboard
                 {
                     switch (hwType)
                     {
-                        case GlobalHardwareType.Controller:
+                        case GlobalHardwareType.Controllers:
                             type = ObjectType.Astra512Controller;
                             break;
                         case GlobalHardwareType.DoorController:
@@ -880,7 +880,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration.Dashboard
                 {
                     switch (hwType)
                     {
-                        case GlobalHardwareType.Controller:
+                        case GlobalHardwareType.Controllers:
                             type = ObjectType.FVController;
                             break;
                         case GlobalHardwareType.DoorController:
@@ -897,7 +897,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration.Dashboard
                 {
                     switch (hwType)
                     {
-                        case GlobalHardwareType.Controller:
+                        case GlobalHardwareType.Controllers:
                             type = ObjectType.PamController;
                             break;
                         case GlobalHardwareType.DoorController:
@@ -911,7 +911,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration.Dashboard
                 {
                     switch (hwType)
                     {
-                        case GlobalHardwareType.Controller:
+                        case GlobalHardwareType.Controllers:
                             type = ObjectType.SkdController;
                             break;
                         case GlobalHardwareType.DoorController:
@@ -937,7 +937,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration.Dashboard
 
             switch (hardwareType)
             {
-                case GlobalHardwareType.Controller:
+                case GlobalHardwareType.Controllers:
                     controllerWindow = OpenedWindowTypes.DashboardControllers;
                     break;
                 case GlobalHardwareType.DoorController:
@@ -969,7 +969,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration.Dashboard
                     case 5:
                         //otvaranie zariadeni
                         if (controllerWindow == OpenedWindowTypes.DashboardControllers)
-                            openNewModule(GlobalHardwareType.Controller);
+                            openNewModule(GlobalHardwareType.Controllers);
                         else
                             await ShowHardwareDatabaseCards(controllerWindow);
                         return;

@@ -6,7 +6,6 @@ using System.Windows.Data;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.UI.ExternalSystems.CCTV;
 using GalleLin.Ultra.ViewModels.ExternalSystems;
-using GalleLin.Ultra.ViewModels.Incidents.PoliceEvents;
 
 namespace GalleLin.Ultra.UI.SystemAdministration.Dashboard
 {
@@ -67,7 +66,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration.Dashboard
             // both must point at the same camera when CameraID changes.
             CctvCamera camera = CameraList.SelectedItem as CctvCamera;
 
-            if (camera == null || camera.CCTVType == Ultra.ViewModels.ExternalSystems.DTOs.CCTVType.None) return;
+            if (camera == null || camera.CCTVType == GalleLin.Common.CCTVType.Undefined) return;
 
             // GetService returns null when IGetCctvPlayer is not registered, so that case throws
             // here instead of falling through to the null check below.

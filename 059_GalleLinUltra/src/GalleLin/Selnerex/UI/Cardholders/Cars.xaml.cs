@@ -6,17 +6,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Editors;
-using DigitalWatchDog.Badging.Extension;
-using Selnerex.Cardholders;
 using GalleLin.Common;
-using GalleLin.Selnerex.Behaviors;
-using GalleLin.Selnerex.Behaviors.Interfaces;
-using GalleLin.Selnerex.Controls;
-using GalleLin.Selnerex.Extentions;
-using GalleLin.Selnerex.Interfaces;
-using GalleLin.Selnerex.Models;
-using GalleLin.Selnerex.Services.Interfaces;
-using GalleLin.Selnerex.Utils;
 
 namespace GalleLin.Selnerex.UI.Cardholders
 {
