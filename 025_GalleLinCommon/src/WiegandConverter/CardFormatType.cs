@@ -26,5 +26,12 @@ namespace GalleLin.Common
         Other = 14,
         Short = 15,
         Universal = 16,
+        HID26 = 17,
+        HID35 = 18,
+        HID37 = 19,
+        HIDApex16 = 20,
+        HIDApex21 = 21,
+        HIDApex32 = 22,
+        HIDApex35 = 23,
     }
 }

@@ -9,6 +9,10 @@ namespace GalleLin.ClientCommon.WebServiceModels.AssaAbloy
     {
         public bool ComIsFree { get; set; }
         public bool IsOnline { get; set; }
+        public string IPAddress { get; set; }
+        public short IPPort { get; set; }
+        public string TimeZoneID { get; set; }
+        public short? PollPeriod { get; set; }
         public string ObjectName { get; set; }
         public int ReadersCount { get; set; }
     }

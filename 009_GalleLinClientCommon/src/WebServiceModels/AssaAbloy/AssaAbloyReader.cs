@@ -9,6 +9,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.AssaAbloy
     {
         public bool ComIsFree { get; set; }
         public bool IsMainReader { get; set; }
+        public bool Confirmed { get; set; }
         public string ObjectName { get; set; }
     }
 }

@@ -7,5 +7,10 @@ namespace GalleLin.ClientCommon.WebServiceModels.DCD
     /// </summary>
     public class DCDElevatorCar : BaseHardwareOnControllerClass
     {
+        public byte Address { get; set; }
+        /// <summary>
+        /// Comma-separated identificators of the floors the car serves
+        /// </summary>
+        public string SelectedFloors { get; set; }
     }
 }

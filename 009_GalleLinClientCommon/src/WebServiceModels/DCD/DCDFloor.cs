@@ -7,6 +7,9 @@ namespace GalleLin.ClientCommon.WebServiceModels.DCD
     /// </summary>
     public class DCDFloor : BaseHardwareOnControllerClass
     {
+        public byte Address { get; set; }
+        public int ActiveTimePeriodID { get; set; }
+        public int? AltTenantID { get; set; }
         /// <summary>
         /// Elevator the floor belongs to
         /// </summary>

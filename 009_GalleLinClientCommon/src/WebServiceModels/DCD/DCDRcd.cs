@@ -7,5 +7,6 @@ namespace GalleLin.ClientCommon.WebServiceModels.DCD
     /// </summary>
     public class DCDRcd : BaseHardwareOnControllerClass
     {
+        public byte Address { get; set; }
     }
 }

@@ -7,6 +7,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.DCD
     /// </summary>
     public class DCDRcdRelay : BaseHardwareOnControllerClass
     {
+        public byte Address { get; set; }
         /// <summary>
         /// Relay control device the relay belongs to
         /// </summary>

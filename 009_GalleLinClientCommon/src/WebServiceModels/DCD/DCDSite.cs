@@ -7,5 +7,12 @@ namespace GalleLin.ClientCommon.WebServiceModels.DCD
     /// </summary>
     public class DCDSite : BaseHardwareClass
     {
+        public short Address { get; set; }
+        public GalleLin.Common.DCD.SiteAntiPassbackMode AntiPassbackMode { get; set; }
+        public string IPAddress { get; set; }
+        public short IPPort { get; set; }
+        public string TimeZoneID { get; set; }
+        public bool ControllerToHost { get; set; }
+        public string EncryptionKey { get; set; }
     }
 }

@@ -7,5 +7,10 @@ namespace GalleLin.ClientCommon.WebServiceModels.Mercury
     /// </summary>
     public class MercuryController : BaseHardwareClass
     {
+        public byte Address { get; set; }
+        public string TimeZoneID { get; set; }
+        public bool ControllerToHost { get; set; }
+        public string IPAddress { get; set; }
+        public short IPPort { get; set; }
     }
 }

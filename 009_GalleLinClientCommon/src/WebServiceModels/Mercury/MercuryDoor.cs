@@ -30,5 +30,15 @@ namespace GalleLin.ClientCommon.WebServiceModels.Mercury
         public object BaseCommand { get; set; }
         public object Command { get; set; }
         public bool IsChecked { get; set; }
+        public GalleLin.Common.Mercury.MRModel MRModelID { get; set; }
+        public byte Channel { get; set; }
+        public byte Sio { get; set; }
+        public byte Number { get; set; }
+        public int RexDisableTimePeriodID { get; set; }
+        public int EgressDisableTimePeriodID { get; set; }
+        public int InReaderID { get; set; }
+        public int? OutReaderID { get; set; }
+        public int AutoUnlockTimePeriodID { get; set; }
+        public int ToggleTimePeriodID { get; set; }
     }
 }

@@ -10,6 +10,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.Mercury
         public object BaseCommand { get; set; }
         public object Command { get; set; }
         public bool IsChecked { get; set; }
+        public int ReaderID { get; set; }
         public System.Collections.Generic.List<MercuryElevatorFloor> MercuryElevatorFloors { get; set; }
         /// <summary>
         /// The floors the client edits and lists

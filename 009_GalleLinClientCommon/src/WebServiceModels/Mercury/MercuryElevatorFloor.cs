@@ -27,6 +27,8 @@ namespace GalleLin.ClientCommon.WebServiceModels.Mercury
         public object Command { get; set; }
         public string ControllerName { get; set; }
         public string ElevatorName { get; set; }
+        public string InputName { get; set; }
+        public string OutputName { get; set; }
         public bool IsChecked { get; set; }
     }
 }

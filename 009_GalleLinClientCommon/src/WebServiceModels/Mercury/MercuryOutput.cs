@@ -10,5 +10,9 @@ namespace GalleLin.ClientCommon.WebServiceModels.Mercury
         public object BaseCommand { get; set; }
         public object Command { get; set; }
         public bool IsChecked { get; set; }
+        public GalleLin.Common.Mercury.MRModel MRModelID { get; set; }
+        public byte Channel { get; set; }
+        public byte Sio { get; set; }
+        public byte Number { get; set; }
     }
 }

@@ -45,7 +45,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
 
 		#region IUIType
 
-		public GalleLin.Common.UIInterface UIType => ULTRAUI.THREAT_LEVEL_ALARM_CARDS;
+		public GalleLin.Common.UIInterface UIType => GalleLin.Common.UIInterface.ThreatLevelAlarmCards;
 
 		#endregion
 

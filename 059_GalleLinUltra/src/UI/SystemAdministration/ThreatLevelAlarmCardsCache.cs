@@ -8,11 +8,13 @@ using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.UI.SystemAdministration
 {
+    using ThreatLevelAlarmCardsModel = GalleLin.ClientCommon.WebServiceModels.SystemAdministration.ThreatLevelAlarmCards;
+
     internal class ThreatLevelAlarmCardsCache : CacheBase
     {
         private readonly IThreatLevelAlarmCards? alarmCards;
 
-        public ObservableCollection<ThreatLevelAlarmCards> ThreatLevelAlarmCards { get; private set; }
+        public ObservableCollection<ThreatLevelAlarmCardsModel> ThreatLevelAlarmCards { get; private set; }
 
         public ThreatLevelAlarmCardsCache(GlobalData globalData,
                                       IThreatLevelAlarmCards? alarmCards) : base(globalData)
@@ -31,8 +33,8 @@ namespace GalleLin.Ultra.UI.SystemAdministration
 
                 try
                 {
-                    IEnumerable<ThreatLevelAlarmCards> temp = await alarmCards!.GetList();
-                    foreach (ThreatLevelAlarmCards obj in temp)
+                    IEnumerable<ThreatLevelAlarmCardsModel> temp = await alarmCards!.GetList();
+                    foreach (ThreatLevelAlarmCardsModel obj in temp)
                     {
                         // Ending then restarting the edit marks each loaded item as its own
                         // unedited baseline before it reaches the screen.
@@ -43,7 +45,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
                     // The property is replaced with a new collection rather than filled in place,
                     // so a view already holding the old instance keeps showing it until GetList
                     // sets the source again.
-                    ThreatLevelAlarmCards = new ObservableCollection<ThreatLevelAlarmCards>(temp);
+                    ThreatLevelAlarmCards = new ObservableCollection<ThreatLevelAlarmCardsModel>(temp);
                 }
                 catch (Exception e)
                 {
@@ -71,7 +73,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
 
         internal async Task<bool> Save(ITreeForm form, IBaseClass data)
         {
-            ThreatLevelAlarmCards op = (ThreatLevelAlarmCards)data;
+            ThreatLevelAlarmCardsModel op = (ThreatLevelAlarmCardsModel)data;
             form.LongTask.Start(LongTaskType.UpdateThreatLevelAlarmCards);
 
             try

@@ -7,6 +7,7 @@ using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.SystemAdministration;
 using GalleLin.Ultra.Models;
+using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.Ultra.Helpers;
 

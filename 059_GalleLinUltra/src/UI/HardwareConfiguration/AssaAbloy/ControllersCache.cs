@@ -9,6 +9,7 @@ using DevExpress.Xpf.Core;
 using Microsoft.Extensions.DependencyInjection;
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
+using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.AssaAbloy;
 using GalleLin.ClientCommon.WebServiceModels.Interfaces;

@@ -1,6 +1,7 @@
 using DevExpress.Xpf.Core;
 using Microsoft.Extensions.DependencyInjection;
 using GalleLin.ClientCommon;
+using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.AssaAbloy;
 using GalleLin.ClientCommon.WebServiceModels.Interfaces;
 using GalleLin.Common;

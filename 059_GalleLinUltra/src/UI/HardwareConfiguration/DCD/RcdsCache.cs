@@ -17,6 +17,8 @@ using GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.DCD;
 using Microsoft.Extensions.DependencyInjection;
 using DevExpress.Xpf.Core;
 
+using ISites = GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.DCD.ISites;
+
 namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
 {
     public class RCDsCache : CacheBase

@@ -141,7 +141,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
                 // LongTask is finished on each exit path by hand rather than in a finally block;
                 // any new return inside the try must finish it too.
                 form.LongTask.Finish(LongTaskType.SaveController);
-                _ = HttpExceptionParcer.RequestErrorParce(form.ContentHolder, e);
+                HttpExceptionParcer.RequestErrorParce(form.ContentHolder, e);
                 return false;
             }
 
@@ -209,7 +209,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
             catch (Exception e)
             {
                 form.LongTask.Finish(LongTaskType.CheckDeleteController);
-                _ = HttpExceptionParcer.RequestErrorParce(form.ContentHolder, e);
+                HttpExceptionParcer.RequestErrorParce(form.ContentHolder, e);
                 return false;
             }
         }
@@ -251,7 +251,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
             catch (Exception e)
             {
                 form.LongTask.Finish(LongTaskType.DeleteController);
-                _ = HttpExceptionParcer.RequestErrorParce(form.ContentHolder, e);
+                HttpExceptionParcer.RequestErrorParce(form.ContentHolder, e);
                 return false;
             }
 

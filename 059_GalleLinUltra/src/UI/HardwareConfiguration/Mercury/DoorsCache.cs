@@ -19,6 +19,13 @@ using GalleLin.ClientCommon.WebServiceModels.Mercury;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.ClientCommon.WebServiceModels;
 using IDoors = GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.Mercury.IDoors;
+using IReaders = GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.Mercury.IReaders;
+using IOutputs = GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.Mercury.IOutputs;
+using IInputs = GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.Mercury.IInputs;
+
+using MercuryReader = GalleLin.Ultra.ViewModels.Mercury.MercuryReader;
+
+using IControllers = GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.Mercury.IControllers;
 
 namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
 {
@@ -157,7 +164,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
 
         internal async Task GetItems(ITreeForm form)
         {
-            var list = App.Current.serviceProvider.GetRequiredService<IDoors>();
+            var list = App.Current.serviceProvider.GetRequiredService<GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.Mercury.IDoors>();
             await DataReceiverHelper.GetServerData<MercuryDoor>(this, form, globalData, () => {
                 return list.GetList(form.ContentHolder, form);
             });

@@ -14,6 +14,8 @@ using GalleLin.Ultra.ViewModels.Mercury;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Mercury;
 
+using MercuryReader = GalleLin.Ultra.ViewModels.Mercury.MercuryReader;
+
 namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
 {
     public partial class Elevators : IValidateForm, IUIType, ICancelForm

@@ -21,6 +21,8 @@ using GalleLin.Ultra.ViewModels.Mercury;
 using IElevators = GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.Mercury.IElevators;
 using IElevatorsList = GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.Mercury.IElevators;
 
+using MercuryReader = GalleLin.Ultra.ViewModels.Mercury.MercuryReader;
+
 namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
 {
     /// <summary>

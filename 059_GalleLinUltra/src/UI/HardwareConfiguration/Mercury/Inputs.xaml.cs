@@ -76,7 +76,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
         public LinkEdit ActivationEditLink { get; set; }
         public LinkEdit SupervisionEditLink { get; set; }
 
-        public UIInterface UIType => UIInterface.MercuryInput;
+        public UIInterface UIType => UIInterface.MercuryInputs;
 
         public Inputs(GlobalData globalData)
         {

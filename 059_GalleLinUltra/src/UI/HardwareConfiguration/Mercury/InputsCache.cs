@@ -1,5 +1,7 @@
 using DevExpress.Xpf.Core;
 using Microsoft.Extensions.DependencyInjection;
+using System.Windows;
+using System.Windows.Data;
 using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Interfaces;

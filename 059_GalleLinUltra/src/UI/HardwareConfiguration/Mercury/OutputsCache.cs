@@ -21,6 +21,8 @@ using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.Mercury;
 using GalleLin.Ultra.Models;
 
+using IControllers = GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.Mercury.IControllers;
+
 namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
 {
 	public class OutputsCache(GlobalData globalData,
@@ -212,13 +214,13 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
 			// With no outputs on the same controller, channel and sio, numbering starts at zero.
 			if (numbers.Length == default)
 				output.Number = default;
-			else if (numbers.Length > default)
+			else if (numbers.Length > default(int))
 			{
 				// Lists the free numbers below the highest used one. Example: used 0,1,3 gives
 				// Range(0,3) = 0,1,2, minus used leaves 2, so 2 is chosen. With used 0,1,2 nothing
 				// is left and the count 3 is taken, which is the next number after the highest.
 				var mn = Enumerable.Range(default, numbers[^1]).Except(numbers).ToArray();
-				if (mn.Length > default)
+				if (mn.Length > default(int))
 					output.Number = (byte)mn[default];
 				else
 					output.Number = (byte)numbers.Length;

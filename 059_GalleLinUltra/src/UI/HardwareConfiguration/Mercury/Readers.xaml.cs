@@ -25,7 +25,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
         public System.Windows.Data.CollectionViewSource TimePeriodComboSource { get; private set; }
         public System.Collections.ObjectModel.ObservableCollection<CardFormat> CardFormatSource { get; private set; }
 
-        public Common.UIInterface UIType => Common.UIInterface.Mercury_Reader;
+        public Common.UIInterface UIType => Common.UIInterface.MercuryReaders;
 
         public Readers()
         {

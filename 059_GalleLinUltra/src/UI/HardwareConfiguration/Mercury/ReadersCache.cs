@@ -23,6 +23,10 @@ using GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.Mercury;
 using GalleLin.Ultra.Models;
 using GalleLin.Ultra.ViewModels.Mercury;
 
+using MercuryReader = GalleLin.Ultra.ViewModels.Mercury.MercuryReader;
+
+using IReaderTechnologies = GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.Mercury.IReaderTechnologies;
+
 namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
 {
     public class ReadersCache : CacheBase

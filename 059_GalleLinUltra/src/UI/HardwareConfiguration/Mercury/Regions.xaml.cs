@@ -11,6 +11,8 @@ using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
 using GalleLin.Ultra.ViewModels.Mercury;
 
+using MercuryReader = GalleLin.Ultra.ViewModels.Mercury.MercuryReader;
+
 namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
 {
     public partial class Regions : UserControl, IValidateForm, IUIType, ICancelForm

@@ -24,6 +24,8 @@ using GalleLin.Ultra.ViewModels.Mercury;
 
 #endregion
 
+using MercuryReader = GalleLin.Ultra.ViewModels.Mercury.MercuryReader;
+
 namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury;
 
 public class RegionsCache(

@@ -18,6 +18,8 @@ using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Helpers;
 using GalleLin.Ultra.Models;
 
+using CardholderField = GalleLin.Common.CardholderField;
+
 namespace GalleLin.Ultra.UI.Reports.Filters
 {
     public partial class CardholderGroupByFilter : UserControl, IReportFilter, INotifyPropertyChanged, ICardholderGroupByFilter
