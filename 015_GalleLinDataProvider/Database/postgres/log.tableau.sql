@@ -2,48 +2,8 @@
 -- database: the access-control events (its query over Events and the lookup tables) and the archives of the
 -- period (LogDatabases_GetList: archived log databases, LogFiles_GetList: zipped log files).
 
--- As log.routingmanager.sql defines them; the events' server time offset (minutes) besides.
-CREATE TABLE IF NOT EXISTS eventtypes (
-    eventcategoryid integer,
-    eventid smallint,
-    eventtext text,
-    event text,
-    objecttypeid integer,
-    sourceid integer,
-    typeid integer,
-    milestonekind integer,
-    isalarm boolean,
-    nameid integer,
-    helpid integer
-);
-CREATE TABLE IF NOT EXISTS objecttypes (
-    id integer,
-    name text
-);
-CREATE TABLE IF NOT EXISTS eventcategories (
-    id integer,
-    name text
-);
-CREATE TABLE IF NOT EXISTS events (
-    id serial PRIMARY KEY,
-    eventcategoryid smallint,
-    eventid smallint,
-    customtext text,
-    origintypeid smallint,
-    originid integer,
-    originname text,
-    objecttypeid smallint,
-    objectid integer,
-    objectname text,
-    encodedcardnumber bigint,
-    facilitycode smallint,
-    parentinfo text,
-    additionalinfo text,
-    hardwaretypeid smallint,
-    dateadd timestamp,
-    timeoffset smallint,
-    tenants text
-);
+-- eventtypes, objecttypes, eventcategories and events stand in log.routingmanager.sql (loaded first);
+-- the events' server time offset (minutes) besides.
 ALTER TABLE events ADD COLUMN IF NOT EXISTS servertimeoffset smallint NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS hardwaretypes (

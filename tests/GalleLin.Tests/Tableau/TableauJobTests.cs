@@ -25,7 +25,7 @@ namespace GalleLin.Tests.Tableau
         public async Task InitializeAsync()
         {
             await Server.StartAsync();
-            await Host.CreateDatabasesAsync(new[] { "net.tableau.sql" }, new[] { "log.tableau.sql" });
+            await Host.CreateDatabasesAsync(new[] { "net.tableau.sql" }, new[] { "log.routingmanager.sql", "log.tableau.sql" });
             await ExTaskJobHost.Execute(Host.Net, @"INSERT INTO customeroptions (name, value) VALUES ('TableauLogin', 'reports'), ('TableauPassword', 'tableau-secret'),
                 ('TableauSiteName', 'ultra'), ('TableauServerAddress', @p0), ('TableauProjectName', 'access control')", Server.Address);
             await ExTaskJobHost.Execute(Host.Net, "INSERT INTO tableaureports (id, name, filename, workbookname) VALUES (1, 'Doors swipes', 'DoorsSwipes', 'DoorsSwipes')");
