@@ -1,5 +1,5 @@
 -- Digital Watchdog ExTask (018 DigitalWatchDogCCTV): what a camera sync uses in a company database.
--- CCTVSettings_GetList (as net.mellator.sql): the server's address, login and password (rows by
+-- CCTVSettings_GetList (also MellaTor's, 038: options as Name/Value rows): the server's address, login and password (rows by
 -- CCTVOption name, e.g. 'DigitalWatchDog_Address'), the tenant for new cameras (SelectedTenantId) and
 -- the active flag; Tenants_GetList(ID): whether that tenant still stands; CCTVCameras_GetList(CCTVType
 -- = DigitalWatchDog) (table and function in net.dahua.sql, loaded before this file), then

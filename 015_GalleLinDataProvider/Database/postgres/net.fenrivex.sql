@@ -20,14 +20,7 @@ LANGUAGE sql STABLE AS $$
       AND (fenrivexdoors_search."ObjectType" IS NULL OR d.objecttype = fenrivexdoors_search."ObjectType");
 $$;
 
--- As net.dahua.sql defines it.
-CREATE TABLE IF NOT EXISTS accesslevelobjects (
-    accesslevelid  integer NOT NULL,
-    objectid       integer NOT NULL,
-    objecttypeid   integer NOT NULL,
-    hardwaretypeid integer NOT NULL,
-    timeperiodid   integer
-);
+-- accesslevelobjects: as net.dahua.sql defines it (loaded before this file).
 CREATE OR REPLACE FUNCTION accesslevelobjects_getlist("AccessLevelID" integer DEFAULT NULL)
 RETURNS SETOF accesslevelobjects
 LANGUAGE sql STABLE AS $$
