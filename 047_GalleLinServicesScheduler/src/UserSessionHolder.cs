@@ -25,14 +25,12 @@ namespace GalleLin.Services.Scheduler
     {
         private readonly ILoggerAdapter<UserSessionHolder> logger;
         private readonly ILicense license;
-        private readonly IHttpClient httpClient;
         private readonly ConcurrentDictionary<string, UserSession> sessions = new ConcurrentDictionary<string, UserSession>();
 
-        public UserSessionHolder(ILoggerAdapter<UserSessionHolder> logger, ILicense license, IHttpClient httpClient)
+        public UserSessionHolder(ILoggerAdapter<UserSessionHolder> logger, ILicense license)
         {
             this.logger = logger;
             this.license = license;
-            this.httpClient = httpClient;
         }
 
         public Task<string> StartSession(StartSessionInfo Info)
@@ -138,24 +136,13 @@ namespace GalleLin.Services.Scheduler
         }
 
         /// <summary>
-        /// Asks the vendor's licence server for a site key for this installation's site code (it
-        /// refuses: see below); a key it gives is stored (when asked) only if it decodes here.
+        /// Would ask the vendor's licence server (PublicConst.LicenseCheckServer) for a site key for this
+        /// installation's site code; that server is outside and its API is in no file, so it is stood in
+        /// for by a refusal: no new licence is ever applied here.
         /// </summary>
-        public async Task<LicenseCheck> CheckLicense(int CompanyID, bool ApplyNewLicense)
+        public Task<LicenseCheck> CheckLicense(int CompanyID, bool ApplyNewLicense)
         {
-            // The vendor's licence server (PublicConst.LicenseCheckServer) is outside and its API is in
-            // no file: it is stood in for by a refusal, so no new licence is ever applied here.
-            var response = new LicenseCheckResponse { isError = true, error = $"The licence server refused site code {license.GetSiteCode(CompanyID)}." };
-            if (response == null || response.isError)
-                return new LicenseCheck { Error = response?.error ?? "No answer from the licence server." };
-            var result = new LicenseCheck { NewLicensePresent = !string.IsNullOrEmpty(response.sitekey) };
-            if (result.NewLicensePresent && ApplyNewLicense)
-            {
-                result.SuccessfullyUpdated = !license.ValidateLicense(CompanyID, response.sitekey).IsDemoVersion;
-                if (result.SuccessfullyUpdated)
-                    await LicenseChanged(CompanyID).ConfigureAwait(false);
-            }
-            return result;
+            return Task.FromResult(new LicenseCheck { Error = $"The licence server refused site code {license.GetSiteCode(CompanyID)}." });
         }
 
         public async Task OperatorTFAVerified(string SessionID)
