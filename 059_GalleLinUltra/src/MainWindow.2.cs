@@ -345,6 +345,17 @@ public partial class MainWindow : ThemedWindow, IMainWindow
     }
 
     /// <summary>
+    /// Commands other than these two are ignored.
+    /// </summary>
+    private async void OpenTimePeriodSettingsWindow(object sender, ExecutedRoutedEventArgs e)
+    {
+        if (e.Command == Application.Current.Resources["OpenTimePeriodsSettings"] as ICommand)
+            await OpenTimePeriods(e.Command, e.Parameter as ObjectToOpen);
+        else if (e.Command == Application.Current.Resources["OpenHolidaysSettings"] as ICommand)
+            await OpenHolidays(e.Command, e.Parameter as ObjectToOpen);
+    }
+
+    /// <summary>
     /// The parameter is cast separately for the lookup and for the show call. Both casts give the
     /// same result, so an open Access Levels document is matched on the same target that a new one
     /// would be created with.

@@ -168,7 +168,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                                                typeof(GalleLin.Ultra.UI.HardwareConfiguration.DCD.Floors)));
                         }
                         break;
-                    case ObjectType.DCDRCD:
+                    case ObjectType.DCDRcd:
                         if (Application.Current.Resources["OpenDCDRCDsSettings"] is ICommand cmdDCDRCD)
                         {
                             cmdDCDRCD.Execute(new ObjectToOpen(
@@ -200,7 +200,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                                                  typeof(GalleLin.Ultra.UI.SystemAdministration.Operators)));
                         }
                         break;
-                    case ObjectType.DCMController:
+                    case ObjectType.MercuryController:
                         if (Application.Current.Resources["OpenMercuryControllersSettings"] is ICommand cmdDcmController)
                         {
                             cmdDcmController.Execute(new ObjectToOpen(                                             
@@ -208,7 +208,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                                                          typeof(GalleLin.Ultra.UI.HardwareConfiguration.Mercury.Controllers)));
                         }
                         break;
-                    case ObjectType.DCMReader:
+                    case ObjectType.MercuryReader:
                         if (Application.Current.Resources["OpenMercuryReadersSettings"] is ICommand cmdDcmReader)
                         {
                             cmdDcmReader.Execute(new ObjectToOpen(                                             
@@ -216,7 +216,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                                                      typeof(GalleLin.Ultra.UI.HardwareConfiguration.Mercury.Readers)));
                         }
                         break;
-                    case ObjectType.DCMInput:
+                    case ObjectType.MercuryInput:
                         if (Application.Current.Resources["OpenMercuryInputsSettings"] is ICommand cmdDcmInput)
                         {
                             cmdDcmInput.Execute(new ObjectToOpen(                                             
@@ -224,7 +224,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                                                     typeof(GalleLin.Ultra.UI.HardwareConfiguration.Mercury.Inputs)));
                         }
                         break;
-                    case ObjectType.DCMOutput:
+                    case ObjectType.MercuryOutput:
                         if (Application.Current.Resources["OpenMercuryOutputsSettings"] is ICommand cmdDcmOutput)
                         {
                             cmdDcmOutput.Execute(new ObjectToOpen(                                             
@@ -232,7 +232,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                                                      typeof(GalleLin.Ultra.UI.HardwareConfiguration.Mercury.Outputs)));
                         }
                         break;
-                    case ObjectType.DCMDoor:
+                    case ObjectType.MercuryDoor:
                         if (Application.Current.Resources["OpenMercuryDoorsSettings"] is ICommand cmdDcmDoor)
                         {
                             cmdDcmDoor.Execute(new ObjectToOpen(                                             
@@ -240,7 +240,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                                                    typeof(GalleLin.Ultra.UI.HardwareConfiguration.Mercury.Doors)));
                         }
                         break;
-                    case ObjectType.DCMElevator:
+                    case ObjectType.MercuryElevator:
                         if (Application.Current.Resources["OpenMercuryElevatorsSettings"] is ICommand cmdDcmElevator)
                         {
                             cmdDcmElevator.Execute(new ObjectToOpen(                                             
@@ -248,7 +248,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                                                        typeof(GalleLin.Ultra.UI.HardwareConfiguration.Mercury.Elevators)));
                         }
                         break;
-                    case ObjectType.DCMRegion:
+                    case ObjectType.MercuryRegion:
                         if (Application.Current.Resources["OpenMercuryRegionsSettings"] is ICommand cmdDcmRegion)
                         {
                             cmdDcmRegion.Execute(new ObjectToOpen(                                             
@@ -286,7 +286,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                         // Cardholder types with no case here open nothing.
                         switch (cardholder.CardholderType)
                         {
-                            case CardholderType.Employees:
+                            case CardholderType.Cardholder:
                                 if (Application.Current.Resources["Cardholders"] is ICommand cardholdersCommand)
                                 {
                                     cardholdersCommand.Execute(new ObjectToOpen(
@@ -294,7 +294,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                                                                    typeof(GalleLin.Ultra.UI.Cardholders.Cardholders)));
                                 }
                                 break;
-                            case CardholderType.Visitors:
+                            case CardholderType.Visitor:
                                 if (Application.Current.Resources["Visitors"] is ICommand visitorsCommand)
                                 {
                                     visitorsCommand.Execute(new ObjectToOpen(
@@ -302,12 +302,12 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                                                                    typeof(GalleLin.Ultra.UI.Cardholders.Visitors)));
                                 }
                                 break;
-                            case CardholderType.Cars:
+                            case CardholderType.Car:
                                 if (Application.Current.Resources["OpenCars"] is ICommand carsCommand)
                                 {
                                     carsCommand.Execute(new ObjectToOpen(
                                                                    param.ObjectID,
-                                                                   typeof(GalleLin.Ultra.UI.Cardholders.Cars)));
+                                                                   typeof(GalleLin.Selnerex.UI.Cardholders.Cars)));
                                 }
                                 break;
                         }                        
@@ -334,7 +334,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                     // This report is identified by category, name and ID together; the name is
                     // also repeated in the no-data message below, so both must change together.
                     var historicalReport = new ReportType { 
-                                                           ReportCategoryID = ReportCategories.EventReport,
+                                                           ReportCategory = (int)ReportCategories.EventReports,
                                                            Name = "Historical Report",  
                                                            ID = 11 };
                     await this.RunReport(historicalReport, dataSourceParameters);
@@ -437,7 +437,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                         new ObjectToOpen(ID, typeof(GalleLin.Ultra.UI.HardwareConfiguration.DCD.Floors)),
                         this);
                 break;
-            case ObjectType.DCDRCD:
+            case ObjectType.DCDRcd:
                 (Application.Current.Resources["OpenDCDRCDsSettings"] as RoutedCommand)?.Execute(
                         new ObjectToOpen(ID, typeof(GalleLin.Ultra.UI.HardwareConfiguration.DCD.RCDs)),
                         this);
@@ -477,37 +477,37 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                         new ObjectToOpen(ID, typeof(GalleLin.Ultra.UI.HardwareConfiguration.AssaAbloy.Schedules)),
                         this);
                 break;
-            case ObjectType.DCMController:
+            case ObjectType.MercuryController:
                 (Application.Current.Resources["OpenMercuryControllersSettings"] as RoutedCommand)?.Execute(
                         new ObjectToOpen(ID, typeof(GalleLin.Ultra.UI.HardwareConfiguration.Mercury.Controllers)),
                         this);
                 break;
-            case ObjectType.DCMDoor:
+            case ObjectType.MercuryDoor:
                 (Application.Current.Resources["OpenMercuryDoorsSettings"] as RoutedCommand)?.Execute(
                         new ObjectToOpen(ID, typeof(GalleLin.Ultra.UI.HardwareConfiguration.Mercury.Doors)),
                         this);
                 break;
-            case ObjectType.DCMElevator:
+            case ObjectType.MercuryElevator:
                 (Application.Current.Resources["OpenMercuryElevatorsSettings"] as RoutedCommand)?.Execute(
                         new ObjectToOpen(ID, typeof(GalleLin.Ultra.UI.HardwareConfiguration.Mercury.Elevators)),
                         this);
                 break;
-            case ObjectType.DCMInput:
+            case ObjectType.MercuryInput:
                 (Application.Current.Resources["OpenMercuryInputsSettings"] as RoutedCommand)?.Execute(
                         new ObjectToOpen(ID, typeof(GalleLin.Ultra.UI.HardwareConfiguration.Mercury.Inputs)),
                         this);
                 break;
-            case ObjectType.DCMOutput:
+            case ObjectType.MercuryOutput:
                 (Application.Current.Resources["OpenMercuryOutputsSettings"] as RoutedCommand)?.Execute(
                         new ObjectToOpen(ID, typeof(GalleLin.Ultra.UI.HardwareConfiguration.Mercury.Outputs)),
                         this);
                 break;
-            case ObjectType.DCMReader:
+            case ObjectType.MercuryReader:
                 (Application.Current.Resources["OpenMercuryReadersSettings"] as RoutedCommand)?.Execute(
                         new ObjectToOpen(ID, typeof(GalleLin.Ultra.UI.HardwareConfiguration.Mercury.Readers)),
                         this);
                 break;
-            case ObjectType.DCMRegion:
+            case ObjectType.MercuryRegion:
                 (Application.Current.Resources["OpenMercuryRegionsSettings"] as RoutedCommand)?.Execute(
                         new ObjectToOpen(ID, typeof(GalleLin.Ultra.UI.HardwareConfiguration.Mercury.Regions)),
                         this);

@@ -350,7 +350,7 @@ namespace GalleLin.Ultra
         private async void OpenCardFormatsWindow(object sender, ExecutedRoutedEventArgs e)
         {
 
-            if (IsNoRightsForAccess(UIInterface.ACCardFormats)) return;
+            if (IsNoRightsForAccess(UIInterface.CardFormats)) return;
 
             if (await this.ShowLayoutDocument(OpenedWindowTypes.CardFormats) != null)
             {
@@ -489,7 +489,7 @@ namespace GalleLin.Ultra
         }
         private async Task OpenDCDRcdRelays(ICommand command, ObjectToOpen openTo)
         {
-            if (IsNoRightsForAccess(UIInterface.DCDRcdRelays)) return;
+            if (IsNoRightsForAccess(UIInterface.DCDRcdRelay)) return;
 
             if (await this.ShowLayoutDocument(OpenedWindowTypes.DCDRcdRelays, openTo) != null)
             {

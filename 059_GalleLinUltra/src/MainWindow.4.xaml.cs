@@ -336,7 +336,7 @@ namespace GalleLin.Ultra
         /// </summary>
         private async Task OpenOperators(ICommand command, ObjectToOpen openTo)
         {
-            if (IsNoRightsForAccess(UIInterface.Operator))
+            if (IsNoRightsForAccess(UIInterface.Operators))
                 return;
 
             if (await this.ShowLayoutDocument(OpenedWindowTypes.Operators, openTo) != null)
@@ -352,7 +352,7 @@ namespace GalleLin.Ultra
 
         private async Task OpenOperatorRights(ICommand command, ObjectToOpen openTo)
         {
-            if (IsNoRightsForAccess(UIInterface.OperatorRight))
+            if (IsNoRightsForAccess(UIInterface.OperatorRights))
                 return;
 
             if (await this.ShowLayoutDocument(OpenedWindowTypes.OperatorRights, openTo) != null)
@@ -405,7 +405,7 @@ namespace GalleLin.Ultra
 
         private async Task OpenThreatLevelsSettings(ICommand command, ObjectToOpen openTo)
         {
-            if (IsNoRightsForAccess(UIInterface.ThreatLevelSetting))
+            if (IsNoRightsForAccess(UIInterface.ThreatLevelSettings))
                 return;
 
             if (await this.ShowLayoutDocument(OpenedWindowTypes.ThreatLevelsSettings, openTo) != null)
@@ -421,7 +421,7 @@ namespace GalleLin.Ultra
 
         private async Task OpenThreatLevelAlarmCards(ICommand command, ObjectToOpen openTo)
         {
-            if (IsNoRightsForAccess(UIInterface.ThreatLevelAlarmCard))
+            if (IsNoRightsForAccess(UIInterface.ThreatLevelAlarmCards))
                 return;
 
             if (await this.ShowLayoutDocument(OpenedWindowTypes.ThreatLevelAlarmCards, openTo) != null)
@@ -437,7 +437,7 @@ namespace GalleLin.Ultra
 
         private async Task OpenThreatLevelEventTriggers(ICommand command, ObjectToOpen openTo)
         {
-            if (IsNoRightsForAccess(UIInterface.ThreatLevelEventTrigger))
+            if (IsNoRightsForAccess(UIInterface.ThreatLevelEventTriggers))
                 return;
 
             if (await this.ShowLayoutDocument(OpenedWindowTypes.ThreatLevelEventTriggers, openTo) != null)
@@ -469,7 +469,7 @@ namespace GalleLin.Ultra
 
         private async Task OpenRoutingTemplates(ICommand command, ObjectToOpen openTo)
         {
-            if (IsNoRightsForAccess(UIInterface.RoutingTemplate))
+            if (IsNoRightsForAccess(UIInterface.RoutingTemplates))
                 return;
 
             if (await this.ShowLayoutDocument(OpenedWindowTypes.RoutingTemplates, openTo) != null)
@@ -538,7 +538,7 @@ namespace GalleLin.Ultra
 
         private async Task OpenAlarmSounds(ICommand command, ObjectToOpen openTo)
         {
-            if (IsNoRightsForAccess(UIInterface.AlarmSound))
+            if (IsNoRightsForAccess(UIInterface.AlarmSounds))
                 return;
 
             if (await this.ShowLayoutDocument(OpenedWindowTypes.AlarmSounds, openTo) != null)

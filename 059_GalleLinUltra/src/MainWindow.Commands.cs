@@ -92,7 +92,7 @@ namespace GalleLin.Ultra
 
         private void GroupTypeForGlobalGroupCardholdersRequired(BaseClass o)
         {
-            ((Group) o).GroupType = GlobalHardwareType.Cardholder;
+            ((Group) o).GroupType = GlobalHardwareType.Cardholders;
         }
 
         private void GroupTypeForGlobalGroupCardsRequired(BaseClass o)
@@ -193,7 +193,7 @@ namespace GalleLin.Ultra
 
         private static bool Filter2(GroupsCache cache, object o, object a)
         {
-            return cache.Filter(o as Group, a as BaseHardwareClass, GlobalHardwareType.Cardholder);
+            return cache.Filter(o as Group, a as BaseHardwareClass, GlobalHardwareType.Cardholders);
         }
 
         private static bool Filter3(GroupsCache cache, object o, object a)

@@ -32,7 +32,7 @@ namespace GalleLin.Ultra
 
         private async Task OpenHotCommands(ICommand command, ObjectToOpen openTo)
         {
-            if (IsNoRightsForAccess(Common.UIInterface.HotCommands))
+            if (IsNoRightsForAccess(Common.UIInterface.HotCommand))
                 return;
 
             if (await this.ShowLayoutDocument(OpenedWindowTypes.HotCommands, openTo) != null)
@@ -50,7 +50,7 @@ namespace GalleLin.Ultra
         {
             // Hot command groups are gated by the same HotCommands right as hot commands, so that
             // one permission controls both documents.
-            if (IsNoRightsForAccess(Common.UIInterface.HotCommands))
+            if (IsNoRightsForAccess(Common.UIInterface.HotCommand))
                 return;
 
             if (await this.ShowLayoutDocument(OpenedWindowTypes.HotCommandGroups, openTo) != null)

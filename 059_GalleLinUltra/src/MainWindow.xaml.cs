@@ -203,7 +203,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                 // readers, inputs, outputs, floors, then cardholders.
                 if ( globalData
                      .License
-                     .IsGlobalTypeEnabled(GlobalHardwareType.Controller)
+                     .IsGlobalTypeEnabled(GlobalHardwareType.Controllers)
                 )
                 {
                     grp =
@@ -238,7 +238,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                             cacheGroups.GetAsync
                         , InitNewObject = o =>
                                           ( ( Group )o ).GroupType =
-                                              GlobalHardwareType.Controller
+                                              GlobalHardwareType.Controllers
                         };
                     // The tenant filter box is shown only when multi-tenancy is licensed and
                     // enabled. FilterByMethod is still set below either way.
@@ -265,7 +265,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                              a as Group
                            , b as BaseHardwareClass
                              , GlobalHardwareType
-                                   .Controller
+                                   .Controllers
                             )
                         ;
                     lst.Add(grp);
@@ -339,7 +339,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
 
                 if ( globalData
                      .License
-                     .IsGlobalTypeEnabled(GlobalHardwareType.Elevator)
+                     .IsGlobalTypeEnabled(GlobalHardwareType.Elevators)
                 )
                 {
                     grp =
@@ -374,7 +374,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                             cacheGroups.GetAsync
                         , InitNewObject = o =>
                                           ( ( Group )o ).GroupType =
-                                              GlobalHardwareType.Elevator
+                                              GlobalHardwareType.Elevators
                         };
                     if ( globalData
                          .License
@@ -397,7 +397,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                              a as Group
                            , b as BaseHardwareClass
                              , GlobalHardwareType
-                                   .Elevator
+                                   .Elevators
                             )
                         ;
                     lst.Add(grp);
@@ -701,7 +701,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                         cacheGroups.GetAsync
                     , InitNewObject = o =>
                                       ( ( Group )o ).GroupType =
-                                          GlobalHardwareType.Cardholder
+                                          GlobalHardwareType.Cardholders
                     };
 
                 if ( globalData
@@ -725,7 +725,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                          a as Group
                        , b as BaseHardwareClass
                          , GlobalHardwareType
-                               .Cardholder
+                               .Cardholders
                         )
                     ;
 
@@ -1011,7 +1011,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
 
                 var cars =
                     scopedProvider
-                    .GetRequiredService<UI.Cardholders.Cars>()
+                    .GetRequiredService<GalleLin.Selnerex.UI.Cardholders.Cars>()
                     ;
 
                 if ( layoutContent is not null )
@@ -1174,7 +1174,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
 
                 List<TreeFormElement> fdsLst = [];
 
-                if ( globalData.License.IsGlobalTypeEnabled(GlobalHardwareType.Controller) )
+                if ( globalData.License.IsGlobalTypeEnabled(GlobalHardwareType.Controllers) )
                 {
                     fdsLst.Add
                     (
@@ -1220,7 +1220,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                     );
                 }
 
-                if ( globalData.License.IsGlobalTypeEnabled(GlobalHardwareType.Elevator) )
+                if ( globalData.License.IsGlobalTypeEnabled(GlobalHardwareType.Elevators) )
                 {
                     fdsLst.Add
                     (
@@ -3185,7 +3185,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                                                        ( x.Feature
                                                          ==
                                                          OptionalFeatures.
-                                                             LicenseForNetVideoServer
+                                                             DahuaCamera
                                                        )
                                                        && x.IsEnabled
                                                   )
