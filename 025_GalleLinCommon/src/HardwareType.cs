@@ -140,5 +140,11 @@ namespace GalleLin.Common
         WirelessLock = 105,
         eVVAny = 106,
         ioBoard = 107,
+        // The device kinds whose communicators the Restart communicators screen lists.
+        Cameras = 108,
+        Readers = 109,
+        DetectionDevices = 110,
+        SmartCameras = 111,
+        ParkingEquipments = 112,
     }
 }

@@ -27,6 +27,10 @@ namespace GalleLin.Common {
 
         [Display(Name = "Tellus Configuration"), ServiceName("UltraTellusConfiguration")]
         TellusConfiguration,
+        // The service that holds the operators' sessions (restarting it logs everyone out) and the
+        // web API the client logs in through.
+        AuthorizationHolder,
+        ApiIntegration,
         GRPCServer = 10,
         Scheduler = 14,
         Ultra = 15,

@@ -30,5 +30,10 @@ namespace GalleLin.Common.AssaAbloy
 		CORPORATE_1000,
 		PROX_RAW,
 		MAGNETIC_TRACK_2,
+		// The formats the card format screen offers beside the lock's own (88-bit defined, and the
+		// common format it falls back to).
+		DefinedBy88Bits,
+		SimplifiedDefinedBy88Bits,
+		CommonFormat44H00001,
 	}
 }

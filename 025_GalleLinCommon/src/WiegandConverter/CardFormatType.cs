@@ -33,5 +33,9 @@ namespace GalleLin.Common
         HIDApex21 = 21,
         HIDApex32 = 22,
         HIDApex35 = 23,
+        // The DCD and AssaAbloy formats of the card format screen.
+        DCD = 24,
+        DCDExtended = 25,
+        AssaAbloy = 26,
     }
 }

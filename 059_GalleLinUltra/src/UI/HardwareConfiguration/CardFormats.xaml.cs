@@ -33,7 +33,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration
             AssaAbloyCardFormats = new ObservableCollection<UniversalItem<AssaFormat>>();
             // Undefined is left out, so it can never be picked in the ComboBox.
             foreach (AssaFormat item in Enum.GetValues(typeof(AssaFormat)))
-                if (item != AssaFormat.Undefined)
+                if (item != AssaFormat.UNKNOWN)
                     AssaAbloyCardFormats.Add(new UniversalItem<AssaFormat>(item, AttributeHelper.GetDescriptionAttribute(item)));
 
             AssaAbloyCardFormatSource = new CollectionViewSource();
@@ -217,7 +217,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration
                 if ((_cardFormat != null && _cardFormat.CardFormatType == CardFormatType.DCD)
                     || (_cardFormat != null && _cardFormat.CardFormatType == CardFormatType.DCDExtended))
                 {
-                    _cardFormat.CardFormatType = CardFormatType.WiegandBcdMsbFirst;
+                    _cardFormat.CardFormatType = CardFormatType.WiegandBcdMsb;
                     _cardFormat.EndEdit();
                     _cardFormat.BeginEdit();
                 }

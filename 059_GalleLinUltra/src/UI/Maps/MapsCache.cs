@@ -13,6 +13,7 @@ using GalleLin.Common;
 using System.Runtime.CompilerServices;
 using System.Collections.ObjectModel;
 using System.Windows;
+using DeviceStatusModel = GalleLin.ClientCommon.WebServiceModels.Maps.DeviceStatus;
 
 namespace GalleLin.Ultra.UI.Maps;
 
@@ -40,18 +41,18 @@ public class MapsCache:CacheBase
     private int errorCount;
 
     public DeviceMapItem DeviceMapCache {get;private set;}
-    public ObservableCollection<DeviceStatus> DeviceStatuses { get; private set; }
+    public ObservableCollection<DeviceStatusModel> DeviceStatuses { get; private set; }
     public static readonly DependencyProperty ComplexStatusProperty =
-                      DependencyProperty.Register(nameof(ComplexStatus), typeof(DeviceStatus), typeof(MapsCache));
+                      DependencyProperty.Register(nameof(ComplexStatus), typeof(DeviceStatusModel), typeof(MapsCache));
 
-    public DeviceStatus ComplexStatus { get => (DeviceStatus)GetValue(ComplexStatusProperty); set => SetValue(ComplexStatusProperty, value); }
+    public DeviceStatusModel ComplexStatus { get => (DeviceStatusModel)GetValue(ComplexStatusProperty); set => SetValue(ComplexStatusProperty, value); }
 
     private object lockObject=new object();
     public MapsCache(GlobalData globalData, IDeviceMaps deviceMaps,ILoggerAdapter<MapsCache> logger) : base(globalData)
     {
         this.deviceMaps = deviceMaps;
         this.logger = logger;
-        DeviceStatuses = new ObservableCollection<DeviceStatus>();
+        DeviceStatuses = new ObservableCollection<DeviceStatusModel>();
     }
     public async Task<bool> RefreshStatus(ITreeForm form, IEnumerable<FavoriteDevice> objects,FavoriteDevice? selected)
     {
@@ -125,7 +126,7 @@ public class MapsCache:CacheBase
             }
         return true;
     }
-    public bool IsComplexStatus(DeviceStatus status)
+    public bool IsComplexStatus(DeviceStatusModel status)
     {
         if (status.CategoryID == EventStateIDs.Devices && status.EventTypeID == (int)DeviceEventTypeIDs.ComplexDeviceStateChanged)
         {
@@ -260,7 +261,7 @@ public class MapsCache:CacheBase
 }
 public static class MapsHelpers
 {
-    public static bool IsComplexStatus(DeviceStatus status)
+    public static bool IsComplexStatus(this DeviceStatusModel status)
     {
         if (status.CategoryID == EventStateIDs.Devices && status.EventTypeID == (int)DeviceEventTypeIDs.ComplexDeviceStateChanged)
         {

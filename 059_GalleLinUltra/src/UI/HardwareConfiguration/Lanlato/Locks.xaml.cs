@@ -42,7 +42,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.Lanlato
                 }
             }
         }
-        public UIInterface UIType => UIInterface.LanlatoLock;
+        public UIInterface UIType => UIInterface.LanlatoLocks;
 
         /// <summary>
         /// A single blank entry with ID -1, listed ahead of the alternate tenants in the composite

@@ -99,7 +99,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
                 // always appends one 0, even to a list that already has six or more.
                 do
                 {
-                    item.CardFormats.Add(0);
+                    item.CardFormats.Add(new CardFormat());
                 }
                 while (item.CardFormats.Count < 6);
                 // Padding went through the model's setters, so the change flag is cleared to keep

@@ -344,11 +344,11 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.MobileLockOne
 
                 switch (result.PasswordStatus)
                 {
-                    case FENRIVEX.APIModels.PasswordStatus.None:
+                    case FENRIVEX.APIModels.PasswordStatus.Normal:
                         PasswordStatus = string.Empty;
                         break;
 
-                    case FENRIVEX.APIModels.PasswordStatus.RequestSent:
+                    case FENRIVEX.APIModels.PasswordStatus.ChangeRequest:
                         PasswordStatus = "Request was sent. Password change is pending.";
                         break;
                     default:

@@ -101,7 +101,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.MobileLockOne
 
         public async Task GetItems(ITreeForm form)
         {
-            var data = await this.GetServerData(form, globalData, () =>
+            await this.GetServerData(form, globalData, () =>
             {
                 return _LocksList.GetList(form.ContentHolder, form);
             });
