@@ -23,6 +23,18 @@ namespace GalleLin.ClientCommon
     [Display(Name = "Employee Class")]
     EmployeeClass,
     [Display(Name = "Expiration Date")]
-    ExpirationDate
+    ExpirationDate,
+    [Display(Name = "User Type")]
+    UserType,
+    [Display(Name = "Security Group")]
+    SecurityGroup,
+    [Display(Name = "Custom Field 1")]
+    CustomField1,
+    [Display(Name = "Custom Field 2")]
+    CustomField2,
+    [Display(Name = "Custom Field 3")]
+    CustomField3,
+    [Display(Name = "Cardholder")]
+    Cardholder
   }
 }

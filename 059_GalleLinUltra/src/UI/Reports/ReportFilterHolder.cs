@@ -145,7 +145,7 @@ namespace GalleLin.Ultra.UI.Reports
                         CreateTextFilter(values);
                         break;
 
-                    case ReportTypes.Schedules:
+                    case ReportTypes.Schedule:
                         CreateSchedulerFilter(values);
                         break;
 
@@ -790,7 +790,7 @@ namespace GalleLin.Ultra.UI.Reports
 
         private void CreateCardholderFieldsFilter(Dictionary<string, string>? values)
         {
-            var filter = new Filters.CardholderFieldsFilter(ReportCommon.ReportFilterHelper.Instance.GetEnum(values, "CardholderReportFieldsGroup", ReportCommon.Models.CardholderReportFieldsGroup.Name));
+            var filter = new Filters.CardholderFieldsFilter(ReportCommon.ReportFilterHelper.Instance.GetEnum(values, "CardholderReportFieldsGroup", ReportCommon.Models.CardholderReportFieldsGroup.None));
 
             this.AdviseAndAppend(filter);
         }

@@ -37,10 +37,10 @@ namespace GalleLin.Ultra.UI.Reports {
                 // Reads from the global cache rather than from a returned value, so grouping
                 // depends on GetServerData having stored the fetched items there.
                 foreach ( ReportType t in globalData.Cache.Get<ReportType>() ) {
-                    if ( !CategoryToReportTypes.ContainsKey(t.ReportCategoryID) ) {
-                        CategoryToReportTypes[t.ReportCategoryID] = new ObservableCollection<ReportType>();
+                    if ( !CategoryToReportTypes.ContainsKey((ReportCategories)t.ReportCategory) ) {
+                        CategoryToReportTypes[(ReportCategories)t.ReportCategory] = new ObservableCollection<ReportType>();
                     }
-                    CategoryToReportTypes[t.ReportCategoryID].Add(t);
+                    CategoryToReportTypes[(ReportCategories)t.ReportCategory].Add(t);
                 }
             }
         }

@@ -23,7 +23,7 @@ namespace GalleLin.Ultra.UI.Reports.Filters {
             if(mainForm is null)
                 return Task.FromResult(new System.Collections.ObjectModel.ObservableCollection<BaseHardwareClass>());
             try {
-                return operatorCommand.Load_Controllers(new List<HardwareType> { HardwareType.ATMA }, mainForm, mainForm, new List<BaseHardwareClass>());
+                return operatorCommand.Load_Controllers(new List<HardwareType> { HardwareType.Atma }, mainForm, mainForm, new List<BaseHardwareClass>());
             }
             catch(Exception e) {
                 // Only exceptions thrown while the load is being started are caught here. A

@@ -72,7 +72,7 @@ namespace GalleLin.Ultra.UI.Reports.Filters
             // Setting the selection fires GroupByList_SelectionChanged, which sets the filter
             // visibility and runs the first _LoadFilterList. The checkbox is still unchecked at
             // that point, so no items load.
-            GroupByList.SelectedValue = (int)CardholderGroupBy.FirstLetterLastName;
+            GroupByList.SelectedValue = (int)CardholderGroupBy.Letter;
         }
 
         #endregion
@@ -154,8 +154,8 @@ namespace GalleLin.Ultra.UI.Reports.Filters
             // and the list.
             switch (GroupBy)
             {
-                case CardholderGroupBy.FirstLetterLastName:
-                case CardholderGroupBy.FormatName:
+                case CardholderGroupBy.Letter:
+                case CardholderGroupBy.CardFormat:
                 case CardholderGroupBy.UserType:
                 case CardholderGroupBy.SecurityGroup:
                 case CardholderGroupBy.CustomField1:
@@ -205,7 +205,7 @@ namespace GalleLin.Ultra.UI.Reports.Filters
 
                 switch (GroupBy)
                 {
-                    case CardholderGroupBy.FirstLetterLastName:
+                    case CardholderGroupBy.Letter:
                         {
                             var items = new List<CardholderDropDownEntity>();
 
@@ -222,9 +222,9 @@ namespace GalleLin.Ultra.UI.Reports.Filters
                             _FilterByList.ItemsSource = new ObservableCollection<CardholderDropDownEntity>(items);
                             break;
                         }
-                    case CardholderGroupBy.FormatName:
+                    case CardholderGroupBy.CardFormat:
                         {
-                            _FilterByList.ItemsSource = await _LoadFilterList(CardholderField.CardFormatID);
+                            _FilterByList.ItemsSource = await _LoadFilterList(CardholderField.CardFormat);
                             break;
                         }
                     case CardholderGroupBy.UserType:
@@ -285,7 +285,7 @@ namespace GalleLin.Ultra.UI.Reports.Filters
         {
             // CardholderField.CardFormatID is treated differently because
             // the request of all CardFormats isn't needed to call IDropDownFields
-            if (cardholderField == CardholderField.CardFormatID)
+            if (cardholderField == CardholderField.CardFormat)
             {
                 // A null result gives null items, which _PrepareFilterList turns into an empty
                 // list.
