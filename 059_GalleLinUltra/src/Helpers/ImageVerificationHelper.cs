@@ -137,7 +137,7 @@ namespace GalleLin.Ultra.Helpers
                                     data.MiddleName = cardHolder.MiddleName;
                                     foreach (var item in cardHolder.Images)
                                     {
-                                        data.Images.Add(item.ImageTypeID);
+                                        data.Images.Add(item.ImageType);
                                     }
                                     // Only the card that matches both the encoded number and the
                                     // facility code sets the format and the inactive status; the

@@ -11,6 +11,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.Cardholders
         public string EmployeeID { get; set; }
         public string FirstName { get; set; }
         public string LastName { get; set; }
+        public string MiddleName { get; set; }
         /// <summary>
         /// The tenants the cardholder belongs to (the lists filter by them).
         /// </summary>

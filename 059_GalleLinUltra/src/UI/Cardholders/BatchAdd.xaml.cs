@@ -117,17 +117,17 @@ namespace GalleLin.Ultra.UI.Cardholders
                     var source = CardFormatListSource.Source as ObservableCollection<CardFormat>;
                     if (card.EncodedCardNumber != null)
                     {
-                        BatchAddData.EncodedCardNumberFrom = BatchAddData.EncodedCardNumberTo = card.EncodedCardNumber.Value;
+                        BatchAddData.EncodedCardNumberFrom = BatchAddData.EncodedCardNumberTo = card.EncodedCardNumber;
                     }
                     if (card.FacilityCode != null)
                     {
-                        BatchAddData.FacilityCode = card.FacilityCode.Value;
+                        BatchAddData.FacilityCode = card.FacilityCode;
                     }
                     // The template's format is taken only if it is in the list, so the combo box
                     // never holds an ID it cannot show.
-                    if (card.CardFormat != null && source != null && source.Any(x => x.ID == card.CardFormat.Value))
+                    if (card.CardFormat != null && source != null && source.Any(x => x.ID == card.CardFormat))
                     {
-                        BatchAddData.CardFormatID = card.CardFormat.Value;
+                        BatchAddData.CardFormatID = card.CardFormat;
                     }
                 }
             }

@@ -90,7 +90,7 @@ public partial class UploadImage
                     // per dialog kind.
                     File.Copy(dlg.FileName, Path.Combine(Path.GetTempPath(), ImageFile), true);
 
-                    ImageAction = ImageAction.Insert;
+                    ImageAction = ImageAction.AddUpdate;
                     // Clearing first forces a change notification; setting the same file name
                     // again would not refresh the preview after the temp file is overwritten.
                     ImageSource = "";
@@ -99,7 +99,7 @@ public partial class UploadImage
                 else
                 {
                     File.Copy(dlg.FileName, Path.Combine(Path.GetTempPath(), SignFile), true);
-                    SignAction = ImageAction.Insert;
+                    SignAction = ImageAction.AddUpdate;
                     SignSource = "";
                     SignSource = SignFile;
                 }

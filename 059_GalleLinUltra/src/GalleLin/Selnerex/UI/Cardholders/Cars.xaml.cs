@@ -7,8 +7,12 @@ using System.Windows.Data;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Editors;
 using GalleLin.Common;
+using GalleLin.Ultra.Controls;
+using GalleLin.Ultra.Extentions;
+using GalleLin.Ultra.Interfaces;
+using GalleLin.Ultra.Models;
 
-namespace GalleLin.Selnerex.UI.Cardholders
+namespace GalleLin.Ultra.UI.Cardholders
 {
     /// <summary>
     /// Логика для Cars.xaml
