@@ -7,8 +7,8 @@ namespace GalleLin.ClientCommon.WebServiceModels.Cardholders;
 /// </summary>
 public class FENRIVEXDoor : BaseHardwareClass
 {
-    private string tagLabel;
-    public string TagLabel
+    private int tagLabel;
+    public int TagLabel
     {
         get { return tagLabel; }
         set { Set(ref tagLabel, value); }

@@ -6,7 +6,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.DbOperatrion;
 /// <summary>
 /// Deleting the cardholders listed in a file: the file, its format and the columns that identify a cardholder.
 /// </summary>
-public class CardholdersDeleteSettings : BaseClass
+public class CardholdersDeleteSettings : BaseHardwareClass
 {
     private string fileName;
     public string FileName

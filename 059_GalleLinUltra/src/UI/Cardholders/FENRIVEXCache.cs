@@ -134,7 +134,7 @@ namespace GalleLin.Ultra.UI.Cardholders
             if (control.AssignedListSource.View is ListCollectionView dpView)
             {
                 dpView.SortDescriptions.Clear();
-                dpView.SortDescriptions.Add(new(nameof(BaseObject.Name), System.ComponentModel.ListSortDirection.Ascending));
+                dpView.SortDescriptions.Add(new(nameof(BaseClass.Name), System.ComponentModel.ListSortDirection.Ascending));
                 dpView.Filter = control.AssignedFilter;
 
             }
@@ -142,7 +142,7 @@ namespace GalleLin.Ultra.UI.Cardholders
             if (control.AvailableListSource.View is ListCollectionView elView)
             {
                 elView.SortDescriptions.Clear();
-                elView.SortDescriptions.Add(new(nameof(BaseObject.Name), System.ComponentModel.ListSortDirection.Ascending));
+                elView.SortDescriptions.Add(new(nameof(BaseClass.Name), System.ComponentModel.ListSortDirection.Ascending));
                 elView.Filter = control.AvailableFilter;
             }
 
@@ -210,7 +210,7 @@ namespace GalleLin.Ultra.UI.Cardholders
                 return;
 
             view.SortDescriptions.Clear();
-            view.SortDescriptions.Add(new(nameof(BaseObject.Name), System.ComponentModel.ListSortDirection.Ascending));
+            view.SortDescriptions.Add(new(nameof(BaseClass.Name), System.ComponentModel.ListSortDirection.Ascending));
             if (filter != null)
                 view.Filter = filter;
         }

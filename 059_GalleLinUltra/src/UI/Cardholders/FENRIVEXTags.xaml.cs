@@ -102,7 +102,7 @@ public partial class FENRIVEXTags : IGetDataContext, IUIType, ICancelForm
         form.SaveButtonControl.Visibility = Visibility.Collapsed;
         form.CancelButtonControl.Visibility = Visibility.Collapsed;
 
-        form.ChangeListControlVisibility(visibility: Visibility.Collapsed);
+        form.ChangeListControlVisibility(DeviceListVisibility: Visibility.Collapsed);
         form.ContentHolder.VerticalScrollBarVisibility = ScrollBarVisibility.Disabled;
         form.ContentHolder.HorizontalScrollBarVisibility = ScrollBarVisibility.Disabled;
 

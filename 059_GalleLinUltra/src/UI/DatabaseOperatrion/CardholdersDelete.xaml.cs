@@ -172,7 +172,7 @@ namespace GalleLin.Ultra.UI.DatabaseOperatrion
                     break;
                 case ExportFileFormat.CSV:
                 case ExportFileFormat.TAB:
-                case ExportFileFormat.SEMICOLON:
+                case ExportFileFormat.Semicolon:
                     dialog.FilterIndex = 2;
                     break;
                 default:
