@@ -21,6 +21,8 @@ namespace GalleLin.Common.DCD
 		Ajar = 2,
 		DoorAjarAlarm = 3,
 		NormallyOpen = 4,
+		[Description("Not Used")]
+		NotUsed = 5,
 	}
 	#endregion
 }

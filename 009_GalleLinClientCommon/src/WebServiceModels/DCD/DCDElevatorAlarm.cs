@@ -14,4 +14,10 @@ public class DCDElevatorAlarm : BaseClass
         set { Set(ref number, value); }
     }
 
+    public string Description { get; set; }
+    public int IgnoreTimePeriodID { get; set; }
+    public byte ShuntDelay { get; set; }
+    public byte Priority { get; set; }
+    public int TenantID { get; set; }
+
 }

@@ -17,6 +17,11 @@ public class SiteEventAlarms
     {
         public int DeviceID { get; set; }
         public bool IsDoor { get; set; }
+        /// <summary>
+        /// The alarm's identificator and number (alarms only)
+        /// </summary>
+        public int ID { get; set; }
+        public byte Number { get; set; }
         public short EventID { get; set; }
         public string Name { get; set; }
     }

@@ -34,7 +34,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
         form.LongTask.Start( LongTaskType.LoadControllerOwner );
         try
         {
-          ControllerOwnerCache = await customerSettings.CustomerOption_Get(GalleLin.Common.CustomerOption.ControllerOwner);
+          ControllerOwnerCache = await customerSettings.CustomerOption_Get(GalleLin.Common.CustomerOption.ControllerOwnerID);
           // The display label replaces the server-side name for showing in the list. Save swaps it
           // back to the option name.
           ControllerOwnerCache.Name = LabelText;
@@ -66,7 +66,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
       {
         // The server identifies the option by its enum name, so the name is set to it only for the
         // duration of the call.
-        data.Name = GalleLin.Common.CustomerOption.ControllerOwner.ToString();
+        data.Name = GalleLin.Common.CustomerOption.ControllerOwnerID.ToString();
         await customerSettings.CustomerOption_Save(( GalleLin.ClientCommon.WebServiceModels.BaseHardwareClass ) data);
       }
       catch( Exception ex )

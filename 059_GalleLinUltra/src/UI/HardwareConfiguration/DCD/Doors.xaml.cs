@@ -588,7 +588,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
             {
                 // Each handled failure ends the long task before showing its message.
                 parentWindow.LongTask.Start(LongTaskEnum.OpenReport);
-                await Window.GetWindow(this).RunReport(new ReportType { ID = 42, ReportCategoryID = ReportCategories.DCD_Reports, Name = ReporName }, parameters);
+                await Window.GetWindow(this).RunReport(new ReportType { ID = 42, ReportCategory = (int)ReportCategories.DCD_Reports, Name = ReporName }, parameters);
                 parentWindow?.LongTask.Finish(LongTaskEnum.OpenReport);
             }
             catch (NotImplementedException ex)
@@ -1158,7 +1158,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
             }
 
             // A missing card format only warns; it does not fail validation.
-            if (instance.CardFormats.Count == 0 && instance.ReaderType != DoorType.NoReader)
+            if (instance.CardFormats.Count == 0 && instance.ReaderType != ReaderType.None)
             {
                 ThemedMessageBox.Show("Door validation", "Warning!" + Environment.NewLine + "No one card format assigned to the door.", MessageBoxButton.OK, MessageBoxResult.OK, new ThemedMessageBoxParameters(MessageBoxImage.Error) 
                     { Owner = Window.GetWindow(this), ShowActivated = true, AllowTextSelection = true, WindowStartupLocation = WindowStartupLocation.CenterOwner });

@@ -66,7 +66,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
             // The window receives every cached elevator together with this elevator's ID.
             window.SetItemsSource(globalData.Cache.Get<DCDElevator>(), device.ID);
             window.SetHeaderText("Select elevator to download");
-            window.Hardware = ObjectType.DCD_Elevator;
+            window.Hardware = ObjectType.DCDElevator;
             Window.GetWindow(this).ShowChildModal(window);
         }
 
@@ -305,7 +305,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
             if (dlg.ShowDialog() == true)
             {
                 DCDElevator device = (DCDElevator)DataContext;
-                await App.Current.serviceProvider.GetService<IFirmwareDownloader>()!.UploadFirmware(this.FindParent<ITreeForm>(), device.ID, HardwareType.DCDtype2, ObjectType.DCD_Elevator, dlg.FileName);
+                await App.Current.serviceProvider.GetService<IFirmwareDownloader>()!.UploadFirmware(this.FindParent<ITreeForm>(), device.ID, HardwareType.DCDtype2, ObjectType.DCDElevator, dlg.FileName);
             }
         }
     }

@@ -15,6 +15,7 @@ using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.DCD;
 using GalleLin.Ultra.Models;
 using IBaseClass = GalleLin.ClientCommon.WebServiceModels.Interfaces.IBaseClass;
+using ISites = GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.DCD.ISites;
  
 namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
 {

@@ -21,6 +21,10 @@ using GalleLin.Ultra.ViewModels.DCD;
 using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.Ultra.Business.Interfaces.SystemAdministration;
 using GalleLin.ClientCommon;
+using ISites = GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.DCD.ISites;
+using IDoors = GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.DCD.IDoors;
+using IElevators = GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.DCD.IElevators;
+using IRCDs = GalleLin.Ultra.Business.Interfaces.HardwareConfiguration.DCD.IRCDs;
 
 namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD;
 

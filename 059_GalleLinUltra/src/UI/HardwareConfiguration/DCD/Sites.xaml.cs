@@ -206,13 +206,13 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
             // Offer to add doors when this site has no cached door at a board door address: door A
             // for a single board, door A or door B for a dual board. For example, a dual board
             // with door addresses 1 and 2, where only door 1 is cached, shows the button.
-            if ((config.BoardMode == BoardModeEnum.Single) &&
+            if ((config.BoardMode == BoardModeEnum.SiteAndDoor) &&
                 (!DoorCache.Any(x => x.ControllerID == site.ID && x.Address == (int?)config.DoorA_Address)))
             {
                 dialog.scuConfigure.AddNewDoors.Visibility = Visibility.Visible;
             }
             else
-            if (config.BoardMode == BoardModeEnum.Dual)
+            if (config.BoardMode == BoardModeEnum.SiteAndDoors)
             {
                 if (!DoorCache.Any(x => x.ControllerID == site.ID && x.Address == (int?)config.DoorA_Address) ||
                     !DoorCache.Any(x => x.ControllerID == site.ID && x.Address == (int?)config.DoorB_Address))

@@ -9,6 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using GalleLin.ClientCommon.WebServiceModels;
+using GalleLin.ClientCommon.WebServiceModels.DCD;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces.ServerClient.HardwareConfiguration.DCD;
 

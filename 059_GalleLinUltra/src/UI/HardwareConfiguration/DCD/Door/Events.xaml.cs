@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using DevExpress.Xpf.Core;
+using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.DCD;
 using GalleLin.Common;
@@ -136,10 +137,10 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD.Door
                     case DoorEventType.DE_ALARM_RESET:
                     case DoorEventType.DE_ALARM_SHORT:
                         continue;
-                    case DoorEventType.DE_INVALID_TIME:
+                    case DoorEventType.InvalidTime:
                         sourceItem.Name = "Invalid Time";
                         break;
-                    case DoorEventType.DE_INVALID_USER:
+                    case DoorEventType.InvalidUser:
                         sourceItem.Name = "Invalid User";
                         break;
                     case DoorEventType.DE_PASSBACK:
@@ -151,10 +152,10 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD.Door
                         sourceItem.Name = "Passback Reject";
 
                         break;
-                    case DoorEventType.DE_REMOTE_UNLOCK:
+                    case DoorEventType.RemoteUnlock:
                         sourceItem.Name = "Remote Unlock";
                         break;
-                    case DoorEventType.DE_REQUEST_TO_EXIT:
+                    case DoorEventType.RequestToExit:
                         sourceItem.Name = "Request to Exit";
                         break;
                     case DoorEventType.DE_TAMPER:
@@ -166,10 +167,10 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD.Door
                     case DoorEventType.DE_UNLOCK:
                         sourceItem.Name = "Unlock";
                         break;
-                    case DoorEventType.DE_DOOR_AJAR:
+                    case DoorEventType.DoorAjar:
                         // Door Ajar is offered only when alarm number 7 exists and is in use.
                         var alarmAssigned = door.Alarms.FirstOrDefault(x => x.Number == 7);
-                        if (alarmAssigned == null || alarmAssigned.AlarmPointMode == DoorAlarmPointMode.NotUsed)
+                        if (alarmAssigned == null || alarmAssigned.AlarmPointMode == AlarmPointMode.NotUsed)
                         {
                             continue;
                         }
@@ -179,7 +180,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD.Door
                         break;
                     // Valid User Out and Passback Reject are mutually exclusive: exactly one of
                     // them is listed, depending on PassBackEnabled.
-                    case DoorEventType.DE_VALID_USER_OUT:
+                    case DoorEventType.ValidUserOut:
                         if (PassBackEnabled)
                         {
                             continue;
@@ -236,13 +237,13 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD.Door
                     case ElevatorEventType.DE_BYPASS:
                         sourceItem.Name = "Bypass";
                         break;
-                    case ElevatorEventType.DE_BYPASS_RESET:
+                    case ElevatorEventType.BypassReset:
                         sourceItem.Name = "Bypass Reset";
                         break;
-                    case ElevatorEventType.DE_INVALID_TIME:
+                    case ElevatorEventType.InvalidTime:
                         sourceItem.Name = "Invalid Time";
                         break;
-                    case ElevatorEventType.DE_INVALID_USER:
+                    case ElevatorEventType.InvalidUser:
                         sourceItem.Name = "Invalid User";
                         break;
                     case ElevatorEventType.DE_TAMPER:

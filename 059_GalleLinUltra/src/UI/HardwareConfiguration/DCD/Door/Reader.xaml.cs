@@ -18,7 +18,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD.Door
         public ObservableCollection<Models.UniversalItem<ReaderType>> ReaderTypeSource { get; private set; }
 
         public ObservableCollection<BaseHardwareClass> SelectedCardFormatSource { get; private set; }
-        public ObservableCollection<BaseHardwareClass> CardFormatSource { get; private set; }
+        public ObservableCollection<BaseClass> CardFormatSource { get; private set; }
 
         #endregion
 
@@ -40,7 +40,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD.Door
             }
 
             // This single ID 0 entry with an empty name lets a slot be set back to no format.
-            CardFormatSource = new ObservableCollection<BaseHardwareClass>
+            CardFormatSource = new ObservableCollection<BaseClass>
             {
                 new BaseHardwareClass() { ID = 0, Name = string.Empty }
             };

@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
+using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.DCD;
 using GalleLin.Ultra.Helpers;
