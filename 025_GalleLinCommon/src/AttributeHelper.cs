@@ -56,6 +56,11 @@ namespace GalleLin.Common
             return GetAttribute<AdvancedCommandAttribute>(value) != null;
         }
 
+        public static bool IsDownloadStatus(this EventStateIDs value)
+        {
+            return GetAttribute<DownloadStatusAttribute>(value) != null;
+        }
+
         /// <summary>
         /// The object type the event category belongs to, or null when it has none.
         /// </summary>

@@ -9,7 +9,7 @@ namespace GalleLin.Common {
         /// are listed there but fall to AllEvents here. Keep both switches in step when adding an
         /// ObjectType.
         /// </summary>
-        public static FilterCategory GetFilterCategory(ObjectType objectType) {
+        public static FilterCategory GetFilterCategory(this ObjectType objectType) {
             switch (objectType) {
                 case ObjectType.AssaAbloyController:
                 case ObjectType.VingCardController:

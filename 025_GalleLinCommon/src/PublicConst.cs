@@ -23,6 +23,19 @@ namespace GalleLin.Common
         public static readonly DateTime MaxDateTime = new DateTime(9999, 12, 31);
 
         /// <summary>
+        /// The cardholder fields (CardholderField values) that cannot be hidden: the cardholder form
+        /// shows them whatever their Visibility.
+        /// </summary>
+        public static readonly int[] AlwaysVisibleCardholderFields =
+        {
+            (int)CardholderField.FirstName, (int)CardholderField.LastName, (int)CardholderField.EmployeeID,
+            (int)CardholderField.EncodedCardNumber, (int)CardholderField.ActivationDate, (int)CardholderField.ExpirationDate,
+            (int)CardholderField.Active, (int)CardholderField.CardFormat, (int)CardholderField.FacilityCode,
+            (int)CardholderField.Control1, (int)CardholderField.Control2, (int)CardholderField.UpdatedByControl,
+            (int)CardholderField.DestLocation, (int)CardholderField.DestCategory, (int)CardholderField.DestDevice
+        };
+
+        /// <summary>
         /// The system service name (ServiceName) and display name (Display) of each service.
         /// </summary>
         public static readonly IReadOnlyDictionary<Services, ServiceNames> Services =

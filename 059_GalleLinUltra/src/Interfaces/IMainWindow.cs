@@ -114,7 +114,7 @@ namespace GalleLin.Ultra.Interfaces
         ///  <param name="ID">
         /// ID-код объекта.
         ///  </param>
-        void OpenContextWindow(ObjectType objectType, int ID);
+        void OpenContextWindow(ObjectType objectType, int ID = 0);
 
         /// <summary>
         /// Флаг успещного восстановления БД.

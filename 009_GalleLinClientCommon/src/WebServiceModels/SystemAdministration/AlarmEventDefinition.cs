@@ -49,6 +49,69 @@ public class AlarmEventDefinition : BaseHardwareClass
         set { Set(ref inputObjectType, value); }
     }
 
+    private BaseHardwareClass outputObject;
+    public BaseHardwareClass OutputObject
+    {
+        get { return outputObject; }
+        set { Set(ref outputObject, value); }
+    }
+
+    private int eventID;
+    public int EventID
+    {
+        get { return eventID; }
+        set { Set(ref eventID, value); }
+    }
+
+    private int alarmDelay;
+    public int AlarmDelay
+    {
+        get { return alarmDelay; }
+        set { Set(ref alarmDelay, value); }
+    }
+
+    private int timePeriodID;
+    public int TimePeriodID
+    {
+        get { return timePeriodID; }
+        set { Set(ref timePeriodID, value); }
+    }
+
+    private int outputTimePeriodID;
+    public int OutputTimePeriodID
+    {
+        get { return outputTimePeriodID; }
+        set { Set(ref outputTimePeriodID, value); }
+    }
+
+    private int inputTimePeriodID;
+    public int InputTimePeriodID
+    {
+        get { return inputTimePeriodID; }
+        set { Set(ref inputTimePeriodID, value); }
+    }
+
+    private int inputDuration;
+    public int InputDuration
+    {
+        get { return inputDuration; }
+        set { Set(ref inputDuration, value); }
+    }
+
+    private int intercomID;
+    public int IntercomID
+    {
+        get { return intercomID; }
+        set { Set(ref intercomID, value); }
+    }
+
+    private int hotCommandID;
+    public int HotCommandID
+    {
+        get { return hotCommandID; }
+        set { Set(ref hotCommandID, value); }
+    }
+
     private bool isAlarm;
     public bool IsAlarm
     {

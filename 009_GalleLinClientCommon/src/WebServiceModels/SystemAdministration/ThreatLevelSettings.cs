@@ -8,8 +8,8 @@ namespace GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 /// </summary>
 public class ThreatLevelSettings : BaseClass
 {
-    private ObservableCollection<HotCommand> commands = new();
-    public ObservableCollection<HotCommand> Commands
+    private ObservableCollection<ThreatLevelCommand> commands = new();
+    public ObservableCollection<ThreatLevelCommand> Commands
     {
         get { return commands; }
         set { Set(ref commands, value); }

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using GalleLin.ServerCommon.LicenseSDK;
 
 namespace GalleLin.Ultra.UI.Badge
 {

@@ -1,4 +1,5 @@
 using System;
+using GalleLin.ServerCommon.LicenseSDK;
 
 namespace GalleLin.Ultra.UI.Badge
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 
 using Badging.Common.Helpers;
+using GalleLin.ServerCommon.LicenseSDK;
 
 namespace GalleLin.Ultra.UI.Badge
 {
@@ -70,7 +71,7 @@ namespace GalleLin.Ultra.UI.Badge
 
             foreach (LicenseHelper.LicenseFeature option in Enum.GetValues(typeof(LicenseHelper.LicenseFeature)))
             {
-                if (option != LicenseHelper.LicenseFeature.None)
+                if (option != LicenseHelper.LicenseFeature.Support)
                 {
                     LicenseFeatureLevel.Add(option, 0);
                 }
@@ -78,7 +79,7 @@ namespace GalleLin.Ultra.UI.Badge
 
             foreach (LicenseHelper.OptionalFeature option in Enum.GetValues(typeof(LicenseHelper.OptionalFeature)))
             {
-                if (option != LicenseHelper.OptionalFeature.None)
+                if (option != LicenseHelper.OptionalFeature.Undefined)
                 {
                     OptionalFeatures.Add(option, false);
                 }
@@ -94,14 +95,14 @@ namespace GalleLin.Ultra.UI.Badge
                 var maxNumber = Enum.GetValues(typeof(LicenseHelper.OptionalFeature)).Length - 1;
                 foreach (LicenseHelper.OptionalFeature option in Enum.GetValues(typeof(LicenseHelper.OptionalFeature)))
                 {
-                    if (option != LicenseHelper.OptionalFeature.None)
+                    if (option != LicenseHelper.OptionalFeature.Undefined)
                     {
                         bool enable = fossKey.GetOption(GroupID: 1, nNumberOfOptions: maxNumber, nOptionNumber: (int)option) == 1;
                         OptionalFeatures[option] = enable;
                     }
                 }
                 SupportDate = fossKey.GetDate(0);
-                LicenseFeatureLevel[LicenseHelper.LicenseFeature.None] = (int)SupportDate.ToOADate();
+                LicenseFeatureLevel[LicenseHelper.LicenseFeature.Support] = (int)SupportDate.ToOADate();
             }
         }
 

@@ -3,6 +3,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.IO;
 using System.Security.Cryptography;
+using GalleLin.ServerCommon.LicenseSDK;
 
 
 namespace GalleLin.Ultra.UI.Badge

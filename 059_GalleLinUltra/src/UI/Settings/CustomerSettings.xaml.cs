@@ -182,7 +182,7 @@ public partial class CustomerSettings : IGetDataContext, IUIType, IValidateForm,
 
     void AdornerDecorator_Loaded(object sender, RoutedEventArgs e)
     {
-        // Both radio buttons bind to CardholderCardExpirationAbsolute, one through an inverting
+        // Both radio buttons bind to DefaultCardExpirationIsPeriod, one through a value-equals
         // converter. Re-reading both when the tab content loads makes the pair match the model.
         ExpirationInDays.GetBindingExpression(ToggleButton.IsCheckedProperty).UpdateTarget();
         ExpirationAbsolute.GetBindingExpression(ToggleButton.IsCheckedProperty).UpdateTarget();

@@ -28,5 +28,14 @@ namespace GalleLin.Ultra.UI.Settings
                     return false;
             }
         }
+
+        /// <summary>
+        /// Fills the product registration mail template: its positional placeholders ({0}, {1}, ...)
+        /// take the values in the order given.
+        /// </summary>
+        public static string PrepareProductRegistrationMail(string template, params object[] values)
+        {
+            return string.Format(template, values);
+        }
     }
 }

@@ -1718,7 +1718,7 @@ public partial class AlarmEventDefinitionsWindow : UserControl, IValidateForm, I
                 case GlobalHardwareType.DMPSystems:
                     res = Load_DMPs();
                     break;
-                case GlobalHardwareType.Intercom2Ns:
+                case GlobalHardwareType.Intercom2N:
                     res = Load_Intercom2Ns();
                     break;
                 case GlobalHardwareType.Server:
@@ -1831,13 +1831,13 @@ public partial class AlarmEventDefinitionsWindow : UserControl, IValidateForm, I
                 ObjectType = ObjectType.AtmaSite
             });
         }
-        if (AllowedHardwarwareType.Contains(HardwareType.Object_Management))
+        if (AllowedHardwarwareType.Contains(HardwareType.ObjectManagement))
         {
             allHarwClass.Add(new BaseHardwareClass
             {
                 ID = 0,
                 Name = "All Object Management Controllers",
-                HardwareType = HardwareType.Object_Management,
+                HardwareType = HardwareType.ObjectManagement,
                 ObjectType = ObjectType.ObjectService
             });
         }
@@ -2008,13 +2008,13 @@ public partial class AlarmEventDefinitionsWindow : UserControl, IValidateForm, I
                 ObjectType = ObjectType.MercuryReader
             });
         }
-        if (AllowedHardwarwareType.Contains(HardwareType.Object_Management))
+        if (AllowedHardwarwareType.Contains(HardwareType.ObjectManagement))
         {
             allHarwClass.Add(new BaseHardwareClass
             {
                 ID = 0,
                 Name = "All Object Management Readers",
-                HardwareType = HardwareType.Object_Management,
+                HardwareType = HardwareType.ObjectManagement,
                 ObjectType = ObjectType.ObjectReader
             });
         }

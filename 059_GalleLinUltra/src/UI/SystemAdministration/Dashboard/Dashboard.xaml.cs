@@ -39,6 +39,7 @@ using GalleLin.Ultra.ViewModels;
 using GalleLin.Ultra.Interfaces.ServerClient.EventMonitor;
 using GalleLin.Ultra.Models;
 using GalleLin.Ultra.ViewModels.ExternalSystems;
+using CctvCamera = GalleLin.Ultra.ViewModels.ExternalSystems.CctvCamera;
 using OptionalFeatures = GalleLin.Common.OptionalFeatures;
 using RadioButton = System.Windows.Controls.RadioButton;
 using TextBlock = System.Windows.Controls.TextBlock;
