@@ -11,6 +11,7 @@ namespace Badging.Common.Helpers
         {
             Support,
             Common,
+            None,
         }
 
         /// <summary>

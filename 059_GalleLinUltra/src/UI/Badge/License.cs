@@ -71,7 +71,7 @@ namespace GalleLin.Ultra.UI.Badge
 
             foreach (LicenseHelper.LicenseFeature option in Enum.GetValues(typeof(LicenseHelper.LicenseFeature)))
             {
-                if (option != LicenseHelper.LicenseFeature.Support)
+                if (option != LicenseHelper.LicenseFeature.None)
                 {
                     LicenseFeatureLevel.Add(option, 0);
                 }
