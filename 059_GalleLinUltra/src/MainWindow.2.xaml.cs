@@ -307,7 +307,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                                 {
                                     carsCommand.Execute(new ObjectToOpen(
                                                                    param.ObjectID,
-                                                                   typeof(GalleLin.Selnerex.UI.Cardholders.Cars)));
+                                                                   typeof(GalleLin.Ultra.UI.Cardholders.Cars)));
                                 }
                                 break;
                         }                        

@@ -12,7 +12,6 @@ using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
 using GalleLin.Ultra.UI.Cardholders;
-using Cars = GalleLin.Selnerex.UI.Cardholders.Cars;
 
 namespace GalleLin.Ultra;
 

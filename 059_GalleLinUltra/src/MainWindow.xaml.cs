@@ -1011,7 +1011,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
 
                 var cars =
                     scopedProvider
-                    .GetRequiredService<GalleLin.Selnerex.UI.Cardholders.Cars>()
+                    .GetRequiredService<UI.Cardholders.Cars>()
                     ;
 
                 if ( layoutContent is not null )

@@ -26,7 +26,6 @@ using GalleLin.Ultra.UI.Reports.Filters;
 using GalleLin.Ultra.UI.DatabaseOperatrion.DbToolControls;
 using GalleLin.Ultra.UI.EventMonitor;
 using GalleLin.Ultra.UI.Cardholders;
-using Cars = GalleLin.Selnerex.UI.Cardholders.Cars;
 using GalleLin.Ultra.UI.OperatorCommands;
 using GalleLin.Ultra.UI.ExternalSystems;
 using GalleLin.Ultra.UI.ExternalSystems.CCTV;
