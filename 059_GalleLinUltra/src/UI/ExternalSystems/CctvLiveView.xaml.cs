@@ -95,6 +95,8 @@ namespace GalleLin.Ultra.UI.ExternalSystems
 
             LongTask = new LongTaskHelper();
             CamerasListViewSource = new CollectionViewSource();
+            // The camera list binds it as the resource FilteredSortedSource.
+            Resources["FilteredSortedSource"] = CamerasListViewSource;
             // This is set before IsInitSettingsRestored, so WindowCountChanged ignores it and no
             // pages are opened or closed during construction.
             WindowCount = settings.LiveViewWindowCount;
