@@ -407,6 +407,17 @@ namespace GalleLin.Ultra
                 settings.Save();
             }));
 
+            // With the TFA licence feature, an operator who uses two-factor sign-in (or every operator,
+            // when the settings require it) confirms the sign-in with a one-time token; cancelling
+            // ends the session.
+            if ((globalData.Operator.UseTFA || globalData.TFARequiredForAllOperators)
+                && globalData.License.OptionalFeatures.Any(x => x.IsEnabled && x.Feature == OptionalFeatures.TFA)
+                && Dispatcher.Invoke(() => serviceProvider.GetRequiredService<UI.ModalWindows.TwoFactorAuthentication>().ShowDialog()) != true)
+            {
+                globalData.Logoff(result.Operator.SessionID);
+                return false;
+            }
+
             // Plugins are loaded only when the license enables that optional feature.
             if (globalData.License.OptionalFeatures.Any(x =>
                 x.Feature == OptionalFeatures.Thematic

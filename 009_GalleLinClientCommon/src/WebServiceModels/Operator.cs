@@ -106,6 +106,14 @@ public class Operator : BaseHardwareClass, System.ComponentModel.IDataErrorInfo
         set { Set(ref tFA_Secret_Present, value); }
     }
 
+    // The operator signs in with a second factor (the Operators screen sets it; 016's TFA_Enabled).
+    private bool useTFA;
+    public bool UseTFA
+    {
+        get { return useTFA; }
+        set { Set(ref useTFA, value); }
+    }
+
     private List<int> tenants = new();
     public List<int> Tenants
     {
