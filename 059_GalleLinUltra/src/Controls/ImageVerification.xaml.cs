@@ -1,5 +1,10 @@
+using System.Windows;
 using System.Windows.Controls;
+using Microsoft.Extensions.DependencyInjection;
+using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
+using GalleLin.Ultra.Models;
+using GalleLin.Ultra.UI.Cardholders;
 
 namespace GalleLin.Ultra.Controls;
 
@@ -19,5 +24,18 @@ public partial class ImageVerification : UserControl, IRemoveOnCloseEvent
     /// </summary>
     public void RemoveOnCloseEvent()
     {
+    }
+
+    /// <summary>
+    /// Opens the access history of the entry's cardholder in a panel of its own.
+    /// </summary>
+    private async void AccessHistory_Click(object sender, RoutedEventArgs e)
+    {
+        if (DataContext is not ImageVerificationData data)
+            return;
+
+        var history = ((App)Application.Current).serviceProvider.GetRequiredService<AccessHistory>();
+        await this.GetMainWindow().ShowAnchorableFloatDocument("Access History", history, nameof(AccessHistory), null);
+        await history.FillInformation(data);
     }
 }

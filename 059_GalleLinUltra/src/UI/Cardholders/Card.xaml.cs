@@ -6,6 +6,7 @@ using System.Windows.Data;
 using GalleLin.Common;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
+using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.UI.Cardholders
@@ -79,9 +80,12 @@ namespace GalleLin.Ultra.UI.Cardholders
 
         bool settingTenants;
 
-        public Card()
+        public Card(GlobalData globalData)
         {
             InitializeComponent();
+
+            // The card's BioEntry templates are enrolled where BioEntry readers are licensed.
+            BioEntryButton.Visibility = globalData.License.IsHardwareEnabled(LicenseFeature.BioEntry) ? Visibility.Visible : Visibility.Collapsed;
         }
 
         Cardholder Cardholder => DataContext as Cardholder;
@@ -116,6 +120,15 @@ namespace GalleLin.Ultra.UI.Cardholders
                 return;
 
             cardholder.Tenants = TenantsList.SelectedItems.OfType<Tenant>().Select(x => x.ID).ToList();
+        }
+
+        /// <summary>
+        /// Opens the BioEntry template enrolment of the shown card (a saved one of a cardholder).
+        /// </summary>
+        private void BioEntryButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (!IsTemplateMode && !IsSearchMode && ShownCard is { ID: > 0 } card)
+                Window.GetWindow(this).ShowChildModal(new BioEntry(new BioEntry.BioEntryData(card.ID, card.EncodedCardNumber, card.FacilityCode)));
         }
 
         /// <summary>

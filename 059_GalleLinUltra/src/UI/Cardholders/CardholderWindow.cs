@@ -25,13 +25,13 @@ using GalleLin.Ultra.Models;
 namespace GalleLin.Ultra.UI.Cardholders
 {
     /// <summary>
-    /// The base of the cardholder screens (Cardholders, Cars): the list of cardholders of one
+    /// The base of the cardholder screens (Cardholders, Cars, Visitors): the list of cardholders of one
     /// type on the left, the edit control of the selected one on the right and the edit buttons.
     /// The derived screen's XAML supplies the controls through the abstract members.
     /// </summary>
     public abstract class CardholderWindow : UserControl, ICardholderWindow, ICacheConsumer, IEditButtons, IRemoveOnCloseEvent
     {
-        enum LongTaskType { LoadData, LoadCardholder, SaveCardholder, DeleteCardholder }
+        enum LongTaskType { LoadData, LoadCardholder, SaveCardholder, DeleteCardholder, BatchAdd }
 
         protected readonly ICardholderControl cardholderControl;
         protected readonly ISystemFreezeDateHelper freezeDateHelper;
@@ -141,6 +141,8 @@ namespace GalleLin.Ultra.UI.Cardholders
                 SearchButtonExternal.Click += (s, a) => (Application.Current.Resources["CardholdersSearch"] as RoutedCommand)?.Execute(null, Application.Current.MainWindow);
             if (BatchAddButtonExternal != null && CardholderType != CardholderType.Visitor)
                 BatchAddButtonExternal.Visibility = Visibility.Collapsed;
+            else if (BatchAddButtonExternal != null)
+                BatchAddButtonExternal.Click += async (s, a) => await BatchAddButtonClick();
 
             var list = CardholdersListExternal;
             cardholdersSource.Source = cardholdersList;
@@ -163,11 +165,22 @@ namespace GalleLin.Ultra.UI.Cardholders
             await LoadCardholders();
 
             if (LookupCardholderID is int id)
-            {
-                list.SelectedItem = cardholdersList.FirstOrDefault(x => x.ID == id);
-                if (list.SelectedItem == null)
-                    await ShowCardholder(id);
-            }
+                await SelectCardholder(id);
+        }
+
+        /// <summary>
+        /// Selects the cardholder in the list (shows it when the list does not hold it); before the
+        /// screen has loaded, it is selected once the list is loaded.
+        /// </summary>
+        protected async Task SelectCardholder(int id)
+        {
+            LookupCardholderID = id;
+            if (!isLoaded)
+                return;
+
+            CardholdersListExternal.SelectedItem = cardholdersList.FirstOrDefault(x => x.ID == id);
+            if (CardholdersListExternal.SelectedItem == null)
+                await ShowCardholder(id);
         }
 
         /// <summary>
@@ -291,6 +304,44 @@ namespace GalleLin.Ultra.UI.Cardholders
             {
                 LongTask.Finish(LongTaskType.LoadCardholder);
             }
+        }
+
+        /// <summary>
+        /// Adds visitors in a batch through the BatchAdd window (the cardholder templates and the
+        /// card formats to choose from) and reloads the list.
+        /// </summary>
+        async Task BatchAddButtonClick()
+        {
+            var templates = serviceProvider.GetRequiredService<Business.Interfaces.Cardholders.ICardholderTemplates>();
+            try
+            {
+                await this.GetServerData<CardholderTemplate>(this, globalData, () => templates.GetList(this, this));
+            }
+            catch (Exception ex)
+            {
+                HttpExceptionParcer.RequestErrorParce(this, ex);
+                return;
+            }
+
+            var window = new BatchAdd(globalData.IsEmployeeIDRequired, globalData.Cache.Get<CardholderTemplate>() ?? [],
+                CardFormatSource.Source as ObservableCollection<CardFormat> ?? [], freezeDateHelper);
+            if (Window.GetWindow(this).ShowChildModal(window) != true)
+                return;
+
+            LongTask.Start(LongTaskType.BatchAdd);
+            try
+            {
+                await serviceProvider.GetRequiredService<ICardholdersBatch>().BatchAdd(window.BatchAddData);
+            }
+            catch (Exception ex)
+            {
+                HttpExceptionParcer.RequestErrorParce(this, ex);
+            }
+            finally
+            {
+                LongTask.Finish(LongTaskType.BatchAdd);
+            }
+            await LoadCardholders();
         }
 
         protected void CancelLongOperationButtonClick()

@@ -1,68 +1,118 @@
 using System;
-using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using GalleLin.ClientCommon.WebServiceModels.Cardholders;
+using DevExpress.Xpf.Docking;
+using DevExpress.Xpf.Editors;
 using GalleLin.Common;
+using GalleLin.Ultra.Controls;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
-using GalleLin.Ultra.Interfaces.ServerClient.Cardholders;
 using GalleLin.Ultra.Models;
 
 namespace GalleLin.Ultra.UI.Cardholders
 {
     /// <summary>
-    /// The visitors document: the visitor cardholders, loaded once; OpenObject selects the visitor
-    /// of the ID it is given.
+    /// The visitors screen: the cardholder window of the visitors (with the batch add of visitors);
+    /// OpenObject selects the visitor of the ID it is given.
     /// </summary>
-    public partial class Visitors : UserControl, IUIType, IOpenObject
+    public partial class Visitors : CardholderWindow, IUIType, IOpenObject
     {
-        private readonly ICardholders cardholders;
-        private Task loading;
+        public Visitors(CardholderControl cardholderControl,
+            ISystemFreezeDateHelper freezeDateHelper,
+            GlobalData globalData,
+            IServiceProvider serviceProvider)
+            : base(cardholderControl, freezeDateHelper, globalData, serviceProvider)
+        {
+            CardholderType = CardholderType.Visitor;
+
+            InitializeComponent();
+
+            // The control takes the lookup sources of this window, as in the cardholders screen.
+            cardholderControl.BadgeTypeSource = BadgeTypeSource;
+            cardholderControl.CardClassSource = CardClassSource;
+            cardholderControl.CardFormatSource = CardFormatSource;
+            cardholderControl.ParkingDesignationSource = ParkingDesignationSource;
+            cardholderControl.ParkingAssignmentSource = ParkingAssignmentSource;
+            cardholderControl.PrimaryLocationSource = PrimaryLocationSource;
+            cardholderControl.DepartmentSource = DepartmentSource;
+            cardholderControl.EmployeeClassSource = EmployeeClassSource;
+            cardholderControl.AccessLevelSource = AccessLevelSource;
+            cardholderControl.TenantsSource = TenantsSource;
+            cardholderControl.UserFieldsSource = UserFieldsSource;
+            cardholderControl.CardholderFormLabelFields = CardholderFormLabelFields;
+            cardholderControl.IsTemplateMode = false;
+            ControlHolder.Children.Add(cardholderControl);
+        }
 
         public UIInterface UIType => UIInterface.Visitors;
 
-        public ObservableCollection<CardholderBase> VisitorsSource { get; } = new();
+        public override ListBox DevicesList => CardholdersList;
+        protected override Button CopyButtonExternal => CopyButton;
+        public override Button NewButtonControl => NewButton;
+        public override StackPanel BottomButtonsStackPanel => BottomButtonsStack;
+        public override Button SaveButtonControl => SaveButton;
+        public override Button DeleteButtonControl => DeleteButton;
+        public override Button CancelButtonControl => CancelButton;
 
-        public Visitors(ICardholders cardholders)
+        public override OpenedWindowTypes WindowType
         {
-            this.cardholders = cardholders;
-            InitializeComponent();
+            get { return OpenedWindowTypes.Visitors; }
+            set { }
         }
 
-        private Task Load() => loading ??= LoadVisitors();
+        protected override Button BatchAddButtonExternal => BatchAddButton;
+        public override BusyIndicator BusyIndicator => IsBusyIndicator;
+        protected override Button SearchButtonExternal => SearchButton;
+        protected override Button NewButtonExternal => NewButton;
+        protected override Button DeleteButtonExternal => DeleteButton;
+        protected override Button SaveButtonExternal => SaveButton;
+        public override ListBox CardholdersListExternal => CardholdersList;
+        public override TextEdit QuickFilterTextBoxControl => QuickFilterTextBox;
+        public override ComboBox ControllersListComboBoxControl => Letters;
+        public override Button CopyButtonControl => CopyButton;
 
-        private async Task LoadVisitors()
+        public Task OpenObject(ObjectToOpen openObject)
         {
-            try
-            {
-                foreach (var visitor in await cardholders.ShortByLetter_GetList(CardholderFistLetter.All, CardholderType.Visitor))
-                {
-                    VisitorsSource.Add(visitor);
-                }
-            }
-            catch (Exception ex)
-            {
-                this.RequestErrorParce(ex);
-            }
+            return SelectCardholder(openObject.ID);
         }
 
-        private async void WindowControl_Loaded(object sender, RoutedEventArgs e)
+        private async void NewButton_Click(object sender, RoutedEventArgs e)
         {
-            await Load();
+            await NewButtonClick();
         }
 
-        public async Task OpenObject(ObjectToOpen openObject)
+        private void CopyButton_Click(object sender, RoutedEventArgs e)
         {
-            await Load();
-            var visitor = VisitorsSource.FirstOrDefault(x => x.ID == openObject.ID);
-            if (visitor != null)
-            {
-                VisitorsList.SelectedItem = visitor;
-                VisitorsList.ScrollIntoView(visitor);
-            }
+            CopyButtonClick();
+        }
+
+        private void CancelButton_Click(object sender, RoutedEventArgs e)
+        {
+            CancelButtonClick();
+        }
+
+        private async void SaveButton_Click(object sender, RoutedEventArgs e)
+        {
+            await SaveButtonClick();
+        }
+
+        private async void DeleteButton_Click(object sender, RoutedEventArgs e)
+        {
+            await DeleteButtonClick();
+        }
+
+        private void CloseButton_Click(object sender, RoutedEventArgs e)
+        {
+            var mainWindow = this.GetMainWindow();
+            if (mainWindow == null) return;
+
+            var layout = mainWindow.DockManager.GetItems().OfType<LayoutPanel>()
+                .FirstOrDefault(x => x.Name == OpenedWindowTypes.Visitors.ToString());
+            if (layout == null) return;
+
+            mainWindow.DockManager.DockController.Close(layout);
         }
     }
 }
