@@ -27,8 +27,7 @@ namespace GalleLin.Common {
 
         [Display(Name = "Tellus Configuration"), ServiceName("UltraTellusConfiguration")]
         TellusConfiguration,
-        // The service that holds the operators' sessions (restarting it logs everyone out) and the
-        // web API the client logs in through.
+        // Two more services the client's diagnostics (DiagnosticsCache) names.
         AuthorizationHolder,
         ApiIntegration,
         GRPCServer = 10,
