@@ -2,21 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
 using System.Threading.Tasks;
 using GalleLin.Common;
-using GalleLin.Common.Interfaces;
-using GalleLin.GrpcControllerManagerClient.Infrastructure;
 using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Interfaces;
 using GalleLin.Services.ControllerManager;
-using GalleLin.UltraControllerManager;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
-using Npgsql;
 using Xunit;
 
 namespace GalleLin.Tests.ControllerManager
@@ -36,43 +28,14 @@ namespace GalleLin.Tests.ControllerManager
         public async Task InitializeAsync()
         {
             var net = Prefix + "MillenniumNet";
-            await CreateDatabase(Prefix + "MillenniumMaster", "master");
-            await CreateDatabase(net, "net");
-            using (var db = new NpgsqlConnection(Connection(Prefix + "MillenniumMaster")))
-            {
-                await db.OpenAsync();
-                using var cmd = new NpgsqlCommand("INSERT INTO companies (id, name, databasename, historicallog) VALUES (1, 'One', @net, 'log'), (2, 'Two', @net, 'log') ON CONFLICT DO NOTHING", db);
-                cmd.Parameters.AddWithValue("net", net);
-                await cmd.ExecuteNonQueryAsync();
-            }
+            TestDatabase.Create(Prefix + "MillenniumMaster", "master*.sql");
+            TestDatabase.Create(net, "net*.sql");
+            TestDatabase.Execute(Prefix + "MillenniumMaster", "INSERT INTO companies (id, name, databasename, historicallog) VALUES (1, 'One', @net, 'log'), (2, 'Two', @net, 'log') ON CONFLICT DO NOTHING", ("net", net));
 
-            var port = FreePort();
-            var settings = new Dictionary<string, string>
-            {
-                ["ConnectionStrings:PostgreConnection"] = "Host=127.0.0.1;Database=" + Prefix + "{0};Username=ultra;Password=ultra;Application Name={1}",
-                ["Ultra:ServerType"] = "PostgreSql",
-                ["Ultra:ServicesConfiguration:ServerPort"] = port.ToString(),
-                ["Ultra:ServicesConfiguration:RoutingManager"] = "https://localhost:" + FreePort(),
-                ["Ultra:ServicesConfiguration:ControllerManager"] = "https://localhost:" + port,
-            };
-            Program.BuildConfiguration = builder => builder.AddInMemoryCollection(settings);
-            var configuration = new ConfigurationBuilder().AddInMemoryCollection(settings).Build();
-            // Main sets this before BuildHost; the test builds the host the same way.
-            typeof(Program).GetField("configurationRoot", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, configuration);
-            // The holder's queues persist beside the program; commands of an earlier run are not this run's.
-            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXControllerManager].Name + ".*Queue.bin"))
-                File.Delete(file);
-            Host = Program.BuildHost(Array.Empty<string>());
-            await Host.StartAsync();
+            (Host, clientProvider) = await CommunicatorJobFixture.StartHostAsync(Prefix, TestDatabase.FreePort());
             // The holder starts once the server is first resolved (the gRPC service asks for it).
             for (var i = 0; i < 300 && !(CommunicatorsHolder.Instance?.Initialized ?? false); i++)
                 await Task.Delay(100);
-
-            var services = new ServiceCollection();
-            services.AddSingleton(typeof(ILoggerAdapter<>), typeof(LoggerAdapter<>));
-            services.AddLogging();
-            services.AddUltraControllerManagerClient(configuration);
-            clientProvider = services.BuildServiceProvider();
             Client = clientProvider.GetRequiredService<IControllerManagerServer>();
         }
 
@@ -83,57 +46,9 @@ namespace GalleLin.Tests.ControllerManager
             Host.Dispose();
         }
 
-        /// <summary>
-        /// A communicator loaded as CommunicatorsHolder.LoadCommunicatorsByCompany loads one behind
-        /// the licence gate: from its module file through AssemblyLoader, added to the holder.
-        /// </summary>
-        public static ICommunicator LoadDcdBehindTheGate(int companyID)
-        {
-            var loader = AssemblyLoader.GetWeakContext(Path.Combine(AppContext.BaseDirectory, "GalleLin.Communicators.DcdCommunicator.dll"));
-            var communicator = (ICommunicator)((AssemblyLoader)loader.Target).Load("GalleLin.Communicators.DcdCommunicator.DcdCommunicator");
-            CommunicatorsHolder.Instance.Communicators.Add(new CompanyCommunicatorInfo
-            {
-                CompanyID = companyID,
-                HardwareType = HardwareType.DCD,
-                LoadContext = loader,
-                DataBaseName = Prefix + "MillenniumNet",
-                Interface = communicator
-            });
-            return communicator;
-        }
-
-        private static string Connection(string database) => $"Host=127.0.0.1;Database={database};Username=ultra;Password=ultra";
-
-        private static async Task CreateDatabase(string name, string filePrefix)
-        {
-            using (var db = new NpgsqlConnection(Connection("postgres")))
-            {
-                await db.OpenAsync();
-                using var drop = new NpgsqlCommand($"DROP DATABASE IF EXISTS \"{name}\" WITH (FORCE)", db);
-                await drop.ExecuteNonQueryAsync();
-                using var create = new NpgsqlCommand($"CREATE DATABASE \"{name}\"", db);
-                await create.ExecuteNonQueryAsync();
-            }
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "015_GalleLinDataProvider")))
-                dir = dir.Parent;
-            using var conn = new NpgsqlConnection(Connection(name));
-            await conn.OpenAsync();
-            foreach (var file in Directory.GetFiles(Path.Combine(dir.FullName, "015_GalleLinDataProvider", "Database", "postgres"), filePrefix + "*.sql").OrderBy(x => x, StringComparer.Ordinal))
-            {
-                using var cmd = new NpgsqlCommand(File.ReadAllText(file), conn);
-                await cmd.ExecuteNonQueryAsync();
-            }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
+        /// <summary>The DCD communicator loaded behind the licence gate for the company (CommunicatorJobFixture.Load).</summary>
+        public static ICommunicator LoadDcdBehindTheGate(int companyID) =>
+            CommunicatorJobFixture.Load(companyID, HardwareType.DCD, "GalleLin.Communicators.DcdCommunicator", "GalleLin.Communicators.DcdCommunicator.DcdCommunicator", Prefix + "MillenniumNet");
     }
 
     public class ControllerManagerHostTests : IClassFixture<ControllerManagerHostFixture>

@@ -20,27 +20,29 @@ namespace GalleLin.Tests.Dahua
         private readonly ExTaskJobHost host = new ExTaskJobHost("dahuatest ");
         private readonly TrafficCamera camera = new TrafficCamera("127.0.0.1", 37777, "admin", "secret");
 
-        public Task InitializeAsync() => host.StartAsync(async () =>
+        public async Task InitializeAsync()
         {
-            var net = host.NetDatabase;
-            await ExTaskJobHost.Execute(net, "INSERT INTO cctvcameras (id, name, cctvtype, extra, doorid, doorobjecttypeid) VALUES (1, 'Gate', @p0, @p1, @p2, @p3)",
+            var net = host.Net;
+            await host.CreateDatabasesAsync(new[] { "net*.sql" }, Array.Empty<string>());
+            await TestDatabase.ExecuteAsync(net, "INSERT INTO cctvcameras (id, name, cctvtype, extra, doorid, doorobjecttypeid) VALUES (1, 'Gate', @p0, @p1, @p2, @p3)",
                 (int)CCTVType.DahuaCamera, "{\"IPAddress\":\"127.0.0.1\",\"Port\":37777,\"LoginName\":\"admin\",\"Password\":\"secret\"}", DoorID, (int)ObjectType.DCDDoor);
-            await ExTaskJobHost.Execute(net, "INSERT INTO cardholders (id, firstname, lastname, licenseplateno) VALUES (1, 'John', 'Smith', 'AB123CD')");
-            await ExTaskJobHost.Execute(net, "INSERT INTO cards (id, cardholderid, cardnumber, encodedcardnumber, activationdate, expirationdate) VALUES (1, 1, 1, 4242, '2025-01-01 09:30', '2030-01-01 18:30')");
-            await ExTaskJobHost.Execute(net, "INSERT INTO cardaccesslevels (cardid, accesslevelid, accesslevelnameid) VALUES (1, 7, 7)");
-            await ExTaskJobHost.Execute(net, "INSERT INTO accesslevelobjects (accesslevelid, objectid, objecttypeid, hardwaretypeid) VALUES (7, @p0, 1, @p1)", DoorID, (int)HardwareType.DCD);
-        });
+            await TestDatabase.ExecuteAsync(net, "INSERT INTO cardholders (id, firstname, lastname, licenseplateno) VALUES (1, 'John', 'Smith', 'AB123CD')");
+            await TestDatabase.ExecuteAsync(net, "INSERT INTO cards (id, cardholderid, cardnumber, encodedcardnumber, activationdate, expirationdate) VALUES (1, 1, 1, 4242, '2025-01-01 09:30', '2030-01-01 18:30')");
+            await TestDatabase.ExecuteAsync(net, "INSERT INTO cardaccesslevels (cardid, accesslevelid, accesslevelnameid) VALUES (1, 7, 7)");
+            await TestDatabase.ExecuteAsync(net, "INSERT INTO accesslevelobjects (accesslevelid, objectid, objecttypeid, hardwaretypeid) VALUES (7, @p0, 1, @p1)", DoorID, (int)HardwareType.DCD);
+            await host.StartHostAsync();
+        }
 
         public async Task DisposeAsync()
         {
-            await host.StopAsync();
+            await host.DisposeAsync();
             camera.Dispose();
         }
 
         [Fact]
         public async Task A_plate_read_by_the_camera_reaches_the_routing_manager_and_the_doors_cars_are_uploaded_to_the_camera()
         {
-            await host.LoadBehindTheGate("GalleLin.ExTasks.Dahua", "GalleLin.ExTasks.Dahua.ExTask", ExTaskType.DahuaCamera,
+            await host.StartBehindTheGateAsync("GalleLin.ExTasks.Dahua", "GalleLin.ExTasks.Dahua.ExTask", ExTaskType.DahuaCamera,
                 ("GalleLin.ExTasks.Dahua.DahuaHelper.dll", "submodules/DahuaHelper.dll"));
             await ExTaskJobHost.WaitUntil(() => camera.HasSubscription(EM_EVENT_IVS_TYPE.TRAFFICJUNCTION));
 

@@ -19,25 +19,27 @@ namespace GalleLin.Tests.DigitalWatchDog
         private readonly ExTaskJobHost host = new ExTaskJobHost("dwtest ");
         private readonly DwServer server = new DwServer("admin", "secret", TimeZoneInfo.CreateCustomTimeZone("UTC+02", TimeSpan.FromHours(2), "UTC+02", "UTC+02"));
 
-        public Task InitializeAsync() => host.StartAsync(async () =>
+        public async Task InitializeAsync()
         {
+            var net = host.Net;
+            await host.CreateDatabasesAsync(new[] { "net*.sql" }, Array.Empty<string>());
             server.Cameras.Add(new DwServer.Camera("{0001}", "Lobby", "192.168.1.20"));
             server.Cameras.Add(new DwServer.Camera("{0002}", "Yard", "192.168.1.21"));
-            var net = host.NetDatabase;
-            await ExTaskJobHost.Execute(net, "INSERT INTO cctvsettings (name, value) VALUES ('DigitalWatchDog_Address', @p0), ('DigitalWatchDog_Login', 'admin'), ('DigitalWatchDog_Password', 'secret')", server.Url);
-            await ExTaskJobHost.Execute(net, "INSERT INTO cctvcameras (id, name, cctvtype, extra) VALUES (101, 'Lobby', @p0, '{\"Id\":\"{0001}\",\"IPAddress\":\"10.0.0.1\"}'), (102, 'Old', @p0, '{\"Id\":\"{0009}\"}')", (int)CCTVType.DigitalWatchDog);
-        });
+            await TestDatabase.ExecuteAsync(net, "INSERT INTO cctvsettings (name, value) VALUES ('DigitalWatchDog_Address', @p0), ('DigitalWatchDog_Login', 'admin'), ('DigitalWatchDog_Password', 'secret')", server.Url);
+            await TestDatabase.ExecuteAsync(net, "INSERT INTO cctvcameras (id, name, cctvtype, extra) VALUES (101, 'Lobby', @p0, '{\"Id\":\"{0001}\",\"IPAddress\":\"10.0.0.1\"}'), (102, 'Old', @p0, '{\"Id\":\"{0009}\"}')", (int)CCTVType.DigitalWatchDog);
+            await host.StartHostAsync();
+        }
 
         public async Task DisposeAsync()
         {
-            await host.StopAsync();
+            await host.DisposeAsync();
             server.Dispose();
         }
 
         [Fact]
         public async Task Camera_sync_stores_the_servers_cameras()
         {
-            await host.LoadBehindTheGate("GalleLin.ExTasks.DigitalWatchDogCCTV", "GalleLin.ExTasks.DigitalWatchDogCCTV.ExTask", ExTaskType.DigitalWatchDogCCTV);
+            await host.StartBehindTheGateAsync("GalleLin.ExTasks.DigitalWatchDogCCTV", "GalleLin.ExTasks.DigitalWatchDogCCTV.ExTask", ExTaskType.DigitalWatchDogCCTV);
 
             await host.Client.ExecuteExTaskCommandAsync(new ExTaskCommand { CompanyID = 1, ExTaskType = ExTaskType.DigitalWatchDogCCTV, CommandID = ExTaskCommandType.CameraSynchronization });
 

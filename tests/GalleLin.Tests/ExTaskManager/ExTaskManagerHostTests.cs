@@ -1,109 +1,35 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using GalleLin.Common;
-using GalleLin.Common.Interfaces;
-using GalleLin.GrpcExTaskManagerClient.Infrastructure;
 using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Interfaces;
 using GalleLin.Services.ExTaskManager;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Hosting;
-using Npgsql;
 using Xunit;
 
 namespace GalleLin.Tests.ExTaskManager
 {
     /// <summary>
-    /// The external-task manager host (030/host BuildHost) on loopback against PostgreSQL: a master
-    /// database of its own (t16_MillenniumMaster) with the host's schema file and company 1, which has
-    /// no licence. Called through the routing manager's client (031).
+    /// The external-task manager host (030/host BuildHost, ExTaskJobHost) on loopback against PostgreSQL: a
+    /// master database of its own (t16_MillenniumMaster) with the host's schema file and company 1, which
+    /// has no licence. Called through the routing manager's client (031).
     /// </summary>
-    public sealed class ExTaskManagerHostFixture : IDisposable
+    public sealed class ExTaskManagerHostFixture : IAsyncLifetime
     {
-        private const string Prefix = "t16_";
-        public IHost Host { get; }
-        public IExTaskManagerServer Client { get; }
+        private readonly ExTaskJobHost host = new ExTaskJobHost("t16_");
+        public IExTaskManagerServer Client => host.Client;
 
-        public ExTaskManagerHostFixture()
+        public Task InitializeAsync()
         {
-            string master = Prefix + "MillenniumMaster";
-            var admin = "Host=127.0.0.1;Username=ultra;Password=ultra;Database=";
-            using (var conn = new NpgsqlConnection(admin + "postgres"))
-            {
-                conn.Open();
-                new NpgsqlCommand($"DROP DATABASE IF EXISTS \"{master}\" WITH (FORCE)", conn).ExecuteNonQuery();
-                new NpgsqlCommand($"CREATE DATABASE \"{master}\"", conn).ExecuteNonQuery();
-            }
-            using (var conn = new NpgsqlConnection(admin + master))
-            {
-                conn.Open();
-                new NpgsqlCommand(File.ReadAllText(Path.Combine(SchemaDir(), "master.extaskmanager.sql")), conn).ExecuteNonQuery();
-                var insert = new NpgsqlCommand("INSERT INTO companies(id, name, databasename, historicallog) VALUES (1, @name, @db, @log)", conn);
-                insert.Parameters.AddWithValue("name", "Company 1");
-                insert.Parameters.AddWithValue("db", Prefix + "net");
-                insert.Parameters.AddWithValue("log", Prefix + "log");
-                insert.ExecuteNonQuery();
-            }
-
-            int port = FreePort();
-            Host = UltraExTaskManager.Program.BuildHost(new[]
-            {
-                "--ConnectionStrings:PostgreConnection=Host=127.0.0.1;Database=" + Prefix + "{0};Username=ultra;Password=ultra;Application Name={1}",
-                "--Ultra:ServerType=PostgreSql",
-                "--Ultra:ServicesConfiguration:MultiCustomerMode=false",
-                "--Ultra:ServicesConfiguration:ServerPort=" + port,
-                "--Ultra:ServicesConfiguration:RoutingManager=https://localhost:1",
-            });
-            Host.Start();
-
-            var config = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
-            {
-                ["Ultra:ServicesConfiguration:ExTaskManager"] = $"https://localhost:{port}",
-            }).Build();
-            var services = new ServiceCollection().AddLogging();
-            services.AddSingleton(typeof(ILoggerAdapter<>), typeof(LoggerAdapter<>));
-            services.AddUltraExTaskManagerClient(config);
-            Client = services.BuildServiceProvider().GetRequiredService<IExTaskManagerServer>();
-
-            // The holder loads the companies in the background; wait for its start to finish.
-            var until = DateTime.Now.AddSeconds(30);
-            while (ExTasksHolder.Instance?.Initialized != true && DateTime.Now < until)
-                Thread.Sleep(100);
-            Assert.True(ExTasksHolder.Instance?.Initialized, "the holder did not start");
+            TestDatabase.Create(host.Master, "master.extaskmanager.sql");
+            TestDatabase.Execute(host.Master, "INSERT INTO companies(id, name, databasename, historicallog) VALUES (1, @name, @db, @log)", ("name", "Company 1"), ("db", host.Net), ("log", host.Log));
+            return host.StartHostAsync();
         }
 
-        private static string SchemaDir()
-        {
-            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-            {
-                var path = Path.Combine(dir.FullName, "015_GalleLinDataProvider", "Database", "postgres");
-                if (Directory.Exists(path))
-                    return path;
-            }
-            throw new DirectoryNotFoundException("015_GalleLinDataProvider/Database/postgres");
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        public void Dispose()
-        {
-            Host.StopAsync().Wait(TimeSpan.FromSeconds(10));
-            Host.Dispose();
-        }
+        public Task DisposeAsync() => host.DisposeAsync().AsTask();
     }
 
     internal static class NpgsqlSwitches

@@ -8,6 +8,7 @@ using GalleLin.ServerCommon.Services.CardholdersImport;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 using static GalleLin.Tests.ExTasks.ExTaskModulesFixture;
+using static GalleLin.Tests.TestDatabase;
 
 namespace GalleLin.Tests.ExTasks
 {
@@ -42,8 +43,8 @@ namespace GalleLin.Tests.ExTasks
 
         private static void EmployeeIDMustBeUnique(bool unique)
         {
-            Exec(RulesDb, "DELETE FROM customeroptions WHERE name = 'EmployeeIdMustBeUnique'");
-            Exec(RulesDb, "INSERT INTO customeroptions(name, value) VALUES ('EmployeeIdMustBeUnique', @v)", ("v", unique.ToString()));
+            Execute(RulesDb, "DELETE FROM customeroptions WHERE name = 'EmployeeIdMustBeUnique'");
+            Execute(RulesDb, "INSERT INTO customeroptions(name, value) VALUES ('EmployeeIdMustBeUnique', @v)", ("v", unique.ToString()));
         }
 
         private Task Import(string csv, ImportRules rules, List<CardholderFieldMap> fields, bool importNew = false)
@@ -58,7 +59,7 @@ namespace GalleLin.Tests.ExTasks
         public async Task OnlyUpdate_UpdatesTheMatchedCardholder_AndAddsNone()
         {
             EmployeeIDMustBeUnique(true);
-            Exec(RulesDb, "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('Old', 'Name', 'R1')");
+            Execute(RulesDb, "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('Old', 'Name', 'R1')");
 
             await Import("New,Name,R1\nOther,One,R2\n", ImportRules.OnlyUpdate, Names);
 
@@ -70,7 +71,7 @@ namespace GalleLin.Tests.ExTasks
         public async Task EmployeeIDNotUnique_MatchesByName()
         {
             EmployeeIDMustBeUnique(false);
-            Exec(RulesDb, "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('Cy', 'Doe', 'N1')");
+            Execute(RulesDb, "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('Cy', 'Doe', 'N1')");
 
             await Import("cy,DOE,N9\n", ImportRules.UpdateAndInsert, Names);
 
@@ -108,7 +109,7 @@ namespace GalleLin.Tests.ExTasks
         public async Task Delete_RemovesTheMatchedCardholder()
         {
             EmployeeIDMustBeUnique(true);
-            Exec(RulesDb, "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('Del', 'Me', 'D1'), ('Keep', 'Me', 'D2')");
+            Execute(RulesDb, "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('Del', 'Me', 'D1'), ('Keep', 'Me', 'D2')");
             string file = Path.GetTempFileName();
             File.WriteAllText(file, "D1\nD9\n");
 

@@ -8,6 +8,7 @@ using GalleLin.Common;
 using RaveServer;
 using Xunit;
 using static GalleLin.Tests.ExTasks.ExTaskModulesFixture;
+using static GalleLin.Tests.TestDatabase;
 
 namespace GalleLin.Tests.ExTasks
 {
@@ -35,11 +36,11 @@ namespace GalleLin.Tests.ExTasks
             string log = Directory.CreateDirectory(Path.Combine(root, "log")).FullName;
             foreach (var (name, value) in new[] { ("HotFolder", hot), ("CompleteFolder", complete), ("LogFolder", log), ("AllowLogging", "true"),
                 ("FileType", ((int)ExportFileFormat.Csv).ToString()), ("FileMask", "*.csv"), ("ImportRules", "UpdateAndInsert"), ("HeaderIncluded", "true"), ("Enabled", "true") })
-                Exec(NetDb, "INSERT INTO autoimportconfig(name, value) VALUES (@n, @v)", ("n", name), ("v", value));
-            Exec(NetDb, "INSERT INTO autoimportfieldsconfig(systemcolumnid, systemcolumnname, usercolumnid, usercolumnname) VALUES " +
+                Execute(NetDb, "INSERT INTO autoimportconfig(name, value) VALUES (@n, @v)", ("n", name), ("v", value));
+            Execute(NetDb, "INSERT INTO autoimportfieldsconfig(systemcolumnid, systemcolumnname, usercolumnid, usercolumnname) VALUES " +
                 "(1, 'First Name', 0, 'First'), (2, 'Last Name', 1, 'Last'), (4, 'Employee ID', 2, 'Badge'), (28, 'Department', 3, 'Dept')");
             int sales = (int)Scalar(NetDb, "INSERT INTO cardholderdropdownentities(fieldid, name) VALUES (28, 'Sales') RETURNING id");
-            Exec(NetDb, "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('Anne', 'Lee', 'H1')");
+            Execute(NetDb, "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('Anne', 'Lee', 'H1')");
 
             fixture.StartModule("GalleLin.ExTasks.CardholdersImport", ExTaskType.CardholdersImport, 1, NetDb);
             string staged = Path.Combine(root, "people.csv");
@@ -71,10 +72,10 @@ namespace GalleLin.Tests.ExTasks
             // G2 lived in North and moves to South.
             int g2 = (int)Scalar(NetDb, "INSERT INTO cardholders(firstname, lastname, employeeid, buildingname) VALUES ('Bob', 'Ray', 'G2', 'North') RETURNING id");
             int g2Card = (int)Scalar(NetDb, "INSERT INTO cards(cardholderid, cardnumber, encodedcardnumber, cardformat) VALUES (@h, 1, 2001, 1) RETURNING id", ("h", g2));
-            Exec(NetDb, "INSERT INTO cardaccesslevels(cardid, accesslevelid, accesslevelnameid) VALUES (@c, @l, @n)",
+            Execute(NetDb, "INSERT INTO cardaccesslevels(cardid, accesslevelid, accesslevelnameid) VALUES (@c, @l, @n)",
                 ("c", g2Card), ("l", north), ("n", (int)CardholderField.Card_AccessLevel0));
-            Exec(RmsDb, "CREATE TABLE residents(employeeid text, firstname text, lastname text, building text, card1 bigint, card2 bigint, card3 bigint)");
-            Exec(RmsDb, "INSERT INTO residents VALUES ('G1', 'Ann', 'Lee', 'North', 1001, NULL, NULL), ('G2', 'Bob', 'Ray', 'South', 2001, NULL, NULL)");
+            Execute(RmsDb, "CREATE TABLE residents(employeeid text, firstname text, lastname text, building text, card1 bigint, card2 bigint, card3 bigint)");
+            Execute(RmsDb, "INSERT INTO residents VALUES ('G1', 'Ann', 'Lee', 'North', 1001, NULL, NULL), ('G2', 'Bob', 'Ray', 'South', 2001, NULL, NULL)");
 
             File.WriteAllText(Path.Combine(AppContext.BaseDirectory, Prefix + "dorms.txt"), "North, North Hall, 1\nSouth, South Hall, 2\n");
             File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "GalleLin.ExTasks.GalneTo.config"),

@@ -26,8 +26,8 @@ namespace GalleLin.Tests.Intercom2N
         {
             await Unit.StartAsync();
             await Host.CreateDatabasesAsync(new[] { "net.intercom2n.sql" }, Array.Empty<string>());
-            await ExTaskJobHost.Execute(Host.Net, "INSERT INTO intercom2n (id, name, address, login, password) VALUES (1, 'Lobby', @p0, 'admin', '2n-secret')", "localhost:" + Unit.Port);
-            await ExTaskJobHost.Execute(Host.Net, "INSERT INTO intercom2ncardholders (intercom2nid, cardholderid, firstname, lastname, groupid, pin, phone, licenseplateno, followmelist) VALUES (1, 7, 'Anna', 'Smith', 3, '1234', '+420111222', '205', '')");
+            await TestDatabase.ExecuteAsync(Host.Net, "INSERT INTO intercom2n (id, name, address, login, password) VALUES (1, 'Lobby', @p0, 'admin', '2n-secret')", "localhost:" + Unit.Port);
+            await TestDatabase.ExecuteAsync(Host.Net, "INSERT INTO intercom2ncardholders (intercom2nid, cardholderid, firstname, lastname, groupid, pin, phone, licenseplateno, followmelist) VALUES (1, 7, 'Anna', 'Smith', 3, '1234', '+420111222', '205', '')");
             await Host.StartHostAsync();
             await Host.StartBehindTheGateAsync("GalleLin.ExTasks.Intercom2N", "GalleLin.ExTasks.Intercom2N.ExTask", ExTaskType.Intercom2N);
         }

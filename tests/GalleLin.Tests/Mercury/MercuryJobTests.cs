@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using GalleLin.Common;
 using GalleLin.Common.Mercury;
 using GalleLin.Communicators.MercuryCommunicator;
+using GalleLin.Tests.ControllerManager;
 using MercuryScpDriver;
 using Xunit;
 using OutputControl = GalleLin.Common.EventStateValue.MercuryOutput.ControlStatus.ValueIDs;

@@ -5,7 +5,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using GalleLin.Common;
-using GalleLin.Tests.Mercury;
+using GalleLin.Tests.ControllerManager;
 using MobileLockOneCloud;
 using Xunit;
 using ControlStatus = GalleLin.Common.EventStateValue.MobileLockOneLock.ControlStatus.ValueIDs;

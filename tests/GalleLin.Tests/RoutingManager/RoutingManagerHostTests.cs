@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
@@ -14,8 +11,9 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Grpc.Core;
 using netDumbster.smtp;
-using Npgsql;
+using GalleLin.Tests.Scheduler;
 using Xunit;
+using static GalleLin.Tests.TestDatabase;
 
 namespace GalleLin.Tests.RoutingManager
 {
@@ -27,7 +25,6 @@ namespace GalleLin.Tests.RoutingManager
     public sealed class RoutingManagerHostFixture : IDisposable
     {
         private const string Prefix = "t13_";
-        private const string Admin = "Host=127.0.0.1;Username=ultra;Password=ultra;Database=";
         public const string Net = Prefix + "net", Log = Prefix + "log";
         public IHost Host { get; }
         public IHardwareEventMessage Events { get; }
@@ -40,18 +37,9 @@ namespace GalleLin.Tests.RoutingManager
         public RoutingManagerHostFixture()
         {
             string master = Prefix + "MillenniumMaster";
-            using (var conn = new NpgsqlConnection(Admin + "postgres"))
-            {
-                conn.Open();
-                foreach (var db in new[] { master, Net, Log })
-                {
-                    new NpgsqlCommand($"DROP DATABASE IF EXISTS \"{db}\" WITH (FORCE)", conn).ExecuteNonQuery();
-                    new NpgsqlCommand($"CREATE DATABASE \"{db}\"", conn).ExecuteNonQuery();
-                }
-            }
-            Load(master, "master*.sql");
-            Load(Net, "net*.sql");
-            Load(Log, "log*.sql");
+            Create(master, "master*.sql");
+            Create(Net, "net*.sql");
+            Create(Log, "log*.sql");
             Execute(master, "INSERT INTO companies(id, name, databasename, historicallog) VALUES (1, 'Company 1', @net, @log)",
                 ("net", Net), ("log", Log));
             SeedEventNames();
@@ -131,73 +119,12 @@ namespace GalleLin.Tests.RoutingManager
             }
         }
 
-        public static void Execute(string db, string sql, params (string Name, object Value)[] values)
-        {
-            using var conn = new NpgsqlConnection(Admin + db);
-            conn.Open();
-            using var cmd = new NpgsqlCommand(sql, conn);
-            foreach (var (name, value) in values)
-                cmd.Parameters.AddWithValue(name, value);
-            cmd.ExecuteNonQuery();
-        }
-
-        public static object Scalar(string db, string sql, params (string Name, object Value)[] values)
-        {
-            using var conn = new NpgsqlConnection(Admin + db);
-            conn.Open();
-            using var cmd = new NpgsqlCommand(sql, conn);
-            foreach (var (name, value) in values)
-                cmd.Parameters.AddWithValue(name, value);
-            return cmd.ExecuteScalar();
-        }
-
-        private static void Load(string db, string pattern)
-        {
-            foreach (var file in Directory.GetFiles(SchemaDir(), pattern).OrderBy(x => x, StringComparer.Ordinal))
-                Execute(db, File.ReadAllText(file));
-        }
-
-        private static string SchemaDir()
-        {
-            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-            {
-                var path = Path.Combine(dir.FullName, "015_GalleLinDataProvider", "Database", "postgres");
-                if (Directory.Exists(path))
-                    return path;
-            }
-            throw new DirectoryNotFoundException("015_GalleLinDataProvider/Database/postgres");
-        }
-
-        public static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         public void Dispose()
         {
             Host.StopAsync().Wait(TimeSpan.FromSeconds(10));
             Host.Dispose();
             controllerManagerServer.ShutdownAsync().Wait(TimeSpan.FromSeconds(10));
             Smtp.Stop();
-        }
-    }
-
-    /// <summary>
-    /// Records the commands the routing manager hands the controller manager.
-    /// </summary>
-    public sealed class RecordingControllerManager : GalleLin.Grpc.ControllerManager.ControllerManager.ControllerManagerBase
-    {
-        public readonly List<GalleLin.Grpc.ControllerManager.CommandMessage> Commands = new List<GalleLin.Grpc.ControllerManager.CommandMessage>();
-
-        public override Task<Google.Protobuf.WellKnownTypes.Empty> SendCommandMessage(GalleLin.Grpc.ControllerManager.SendCommandMessageRequest request, ServerCallContext context)
-        {
-            lock (Commands)
-                Commands.AddRange(request.Commands);
-            return Task.FromResult(new Google.Protobuf.WellKnownTypes.Empty());
         }
     }
 
@@ -213,7 +140,7 @@ namespace GalleLin.Tests.RoutingManager
         [Fact]
         public async Task Send_StoresTheEventInTheLog_AndAnswersTheWaitingWaitMessage()
         {
-            int lastID = Convert.ToInt32(RoutingManagerHostFixture.Scalar(RoutingManagerHostFixture.Log, "SELECT coalesce(max(id), 0) FROM events"));
+            int lastID = Convert.ToInt32(Scalar(RoutingManagerHostFixture.Log, "SELECT coalesce(max(id), 0) FROM events"));
             var wait = fixture.Events.WaitMessage(1, lastID, int.MaxValue, TimeSpan.FromSeconds(20));
 
             await fixture.Events.Send(new HardwareEventMessage
@@ -224,7 +151,7 @@ namespace GalleLin.Tests.RoutingManager
 
             var answer = await wait;
             Assert.True(answer.EventID > lastID, "WaitMessage did not answer with the new event");
-            Assert.Equal(701, RoutingManagerHostFixture.Scalar(RoutingManagerHostFixture.Log, "SELECT objectid FROM events WHERE id = @id", ("id", answer.EventID)));
+            Assert.Equal(701, Scalar(RoutingManagerHostFixture.Log, "SELECT objectid FROM events WHERE id = @id", ("id", answer.EventID)));
         }
 
         [Fact]
@@ -249,7 +176,7 @@ namespace GalleLin.Tests.RoutingManager
         private async Task<int> RaiseAlarm(int doorID)
         {
             const string log = RoutingManagerHostFixture.Log;
-            int lastHistoryID = Convert.ToInt32(RoutingManagerHostFixture.Scalar(log, "SELECT coalesce(max(id), 0) FROM alarmhistory"));
+            int lastHistoryID = Convert.ToInt32(Scalar(log, "SELECT coalesce(max(id), 0) FROM alarmhistory"));
             await fixture.Events.Send(new HardwareEventMessage
             {
                 CompanyID = 1, ObjectTypeID = ObjectType.DCDDoor, ObjectID = doorID, ObjectName = "Door", HardwareTypeID = HardwareType.DCD, Tenants = new List<int> { 1 },
@@ -260,7 +187,7 @@ namespace GalleLin.Tests.RoutingManager
             while (answer.AlarmHistoryID <= lastHistoryID && DateTime.Now < until)
                 answer = await fixture.Events.WaitMessage(1, int.MaxValue, lastHistoryID, TimeSpan.FromSeconds(5));
             Assert.True(answer.AlarmHistoryID > lastHistoryID, "WaitMessage did not answer with the alarm");
-            return Convert.ToInt32(RoutingManagerHostFixture.Scalar(log, "SELECT alarmid FROM alarmhistory WHERE id = @id", ("id", answer.AlarmHistoryID)));
+            return Convert.ToInt32(Scalar(log, "SELECT alarmid FROM alarmhistory WHERE id = @id", ("id", answer.AlarmHistoryID)));
         }
 
         [Fact]
@@ -268,9 +195,9 @@ namespace GalleLin.Tests.RoutingManager
         {
             int alarmID = await RaiseAlarm(702);
 
-            Assert.Equal(702, RoutingManagerHostFixture.Scalar(RoutingManagerHostFixture.Log,
+            Assert.Equal(702, Scalar(RoutingManagerHostFixture.Log,
                 "SELECT e.objectid FROM alarms a JOIN events e ON e.id = a.eventid WHERE a.alarmid = @id", ("id", alarmID)));
-            Assert.Equal((int)AlarmState.Ready, RoutingManagerHostFixture.Scalar(RoutingManagerHostFixture.Log, "SELECT alarmstate FROM alarms WHERE alarmid = @id", ("id", alarmID)));
+            Assert.Equal((int)AlarmState.Ready, Scalar(RoutingManagerHostFixture.Log, "SELECT alarmstate FROM alarms WHERE alarmid = @id", ("id", alarmID)));
 
             // Routed to operator 1: its e-mail reaches the SMTP server.
             var until = DateTime.Now.AddSeconds(20);
@@ -295,10 +222,10 @@ namespace GalleLin.Tests.RoutingManager
             while (!Equals(state, (int)AlarmState.Active) && DateTime.Now < until)
             {
                 await Task.Delay(100);
-                state = RoutingManagerHostFixture.Scalar(RoutingManagerHostFixture.Log, "SELECT alarmstate FROM alarms WHERE alarmid = @id", ("id", alarmID));
+                state = Scalar(RoutingManagerHostFixture.Log, "SELECT alarmstate FROM alarms WHERE alarmid = @id", ("id", alarmID));
             }
             Assert.Equal((int)AlarmState.Active, state);
-            Assert.Contains("seen", (string)RoutingManagerHostFixture.Scalar(RoutingManagerHostFixture.Log, "SELECT comments FROM alarms WHERE alarmid = @id", ("id", alarmID)));
+            Assert.Contains("seen", (string)Scalar(RoutingManagerHostFixture.Log, "SELECT comments FROM alarms WHERE alarmid = @id", ("id", alarmID)));
         }
     }
 }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
@@ -16,6 +14,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Npgsql;
 using Xunit;
+using static GalleLin.Tests.TestDatabase;
 
 namespace GalleLin.Tests.Scheduler
 {
@@ -28,7 +27,6 @@ namespace GalleLin.Tests.Scheduler
     public sealed class SchedulerHostFixture : IDisposable
     {
         private const string Prefix = "t14_";
-        private const string Admin = "Host=127.0.0.1;Username=ultra;Password=ultra;Database=";
         public const string Net = Prefix + "net", Log = Prefix + "log";
         public IHost Host { get; }
         public IServiceProvider Client { get; }
@@ -37,44 +35,51 @@ namespace GalleLin.Tests.Scheduler
 
         public SchedulerHostFixture()
         {
-            string master = Prefix + "MillenniumMaster";
-            using (var conn = new NpgsqlConnection(Admin + "postgres"))
-            {
-                conn.Open();
-                foreach (var db in new[] { master, Net, Log })
-                {
-                    new NpgsqlCommand($"DROP DATABASE IF EXISTS \"{db}\" WITH (FORCE)", conn).ExecuteNonQuery();
-                    new NpgsqlCommand($"CREATE DATABASE \"{db}\"", conn).ExecuteNonQuery();
-                }
-            }
-            Load(master, "master*.sql");
-            Load(Net, "net*.sql");
-            Load(Log, "log*.sql");
-            Execute(master, "INSERT INTO companies(id, name, databasename, historicallog) VALUES (1, 'Company 1', @net, @log)", ("net", Net), ("log", Log));
+            CreateDatabases(Prefix);
+            (Host, routingManagerServer, Client) = Start(Prefix, new[] { GalleLin.Grpc.ControllerManager.ControllerManager.BindService(RoutingManager) });
+        }
 
+        /// <summary>The prefix's master (with company 1), company and log databases, loaded with all the schema files.</summary>
+        public static void CreateDatabases(string prefix)
+        {
+            string master = prefix + "MillenniumMaster", net = prefix + "net", log = prefix + "log";
+            Create(master, "master*.sql");
+            Create(net, "net*.sql");
+            Create(log, "log*.sql");
+            Execute(master, "INSERT INTO companies(id, name, databasename, historicallog) VALUES (1, 'Company 1', @net, @log)", ("net", net), ("log", log));
+        }
+
+        /// <summary>
+        /// The scheduler host on a free port with the prefix's databases, its routing manager's end (the
+        /// services given, on loopback TLS with the pair the scheduler embeds) and its client (034);
+        /// settings are added to the host's command line.
+        /// </summary>
+        public static (IHost Host, Server RoutingManager, IServiceProvider Client) Start(string prefix, ServerServiceDefinition[] routingManager, params string[] settings)
+        {
             string Resource(string name)
             {
                 using var reader = new StreamReader(typeof(GalleLin.UltraScheduler.GrpcServer).Assembly.GetManifestResourceStream("GalleLin.UltraScheduler." + name));
                 return reader.ReadToEnd();
             }
             int routingManagerPort = FreePort();
-            routingManagerServer = new Server
+            var server = new Server
             {
                 Ports = { new ServerPort("localhost", routingManagerPort, new SslServerCredentials(new[] { new KeyCertificatePair(Resource("cert.server.crt"), Resource("cert.server.key")) })) },
-                Services = { GalleLin.Grpc.ControllerManager.ControllerManager.BindService(RoutingManager) },
             };
-            routingManagerServer.Start();
+            foreach (var service in routingManager)
+                server.Services.Add(service);
+            server.Start();
 
             int port = FreePort();
-            Host = GalleLin.UltraScheduler.Program.BuildHost(new[]
+            var host = GalleLin.UltraScheduler.Program.BuildHost(new[]
             {
-                "--ConnectionStrings:PostgreConnection=Host=127.0.0.1;Database=" + Prefix + "{0};Username=ultra;Password=ultra;Application Name={1}",
+                "--ConnectionStrings:PostgreConnection=Host=127.0.0.1;Database=" + prefix + "{0};Username=ultra;Password=ultra;Application Name={1}",
                 "--Ultra:ServerType=PostgreSql",
                 "--Ultra:ServicesConfiguration:ServerPort=" + port,
                 "--Ultra:ServicesConfiguration:RoutingManager=https://localhost:" + routingManagerPort,
                 "--Ultra:Scheduler:WebMonitorPort=0",
-            });
-            Host.Start();
+            }.Concat(settings).ToArray());
+            host.Start();
 
             var config = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
             {
@@ -83,53 +88,7 @@ namespace GalleLin.Tests.Scheduler
             var services = new ServiceCollection().AddLogging();
             services.AddSingleton(typeof(ILoggerAdapter<>), typeof(LoggerAdapter<>));
             services.AddUltraSchedulerClient(config);
-            Client = services.BuildServiceProvider();
-        }
-
-        public static void Execute(string db, string sql, params (string Name, object Value)[] values)
-        {
-            using var conn = new NpgsqlConnection(Admin + db);
-            conn.Open();
-            using var cmd = new NpgsqlCommand(sql, conn);
-            foreach (var (name, value) in values)
-                cmd.Parameters.AddWithValue(name, value);
-            cmd.ExecuteNonQuery();
-        }
-
-        public static object Scalar(string db, string sql, params (string Name, object Value)[] values)
-        {
-            using var conn = new NpgsqlConnection(Admin + db);
-            conn.Open();
-            using var cmd = new NpgsqlCommand(sql, conn);
-            foreach (var (name, value) in values)
-                cmd.Parameters.AddWithValue(name, value);
-            return cmd.ExecuteScalar();
-        }
-
-        private static void Load(string db, string pattern)
-        {
-            foreach (var file in Directory.GetFiles(SchemaDir(), pattern).OrderBy(x => x, StringComparer.Ordinal))
-                Execute(db, File.ReadAllText(file));
-        }
-
-        private static string SchemaDir()
-        {
-            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-            {
-                var path = Path.Combine(dir.FullName, "015_GalleLinDataProvider", "Database", "postgres");
-                if (Directory.Exists(path))
-                    return path;
-            }
-            throw new DirectoryNotFoundException("015_GalleLinDataProvider/Database/postgres");
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
+            return (host, server, services.BuildServiceProvider());
         }
 
         /// <summary>
@@ -151,18 +110,8 @@ namespace GalleLin.Tests.Scheduler
         }
     }
 
-    internal static class SchedulerNpgsqlSwitches
-    {
-        /// <summary>
-        /// The services' Npgsql switches (stored-procedure compat mode) hold only if set before
-        /// Npgsql's first use in the process, as the services' contexts set them.
-        /// </summary>
-        [System.Runtime.CompilerServices.ModuleInitializer]
-        internal static void Configure() => GalleLin.DataProvider.ConfigureNpgsql.Configure();
-    }
-
     /// <summary>
-    /// Records the commands the scheduler hands the routing manager.
+    /// Records the commands the scheduler or the routing manager hands on (the routing manager or the controller manager).
     /// </summary>
     public sealed class RecordingControllerManager : GalleLin.Grpc.ControllerManager.ControllerManager.ControllerManagerBase
     {
@@ -194,11 +143,11 @@ namespace GalleLin.Tests.Scheduler
         public async Task ScheduleChanged_RunsItsTaskAtItsTime()
         {
             var at = DateTime.Now.AddSeconds(3);
-            var id = Convert.ToInt32(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net,
+            var id = Convert.ToInt32(Scalar(SchedulerHostFixture.Net,
                 "INSERT INTO schedules(scheduletypeid, runonce, runonceon, deleteonsuccess) VALUES (@type, true, @at, true) RETURNING id",
                 ("type", (int)ScheduleTaskType.OperatorCommand), ("at", at)));
             foreach (var (name, value) in new[] { ("CommandID", ((int)HardwareCommands.Door_Unlock).ToString()), ("ObjectID", "7") })
-                SchedulerHostFixture.Execute(SchedulerHostFixture.Net, "INSERT INTO scheduleparameters(scheduleid, paramname, paramvalue) VALUES (@id, @name, @value)",
+                Execute(SchedulerHostFixture.Net, "INSERT INTO scheduleparameters(scheduleid, paramname, paramvalue) VALUES (@id, @name, @value)",
                     ("id", id), ("name", name), ("value", value));
 
             await fixture.Client.GetRequiredService<ISchedule>().ScheduleChanged(1, id);
@@ -208,7 +157,7 @@ namespace GalleLin.Tests.Scheduler
             var command = fixture.RoutingManager.Commands.ToArray().First(x => x.ObjectID == 7);
             Assert.Equal((int)HardwareCommands.Door_Unlock, (int)command.CommandID);
             Assert.True(await SchedulerHostFixture.WaitFor(() => Task.FromResult(
-                Convert.ToInt64(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net, "SELECT count(*) FROM schedules WHERE id = @id", ("id", id))) == 0)));
+                Convert.ToInt64(Scalar(SchedulerHostFixture.Net, "SELECT count(*) FROM schedules WHERE id = @id", ("id", id))) == 0)));
         }
 
         /// <summary>
@@ -237,7 +186,7 @@ namespace GalleLin.Tests.Scheduler
 
         private static void AddEvent(DateTime at, string objectName, long card = 0)
         {
-            SchedulerHostFixture.Execute(SchedulerHostFixture.Log,
+            Execute(SchedulerHostFixture.Log,
                 "INSERT INTO events(eventcategoryid, eventid, objecttypeid, objectid, objectname, encodedcardnumber, facilitycode, hardwaretypeid, dateadd) "
                 + "VALUES (1, 1, @type, 1, @name, @card, 1, 1, @at)",
                 ("type", (int)ObjectType.Cardholder), ("name", objectName), ("card", card), ("at", at));
@@ -298,9 +247,9 @@ namespace GalleLin.Tests.Scheduler
         [Fact]
         public async Task DeleteInActiveCards_RemovesThem()
         {
-            int Cardholder(string name) => Convert.ToInt32(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net,
+            int Cardholder(string name) => Convert.ToInt32(Scalar(SchedulerHostFixture.Net,
                 "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES (@name, 'Inactive', '') RETURNING id", ("name", name)));
-            int Card(int cardholder, int number, long encoded) => Convert.ToInt32(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net,
+            int Card(int cardholder, int number, long encoded) => Convert.ToInt32(Scalar(SchedulerHostFixture.Net,
                 "INSERT INTO cards(cardholderid, cardnumber, encodedcardnumber, facilitycode) VALUES (@h, @n, @e, 1) RETURNING id",
                 ("h", cardholder), ("n", (short)number), ("e", encoded)));
             int kept = Cardholder("Kept"), gone = Cardholder("Gone");
@@ -313,7 +262,7 @@ namespace GalleLin.Tests.Scheduler
             LongOperationInfo status = null;
             Assert.True(await SchedulerHostFixture.WaitFor(async () => (status = await Status(fixture, LongOperationInfo.LongOperationType.DeleteInActiveCards, 6))?.Completed == true));
             Assert.True(status.Success, status.Error);
-            long Count(string sql, int id) => Convert.ToInt64(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net, sql, ("id", id)));
+            long Count(string sql, int id) => Convert.ToInt64(Scalar(SchedulerHostFixture.Net, sql, ("id", id)));
             Assert.Equal(1, Count("SELECT count(*) FROM cards WHERE id = @id", seenCard));
             Assert.Equal(0, Count("SELECT count(*) FROM cards WHERE id = @id", unseenCard));
             Assert.Equal(1, Count("SELECT count(*) FROM cardholders WHERE id = @id", kept));
@@ -327,13 +276,13 @@ namespace GalleLin.Tests.Scheduler
         [Fact]
         public async Task CardholderExport_WritesThemBack()
         {
-            var id = Convert.ToInt32(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net,
+            var id = Convert.ToInt32(Scalar(SchedulerHostFixture.Net,
                 "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('Ada', 'Export', 'E-7') RETURNING id"));
-            var card = Convert.ToInt32(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net,
+            var card = Convert.ToInt32(Scalar(SchedulerHostFixture.Net,
                 "INSERT INTO cards(cardholderid, cardnumber, encodedcardnumber, facilitycode) VALUES (@h, 1, 920001, 1) RETURNING id", ("h", id)));
-            SchedulerHostFixture.Execute(SchedulerHostFixture.Net,
+            Execute(SchedulerHostFixture.Net,
                 "INSERT INTO cardaccesslevels(cardid, accesslevelid, accesslevelnameid, tenantid) VALUES (@c, 44, @n, 1)", ("c", card), ("n", (int)CardholderField.Card_AccessLevel0));
-            SchedulerHostFixture.Execute(SchedulerHostFixture.Net, "INSERT INTO tenants(id, name) VALUES (1, 'Main') ON CONFLICT DO NOTHING");
+            Execute(SchedulerHostFixture.Net, "INSERT INTO tenants(id, name) VALUES (1, 'Main') ON CONFLICT DO NOTHING");
             var fields = new List<GalleLin.ServerCommon.Models.CardholderFieldMap>
             {
                 new() { SystemColumnID = (int)CardholderField.FirstName, SystemColumnName = "First Name" },
@@ -376,9 +325,9 @@ namespace GalleLin.Tests.Scheduler
             LongOperationInfo status = null;
             Assert.True(await SchedulerHostFixture.WaitFor(async () => (status = await Status(fixture, LongOperationInfo.LongOperationType.CardHolderImport, 9))?.Completed == true));
             Assert.True(status.Success, status.Error);
-            Assert.Equal(1L, Convert.ToInt64(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net,
+            Assert.Equal(1L, Convert.ToInt64(Scalar(SchedulerHostFixture.Net,
                 "SELECT count(*) FROM cardholders WHERE firstname = 'Grace' AND lastname = 'Imported' AND employeeid = 'I-100'")));
-            Assert.Equal(0L, Convert.ToInt64(SchedulerHostFixture.Scalar(SchedulerHostFixture.Net, "SELECT count(*) FROM cardholders WHERE employeeid = 'I-101'")));
+            Assert.Equal(0L, Convert.ToInt64(Scalar(SchedulerHostFixture.Net, "SELECT count(*) FROM cardholders WHERE employeeid = 'I-101'")));
         }
     }
 }

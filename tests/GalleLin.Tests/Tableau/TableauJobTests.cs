@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using GalleLin.Common;
 using GalleLin.ExTasks.Tableau.Common;
-using GalleLin.Tests.Intercom2N;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -26,10 +25,10 @@ namespace GalleLin.Tests.Tableau
         {
             await Server.StartAsync();
             await Host.CreateDatabasesAsync(new[] { "net.tableau.sql" }, new[] { "log.routingmanager.sql", "log.tableau.sql" });
-            await ExTaskJobHost.Execute(Host.Net, @"INSERT INTO customeroptions (name, value) VALUES ('TableauLogin', 'reports'), ('TableauPassword', 'tableau-secret'),
+            await TestDatabase.ExecuteAsync(Host.Net, @"INSERT INTO customeroptions (name, value) VALUES ('TableauLogin', 'reports'), ('TableauPassword', 'tableau-secret'),
                 ('TableauSiteName', 'ultra'), ('TableauServerAddress', @p0), ('TableauProjectName', 'access control')", Server.Address);
-            await ExTaskJobHost.Execute(Host.Net, "INSERT INTO tableaureports (id, name, filename, workbookname) VALUES (1, 'Doors swipes', 'DoorsSwipes', 'DoorsSwipes')");
-            await ExTaskJobHost.Execute(Host.Log, @"INSERT INTO eventcategories (id, name) VALUES (5, 'Access Control'), (2, 'System');
+            await TestDatabase.ExecuteAsync(Host.Net, "INSERT INTO tableaureports (id, name, filename, workbookname) VALUES (1, 'Doors swipes', 'DoorsSwipes', 'DoorsSwipes')");
+            await TestDatabase.ExecuteAsync(Host.Log, @"INSERT INTO eventcategories (id, name) VALUES (5, 'Access Control'), (2, 'System');
                 INSERT INTO eventtypes (eventcategoryid, eventid, eventtext) VALUES (5, 1, 'Access granted'), (2, 1, 'Service started');
                 INSERT INTO objecttypes (id, name) VALUES (17, 'Card'), (3, 'Door'), (0, 'None');
                 INSERT INTO hardwaretypes (id, name) VALUES (1, 'Mercury');

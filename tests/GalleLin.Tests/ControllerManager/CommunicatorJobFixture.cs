@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading.Tasks;
 using GalleLin.Common;
@@ -18,10 +16,9 @@ using Grpc.Core;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
-using Npgsql;
 using Xunit;
 
-namespace GalleLin.Tests.Mercury
+namespace GalleLin.Tests.ControllerManager
 {
     /// <summary>
     /// The controller manager host (022 BuildHost) on loopback against PostgreSQL (own databases,
@@ -51,31 +48,65 @@ namespace GalleLin.Tests.Mercury
         /// <summary>Starts the stand-ins and fills the company database.</summary>
         protected abstract Task PrepareAsync(string netDatabase);
 
+        /// <summary>What the job waits for once its communicator has started.</summary>
+        protected virtual Task StartedAsync() => Task.CompletedTask;
+
         public async Task InitializeAsync()
         {
             var net = Prefix + "MillenniumNet";
-            await CreateDatabase(Prefix + "MillenniumMaster", "master");
-            await CreateDatabase(net, "net");
+            TestDatabase.Create(Prefix + "MillenniumMaster", "master*.sql");
+            TestDatabase.Create(net, "net*.sql");
             await Execute(Prefix + "MillenniumMaster", "INSERT INTO companies (id, name, databasename, historicallog) VALUES (1, 'One', @p0, 'log') ON CONFLICT DO NOTHING", net);
             await PrepareAsync(net);
 
-            string Resource(string name)
-            {
-                using var reader = new StreamReader(typeof(UltraRoutingManager.GrpcServer).Assembly.GetManifestResourceStream("GalleLin.UltraRoutingManager." + name));
-                return reader.ReadToEnd();
-            }
-            var routingManagerPort = FreePort();
-            routingManager = new Server
-            {
-                Ports = { new ServerPort("localhost", routingManagerPort, new SslServerCredentials(new[] { new KeyCertificatePair(Resource("cert.server.crt"), Resource("cert.server.key")) })) },
-                Services = { GalleLin.Grpc.HardwareEventMessageService.HardwareEventMessageService.BindService(RoutingManager) },
-            };
-            routingManager.Start();
+            var routingManagerPort = TestDatabase.FreePort();
+            routingManager = RoutingManager.Serve(routingManagerPort);
 
-            var port = FreePort();
+            (host, clientProvider) = await StartHostAsync(Prefix, routingManagerPort);
+            Client = clientProvider.GetRequiredService<IControllerManagerServer>();
+            // The holder starts once the server is first resolved (the gRPC service asks for it).
+            await Client.GetVersion();
+            for (var i = 0; i < 300 && !(CommunicatorsHolder.Instance?.Initialized ?? false); i++)
+                await Task.Delay(100);
+
+            var communicator = Load(CompanyID, HardwareType, Module, Class, net);
+            var serviceCollection = (IServiceCollection)typeof(CommunicatorsHolder).GetField("serviceCollection", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var sc = new ServiceCollection();
+            foreach (var desc in serviceCollection)
+                ((ICollection<ServiceDescriptor>)sc).Add(desc);
+            await communicator.StartAsync(CompanyID, net, sc, CommunicatorsHolder.Instance);
+            await StartedAsync();
+        }
+
+        /// <summary>
+        /// A communicator loaded as CommunicatorsHolder.LoadCommunicatorsByCompany loads a licensed one:
+        /// from its module file through AssemblyLoader, added to the holder.
+        /// </summary>
+        public static ICommunicator Load(int companyID, HardwareType hardwareType, string module, string className, string databaseName)
+        {
+            var loader = AssemblyLoader.GetWeakContext(Path.Combine(AppContext.BaseDirectory, module + ".dll"));
+            var communicator = (ICommunicator)((AssemblyLoader)loader.Target).Load(className);
+            CommunicatorsHolder.Instance.Communicators.Add(new CompanyCommunicatorInfo
+            {
+                CompanyID = companyID,
+                HardwareType = hardwareType,
+                LoadContext = loader,
+                DataBaseName = databaseName,
+                Interface = communicator
+            });
+            return communicator;
+        }
+
+        /// <summary>
+        /// Starts the host on a free port as Main does (settings naming the prefix's databases and the
+        /// routing manager at its port) and makes its client (029).
+        /// </summary>
+        public static async Task<(IHost Host, ServiceProvider ClientProvider)> StartHostAsync(string prefix, int routingManagerPort)
+        {
+            var port = TestDatabase.FreePort();
             var settings = new Dictionary<string, string>
             {
-                ["ConnectionStrings:PostgreConnection"] = "Host=127.0.0.1;Database=" + Prefix + "{0};Username=ultra;Password=ultra;Application Name={1}",
+                ["ConnectionStrings:PostgreConnection"] = "Host=127.0.0.1;Database=" + prefix + "{0};Username=ultra;Password=ultra;Application Name={1}",
                 ["Ultra:ServerType"] = "PostgreSql",
                 ["Ultra:ServicesConfiguration:ServerPort"] = port.ToString(),
                 ["Ultra:ServicesConfiguration:RoutingManager"] = "https://localhost:" + routingManagerPort,
@@ -83,38 +114,19 @@ namespace GalleLin.Tests.Mercury
             };
             Program.BuildConfiguration = builder => builder.AddInMemoryCollection(settings);
             var configuration = new ConfigurationBuilder().AddInMemoryCollection(settings).Build();
+            // Main sets this before BuildHost; the test builds the host the same way.
             typeof(Program).GetField("configurationRoot", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, configuration);
+            // The holder's queues persist beside the program; commands of an earlier run are not this run's.
             foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXControllerManager].Name + ".*Queue.bin"))
                 File.Delete(file);
-            host = Program.BuildHost(Array.Empty<string>());
+            var host = Program.BuildHost(Array.Empty<string>());
             await host.StartAsync();
 
             var services = new ServiceCollection();
             services.AddSingleton(typeof(ILoggerAdapter<>), typeof(LoggerAdapter<>));
             services.AddLogging();
             services.AddUltraControllerManagerClient(configuration);
-            clientProvider = services.BuildServiceProvider();
-            Client = clientProvider.GetRequiredService<IControllerManagerServer>();
-            await Client.GetVersion();
-            for (var i = 0; i < 300 && !(CommunicatorsHolder.Instance?.Initialized ?? false); i++)
-                await Task.Delay(100);
-
-            // As CommunicatorsHolder.LoadCommunicatorsByCompany loads a licensed one.
-            var loader = AssemblyLoader.GetWeakContext(Path.Combine(AppContext.BaseDirectory, Module + ".dll"));
-            var communicator = (ICommunicator)((AssemblyLoader)loader.Target).Load(Class);
-            CommunicatorsHolder.Instance.Communicators.Add(new CompanyCommunicatorInfo
-            {
-                CompanyID = CompanyID,
-                HardwareType = HardwareType,
-                LoadContext = loader,
-                DataBaseName = net,
-                Interface = communicator
-            });
-            var serviceCollection = (IServiceCollection)typeof(CommunicatorsHolder).GetField("serviceCollection", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            var sc = new ServiceCollection();
-            foreach (var desc in serviceCollection)
-                ((ICollection<ServiceDescriptor>)sc).Add(desc);
-            await communicator.StartAsync(CompanyID, net, sc, CommunicatorsHolder.Instance);
+            return (host, services.BuildServiceProvider());
         }
 
         public virtual async Task DisposeAsync()
@@ -152,47 +164,6 @@ namespace GalleLin.Tests.Mercury
             return null;
         }
 
-        private static string Connection(string database) => $"Host=127.0.0.1;Database={database};Username=ultra;Password=ultra";
-
-        protected static async Task Execute(string database, string sql, params object[] values)
-        {
-            using var db = new NpgsqlConnection(Connection(database));
-            await db.OpenAsync();
-            using var cmd = new NpgsqlCommand(sql, db);
-            for (var i = 0; i < values.Length; i++)
-                cmd.Parameters.AddWithValue("p" + i, values[i]);
-            await cmd.ExecuteNonQueryAsync();
-        }
-
-        private static async Task CreateDatabase(string name, string filePrefix)
-        {
-            using (var db = new NpgsqlConnection(Connection("postgres")))
-            {
-                await db.OpenAsync();
-                using var drop = new NpgsqlCommand($"DROP DATABASE IF EXISTS \"{name}\" WITH (FORCE)", db);
-                await drop.ExecuteNonQueryAsync();
-                using var create = new NpgsqlCommand($"CREATE DATABASE \"{name}\"", db);
-                await create.ExecuteNonQueryAsync();
-            }
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "015_GalleLinDataProvider")))
-                dir = dir.Parent;
-            using var conn = new NpgsqlConnection(Connection(name));
-            await conn.OpenAsync();
-            foreach (var file in Directory.GetFiles(Path.Combine(dir.FullName, "015_GalleLinDataProvider", "Database", "postgres"), filePrefix + "*.sql").OrderBy(x => x, StringComparer.Ordinal))
-            {
-                using var cmd = new NpgsqlCommand(File.ReadAllText(file), conn);
-                await cmd.ExecuteNonQueryAsync();
-            }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
+        protected static Task Execute(string database, string sql, params object[] values) => TestDatabase.ExecuteAsync(database, sql, values);
     }
 }

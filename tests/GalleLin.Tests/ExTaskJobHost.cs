@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
@@ -19,15 +17,17 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Npgsql;
+using Xunit;
 
-namespace GalleLin.Tests.Intercom2N
+namespace GalleLin.Tests
 {
     /// <summary>
-    /// For the ExTask jobs (Intercom2N, Tableau): the external-task manager host (030/host BuildHost) on
-    /// loopback against PostgreSQL with databases of its own (prefix; company 1 without a licence, schema
-    /// files of 015/Database/postgres), the routing manager's end held here (RecordingRoutingManager), an
-    /// ExTask module loaded behind the licence gate as ExTasksHolder loads and starts one, and the root of
-    /// the job's stand-in trusted for the test's user (CurrentUser\Root) while it runs.
+    /// For the ExTask modules' job tests (Dahua, DigitalWatchDog, Intercom2N, Tableau): the external-task
+    /// manager host (030/host BuildHost) on loopback against PostgreSQL with databases of its own (prefix;
+    /// company 1 without a licence, schema files of 015/Database/postgres), the routing manager's end held
+    /// here (RecordingRoutingManager), an ExTask module begun behind the licence gate as ExTasksHolder loads
+    /// and starts one, and, if given, the root of the job's stand-in trusted for the test's user
+    /// (CurrentUser\Root) while it runs.
     /// </summary>
     public sealed class ExTaskJobHost : IAsyncDisposable
     {
@@ -45,53 +45,34 @@ namespace GalleLin.Tests.Intercom2N
         public RecordingRoutingManager RoutingManager { get; } = new RecordingRoutingManager();
         public IExTask ExTask { get; private set; }
 
-        public ExTaskJobHost(string prefix, X509Certificate2 root)
+        public ExTaskJobHost(string prefix, X509Certificate2 root = null)
         {
             this.prefix = prefix;
             this.root = root;
+            if (root == null)
+                return;
             using var store = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
             store.Open(OpenFlags.ReadWrite);
             store.Add(root);
         }
 
-        /// <summary>The master (with company 1), company and log databases, each with the given schema files.</summary>
-        public async Task CreateDatabasesAsync(string[] netFiles, string[] logFiles)
+        /// <summary>The master (with company 1), company and log databases, each with the schema files the patterns name.</summary>
+        public Task CreateDatabasesAsync(string[] netFiles, string[] logFiles)
         {
-            await CreateDatabase(Master, "master.extaskmanager.sql");
-            await CreateDatabase(Net, netFiles);
-            await CreateDatabase(Log, logFiles);
-            await Execute(Master, "INSERT INTO companies (id, name, databasename, historicallog) VALUES (1, 'Company 1', @p0, @p1)", Net, Log);
+            TestDatabase.Create(Master, "master.extaskmanager.sql");
+            TestDatabase.Create(Net, netFiles);
+            TestDatabase.Create(Log, logFiles);
+            return TestDatabase.ExecuteAsync(Master, "INSERT INTO companies (id, name, databasename, historicallog) VALUES (1, 'Company 1', @p0, @p1)", Net, Log);
         }
 
-        /// <summary>Runs SQL with the values as parameters @p0, @p1, ...</summary>
-        public static async Task Execute(string database, string sql, params object[] values)
+        /// <summary>Starts the host; settings are added to its command line.</summary>
+        public async Task StartHostAsync(params string[] settings)
         {
-            using var db = new NpgsqlConnection(Connection(database));
-            await db.OpenAsync();
-            using var cmd = new NpgsqlCommand(sql, db);
-            for (int i = 0; i < values.Length; i++)
-                cmd.Parameters.AddWithValue("p" + i, values[i]);
-            await cmd.ExecuteNonQueryAsync();
-        }
-
-        public async Task StartHostAsync()
-        {
-            string Resource(string name)
-            {
-                using var reader = new StreamReader(typeof(UltraRoutingManager.GrpcServer).Assembly.GetManifestResourceStream("GalleLin.UltraRoutingManager." + name));
-                return reader.ReadToEnd();
-            }
-            int routingManagerPort = FreePort();
-            routingManager = new Server
-            {
-                Ports = { new ServerPort("localhost", routingManagerPort, new SslServerCredentials(new[] { new KeyCertificatePair(Resource("cert.server.crt"), Resource("cert.server.key")) })) },
-                Services = { GalleLin.Grpc.HardwareEventMessageService.HardwareEventMessageService.BindService(RoutingManager) },
-            };
-            routingManager.Start();
+            int routingManagerPort = TestDatabase.FreePort(), port = TestDatabase.FreePort();
+            routingManager = RoutingManager.Serve(routingManagerPort);
 
             foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXExTaskManager].Name + ".*Queue.bin"))
                 File.Delete(file);
-            int port = FreePort();
             host = UltraExTaskManager.Program.BuildHost(new[]
             {
                 "--ConnectionStrings:PostgreConnection=Host=127.0.0.1;Database=" + prefix + "{0};Username=ultra;Password=ultra;Application Name={1}",
@@ -99,7 +80,7 @@ namespace GalleLin.Tests.Intercom2N
                 "--Ultra:ServicesConfiguration:MultiCustomerMode=false",
                 "--Ultra:ServicesConfiguration:ServerPort=" + port,
                 "--Ultra:ServicesConfiguration:RoutingManager=https://localhost:" + routingManagerPort,
-            });
+            }.Concat(settings).ToArray());
             await host.StartAsync();
 
             var config = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
@@ -111,25 +92,29 @@ namespace GalleLin.Tests.Intercom2N
             services.AddUltraExTaskManagerClient(config);
             clientProvider = services.BuildServiceProvider();
             Client = clientProvider.GetRequiredService<IExTaskManagerServer>();
-
             // The holder loads company 1 in the background (unlicensed: no module); wait for its start to finish.
-            for (int i = 0; i < 300 && ExTasksHolder.Instance?.Initialized != true; i++)
-                await Task.Delay(100);
+            await WaitUntil(() => ExTasksHolder.Instance?.Initialized == true);
         }
 
         /// <summary>
         /// As ExTasksHolder.LoadExTasksByCompany loads a licensed module (extaskmodules/&lt;Name&gt;.dll through
-        /// AssemblyLoader, listed for the company) and InitInternal starts it (its own copy of the holder's
-        /// service collection, the holder as IModulesHolder).
+        /// AssemblyLoader, listed for the company) and starts it (its own copy of the holder's service
+        /// collection, the holder as IModulesHolder); submodules are copied beside it as the module expects them.
         /// </summary>
-        public async Task StartBehindTheGateAsync(string moduleName, string className, ExTaskType taskType)
+        public async Task StartBehindTheGateAsync(string moduleName, string className, ExTaskType taskType, params (string From, string To)[] submodules)
         {
             string modules = Path.Combine(AppContext.BaseDirectory, "extaskmodules");
-            Directory.CreateDirectory(modules);
             string dll = Path.Combine(modules, moduleName + ".dll");
+            Directory.CreateDirectory(modules);
             File.Copy(Path.Combine(AppContext.BaseDirectory, moduleName + ".dll"), dll, true);
+            foreach (var (from, to) in submodules)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(modules, to)));
+                File.Copy(Path.Combine(AppContext.BaseDirectory, from), Path.Combine(modules, to), true);
+            }
             var context = AssemblyLoader.GetWeakContext(dll);
-            ExTask = (IExTask)((AssemblyLoader)context.Target).Load(className);
+            ExTask = (context.Target as AssemblyLoader)?.Load(className) as IExTask;
+            Assert.NotNull(ExTask);
             ExTasksHolder.Instance.ExTasks.Add(new CompanyExTaskInfo(CompanyID, taskType, context, ExTask, Net));
 
             var holderServices = (IServiceCollection)typeof(ExTasksHolder).GetField("serviceCollection", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -150,6 +135,29 @@ namespace GalleLin.Tests.Intercom2N
             }
         }
 
+        public static async Task WaitUntil(Func<bool> done)
+        {
+            for (var i = 0; i < 300 && !done(); i++)
+                await Task.Delay(100);
+            Assert.True(done());
+        }
+
+        /// <summary>The rows of a query on the company database.</summary>
+        public async Task<List<object[]>> Query(string sql)
+        {
+            using var db = new NpgsqlConnection(TestDatabase.Connection(Net));
+            await db.OpenAsync();
+            using var reader = await new NpgsqlCommand(sql, db).ExecuteReaderAsync();
+            var rows = new List<object[]>();
+            while (await reader.ReadAsync())
+            {
+                var row = new object[reader.FieldCount];
+                reader.GetValues(row);
+                rows.Add(row);
+            }
+            return rows;
+        }
+
         public async ValueTask DisposeAsync()
         {
             if (ExTask != null)
@@ -166,42 +174,11 @@ namespace GalleLin.Tests.Intercom2N
             }
             if (routingManager != null)
                 await routingManager.ShutdownAsync();
+            if (root == null)
+                return;
             using var store = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
             store.Open(OpenFlags.ReadWrite);
             store.Remove(root);
-        }
-
-        private static string Connection(string database) => $"Host=127.0.0.1;Database={database};Username=ultra;Password=ultra";
-
-        private static async Task CreateDatabase(string name, params string[] files)
-        {
-            using (var db = new NpgsqlConnection(Connection("postgres")))
-            {
-                await db.OpenAsync();
-                using var drop = new NpgsqlCommand($"DROP DATABASE IF EXISTS \"{name}\" WITH (FORCE)", db);
-                await drop.ExecuteNonQueryAsync();
-                using var create = new NpgsqlCommand($"CREATE DATABASE \"{name}\"", db);
-                await create.ExecuteNonQueryAsync();
-            }
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "015_GalleLinDataProvider")))
-                dir = dir.Parent;
-            using var conn = new NpgsqlConnection(Connection(name));
-            await conn.OpenAsync();
-            foreach (var file in files)
-            {
-                using var cmd = new NpgsqlCommand(File.ReadAllText(Path.Combine(dir.FullName, "015_GalleLinDataProvider", "Database", "postgres", file)), conn);
-                await cmd.ExecuteNonQueryAsync();
-            }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 }
