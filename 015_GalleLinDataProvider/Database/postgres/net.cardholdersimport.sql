@@ -34,7 +34,8 @@ LANGUAGE sql STABLE AS $$
     SELECT * FROM autoimportfieldsconfig ORDER BY usercolumnid;
 $$;
 
--- As net.routingmanager.sql defines them.
+-- The company's options, read by every host (the files after this one rely on it).
+-- name: the option's name as 015 passes it (GalleLin.Common.CustomerOption, e.g. 'SmtpServer').
 CREATE TABLE IF NOT EXISTS customeroptions (
     name text,
     value text

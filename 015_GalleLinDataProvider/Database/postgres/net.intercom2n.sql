@@ -4,17 +4,6 @@
 -- (Intercom2NCardholders_GetList) and pushed as (Intercom2N_GetCardholdersDownload), CustomerOptions
 -- (CardholderImagesPath, Intercom2NPasswordFormat).
 
--- As net.routingmanager.sql defines them.
-CREATE TABLE IF NOT EXISTS customeroptions (
-    name text,
-    value text
-);
-CREATE OR REPLACE FUNCTION customeroptions_getlist("Name" text DEFAULT NULL)
-RETURNS SETOF customeroptions
-LANGUAGE sql STABLE AS $$
-    SELECT * FROM customeroptions t WHERE customeroptions_getlist."Name" IS NULL OR t.name = customeroptions_getlist."Name";
-$$;
-
 CREATE TABLE IF NOT EXISTS intercom2n (
     id            serial PRIMARY KEY,
     name          varchar(150) NOT NULL,

@@ -97,17 +97,6 @@ LANGUAGE sql STABLE AS $$
     SELECT * FROM cardeventexpirations;
 $$;
 
--- name: the option's name as 015 passes it (GalleLin.Common.CustomerOption, e.g. 'SmtpServer').
-CREATE TABLE IF NOT EXISTS customeroptions (
-    name text,
-    value text
-);
-CREATE OR REPLACE FUNCTION customeroptions_getlist("Name" text DEFAULT NULL)
-RETURNS SETOF customeroptions
-LANGUAGE sql STABLE AS $$
-    SELECT * FROM customeroptions t WHERE customeroptions_getlist."Name" IS NULL OR t.name = customeroptions_getlist."Name";
-$$;
-
 CREATE TABLE IF NOT EXISTS dcdtimeperiodvacations (
     holidayid integer,
     timeperiodid integer

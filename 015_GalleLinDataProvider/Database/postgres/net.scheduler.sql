@@ -3,7 +3,7 @@
 -- IMillenniumNet.Schedules_GetListAsync(ID, OperatorID, ScheduleTypeID, OnlyNonGrouped), then each
 -- schedule's ScheduleParameters_GetListAsync(ScheduleID) and ScheduleDevices_GetListAsync(ScheduleID);
 -- a once-at schedule that asks for it is removed after its run (BaseSchedule.PostExecute ->
--- Schedules_Delete(ID)). customeroptions stands in net.routingmanager.sql.
+-- Schedules_Delete(ID)). customeroptions stands in net.cardholdersimport.sql.
 -- Parameters by 015's quoted names; result columns named as the 016 models' properties.
 CREATE TABLE IF NOT EXISTS schedules (
     id                            serial PRIMARY KEY,

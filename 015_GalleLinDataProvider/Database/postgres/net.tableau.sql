@@ -2,17 +2,6 @@
 -- database: CustomerOptions (TableauLogin/SiteName/Password/ServerAddress/ProjectName, ChemicalHistoricalLogFolder)
 -- and the company's workbook reports (TableauReports_GetList: FileName names the plugin and its template).
 
--- As net.routingmanager.sql defines them.
-CREATE TABLE IF NOT EXISTS customeroptions (
-    name text,
-    value text
-);
-CREATE OR REPLACE FUNCTION customeroptions_getlist("Name" text DEFAULT NULL)
-RETURNS SETOF customeroptions
-LANGUAGE sql STABLE AS $$
-    SELECT * FROM customeroptions t WHERE customeroptions_getlist."Name" IS NULL OR t.name = customeroptions_getlist."Name";
-$$;
-
 CREATE TABLE IF NOT EXISTS tableaureports (
     id           integer PRIMARY KEY,
     name         varchar(150) NOT NULL,

@@ -25,7 +25,7 @@ namespace GalleLin.Tests.Intercom2N
         public async Task InitializeAsync()
         {
             await Unit.StartAsync();
-            await Host.CreateDatabasesAsync(new[] { "net.intercom2n.sql" }, Array.Empty<string>());
+            await Host.CreateDatabasesAsync(new[] { "net*.sql" }, Array.Empty<string>());
             await TestDatabase.ExecuteAsync(Host.Net, "INSERT INTO intercom2n (id, name, address, login, password) VALUES (1, 'Lobby', @p0, 'admin', '2n-secret')", "localhost:" + Unit.Port);
             await TestDatabase.ExecuteAsync(Host.Net, "INSERT INTO intercom2ncardholders (intercom2nid, cardholderid, firstname, lastname, groupid, pin, phone, licenseplateno, followmelist) VALUES (1, 7, 'Anna', 'Smith', 3, '1234', '+420111222', '205', '')");
             await Host.StartHostAsync();

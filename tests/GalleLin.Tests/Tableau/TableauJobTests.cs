@@ -24,7 +24,7 @@ namespace GalleLin.Tests.Tableau
         public async Task InitializeAsync()
         {
             await Server.StartAsync();
-            await Host.CreateDatabasesAsync(new[] { "net.tableau.sql" }, new[] { "log.routingmanager.sql", "log.tableau.sql" });
+            await Host.CreateDatabasesAsync(new[] { "net*.sql" }, new[] { "log.routingmanager.sql", "log.tableau.sql" });
             await TestDatabase.ExecuteAsync(Host.Net, @"INSERT INTO customeroptions (name, value) VALUES ('TableauLogin', 'reports'), ('TableauPassword', 'tableau-secret'),
                 ('TableauSiteName', 'ultra'), ('TableauServerAddress', @p0), ('TableauProjectName', 'access control')", Server.Address);
             await TestDatabase.ExecuteAsync(Host.Net, "INSERT INTO tableaureports (id, name, filename, workbookname) VALUES (1, 'Doors swipes', 'DoorsSwipes', 'DoorsSwipes')");
