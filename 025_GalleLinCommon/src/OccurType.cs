@@ -14,9 +14,6 @@ namespace GalleLin.Common
 
         [Display(Name = "Every Hours")]
         EveryHours,
-        EveryStartAt,
-        EveryWithinFrom,
-        OncePer = 7,
         WithTimePeriodWithin = 9,
     }
 }

@@ -96,19 +96,19 @@ namespace GalleLin.ServerCommon.Services
                     s.PeriodicSchedule.Occur = rec.RunEveryOccursOnce; 
                     switch (s.PeriodicSchedule.Occur)
                     {
-                        case OccurType.OncePer:
+                        case OccurType.OnceAt:
                             if (rec.RunEveryOccursOnceAt != null)
                                 s.PeriodicSchedule.AtTime = (DateTime)rec.RunEveryOccursOnceAt;
                             break;
-                        case OccurType.EveryStartAt:
-                        case OccurType.EveryWithinFrom:
+                        case OccurType.EveryMinutes:
+                        case OccurType.EveryHours:
                             if (rec.RunEveryOccursEveryTimePeriod != null)
                                 s.PeriodicSchedule.EveryTimePeriod = (short)rec.RunEveryOccursEveryTimePeriod;
                             break;
                     }
-                    // The from and to window is read for every mode except OncePer, including
+                    // The from and to window is read for every mode except OnceAt, including
                     // modes not listed in the switch above.
-                    if (s.PeriodicSchedule.Occur != OccurType.OncePer)
+                    if (s.PeriodicSchedule.Occur != OccurType.OnceAt)
                     {
                         if (rec.RunEveryOccursEveryStartAt != null)
                             s.PeriodicSchedule.OccurFrom = (DateTime)rec.RunEveryOccursEveryStartAt;
@@ -244,11 +244,11 @@ namespace GalleLin.ServerCommon.Services
             schedule.RunEveryOccursOnce = task.PeriodicSchedule.Occur;
             switch (task.PeriodicSchedule.Occur)
             {
-                case OccurType.OncePer:
+                case OccurType.OnceAt:
                     schedule.RunEveryOccursOnceAt = task.PeriodicSchedule.AtTime;
                     break;
-                case OccurType.EveryStartAt:
-                case OccurType.EveryWithinFrom:
+                case OccurType.EveryMinutes:
+                case OccurType.EveryHours:
                     schedule.RunEveryOccursEveryTimePeriod = task.PeriodicSchedule.EveryTimePeriod;
                     schedule.RunEveryOccursEveryStartAt = task.PeriodicSchedule.OccurFrom;
                     schedule.RunEveryOccursEveryEndAt = task.PeriodicSchedule.OccurTo;

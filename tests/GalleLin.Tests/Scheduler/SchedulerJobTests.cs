@@ -161,6 +161,28 @@ namespace GalleLin.Tests.Scheduler
         }
 
         /// <summary>
+        /// A weekly schedule that occurs once a day (OnceAt) runs at the time of day it stores.
+        /// </summary>
+        [Fact]
+        public async Task PeriodicSchedule_RunsAtItsTimeOfDay()
+        {
+            var at = DateTime.Now.AddSeconds(4);
+            var id = Convert.ToInt32(Scalar(SchedulerHostFixture.Net,
+                "INSERT INTO schedules(scheduletypeid, runeverystartdate, runeveryenddate, runeverydayofmonth, runeveryday, runeveryoccursonce, runeveryoccursonceat) " +
+                "VALUES (@type, @start, @end, 0, 127, @occur, @at) RETURNING id",
+                ("type", (int)ScheduleTaskType.OperatorCommand), ("start", DateTime.Today.AddDays(-1)), ("end", PublicConst.MaxDateTime),
+                ("occur", (int)OccurType.OnceAt), ("at", at)));
+            foreach (var (name, value) in new[] { ("CommandID", ((int)HardwareCommands.Door_Unlock).ToString()), ("ObjectID", "8") })
+                Execute(SchedulerHostFixture.Net, "INSERT INTO scheduleparameters(scheduleid, paramname, paramvalue) VALUES (@id, @name, @value)",
+                    ("id", id), ("name", name), ("value", value));
+
+            await fixture.Client.GetRequiredService<ISchedule>().ScheduleChanged(1, id);
+
+            Assert.True(await SchedulerHostFixture.WaitFor(() => Task.FromResult(fixture.RoutingManager.Commands.ToArray().Any(x => x.ObjectID == 8))));
+            Assert.True(DateTime.Now >= at.AddMilliseconds(-at.Millisecond));
+        }
+
+        /// <summary>
         /// An operator's session starts, is listed among the company's logged operators, and once
         /// closed can no longer be read.
         /// </summary>
