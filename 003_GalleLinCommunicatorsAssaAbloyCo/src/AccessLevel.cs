@@ -121,7 +121,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     catch (Exception ex)
                     {
                         string error = $"AccessLevel.Remove(): Controller {dsr.ID}, TimePeriod {address}";
-                        strError.AppenLine(error);
+                        strError = strError.AppenLine(error);
                         dsr.DebugLogger.WriteError(error, ex);
                     }
                 }
@@ -143,7 +143,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     catch (Exception ex)
                     {
                         string error = $"AccessLevel.Add(): Controller {dsr.ID}, TimePeriod {rItem.Address}";
-                        strError.AppenLine(error);
+                        strError = strError.AppenLine(error);
                         dsr.DebugLogger.WriteError(error, ex);
                     }
                 }
@@ -163,7 +163,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     catch (Exception ex)
                     {
                         string error = $"AccessLevel.Modify(): Controller {dsr.ID}, TimePeriod {mItem.Address}";
-                        strError.AppenLine(error);
+                        strError = strError.AppenLine(error);
                         dsr.DebugLogger.WriteError(error, ex);
                     }
                 }
@@ -185,7 +185,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                         catch (Exception ex)
                         {
                             string error = $"AccessLevel.Redownload(): Controller {dsr.ID}, TimePeriod {redItem.Address}";
-                            strError.AppenLine(error);
+                            strError = strError.AppenLine(error);
                             dsr.DebugLogger.WriteError(error, ex);
                         }
                     }
@@ -214,7 +214,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             }
             catch (System.Exception ex)
             {
-                strError.AppenLine(ex.Message);
+                strError = strError.AppenLine(ex.Message);
                 dsr.DebugLogger.WriteError($"AccessLevel.ProcessDownload():", ex);
                 eventMessage.Dsr.Send(cmd, GalleLin.Common.EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs.DownloadFail, strError, "");
             }
@@ -240,7 +240,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     if (addressTimePeriod == Guid.Empty.ToString())
                     {
                         string error = $"AccessLevel.GetToDownloadList(): Cannot find address for timeperiod. Controller {dsr.Name}:{dsr.ID}, ID {toDownload.TimePeriod}";
-                        strError.AppenLine(error);
+                        strError = strError.AppenLine(error);
                         dsr.DebugLogger.WriteError(error);
                         continue;
                     }
@@ -284,7 +284,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     else
                     {
                         string error = $"AccessLevel.GetToDownloadList(): Cannot find address for door. Controller {dsr.Name}:{dsr.ID}, CardID {toDownload.Door}";
-                        strError.AppenLine(error);
+                        strError = strError.AppenLine(error);
                         dsr.DebugLogger.WriteError(error);
                         continue;
                     }
@@ -304,7 +304,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                         if (addressTimePeriod == Guid.Empty.ToString())
                         {
                             string error = $"AccessLevel.GetToDownloadList(): Cannot find address for timeperiod. Controller {dsr.Name}:{dsr.ID}, ID {toDownloadCard.TimePeriod}";
-                            strError.AppenLine(error);
+                            strError = strError.AppenLine(error);
                             dsr.DebugLogger.WriteError(error);
                             continue;
                         }
@@ -326,7 +326,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     else
                     {
                         string error = $"AccessLevel.GetToDownloadList(): Cannot find address for card. Controller {dsr.Name}:{dsr.ID}, CardID {toDownloadCard.Card}";
-                        strError.AppenLine(error);
+                        strError = strError.AppenLine(error);
                         dsr.DebugLogger.WriteError(error);
                         continue;
                     }

@@ -89,7 +89,7 @@ internal class Card
                     var total = $"Card.Remove(): Controller {dsr.Name}:{dsr.ID}, cardAddress {addressCard}";
                     dsr.DebugLogger.WriteError(total, ex);
 
-                    Util.AppenLine(errorDetail, total);
+                    errorDetail = Util.AppenLine(errorDetail, total);
                     errors++;
                 }
             }
@@ -109,7 +109,7 @@ internal class Card
                     var total = $"Card.Add(): Controller {dsr.Name}:{dsr.ID}, CardID {c.ID}, CardNumber {c.Card}";
                     dsr.DebugLogger.WriteError(total, ex);
 
-                    Util.AppenLine(errorDetail, total);
+                    errorDetail = Util.AppenLine(errorDetail, total);
                     errors++;
                 }
             }
@@ -127,7 +127,7 @@ internal class Card
                     var total = $"Card.Modify(): Controller {dsr.Name}:{dsr.ID}, CardID {c.ID}, CardNumber {c.Card}";
                     dsr.DebugLogger.WriteError(total, ex);
 
-                    Util.AppenLine(errorDetail, total);
+                    errorDetail = Util.AppenLine(errorDetail, total);
                     errors++;
                 }
             }
@@ -148,7 +148,7 @@ internal class Card
                             $"Card.Redownload(): Controller {dsr.Name}:{dsr.ID}, CardID {c.ID}, CardNumber {c.Card}\n";
                         dsr.DebugLogger.WriteError(total, ex);
 
-                        Util.AppenLine(errorDetail, total);
+                        errorDetail = Util.AppenLine(errorDetail, total);
                         errors++;
                     }
                 }
@@ -176,7 +176,7 @@ internal class Card
         }
         catch (Exception ex)
         {
-            Util.AppenLine(errorDetail, ex.Message);
+            errorDetail = Util.AppenLine(errorDetail, ex.Message);
             e.Dsr.Send(cmd, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs.SendDataFailed, errorDetail);
             dsr.DebugLogger.WriteError("Card.ProcessDownload(): Command:{0}", ex, cmd);
         }

@@ -153,7 +153,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     catch (Exception ex)
                     {
                         string errormsg = string.Format("Door.Add(): Controller {0}, Door {1}, Name {2}, Error {3}", dsr.ID, v.ID, v.Name, ex.Message);
-                        Util.AppenLine(errorList, errormsg);
+                        errorList = Util.AppenLine(errorList, errormsg);
                         dsr.DebugLogger.WriteError(errormsg, ex);
                         eMsgObj.Dsr.Send(cmd, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs.ErrorItem, errormsg, v.Name);
                     }
@@ -174,7 +174,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     catch (Exception ex)
                     {
                         string errormsg = string.Format("Door.Modify(): Controller {0}, Door {1}, Name {2}, Error {3}", dsr.ID, v.ID, v.Name, ex.Message);
-                        Util.AppenLine(errorList, errormsg);
+                        errorList = Util.AppenLine(errorList, errormsg);
                         dsr.DebugLogger.WriteError(errormsg, ex);
                         eMsgObj.Dsr.Send(cmd, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs.ErrorItem, errormsg, v.Name);
                     }
@@ -205,7 +205,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                         catch (Exception ex)
                         {
                             string errormsg = string.Format("Door.Redownload(): Controller {0}, Door {1}, Name {2}, Error {3}", dsr.ID, v.ID, v.Name, ex.Message);
-                            Util.AppenLine(errorList, errormsg);
+                            errorList = Util.AppenLine(errorList, errormsg);
                             dsr.DebugLogger.WriteError(errormsg, ex);
                             eMsgObj.Dsr.Send(cmd, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs.ErrorItem, errormsg, v.Name);
                         }
@@ -220,7 +220,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 dsr.mapDevice.Reload(ObjectType.AssaAbloyDoor);
 
                 DownloadResult doorAccessPointMode = DoorAccessPointMode.ProcessDownload(cmd, dsr, full);
-                Util.AppenLine(errorList, doorAccessPointMode.Error);
+                errorList = Util.AppenLine(errorList, doorAccessPointMode.Error);
 
                 // Result
                 if (errorList == "")

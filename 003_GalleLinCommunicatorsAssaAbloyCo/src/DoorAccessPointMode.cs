@@ -131,7 +131,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     catch (Exception ex)
                     {
                         string outputLine = string.Format("DoorAccessPointMode.Trash(): Controller {0}, DoorAccessPointMode {1}", dsr.ID, doorAccessPointModeTrashAddress);
-                        Util.AppenLine(r.Error, outputLine);
+                        r.Error = Util.AppenLine(r.Error, outputLine);
                         dsr.DebugLogger.WriteError(outputLine, ex);
                     }
                 }
@@ -151,7 +151,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     catch (Exception ex)
                     {
                         string outputLine = string.Format("DoorAccessPointMode.Remove(): Controller {0}, DoorAccessPointMode {1}", dsr.ID, doorAccessPointModeToRemoveAddress);
-                        Util.AppenLine(r.Error, outputLine);
+                        r.Error = Util.AppenLine(r.Error, outputLine);
                         dsr.DebugLogger.WriteError(outputLine, ex);
                     }
                 }
@@ -173,7 +173,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     catch (Exception ex)
                     {
                         string outputLine = string.Format("DoorAccessPointMode.Add(): Controller {0}, DoorAccessPointMode {1}", dsr.ID, _doorAccessPointMode.Address);
-                        Util.AppenLine(r.Error, outputLine);
+                        r.Error = Util.AppenLine(r.Error, outputLine);
                         dsr.DebugLogger.WriteError(outputLine, ex);
                     }
                 }
@@ -191,7 +191,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     catch (Exception ex)
                     {
                         string outputLine = string.Format("DoorAccessPointMode.Modify(): Controller {0}, DoorAccessPointMode {1}", dsr.ID, _doorAccessPointMode.Address);
-                        Util.AppenLine(r.Error, outputLine);
+                        r.Error = Util.AppenLine(r.Error, outputLine);
                         dsr.DebugLogger.WriteError(outputLine, ex);
                     }
                 }
@@ -213,7 +213,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                         catch (Exception ex)
                         {
                             string outputLine = string.Format("DoorAccessPointMode.Redownload(): Controller {0}, DoorAccessPointMode {1}", dsr.ID, _doorAccessPointMode.Address);
-                            Util.AppenLine(r.Error, outputLine);
+                            r.Error = Util.AppenLine(r.Error, outputLine);
                             dsr.DebugLogger.WriteError(outputLine, ex);
                         }
                     }
@@ -230,7 +230,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             {
                 // Any throw outside the per-item loops ends the pass: GetToDownloadList throws
                 // when a door or time period has no address, and then nothing is sent.
-                Util.AppenLine(r.Error, ex.Message);
+                r.Error = Util.AppenLine(r.Error, ex.Message);
                 dsr.DebugLogger.WriteError("DoorAccessPointMode.ProcessDownload(): Command:{0}", ex, cmd);
             }
 

@@ -189,7 +189,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     }
                     catch (Exception ex)
                     {
-                        Util.AppenLine(logDetail, ex.Message);
+                        logDetail = Util.AppenLine(logDetail, ex.Message);
                         this.DebugLogger.WriteError("Dsr.SynchronizeReaders.Delete(): Controller {0}, ID {1}, Address {2}", ex, this.ID, reader.Item1, reader.Item2);
                     }
                 }
@@ -254,7 +254,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     }
                     catch (Exception ex)
                     {
-                        Util.AppenLine(logDetail, ex.Message);
+                        logDetail = Util.AppenLine(logDetail, ex.Message);
                         this.DebugLogger.WriteError("Dsr.SynchronizeReaders.Add(): Controller {0}, SerialNumber {1}, Address {2}", ex, this.ID, reader.serialNumber, reader.id);
                     }
                 }

@@ -109,15 +109,13 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
           // The day must leave every group before it is removed from the controller. The cached
           // group arrays are also trimmed so later group diffs see the change.
           RemoveFromAllHolidayGroups(dsr, h.Address, itemGroups);
-          // AppenLine's result is discarded, and strings are immutable, so errors stays "" and Ok
-          // is sent unless an exception reaches the outer catch.
-          Util.AppenLine(errors, Remove(dsr, h));
+          errors = Util.AppenLine(errors, Remove(dsr, h));
         }
 
         // Add
         foreach (var h in rev2)
         {
-          Util.AppenLine(errors, Add(dsr, h));
+          errors = Util.AppenLine(errors, Add(dsr, h));
         }
 
         // Modify
@@ -125,14 +123,14 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
         {
           foreach (var h in rev3)
           {
-            Util.AppenLine(errors, Modify(dsr, h));
+            errors = Util.AppenLine(errors, Modify(dsr, h));
           }
         }
         else
         {
           foreach (var h in rev3a)
           {
-            Util.AppenLine(errors, Modify(dsr, h));
+            errors = Util.AppenLine(errors, Modify(dsr, h));
           }
         }
 
@@ -146,13 +144,13 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
         foreach (var hg in rev4)
         {
           HolidayGroup.RemoveFromAllSchedules(dsr, hg.Address, sch);
-          Util.AppenLine(errors, HolidayGroup.Remove(dsr, hg));
+          errors = Util.AppenLine(errors, HolidayGroup.Remove(dsr, hg));
         }
 
         // Add HolidayGroups
         foreach (var hg in rev5)
         {
-          Util.AppenLine(errors, HolidayGroup.Add(dsr, hg));
+          errors = Util.AppenLine(errors, HolidayGroup.Add(dsr, hg));
         }
 
         // Modify HolidayGroup
@@ -160,14 +158,14 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
         {
           foreach (var hg in rev6)
           {
-            Util.AppenLine(errors, HolidayGroup.Modify(dsr, hg));
+            errors = Util.AppenLine(errors, HolidayGroup.Modify(dsr, hg));
           }
         }
         else
         {
           foreach (var hg in rev6a)
           {
-            Util.AppenLine(errors, HolidayGroup.Modify(dsr, hg));
+            errors = Util.AppenLine(errors, HolidayGroup.Modify(dsr, hg));
           }
         }
 

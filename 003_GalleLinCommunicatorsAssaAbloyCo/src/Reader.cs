@@ -51,7 +51,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             catch (Exception ex)
             {
                 string error1 = $"Reader.DeleteAll(): Controller {dsr.ID}, Error {ex.Message}";
-                Util.AppenLine(error, error1);
+                error = Util.AppenLine(error, error1);
                 dsr.DebugLogger.WriteError(error1, ex);
             }
             return;
@@ -157,7 +157,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     catch (Exception ex)
                     {
                         string error1 = $"Reader.Add(): Controller {dsr.ID}, Reader {reader.ID}, Name {reader.Name}, Error {ex.Message}";
-                        Util.AppenLine(error, error1);
+                        error = Util.AppenLine(error, error1);
                         dsr.DebugLogger.WriteError(error1, ex);
                         evt.Dsr.Send(cmd, ReaderStatusError, error1, reader.Name);
                     }
@@ -181,7 +181,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     catch (Exception ex)
                     {
                         string error1 = $"Reader.Modify(): Controller {dsr.ID}, Reader {reader.ID}, Name {reader.Name}, Error {ex.Message}";
-                        Util.AppenLine(error, error1);
+                        error = Util.AppenLine(error, error1);
                         dsr.DebugLogger.WriteError(error1, ex);
                         evt.Dsr.Send(cmd, ReaderStatusError, error1, reader.Name);
                     }
@@ -206,7 +206,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                         catch (Exception ex)
                         {
                             string error1 = $"Reader.Redownload(): Controller {dsr.ID}, Reader {reader.ID}, Name {reader.Name}, Error {ex.Message}";
-                            Util.AppenLine(error, error1);
+                            error = Util.AppenLine(error, error1);
                             dsr.DebugLogger.WriteError(error1, ex);
                             evt.Dsr.Send(cmd, ReaderStatusError, error1, reader.Name);
                         }

@@ -55,9 +55,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 var mapHardwareTimePeriod = dsr.clientAccessControl.findSchedules(mapHardwareScheduleIDs);
 
                 var downloadResult = DayPeriod.ProcessDownload(dsr, toDownloadItems, mapHardwareTimePeriod, full);
-                // The return value of AppenLine is discarded and the string is immutable, so error
-                // stays as it was here.
-                Util.AppenLine(error, downloadResult.Error);
+                error = Util.AppenLine(error, downloadResult.Error);
 
                 // This must run before the lists below because it also drops stale map entries and
                 // records the ALWAYS schedule.
@@ -135,7 +133,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     catch (Exception exc)
                     {
                         var errorText = $"TimePeriod.Remove(): Controller {dsr.ID}, TimePeriod {t}";
-                        Util.AppenLine(error, errorText);
+                        error = Util.AppenLine(error, errorText);
                         dsr.DebugLogger.WriteError(errorText, exc);
                     }
                 }
@@ -153,7 +151,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     catch (Exception exc)
                     {
                         var errorText = $"TimePeriod.Add(): Controller {dsr.ID}, TimePeriod {t.Address}";
-                        Util.AppenLine(error, errorText);
+                        error = Util.AppenLine(error, errorText);
                         dsr.DebugLogger.WriteError(errorText, exc);
                     }
                 }
@@ -167,7 +165,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     catch (Exception exc)
                     {
                         var errorText = $"TimePeriod.Modify(): Controller {dsr.ID}, TimePeriod {t.Address}";
-                        Util.AppenLine(error, errorText);
+                        error = Util.AppenLine(error, errorText);
                         dsr.DebugLogger.WriteError(errorText, exc);
                     }
                 }
@@ -183,7 +181,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                         catch (Exception exc)
                         {
                             var errorText = $"TimePeriod.Redownload(): Controller {dsr.ID}, TimePeriod {t.Address}";
-                            Util.AppenLine(error, errorText);
+                            error = Util.AppenLine(error, errorText);
                             dsr.DebugLogger.WriteError(errorText, exc);
                         }
                     }
@@ -206,7 +204,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             }
             catch (Exception exc)
             {
-                Util.AppenLine(error, exc.Message);
+                error = Util.AppenLine(error, exc.Message);
                 dsr.DebugLogger.WriteError("TimePeriod.ProcessDownload():", exc);
                 e.Dsr.Send(cmd, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs.DownloadError, error);
             }

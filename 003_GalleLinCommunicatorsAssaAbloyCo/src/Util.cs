@@ -222,11 +222,12 @@ static class Util
 			return doc.DocumentElement;
 		}
 
-		public static void AppenLine(this string str, string error)
+		public static string AppenLine(this string str, string error)
 		{
 			if (!string.IsNullOrEmpty(str))
 				str += '.' + Environment.NewLine;
 			str += error;
+			return str;
 		}
 	#endregion PublicMethods
 
