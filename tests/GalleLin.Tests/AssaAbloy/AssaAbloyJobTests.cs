@@ -131,6 +131,21 @@ namespace GalleLin.Tests.AssaAbloy
         }
 
         [Fact]
+        public async Task A_door_download_whose_door_the_dsr_fails_ends_in_DownloadError_with_the_doors_error_not_DownloadCompleted()
+        {
+            // The door (changed since its last download) goes to its lock as deviceSpecificCommand,
+            // which the DSR stand-in does not serve.
+            await fixture.Send(HardwareCommands.Updated, ObjectType.AssaAbloyDoor, AssaAbloyJobFixture.DoorID);
+
+            bool IsDownloadStatus(GrpcEvent e, string value) =>
+                e.ObjectID == AssaAbloyJobFixture.ControllerID && e.StateValueID?.StateID == (int)EventStateIDs.AssaAbloyControllerDownloadStatus && e.StateValueID.Value.EndsWith(value);
+            var doorError = $"Door.Modify(): Controller {AssaAbloyJobFixture.ControllerID}, Door {AssaAbloyJobFixture.DoorID}, Name Door, Error No operation found";
+            var result = await fixture.EventAsync(e => (IsDownloadStatus(e, ".DownloadError") && e.AdditionalInfo?.Contains(doorError) == true) || IsDownloadStatus(e, ".DownloadCompleted"));
+            Assert.NotNull(result);
+            Assert.EndsWith(".DownloadError", result.StateValueID.Value);
+        }
+
+        [Fact]
         public async Task Access_point_modes_the_dsr_notifies_become_door_lock_states()
         {
             // DSR lock modes PASSAGE, LOCKDOWN and NORMAL, notified in turn for the door's reader.
