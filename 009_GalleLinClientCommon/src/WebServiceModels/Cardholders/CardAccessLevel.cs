@@ -7,6 +7,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.Cardholders;
 /// </summary>
 public class CardAccessLevel
 {
+    public int AccessLevelID { get; set; }
     public DateTime? ActivationDate { get; set; }
     public DateTime? ExpirationDate { get; set; }
     public int Cy { get; set; }

@@ -6,6 +6,7 @@ using System.Windows.Data;
 using GalleLin.Common;
 using GalleLin.ClientCommon.WebServiceModels;
 using GalleLin.ClientCommon.WebServiceModels.Cardholders;
+using GalleLin.ClientCommon.WebServiceModels.SystemAdministration;
 using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Models;
 
@@ -13,7 +14,7 @@ namespace GalleLin.Ultra.UI.Cardholders
 {
     /// <summary>
     /// One card of the cardholder in the DataContext (the card with the CardNumber of this
-    /// control) and the cardholder's tenants.
+    /// control) with its access levels, and the cardholder's tenants.
     /// </summary>
     public partial class Card : UserControl
     {
@@ -78,7 +79,7 @@ namespace GalleLin.Ultra.UI.Cardholders
         /// </summary>
         public bool IsTenantsLoaded { get; set; }
 
-        bool settingTenants;
+        bool settingSelection;
 
         public Card(GlobalData globalData)
         {
@@ -107,19 +108,37 @@ namespace GalleLin.Ultra.UI.Cardholders
             if (IsTemplateMode && cardholder != null && ShownCard is { } templateCard && !(cardholder.Cards?.Contains(templateCard) ?? false))
                 (cardholder.Cards ??= []).Add(templateCard);
 
-            settingTenants = true;
+            settingSelection = true;
             TenantsList.SelectedItems.Clear();
             foreach (var tenant in TenantsSource?.Where(x => cardholder?.Tenants?.Contains(x.ID) ?? false) ?? [])
                 TenantsList.SelectedItems.Add(tenant);
-            settingTenants = false;
+            AccessLevelsList.SelectedItems.Clear();
+            foreach (var accessLevel in AccessLevelsList.Items.OfType<AccessLevel>().Where(x => ShownCard?.AccessLevels?.Any(a => a.AccessLevelID == x.ID) ?? false))
+                AccessLevelsList.SelectedItems.Add(accessLevel);
+            settingSelection = false;
         }
 
         private void TenantsList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (settingTenants || Cardholder is not Cardholder cardholder)
+            if (settingSelection || Cardholder is not Cardholder cardholder)
                 return;
 
             cardholder.Tenants = TenantsList.SelectedItems.OfType<Tenant>().Select(x => x.ID).ToList();
+        }
+
+        /// <summary>
+        /// A checked access level is given to the shown card, an unchecked one taken from it.
+        /// </summary>
+        private void AccessLevelsList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (settingSelection || ShownCard is not { } card)
+                return;
+
+            card.AccessLevels ??= [];
+            foreach (var accessLevel in e.AddedItems.OfType<AccessLevel>())
+                card.AccessLevels.Add(new CardAccessLevel { AccessLevelID = accessLevel.ID });
+            foreach (var accessLevel in e.RemovedItems.OfType<AccessLevel>())
+                card.AccessLevels.RemoveAll(x => x.AccessLevelID == accessLevel.ID);
         }
 
         /// <summary>
