@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using DevExpress.Xpf.Core;
+using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Editors;
 using Microsoft.Extensions.DependencyInjection;
 using GalleLin.Common;
@@ -342,6 +343,54 @@ namespace GalleLin.Ultra.UI.Cardholders
                 LongTask.Finish(LongTaskType.BatchAdd);
             }
             await LoadCardholders();
+        }
+
+        /// <summary>
+        /// Puts the cardholder control into the holder with this window's lookup sources (the
+        /// Cardholders and Visitors screens).
+        /// </summary>
+        protected void HoldCardholderControl(CardholderControl control, Panel holder)
+        {
+            control.BadgeTypeSource = BadgeTypeSource;
+            control.CardClassSource = CardClassSource;
+            control.CardFormatSource = CardFormatSource;
+            control.ParkingDesignationSource = ParkingDesignationSource;
+            control.ParkingAssignmentSource = ParkingAssignmentSource;
+            control.PrimaryLocationSource = PrimaryLocationSource;
+            control.DepartmentSource = DepartmentSource;
+            control.EmployeeClassSource = EmployeeClassSource;
+            control.AccessLevelSource = AccessLevelSource;
+            control.TenantsSource = TenantsSource;
+            control.UserFieldsSource = UserFieldsSource;
+            control.CardholderFormLabelFields = CardholderFormLabelFields;
+            control.IsTemplateMode = false;
+            holder.Children.Add(control);
+        }
+
+        // The edit buttons' Click handlers of the Cardholders and Visitors screens.
+        protected async void NewClick(object sender, RoutedEventArgs e) => await NewButtonClick();
+
+        protected void CopyClick(object sender, RoutedEventArgs e) => CopyButtonClick();
+
+        protected void CancelClick(object sender, RoutedEventArgs e) => CancelButtonClick();
+
+        protected async void SaveClick(object sender, RoutedEventArgs e) => await SaveButtonClick();
+
+        protected async void DeleteClick(object sender, RoutedEventArgs e) => await DeleteButtonClick();
+
+        /// <summary>
+        /// Closes the dock panel of this screen (named after its WindowType).
+        /// </summary>
+        protected void CloseClick(object sender, RoutedEventArgs e)
+        {
+            var mainWindow = this.GetMainWindow();
+            if (mainWindow == null) return;
+
+            var layout = mainWindow.DockManager.GetItems().OfType<LayoutPanel>()
+                .FirstOrDefault(x => x.Name == WindowType.ToString());
+            if (layout == null) return;
+
+            mainWindow.DockManager.DockController.Close(layout);
         }
 
         protected void CancelLongOperationButtonClick()

@@ -1,12 +1,8 @@
 using System;
-using System.Linq;
-using System.Windows;
 using System.Windows.Controls;
-using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Editors;
 using GalleLin.Common;
 using GalleLin.Ultra.Controls;
-using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
 
@@ -27,21 +23,7 @@ namespace GalleLin.Ultra.UI.Cardholders
 
             InitializeComponent();
 
-            // The control takes the lookup sources of this window, as the templates screen does.
-            cardholderControl.BadgeTypeSource = BadgeTypeSource;
-            cardholderControl.CardClassSource = CardClassSource;
-            cardholderControl.CardFormatSource = CardFormatSource;
-            cardholderControl.ParkingDesignationSource = ParkingDesignationSource;
-            cardholderControl.ParkingAssignmentSource = ParkingAssignmentSource;
-            cardholderControl.PrimaryLocationSource = PrimaryLocationSource;
-            cardholderControl.DepartmentSource = DepartmentSource;
-            cardholderControl.EmployeeClassSource = EmployeeClassSource;
-            cardholderControl.AccessLevelSource = AccessLevelSource;
-            cardholderControl.TenantsSource = TenantsSource;
-            cardholderControl.UserFieldsSource = UserFieldsSource;
-            cardholderControl.CardholderFormLabelFields = CardholderFormLabelFields;
-            cardholderControl.IsTemplateMode = false;
-            ControlHolder.Children.Add(cardholderControl);
+            HoldCardholderControl(cardholderControl, ControlHolder);
         }
 
         public override ListBox DevicesList => CardholdersList;
@@ -68,42 +50,5 @@ namespace GalleLin.Ultra.UI.Cardholders
         public override TextEdit QuickFilterTextBoxControl => QuickFilterTextBox;
         public override ComboBox ControllersListComboBoxControl => Letters;
         public override Button CopyButtonControl => CopyButton;
-
-        private async void NewButton_Click(object sender, RoutedEventArgs e)
-        {
-            await NewButtonClick();
-        }
-
-        private void CopyButton_Click(object sender, RoutedEventArgs e)
-        {
-            CopyButtonClick();
-        }
-
-        private void CancelButton_Click(object sender, RoutedEventArgs e)
-        {
-            CancelButtonClick();
-        }
-
-        private async void SaveButton_Click(object sender, RoutedEventArgs e)
-        {
-            await SaveButtonClick();
-        }
-
-        private async void DeleteButton_Click(object sender, RoutedEventArgs e)
-        {
-            await DeleteButtonClick();
-        }
-
-        private void CloseButton_Click(object sender, RoutedEventArgs e)
-        {
-            var mainWindow = this.GetMainWindow();
-            if (mainWindow == null) return;
-
-            var layout = mainWindow.DockManager.GetItems().OfType<LayoutPanel>()
-                .FirstOrDefault(x => x.Name == OpenedWindowTypes.Cardholders.ToString());
-            if (layout == null) return;
-
-            mainWindow.DockManager.DockController.Close(layout);
-        }
     }
 }

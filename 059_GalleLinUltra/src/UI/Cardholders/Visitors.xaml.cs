@@ -1,13 +1,9 @@
 using System;
-using System.Linq;
 using System.Threading.Tasks;
-using System.Windows;
 using System.Windows.Controls;
-using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Editors;
 using GalleLin.Common;
 using GalleLin.Ultra.Controls;
-using GalleLin.Ultra.Extentions;
 using GalleLin.Ultra.Interfaces;
 using GalleLin.Ultra.Models;
 
@@ -29,21 +25,7 @@ namespace GalleLin.Ultra.UI.Cardholders
 
             InitializeComponent();
 
-            // The control takes the lookup sources of this window, as in the cardholders screen.
-            cardholderControl.BadgeTypeSource = BadgeTypeSource;
-            cardholderControl.CardClassSource = CardClassSource;
-            cardholderControl.CardFormatSource = CardFormatSource;
-            cardholderControl.ParkingDesignationSource = ParkingDesignationSource;
-            cardholderControl.ParkingAssignmentSource = ParkingAssignmentSource;
-            cardholderControl.PrimaryLocationSource = PrimaryLocationSource;
-            cardholderControl.DepartmentSource = DepartmentSource;
-            cardholderControl.EmployeeClassSource = EmployeeClassSource;
-            cardholderControl.AccessLevelSource = AccessLevelSource;
-            cardholderControl.TenantsSource = TenantsSource;
-            cardholderControl.UserFieldsSource = UserFieldsSource;
-            cardholderControl.CardholderFormLabelFields = CardholderFormLabelFields;
-            cardholderControl.IsTemplateMode = false;
-            ControlHolder.Children.Add(cardholderControl);
+            HoldCardholderControl(cardholderControl, ControlHolder);
         }
 
         public UIInterface UIType => UIInterface.Visitors;
@@ -76,43 +58,6 @@ namespace GalleLin.Ultra.UI.Cardholders
         public Task OpenObject(ObjectToOpen openObject)
         {
             return SelectCardholder(openObject.ID);
-        }
-
-        private async void NewButton_Click(object sender, RoutedEventArgs e)
-        {
-            await NewButtonClick();
-        }
-
-        private void CopyButton_Click(object sender, RoutedEventArgs e)
-        {
-            CopyButtonClick();
-        }
-
-        private void CancelButton_Click(object sender, RoutedEventArgs e)
-        {
-            CancelButtonClick();
-        }
-
-        private async void SaveButton_Click(object sender, RoutedEventArgs e)
-        {
-            await SaveButtonClick();
-        }
-
-        private async void DeleteButton_Click(object sender, RoutedEventArgs e)
-        {
-            await DeleteButtonClick();
-        }
-
-        private void CloseButton_Click(object sender, RoutedEventArgs e)
-        {
-            var mainWindow = this.GetMainWindow();
-            if (mainWindow == null) return;
-
-            var layout = mainWindow.DockManager.GetItems().OfType<LayoutPanel>()
-                .FirstOrDefault(x => x.Name == OpenedWindowTypes.Visitors.ToString());
-            if (layout == null) return;
-
-            mainWindow.DockManager.DockController.Close(layout);
         }
     }
 }
