@@ -328,7 +328,7 @@ namespace GalleLin.Services.Scheduler
 
                     // получаем папку с историческим логом
                     await longOperation.UpdateStatusInfo(
-                        LongOperationType.RunHistoricalLogReportOperation,
+                        LongOperationType.HistoricalLogByObject,
                         CompanyID,
                         OperatorID,
                         10,
@@ -353,7 +353,7 @@ namespace GalleLin.Services.Scheduler
 
                     // первый прогресс - подключение и получение данных из master, определение параметров отчета.
                     await longOperation.UpdateStatusInfo(
-                        LongOperationType.RunHistoricalLogReportOperation,
+                        LongOperationType.HistoricalLogByObject,
                         CompanyID,
                         OperatorID,
                         20,
@@ -371,7 +371,7 @@ namespace GalleLin.Services.Scheduler
 
                     // третий прогресс - показывает успешное подключение и получение данных из текущей базы
                     await longOperation.UpdateStatusInfo(
-                        LongOperationType.RunHistoricalLogReportOperation,
+                        LongOperationType.HistoricalLogByObject,
                         CompanyID,
                         OperatorID,
                         50,
@@ -463,9 +463,9 @@ namespace GalleLin.Services.Scheduler
             {
                 // The log shows the requested period and the report file name so the failed run
                 // can be reproduced.
-                logger.LogError(e, $"{Helpers.GetMethodFullName(this, nameof(rpt_OperatorHistoryByDate))}({CompanyID}, {OperatorID}, {start}, {end}, {FileName}, {webBasePath}, {LongOperationType.RunHistoricalLogReportOperation})");
+                logger.LogError(e, $"{Helpers.GetMethodFullName(this, nameof(rpt_OperatorHistoryByDate))}({CompanyID}, {OperatorID}, {start}, {end}, {FileName}, {webBasePath}, {LongOperationType.HistoricalLogByObject})");
                 await longOperation.UpdateStatusInfo(
-                        LongOperationType.RunHistoricalLogReportOperation,
+                        LongOperationType.HistoricalLogByObject,
                         CompanyID,
                         OperatorID,
                         100,
@@ -479,7 +479,7 @@ namespace GalleLin.Services.Scheduler
             }
 
             await longOperation.UpdateStatusInfo(
-                    LongOperationType.RunHistoricalLogReportOperation,
+                    LongOperationType.HistoricalLogByObject,
                     CompanyID,
                     OperatorID,
                     100,
