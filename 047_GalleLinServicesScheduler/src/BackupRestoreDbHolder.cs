@@ -145,14 +145,14 @@ namespace GalleLin.Services.Scheduler
             private Task BackupOne(IServiceScope scope, string database, string file, CancellationToken token)
             {
                 if (IsPostgre)
-                    return RunPostgreTool("pg_dump", database, port => string.Format(ServerCommon.PublicConst.PostgreBackupOption, port, file, database) + " -Fc", token);
+                    return RunPostgreTool("pg_dump", database, port => string.Format(ServerCommon.PublicConst.PostgreBackupOption, port, file, $"\"{database}\"") + " -Fc", token);
                 return RunSqlServer($"BACKUP DATABASE [{database.Replace("]", "]]")}] TO DISK = @file WITH INIT", file, token);
             }
 
             private Task RestoreOne(IServiceScope scope, string database, string file, CancellationToken token)
             {
                 if (IsPostgre)
-                    return RunPostgreTool("pg_restore", database, port => string.Format(ServerCommon.PublicConst.PostgreRestoreOption, port, database, file) + " -c --if-exists", token);
+                    return RunPostgreTool("pg_restore", database, port => string.Format(ServerCommon.PublicConst.PostgreRestoreOption, port, $"\"{database}\"", file) + " -c --if-exists", token);
                 return RunSqlServer($"RESTORE DATABASE [{database.Replace("]", "]]")}] FROM DISK = @file WITH REPLACE", file, token);
             }
 
