@@ -125,9 +125,9 @@ RETURNS TABLE (eventname text, originname text, objectname text, encodedcardnumb
     additionalinfo text, dateadd timestamp, eventtimeoffset smallint, servertimeoffset smallint)
 LANGUAGE plpgsql STABLE AS $$
 DECLARE
-    ids integer[] := ARRAY(SELECT (xpath('@OperatorID', r))[1]::text::integer FROM unnest(xpath('/Root/row', "Operators")) r);
-    logins text[] := ARRAY(SELECT (xpath('@OperatorName', r))[1]::text FROM unnest(xpath('/Root/row', "Operators")) r);
-    tenantids integer[] := ARRAY(SELECT (xpath('@ID', r))[1]::text::integer FROM unnest(xpath('/Root/row', "Tenants")) r);
+    ids integer[] := ARRAY(SELECT (xpath('/row/@OperatorID', r))[1]::text::integer FROM unnest(xpath('/Root/row', "Operators")) r);
+    logins text[] := ARRAY(SELECT (xpath('/row/@OperatorName', r))[1]::text FROM unnest(xpath('/Root/row', "Operators")) r);
+    tenantids integer[] := ARRAY(SELECT (xpath('/row/@ID', r))[1]::text::integer FROM unnest(xpath('/Root/row', "Tenants")) r);
 BEGIN
     RETURN QUERY
     SELECT coalesce(t.eventtext, e.customtext, '')::text, e.originname, coalesce(e.objectname, '')::text, e.encodedcardnumber,
