@@ -22,7 +22,7 @@ namespace GalleLin.Tests.Scheduler
     /// The scheduler host (061 BuildHost) on loopback against PostgreSQL: its own databases
     /// (t14_MillenniumMaster, t14_net, t14_log) loaded with the schema files as create-databases.sh
     /// loads them, and company 1. Called through the scheduler's client (034); the routing manager,
-    /// to which the scheduler hands operator commands, is a recording gRPC service.
+    /// to which the scheduler hands operator commands and events, is a recording gRPC service.
     /// </summary>
     public sealed class SchedulerHostFixture : IDisposable
     {
@@ -31,12 +31,14 @@ namespace GalleLin.Tests.Scheduler
         public IHost Host { get; }
         public IServiceProvider Client { get; }
         public RecordingControllerManager RoutingManager { get; } = new RecordingControllerManager();
+        public GalleLin.Tests.Lanlato.RecordingRoutingManager Events { get; } = new GalleLin.Tests.Lanlato.RecordingRoutingManager();
         private readonly Server routingManagerServer;
 
         public SchedulerHostFixture()
         {
             CreateDatabases(Prefix);
-            (Host, routingManagerServer, Client) = Start(Prefix, new[] { GalleLin.Grpc.ControllerManager.ControllerManager.BindService(RoutingManager) });
+            (Host, routingManagerServer, Client) = Start(Prefix, new[] { GalleLin.Grpc.ControllerManager.ControllerManager.BindService(RoutingManager),
+                GalleLin.Grpc.HardwareEventMessageService.HardwareEventMessageService.BindService(Events) });
         }
 
         /// <summary>The prefix's master (with company 1), company and log databases, loaded with all the schema files.</summary>
@@ -350,6 +352,177 @@ namespace GalleLin.Tests.Scheduler
             Assert.Equal(1L, Convert.ToInt64(Scalar(SchedulerHostFixture.Net,
                 "SELECT count(*) FROM cardholders WHERE firstname = 'Grace' AND lastname = 'Imported' AND employeeid = 'I-100'")));
             Assert.Equal(0L, Convert.ToInt64(Scalar(SchedulerHostFixture.Net, "SELECT count(*) FROM cardholders WHERE employeeid = 'I-101'")));
+        }
+            /// <summary>
+        /// A schedule of the task type stored by the web server to run once, in two seconds, with its
+        /// parameters, and announced over gRPC (ScheduleChanged) as the web server does.
+        /// </summary>
+        private async Task RunOnce(ScheduleTaskType type, params (string Name, string Value)[] parameters)
+        {
+            var id = Convert.ToInt32(Scalar(SchedulerHostFixture.Net,
+                "INSERT INTO schedules(scheduletypeid, runonce, runonceon, deleteonsuccess) VALUES (@type, true, @at, true) RETURNING id",
+                ("type", (int)type), ("at", DateTime.Now.AddSeconds(2))));
+            foreach (var (name, value) in parameters)
+                Execute(SchedulerHostFixture.Net, "INSERT INTO scheduleparameters(scheduleid, paramname, paramvalue) VALUES (@id, @name, @value)",
+                    ("id", id), ("name", name), ("value", value));
+            await fixture.Client.GetRequiredService<ISchedule>().ScheduleChanged(1, id);
+        }
+
+        private static void SetOption(CustomerOption option, string value)
+        {
+            Execute(SchedulerHostFixture.Net, "DELETE FROM customeroptions WHERE name = @name", ("name", option.ToString()));
+            Execute(SchedulerHostFixture.Net, "INSERT INTO customeroptions(name, value) VALUES (@name, @value)", ("name", option.ToString()), ("value", value));
+        }
+
+        /// <summary>
+        /// The search for changes (schedule -2's job): a cardholder change logged (as the cardholder
+        /// import logs it) is announced to the routing manager as a cardholder-changed event, one
+        /// cardholder synchronize command follows, and the change leaves the log.
+        /// </summary>
+        [Fact]
+        public async Task SearchChanges_AnnouncesTheChangesAndConsumesThem()
+        {
+            Execute(SchedulerHostFixture.Net, "SELECT cardsviewlog_add(0, @command, 'Ada', 'Changed', '', '0')", ("command", (int)HardwareCommands.CardholderImport));
+
+            await RunOnce(ScheduleTaskType.SearchChanges);
+
+            Assert.True(await SchedulerHostFixture.WaitFor(() => Task.FromResult(
+                Convert.ToInt64(Scalar(SchedulerHostFixture.Net, "SELECT count(*) FROM cardsviewlog")) == 0)));
+            Assert.Contains(fixture.Events.Events, x => x.ObjectName == "Changed, Ada");
+            Assert.Contains(fixture.RoutingManager.Commands.ToArray(), x => x.CommandID == (int)HardwareCommands.Synchronize && x.HardwareType == (int)HardwareType.Cardholder);
+        }
+
+        /// <summary>
+        /// The new date (schedule -1's job): an active card past its expiration date is made
+        /// inactive and the controllers are told to resolve the cards; an archive file gone from the
+        /// historical-log folder is forgotten.
+        /// </summary>
+        [Fact]
+        public async Task NewDateStarted_DoesItsDailyWork()
+        {
+            var holder = Convert.ToInt32(Scalar(SchedulerHostFixture.Net,
+                "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('Old', 'Card', '') RETURNING id"));
+            var card = Convert.ToInt32(Scalar(SchedulerHostFixture.Net,
+                "INSERT INTO cards(cardholderid, cardnumber, encodedcardnumber, facilitycode, active, expirationdate) VALUES (@h, 1, 930001, 1, true, @at) RETURNING id",
+                ("h", holder), ("at", DateTime.Now.AddDays(-1))));
+            var folder = Directory.CreateTempSubdirectory("t14_log").FullName;
+            SetOption(CustomerOption.DeleteHistoricalLogAfterMonths, "1");
+            SetOption(CustomerOption.UltraHistoricalLogFolder, folder);
+            var logFile = Convert.ToInt32(Scalar(SchedulerHostFixture.Log,
+                "INSERT INTO logfiles(filename, datefrom, dateto) VALUES ('gone.zip', @at, @at) RETURNING id", ("at", DateTime.Today.AddDays(-40))));
+
+            await RunOnce(ScheduleTaskType.NewDateStarted);
+
+            Assert.True(await SchedulerHostFixture.WaitFor(() => Task.FromResult(fixture.RoutingManager.Commands.ToArray().Any(x =>
+                x.CommandID == (int)HardwareCommands.HardwareResolve && x.ObjectType == (int)ObjectType.Cards))));
+            Assert.Equal(false, Scalar(SchedulerHostFixture.Net, "SELECT active FROM cards WHERE id = @id", ("id", card)));
+            Assert.True(await SchedulerHostFixture.WaitFor(() => Task.FromResult(
+                Convert.ToInt64(Scalar(SchedulerHostFixture.Log, "SELECT count(*) FROM logfiles WHERE id = @id", ("id", logFile))) == 0)));
+        }
+
+        /// <summary>
+        /// A historical-log archive schedule moves the events older than its period into a dated
+        /// zip in the company's folder and out of the log database, and records the zip; newer
+        /// events stay.
+        /// </summary>
+        [Fact]
+        public async Task HistoricalLogArchive_MovesOldEventsIntoItsZip()
+        {
+            AddEvent(DateTime.Now.AddDays(-5), "Archived door");
+            AddEvent(DateTime.Now.AddHours(-1), "Recent door");
+            var folder = Directory.CreateTempSubdirectory("t14_archive").FullName;
+            SetOption(CustomerOption.UltraFoldersPath, folder);
+
+            await RunOnce(ScheduleTaskType.HistoricalLogArchiving, ("Months", "0"), ("Days", "2"));
+
+            long Count(string name) => Convert.ToInt64(Scalar(SchedulerHostFixture.Log, "SELECT count(*) FROM events WHERE objectname = @name", ("name", name)));
+            Assert.True(await SchedulerHostFixture.WaitFor(() => Task.FromResult(Count("Archived door") == 0)));
+            Assert.Equal(1, Count("Recent door"));
+            var zipName = (string)Scalar(SchedulerHostFixture.Log, "SELECT filename FROM logfiles ORDER BY id DESC LIMIT 1");
+            using var zip = System.IO.Compression.ZipFile.OpenRead(Path.Combine(folder, zipName));
+            using var reader = new StreamReader(zip.GetEntry("HistoricalLog.xml").Open());
+            var xml = reader.ReadToEnd();
+            Assert.Contains("Archived door", xml);
+            Assert.DoesNotContain("Recent door", xml);
+        }
+
+        /// <summary>
+        /// The operator-history report writes the operators' events of the period into its file and
+        /// ends with a completed status, so the operator can ask for the next one.
+        /// </summary>
+        [Fact]
+        public async Task OperatorHistoryReport_WritesItsFileAndCompletes()
+        {
+            Execute(SchedulerHostFixture.Net, "INSERT INTO operators(id, login) VALUES (41, 'ada')");
+            foreach (var (origin, name) in new[] { (41, "Door by ada"), (42, "Door by another") })
+                Execute(SchedulerHostFixture.Log,
+                    "INSERT INTO events(eventcategoryid, eventid, origintypeid, originid, originname, objecttypeid, objectid, objectname, hardwaretypeid, dateadd) "
+                    + "VALUES (1, 1, @op, @origin, 'Operator', @type, 1, @name, 1, @at)",
+                    ("op", (short)ObjectType.Operator), ("origin", origin), ("type", (short)ObjectType.Door), ("name", name), ("at", DateTime.Now.AddHours(-1)));
+            var history = fixture.Client.GetRequiredService<IHistoricalLog>();
+
+            Assert.True(await history.rpt_OperatorHistoryByDate(1, 11, DateTime.Now.AddDays(-1), DateTime.Now.AddHours(1), new[] { 41 }, Path.GetTempPath()));
+
+            LongOperationInfo status = null;
+            Assert.True(await SchedulerHostFixture.WaitFor(async () => (status = await Status(fixture, LongOperationInfo.LongOperationType.HistoricalLogByObject, 11))?.Completed == true));
+            Assert.True(status.Success, status.Error);
+            var xml = File.ReadAllText(Path.Combine(Path.GetTempPath(), "MillenniumGalleLin", status.Context));
+            Assert.Contains("Door by ada", xml);
+            Assert.DoesNotContain("Door by another", xml);
+            Assert.True(await history.rpt_OperatorHistoryByDate(1, 11, DateTime.Now.AddDays(-1), DateTime.Now.AddHours(1), new[] { 41 }, Path.GetTempPath()));
+        }
+
+        /// <summary>
+        /// A company whose databases have the default names (with spaces, as
+        /// "MillenniumNet - Prototype") is backed up into a zip of both databases and restored from
+        /// it: a cardholder added after the backup is gone again.
+        /// </summary>
+        [Fact]
+        public async Task BackupRestore_DefaultDatabaseNames()
+        {
+            const string net = "t14_MillenniumNet - Prototype", log = "t14_MillenniumLog - Prototype";
+            Create(net, "net*.sql");
+            Create(log, "log*.sql");
+            Execute("t14_MillenniumMaster", "INSERT INTO companies(id, name, databasename, historicallog) VALUES (2, 'Company 2', @net, @log) ON CONFLICT (id) DO NOTHING",
+                ("net", net), ("log", log));
+            var folder = Directory.CreateTempSubdirectory("t14_backup").FullName;
+            Execute(net, "INSERT INTO customeroptions(name, value) VALUES (@name, @value)", ("name", CustomerOption.DatabaseBackupPath.ToString()), ("value", folder));
+            Execute(net, "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('Before', 'Backup', '')");
+            var backup = fixture.Client.GetRequiredService<IBackupRestoreDatabase>();
+
+            Assert.True(await backup.BackupDatabase(2, false, "t14_"));
+
+            string zipName = null;
+            Assert.True(await SchedulerHostFixture.WaitFor(() =>
+            {
+                try
+                {
+                    zipName = Directory.GetFiles(folder, "*.zip").Single();
+                    using var zip = System.IO.Compression.ZipFile.OpenRead(zipName);
+                    return Task.FromResult(zip.Entries.Select(x => x.Name).OrderBy(x => x).SequenceEqual(new[] { log + ".backup", net + ".backup" }));
+                }
+                catch (Exception e) when (e is IOException || e is InvalidDataException || e is InvalidOperationException)
+                {
+                    return Task.FromResult(false);
+                }
+            }));
+
+            Execute(net, "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('After', 'Backup', '')");
+            Assert.True(await backup.RestoreDatabase(2, zipName, true));
+
+            // While pg_restore drops, creates and fills the tables, a query can miss them or their rows.
+            Assert.True(await SchedulerHostFixture.WaitFor(() =>
+            {
+                try
+                {
+                    return Task.FromResult(Convert.ToInt64(Scalar(net, "SELECT count(*) FROM cardholders WHERE firstname = 'After'")) == 0
+                        && Convert.ToInt64(Scalar(net, "SELECT count(*) FROM cardholders WHERE firstname = 'Before'")) == 1);
+                }
+                catch (PostgresException)
+                {
+                    return Task.FromResult(false);
+                }
+            }));
         }
     }
 }
