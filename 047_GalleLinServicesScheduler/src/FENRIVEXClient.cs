@@ -266,13 +266,10 @@ namespace GalleLin.Services.Scheduler
                     else alreadyConnected = true;
 
                     // A connected transport is not enough. The hub must also confirm the token
-                    // through VerifyConnection.
+                    // through VerifyConnection; a refusal is a failed attempt like the others below.
                     if (connection.State != HubConnectionState.Connected
                             || !await connection.InvokeAsync<bool>("VerifyConnection", Token).ConfigureAwait(false))
-                    {
-                        await ReconectOnLostConnection();
-                        break;
-                    }
+                        throw new Microsoft.AspNetCore.SignalR.HubException($"FENRIVEX hub did not confirm the company token. Company={CompanyName}");
                     // Success ends the failure run and restores the shortest wait.
                     timeOut = 1000*5;
                     connectionFailedTime = DateTime.MaxValue;
@@ -290,7 +287,8 @@ namespace GalleLin.Services.Scheduler
                 {
                     wait = true;
                     logger.LogWarning(e1, $"FENRIVEX connection lost. Open connection failed, re-connect Hub. Company=" + CompanyName);
-                    await ReconectOnLostConnection();
+                    // Not awaited: its Close waits for the semaphore this Connect holds.
+                    _ = ReconectOnLostConnection();
                 }
                 catch (InvalidOperationException ex)
                 {
@@ -300,7 +298,7 @@ namespace GalleLin.Services.Scheduler
                     if (ex.Message.Equals("The HubConnection cannot be started if it is not in the Disconnected state."))
                     {
                         logger.LogWarning(ex, $"FENRIVEX connection lost. Open connection failed, re-connect Hub. Company=" + CompanyName);
-                        await ReconectOnLostConnection();
+                        _ = ReconectOnLostConnection();
                         return;
                     }
                     logger.LogError(ex, $"FENRIVEX connection lost. Open connection failed. Company=" + CompanyName);

@@ -5,6 +5,7 @@
 // The hub confirms a connection (VerifyConnection) only for the company tokens it knows; the test
 // sends the cloud's requests (OpenDoor, GetCards, ...) to the connected companies through Send.
 // Every REST call is recorded; GET api/CardSynchronize answers with the cards registered here.
+// Beside the hub, a gRPC server on loopback (plain HTTP/2, GrpcUrl) serves the UMC stream (Umc.cs).
 using System.Collections.Concurrent;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -24,6 +25,7 @@ namespace FenrivexCloud
     public sealed class Cloud : IAsyncDisposable
     {
         private WebApplication? app;
+        private Grpc.Core.Server? umc;
 
         /// <summary>Company tokens the cloud knows.</summary>
         public ConcurrentDictionary<string, bool> Tokens { get; } = new();
@@ -39,6 +41,12 @@ namespace FenrivexCloud
 
         /// <summary>Base address, e.g. http://127.0.0.1:5123.</summary>
         public string Url { get; private set; } = string.Empty;
+
+        /// <summary>The open UMC streams, by company token.</summary>
+        public ConcurrentDictionary<string, UmcLink> Links { get; } = new();
+
+        /// <summary>The UMC service's address, e.g. http://127.0.0.1:5124.</summary>
+        public string GrpcUrl => $"http://127.0.0.1:{umc!.Ports.First().BoundPort}";
 
         public async Task StartAsync()
         {
@@ -61,6 +69,12 @@ namespace FenrivexCloud
             });
             await app.StartAsync();
             Url = app.Urls.First();
+            umc = new Grpc.Core.Server
+            {
+                Ports = { new Grpc.Core.ServerPort("127.0.0.1", 0, Grpc.Core.ServerCredentials.Insecure) },
+                Services = { FENRIVEX.FENRIVEX.BindService(new UmcService(this)) },
+            };
+            umc.Start();
         }
 
         private void Record(HttpContext c, string body) =>
@@ -71,8 +85,13 @@ namespace FenrivexCloud
         public Task Send(string method, object argument) =>
             app!.Services.GetRequiredService<IHubContext<UltraHub>>().Clients.All.SendAsync(method, argument);
 
+        /// <summary>Pushes a cloud request on the UMC stream of the company with this token.</summary>
+        public Task Push(string token, FENRIVEX.CommandMessages command) => Links[token].Write(command);
+
         public async ValueTask DisposeAsync()
         {
+            if (umc != null)
+                await umc.KillAsync();
             if (app != null)
             {
                 await app.StopAsync();

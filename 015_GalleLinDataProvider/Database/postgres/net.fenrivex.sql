@@ -19,6 +19,11 @@ LANGUAGE sql STABLE AS $$
       AND (fenrivexdoors_search."DoorID" IS NULL OR d.doorid = fenrivexdoors_search."DoorID")
       AND (fenrivexdoors_search."ObjectType" IS NULL OR d.objecttype = fenrivexdoors_search."ObjectType");
 $$;
+CREATE OR REPLACE FUNCTION fenrivexdoors_getlist("OperatorID" integer DEFAULT NULL)
+RETURNS SETOF fenrivexdoors
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM fenrivexdoors;
+$$;
 
 -- accesslevelobjects: as net.dahua.sql defines it (loaded before this file).
 CREATE OR REPLACE FUNCTION accesslevelobjects_getlist("AccessLevelID" integer DEFAULT NULL)
