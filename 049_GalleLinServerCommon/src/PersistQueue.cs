@@ -14,7 +14,8 @@ namespace GalleLin.ServerCommon
         private readonly ILogger logger;
 
         /// <summary>
-        /// Raised after Enqueue, outside the queue's lock.
+        /// Raised after an Enqueue that made an empty queue non-empty, outside the queue's lock: the
+        /// owner's handler drains the queue until it is empty, one drain at a time.
         /// </summary>
         public event EventHandler? QueueObjectAdded;
 
@@ -55,11 +56,17 @@ namespace GalleLin.ServerCommon
 
         public void Enqueue(T item)
         {
+            bool wasEmpty;
+            // The owners' handlers lock the queue itself around the Dequeue and the Count check that
+            // ends their drain, so an item added there is seen by that drain or starts the next one.
+            lock (this)
             lock (items)
             {
+                wasEmpty = items.Count == 0;
                 items.AddLast(item);
             }
-            QueueObjectAdded?.Invoke(this, EventArgs.Empty);
+            if (wasEmpty)
+                QueueObjectAdded?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
