@@ -2,7 +2,9 @@
 -- CommunicatorsHolder.Initializator/InitCustomer -> IMillenniumMaster.Companies_GetListAsync(ID)
 -- (companies and companies_getlist stand in master.extaskmanager.sql) and
 -- IMillenniumMaster.Communicators_GetListAsync(Enabled): each hardware type's communicator, the
--- module (communicatordlls/<Module>.dll) and the class the holder loads from it.
+-- module and the class the holder loads from it. The holder opens
+-- Path.ChangeExtension(communicatordlls/<Module>, ".dll"), which cuts a dotted name's last part, so
+-- a module is named by its file, <assembly>.dll.
 -- Npgsql (compat mode) passes the parameters by their quoted names, so they keep 015's spelling.
 CREATE TABLE IF NOT EXISTS communicators (
     id      integer PRIMARY KEY,
@@ -21,9 +23,9 @@ $$;
 
 -- The communicators in this repository (id = HardwareType).
 INSERT INTO communicators (id, module, class, enabled) VALUES
-    (1,  'GalleLin.Communicators.DcdCommunicator',           'GalleLin.Communicators.DcdCommunicator.DcdCommunicator',                     true),
-    (2,  'GalleLin.Communicators.MercuryCommunicator',       'GalleLin.Communicators.MercuryCommunicator.ControllerManager',               true),
-    (5,  'GalleLin.Communicators.AssaAbloyCommunicator',     'GalleLin.Communicators.AssaAbloyCommunicator.AssaAbloyCommunicator',         true),
-    (16, 'GalleLin.Communicators.MobileLockOneCommunicator', 'GalleLin.Communicators.MobileLockOneCommunicator.MobileLockOneCommunicator', true),
-    (18, 'GalleLin.Communicators.LanlatoCommunicator',       'GalleLin.Communicators.LanlatoCommunicator.LanlatoCommunicator',             true)
+    (1,  'GalleLin.Communicators.DcdCommunicator.dll',           'GalleLin.Communicators.DcdCommunicator.DcdCommunicator',                     true),
+    (2,  'GalleLin.Communicators.MercuryCommunicator.dll',       'GalleLin.Communicators.MercuryCommunicator.ControllerManager',               true),
+    (5,  'GalleLin.Communicators.AssaAbloyCommunicator.dll',     'GalleLin.Communicators.AssaAbloyCommunicator.AssaAbloyCommunicator',         true),
+    (16, 'GalleLin.Communicators.MobileLockOneCommunicator.dll', 'GalleLin.Communicators.MobileLockOneCommunicator.MobileLockOneCommunicator', true),
+    (18, 'GalleLin.Communicators.LanlatoCommunicator.dll',       'GalleLin.Communicators.LanlatoCommunicator.LanlatoCommunicator',             true)
 ON CONFLICT (id) DO NOTHING;
