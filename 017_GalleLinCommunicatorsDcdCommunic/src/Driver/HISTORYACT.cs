@@ -282,7 +282,7 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
             if (0 <= BoardID && BoardID <= 99)
             {
                 // 90-99 counts as an output device only if the device map knows output device
-                // (BoardID - 90) on this controller; otherwise it stays a controller.
+                // (BoardID - 90) on this controller; otherwise it stays a door-controller board.
                 if ((90 <= BoardID) && (DcdCommunicator.Instance.DeviceMap.IsDeviceExist(ObjectType.OutputDevice, controllerObject.ID, BoardID - 90)))
                 {
                     BoardType = ObjectType.OutputDevice;
@@ -291,7 +291,7 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
                 }
                 else
                 {
-                    BoardType = ObjectType.DCDSite;
+                    BoardType = ObjectType.DCDDoor;
                 }
             }
             else if (100 <= BoardID && BoardID <= 109)
