@@ -26,7 +26,8 @@ namespace GalleLin.Tests
     /// manager host (030/host BuildHost) on loopback against PostgreSQL with databases of its own (prefix;
     /// company 1 without a licence, schema files of 015/Database/postgres), the routing manager's end held
     /// here (RecordingRoutingManager), an ExTask module begun behind the licence gate as ExTasksHolder loads
-    /// and starts one, and, if given, the root of the job's stand-in trusted for the test's user
+    /// and starts one (the module and class the company's extasks row names, from extaskmodules/ of the
+    /// host's output, 030/host), and, if given, the root of the job's stand-in trusted for the test's user
     /// (CurrentUser\Root) while it runs.
     /// </summary>
     public sealed class ExTaskJobHost : IAsyncDisposable
@@ -97,21 +98,13 @@ namespace GalleLin.Tests
         }
 
         /// <summary>
-        /// As ExTasksHolder.LoadExTasksByCompany loads a licensed module (extaskmodules/&lt;Name&gt;.dll through
-        /// AssemblyLoader, listed for the company) and starts it (its own copy of the holder's service
-        /// collection, the holder as IModulesHolder); submodules are copied beside it as the module expects them.
+        /// As ExTasksHolder.LoadExTasksByCompany loads a licensed module (ModuleOf, through AssemblyLoader,
+        /// listed for the company) and starts it (its own copy of the holder's service collection, the
+        /// holder as IModulesHolder).
         /// </summary>
-        public async Task StartBehindTheGateAsync(string moduleName, string className, ExTaskType taskType, params (string From, string To)[] submodules)
+        public async Task StartBehindTheGateAsync(ExTaskType taskType)
         {
-            string modules = Path.Combine(AppContext.BaseDirectory, "extaskmodules");
-            string dll = Path.Combine(modules, moduleName + ".dll");
-            Directory.CreateDirectory(modules);
-            File.Copy(Path.Combine(AppContext.BaseDirectory, moduleName + ".dll"), dll, true);
-            foreach (var (from, to) in submodules)
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(modules, to)));
-                File.Copy(Path.Combine(AppContext.BaseDirectory, from), Path.Combine(modules, to), true);
-            }
+            var (dll, className) = ModuleOf(Net, taskType);
             var context = AssemblyLoader.GetWeakContext(dll);
             ExTask = (context.Target as AssemblyLoader)?.Load(className) as IExTask;
             Assert.NotNull(ExTask);
@@ -122,6 +115,20 @@ namespace GalleLin.Tests
             foreach (ServiceDescriptor service in holderServices)
                 services.Add(service);
             await ExTask.StartAsync(CompanyID, Net, services, ExTasksHolder.Instance);
+        }
+
+        /// <summary>
+        /// The module file and class of the ExTask type as ExTasksHolder.LoadExTasksByCompany takes them from
+        /// the company's extasks rows: extaskmodules/&lt;Name&gt; of the host's output (030/host) with the
+        /// extension changed to .dll, and the class with its RALNERIX. prefix rewritten.
+        /// </summary>
+        public static (string Dll, string Class) ModuleOf(string database, ExTaskType taskType)
+        {
+            var name = (string)TestDatabase.Scalar(database, "SELECT name FROM extasks_getlist() WHERE id = @id", ("id", (int)taskType));
+            var className = (string)TestDatabase.Scalar(database, "SELECT class FROM extasks_getlist() WHERE id = @id", ("id", (int)taskType));
+            Assert.NotNull(name);
+            var host = GalleLin.Tests.ControllerManager.CommunicatorJobFixture.OutputOf(Path.Combine("030_GalleLinGrpcExTaskManager", "host"));
+            return (Path.ChangeExtension(Path.Combine(host, "extaskmodules", name), ".dll"), className.Replace("RALNERIX.", "GalleLin.ExTasks."));
         }
 
         /// <summary>The first event the routing manager got that matches, waiting up to the timeout; null if none came.</summary>

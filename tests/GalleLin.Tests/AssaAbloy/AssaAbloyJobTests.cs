@@ -30,8 +30,6 @@ namespace GalleLin.Tests.AssaAbloy
 
         protected override string Prefix => "assaabloytest ";
         protected override HardwareType HardwareType => HardwareType.AssaAbloy;
-        protected override string Module => "GalleLin.Communicators.AssaAbloyCommunicator";
-        protected override string Class => "GalleLin.Communicators.AssaAbloyCommunicator.AssaAbloyCommunicator";
 
         protected override async Task PrepareAsync(string net)
         {

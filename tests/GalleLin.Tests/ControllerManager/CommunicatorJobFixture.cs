@@ -24,10 +24,11 @@ namespace GalleLin.Tests.ControllerManager
     /// The controller manager host (022 BuildHost) on loopback against PostgreSQL (own databases,
     /// schema files of 015/Database/postgres, company 1 without a licence), the routing manager's
     /// end held here (RecordingRoutingManager of the Lanlato test, on loopback TLS), and one
-    /// communicator loaded behind the licence gate as the holder loads and starts one (its module
-    /// file through AssemblyLoader, added to the holder, started with a copy of the holder's
-    /// service collection and the holder as IModulesHolder). A job's fixture fills the company
-    /// database and starts its stand-ins first.
+    /// communicator loaded behind the licence gate as the holder loads and starts one (the module
+    /// and class master's communicators row names, from communicatordlls/ of 022's output, through
+    /// AssemblyLoader, added to the holder, started with a copy of the holder's service collection
+    /// and the holder as IModulesHolder). A job's fixture fills the company database and starts its
+    /// stand-ins first.
     /// </summary>
     public abstract class CommunicatorJobFixture : IAsyncLifetime
     {
@@ -41,9 +42,6 @@ namespace GalleLin.Tests.ControllerManager
         /// <summary>Prefix of the fixture's own database names.</summary>
         protected abstract string Prefix { get; }
         protected abstract HardwareType HardwareType { get; }
-        /// <summary>Module and class as master's communicators table names them.</summary>
-        protected abstract string Module { get; }
-        protected abstract string Class { get; }
 
         /// <summary>Starts the stand-ins and fills the company database.</summary>
         protected abstract Task PrepareAsync(string netDatabase);
@@ -69,7 +67,7 @@ namespace GalleLin.Tests.ControllerManager
             for (var i = 0; i < 300 && !(CommunicatorsHolder.Instance?.Initialized ?? false); i++)
                 await Task.Delay(100);
 
-            var communicator = Load(CompanyID, HardwareType, Module, Class, net);
+            var communicator = Load(Prefix + "MillenniumMaster", CompanyID, HardwareType, net);
             var serviceCollection = (IServiceCollection)typeof(CommunicatorsHolder).GetField("serviceCollection", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             var sc = new ServiceCollection();
             foreach (var desc in serviceCollection)
@@ -80,12 +78,15 @@ namespace GalleLin.Tests.ControllerManager
 
         /// <summary>
         /// A communicator loaded as CommunicatorsHolder.LoadCommunicatorsByCompany loads a licensed one:
-        /// from its module file through AssemblyLoader, added to the holder.
+        /// the module and class the master's communicators row of the hardware type names, the file in
+        /// communicatordlls/ of the host's output (022), through AssemblyLoader, added to the holder.
         /// </summary>
-        public static ICommunicator Load(int companyID, HardwareType hardwareType, string module, string className, string databaseName)
+        public static ICommunicator Load(string master, int companyID, HardwareType hardwareType, string databaseName)
         {
-            var loader = AssemblyLoader.GetWeakContext(Path.Combine(AppContext.BaseDirectory, module + ".dll"));
-            var communicator = (ICommunicator)((AssemblyLoader)loader.Target).Load(className);
+            var module = (string)TestDatabase.Scalar(master, "SELECT module FROM communicators_getlist(true) WHERE id = @id", ("id", (int)hardwareType));
+            var className = (string)TestDatabase.Scalar(master, "SELECT class FROM communicators_getlist(true) WHERE id = @id", ("id", (int)hardwareType));
+            var loader = AssemblyLoader.GetWeakContext(Path.ChangeExtension(Path.Combine(OutputOf("022_GalleLinUltraControllerManager"), "communicatordlls", module), ".dll"));
+            var communicator = (ICommunicator)((AssemblyLoader)loader.Target).Load(className.Replace("RALNERIX.", "GalleLin.Communicators."));
             CommunicatorsHolder.Instance.Communicators.Add(new CompanyCommunicatorInfo
             {
                 CompanyID = companyID,
@@ -95,6 +96,14 @@ namespace GalleLin.Tests.ControllerManager
                 Interface = communicator
             });
             return communicator;
+        }
+
+        /// <summary>A project's build output (bin/&lt;configuration&gt;/&lt;framework&gt;/), built with this test's configuration.</summary>
+        public static string OutputOf(string project)
+        {
+            var output = new DirectoryInfo(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory));
+            var root = Directory.GetParent(TestDatabase.SchemaDir()).Parent.Parent.FullName;
+            return Path.Combine(root, project, "bin", output.Parent.Name, output.Name);
         }
 
         /// <summary>

@@ -7,6 +7,8 @@ using GalleLin.Common;
 using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Interfaces;
 using GalleLin.Services.ControllerManager;
+using GalleLin.Tests.Lanlato;
+using Grpc.Core;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Xunit;
@@ -16,14 +18,17 @@ namespace GalleLin.Tests.ControllerManager
     /// <summary>
     /// The controller manager host (022 Program.BuildHost) on loopback TLS against PostgreSQL with
     /// the schema files of 015/Database/postgres loaded into databases of its own, called through
-    /// the 029 client. Company 1 and 2 stand in the master database without a licence.
+    /// the 029 client, the routing manager's end held here (RecordingRoutingManager). Company 1 and
+    /// 2 stand in the master database without a licence.
     /// </summary>
     public class ControllerManagerHostFixture : IAsyncLifetime
     {
         private const string Prefix = "cmtest ";
         public IHost Host;
         public IControllerManagerServer Client;
+        public RecordingRoutingManager RoutingManager { get; } = new RecordingRoutingManager();
         private ServiceProvider clientProvider;
+        private Server routingManager;
 
         public async Task InitializeAsync()
         {
@@ -32,7 +37,9 @@ namespace GalleLin.Tests.ControllerManager
             TestDatabase.Create(net, "net*.sql");
             TestDatabase.Execute(Prefix + "MillenniumMaster", "INSERT INTO companies (id, name, databasename, historicallog) VALUES (1, 'One', @net, 'log'), (2, 'Two', @net, 'log') ON CONFLICT DO NOTHING", ("net", net));
 
-            (Host, clientProvider) = await CommunicatorJobFixture.StartHostAsync(Prefix, TestDatabase.FreePort());
+            var routingManagerPort = TestDatabase.FreePort();
+            routingManager = RoutingManager.Serve(routingManagerPort);
+            (Host, clientProvider) = await CommunicatorJobFixture.StartHostAsync(Prefix, routingManagerPort);
             // The holder starts once the server is first resolved (the gRPC service asks for it).
             for (var i = 0; i < 300 && !(CommunicatorsHolder.Instance?.Initialized ?? false); i++)
                 await Task.Delay(100);
@@ -44,11 +51,12 @@ namespace GalleLin.Tests.ControllerManager
             await clientProvider.DisposeAsync();
             await Host.StopAsync();
             Host.Dispose();
+            await routingManager.ShutdownAsync();
         }
 
         /// <summary>The DCD communicator loaded behind the licence gate for the company (CommunicatorJobFixture.Load).</summary>
         public static ICommunicator LoadDcdBehindTheGate(int companyID) =>
-            CommunicatorJobFixture.Load(companyID, HardwareType.DCD, "GalleLin.Communicators.DcdCommunicator", "GalleLin.Communicators.DcdCommunicator.DcdCommunicator", Prefix + "MillenniumNet");
+            CommunicatorJobFixture.Load(Prefix + "MillenniumMaster", companyID, HardwareType.DCD, Prefix + "MillenniumNet");
     }
 
     public class ControllerManagerHostTests : IClassFixture<ControllerManagerHostFixture>
@@ -121,6 +129,29 @@ namespace GalleLin.Tests.ControllerManager
 
             Assert.Equal(new[] { GalleLin.Common.PublicConst.Services[GalleLin.Common.Services.RALNERIXControllerManager].DisplayName, "GalleLin.Communicators.DcdCommunicator" }, versions.Select(v => v.ProductName));
             Assert.Single(unlicensed);
+        }
+
+        [Fact]
+        public async Task Events_a_module_sends_through_the_holder_reach_the_routing_manager_once_each()
+        {
+            // Each event is its own batch in the holder's queue, as a module's SendEvent makes it.
+            for (var i = 1; i <= 20; i++)
+                ((IModulesHolder)CommunicatorsHolder.Instance).SendEvent(new HardwareEventMessage
+                {
+                    CompanyID = 5,
+                    ObjectTypeID = ObjectType.SoftwareProduct,
+                    ObjectID = i,
+                    Time = DateTime.Now,
+                    StateValueID = new EventStateValue.SoftwareConfiguration(EventStateValue.SoftwareConfiguration.ValueIDs.CommunicatorStarted),
+                    ObjectName = "Module " + i,
+                    Tenants = new List<int> { 0 },
+                });
+            IEnumerable<int> Sent() => host.RoutingManager.Events.Where(e => e.CompanyID == 5).Select(e => e.ObjectID);
+            await Until(() => Sent().Count() >= 20);
+            // Time enough for a second copy of any of them to come.
+            await Task.Delay(2000);
+
+            Assert.Equal(Enumerable.Range(1, 20), Sent().OrderBy(id => id));
         }
     }
 }

@@ -42,8 +42,7 @@ namespace GalleLin.Tests.Dahua
         [Fact]
         public async Task A_plate_read_by_the_camera_reaches_the_routing_manager_and_the_doors_cars_are_uploaded_to_the_camera()
         {
-            await host.StartBehindTheGateAsync("GalleLin.ExTasks.Dahua", "GalleLin.ExTasks.Dahua.ExTask", ExTaskType.DahuaCamera,
-                ("GalleLin.ExTasks.Dahua.DahuaHelper.dll", "submodules/DahuaHelper.dll"));
+            await host.StartBehindTheGateAsync(ExTaskType.DahuaCamera);
             await ExTaskJobHost.WaitUntil(() => camera.HasSubscription(EM_EVENT_IVS_TYPE.TRAFFICJUNCTION));
 
             camera.DetectPlate("XY987ZZ");

@@ -25,8 +25,6 @@ namespace GalleLin.Tests.DcdCommunicator
 
         protected override string Prefix => "dcdtest ";
         protected override HardwareType HardwareType => HardwareType.DCD;
-        protected override string Module => "GalleLin.Communicators.DcdCommunicator";
-        protected override string Class => "GalleLin.Communicators.DcdCommunicator.DcdCommunicator";
 
         protected override async Task PrepareAsync(string net)
         {
@@ -102,6 +100,20 @@ namespace GalleLin.Tests.DcdCommunicator
             Assert.NotNull(received);
             Assert.Equal((int)ObjectType.DCDSite, received.ObjectTypeID);
             Assert.Equal(DcdJobFixture.SiteID, received.ObjectID);
+            Assert.Equal(DcdJobFixture.CompanyID, received.CompanyID);
+        }
+
+        [Fact]
+        public async Task A_tamper_of_a_door_board_reaches_the_routing_manager_as_the_doors_event()
+        {
+            // Boards 0-99 of a site are its door-controller boards; the door stands on board 3.
+            fixture.Device.QueueHistory(DcdJobFixture.SiteAddress, 0 /* H_TAMPER */, DateTime.UtcNow, DcdJobFixture.DoorAddress);
+            var tamper = typeof(EventStateValue.DCDDoor.TamperStatus.ValueIDs).FullName + "." + EventStateValue.DCDDoor.TamperStatus.ValueIDs.Alarm;
+            var received = await fixture.EventAsync(e => e.StateValueID?.Value == tamper);
+
+            Assert.NotNull(received);
+            Assert.Equal((int)ObjectType.DCDDoor, received.ObjectTypeID);
+            Assert.Equal(DcdJobFixture.DoorID, received.ObjectID);
             Assert.Equal(DcdJobFixture.CompanyID, received.CompanyID);
         }
     }

@@ -39,7 +39,7 @@ namespace GalleLin.Tests.DigitalWatchDog
         [Fact]
         public async Task Camera_sync_stores_the_servers_cameras()
         {
-            await host.StartBehindTheGateAsync("GalleLin.ExTasks.DigitalWatchDogCCTV", "GalleLin.ExTasks.DigitalWatchDogCCTV.ExTask", ExTaskType.DigitalWatchDogCCTV);
+            await host.StartBehindTheGateAsync(ExTaskType.DigitalWatchDogCCTV);
 
             await host.Client.ExecuteExTaskCommandAsync(new ExTaskCommand { CompanyID = 1, ExTaskType = ExTaskType.DigitalWatchDogCCTV, CommandID = ExTaskCommandType.CameraSynchronization });
 

@@ -15,21 +15,21 @@ namespace GalleLin.Tests.ExTaskManager
     /// <summary>
     /// The external-task manager host (030/host BuildHost, ExTaskJobHost) on loopback against PostgreSQL: a
     /// master database of its own (t16_MillenniumMaster) with the host's schema file and company 1, which
-    /// has no licence. Called through the routing manager's client (031).
+    /// has no licence, and its company database (t16_net) with the ExTask manager's schema file. Called
+    /// through the routing manager's client (031); the routing manager's end is ExTaskJobHost's.
     /// </summary>
     public sealed class ExTaskManagerHostFixture : IAsyncLifetime
     {
-        private readonly ExTaskJobHost host = new ExTaskJobHost("t16_");
-        public IExTaskManagerServer Client => host.Client;
+        public ExTaskJobHost Host { get; } = new ExTaskJobHost("t16_");
+        public IExTaskManagerServer Client => Host.Client;
 
-        public Task InitializeAsync()
+        public async Task InitializeAsync()
         {
-            TestDatabase.Create(host.Master, "master.extaskmanager.sql");
-            TestDatabase.Execute(host.Master, "INSERT INTO companies(id, name, databasename, historicallog) VALUES (1, @name, @db, @log)", ("name", "Company 1"), ("db", host.Net), ("log", host.Log));
-            return host.StartHostAsync();
+            await Host.CreateDatabasesAsync(new[] { "net.extaskmanager.sql" }, Array.Empty<string>());
+            await Host.StartHostAsync();
         }
 
-        public Task DisposeAsync() => host.DisposeAsync().AsTask();
+        public Task DisposeAsync() => Host.DisposeAsync().AsTask();
     }
 
     internal static class NpgsqlSwitches
@@ -74,14 +74,12 @@ namespace GalleLin.Tests.ExTaskManager
         [Fact]
         public async Task SendExTaskCommand_BehindTheGate_ReachesTheExTask()
         {
-            // Begun behind the gate: the module loaded from extaskmodules/<Name>.dll through
-            // AssemblyLoader, as ExTasksHolder.LoadExTasksByCompany loads it, and listed for company 2.
-            string modules = Path.Combine(AppContext.BaseDirectory, "extaskmodules");
-            Directory.CreateDirectory(modules);
-            string dll = Path.Combine(modules, "GalleLin.ExTasks.RaveNotification.dll");
-            File.Copy(Path.Combine(AppContext.BaseDirectory, "GalleLin.ExTasks.RaveNotification.dll"), dll, true);
+            // Begun behind the gate: the module the extasks row names, loaded from the host's
+            // extaskmodules/ through AssemblyLoader, as ExTasksHolder.LoadExTasksByCompany loads it,
+            // and listed for company 2.
+            var (dll, className) = ExTaskJobHost.ModuleOf(fixture.Host.Net, ExTaskType.RaveNotification);
             var context = AssemblyLoader.GetWeakContext(dll);
-            var exTask = (context.Target as AssemblyLoader)?.Load("RALNERIX.RaveNotification.ExTask".Replace("RALNERIX.", "GalleLin.ExTasks.")) as IExTask;
+            var exTask = (context.Target as AssemblyLoader)?.Load(className) as IExTask;
             Assert.NotNull(exTask);
             ExTasksHolder.Instance.ExTasks.Add(new CompanyExTaskInfo(2, ExTaskType.RaveNotification, context, exTask, "t16_net"));
 
@@ -107,6 +105,29 @@ namespace GalleLin.Tests.ExTaskManager
             var events = probe.Events.SelectMany(x => x).ToArray();
             Assert.Contains(events, e => e.ObjectID == 7);
             Assert.All(events, e => Assert.Equal(3, e.CompanyID));
+        }
+
+        [Fact]
+        public async Task Events_a_module_sends_through_the_holder_reach_the_routing_manager_once_each()
+        {
+            // Each event is its own batch in the holder's queue, as a module's SendEvent makes it.
+            for (var i = 1; i <= 20; i++)
+                ((IModulesHolder)ExTasksHolder.Instance).SendEvent(new HardwareEventMessage
+                {
+                    CompanyID = 5,
+                    ObjectTypeID = ObjectType.SoftwareProduct,
+                    ObjectID = i,
+                    Time = DateTime.Now,
+                    StateValueID = new EventStateValue.SoftwareConfiguration(EventStateValue.SoftwareConfiguration.ValueIDs.CommunicatorStarted),
+                    ObjectName = "Module " + i,
+                    Tenants = new List<int> { 0 },
+                });
+            IEnumerable<int> Sent() => fixture.Host.RoutingManager.Events.Where(e => e.CompanyID == 5).Select(e => e.ObjectID);
+            await ExTaskJobHost.WaitUntil(() => Sent().Count() >= 20);
+            // Time enough for a second copy of any of them to come.
+            await Task.Delay(2000);
+
+            Assert.Equal(Enumerable.Range(1, 20), Sent().OrderBy(id => id));
         }
 
         /// <summary>

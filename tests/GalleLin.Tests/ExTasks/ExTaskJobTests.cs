@@ -42,7 +42,7 @@ namespace GalleLin.Tests.ExTasks
             int sales = (int)Scalar(NetDb, "INSERT INTO cardholderdropdownentities(fieldid, name) VALUES (28, 'Sales') RETURNING id");
             Execute(NetDb, "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('Anne', 'Lee', 'H1')");
 
-            fixture.StartModule("GalleLin.ExTasks.CardholdersImport", ExTaskType.CardholdersImport, 1, NetDb);
+            fixture.StartModule(ExTaskType.CardholdersImport, 1, NetDb);
             string staged = Path.Combine(root, "people.csv");
             File.WriteAllText(staged, "First,Last,Badge,Dept\nAnn,Lee,H1,Sales\nBob,Ray,H2,Unknown\n");
             File.Move(staged, Path.Combine(hot, "people.csv"));
@@ -90,7 +90,7 @@ namespace GalleLin.Tests.ExTasks
                 "<MandatoryAccessLevels><string>Lobby</string></MandatoryAccessLevels><AllowDeleteRecords>true</AllowDeleteRecords>" +
                 "</configuration>");
 
-            fixture.StartModule("GalleLin.ExTasks.GalneTo", ExTaskType.GalneTo, 1, NetDb);
+            fixture.StartModule(ExTaskType.GalneTo, 1, NetDb);
 
             const string levels = "SELECT string_agg(l.accesslevelid::text, ',' ORDER BY l.accesslevelid) FROM cardaccesslevels l " +
                 "JOIN cards c ON c.id = l.cardid JOIN cardholders h ON h.id = c.cardholderid WHERE h.employeeid = @e";
@@ -120,7 +120,7 @@ namespace GalleLin.Tests.ExTasks
                     Events = new[] { new { ObjectType = (int)ObjectType.Door, ObjectID = 5, EventCategoryID = (int)value.StateID, EventTypeID = Convert.ToInt32(value.ValueID), FileName = template } },
                 },
             }));
-            fixture.StartModule("GalleLin.ExTasks.RaveNotification", ExTaskType.RaveNotification, 1, NetDb);
+            fixture.StartModule(ExTaskType.RaveNotification, 1, NetDb);
 
             // Sent through the host as the routing manager sends it; the module reads its settings in
             // the background, so the event goes again until the server has it.

@@ -17,9 +17,10 @@ namespace GalleLin.Tests.ExTasks
     /// <summary>
     /// The external-task manager host (030/host BuildHost, ExTaskJobHost) on loopback against PostgreSQL with a master
     /// database of its own (t17_MillenniumMaster): company 1 (t17_net) and company 2 (t17_rules), with no
-    /// licence, so the host loads no ExTask. A test's module begins behind the gate: loaded from
-    /// extaskmodules/&lt;Name&gt;.dll through AssemblyLoader and started with what the holder hands it
-    /// (a copy of the host's services and the holder itself), then listed in the holder.
+    /// licence, so the host loads no ExTask. A test's module begins behind the gate: the module and class
+    /// the company's extasks row names, loaded from extaskmodules/ of the host's output (ExTaskJobHost.ModuleOf)
+    /// through AssemblyLoader and started with what the holder hands it (a copy of the host's services and
+    /// the holder itself), then listed in the holder.
     /// </summary>
     [CollectionDefinition("ExTaskModules")]
     public class ExTaskModulesCollection : ICollectionFixture<ExTaskModulesFixture>
@@ -39,8 +40,8 @@ namespace GalleLin.Tests.ExTasks
         public Task InitializeAsync()
         {
             Create(host.Master, "master.extaskmanager.sql");
-            Create(NetDb, "net.cardholdersimport.sql");
-            Create(RulesDb, "net.cardholdersimport.sql");
+            Create(NetDb, "net.cardholdersimport.sql", "net.extaskmanager.sql");
+            Create(RulesDb, "net.cardholdersimport.sql", "net.extaskmanager.sql");
             Create(RmsDb);
             Execute(host.Master, "INSERT INTO companies(id, name, databasename, historicallog) VALUES (1, 'Company 1', @net, 'log'), (2, 'Company 2', @rules, 'log')",
                 ("net", NetDb), ("rules", RulesDb));
@@ -50,14 +51,11 @@ namespace GalleLin.Tests.ExTasks
         /// <summary>
         /// Loads the module as ExTasksHolder.LoadExTasksByCompany does and starts it as InitCustomer does.
         /// </summary>
-        public IExTask StartModule(string moduleName, ExTaskType type, int companyID, string databaseName)
+        public IExTask StartModule(ExTaskType type, int companyID, string databaseName)
         {
-            string modules = Path.Combine(AppContext.BaseDirectory, "extaskmodules");
-            Directory.CreateDirectory(modules);
-            string dll = Path.Combine(modules, moduleName + ".dll");
-            File.Copy(Path.Combine(AppContext.BaseDirectory, moduleName + ".dll"), dll, true);
+            var (dll, className) = ExTaskJobHost.ModuleOf(databaseName, type);
             var context = AssemblyLoader.GetWeakContext(dll);
-            var exTask = (context.Target as AssemblyLoader)?.Load(moduleName + ".ExTask") as IExTask;
+            var exTask = (context.Target as AssemblyLoader)?.Load(className) as IExTask;
             Assert.NotNull(exTask);
 
             exTask.StartAsync(companyID, databaseName, HostServices(), ExTasksHolder.Instance).Wait();

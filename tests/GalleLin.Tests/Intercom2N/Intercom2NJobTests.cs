@@ -29,7 +29,7 @@ namespace GalleLin.Tests.Intercom2N
             await TestDatabase.ExecuteAsync(Host.Net, "INSERT INTO intercom2n (id, name, address, login, password) VALUES (1, 'Lobby', @p0, 'admin', '2n-secret')", "localhost:" + Unit.Port);
             await TestDatabase.ExecuteAsync(Host.Net, "INSERT INTO intercom2ncardholders (intercom2nid, cardholderid, firstname, lastname, groupid, pin, phone, licenseplateno, followmelist) VALUES (1, 7, 'Anna', 'Smith', 3, '1234', '+420111222', '205', '')");
             await Host.StartHostAsync();
-            await Host.StartBehindTheGateAsync("GalleLin.ExTasks.Intercom2N", "GalleLin.ExTasks.Intercom2N.ExTask", ExTaskType.Intercom2N);
+            await Host.StartBehindTheGateAsync(ExTaskType.Intercom2N);
         }
 
         public async Task DisposeAsync()

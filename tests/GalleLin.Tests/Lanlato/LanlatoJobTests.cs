@@ -29,8 +29,6 @@ namespace GalleLin.Tests.Lanlato
 
         protected override string Prefix => "lanlatotest ";
         protected override HardwareType HardwareType => HardwareType.CommunicatorLanlato;
-        protected override string Module => "GalleLin.Communicators.LanlatoCommunicator";
-        protected override string Class => "GalleLin.Communicators.LanlatoCommunicator.LanlatoCommunicator";
 
         protected override async Task PrepareAsync(string net)
         {

@@ -30,7 +30,7 @@ namespace GalleLin.Tests.MellaTor
             await TestDatabase.ExecuteAsync(net, "INSERT INTO cctvsettings (name, value) VALUES ('OnLine', 'true'), ('MGI_CCTVOnline', 'true'), ('MGI_LPRCompanyNameUnique', @p0), ('UseFaceRecognition', 'true'), ('RALNERIXNotificationServerCollection', 'collection-one')", CompanyNameUnique);
             await TestDatabase.ExecuteAsync(net, $"INSERT INTO cctvcameras (id, name, cctvtype, tenantid) VALUES ({CameraID}, @p0, 0, {TenantID})", "Gate camera");
             await Host.StartHostAsync("--Ultra:ServicesConfiguration:FaceRecognitionServer=" + Recognition.Address, "--Ultra:ServicesConfiguration:LPRServer=" + Recognition.Address);
-            await Host.StartBehindTheGateAsync("GalleLin.ExTasks.MellaTor", "RALNERIX.MellaTor.ExTask".Replace("RALNERIX.", "GalleLin.ExTasks."), ExTaskType.MellaTor);
+            await Host.StartBehindTheGateAsync(ExTaskType.MellaTor);
         }
 
         public async Task DisposeAsync()

@@ -26,8 +26,6 @@ namespace GalleLin.Tests.Mercury
 
         protected override string Prefix => "mercurytest ";
         protected override HardwareType HardwareType => HardwareType.Mercury;
-        protected override string Module => "GalleLin.Communicators.MercuryCommunicator";
-        protected override string Class => "GalleLin.Communicators.MercuryCommunicator.ControllerManager";
 
         protected override async Task PrepareAsync(string net)
         {

@@ -29,8 +29,6 @@ namespace GalleLin.Tests.MobileLockOne
 
         protected override string Prefix => "mlotest ";
         protected override HardwareType HardwareType => HardwareType.MobileLockOne;
-        protected override string Module => "GalleLin.Communicators.MobileLockOneCommunicator";
-        protected override string Class => "GalleLin.Communicators.MobileLockOneCommunicator.MobileLockOneCommunicator";
 
         public static string Md5(string text) => Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(text)));
 

@@ -37,7 +37,7 @@ namespace GalleLin.Tests.Tableau
                 (5, 1, 3, 4, 'Front door', 17, 9, 'Smith, Anna', 1234, 12, 1, '2025-01-09 12:00', 120, 60),
                 (2, 1, 0, 0, '', 0, 0, 'Service', NULL, NULL, 1, '2025-01-10 12:30', 120, 60)");
             await Host.StartHostAsync();
-            await Host.StartBehindTheGateAsync("GalleLin.ExTasks.Tableau", "GalleLin.ExTasks.Tableau.ExTask", ExTaskType.Tableau);
+            await Host.StartBehindTheGateAsync(ExTaskType.Tableau);
             // The module's start signs in, finds the project and signs out.
             for (int i = 0; i < 300 && Server.SignOuts == 0; i++)
                 await Task.Delay(100);
