@@ -51,9 +51,9 @@ namespace GalleLin.ServerCommon.Services
                 foreach (ExTask item in t.Where(x => !x.ID.IsNotImplemented()))
                 {
                     LicenseFeature fv;
-                    // A task whose name matches a LicenseFeature needs a level of at least 1; a
-                    // feature absent from the licence counts as level 0.
-                    if (Enum.TryParse(item.Name.ToString(), out fv))
+                    // A task whose type matches a LicenseFeature needs a level of at least 1; a
+                    // feature absent from the licence counts as level 0. (Name holds the module's file.)
+                    if (Enum.TryParse(item.ID.ToString(), out fv))
                     {
                         if ((licenseData.LicenseFeatureLevel.ContainsKey(fv) ? licenseData.LicenseFeatureLevel[fv] : 0) < 1)
                         {
@@ -61,9 +61,9 @@ namespace GalleLin.ServerCommon.Services
                         }
                     }
                     OptionalFeatures of;
-                    // A name can match both enums, and then both checks must pass; a name matching
+                    // A type can match both enums, and then both checks must pass; a type matching
                     // neither is always allowed.
-                    if (Enum.TryParse(item.Name.ToString(), out of))
+                    if (Enum.TryParse(item.ID.ToString(), out of))
                     {
                         if (!(licenseData.OptionalFeatures.ContainsKey(of) ? licenseData.OptionalFeatures[of] : false))
                         {
