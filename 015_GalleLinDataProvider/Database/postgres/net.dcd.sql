@@ -81,3 +81,263 @@ RETURNS TABLE (objectid integer) LANGUAGE sql STABLE AS $$ SELECT 0 WHERE false;
 CREATE OR REPLACE FUNCTION objectstatus_dcdupdate("SiteID" integer, "DCDCommunicationStatus" integer, "RCDCommunicationStatus" integer,
     "ECUCommunicationStatus" integer, "DeviceStatusCategoryID" integer)
 RETURNS void LANGUAGE sql AS $$ SELECT; $$;
+
+-- The configured DCD objects (columns named as 016's DCDDoor, DCDDoorAlarm, DCDDoorEvent,
+-- DCDElevator, DCDElevatorAlarm, DCDElevatorCar, DCDElevatorCarFloor, DCDFloor, DCDRcd,
+-- DCDRcdRelay): a door, elevator, floor, RCD or ECD belongs to its site by ControllerID (the
+-- procedures' SiteID); an alarm carries its door's or elevator's name and site.
+CREATE TABLE IF NOT EXISTS dcddoors (
+    id                              integer PRIMARY KEY,
+    name                            text NOT NULL,
+    description                     text,
+    tenantid                        integer NOT NULL DEFAULT 0,
+    controllerid                    integer NOT NULL,
+    online                          boolean NOT NULL DEFAULT true,
+    address                         smallint NOT NULL DEFAULT 0,
+    lockdevicetype                  integer NOT NULL DEFAULT 0,
+    alarmmode                       integer NOT NULL DEFAULT 0,
+    antipassbackmode                integer NOT NULL DEFAULT 0,
+    exitdoor                        integer NOT NULL DEFAULT 0,
+    exitdoorminutes                 smallint NOT NULL DEFAULT 0,
+    readertype                      integer NOT NULL DEFAULT 0,
+    weigandmode                     integer NOT NULL DEFAULT 0,
+    abamode                         integer NOT NULL DEFAULT 0,
+    keypadenabled                   boolean NOT NULL DEFAULT false,
+    doorpin                         integer NOT NULL DEFAULT 0,
+    pinonlytimeperiod               integer NOT NULL DEFAULT 0,
+    cardonlytimeperiod              integer NOT NULL DEFAULT 0,
+    firstrelaymode                  integer NOT NULL DEFAULT 0,
+    firstrelayactivationtimeperiod  integer NOT NULL DEFAULT 0,
+    firstrelayactiveseconds         smallint NOT NULL DEFAULT 0,
+    rexactivefirstrelay             boolean NOT NULL DEFAULT false,
+    shunttype                       integer NOT NULL DEFAULT 0,
+    secondrelaymode                 integer NOT NULL DEFAULT 0,
+    secondrelayactivationtimeperiod integer NOT NULL DEFAULT 0,
+    secondrelayactiveseconds        smallint NOT NULL DEFAULT 0,
+    sendrequesttoexit               boolean NOT NULL DEFAULT false,
+    sendrequesttoexittimeperiod     integer NOT NULL DEFAULT 0,
+    togglemode                      boolean NOT NULL DEFAULT false,
+    toggletimeperiod                integer NOT NULL DEFAULT 0,
+    readertogglemode                boolean NOT NULL DEFAULT false,
+    alttenantid                     integer,
+    allowsecondrelay                boolean NOT NULL DEFAULT false,
+    comments                        text
+);
+CREATE OR REPLACE FUNCTION dcddoors_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "ControllerID" integer DEFAULT NULL)
+RETURNS SETOF dcddoors
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM dcddoors t
+    WHERE (dcddoors_getlist."ID" IS NULL OR t.id = dcddoors_getlist."ID")
+      AND (dcddoors_getlist."ControllerID" IS NULL OR t.controllerid = dcddoors_getlist."ControllerID")
+    ORDER BY t.id;
+$$;
+
+CREATE TABLE IF NOT EXISTS dcddooralarms (
+    id                 integer PRIMARY KEY,
+    name               text NOT NULL,
+    description        text,
+    doorid             integer NOT NULL,
+    number             smallint NOT NULL DEFAULT 0,
+    ignoretimeperiodid integer NOT NULL DEFAULT 0,
+    shuntdelay         smallint NOT NULL DEFAULT 0,
+    alarmpointmode     integer NOT NULL DEFAULT 0,
+    ajartime           smallint NOT NULL DEFAULT 0,
+    priority           smallint NOT NULL DEFAULT 0,
+    tenantid           integer NOT NULL DEFAULT 0,
+    oldid              integer NOT NULL DEFAULT 0,
+    isactive           boolean NOT NULL DEFAULT true
+);
+CREATE OR REPLACE FUNCTION dcddooralarms_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "DoorID" integer DEFAULT NULL, "ControllerID" integer DEFAULT NULL)
+RETURNS TABLE (id integer, name text, description text, doorid integer, number smallint, ignoretimeperiodid integer,
+    shuntdelay smallint, alarmpointmode integer, ajartime smallint, priority smallint, tenantid integer, oldid integer,
+    isactive boolean, doorname text, controllerid integer)
+LANGUAGE sql STABLE AS $$
+    SELECT a.id, a.name, a.description, a.doorid, a.number, a.ignoretimeperiodid, a.shuntdelay, a.alarmpointmode, a.ajartime,
+           a.priority, a.tenantid, a.oldid, a.isactive, d.name, d.controllerid
+    FROM dcddooralarms a JOIN dcddoors d ON d.id = a.doorid
+    WHERE (dcddooralarms_getlist."ID" IS NULL OR a.id = dcddooralarms_getlist."ID")
+      AND (dcddooralarms_getlist."DoorID" IS NULL OR a.doorid = dcddooralarms_getlist."DoorID")
+      AND (dcddooralarms_getlist."ControllerID" IS NULL OR d.controllerid = dcddooralarms_getlist."ControllerID")
+    ORDER BY a.doorid, a.number;
+$$;
+
+-- The events a door reports (EventTypeID = 025's DoorEventType; AlarmID the door alarm it names).
+CREATE TABLE IF NOT EXISTS dcddoorevents (
+    doorid         integer NOT NULL,
+    eventtypeid    integer NOT NULL,
+    alarmid        integer,
+    name           text,
+    ispredefined   boolean NOT NULL DEFAULT false,
+    createdon      timestamp NOT NULL DEFAULT now(),
+    cardid         integer NOT NULL DEFAULT 0,
+    userid         integer NOT NULL DEFAULT 0,
+    readerformatid integer NOT NULL DEFAULT 0,
+    cardformatid   integer NOT NULL DEFAULT 0,
+    param          integer NOT NULL DEFAULT 0,
+    param2         integer NOT NULL DEFAULT 0
+);
+CREATE OR REPLACE FUNCTION dcddoorevents_getlist("DoorID" integer DEFAULT NULL)
+RETURNS SETOF dcddoorevents
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM dcddoorevents t WHERE dcddoorevents_getlist."DoorID" IS NULL OR t.doorid = dcddoorevents_getlist."DoorID";
+$$;
+
+CREATE TABLE IF NOT EXISTS dcdelevators (
+    id                              integer PRIMARY KEY,
+    name                            text NOT NULL,
+    description                     text,
+    tenantid                        integer NOT NULL DEFAULT 0,
+    controllerid                    integer NOT NULL,
+    online                          boolean NOT NULL DEFAULT true,
+    address                         smallint NOT NULL DEFAULT 0,
+    readertype                      integer NOT NULL DEFAULT 0,
+    weigandmode                     integer NOT NULL DEFAULT 0,
+    abamode                         integer NOT NULL DEFAULT 0,
+    keypadenabled                   boolean NOT NULL DEFAULT false,
+    pin                             integer NOT NULL DEFAULT 0,
+    pinonlytimeperiod               integer NOT NULL DEFAULT 0,
+    cardonlytimeperiod              integer NOT NULL DEFAULT 0,
+    togglemode                      boolean NOT NULL DEFAULT false,
+    slottype                        integer NOT NULL DEFAULT 0,
+    tripleslotsascassette           boolean NOT NULL DEFAULT false,
+    enableremotereportcards         boolean NOT NULL DEFAULT false,
+    remotereportcardseachalarmcount integer NOT NULL DEFAULT 0,
+    enablecarcallaction             boolean NOT NULL DEFAULT false,
+    enableremotearm                 boolean NOT NULL DEFAULT false,
+    bidirection                     boolean NOT NULL DEFAULT false,
+    readcarddisablesarm             boolean NOT NULL DEFAULT false,
+    timeperiodid                    integer NOT NULL DEFAULT 0,
+    rs485reader                     boolean NOT NULL DEFAULT false
+);
+CREATE OR REPLACE FUNCTION dcdelevators_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL)
+RETURNS SETOF dcdelevators
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM dcdelevators t
+    WHERE (dcdelevators_getlist."ID" IS NULL OR t.id = dcdelevators_getlist."ID")
+      AND (dcdelevators_getlist."SiteID" IS NULL OR t.controllerid = dcdelevators_getlist."SiteID")
+    ORDER BY t.id;
+$$;
+
+CREATE TABLE IF NOT EXISTS dcdelevatoralarms (
+    id                 integer PRIMARY KEY,
+    name               text NOT NULL,
+    description        text,
+    elevatorid         integer NOT NULL,
+    number             smallint NOT NULL DEFAULT 0,
+    ignoretimeperiodid integer NOT NULL DEFAULT 0,
+    shuntdelay         smallint NOT NULL DEFAULT 0,
+    priority           smallint NOT NULL DEFAULT 0,
+    tenantid           integer NOT NULL DEFAULT 0,
+    oldid              integer NOT NULL DEFAULT 0
+);
+CREATE OR REPLACE FUNCTION dcdelevatoralarms_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "ElevatorID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL)
+RETURNS TABLE (id integer, name text, description text, elevatorid integer, number smallint, ignoretimeperiodid integer,
+    shuntdelay smallint, priority smallint, tenantid integer, oldid integer, elevatorname text, controllerid integer)
+LANGUAGE sql STABLE AS $$
+    SELECT a.id, a.name, a.description, a.elevatorid, a.number, a.ignoretimeperiodid, a.shuntdelay, a.priority, a.tenantid,
+           a.oldid, e.name, e.controllerid
+    FROM dcdelevatoralarms a JOIN dcdelevators e ON e.id = a.elevatorid
+    WHERE (dcdelevatoralarms_getlist."ID" IS NULL OR a.id = dcdelevatoralarms_getlist."ID")
+      AND (dcdelevatoralarms_getlist."ElevatorID" IS NULL OR a.elevatorid = dcdelevatoralarms_getlist."ElevatorID")
+      AND (dcdelevatoralarms_getlist."SiteID" IS NULL OR e.controllerid = dcdelevatoralarms_getlist."SiteID")
+    ORDER BY a.elevatorid, a.number;
+$$;
+
+-- Elevator cars (ECDs) and the floors each serves.
+CREATE TABLE IF NOT EXISTS dcdelevatorcars (
+    id           integer PRIMARY KEY,
+    controllerid integer NOT NULL,
+    name         text NOT NULL,
+    description  text,
+    address      smallint NOT NULL DEFAULT 0
+);
+CREATE OR REPLACE FUNCTION dcdelevatorcars_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL)
+RETURNS SETOF dcdelevatorcars
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM dcdelevatorcars t
+    WHERE (dcdelevatorcars_getlist."ID" IS NULL OR t.id = dcdelevatorcars_getlist."ID")
+      AND (dcdelevatorcars_getlist."SiteID" IS NULL OR t.controllerid = dcdelevatorcars_getlist."SiteID")
+    ORDER BY t.id;
+$$;
+
+CREATE TABLE IF NOT EXISTS dcdelevatorcarfloor (
+    elevatorcarid integer NOT NULL,
+    floorid       integer NOT NULL,
+    PRIMARY KEY (elevatorcarid, floorid)
+);
+CREATE OR REPLACE FUNCTION dcdelevatorcarfloor_getlist("FloorID" integer DEFAULT NULL, "ElevatorCarID" integer DEFAULT NULL)
+RETURNS SETOF dcdelevatorcarfloor
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM dcdelevatorcarfloor t
+    WHERE (dcdelevatorcarfloor_getlist."FloorID" IS NULL OR t.floorid = dcdelevatorcarfloor_getlist."FloorID")
+      AND (dcdelevatorcarfloor_getlist."ElevatorCarID" IS NULL OR t.elevatorcarid = dcdelevatorcarfloor_getlist."ElevatorCarID");
+$$;
+
+CREATE TABLE IF NOT EXISTS dcdfloors (
+    id                 integer PRIMARY KEY,
+    name               text NOT NULL,
+    description        text,
+    tenantid           integer NOT NULL DEFAULT 0,
+    controllerid       integer NOT NULL,
+    address            smallint NOT NULL DEFAULT 0,
+    elevatorid         integer NOT NULL DEFAULT 0,
+    activetimeperiodid integer NOT NULL DEFAULT 0,
+    secondsactive      smallint NOT NULL DEFAULT 0,
+    relaymode          integer NOT NULL DEFAULT 0,
+    alttenantid        integer,
+    number             integer NOT NULL DEFAULT 0,
+    firelevel          boolean NOT NULL DEFAULT false,
+    usefloorplan       boolean NOT NULL DEFAULT false,
+    floorlevel         integer NOT NULL DEFAULT 0,
+    mapname            text
+);
+CREATE OR REPLACE FUNCTION dcdfloors_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL, "ElevatorID" integer DEFAULT NULL)
+RETURNS SETOF dcdfloors
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM dcdfloors t
+    WHERE (dcdfloors_getlist."ID" IS NULL OR t.id = dcdfloors_getlist."ID")
+      AND (dcdfloors_getlist."SiteID" IS NULL OR t.controllerid = dcdfloors_getlist."SiteID")
+      AND (dcdfloors_getlist."ElevatorID" IS NULL OR t.elevatorid = dcdfloors_getlist."ElevatorID")
+    ORDER BY t.id;
+$$;
+
+-- Remote control devices and their relays (Mode = 025's RcdRelayMode).
+CREATE TABLE IF NOT EXISTS dcdrcds (
+    id           integer PRIMARY KEY,
+    name         text NOT NULL,
+    description  text,
+    tenantid     integer NOT NULL DEFAULT 0,
+    controllerid integer NOT NULL,
+    address      smallint NOT NULL DEFAULT 0
+);
+CREATE OR REPLACE FUNCTION dcdrcds_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL)
+RETURNS SETOF dcdrcds
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM dcdrcds t
+    WHERE (dcdrcds_getlist."ID" IS NULL OR t.id = dcdrcds_getlist."ID")
+      AND (dcdrcds_getlist."SiteID" IS NULL OR t.controllerid = dcdrcds_getlist."SiteID")
+    ORDER BY t.id;
+$$;
+
+CREATE TABLE IF NOT EXISTS dcdrcdrelays (
+    id           integer PRIMARY KEY,
+    name         text NOT NULL,
+    description  text,
+    tenantid     integer NOT NULL DEFAULT 0,
+    rcdid        integer NOT NULL,
+    address      smallint NOT NULL DEFAULT 0,
+    timeperiodid integer NOT NULL DEFAULT 0,
+    timevalue    smallint NOT NULL DEFAULT 0,
+    mode         integer NOT NULL DEFAULT 0
+);
+CREATE OR REPLACE FUNCTION dcdrcdrelays_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "RcdID" integer DEFAULT NULL)
+RETURNS TABLE (id integer, name text, description text, tenantid integer, controllerid integer, rcdid integer, address smallint,
+    timeperiodid integer, timevalue smallint, mode integer, rcdname text, siteid integer)
+LANGUAGE sql STABLE AS $$
+    SELECT r.id, r.name, r.description, r.tenantid, c.controllerid, r.rcdid, r.address, r.timeperiodid, r.timevalue, r.mode,
+           c.name, c.controllerid
+    FROM dcdrcdrelays r JOIN dcdrcds c ON c.id = r.rcdid
+    WHERE (dcdrcdrelays_getlist."ID" IS NULL OR r.id = dcdrcdrelays_getlist."ID")
+      AND (dcdrcdrelays_getlist."RcdID" IS NULL OR r.rcdid = dcdrcdrelays_getlist."RcdID")
+    ORDER BY r.rcdid, r.address;
+$$;

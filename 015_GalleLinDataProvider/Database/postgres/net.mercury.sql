@@ -128,3 +128,157 @@ RETURNS SETOF mercurycardformats
 LANGUAGE sql STABLE AS $$
     SELECT * FROM mercurycardformats t WHERE mercurycardformats_getlist."CardFormatID" IS NULL OR t.id = mercurycardformats_getlist."CardFormatID";
 $$;
+
+-- Doors, readers, inputs, elevators and their floors (columns named as 016's MercuryDoor,
+-- MercuryReader, MercuryInput, MercuryElevator, MercuryElevatorFloor): each on its controller at
+-- its hardware address (MRModelID, Channel, Sio, Number); a door names its readers, inputs and
+-- outputs by ID; an elevator floor carries its input's, output's and elevator's names.
+CREATE TABLE IF NOT EXISTS mercurydoors (
+    id                        integer PRIMARY KEY,
+    name                      text NOT NULL,
+    description               text,
+    controllerid              integer NOT NULL,
+    online                    boolean NOT NULL DEFAULT true,
+    mrmodelid                 smallint NOT NULL DEFAULT 0,
+    channel                   smallint NOT NULL DEFAULT 0,
+    sio                       smallint NOT NULL DEFAULT 0,
+    number                    smallint NOT NULL DEFAULT 0,
+    ishasrex                  boolean NOT NULL DEFAULT false,
+    rexid                     integer,
+    rexdisabletimeperiodid    integer NOT NULL DEFAULT 0,
+    ishasegress               boolean NOT NULL DEFAULT false,
+    egressid                  integer,
+    egressdisabletimeperiodid integer NOT NULL DEFAULT 0,
+    unlockonrex               boolean NOT NULL DEFAULT false,
+    relockafteropen           boolean NOT NULL DEFAULT false,
+    unlocktime                smallint NOT NULL DEFAULT 0,
+    minimumunlocktime         smallint NOT NULL DEFAULT 0,
+    shunttime                 smallint NOT NULL DEFAULT 0,
+    secondaryshunttime        smallint NOT NULL DEFAULT 0,
+    contactmonitorid          integer NOT NULL DEFAULT 0,
+    lockrelayid               integer NOT NULL DEFAULT 0,
+    secondaryshuntrelayid     integer,
+    inreaderid                integer NOT NULL DEFAULT 0,
+    outreaderid               integer,
+    autounlocktimeperiodid    integer NOT NULL DEFAULT 0,
+    firstmanin                boolean NOT NULL DEFAULT false,
+    comment                   text,
+    alttenantid               integer,
+    toggletimeperiodid        integer NOT NULL DEFAULT 0,
+    tenantid                  integer NOT NULL DEFAULT 0
+);
+CREATE OR REPLACE FUNCTION mercurydoors_getlist("ID" integer DEFAULT NULL, "ControllerID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS SETOF mercurydoors
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM mercurydoors t
+    WHERE (mercurydoors_getlist."ID" IS NULL OR t.id = mercurydoors_getlist."ID")
+      AND (mercurydoors_getlist."ControllerID" IS NULL OR t.controllerid = mercurydoors_getlist."ControllerID")
+    ORDER BY t.id;
+$$;
+
+CREATE TABLE IF NOT EXISTS mercuryreaders (
+    id                 integer PRIMARY KEY,
+    name               text NOT NULL,
+    description        text,
+    controllerid       integer NOT NULL,
+    online             boolean NOT NULL DEFAULT true,
+    mrmodelid          smallint NOT NULL DEFAULT 0,
+    channel            smallint NOT NULL DEFAULT 0,
+    sio                smallint NOT NULL DEFAULT 0,
+    number             smallint NOT NULL DEFAULT 0,
+    readertechnologyid integer NOT NULL DEFAULT 0,
+    keypadtype         integer NOT NULL DEFAULT 0,
+    keypadsettings     integer NOT NULL DEFAULT 0,
+    pintimeperiodid    integer NOT NULL DEFAULT 0,
+    offlinereadermode  integer NOT NULL DEFAULT 0,
+    comment            text,
+    tenantid           integer NOT NULL DEFAULT 0
+);
+CREATE OR REPLACE FUNCTION mercuryreaders_getlist("ID" integer DEFAULT NULL, "ControllerID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS SETOF mercuryreaders
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM mercuryreaders t
+    WHERE (mercuryreaders_getlist."ID" IS NULL OR t.id = mercuryreaders_getlist."ID")
+      AND (mercuryreaders_getlist."ControllerID" IS NULL OR t.controllerid = mercuryreaders_getlist."ControllerID")
+    ORDER BY t.id;
+$$;
+
+CREATE TABLE IF NOT EXISTS mercuryinputs (
+    id           integer PRIMARY KEY,
+    name         text NOT NULL,
+    description  text,
+    controllerid integer NOT NULL,
+    online       boolean NOT NULL DEFAULT true,
+    mrmodelid    smallint NOT NULL DEFAULT 0,
+    channel      smallint NOT NULL DEFAULT 0,
+    sio          smallint NOT NULL DEFAULT 0,
+    number       smallint NOT NULL DEFAULT 0,
+    isopen       boolean NOT NULL DEFAULT false,
+    issupervised boolean NOT NULL DEFAULT false,
+    islatching   boolean NOT NULL DEFAULT false,
+    entrydelay   smallint NOT NULL DEFAULT 0,
+    comment      text,
+    tenantid     integer NOT NULL DEFAULT 0
+);
+CREATE OR REPLACE FUNCTION mercuryinputs_getlist("ID" integer DEFAULT NULL, "ControllerID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS SETOF mercuryinputs
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM mercuryinputs t
+    WHERE (mercuryinputs_getlist."ID" IS NULL OR t.id = mercuryinputs_getlist."ID")
+      AND (mercuryinputs_getlist."ControllerID" IS NULL OR t.controllerid = mercuryinputs_getlist."ControllerID")
+    ORDER BY t.id;
+$$;
+
+CREATE TABLE IF NOT EXISTS mercuryelevators (
+    id                 integer PRIMARY KEY,
+    name               text NOT NULL,
+    description        text,
+    controllerid       integer NOT NULL,
+    online             boolean NOT NULL DEFAULT true,
+    readerid           integer NOT NULL DEFAULT 0,
+    nofeedback         boolean NOT NULL DEFAULT false,
+    outputpulsetime    smallint NOT NULL DEFAULT 0,
+    comment            text,
+    inputselectiontime smallint NOT NULL DEFAULT 0,
+    tenantid           integer NOT NULL DEFAULT 0
+);
+CREATE OR REPLACE FUNCTION mercuryelevators_getlist("ID" integer DEFAULT NULL, "ControllerID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS SETOF mercuryelevators
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM mercuryelevators t
+    WHERE (mercuryelevators_getlist."ID" IS NULL OR t.id = mercuryelevators_getlist."ID")
+      AND (mercuryelevators_getlist."ControllerID" IS NULL OR t.controllerid = mercuryelevators_getlist."ControllerID")
+    ORDER BY t.id;
+$$;
+
+CREATE TABLE IF NOT EXISTS mercuryelevatorfloors (
+    id         integer PRIMARY KEY,
+    elevatorid integer NOT NULL,
+    floor      smallint NOT NULL DEFAULT 0,
+    inputid    integer,
+    outputid   integer NOT NULL,
+    tenantid   integer NOT NULL DEFAULT 0,
+    idx        integer NOT NULL DEFAULT 0
+);
+CREATE OR REPLACE FUNCTION mercuryelevatorfloors_getlist("ElevatorID" integer DEFAULT NULL, "ControllerID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS TABLE (id integer, elevatorid integer, floor smallint, inputid integer, outputid integer, inputname text, outputname text,
+    controllerid integer, elevatorname text, tenantid integer, idx integer)
+LANGUAGE sql STABLE AS $$
+    SELECT f.id, f.elevatorid, f.floor, f.inputid, f.outputid, i.name, o.name, e.controllerid, e.name, f.tenantid, f.idx
+    FROM mercuryelevatorfloors f
+    JOIN mercuryelevators e ON e.id = f.elevatorid
+    LEFT JOIN mercuryinputs i ON i.id = f.inputid
+    LEFT JOIN mercuryoutputs o ON o.id = f.outputid
+    WHERE (mercuryelevatorfloors_getlist."ElevatorID" IS NULL OR f.elevatorid = mercuryelevatorfloors_getlist."ElevatorID")
+      AND (mercuryelevatorfloors_getlist."ControllerID" IS NULL OR e.controllerid = mercuryelevatorfloors_getlist."ControllerID")
+    ORDER BY f.elevatorid, f.idx;
+$$;
+
+-- A floor (an elevator floor by its ID): its elevator's name and controller.
+CREATE OR REPLACE FUNCTION mercuryfloors_getlist("ID" integer DEFAULT NULL)
+RETURNS TABLE (name text, elevatorid integer, floor smallint, controllerid integer)
+LANGUAGE sql STABLE AS $$
+    SELECT e.name, f.elevatorid, f.floor, e.controllerid
+    FROM mercuryelevatorfloors f JOIN mercuryelevators e ON e.id = f.elevatorid
+    WHERE mercuryfloors_getlist."ID" IS NULL OR f.id = mercuryfloors_getlist."ID";
+$$;
