@@ -166,6 +166,12 @@ namespace GalleLin.DataProvider
 						.WithSqlParam("DataID", deviceMap.DataID)
 						.WithSqlParam("Name", p => p.Size = 150, deviceMap.Name)
 						.WithSqlParam("DeviceOrder", deviceMap.DeviceOrder)
+						.WithSqlParam("ObjectID", deviceMap.ObjectID)
+						.WithSqlParam("DeviceNumber", deviceMap.DeviceNumber)
+						.WithSqlParam("MRModelID", deviceMap.MRModelID)
+						.WithSqlParam("Channel", deviceMap.Channel)
+						.WithSqlParam("Sio", deviceMap.Sio)
+						.WithSqlParam("Number", deviceMap.Number)
 						;
 
 					// The return value is read but not checked here; a failure has to surface as
@@ -197,6 +203,12 @@ namespace GalleLin.DataProvider
 						.WithSqlParam("DataID", deviceMap.DataID)
 						.WithSqlParam("Name", p => p.Size = 150, deviceMap.Name)
 						.WithSqlParam("DeviceOrder", deviceMap.DeviceOrder)
+						.WithSqlParam("ObjectID", deviceMap.ObjectID)
+						.WithSqlParam("DeviceNumber", deviceMap.DeviceNumber)
+						.WithSqlParam("MRModelID", deviceMap.MRModelID)
+						.WithSqlParam("Channel", deviceMap.Channel)
+						.WithSqlParam("Sio", deviceMap.Sio)
+						.WithSqlParam("Number", deviceMap.Number)
 						;
 
 					// Cancellation is passed both to ExecuteCodeAsync and to the procedure call,

@@ -202,6 +202,10 @@ namespace GalleLin.Communicators.MercuryCommunicator
         {
             switch (type)
             {
+                case MercuryDeviceType.Door:
+                    return ObjectType.MercuryDoor;
+                case MercuryDeviceType.Elevator:
+                    return ObjectType.MercuryElevator;
                 case MercuryDeviceType.Reader:
                     return ObjectType.MercuryReader;
                 case MercuryDeviceType.OPTM:

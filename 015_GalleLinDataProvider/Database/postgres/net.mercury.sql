@@ -282,3 +282,37 @@ LANGUAGE sql STABLE AS $$
     FROM mercuryelevatorfloors f JOIN mercuryelevators e ON e.id = f.elevatorid
     WHERE mercuryfloors_getlist."ID" IS NULL OR f.id = mercuryfloors_getlist."ID";
 $$;
+
+-- The device map's numbering (037 DeviceMap): the objects of a type (Door 2, Reader 3, Input 4,
+-- Output 5, Elevator 6) configured on a controller and not yet in its map, with their hardware
+-- address; the numbers a type already uses there; a new map row as 037 fills it.
+CREATE OR REPLACE FUNCTION mercurydevicemap_getadded("ControllerID" integer, "ObjectType" integer)
+RETURNS SETOF mercurydevicemap
+LANGUAGE sql STABLE AS $$
+    SELECT o.controllerid, o.id, mercurydevicemap_getadded."ObjectType", 0, o.mrmodelid, o.channel, o.sio, o.number
+    FROM (SELECT id, controllerid, mrmodelid, channel, sio, number, 2 AS devicetype FROM mercurydoors
+          UNION ALL SELECT id, controllerid, mrmodelid, channel, sio, number, 3 FROM mercuryreaders
+          UNION ALL SELECT id, controllerid, mrmodelid, channel, sio, number, 4 FROM mercuryinputs
+          UNION ALL SELECT id, controllerid, mrmodelid, channel, sio, number, 5 FROM mercuryoutputs
+          UNION ALL SELECT id, controllerid, 0::smallint, 0::smallint, 0::smallint, -1::smallint, 6 FROM mercuryelevators) o
+    WHERE o.controllerid = mercurydevicemap_getadded."ControllerID" AND o.devicetype = mercurydevicemap_getadded."ObjectType"
+      AND NOT EXISTS (SELECT 1 FROM mercurydevicemap m WHERE m.controllerid = o.controllerid AND m.devicetype = o.devicetype AND m.objectid = o.id)
+    ORDER BY o.id;
+$$;
+CREATE OR REPLACE FUNCTION mercurydevicemap_getbusydevicenumbers("ControllerID" integer, "ObjectType" integer)
+RETURNS TABLE (devicenumber integer)
+LANGUAGE sql STABLE AS $$
+    SELECT m.devicenumber FROM mercurydevicemap m
+    WHERE m.controllerid = mercurydevicemap_getbusydevicenumbers."ControllerID" AND m.devicetype = mercurydevicemap_getbusydevicenumbers."ObjectType";
+$$;
+CREATE OR REPLACE FUNCTION mercurydevicemap_add("DeviceType" integer, "ControllerID" integer, "ObjectID" integer, "DeviceNumber" integer,
+    "MRModelID" smallint DEFAULT 0, "Channel" smallint DEFAULT 0, "Sio" smallint DEFAULT 0, "Number" smallint DEFAULT -1,
+    "DevID" integer DEFAULT NULL, "OutputID" integer DEFAULT NULL, "InputID" integer DEFAULT NULL, "ReaderID" integer DEFAULT NULL,
+    "DataID" integer DEFAULT NULL, "Name" text DEFAULT NULL, "DeviceOrder" integer DEFAULT NULL)
+RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO mercurydevicemap (controllerid, objectid, devicetype, devicenumber, mrmodelid, channel, sio, number)
+    VALUES (mercurydevicemap_add."ControllerID", mercurydevicemap_add."ObjectID", mercurydevicemap_add."DeviceType", mercurydevicemap_add."DeviceNumber",
+            mercurydevicemap_add."MRModelID", mercurydevicemap_add."Channel", mercurydevicemap_add."Sio", mercurydevicemap_add."Number")
+    ON CONFLICT (controllerid, devicetype, objectid) DO NOTHING;
+$$;

@@ -8,6 +8,8 @@ using GalleLin.Communicators.MercuryCommunicator;
 using GalleLin.Tests.ControllerManager;
 using MercuryScpDriver;
 using Xunit;
+using DoorControl = GalleLin.Common.EventStateValue.MercuryDoor.ControlStatus.ValueIDs;
+using DoorSecurityMode = GalleLin.Common.EventStateValue.MercuryDoor.SecurityMode.ValueIDs;
 using OutputControl = GalleLin.Common.EventStateValue.MercuryOutput.ControlStatus.ValueIDs;
 using OutputStatus = GalleLin.Common.EventStateValue.MercuryOutput.OutputStatus.ValueIDs;
 
@@ -17,11 +19,12 @@ namespace GalleLin.Tests.Mercury
     /// The Mercury communicator (037) behind the controller manager, driving the SCP driver
     /// stand-in (stubs/MercuryScpDriver), which keeps the simulated controller and answers from the
     /// commands it gets. The company database holds one online controller (SCP 1) with one output
-    /// on control point 3.
+    /// on control point 3, and one door, which 037 numbers in its device map (the first free
+    /// reader number, ACR 0).
     /// </summary>
     public sealed class MercuryJobFixture : CommunicatorJobFixture
     {
-        public const int ControllerID = 1, OutputID = 21, ControlPoint = 3;
+        public const int ControllerID = 1, OutputID = 21, ControlPoint = 3, DoorID = 31, Acr = 0;
         public const short PulseDuration = 5;
 
         protected override string Prefix => "mercurytest ";
@@ -36,6 +39,7 @@ namespace GalleLin.Tests.Mercury
             await Execute(net, "INSERT INTO mercurycontrollers (id, name, online, typeid, address, timezoneid, username, password, ipaddress, ipport) VALUES (@p0, 'Panel', true, 1, 0, 'UTC', 'admin', 'pass', '127.0.0.1', 3001)", ControllerID);
             await Execute(net, "INSERT INTO mercuryoutputs (id, name, controllerid, mrmodelid, channel, sio, number, pulsetype, pulseduration) VALUES (@p0, 'Siren', @p1, 82, 0, 0, 1, 0, @p2)", OutputID, ControllerID, PulseDuration);
             await Execute(net, "INSERT INTO mercurydevicemap (controllerid, objectid, devicetype, devicenumber, mrmodelid, channel, sio, number) VALUES (@p0, @p1, 5, @p2, 82, 0, 0, 1), (@p0, @p1, 240, @p2, 0, 0, 0, -1)", ControllerID, OutputID, ControlPoint);
+            await Execute(net, "INSERT INTO mercurydoors (id, name, controllerid, mrmodelid, channel, sio, number, unlocktime) VALUES (@p0, 'Entrance', @p1, 82, 0, 0, 0, 5)", DoorID, ControllerID);
         }
     }
 
@@ -56,11 +60,19 @@ namespace GalleLin.Tests.Mercury
             return MemoryMarshal.AsBytes(MemoryMarshal.CreateSpan(ref cmnd, 1)).Slice(4).ToArray();
         }
 
-        private async Task<ReceivedCommand> CommandAsync(byte[] record)
+        /// <summary>The reader-mode command 037 builds for a door unlock (CC_ACR_MODE, Unlock), as the driver gets its record.</summary>
+        private static byte[] AcrModeCommand(ACRMode mode)
+        {
+            var cmnd = new SCP_CMND { command = CommandType.ACRCmnd };
+            cmnd.cu.acr_mode = new CC_ACR_MODE { scp_number = MercuryJobFixture.ControllerID, acr_number = MercuryJobFixture.Acr, acr_mode = mode };
+            return MemoryMarshal.AsBytes(MemoryMarshal.CreateSpan(ref cmnd, 1)).Slice(4).ToArray();
+        }
+
+        private async Task<ReceivedCommand> CommandAsync(byte[] record, CommandType type = CommandType.ControlPointCmnd)
         {
             for (var i = 0; i < 200; i++)
             {
-                var found = ScpDriver.Received().FirstOrDefault(c => c.Command == (int)CommandType.ControlPointCmnd && c.Record.SequenceEqual(record));
+                var found = ScpDriver.Received().FirstOrDefault(c => c.Command == (int)type && c.Record.SequenceEqual(record));
                 if (found != null)
                     return found;
                 await Task.Delay(100);
@@ -92,6 +104,22 @@ namespace GalleLin.Tests.Mercury
 
             Assert.NotNull(await CommandAsync(ControlPointCommand(CPCommandType.Deactivate)));
             Assert.NotNull(await fixture.EventAsync(e => e.ObjectID == MercuryJobFixture.OutputID && e.StateValueID.Value.EndsWith("." + OutputStatus.Normal)));
+        }
+
+        [Fact]
+        public async Task Door_unlock_over_grpc_reaches_the_driver_as_the_reader_mode_command_and_comes_back_as_the_doors_events()
+        {
+            await fixture.Send(HardwareCommands.Door_Unlock, ObjectType.MercuryDoor, MercuryJobFixture.DoorID);
+
+            var command = await CommandAsync(AcrModeCommand(ACRMode.Unlock), CommandType.ACRCmnd);
+            Assert.NotNull(command);
+            Assert.Equal(MercuryJobFixture.ControllerID, command.Scp);
+            // The controller's acknowledgement finishes the command as the door's Unlocked.
+            var unlocked = await fixture.EventAsync(e => e.ObjectID == MercuryJobFixture.DoorID && e.StateValueID.Value == typeof(DoorControl).FullName + "." + DoorControl.Unlocked);
+            Assert.NotNull(unlocked);
+            Assert.Equal((int)ObjectType.MercuryDoor, unlocked.ObjectTypeID);
+            // Its reader-mode transaction for ACR 0 is the door's security mode.
+            Assert.NotNull(await fixture.EventAsync(e => e.ObjectID == MercuryJobFixture.DoorID && e.StateValueID.Value.StartsWith(typeof(DoorSecurityMode).FullName + ".")));
         }
     }
 }
