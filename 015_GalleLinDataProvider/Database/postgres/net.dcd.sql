@@ -56,10 +56,17 @@ LANGUAGE sql STABLE AS $$
       AND (dcddevicemap_getlist."ControllerID" IS NULL OR t.controllerid = dcddevicemap_getlist."ControllerID")
       AND (dcddevicemap_getlist."ObjectID" IS NULL OR t.objectid = dcddevicemap_getlist."ObjectID");
 $$;
+-- A device (or all of a type on a site) has been sent to the site (017 DeviceMapItem.Update): a
+-- deleted one, or an offline one changed since its last download, is off the site and leaves the
+-- map; the rest are downloaded as of now.
 CREATE OR REPLACE FUNCTION dcddevicemap_update("ControllerID" integer, "TypeID" integer, "ObjectID" integer DEFAULT NULL, "OwnerTypeID" integer DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
-    UPDATE dcddevicemap SET dateupdate = now()
+    DELETE FROM dcddevicemap
+    WHERE controllerid = dcddevicemap_update."ControllerID" AND objecttypeid = dcddevicemap_update."TypeID"
+      AND (dcddevicemap_update."ObjectID" IS NULL OR objectid = dcddevicemap_update."ObjectID")
+      AND (stateid = 3 OR (stateid = 2 AND (datedownload IS NULL OR dateupdate > datedownload)));
+    UPDATE dcddevicemap SET datedownload = now()
     WHERE controllerid = dcddevicemap_update."ControllerID" AND objecttypeid = dcddevicemap_update."TypeID"
       AND (dcddevicemap_update."ObjectID" IS NULL OR objectid = dcddevicemap_update."ObjectID");
 $$;
@@ -340,4 +347,129 @@ LANGUAGE sql STABLE AS $$
     WHERE (dcdrcdrelays_getlist."ID" IS NULL OR r.id = dcdrcdrelays_getlist."ID")
       AND (dcdrcdrelays_getlist."RcdID" IS NULL OR r.rcdid = dcdrcdrelays_getlist."RcdID")
     ORDER BY r.rcdid, r.address;
+$$;
+
+-- What a door's download reads besides the door (016's DCDDoorRelayActiveAlarm,
+-- DCDDoorCardFormat, DCDSiteElevatorCardFormat): the door alarms that activate its relay, the card
+-- formats its reader takes (RowNumber: the reader's format slot), those of a site's elevators.
+CREATE TABLE IF NOT EXISTS dcddoorrelayactivealarms (
+    doorid  integer NOT NULL,
+    alarmid integer NOT NULL,
+    PRIMARY KEY (doorid, alarmid)
+);
+CREATE OR REPLACE FUNCTION dcddoorrelayactivealarms_getlist("DoorID" integer DEFAULT NULL)
+RETURNS SETOF dcddoorrelayactivealarms
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM dcddoorrelayactivealarms t WHERE dcddoorrelayactivealarms_getlist."DoorID" IS NULL OR t.doorid = dcddoorrelayactivealarms_getlist."DoorID";
+$$;
+
+CREATE TABLE IF NOT EXISTS dcddoorcardformats (
+    doorid       integer NOT NULL,
+    cardformatid integer NOT NULL,
+    rownumber    smallint NOT NULL DEFAULT 0,
+    PRIMARY KEY (doorid, cardformatid)
+);
+CREATE OR REPLACE FUNCTION dcddoorcardformats_getlist("DoorID" integer DEFAULT NULL)
+RETURNS SETOF dcddoorcardformats
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM dcddoorcardformats t WHERE dcddoorcardformats_getlist."DoorID" IS NULL OR t.doorid = dcddoorcardformats_getlist."DoorID"
+    ORDER BY t.doorid, t.rownumber;
+$$;
+
+CREATE TABLE IF NOT EXISTS dcdsiteelevatorcardformats (
+    siteid       integer NOT NULL,
+    cardformatid integer NOT NULL,
+    rownumber    smallint NOT NULL DEFAULT 0,
+    PRIMARY KEY (siteid, cardformatid)
+);
+CREATE OR REPLACE FUNCTION dcdsiteelevatorcardformats_getlist("SiteID" integer DEFAULT NULL)
+RETURNS SETOF dcdsiteelevatorcardformats
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM dcdsiteelevatorcardformats t WHERE dcdsiteelevatorcardformats_getlist."SiteID" IS NULL OR t.siteid = dcdsiteelevatorcardformats_getlist."SiteID"
+    ORDER BY t.siteid, t.rownumber;
+$$;
+
+-- A card format by the door or elevator car (ECD) whose reader takes it.
+CREATE OR REPLACE FUNCTION dcdcardformats_getlistbydoorid("DoorID" integer)
+RETURNS TABLE (cardformatid integer, cardtypeid integer)
+LANGUAGE sql STABLE AS $$
+    SELECT f.cardformatid, c.cardtypeid FROM dcddoorcardformats f JOIN cardformats c ON c.id = f.cardformatid
+    WHERE f.doorid = dcdcardformats_getlistbydoorid."DoorID" ORDER BY f.rownumber;
+$$;
+CREATE OR REPLACE FUNCTION dcdcardformats_getlistbyecdid("EcdID" integer)
+RETURNS TABLE (cardformatid integer, cardtypeid integer)
+LANGUAGE sql STABLE AS $$
+    SELECT f.cardformatid, c.cardtypeid FROM dcdelevatorcars e
+    JOIN dcdsiteelevatorcardformats f ON f.siteid = e.controllerid JOIN cardformats c ON c.id = f.cardformatid
+    WHERE e.id = dcdcardformats_getlistbyecdid."EcdID" ORDER BY f.rownumber;
+$$;
+
+-- What has been sent to a site: its holidays and time periods by their hardware numbers, its
+-- access levels and access-level objects, a cardholder's cards and access levels (each as of its
+-- download date).
+CREATE TABLE IF NOT EXISTS dcdholidaysmapdownloads (
+    siteid       integer NOT NULL,
+    holidayid    integer NOT NULL,
+    hardwareid   smallint NOT NULL,
+    datedownload timestamp,
+    dateholiday  timestamp,
+    PRIMARY KEY (siteid, holidayid)
+);
+CREATE OR REPLACE FUNCTION dcdholidaysmap_update("SiteID" integer, "HolidayID" integer, "HardwareID" smallint, "DateDownload" timestamp DEFAULT NULL, "DateHoliday" timestamp DEFAULT NULL)
+RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO dcdholidaysmapdownloads VALUES (dcdholidaysmap_update."SiteID", dcdholidaysmap_update."HolidayID", dcdholidaysmap_update."HardwareID",
+        dcdholidaysmap_update."DateDownload", dcdholidaysmap_update."DateHoliday")
+    ON CONFLICT (siteid, holidayid) DO UPDATE SET hardwareid = EXCLUDED.hardwareid, datedownload = EXCLUDED.datedownload, dateholiday = EXCLUDED.dateholiday;
+$$;
+CREATE TABLE IF NOT EXISTS dcdtimeperiodsmapdownloads (
+    siteid       integer NOT NULL,
+    timeperiodid integer NOT NULL,
+    hardwareid   smallint NOT NULL,
+    datedownload timestamp,
+    PRIMARY KEY (siteid, timeperiodid)
+);
+CREATE OR REPLACE FUNCTION dcdtimeperiodsmap_update("SiteID" integer, "TimePeriodID" integer, "HardwareID" smallint, "DateDownload" timestamp DEFAULT NULL)
+RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO dcdtimeperiodsmapdownloads VALUES (dcdtimeperiodsmap_update."SiteID", dcdtimeperiodsmap_update."TimePeriodID", dcdtimeperiodsmap_update."HardwareID",
+        dcdtimeperiodsmap_update."DateDownload")
+    ON CONFLICT (siteid, timeperiodid) DO UPDATE SET hardwareid = EXCLUDED.hardwareid, datedownload = EXCLUDED.datedownload;
+$$;
+CREATE TABLE IF NOT EXISTS dcdaccesslevelsmapdownloads (
+    siteid       integer PRIMARY KEY,
+    datedownload timestamp NOT NULL
+);
+CREATE OR REPLACE FUNCTION dcdaccesslevelsmap_update("ControllerID" integer)
+RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO dcdaccesslevelsmapdownloads VALUES (dcdaccesslevelsmap_update."ControllerID", now())
+    ON CONFLICT (siteid) DO UPDATE SET datedownload = EXCLUDED.datedownload;
+$$;
+CREATE TABLE IF NOT EXISTS dcdaccesslevelobjectsmapdownloads (
+    accesslevelid integer PRIMARY KEY,
+    datedownload  timestamp NOT NULL
+);
+CREATE OR REPLACE FUNCTION dcdaccesslevelobjectsmap_update("AccessLevelID" integer DEFAULT NULL)
+RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO dcdaccesslevelobjectsmapdownloads
+    SELECT a.id, now() FROM accesslevels a WHERE dcdaccesslevelobjectsmap_update."AccessLevelID" IS NULL OR a.id = dcdaccesslevelobjectsmap_update."AccessLevelID"
+    ON CONFLICT (accesslevelid) DO UPDATE SET datedownload = EXCLUDED.datedownload;
+$$;
+CREATE TABLE IF NOT EXISTS dcdcardholdersmapdownloads (
+    cardholderid integer PRIMARY KEY,
+    datedownload timestamp NOT NULL
+);
+CREATE OR REPLACE FUNCTION dcdcardaccesslevelsmap_update("CardholderID" integer DEFAULT NULL)
+RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO dcdcardholdersmapdownloads
+    SELECT h.id, now() FROM cardholders h WHERE dcdcardaccesslevelsmap_update."CardholderID" IS NULL OR h.id = dcdcardaccesslevelsmap_update."CardholderID"
+    ON CONFLICT (cardholderid) DO UPDATE SET datedownload = EXCLUDED.datedownload;
+$$;
+CREATE OR REPLACE FUNCTION dcdcardsmap_update("CardholderID" integer DEFAULT NULL)
+RETURNS void
+LANGUAGE sql AS $$
+    SELECT dcdcardaccesslevelsmap_update(dcdcardsmap_update."CardholderID");
 $$;

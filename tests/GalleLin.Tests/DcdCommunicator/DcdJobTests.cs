@@ -13,13 +13,14 @@ namespace GalleLin.Tests.DcdCommunicator
     /// <summary>
     /// The DCD communicator (017) behind the controller manager (CommunicatorJobFixture), with a
     /// stand-in DCD site on loopback (stubs/DcdDevice). The company database holds one online site
-    /// at the stand-in's port and one door mapped to it.
+    /// at the stand-in's port and one door mapped to it; a door just added (configured and mapped,
+    /// not yet downloaded) and a door just removed (its map row offline, not yet downloaded).
     /// </summary>
     public sealed class DcdJobFixture : CommunicatorJobFixture
     {
-        public const int SiteID = 1, DoorID = 5;
+        public const int SiteID = 1, DoorID = 5, AddedDoorID = 6, RemovedDoorID = 8;
         public const ushort SiteAddress = 7;
-        public const byte DoorAddress = 3;
+        public const byte DoorAddress = 3, AddedDoorAddress = 4, RemovedDoorAddress = 9;
         public const int SiteBoard = 127;
         public DcdDeviceStub Device { get; } = DeviceOnShortPort();
 
@@ -33,6 +34,8 @@ namespace GalleLin.Tests.DcdCommunicator
             await Execute(net, $"INSERT INTO dcdsites (id, address, sortid, name, hwoptions, timeout, controllertohost, ipaddress, ipport, online, timezoneid, daylightsavingenabled, useencryption) VALUES ({SiteID}, {SiteAddress}, 1, 'Site', 0, 5000, false, '127.0.0.1', @p0, true, 'UTC', false, false)", (short)Device.Port);
             // The door (its own owner) and the site itself, which the site reports as board 127.
             await Execute(net, $"INSERT INTO dcddevicemap (objectid, deviceaddr, controllerid, controlleraddr, objecttypeid, stateid, name) VALUES ({DoorID}, {DoorAddress}, {SiteID}, {SiteAddress}, {(int)ObjectType.DCDDoor}, 0, @p0), ({SiteID}, {SiteBoard}, {SiteID}, {SiteAddress}, {(int)ObjectType.DCDSite}, 0, 'Site')", "Door");
+            await Execute(net, $"INSERT INTO dcddoors (id, name, controllerid, address) VALUES ({AddedDoorID}, 'Added door', {SiteID}, {AddedDoorAddress})");
+            await Execute(net, $"INSERT INTO dcddevicemap (objectid, deviceaddr, controllerid, controlleraddr, objecttypeid, stateid, dateupdate, name) VALUES ({AddedDoorID}, {AddedDoorAddress}, {SiteID}, {SiteAddress}, {(int)ObjectType.DCDDoor}, 0, now(), 'Added door'), ({RemovedDoorID}, {RemovedDoorAddress}, {SiteID}, {SiteAddress}, {(int)ObjectType.DCDDoor}, 2, now(), 'Removed door')");
         }
 
         /// <summary>Commands go only to an online site: waits for the driver to report the stand-in online.</summary>
@@ -103,6 +106,22 @@ namespace GalleLin.Tests.DcdCommunicator
             Assert.Equal((int)ObjectType.DCDSite, received.ObjectTypeID);
             Assert.Equal(DcdJobFixture.SiteID, received.ObjectID);
             Assert.Equal(DcdJobFixture.CompanyID, received.CompanyID);
+        }
+
+        [Fact]
+        public async Task A_door_download_over_grpc_stores_the_added_door_as_downloaded_and_drops_the_removed_door_from_the_map()
+        {
+            await fixture.Send(HardwareCommands.FullDownload, ObjectType.DCDDoor, DcdJobFixture.AddedDoorID);
+
+            var net = "dcdtest MillenniumNet";
+            object downloaded = null, removed = 1L;
+            for (var until = DateTime.UtcNow.AddSeconds(30); DateTime.UtcNow < until && (downloaded is null or DBNull || !Equals(removed, 0L)); await Task.Delay(200))
+            {
+                downloaded = TestDatabase.Scalar(net, $"SELECT datedownload FROM dcddevicemap WHERE objectid = {DcdJobFixture.AddedDoorID} AND objecttypeid = {(int)ObjectType.DCDDoor}");
+                removed = TestDatabase.Scalar(net, $"SELECT count(*) FROM dcddevicemap WHERE objectid = {DcdJobFixture.RemovedDoorID}");
+            }
+            Assert.IsType<DateTime>(downloaded);
+            Assert.Equal(0L, removed);
         }
     }
 }
