@@ -279,6 +279,10 @@ namespace GalleLin.DataProvider
 					command ??= this
 						.LoadStoredProc("MercuryDeviceMap_Delete")
 						.WithSqlParam("ID", deviceMap.ID)
+						.WithSqlParam("ControllerID", deviceMap.ControllerID)
+						.WithSqlParam("DeviceType", (value) => value.DbType = DbType.Int32, deviceMap.DeviceType)
+						.WithSqlParam("ObjectID", deviceMap.ObjectID)
+						.WithSqlParam("DeviceNumber", deviceMap.DeviceNumber)
 						;
 
 					command.ExecuteStoredProc(h => h.GetReturnValue());
@@ -298,6 +302,10 @@ namespace GalleLin.DataProvider
 					command ??= this
 						.LoadStoredProc("MercuryDeviceMap_Delete")
 						.WithSqlParam("ID", deviceMap.ID)
+						.WithSqlParam("ControllerID", deviceMap.ControllerID)
+						.WithSqlParam("DeviceType", (value) => value.DbType = DbType.Int32, deviceMap.DeviceType)
+						.WithSqlParam("ObjectID", deviceMap.ObjectID)
+						.WithSqlParam("DeviceNumber", deviceMap.DeviceNumber)
 						;
 
 					await command.ExecuteStoredProcAsync(async h => await h.GetReturnValueAsync(),ct: ct);

@@ -316,3 +316,195 @@ LANGUAGE sql AS $$
             mercurydevicemap_add."MRModelID", mercurydevicemap_add."Channel", mercurydevicemap_add."Sio", mercurydevicemap_add."Number")
     ON CONFLICT (controllerid, devicetype, objectid) DO NOTHING;
 $$;
+
+-- The device map's download state (037 DeviceMap): the map rows of a type on a controller to send
+-- (all of them: this schema keeps no per-row download date) and those whose object is no longer
+-- configured; a removed row (by its controller, type, object and number).
+CREATE OR REPLACE FUNCTION mercurydevicemap_gettodownload("ControllerID" integer, "ObjectType" integer, "FullDownload" boolean DEFAULT NULL)
+RETURNS SETOF mercurydevicemap
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM mercurydevicemap m
+    WHERE m.controllerid = mercurydevicemap_gettodownload."ControllerID" AND m.devicetype = mercurydevicemap_gettodownload."ObjectType"
+    ORDER BY m.devicenumber;
+$$;
+CREATE OR REPLACE FUNCTION mercurydevicemap_gettodelete("ControllerID" integer, "ObjectType" integer)
+RETURNS SETOF mercurydevicemap
+LANGUAGE sql STABLE AS $$
+    SELECT m.* FROM mercurydevicemap m
+    WHERE m.controllerid = mercurydevicemap_gettodelete."ControllerID" AND m.devicetype = mercurydevicemap_gettodelete."ObjectType"
+      AND m.devicetype IN (2, 3, 4, 5, 6)
+      AND NOT EXISTS (SELECT 1 FROM (SELECT id, controllerid, 2 AS devicetype FROM mercurydoors
+                                     UNION ALL SELECT id, controllerid, 3 FROM mercuryreaders
+                                     UNION ALL SELECT id, controllerid, 4 FROM mercuryinputs
+                                     UNION ALL SELECT id, controllerid, 5 FROM mercuryoutputs
+                                     UNION ALL SELECT id, controllerid, 6 FROM mercuryelevators) o
+                      WHERE o.id = m.objectid AND o.controllerid = m.controllerid AND o.devicetype = m.devicetype);
+$$;
+CREATE OR REPLACE FUNCTION mercurydevicemap_delete("ID" integer DEFAULT NULL, "ControllerID" integer DEFAULT NULL, "DeviceType" integer DEFAULT NULL,
+    "ObjectID" integer DEFAULT NULL, "DeviceNumber" integer DEFAULT NULL)
+RETURNS void
+LANGUAGE sql AS $$
+    DELETE FROM mercurydevicemap
+    WHERE controllerid = mercurydevicemap_delete."ControllerID" AND devicetype = mercurydevicemap_delete."DeviceType"
+      AND objectid = mercurydevicemap_delete."ObjectID" AND devicenumber = mercurydevicemap_delete."DeviceNumber";
+$$;
+
+-- The cards a controller holds (by encoded number), those to send it (a cardholder's, or all on a
+-- full download, else those not sent yet; one row a card and access level) and those to delete
+-- from it (no longer an active card); the controllers with cards to send.
+CREATE TABLE IF NOT EXISTS mercurycardsoncontrollers (
+    controllerid      integer NOT NULL,
+    encodedcardnumber bigint NOT NULL,
+    datedownload      timestamp NOT NULL DEFAULT now(),
+    PRIMARY KEY (controllerid, encodedcardnumber)
+);
+-- A controller reset: its cards are to be sent again.
+CREATE OR REPLACE FUNCTION mercurydevicemap_reset("ControllerID" integer)
+RETURNS void
+LANGUAGE sql AS $$
+    DELETE FROM mercurycardsoncontrollers WHERE controllerid = mercurydevicemap_reset."ControllerID";
+$$;
+CREATE OR REPLACE FUNCTION mercurycardsoncontrollers_gettodownload("ControllerID" integer, "CardholderID" integer DEFAULT NULL, "FullControllerDownload" smallint DEFAULT 0)
+RETURNS TABLE (encodedcardnumber bigint, pincode integer, accesslevel integer, active boolean, adashunt boolean, activationdate timestamp, expirationdate timestamp)
+LANGUAGE sql STABLE AS $$
+    SELECT c.encodedcardnumber, c.pincode, a.accesslevelid, c.active, h.adashunt, c.activationdate, c.expirationdate
+    FROM cards c JOIN cardholders h ON h.id = c.cardholderid JOIN cardaccesslevels a ON a.cardid = c.id
+    WHERE (mercurycardsoncontrollers_gettodownload."CardholderID" IS NULL OR c.cardholderid = mercurycardsoncontrollers_gettodownload."CardholderID")
+      AND (coalesce(mercurycardsoncontrollers_gettodownload."FullControllerDownload", 0) <> 0
+           OR mercurycardsoncontrollers_gettodownload."CardholderID" IS NOT NULL
+           OR NOT EXISTS (SELECT 1 FROM mercurycardsoncontrollers o WHERE o.controllerid = mercurycardsoncontrollers_gettodownload."ControllerID"
+                          AND o.encodedcardnumber = c.encodedcardnumber))
+    ORDER BY c.encodedcardnumber;
+$$;
+CREATE OR REPLACE FUNCTION mercurycardsoncontrollers_updatecard("ControllerID" integer, "EncodedCardNumber" bigint)
+RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO mercurycardsoncontrollers VALUES (mercurycardsoncontrollers_updatecard."ControllerID", mercurycardsoncontrollers_updatecard."EncodedCardNumber", now())
+    ON CONFLICT (controllerid, encodedcardnumber) DO UPDATE SET datedownload = EXCLUDED.datedownload;
+$$;
+CREATE OR REPLACE FUNCTION mercurycardsoncontrollers_deletecard("ControllerID" integer, "EncodedCardNumber" bigint)
+RETURNS void
+LANGUAGE sql AS $$
+    DELETE FROM mercurycardsoncontrollers
+    WHERE controllerid = mercurycardsoncontrollers_deletecard."ControllerID" AND encodedcardnumber = mercurycardsoncontrollers_deletecard."EncodedCardNumber";
+$$;
+CREATE OR REPLACE FUNCTION mercurycardsoncontrollers_gettodelete("ControllerID" integer)
+RETURNS TABLE (encodedcardnumber bigint)
+LANGUAGE sql STABLE AS $$
+    SELECT o.encodedcardnumber FROM mercurycardsoncontrollers o
+    WHERE o.controllerid = mercurycardsoncontrollers_gettodelete."ControllerID"
+      AND NOT EXISTS (SELECT 1 FROM cards c WHERE c.encodedcardnumber = o.encodedcardnumber AND c.active);
+$$;
+CREATE OR REPLACE FUNCTION mercurycardsoncontrollers_getcontrollerstodownload()
+RETURNS TABLE (id integer)
+LANGUAGE sql STABLE AS $$
+    SELECT m.id FROM mercurycontrollers m
+    WHERE m.online AND EXISTS (SELECT 1 FROM cards c JOIN cardaccesslevels a ON a.cardid = c.id
+                               WHERE c.active AND NOT EXISTS (SELECT 1 FROM mercurycardsoncontrollers o
+                                                              WHERE o.controllerid = m.id AND o.encodedcardnumber = c.encodedcardnumber));
+$$;
+
+-- Readers' card formats (RowNumber: the reader's format slot) and technologies; regions
+-- (anti-passback areas) and their readers; input-to-output links (016's MercuryReaderCardFormat,
+-- MercuryReaderTechnology, MercuryRegion, MercuryRegionReader, MercuryInputOutputLink).
+CREATE TABLE IF NOT EXISTS mercuryreadercardformats (
+    readerid     integer NOT NULL,
+    cardformatid integer NOT NULL,
+    rownumber    smallint NOT NULL DEFAULT 0,
+    PRIMARY KEY (readerid, cardformatid)
+);
+CREATE OR REPLACE FUNCTION mercuryreadercardformats_getlist("ReaderID" integer DEFAULT NULL)
+RETURNS SETOF mercuryreadercardformats
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM mercuryreadercardformats t WHERE mercuryreadercardformats_getlist."ReaderID" IS NULL OR t.readerid = mercuryreadercardformats_getlist."ReaderID"
+    ORDER BY t.readerid, t.rownumber;
+$$;
+
+CREATE TABLE IF NOT EXISTS mercuryreadertechnologies (
+    id          integer PRIMARY KEY,
+    name        text NOT NULL,
+    description text,
+    d1d0        boolean NOT NULL DEFAULT false,
+    ztrim       boolean NOT NULL DEFAULT false,
+    t2fmt       boolean NOT NULL DEFAULT false,
+    bidir       boolean NOT NULL DEFAULT false,
+    nrthrn      boolean NOT NULL DEFAULT false,
+    casif2f     boolean NOT NULL DEFAULT false
+);
+CREATE OR REPLACE FUNCTION mercuryreadertechnologies_getlist("ID" integer DEFAULT NULL)
+RETURNS SETOF mercuryreadertechnologies
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM mercuryreadertechnologies t WHERE mercuryreadertechnologies_getlist."ID" IS NULL OR t.id = mercuryreadertechnologies_getlist."ID";
+$$;
+
+CREATE TABLE IF NOT EXISTS mercuryregions (
+    id                      integer PRIMARY KEY,
+    name                    text NOT NULL,
+    description             text,
+    tenantid                integer NOT NULL DEFAULT 0,
+    isdefault               boolean NOT NULL DEFAULT false,
+    policyid                integer NOT NULL DEFAULT 0,
+    issoftantipassback      boolean NOT NULL DEFAULT false,
+    istimedsoftantipassback boolean NOT NULL DEFAULT false,
+    cardholderoutafter      integer NOT NULL DEFAULT 0,
+    twomansecondcard        integer NOT NULL DEFAULT 0,
+    occupancymax            integer NOT NULL DEFAULT 0,
+    occupancyupper          integer NOT NULL DEFAULT 0,
+    occupancylower          integer NOT NULL DEFAULT 0,
+    isupperevent            boolean NOT NULL DEFAULT false,
+    islowerevent            boolean NOT NULL DEFAULT false,
+    comment                 text
+);
+CREATE OR REPLACE FUNCTION mercuryregions_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS SETOF mercuryregions
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM mercuryregions t WHERE mercuryregions_getlist."ID" IS NULL OR t.id = mercuryregions_getlist."ID" ORDER BY t.id;
+$$;
+
+CREATE TABLE IF NOT EXISTS mercuryregionreaders (
+    regionid integer NOT NULL,
+    readerid integer NOT NULL,
+    isout    boolean NOT NULL DEFAULT false,
+    PRIMARY KEY (regionid, readerid, isout)
+);
+CREATE OR REPLACE FUNCTION mercuryregionreaders_getlist("RegionID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS TABLE (regionid integer, readerid integer, isout boolean, readername text)
+LANGUAGE sql STABLE AS $$
+    SELECT g.regionid, g.readerid, g.isout, r.name FROM mercuryregionreaders g LEFT JOIN mercuryreaders r ON r.id = g.readerid
+    WHERE mercuryregionreaders_getlist."RegionID" IS NULL OR g.regionid = mercuryregionreaders_getlist."RegionID";
+$$;
+
+CREATE TABLE IF NOT EXISTS mercuryinputoutputlinks (
+    id                  integer PRIMARY KEY,
+    controllerid        integer NOT NULL,
+    inputid             integer NOT NULL DEFAULT 0,
+    outputid            integer NOT NULL DEFAULT 0,
+    isactivationtrigger boolean NOT NULL DEFAULT false,
+    action              integer NOT NULL DEFAULT 0,
+    sourceobjectid      integer,
+    destinationobjectid integer NOT NULL DEFAULT 0,
+    outputstate         boolean,
+    inputactionid       integer NOT NULL DEFAULT 0,
+    doormodemask        smallint,
+    timeperiodortaskid  integer,
+    outputactionid      integer,
+    outputdevicetypeid  integer,
+    ontime              integer,
+    pulsetime           integer NOT NULL DEFAULT 0,
+    inactivetime        integer NOT NULL DEFAULT 0,
+    inputstatus         integer NOT NULL DEFAULT 0,
+    outputstatus        integer NOT NULL DEFAULT 0
+);
+CREATE OR REPLACE FUNCTION mercuryinputoutputlinks_getlist("ControllerID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS TABLE (id integer, controllerid integer, inputid integer, outputid integer, isactivationtrigger boolean, action integer,
+    sourceobjectid integer, destinationobjectid integer, outputstate boolean, inputactionid integer, doormodemask smallint,
+    timeperiodortaskid integer, outputactionid integer, outputdevicetypeid integer, ontime integer, pulsetime integer,
+    inactivetime integer, inputstatus integer, outputstatus integer, outputname text)
+LANGUAGE sql STABLE AS $$
+    SELECT l.id, l.controllerid, l.inputid, l.outputid, l.isactivationtrigger, l.action, l.sourceobjectid, l.destinationobjectid,
+           l.outputstate, l.inputactionid, l.doormodemask, l.timeperiodortaskid, l.outputactionid, l.outputdevicetypeid, l.ontime,
+           l.pulsetime, l.inactivetime, l.inputstatus, l.outputstatus, o.name
+    FROM mercuryinputoutputlinks l LEFT JOIN mercuryoutputs o ON o.id = l.outputid
+    WHERE mercuryinputoutputlinks_getlist."ControllerID" IS NULL OR l.controllerid = mercuryinputoutputlinks_getlist."ControllerID"
+    ORDER BY l.id;
+$$;
