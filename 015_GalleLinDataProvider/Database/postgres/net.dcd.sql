@@ -473,3 +473,207 @@ RETURNS void
 LANGUAGE sql AS $$
     SELECT dcdcardaccesslevelsmap_update(dcdcardsmap_update."CardholderID");
 $$;
+
+-- A site's cards (016's DCDCardsMap, DCDCard, DCDCardsMapCount, DCDCardsRefreshTime): a card
+-- reaches a site through its access levels' objects there (doors, ObjectTypeID 3, of the site);
+-- DateUpdate is its cardholder's. The date the site's online devices (the xml's rows) last took
+-- their cards; the cards a site holds.
+CREATE OR REPLACE FUNCTION dcdcardsmap_getlist("SiteID" integer DEFAULT NULL, "LastUpdateTime" timestamp DEFAULT NULL, "ObjectTypeID" integer DEFAULT NULL,
+    "ObjectID" integer DEFAULT NULL, "CardholderID" integer DEFAULT NULL, "CardID" integer DEFAULT NULL)
+RETURNS TABLE (cardid integer, encodedcardnumber bigint, facilitycode smallint, cardformat integer, cardactive boolean, cardholderid integer,
+    pin integer, accesslevelid integer, accesslevelactive boolean, dateupdate timestamp)
+LANGUAGE sql STABLE AS $$
+    SELECT DISTINCT c.id, c.encodedcardnumber, c.facilitycode, c.cardformat, c.active, c.cardholderid, coalesce(c.pincode, 0), a.accesslevelid,
+           (a.activationtime IS NULL OR a.activationtime <= now()) AND (a.expirationtime IS NULL OR a.expirationtime > now()), h.dateupdate
+    FROM cards c JOIN cardholders h ON h.id = c.cardholderid
+    JOIN cardaccesslevels a ON a.cardid = c.id
+    JOIN accesslevelobjects o ON o.accesslevelid = a.accesslevelid AND o.objecttypeid = 3
+    JOIN dcddoors d ON d.id = o.objectid
+    WHERE (dcdcardsmap_getlist."SiteID" IS NULL OR d.controllerid = dcdcardsmap_getlist."SiteID")
+      AND (dcdcardsmap_getlist."LastUpdateTime" IS NULL OR h.dateupdate IS NULL OR h.dateupdate > dcdcardsmap_getlist."LastUpdateTime")
+      AND (dcdcardsmap_getlist."ObjectTypeID" IS NULL OR o.objecttypeid = dcdcardsmap_getlist."ObjectTypeID")
+      AND (dcdcardsmap_getlist."ObjectID" IS NULL OR o.objectid = dcdcardsmap_getlist."ObjectID")
+      AND (dcdcardsmap_getlist."CardholderID" IS NULL OR c.cardholderid = dcdcardsmap_getlist."CardholderID")
+      AND (dcdcardsmap_getlist."CardID" IS NULL OR c.id = dcdcardsmap_getlist."CardID");
+$$;
+CREATE OR REPLACE FUNCTION dcdcardsmap_getcount("SiteID" integer DEFAULT NULL, "ObjectID" integer DEFAULT NULL, "ObjectTypeID" integer DEFAULT NULL)
+RETURNS TABLE (total integer, pin integer)
+LANGUAGE sql STABLE AS $$
+    SELECT count(DISTINCT m.cardid)::integer, count(DISTINCT m.cardid) FILTER (WHERE m.pin <> 0)::integer
+    FROM dcdcardsmap_getlist(dcdcardsmap_getcount."SiteID", NULL, dcdcardsmap_getcount."ObjectTypeID", dcdcardsmap_getcount."ObjectID") m
+    WHERE m.cardactive;
+$$;
+CREATE OR REPLACE FUNCTION cards_dcdgetcount("ObjectID" integer, "TypeID" integer)
+RETURNS TABLE (total integer, pin integer)
+LANGUAGE sql STABLE AS $$
+    SELECT count(DISTINCT c.id)::integer, count(DISTINCT c.id) FILTER (WHERE coalesce(c.pincode, 0) <> 0)::integer
+    FROM cards c JOIN cardaccesslevels a ON a.cardid = c.id JOIN accesslevelobjects o ON o.accesslevelid = a.accesslevelid
+    WHERE c.active AND o.objectid = cards_dcdgetcount."ObjectID" AND o.objecttypeid = cards_dcdgetcount."TypeID";
+$$;
+CREATE OR REPLACE FUNCTION cards_dcdgetlist("CardholderID" integer DEFAULT NULL)
+RETURNS TABLE (cardid integer, cardholderid integer, cardformat integer, facilitycode smallint, encodedcardnumber bigint, pin integer,
+    accesslevelid integer, dateupdate timestamp)
+LANGUAGE sql STABLE AS $$
+    SELECT c.id, c.cardholderid, c.cardformat, c.facilitycode, c.encodedcardnumber, c.pincode, a.accesslevelid, h.dateupdate
+    FROM cards c JOIN cardholders h ON h.id = c.cardholderid LEFT JOIN cardaccesslevels a ON a.cardid = c.id
+    WHERE c.active AND (cards_dcdgetlist."CardholderID" IS NULL OR c.cardholderid = cards_dcdgetlist."CardholderID")
+    ORDER BY c.id;
+$$;
+-- The card and access-level dates still to come after dateNow (a site's, or all sites'), when the
+-- cards' rights change by themselves.
+CREATE OR REPLACE FUNCTION dcdcards_getupdatetime("dateNow" timestamp)
+RETURNS TABLE (activationdate timestamp, expirationdate timestamp, activationtime timestamp, expirationtime timestamp)
+LANGUAGE sql STABLE AS $$
+    SELECT c.activationdate, c.expirationdate, a.activationtime, a.expirationtime
+    FROM cards c LEFT JOIN cardaccesslevels a ON a.cardid = c.id
+    WHERE c.activationdate > dcdcards_getupdatetime."dateNow" OR c.expirationdate > dcdcards_getupdatetime."dateNow"
+       OR a.activationtime > dcdcards_getupdatetime."dateNow" OR a.expirationtime > dcdcards_getupdatetime."dateNow";
+$$;
+CREATE OR REPLACE FUNCTION dcdcards_getrefreshtime("dateNow" timestamp, "SiteID" integer DEFAULT NULL)
+RETURNS TABLE (activationdate timestamp, expirationdate timestamp, activationtime timestamp, expirationtime timestamp)
+LANGUAGE sql STABLE AS $$
+    SELECT u.* FROM dcdcards_getupdatetime(dcdcards_getrefreshtime."dateNow") u;
+$$;
+
+CREATE TABLE IF NOT EXISTS dcdcarddownloaddates (
+    siteid       integer NOT NULL,
+    objectid     integer NOT NULL,
+    objecttypeid integer NOT NULL,
+    datedownload timestamp NOT NULL,
+    PRIMARY KEY (siteid, objectid, objecttypeid)
+);
+CREATE OR REPLACE FUNCTION dcdcarddownloaddate_update("SiteID" integer, "DownloadDate" timestamp, "xml" xml, "CardID" integer DEFAULT 0)
+RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO dcdcarddownloaddates
+    SELECT dcdcarddownloaddate_update."SiteID", x.objectid, x.objecttypeid, dcdcarddownloaddate_update."DownloadDate"
+    FROM xmltable('/Root/row' PASSING dcdcarddownloaddate_update."xml" COLUMNS objectid integer PATH '@ObjectID', objecttypeid integer PATH '@ObjectTypeID') x
+    ON CONFLICT (siteid, objectid, objecttypeid) DO UPDATE SET datedownload = EXCLUDED.datedownload;
+$$;
+-- The earliest of the devices' dates; no row when a device has none.
+CREATE OR REPLACE FUNCTION dcdcarddownloaddate_get("SiteID" integer, "xml" xml)
+RETURNS TABLE (datetime timestamp)
+LANGUAGE sql STABLE AS $$
+    SELECT min(d.datedownload)
+    FROM xmltable('/Root/row' PASSING dcdcarddownloaddate_get."xml" COLUMNS objectid integer PATH '@ObjectID', objecttypeid integer PATH '@ObjectTypeID') x
+    LEFT JOIN dcdcarddownloaddates d ON d.siteid = dcdcarddownloaddate_get."SiteID" AND d.objectid = x.objectid AND d.objecttypeid = x.objecttypeid
+    HAVING count(*) > 0 AND count(d.datedownload) = count(*);
+$$;
+
+CREATE TABLE IF NOT EXISTS dcdcardsoncontrollers (
+    controllerid integer NOT NULL,
+    cardid       integer NOT NULL,
+    mode         integer NOT NULL,
+    dateupdate   timestamp NOT NULL DEFAULT now(),
+    PRIMARY KEY (controllerid, cardid)
+);
+CREATE OR REPLACE FUNCTION dcdcardsoncontrollers_update("ControllerID" integer, "Mode" integer, "CardID" integer)
+RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO dcdcardsoncontrollers VALUES (dcdcardsoncontrollers_update."ControllerID", dcdcardsoncontrollers_update."CardID", dcdcardsoncontrollers_update."Mode", now())
+    ON CONFLICT (controllerid, cardid) DO UPDATE SET mode = EXCLUDED.mode, dateupdate = EXCLUDED.dateupdate;
+$$;
+
+-- A card's access-level time periods on an object (of a hardware type) at CurrentTime.
+CREATE OR REPLACE FUNCTION cards_getacltimeperiodlist("CardID" integer, "ObjectID" integer, "ObjectType" integer, "HardwareTypeID" integer DEFAULT NULL,
+    "AccessLevelObjectTypeID" integer DEFAULT NULL, "CurrentTime" timestamp DEFAULT NULL)
+RETURNS TABLE (timeperiodid integer)
+LANGUAGE sql STABLE AS $$
+    SELECT DISTINCT o.timeperiodid
+    FROM cardaccesslevels a JOIN accesslevelobjects o ON o.accesslevelid = a.accesslevelid
+    WHERE a.cardid = cards_getacltimeperiodlist."CardID" AND o.objectid = cards_getacltimeperiodlist."ObjectID"
+      AND o.objecttypeid = cards_getacltimeperiodlist."ObjectType"
+      AND (cards_getacltimeperiodlist."HardwareTypeID" IS NULL OR o.hardwaretypeid = cards_getacltimeperiodlist."HardwareTypeID")
+      AND (a.activationtime IS NULL OR a.activationtime <= coalesce(cards_getacltimeperiodlist."CurrentTime", now()))
+      AND (a.expirationtime IS NULL OR a.expirationtime > coalesce(cards_getacltimeperiodlist."CurrentTime", now()));
+$$;
+
+-- An access level's objects on a site (016's DCDAccessLevelObject): its doors there, with the
+-- door's reader and card formats.
+CREATE OR REPLACE FUNCTION accesslevelobjects_dcdgetlist("siteID" integer DEFAULT NULL, "accessLevelID" integer DEFAULT NULL)
+RETURNS TABLE (accesslevelid integer, siteid integer, objectid integer, objecttypeid integer, timeperiodid integer, readertype integer,
+    keypadenabled boolean, cardformatid integer, rownumber integer)
+LANGUAGE sql STABLE AS $$
+    SELECT o.accesslevelid, d.controllerid, o.objectid, o.objecttypeid, o.timeperiodid, d.readertype, d.keypadenabled,
+           coalesce(f.cardformatid, 0), coalesce(f.rownumber, 0)::integer
+    FROM accesslevelobjects o JOIN dcddoors d ON o.objecttypeid = 3 AND d.id = o.objectid
+    LEFT JOIN dcddoorcardformats f ON f.doorid = d.id
+    WHERE (accesslevelobjects_dcdgetlist."siteID" IS NULL OR d.controllerid = accesslevelobjects_dcdgetlist."siteID")
+      AND (accesslevelobjects_dcdgetlist."accessLevelID" IS NULL OR o.accesslevelid = accesslevelobjects_dcdgetlist."accessLevelID");
+$$;
+
+-- The card counts a device's dashboard shows: those the device holds and those the database gives it.
+CREATE TABLE IF NOT EXISTS dashboardcards (
+    objectid      integer NOT NULL,
+    objecttypeid  integer NOT NULL,
+    hardwarecards integer NOT NULL DEFAULT 0,
+    databasecards integer NOT NULL DEFAULT 0,
+    PRIMARY KEY (objectid, objecttypeid)
+);
+CREATE OR REPLACE FUNCTION dashboardcards_getlist("ObjectID" integer DEFAULT NULL, "ObjectTypeID" integer DEFAULT NULL)
+RETURNS SETOF dashboardcards
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM dashboardcards t
+    WHERE (dashboardcards_getlist."ObjectID" IS NULL OR t.objectid = dashboardcards_getlist."ObjectID")
+      AND (dashboardcards_getlist."ObjectTypeID" IS NULL OR t.objecttypeid = dashboardcards_getlist."ObjectTypeID");
+$$;
+CREATE OR REPLACE FUNCTION dashboardcards_update("ObjectID" integer, "ObjectTypeID" integer, "HardwareCards" integer DEFAULT NULL, "DatabaseCards" integer DEFAULT NULL)
+RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO dashboardcards VALUES (dashboardcards_update."ObjectID", dashboardcards_update."ObjectTypeID",
+        coalesce(dashboardcards_update."HardwareCards", 0), coalesce(dashboardcards_update."DatabaseCards", 0))
+    ON CONFLICT (objectid, objecttypeid) DO UPDATE
+    SET hardwarecards = coalesce(dashboardcards_update."HardwareCards", dashboardcards.hardwarecards),
+        databasecards = coalesce(dashboardcards_update."DatabaseCards", dashboardcards.databasecards);
+$$;
+
+-- A door's emergency mode; an elevator's events (016's DCDElevatorEvent; 015 names the elevator
+-- DoorID); the relays of an RCD to download (016's DCDRcdDownloadInfo: a relay by its RCD's
+-- address and its number there).
+CREATE TABLE IF NOT EXISTS dcddoorsemergency (
+    doorid          integer PRIMARY KEY,
+    enableemergency boolean NOT NULL DEFAULT false
+);
+CREATE OR REPLACE FUNCTION dcddoorsemergency_setmode("DoorID" integer, "EnableEmergency" boolean)
+RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO dcddoorsemergency VALUES (dcddoorsemergency_setmode."DoorID", dcddoorsemergency_setmode."EnableEmergency")
+    ON CONFLICT (doorid) DO UPDATE SET enableemergency = EXCLUDED.enableemergency;
+$$;
+
+CREATE TABLE IF NOT EXISTS dcdelevatorevents (
+    elevatorid   integer NOT NULL,
+    eventtypeid  integer NOT NULL,
+    alarmid      integer,
+    name         text,
+    ispredefined boolean NOT NULL DEFAULT false
+);
+CREATE OR REPLACE FUNCTION dcdelevatorevents_getlist("DoorID" integer DEFAULT NULL)
+RETURNS SETOF dcdelevatorevents
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM dcdelevatorevents t WHERE dcdelevatorevents_getlist."DoorID" IS NULL OR t.elevatorid = dcdelevatorevents_getlist."DoorID";
+$$;
+
+CREATE OR REPLACE FUNCTION dcdrcds_getdownloadinfo("ID" integer DEFAULT NULL, "RelayID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL)
+RETURNS TABLE (id integer, relayname text, rcdid integer, rcdaddress smallint, relaynumber smallint, mode integer, timevalue smallint, timezone integer)
+LANGUAGE sql STABLE AS $$
+    SELECT r.id, r.name, c.id, c.address, r.address, r.mode, r.timevalue, r.timeperiodid
+    FROM dcdrcdrelays r JOIN dcdrcds c ON c.id = r.rcdid
+    WHERE (dcdrcds_getdownloadinfo."ID" IS NULL OR c.id = dcdrcds_getdownloadinfo."ID")
+      AND (dcdrcds_getdownloadinfo."RelayID" IS NULL OR r.id = dcdrcds_getdownloadinfo."RelayID")
+      AND (dcdrcds_getdownloadinfo."SiteID" IS NULL OR c.controllerid = dcdrcds_getdownloadinfo."SiteID")
+    ORDER BY c.address, r.address;
+$$;
+
+-- A door's toggle mode and its last toggle status (stored by 017 as the door's object status of
+-- state 40, DCDDoorToggleStatus; objectstatus stands in net.routingmanager.sql, loaded later).
+CREATE OR REPLACE FUNCTION dcddoors_gettogglestatus("ID" integer)
+RETURNS TABLE (togglemode boolean, toggletimeperiod integer, togglestatus smallint)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT d.togglemode, d.toggletimeperiod,
+           coalesce((SELECT s.eventtypeid FROM objectstatus s WHERE s.objectid = d.id AND s.objecttypeid = 3 AND s.eventcategoryid = 40), 0)::smallint
+    FROM dcddoors d WHERE d.id = dcddoors_gettogglestatus."ID";
+END;
+$$;
