@@ -198,8 +198,10 @@ namespace GalleLin.DataProvider
             {
                 this.ExecuteCode(() =>
                 {
-                    command = this.LoadStoredProc($"[{nameof(EventCategories_Add)}]")
-                     .WithSqlParam("Name", DbType.String, eventCategory.Name, (p) => p.Size = 255);
+                    command = this.LoadStoredProc($"{nameof(EventCategories_Add)}")
+                     .WithSqlParam("Name", DbType.String, eventCategory.Name, (p) => p.Size = 255)
+                     .WithSqlParam("ID", DbType.Int32, (int)eventCategory.ID)
+                     .WithSqlParam("ObjectTypeID", DbType.Int32, (int)eventCategory.ObjectTypeID);
 
                     command.ExecuteNonQuery();
 
@@ -223,8 +225,10 @@ namespace GalleLin.DataProvider
             {
                 await this.ExecuteCodeAsync(async () =>
                 {
-                    command = this.LoadStoredProc($"[{nameof(EventCategories_Add)}]")
-                     .WithSqlParam("Name", DbType.String, eventCategory.Name, (p) => p.Size = 255);
+                    command = this.LoadStoredProc($"{nameof(EventCategories_Add)}")
+                     .WithSqlParam("Name", DbType.String, eventCategory.Name, (p) => p.Size = 255)
+                     .WithSqlParam("ID", DbType.Int32, (int)eventCategory.ID)
+                     .WithSqlParam("ObjectTypeID", DbType.Int32, (int)eventCategory.ObjectTypeID);
 
                     await command.ExecuteNonQueryAsync(ct).ConfigureAwait(false);
 

@@ -8563,7 +8563,8 @@ namespace GalleLin.DataProvider
                         .WithSqlParam("EventTypeID", DbType.Int16, eventType.EventTypeID)
                         .WithSqlParam("EventText", DbType.String, eventType.EventText)
                         .WithSqlParam("BackgroundColor", DbType.Int32, eventType.BackgroundColor)
-                        .WithSqlParam("ForegroundColor", DbType.Int32, eventType.ForegroundColor);
+                        .WithSqlParam("ForegroundColor", DbType.Int32, eventType.ForegroundColor)
+                        .WithSqlParam("EventCategoryID", DbType.Int32, (int)eventType.EventCategoryID);
                     command.ExecuteNonQuery();
                     logger.LogDebug($"EventTypes_Add {eventType.ToJson()}");
                 });
@@ -8590,7 +8591,8 @@ namespace GalleLin.DataProvider
                         .WithSqlParam("EventTypeID", DbType.Int16, eventType.EventTypeID)
                         .WithSqlParam("EventText", DbType.String, eventType.EventText)
                         .WithSqlParam("BackgroundColor", DbType.Int32, eventType.BackgroundColor)
-                        .WithSqlParam("ForegroundColor", DbType.Int32, eventType.ForegroundColor);
+                        .WithSqlParam("ForegroundColor", DbType.Int32, eventType.ForegroundColor)
+                        .WithSqlParam("EventCategoryID", DbType.Int32, (int)eventType.EventCategoryID);
                     await command.ExecuteNonQueryAsync(ct).ConfigureAwait(false);
                     logger.LogDebug($"EventTypes_Add {eventType.ToJson()}");
                 }, ct).ConfigureAwait(false);

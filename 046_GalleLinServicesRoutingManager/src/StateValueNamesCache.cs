@@ -215,10 +215,10 @@ namespace GalleLin.Services.RoutingManager
                     EventID = Convert.ToInt16(StateValueID.ValueID),
                     EventText = eventType
                 });
-            // The colour comes from an attribute on the category, not on the value. If the
-            // category has no such attribute, this throws.
+            // The colour comes from an attribute on the category, not on the value; a category
+            // without one gets the attribute's default colours.
             EventGridColorAttribute color =
-                StateValueID.StateID.GetEventGridColorAttribute();
+                StateValueID.StateID.GetEventGridColorAttribute() ?? new EventGridColorAttribute();
             millenniumNet.EventTypes_Add(new EventType_net
             {
                 EventCategoryID = StateValueID.StateID,
