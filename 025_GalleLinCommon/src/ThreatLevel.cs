@@ -30,6 +30,6 @@ namespace GalleLin.Common
         [Display(Name = "Red")]
         Red,
         Critical = 7,
-        TL1 = 8,
+        TL1 = Normal,
     }
 }
