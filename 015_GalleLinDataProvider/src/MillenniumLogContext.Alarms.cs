@@ -85,7 +85,7 @@ namespace GalleLin.DataProvider
         }
 
         /// <summary>
-        /// Returns the affected-row count from ExecuteNonQuery; nullable arguments go to the
+        /// Returns the id of the history row the update made; nullable arguments go to the
         /// procedure as NULL.
         /// </summary>
         public int Alarms_Update(
@@ -114,8 +114,8 @@ namespace GalleLin.DataProvider
                         .WithSqlParam("MellaTorClipID", MellaTorClipID)
                         ;
                     }
-                    // The count depends on the server; with NOCOUNT on, SQL Server returns -1.
-                    var result = command.ExecuteNonQuery();
+                    // The history id the update made.
+                    var result = Convert.ToInt32(command.ExecuteScalar());
                     return result;
                 });
             }
@@ -155,7 +155,7 @@ namespace GalleLin.DataProvider
                         .WithSqlParam("MellaTorClipID", MellaTorClipID)
                         ;
                     }
-                    var result = await command.ExecuteNonQueryAsync(ct).ConfigureAwait(false);
+                    var result = Convert.ToInt32(await command.ExecuteScalarAsync(ct).ConfigureAwait(false));
                     return result;
                 }, ct).ConfigureAwait(false);
             }
