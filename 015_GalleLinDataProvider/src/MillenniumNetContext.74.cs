@@ -320,6 +320,7 @@ namespace GalleLin.DataProvider
                             .WithSqlParam(nameof(result.CommandID), result.CommandID)
                             .WithSqlParam(nameof(result.ObjectID), result.ObjectID)
                             .WithSqlParam(nameof(result.ObjectTypeID), result.ObjectTypeID)
+                            .WithSqlParam(nameof(result.Result), result.Result)
                             .WithSqlParam(nameof(result.Time), result.Time)
                             .WithSqlParam(nameof(result.WorkorderID), result.WorkorderID)
                             .WithSqlParam(nameof(result.WorkorderStatusID), result.WorkorderStatusID);
@@ -352,6 +353,7 @@ namespace GalleLin.DataProvider
                                 .WithSqlParam(nameof(result.CommandID), result.CommandID)
                                 .WithSqlParam(nameof(result.ObjectID), result.ObjectID)
                                 .WithSqlParam(nameof(result.ObjectTypeID), result.ObjectTypeID)
+                                .WithSqlParam(nameof(result.Result), result.Result)
                                 .WithSqlParam(nameof(result.Time), result.Time)
                                 .WithSqlParam(nameof(result.WorkorderID), result.WorkorderID)
                                 .WithSqlParam(nameof(result.WorkorderStatusID), result.WorkorderStatusID);

@@ -98,14 +98,16 @@ namespace GalleLin.Services.RoutingManager
 					Body = _Body,
 					Version = Assembly.GetExecutingAssembly().GetName().Version?.ToString()
 				};
+				// A protobuf map takes no null value: an alarm without an origin or additional info
+				// sends them empty.
 				message.Data.Add("MessageType", _MessageType);
 				message.Data.Add("AlarmID", _Message.AlarmID.ToString());
 				message.Data.Add("AlarmState", AttributeHelper.GetDescriptionAttribute(_Message.AlarmState));
 				message.Data.Add("ObjectTypeName", _Message.ObjectTypeName);
 				message.Data.Add("ObjectName", _Message.ObjectName);
 				message.Data.Add("State", string.IsNullOrEmpty(_Message.CustomText) ? _Message.StateValueName : _Message.CustomText);
-				message.Data.Add("OriginName", _Message.OriginName);
-				message.Data.Add("AdditionalInfo", _Message.AdditionalInfo);
+				message.Data.Add("OriginName", _Message.OriginName ?? "");
+				message.Data.Add("AdditionalInfo", _Message.AdditionalInfo ?? "");
 				message.Data.Add("Time", _Message.Time.ToUniversalTime().ToString("u"));
 
 				foreach (var token in _OperatorDeviceTokens)
