@@ -313,13 +313,47 @@ LANGUAGE sql STABLE AS $$
     SELECT * FROM timeperiods t WHERE timeperiods_getlist."ID" IS NULL OR t.id = timeperiods_getlist."ID";
 $$;
 
+-- ThreatLevelProcessor: the levels (016 ThreatLevelCurrent), one current; the code's levels (025 ThreatLevel),
+-- Normal current at first.
 CREATE TABLE IF NOT EXISTS threatlevels (
-    iscurrent boolean
+    id integer PRIMARY KEY,
+    name text,
+    logoffall boolean NOT NULL DEFAULT false,
+    iscurrent boolean NOT NULL DEFAULT false
 );
+INSERT INTO threatlevels (id, name, iscurrent) VALUES
+    (1, 'Normal', true), (2, 'Green', false), (3, 'Blue', false), (4, 'Yellow', false), (5, 'Orange', false), (6, 'Red', false),
+    (7, 'Critical', false)
+ON CONFLICT (id) DO NOTHING;
+-- 015 reads the rows with SequentialAccess in the order of ThreatLevelCurrent's properties (its own IsCurrent
+-- before the base's ID, Name, LogoffAll): the columns come in that order.
+DROP FUNCTION IF EXISTS threatlevels_getlist(integer);
 CREATE OR REPLACE FUNCTION threatlevels_getlist("ID" integer DEFAULT NULL)
-RETURNS SETOF threatlevels
+RETURNS TABLE (iscurrent boolean, id integer, name text, logoffall boolean)
 LANGUAGE sql STABLE AS $$
-    SELECT * FROM threatlevels;
+    SELECT t.iscurrent, t.id, t.name, t.logoffall FROM threatlevels t
+    WHERE threatlevels_getlist."ID" IS NULL OR t.id = threatlevels_getlist."ID" ORDER BY t.id;
+$$;
+-- ThreatLevels_Update: IsCurrent makes the level the one current level.
+CREATE OR REPLACE FUNCTION threatlevels_update("ID" integer, "LogoffAll" boolean DEFAULT NULL, "IsCurrent" boolean DEFAULT NULL)
+RETURNS void
+LANGUAGE sql AS $$
+    UPDATE threatlevels SET logoffall = coalesce($2, logoffall) WHERE id = $1;
+    UPDATE threatlevels SET iscurrent = (id = $1) WHERE $3;
+$$;
+-- ThreatLevels_CheckCard (ThreatLevelProcessor.Check, on every event with a card): the level a card is
+-- assigned to raise (ThreatLevelAlarmCards), with the card's holder.
+CREATE TABLE IF NOT EXISTS threatlevelalarmcards (
+    threatlevelid integer NOT NULL,
+    cardid integer NOT NULL,
+    PRIMARY KEY (threatlevelid, cardid)
+);
+CREATE OR REPLACE FUNCTION threatlevels_checkcard("EncodedCardNumber" bigint DEFAULT NULL, "FacilityCode" smallint DEFAULT NULL)
+RETURNS TABLE (id integer, name text, logoffall boolean, cardholderid integer)
+LANGUAGE sql STABLE AS $$
+    SELECT t.id, t.name, t.logoffall, c.cardholderid
+    FROM threatlevelalarmcards a JOIN cards c ON c.id = a.cardid JOIN threatlevels t ON t.id = a.threatlevelid
+    WHERE c.encodedcardnumber = $1 AND ($2 IS NULL OR c.facilitycode = $2);
 $$;
 
 
@@ -396,19 +430,28 @@ CREATE TABLE IF NOT EXISTS threatlevelcommands (
     hotcommandid integer,
     commadlog text
 );
-CREATE OR REPLACE FUNCTION threatlevelcommands_getlist()
+CREATE OR REPLACE FUNCTION threatlevelcommands_getlist("ThreatLevelID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
 RETURNS SETOF threatlevelcommands
 LANGUAGE sql STABLE AS $$
-    SELECT * FROM threatlevelcommands;
+    SELECT * FROM threatlevelcommands t
+    WHERE ($1 IS NULL OR t.threatlevelid = $1) AND ($2 IS NULL OR t.operatorid = $2);
 $$;
 
 
--- StateValueNamesCache (host start): 015 passes no category here, so the type is kept by its id and text.
+-- StateValueNamesCache (host start) writes the categories and event types the code defines and the
+-- database lacks.
 CREATE OR REPLACE FUNCTION eventtypes_add("EventTypeID" integer, "EventText" text DEFAULT NULL, "BackgroundColor" integer DEFAULT NULL,
     "ForegroundColor" integer DEFAULT NULL, "EventCategoryID" integer DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
+    DELETE FROM eventtypes WHERE eventcategoryid = $5 AND eventtypeid = $1;
     INSERT INTO eventtypes (eventcategoryid, eventtypeid, eventtext, backgroundcolor, foregroundcolor) VALUES ($5, $1, $2, $3, $4);
+$$;
+CREATE OR REPLACE FUNCTION eventcategories_add("Name" text, "ID" integer, "ObjectTypeID" integer DEFAULT NULL)
+RETURNS void
+LANGUAGE sql AS $$
+    DELETE FROM eventcategories WHERE id = $2;
+    INSERT INTO eventcategories (id, name, objecttypeid) VALUES ($2, $1, $3);
 $$;
 
 -- Objects_GetAltTenant (CustomerEventProcessor.WriteTenant): an object's alternate tenant, if it has one.
@@ -446,4 +489,100 @@ CREATE OR REPLACE FUNCTION routingtemplatestargets_getlist("TemplateID" integer 
 RETURNS SETOF routingtemplatestargets
 LANGUAGE sql STABLE AS $$
     SELECT * FROM routingtemplatestargets t WHERE routingtemplatestargets_getlist."TemplateID" IS NULL OR t.routingtemplateid = routingtemplatestargets_getlist."TemplateID";
+$$;
+
+-- CardholderCustomFieldDatas_GetFullList (an event of a cardholder): the holder's custom fields, each with
+-- its field's name (016 CardholderCustomField).
+CREATE TABLE IF NOT EXISTS cardholdercustomfields (
+    id integer PRIMARY KEY,
+    name text,
+    description text
+);
+CREATE OR REPLACE FUNCTION cardholdercustomfielddatas_getfulllist("CardholderID" integer DEFAULT NULL)
+RETURNS TABLE (cardholderid integer, field text, fieldid integer, value text)
+LANGUAGE sql STABLE AS $$
+    SELECT d.cardholderid, f.name, d.fieldid, d.value
+    FROM cardholdercustomfielddatas d JOIN cardholdercustomfields f ON f.id = d.fieldid
+    WHERE $1 IS NULL OR d.cardholderid = $1
+    ORDER BY d.cardholderid, d.fieldid;
+$$;
+
+-- CardholderParking_ValidCard (ParkingProcessor, a valid card at a parking door): the count of the car's
+-- holders (016 CardholderCar); more than none lets the car in.
+CREATE TABLE IF NOT EXISTS cardholdercars (
+    cardholderid integer NOT NULL,
+    carid integer NOT NULL,
+    cardholdertype integer,
+    PRIMARY KEY (cardholderid, carid)
+);
+CREATE OR REPLACE FUNCTION cardholderparking_validcard("CarID" integer, "DoorID" integer, "DoorTypeID" smallint)
+RETURNS integer
+LANGUAGE sql STABLE AS $$
+    SELECT count(*)::integer FROM cardholdercars WHERE carid = $1;
+$$;
+
+-- Cards_CheckExpiration (CardProcessor, a controller's card-expiration event): 1 when the card has expired.
+CREATE OR REPLACE FUNCTION cards_checkexpiration("EncodedCardNumber" bigint, "FacilityCode" smallint)
+RETURNS integer
+LANGUAGE sql STABLE AS $$
+    SELECT CASE WHEN EXISTS (SELECT 1 FROM cards WHERE encodedcardnumber = $1 AND facilitycode = $2 AND expirationdate <= now())
+        THEN 1 ELSE 0 END;
+$$;
+
+-- GroupObjects_GetByObjectID (AlarmProcessor, an alarm defined on a group): the groups holding the object,
+-- with each group's global object type (groups stands in net.scheduler.sql, loaded later: plpgsql).
+CREATE OR REPLACE FUNCTION groupobjects_getbyobjectid("ObjectID" integer, "ObjectTypeID" smallint, "HardwareTypeID" smallint)
+RETURNS TABLE (groupid integer, globalobjecttypeid integer)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT o.groupid, g.globalobjecttypeid FROM groupobjects o JOIN groups g ON g.id = o.groupid
+    WHERE o.objectid = $1 AND o.objecttypeid = $2 AND o.hardwaretypeid = $3;
+END;
+$$;
+
+-- OperatorCommandResult_Add (CardProcessor: a reader's new card number for its enrolment): answers the
+-- row's id.
+CREATE TABLE IF NOT EXISTS operatorcommandresult (
+    eventid serial PRIMARY KEY,
+    operatorid integer,
+    commandid integer,
+    objectid integer,
+    objecttypeid integer,
+    result text,
+    time timestamp,
+    workorderid integer,
+    workorderstatusid integer
+);
+CREATE OR REPLACE FUNCTION operatorcommandresult_add("OperatorID" integer DEFAULT NULL, "CommandID" integer DEFAULT NULL,
+    "ObjectID" integer DEFAULT NULL, "ObjectTypeID" integer DEFAULT NULL, "Result" text DEFAULT NULL, "Time" timestamp DEFAULT NULL,
+    "WorkorderID" integer DEFAULT NULL, "WorkorderStatusID" integer DEFAULT NULL)
+RETURNS integer
+LANGUAGE sql AS $$
+    INSERT INTO operatorcommandresult (operatorid, commandid, objectid, objecttypeid, result, time, workorderid, workorderstatusid)
+    VALUES ($1, $2, $3, $4, $5, $6, $7, $8)
+    RETURNING eventid;
+$$;
+
+-- OperatorDeviceTokens_*: the devices an operator's pushes go to (PushItem), one row per operator and token.
+CREATE TABLE IF NOT EXISTS operatordevicetokens (
+    operatorid integer NOT NULL,
+    devicetoken text NOT NULL,
+    device text,
+    PRIMARY KEY (operatorid, devicetoken)
+);
+CREATE OR REPLACE FUNCTION operatordevicetokens_add("OperatorID" integer, "DeviceToken" text, "Device" text DEFAULT NULL)
+RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO operatordevicetokens (operatorid, devicetoken, device) VALUES ($1, $2, $3) ON CONFLICT DO NOTHING;
+$$;
+CREATE OR REPLACE FUNCTION operatordevicetokens_delete("OperatorID" integer DEFAULT NULL, "DeviceToken" text DEFAULT NULL)
+RETURNS void
+LANGUAGE sql AS $$
+    DELETE FROM operatordevicetokens WHERE ($1 IS NULL OR operatorid = $1) AND ($2 IS NULL OR devicetoken = $2);
+$$;
+CREATE OR REPLACE FUNCTION operatordevicetokens_getlist("OperatorID" integer DEFAULT NULL, "DeviceToken" text DEFAULT NULL)
+RETURNS SETOF operatordevicetokens
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM operatordevicetokens WHERE ($1 IS NULL OR operatorid = $1) AND ($2 IS NULL OR devicetoken = $2);
 $$;
