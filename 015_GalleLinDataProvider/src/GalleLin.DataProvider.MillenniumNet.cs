@@ -243,7 +243,9 @@ public partial class MillenniumNetContext : DbContext, IMillenniumNet
                     .WithSqlParam("Field31", search.Field31)
                     .WithSqlParam("Field32", search.Field32)
                     .WithSqlParam("MaxRowsToRead", RowsToRead)
-                    .WithSqlParam("OnlyDisabled", search.OnlyDisabled);
+                    .WithSqlParam("OnlyDisabled", search.OnlyDisabled)
+                    .WithSqlParam("EmployeeID", search.EmployeeID)
+                    .WithSqlParam("CardholderType", search.CardholderTypeSearch.HasValue ? (short)search.CardholderTypeSearch : null);
 
                 await command.ExecuteStoredProcAsync((handler) =>
                 {
