@@ -42,6 +42,8 @@ namespace GalleLin.ExTasks.Tableau.Services
         private TableauAccount tableauAccount;
         private AuthenticationData authenticationData;
         private bool successfullyInit;
+        // The module's one session (authenticationData): a report's sign-in, publish and sign-out hold it alone.
+        private readonly SemaphoreSlim sessionLock = new SemaphoreSlim(1, 1);
 
         public Tableau(ILoggerAdapter<Tableau> logger,
                        ITableauHelper tableauHelper,
@@ -351,14 +353,22 @@ namespace GalleLin.ExTasks.Tableau.Services
                 //Create .twbx archive
                 ZipFile.CreateFromDirectory(directoryForCreateWorkbook, twbxFullfileName);
 
-                //Login to Tableau 
-                await Login().ConfigureAwait(false);
+                await sessionLock.WaitAsync().ConfigureAwait(false);
+                try
+                {
+                    //Login to Tableau 
+                    await Login().ConfigureAwait(false);
 
-                //Publish workbook
-                await tableauHelper.PublishWorbook(authenticationData, ProjectID, Path.GetFileNameWithoutExtension(((IDataExport)pluginRef.Target).TemplateFileName), twbxFullfileName, cancelTokenSource.Token).ConfigureAwait(false);
+                    //Publish workbook
+                    await tableauHelper.PublishWorbook(authenticationData, ProjectID, Path.GetFileNameWithoutExtension(((IDataExport)pluginRef.Target).TemplateFileName), twbxFullfileName, cancelTokenSource.Token).ConfigureAwait(false);
 
-                //Logout
-                await Logout().ConfigureAwait(false);
+                    //Logout
+                    await Logout().ConfigureAwait(false);
+                }
+                finally
+                {
+                    sessionLock.Release();
+                }
 
                 var response = executionResult[RequestID];
                 response.LastUpdate = DateTime.Now;
