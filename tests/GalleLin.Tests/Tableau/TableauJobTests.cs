@@ -4,8 +4,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Threading.Tasks;
 using GalleLin.Common;
-using GalleLin.ExTasks.Tableau.Common;
-using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace GalleLin.Tests.Tableau
@@ -14,15 +13,20 @@ namespace GalleLin.Tests.Tableau
     /// 050 Tableau loaded behind the licence gate in the external-task manager host, its account in the
     /// company's options pointing at the Tableau stand-in, the DoorsSwipes report (054 plugin) listed, and
     /// in the company's log database an access-control event of the day, one of the day before and a system
-    /// event of the day.
+    /// event of the day. The host runs as from its own output folder (030/host, its base directory there):
+    /// the module from its extaskmodules/, the workbook plugin and template from its Tableau/, binding to
+    /// what the host ships; this test process references neither 050 nor the plugin.
     /// </summary>
     public sealed class TableauJobFixture : IAsyncLifetime
     {
         public TableauServer.TableauServer Server { get; } = new("reports", "tableau-secret", "ultra", "Access Control");
         public ExTaskJobHost Host { get; } = new("t18t_", TableauServer.TableauServer.Root);
 
+        private readonly object baseDirectory = AppContext.GetData("APP_CONTEXT_BASE_DIRECTORY");
+
         public async Task InitializeAsync()
         {
+            AppContext.SetData("APP_CONTEXT_BASE_DIRECTORY", GalleLin.Tests.ControllerManager.CommunicatorJobFixture.OutputOf(Path.Combine("030_GalleLinGrpcExTaskManager", "host")) + Path.DirectorySeparatorChar);
             await Server.StartAsync();
             await Host.CreateDatabasesAsync(new[] { "net*.sql" }, new[] { "log.routingmanager.sql", "log.tableau.sql" });
             await TestDatabase.ExecuteAsync(Host.Net, @"INSERT INTO customeroptions (name, value) VALUES ('TableauLogin', 'reports'), ('TableauPassword', 'tableau-secret'),
@@ -37,7 +41,7 @@ namespace GalleLin.Tests.Tableau
                 (5, 1, 3, 4, 'Front door', 17, 9, 'Smith, Anna', 1234, 12, 1, '2025-01-09 12:00', 120, 60),
                 (2, 1, 0, 0, '', 0, 0, 'Service', NULL, NULL, 1, '2025-01-10 12:30', 120, 60)");
             await Host.StartHostAsync();
-            await Host.StartBehindTheGateAsync("GalleLin.ExTasks.Tableau", "GalleLin.ExTasks.Tableau.ExTask", ExTaskType.Tableau);
+            await Host.StartBehindTheGateAsync(ExTaskType.Tableau);
             // The module's start signs in, finds the project and signs out.
             for (int i = 0; i < 300 && Server.SignOuts == 0; i++)
                 await Task.Delay(100);
@@ -47,6 +51,7 @@ namespace GalleLin.Tests.Tableau
         {
             await Host.DisposeAsync();
             await Server.DisposeAsync();
+            AppContext.SetData("APP_CONTEXT_BASE_DIRECTORY", baseDirectory);
         }
     }
 
@@ -60,35 +65,53 @@ namespace GalleLin.Tests.Tableau
         }
 
         [Fact]
-        public async Task DoorsSwipesExport_WritesTheDaysSwipesIntoTheWorkbook_AndPublishesIt()
+        public async Task DoorsSwipesExports_WriteTheirDaysSwipesIntoTheWorkbook_AndPublishIt_EachRequestWithItsOwnResult()
         {
-            var request = new TableauRequest { ReportID = 1 };
-            request.Parameters["StartTime"] = "2025-01-10T00:00:00";
-            request.Parameters["EndTime"] = "2025-01-11T00:00:00";
-            var started = JsonConvert.DeserializeObject<TableauResponse>(await Command(ExTaskCommandType.TableauStartReportGeneration, JsonConvert.SerializeObject(request)));
-            Assert.False(started.IsFinished, started.Message);
+            // Two overlapping requests (the 10th and the 9th), each polled by the id it was given.
+            var tenth = await Start("2025-01-10T00:00:00", "2025-01-11T00:00:00");
+            var ninth = await Start("2025-01-09T00:00:00", "2025-01-10T00:00:00");
+            Assert.False((bool)tenth["IsFinished"], (string)tenth["Message"]);
+            Assert.False((bool)ninth["IsFinished"], (string)ninth["Message"]);
+            Assert.NotEqual((string)tenth["RequestID"], (string)ninth["RequestID"]);
 
-            TableauResponse result = started;
-            for (int i = 0; i < 300 && !result.IsFinished; i++)
+            foreach (var started in new[] { tenth, ninth })
             {
-                await Task.Delay(100);
-                result = JsonConvert.DeserializeObject<TableauResponse>(await Command(ExTaskCommandType.TableauCheckExecutionResult, started.RequestID.ToString()));
+                JObject result = started;
+                for (int i = 0; i < 300 && !(bool)result["IsFinished"]; i++)
+                {
+                    await Task.Delay(100);
+                    result = JObject.Parse(await Command(ExTaskCommandType.TableauCheckExecutionResult, (string)started["RequestID"]));
+                }
+                Assert.True((bool)result["IsSuccess"], (string)result["Message"]);
+                Assert.Equal((string)started["RequestID"], (string)result["RequestID"]);
             }
-            Assert.True(result.IsSuccess, result.Message);
 
+            // Each workbook with its day's access-control event only, its time as the event's own (12:00 - 60 + 120 min).
+            var days = new[] { Workbook(), Workbook() }.OrderBy(x => x).ToArray();
+            Assert.Equal(new[]
+            {
+                "Access Control;Access granted;;Door;4;Front door;Card;9;Smith, Anna (12-1234);1234;12;2025-01-09 13:00:00",
+                "Access Control;Access granted;;Door;4;Front door;Card;9;Smith, Anna (12-1234);1234;12;2025-01-10 13:00:00",
+            }, days);
+        }
+
+        /// <summary>The swipe row of the next workbook published, checking its name, project and header.</summary>
+        private string Workbook()
+        {
             Assert.True(fixture.Server.Workbooks.TryTake(out var workbook, TimeSpan.FromSeconds(5)));
             Assert.Equal("DoorsSwipes", workbook.Name);
             Assert.Equal(fixture.Server.ProjectID, workbook.ProjectID);
             using var twbx = new ZipArchive(new MemoryStream(workbook.File));
             Assert.NotNull(twbx.GetEntry("DoorsSwipes.twb"));
             using var csv = new StreamReader(twbx.GetEntry("Data/DoorsSwipes/DoorsSwipes.csv").Open());
-            // The day's access-control event only, its time as the event's own (12:00 - 60 + 120 min).
-            Assert.Equal(new[]
-            {
-                "EventCategory;EventName;CustomText;OriginTypeName;OriginID;OriginName;ObjectType;ObjectID;ObjectName;EncodedCardNumber;FacilityCode;EventTime",
-                "Access Control;Access granted;;Door;4;Front door;Card;9;Smith, Anna (12-1234);1234;12;2025-01-10 13:00:00",
-            }, csv.ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries));
+            var lines = csv.ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Equal(2, lines.Length);
+            Assert.Equal("EventCategory;EventName;CustomText;OriginTypeName;OriginID;OriginName;ObjectType;ObjectID;ObjectName;EncodedCardNumber;FacilityCode;EventTime", lines[0]);
+            return lines[1];
         }
+
+        private async Task<JObject> Start(string from, string to) => JObject.Parse(await Command(ExTaskCommandType.TableauStartReportGeneration,
+            new JObject { ["ReportID"] = 1, ["Parameters"] = new JObject { ["StartTime"] = from, ["EndTime"] = to } }.ToString()));
 
         private Task<string> Command(ExTaskCommandType command, string json) => fixture.Host.Client.ExecuteExTaskCommandAsync(
             new ExTaskCommand { CompanyID = ExTaskJobHost.CompanyID, ExTaskType = ExTaskType.Tableau, CommandID = command, JsonParams = json });
