@@ -271,12 +271,13 @@ namespace GalleLin.ExTasks.Tableau.Services
 
                 // The context is held only through weak references so that the Unload in the
                 // finally block can let the plugin assembly be collected. A strong reference kept
-                // here would keep the plugin loaded.
+                // here would keep the plugin loaded; the plugin's object is held (dataExport) only
+                // while the report is made, else it may be collected before its use.
                 pluginContext = PluginLoadContext.GetWeakContext(tableauReport.FileName, false);
                 WeakReference pluginRef = (pluginContext.Target as PluginLoadContext)?.Load()!;
                 // A plugin that loads but does not implement IDataExport is treated the same as
                 // one that failed to load.
-                if (pluginRef == null || !(pluginRef.Target is IDataExport))
+                if (pluginRef == null || !(pluginRef.Target is IDataExport dataExport))
                 {
                     var failedResponse = executionResult[RequestID];
                     failedResponse.LastUpdate = DateTime.Now;
@@ -287,12 +288,12 @@ namespace GalleLin.ExTasks.Tableau.Services
                 }
 
                 //Prepare workbook template
-                string workbookTemplateFullfile = FindDirectoryHelper.FindDirectory(AppDomain.CurrentDomain.BaseDirectory, "Tableau", ((IDataExport)pluginRef.Target).TemplateFileName);
+                string workbookTemplateFullfile = FindDirectoryHelper.FindDirectory(AppDomain.CurrentDomain.BaseDirectory, "Tableau", dataExport.TemplateFileName);
                 if (string.IsNullOrEmpty(workbookTemplateFullfile) || !File.Exists(workbookTemplateFullfile))
                 {
                     var failedResponse = executionResult[RequestID];
                     failedResponse.LastUpdate = DateTime.Now;
-                    failedResponse.Message = $"Workbook template {((IDataExport)pluginRef.Target).TemplateFileName} not found";
+                    failedResponse.Message = $"Workbook template {dataExport.TemplateFileName} not found";
                     failedResponse.IsFinished = true;
                     failedResponse.IsSuccess = false;
                     logger.LogError($"Workbook template {workbookTemplateFullfile} not found");
@@ -318,7 +319,7 @@ namespace GalleLin.ExTasks.Tableau.Services
                 {
                     var failedResponse = executionResult[RequestID];
                     failedResponse.LastUpdate = DateTime.Now;
-                    failedResponse.Message = $"Workbook template {((IDataExport)pluginRef.Target).TemplateFileName} does not contains .csv data file";
+                    failedResponse.Message = $"Workbook template {dataExport.TemplateFileName} does not contains .csv data file";
                     failedResponse.IsFinished = true;
                     failedResponse.IsSuccess = false;
                     logger.LogError($"Workbook template {workbookTemplateFullfile} does not contains .csv data file");
@@ -327,7 +328,7 @@ namespace GalleLin.ExTasks.Tableau.Services
                 }
 
                 //Call server module for report
-                string theResultFile = await ((IDataExport)pluginRef.Target).GetData(serviceProvider,
+                string theResultFile = await dataExport.GetData(serviceProvider,
                                                                                      CustomerID,
                                                                                      request.Parameters,
                                                                                      HisLogDatabaseName,
@@ -348,7 +349,7 @@ namespace GalleLin.ExTasks.Tableau.Services
                 // files in the template are published unchanged.
                 filesHelper.MoveFile(theResultFile, csvFiles[0]);
 
-                twbxFullfileName = Path.Combine(directoryForServerReport, ((IDataExport)pluginRef.Target).TemplateFileName);
+                twbxFullfileName = Path.Combine(directoryForServerReport, dataExport.TemplateFileName);
 
                 //Create .twbx archive
                 ZipFile.CreateFromDirectory(directoryForCreateWorkbook, twbxFullfileName);
@@ -360,7 +361,7 @@ namespace GalleLin.ExTasks.Tableau.Services
                     await Login().ConfigureAwait(false);
 
                     //Publish workbook
-                    await tableauHelper.PublishWorbook(authenticationData, ProjectID, Path.GetFileNameWithoutExtension(((IDataExport)pluginRef.Target).TemplateFileName), twbxFullfileName, cancelTokenSource.Token).ConfigureAwait(false);
+                    await tableauHelper.PublishWorbook(authenticationData, ProjectID, Path.GetFileNameWithoutExtension(dataExport.TemplateFileName), twbxFullfileName, cancelTokenSource.Token).ConfigureAwait(false);
 
                     //Logout
                     await Logout().ConfigureAwait(false);
