@@ -196,6 +196,8 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
             // касается Cardholder'а (наследники BaseCardholder) и карточек
             AddMap(HistoryActionType.ValidAccessNoFixationOff, ObjectType.DCDDoor, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_NoFixationOff);
             AddMap(HistoryActionType.ValidAccessNoFixationOff, ObjectType.DCDElevatorCar, EventStateValue.Cardholder.AccessStatus.ValueIDs.Denied_NoFixationOff);
+            // a door board's request-to-exit
+            AddMap(HistoryActionType.H_REQUESTTOEXIT, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.REXisActive);
 
             // касается только дверей и двери-лифта
             AddMap(HistoryActionType.AccessDoorOpen, ObjectType.DCDDoor, EventStateValue.DCDDoor.DoorStatus.ValueIDs.DoorOpen);

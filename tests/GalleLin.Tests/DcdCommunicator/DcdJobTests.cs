@@ -104,7 +104,7 @@ namespace GalleLin.Tests.DcdCommunicator
         }
 
         [Fact]
-        public async Task A_tamper_of_a_door_board_reaches_the_routing_manager_as_the_doors_event()
+        public async Task A_tamper_and_a_request_to_exit_of_a_door_board_reach_the_routing_manager_as_the_doors_events()
         {
             // Boards 0-99 of a site are its door-controller boards; the door stands on board 3.
             fixture.Device.QueueHistory(DcdJobFixture.SiteAddress, 0 /* H_TAMPER */, DateTime.UtcNow, DcdJobFixture.DoorAddress);
@@ -115,6 +115,15 @@ namespace GalleLin.Tests.DcdCommunicator
             Assert.Equal((int)ObjectType.DCDDoor, received.ObjectTypeID);
             Assert.Equal(DcdJobFixture.DoorID, received.ObjectID);
             Assert.Equal(DcdJobFixture.CompanyID, received.CompanyID);
+
+            // A request-to-exit on the same board, read by the next history poll.
+            fixture.Device.QueueHistory(DcdJobFixture.SiteAddress, 0xE /* H_REQUESTTOEXIT */, DateTime.UtcNow, DcdJobFixture.DoorAddress);
+            var rex = typeof(EventStateValue.DCDDoor.DoorStatus.ValueIDs).FullName + "." + EventStateValue.DCDDoor.DoorStatus.ValueIDs.REXisActive;
+            received = await fixture.EventAsync(e => e.StateValueID?.Value == rex);
+
+            Assert.NotNull(received);
+            Assert.Equal((int)ObjectType.DCDDoor, received.ObjectTypeID);
+            Assert.Equal(DcdJobFixture.DoorID, received.ObjectID);
         }
     }
 }
