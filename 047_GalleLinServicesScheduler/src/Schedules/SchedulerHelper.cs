@@ -367,6 +367,7 @@ namespace GalleLin.Services.Scheduler.Schedules
                     schedule = GetOperatorCommandSchedule(task);
                     break;
                 case ScheduleTaskType.Report:
+                case ScheduleTaskType.Reports:
                     schedule = GetReportSchedule(task);
                     break;
                 case ScheduleTaskType.HistoricalLogArchiving:
