@@ -23,12 +23,12 @@ namespace GalleLin.Common
 
         [Display(Name = "Visitors Reports")]
         VisitorsReports,
-        Cardholder = 7,
-        Configuration = 8,
+        Cardholder = CardholderReports,
+        Configuration = ConfigurationReports,
         DCD_Reports = 9,
-        Events = 10,
-        Status = 11,
-        Visitors = 12,
+        Events = EventReports,
+        Status = StatusReports,
+        Visitors = VisitorsReports,
     }
 
 }
