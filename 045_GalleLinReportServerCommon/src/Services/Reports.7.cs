@@ -62,7 +62,10 @@ public partial class Reports {
 
 	public async Task<IList<HistoricalLogRowReport>> EventsReport(string databaseName, string databaseLogName, int companyID, int operatorID, HistoryEventReportFilter filter) {
 		logger.LogInformation($"{Helpers.GetFullName(this, nameof(EventsReport))}()");
-		return await _HistoryReport(databaseName, databaseLogName, companyID, operatorID, filter.ToHistoryReportFilter(), filter.TextFilter, null, null).ConfigureAwait(false);
+		// Events of every hardware: the normalizer keeps only the filter's HardwareType otherwise.
+		var reportFilter = filter.ToHistoryReportFilter();
+		reportFilter.HardwareType = HardwareType.AllHardware;
+		return await _HistoryReport(databaseName, databaseLogName, companyID, operatorID, reportFilter, filter.TextFilter, null, null).ConfigureAwait(false);
 	}
 
 	public async Task<IList<HistoricalLogRowReport>> SimpleHistoryReport(string databaseName, string databaseLogName, int companyID, int operatorID, HistoryReportFilter filter) {
@@ -76,6 +79,7 @@ public partial class Reports {
 			DateTimeRangeFrom = filter.DateTimeRangeFrom,
 			DateTimeRangeTo = filter.DateTimeRangeTo,
 			TimezoneOffset = filter.TimezoneOffset,
+			HardwareType = HardwareType.AllHardware,
 			ObjectIDs = new[] { filter.ObjectID }
 		};
 		return await _HistoryReport(databaseName, databaseLogName, companyID, operatorID, reportFilter, null, filter.ObjectID, filter.ObjectType).ConfigureAwait(false);

@@ -128,14 +128,14 @@ namespace DevExpress.XtraReports.UI
         private static string Quote(string value) =>
             value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0 ? value : "\"" + value.Replace("\"", "\"\"") + "\"";
 
-        /// <summary>The columns and the rows' cells as text.</summary>
+        /// <summary>The columns and the rows' cells as text (properties kept out of JSON are no columns).</summary>
         private (string[] Columns, List<string[]> Rows) Table()
         {
             var items = (DataSource as IEnumerable)?.Cast<object>().ToList() ?? new List<object>();
             if (items.FirstOrDefault() is IDictionary<string, object> first)
                 return (first.Keys.ToArray(), items.Select(x => first.Keys.Select(k => Text(((IDictionary<string, object>)x).TryGetValue(k, out var v) ? v : null)).ToArray()).ToList());
             var properties = items.FirstOrDefault()?.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
-                .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && IsSimple(p.PropertyType)).ToArray() ?? Array.Empty<PropertyInfo>();
+                .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && IsSimple(p.PropertyType) && !p.GetCustomAttributes().Any(a => a.GetType().Name == "JsonIgnoreAttribute")).ToArray() ?? Array.Empty<PropertyInfo>();
             return (properties.Select(p => p.Name).ToArray(), items.Select(x => properties.Select(p => Text(p.GetValue(x))).ToArray()).ToList());
         }
 

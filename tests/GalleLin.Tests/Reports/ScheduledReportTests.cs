@@ -1,0 +1,100 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using ClosedXML.Excel;
+using GalleLin.Common;
+using GalleLin.ServerCommon.Interfaces;
+using GalleLin.Tests.Scheduler;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using netDumbster.smtp;
+using Xunit;
+using static GalleLin.Tests.TestDatabase;
+
+namespace GalleLin.Tests.Reports
+{
+    /// <summary>
+    /// The scheduler host (started as SchedulerHostFixture starts it, on its own databases t30_*) runs
+    /// the report schedules the client's report-schedule screen saves (task type Reports).
+    /// </summary>
+    public class ScheduledReportTests
+    {
+        private const string Prefix = "t30_", Net = Prefix + "net", Log = Prefix + "log";
+
+        /// <summary>
+        /// At their time, a tenants report (csv) and an events report of the previous day (xlsx) are
+        /// written into the company's reports folder, mailed and recorded; a report type without a
+        /// data source is recorded with its message.
+        /// </summary>
+        [Fact]
+        public async Task ScheduledReports_AreWrittenMailedAndRecorded()
+        {
+            SchedulerHostFixture.CreateDatabases(Prefix);
+            using var smtp = SimpleSmtpServer.Start(FreePort());
+            var folder = Directory.CreateTempSubdirectory("t30_reports").FullName;
+            foreach (var (name, value) in new[] { ("SmtpServer", "127.0.0.1"), ("SmtpServerPort", smtp.Configuration.Port.ToString()), ("SmtpEmail", "system@example.com"), ("ReportsPath", folder) })
+                Execute(Net, "INSERT INTO customeroptions(name, value) VALUES (@name, @value)", ("name", name), ("value", value));
+            Execute(Net, "INSERT INTO tenants(id, name) VALUES (1, 'North Tower'), (2, 'South, Annex')");
+            foreach (var (at, objectName) in new[] { (DateTime.Today.AddHours(-12), "Yesterday door"), (DateTime.Today.AddDays(-3), "Old door") })
+                Execute(Log, "INSERT INTO events(eventcategoryid, eventid, objecttypeid, objectid, objectname, encodedcardnumber, facilitycode, hardwaretypeid, dateadd) "
+                    + "VALUES (1, 1, @type, 1, @name, 0, 1, 1, @at)", ("type", (int)ObjectType.Cardholder), ("name", objectName), ("at", at));
+
+            var (host, routingManager, client) = SchedulerHostFixture.Start(Prefix, new[] { GalleLin.Grpc.ControllerManager.ControllerManager.BindService(new RecordingControllerManager()) });
+            try
+            {
+                int Schedule(params (string Name, string Value)[] parameters)
+                {
+                    var id = Convert.ToInt32(Scalar(Net, "INSERT INTO schedules(scheduletypeid, runonce, runonceon) VALUES (@type, true, @at) RETURNING id",
+                        ("type", (int)ScheduleTaskType.Reports), ("at", DateTime.Now.AddSeconds(3))));
+                    foreach (var (name, value) in parameters)
+                        Execute(Net, "INSERT INTO scheduleparameters(scheduleid, paramname, paramvalue) VALUES (@id, @name, @value)", ("id", id), ("name", name), ("value", value));
+                    return id;
+                }
+                int tenants = Schedule(("ReportID", "33"), ("ReportName", "Tenants"), ("Email", "ops@example.com"), ("EmailFileType", "3"));
+                int events = Schedule(("ReportID", "11"), ("ReportName", "Events Report"), ("Email", "ops@example.com"), ("EmailFileType", "2"),
+                    ("DateTimeRangeOffset", TimeSpan.FromDays(-1).ToString("c")));
+                int eventLog = Schedule(("ReportID", "105"), ("ReportName", "EventLog"), ("EmailFileType", "0"));
+                foreach (var id in new[] { tenants, events, eventLog })
+                    await client.GetRequiredService<ISchedule>().ScheduleChanged(1, id);
+
+                Assert.True(await SchedulerHostFixture.WaitFor(() => Task.FromResult(Convert.ToInt64(Scalar(Net, "SELECT count(*) FROM reportscheduled")) == 3)));
+                (string File, string Email, string Error) Run(int id)
+                {
+                    var row = Scalar(Net, "SELECT concat_ws('|', coalesce(reportresult, ''), coalesce(emailresult, ''), coalesce(error, '')) FROM reportscheduled WHERE scheduledtaskid = @id", ("id", id)).ToString().Split('|');
+                    return (row[0], row[1], row[2]);
+                }
+
+                var tenantsRun = Run(tenants);
+                Assert.Equal(("Sent", ""), (tenantsRun.Email, tenantsRun.Error));
+                var csv = File.ReadAllLines(Path.Combine(folder, tenantsRun.File));
+                Assert.Contains("Name", csv[0].Split(','));
+                Assert.Contains(csv, x => x.Contains(",1,North Tower,"));
+                Assert.Contains(csv, x => x.Contains(",2,\"South, Annex\","));
+
+                var eventsRun = Run(events);
+                Assert.Equal(("Sent", ""), (eventsRun.Email, eventsRun.Error));
+                Assert.EndsWith(".xlsx", eventsRun.File);
+                using (var workbook = new XLWorkbook(Path.Combine(folder, eventsRun.File)))
+                {
+                    var cells = workbook.Worksheet(1).CellsUsed().Select(x => x.GetString()).ToList();
+                    Assert.Equal("Events Report", cells[0]);
+                    Assert.Contains("Yesterday door", cells);
+                    Assert.DoesNotContain("Old door", cells);
+                }
+
+                Assert.Contains("has no data source", Run(eventLog).Error);
+
+                Assert.Equal(2, smtp.ReceivedEmailCount);
+                Assert.All(smtp.ReceivedEmail, mail => Assert.Equal("ops@example.com", mail.ToAddresses.Single().Address));
+                Assert.Contains(smtp.ReceivedEmail, mail => mail.Subject == "Tenants" && mail.MessageParts.Any(p => p.HeaderData.Contains(tenantsRun.File)));
+            }
+            finally
+            {
+                host.StopAsync().Wait(TimeSpan.FromSeconds(10));
+                host.Dispose();
+                routingManager.ShutdownAsync().Wait(TimeSpan.FromSeconds(10));
+            }
+        }
+    }
+}
