@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DevExpress.XtraReports.Parameters;
 using DevExpress.XtraReports.UI;
 using GalleLin.ClientCommon;
 using GalleLin.ClientCommon.WebServiceModels.Reports;
@@ -42,10 +41,8 @@ namespace GalleLin.ReportCommon
 
             var report = new XtraReport { Name = reportType.Name, DataSource = rows };
             TemplatesLoader.Load("Table.repx", s => report.LoadLayoutFromXml(s), await reportData.GetReportLogoImage().ConfigureAwait(false));
-            var title = report.Parameters.FirstOrDefault(x => x.Name == "Title");
-            if (title == null)
-                report.Parameters.Add(title = new Parameter { Name = "Title" });
-            title.Value = reportType.Name;
+            // The layout's Title parameter, which the report screen sets to the file-safe name.
+            report.Parameters.First(x => x.Name == "Title").Value = reportType.Name;
             return report;
         }
 
