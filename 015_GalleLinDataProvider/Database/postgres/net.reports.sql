@@ -40,3 +40,163 @@ RETURNS void
 LANGUAGE sql AS $$
     DELETE FROM reportscheduled r WHERE ($1 IS NULL OR r.id = $1) AND ($2 IS NULL OR r.renderstart <= $2);
 $$;
+
+-- The report categories (025 ReportCategories; a category needing an optional feature names it, 025
+-- OptionalFeatures) and the report types (025 ReportTypes, display names) the report screens list.
+CREATE TABLE IF NOT EXISTS reportcategories (
+    id              integer PRIMARY KEY,
+    name            text NOT NULL,
+    optionalfeature integer NOT NULL DEFAULT 0
+);
+INSERT INTO reportcategories(id, name, optionalfeature) VALUES
+    (1, 'Cardholder Reports', 0), (2, 'Configuration Reports', 0), (3, 'Event Reports', 0), (4, 'Status Reports', 0),
+    (5, 'Time & Attendance Reports', 13), (6, 'Visitors Reports', 12)
+ON CONFLICT (id) DO NOTHING;
+
+CREATE OR REPLACE FUNCTION reportcategories_getlist()
+RETURNS SETOF reportcategories
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM reportcategories ORDER BY id;
+$$;
+
+CREATE TABLE IF NOT EXISTS reporttypes (
+    id         integer PRIMARY KEY,
+    name       text NOT NULL,
+    categoryid integer NOT NULL
+);
+INSERT INTO reporttypes(id, name, categoryid) VALUES
+    (1, 'All Access Levels', 2),
+    (2, 'Alarms History', 3),
+    (3, 'Card History', 3),
+    (4, 'Cardholder Access', 1),
+    (5, 'Occupancy', 4),
+    (6, 'Cardholders', 1),
+    (7, 'Doors Configuration', 2),
+    (8, 'Doors Status', 4),
+    (9, 'Elevators Configuration', 2),
+    (10, 'Elevators Status', 4),
+    (11, 'Events Report', 3),
+    (12, 'Holidays', 2),
+    (13, 'Inputs Configuration', 2),
+    (14, 'Inputs Status', 4),
+    (15, 'Outputs Configuration', 2),
+    (16, 'Outputs Status', 4),
+    (18, 'Time Periods', 2),
+    (19, 'Operator Level Privileges', 2),
+    (20, 'Operators List', 2),
+    (21, 'Alarm Routing Templates', 2),
+    (22, 'Groups', 2),
+    (23, 'Controllers Configuration', 2),
+    (24, 'Alarms Configuration', 2),
+    (25, 'Alarm Acknowledgement Templates', 2),
+    (26, 'CardViewHistory', 3),
+    (27, 'Doors with more than one Access Level', 2),
+    (28, 'Cards with overlapped Access Levels', 1),
+    (29, 'DCD Doors Status', 4),
+    (30, 'DCD ECUs Status', 4),
+    (31, 'DCD RCDs Status', 4),
+    (32, 'DCD Controllers Status', 4),
+    (33, 'Tenants', 2),
+    (34, 'Schedules', 2),
+    (35, 'Schedules by Devices', 2),
+    (36, 'Cardholders by', 1),
+    (37, 'Users by Access Group', 1),
+    (38, 'Users by Access Point', 1),
+    (39, 'Devices Map', 2),
+    (40, 'DCD Doors by Tenant', 2),
+    (41, 'User History by date range', 3),
+    (42, 'DCD Door History by date range', 3),
+    (43, 'Credential Code History by date range', 3),
+    (44, 'Operator History by date range', 3),
+    (45, 'Anti-Passback Faults Report', 5),
+    (46, 'Attendance', 5),
+    (47, 'Attendance 16 min', 5),
+    (48, 'Employees Absent', 5),
+    (49, 'Employees Present', 5),
+    (50, 'Employees Overtime', 5),
+    (51, 'Punch IN-OUT', 5),
+    (52, 'Total Time', 5),
+    (53, 'Inactive Users', 1),
+    (54, 'Not used Access Levels', 2),
+    (55, 'Time Periods Usage', 2),
+    (56, 'Visitors', 6),
+    (57, 'Visitor history by date range', 6),
+    (58, 'DCD Elevators history by date range', 3),
+    (59, 'DCD Floors history by date range', 3),
+    (60, 'Doors/Floors by Cardholder', 1),
+    (61, 'Allegion Doors History by date range', 3),
+    (62, 'Atma Configuration', 2),
+    (63, 'Atma History by date range', 3),
+    (64, 'Atma Status', 4),
+    (65, 'PM: Import Cardholders by date', 1),
+    (66, 'PM: Import Events History', 3),
+    (67, 'Parking Report', 4),
+    (68, 'Atma Schedules', 2),
+    (69, 'Cardholders (Custom)', 1)
+ON CONFLICT (id) DO NOTHING;
+
+CREATE OR REPLACE FUNCTION reporttypes_getlist("ID" integer DEFAULT NULL, "CategoryID" integer DEFAULT NULL)
+RETURNS SETOF reporttypes
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM reporttypes t WHERE ($1 IS NULL OR t.id = $1) AND ($2 IS NULL OR t.categoryid = $2) ORDER BY t.id;
+$$;
+
+-- The reports an operator level may run (the operator-level screen saves them).
+CREATE TABLE IF NOT EXISTS operatorlevelreportallowed (
+    operatorlevelid integer NOT NULL,
+    reportid        integer NOT NULL,
+    categoryid      integer NOT NULL,
+    PRIMARY KEY (operatorlevelid, reportid)
+);
+
+CREATE OR REPLACE FUNCTION operatorlevelreportallowed_getlist("OperatorLevel" integer DEFAULT NULL)
+RETURNS SETOF operatorlevelreportallowed
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM operatorlevelreportallowed a WHERE $1 IS NULL OR a.operatorlevelid = $1 ORDER BY a.reportid;
+$$;
+
+-- Report queries. "From"/"To" are the report screen's text range on the name (a name from "From" up
+-- to names beginning with "To"); empty means open. plpgsql, so the tables of files loaded later
+-- (net.routingmanager.sql) are read at the call.
+CREATE OR REPLACE FUNCTION rpt_inrange(name text, "From" text, "To" text)
+RETURNS boolean
+LANGUAGE sql IMMUTABLE AS $$
+    SELECT (coalesce($2, '') = '' OR upper(coalesce($1, '')) >= upper($2))
+       AND (coalesce($3, '') = '' OR upper(left(coalesce($1, ''), length($3))) <= upper($3));
+$$;
+
+CREATE OR REPLACE FUNCTION rpt_acknowledgementtemplates("From" text DEFAULT NULL, "To" text DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS TABLE (name text, priority smallint, acknowledgements smallint, primarytime timestamp, secondarytime timestamp,
+    activealarmclear boolean, autoalarmclear boolean, commentrequired boolean, actionmessage text)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT t.name, t.priority, t.acknowledgements, t.primarytime, t.secondarytime, coalesce(t.activealarmclear, false),
+        coalesce(t.autoalarmclear, false), coalesce(t.commentrequired, false), NULL::text
+    FROM acknowledgementtemplates t WHERE rpt_inrange(t.name, "From", "To") ORDER BY t.name;
+END;
+$$;
+
+CREATE OR REPLACE FUNCTION rpt_routingtemplates("From" text DEFAULT NULL, "To" text DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS TABLE (name text, isactive boolean, login text, timeperiod text, routinglevel text)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT r.name, coalesce(r.isactive, false), o.login, p.name, coalesce(t.routinglevelid, t.routinglevel)::text
+    FROM routingtemplates r
+    LEFT JOIN routingtemplatestargets t ON t.routingtemplateid = r.id
+    LEFT JOIN operators o ON o.id = t.operatorid
+    LEFT JOIN timeperiods p ON p.id = t.timeperiodid
+    WHERE rpt_inrange(r.name, "From", "To") ORDER BY r.name, o.login;
+END;
+$$;
+
+CREATE OR REPLACE FUNCTION rpt_operatorlist("From" text DEFAULT NULL, "To" text DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS TABLE (id integer, login text, firstname text, lastname text, midname text, operatorlevelname text)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT o.id, o.login, o.firstname, o.lastname, o.midname, NULL::text
+    FROM operators o WHERE rpt_inrange(o.login, "From", "To") ORDER BY o.login;
+END;
+$$;
