@@ -74,11 +74,13 @@ namespace DevExpress.XtraReports.UI
         /// <summary>The same workbook as ExportToXlsx: the stand-in writes no BIFF (Excel 97) file.</summary>
         public void ExportToXls(Stream stream) => ExportToXlsx(stream);
 
-        /// <summary>A PDF of text lines (title, header, rows, cells joined by " | "), Helvetica, 60 lines an A4 page.</summary>
+        /// <summary>A PDF of text lines (title, header, rows, cells joined by " | "), Helvetica 9pt, 60 lines an A4 page.</summary>
         public void ExportToPdf(Stream stream)
         {
             var (columns, rows) = Table();
-            var lines = new[] { Title, string.Empty }.Concat(new[] { columns }.Concat(rows).Select(x => string.Join(" | ", x))).ToList();
+            // Long lines are wrapped at the page width (115 characters).
+            var lines = new[] { Title, string.Empty }.Concat(new[] { columns }.Concat(rows).Select(x => string.Join(" | ", x)))
+                .SelectMany(l => Enumerable.Range(0, Math.Max(1, (l.Length + 114) / 115)).Select(i => l.Substring(i * 115, Math.Min(115, l.Length - i * 115)))).ToList();
             var pages = new List<string>();
             for (int i = 0; i == 0 || i < lines.Count; i += 60)
                 pages.Add("BT /F1 9 Tf 12 TL 30 810 Td\n" + string.Concat(lines.Skip(i).Take(60).Select(l => "(" + l.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)") + ") Tj T*\n")) + "ET");
