@@ -200,3 +200,121 @@ BEGIN
     FROM operators o WHERE rpt_inrange(o.login, "From", "To") ORDER BY o.login;
 END;
 $$;
+
+-- "IDs" is 015's ArrayToXml list (<ids><id>1</id>...</ids>); an empty list means all.
+CREATE OR REPLACE FUNCTION rpt_ids(ids xml)
+RETURNS integer[]
+LANGUAGE sql IMMUTABLE AS $$
+    SELECT CASE WHEN $1 IS NULL THEN '{}'::integer[]
+        ELSE ARRAY(SELECT (x::text)::integer FROM unnest(xpath('//id/text()', $1)) x) END;
+$$;
+
+-- A cardholder's drop-down value (cardholderdropdownentities) by its id.
+CREATE OR REPLACE FUNCTION rpt_dropdown(id integer)
+RETURNS text
+LANGUAGE sql STABLE AS $$
+    SELECT name FROM cardholderdropdownentities WHERE cardholderdropdownentities.id = $1;
+$$;
+
+CREATE OR REPLACE FUNCTION rpt_cardholders("IDs" xml DEFAULT NULL, "CardholderType" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS TABLE (id integer, lastname text, cardformat text, cardclass text, badgetype text, department text, primarylocation text,
+    employeeclass text, expirationdate timestamp, cards text)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT h.id, concat_ws(', ', h.lastname, h.firstname)::text, min(f.name), min(rpt_dropdown(c.cardclass)), min(rpt_dropdown(c.badgetype)),
+        rpt_dropdown(h.department), rpt_dropdown(h.primarylocation), rpt_dropdown(h.employeeclass), max(c.expirationdate),
+        string_agg(c.encodedcardnumber::text, ', ' ORDER BY c.cardnumber)
+    FROM cardholders h
+    LEFT JOIN cards c ON c.cardholderid = h.id
+    LEFT JOIN cardformats f ON f.id = c.cardformat
+    WHERE (cardinality(rpt_ids("IDs")) = 0 OR h.id = ANY (rpt_ids("IDs")))
+      AND ("CardholderType" IS NULL OR h.cardholdertype = "CardholderType")
+    GROUP BY h.id ORDER BY h.lastname, h.firstname;
+END;
+$$;
+
+CREATE OR REPLACE FUNCTION rpt_visitors("IDs" xml DEFAULT NULL)
+RETURNS TABLE (id integer, letter text, firstname text, lastname text, middlename text, employeeid text, primarylocation text, department text,
+    employeeclass text, printednumber text, encodedcardnumber text, badgetype text, cardformat text, cardclass text,
+    activationdate timestamp, expirationdate timestamp, active boolean, accesslevelname text, accesslevelvalue text)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT h.id, upper(left(h.lastname, 1))::text, h.firstname::text, h.lastname::text, h.middlename::text, h.employeeid::text,
+        rpt_dropdown(h.primarylocation), rpt_dropdown(h.department), rpt_dropdown(h.employeeclass), c.printednumber,
+        c.encodedcardnumber::text, rpt_dropdown(c.badgetype), f.name, rpt_dropdown(c.cardclass), c.activationdate, c.expirationdate,
+        coalesce(c.active, false), a.name, a.description
+    FROM cardholders h
+    LEFT JOIN cards c ON c.cardholderid = h.id
+    LEFT JOIN cardformats f ON f.id = c.cardformat
+    LEFT JOIN cardaccesslevels ca ON ca.cardid = c.id
+    LEFT JOIN accesslevels a ON a.id = ca.accesslevelid
+    WHERE h.cardholdertype = 1 AND (cardinality(rpt_ids("IDs")) = 0 OR h.id = ANY (rpt_ids("IDs")))
+    ORDER BY h.lastname, h.firstname, c.cardnumber;
+END;
+$$;
+
+CREATE OR REPLACE FUNCTION rpt_cardholdersaccess("OperatorID" integer DEFAULT NULL)
+RETURNS TABLE (firstname text, lastname text, middlename text, employeeid text, encodedcardnumber text, accesslevelname text, accesslevelvalue text)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT h.firstname::text, h.lastname::text, h.middlename::text, h.employeeid::text, c.encodedcardnumber::text, a.name, a.description
+    FROM cardholders h
+    JOIN cards c ON c.cardholderid = h.id
+    JOIN cardaccesslevels ca ON ca.cardid = c.id
+    LEFT JOIN accesslevels a ON a.id = ca.accesslevelid
+    ORDER BY h.lastname, h.firstname, c.cardnumber, a.name;
+END;
+$$;
+
+CREATE OR REPLACE FUNCTION rpt_userbyaccessgroup("AccessLevelsXml" xml DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "IsActive" boolean DEFAULT NULL)
+RETURNS TABLE (cardholderid integer, firstname text, lastname text, middlename text, employeeid text, department text, cardnumber smallint,
+    encodedcardnumber bigint, facilitycode smallint, cardexpiration timestamp, accesslevel text, accesslevelname text, accesslevelexpiration timestamp)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT h.id, h.firstname::text, h.lastname::text, h.middlename::text, h.employeeid::text, rpt_dropdown(h.department), c.cardnumber,
+        c.encodedcardnumber, c.facilitycode, c.expirationdate, a.name, a.description, ca.expirationtime
+    FROM cardaccesslevels ca
+    JOIN cards c ON c.id = ca.cardid
+    JOIN cardholders h ON h.id = c.cardholderid
+    LEFT JOIN accesslevels a ON a.id = ca.accesslevelid
+    WHERE (cardinality(rpt_ids("AccessLevelsXml")) = 0 OR ca.accesslevelid = ANY (rpt_ids("AccessLevelsXml")))
+      AND ("IsActive" IS NULL OR c.active = "IsActive")
+    ORDER BY a.name, h.lastname, h.firstname, c.cardnumber;
+END;
+$$;
+
+-- One row per time-period item and day (015 merges an item's rows): the day's name, a holiday list's id when the item uses it.
+CREATE OR REPLACE FUNCTION rpt_timeperiods("From" text DEFAULT NULL, "To" text DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "TenantID" integer DEFAULT NULL)
+RETURNS TABLE (id integer, timeperioditemid integer, name text, timefrom timestamp, timeto timestamp, allday boolean, allholidays boolean,
+    daysname text, holidaylist1 integer, holidaylist2 integer, holidaylist3 integer)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT p.id, i.id, p.name, i.timefrom, i.timeto, i.allday, i.allholidays,
+        (ARRAY['Sunday','Monday','Tuesday','Wednesday','Thursday','Friday','Saturday'])[d.daynumber + 1],
+        (SELECT l.holidaylistid FROM timeperioditemholidaylists l WHERE l.timeperioditemid = i.id AND l.holidaylistid = 1),
+        (SELECT l.holidaylistid FROM timeperioditemholidaylists l WHERE l.timeperioditemid = i.id AND l.holidaylistid = 2),
+        (SELECT l.holidaylistid FROM timeperioditemholidaylists l WHERE l.timeperioditemid = i.id AND l.holidaylistid = 3)
+    FROM timeperiods p
+    LEFT JOIN timeperioditems i ON i.timeperiodid = p.id
+    LEFT JOIN timeperioditemdays d ON d.timeperioditemid = i.id
+    WHERE rpt_inrange(p.name, "From", "To")
+      AND ("TenantID" IS NULL OR NOT EXISTS (SELECT 1 FROM timeperiodtenants t WHERE t.timeperiodid = p.id)
+           OR EXISTS (SELECT 1 FROM timeperiodtenants t WHERE t.timeperiodid = p.id AND t.tenantid = "TenantID"))
+    ORDER BY p.name, i.timefrom, d.daynumber;
+END;
+$$;
+
+-- The cardholders' custom fields (their names head the Cardholders report's user fields); the table
+-- stands in net.routingmanager.sql, loaded later, so plpgsql.
+CREATE OR REPLACE FUNCTION cardholdercustomfields_getlist()
+RETURNS TABLE (id integer, name text, description text)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY SELECT f.id, f.name, f.description FROM cardholdercustomfields f ORDER BY f.id;
+END;
+$$;

@@ -135,6 +135,16 @@ public partial class AutoMapperProfile : Profile
             .ForMember(dst => dst.ThreatLevelName, opt => opt.Ignore())
             .ReverseMap();
 
+        // The report rows of the other report queries, member for member.
+        CreateMap<DataProvider.Models.MillenniumNet.Reports.CardholdersAccess, ReportCommon.Models.CardholderAccessLevels>()
+            .ForMember(dst => dst.EmployeeIDAndCardNumber, opt => opt.MapFrom(s => s.EmployeeID + " " + s.EncodedCardNumber));
+        CreateMap<DataProvider.Models.MillenniumNet.Reports.RoutingTemplate, ReportCommon.Models.RoutingTemplateReport>();
+        CreateMap<DataProvider.Models.MillenniumNet.Reports.AcknowledgementTemplate, ReportCommon.Models.AcknowledgementTemplateReport>();
+        CreateMap<DataProvider.Models.MillenniumNet.Reports.ReportVisitor, ReportCommon.Models.ReportVisitor>();
+        CreateMap<DataProvider.Models.MillenniumNet.Reports.UserByAccessGroup, ReportCommon.Models.ReportUserByAccessGroup>();
+        CreateMap<DataProvider.Models.MillenniumNet.Reports.ReportTimePeriod, ReportCommon.Models.ReportTimePeriod>();
+        CreateMap<DataProvider.Models.MillenniumNet.Reports.OperatorList, ReportCommon.Models.ReportOperator>();
+
         // The report's MiddleInitial takes the record's MiddleName. The reverse map writes the
         // model's MiddleInitial into the record's MiddleInitial, not into MiddleName, so a round
         // trip does not restore MiddleName.
