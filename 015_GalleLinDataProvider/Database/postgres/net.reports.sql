@@ -318,3 +318,26 @@ BEGIN
     RETURN QUERY SELECT f.id, f.name, f.description FROM cardholdercustomfields f ORDER BY f.id;
 END;
 $$;
+
+-- Alarm event definitions with the names of their templates, time periods and hot command (the
+-- output's and input's device names stand in the hardware's own tables and are left empty).
+CREATE OR REPLACE FUNCTION rpt_alarmeventdefinitions("From" text DEFAULT NULL, "To" text DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS TABLE (name text, isalarm boolean, alarmtriggerdelay integer, acknowledgementtemplate text, timeperiod text, outputname text,
+    outputcommandid integer, outputtimeperiod text, inputobjecttypeid integer, inputname text, inputcommandid integer, inputtimeperiod text,
+    inputdurationtime integer, routingtemplate text, camera integer, intercom integer, hotcommand text, playsound boolean)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT d.name, coalesce(d.isalarm, false), d.alarmtriggerdelay, a.name, tp.name, NULL::text, coalesce(d.outputcommandid, 0),
+        otp.name, coalesce(d.inputobjecttypeid, 0), NULL::text, coalesce(d.inputcommandid, 0), itp.name, coalesce(d.inputdurationtime, 0),
+        r.name, coalesce(d.cameraid, 0), coalesce(d.intercomid, 0), h.name, coalesce(d.playsoundid, 0) <> 0
+    FROM alarmeventdefinitions d
+    LEFT JOIN acknowledgementtemplates a ON a.id = d.acknowledgementtemplateid
+    LEFT JOIN timeperiods tp ON tp.id = d.timeperiodid
+    LEFT JOIN timeperiods otp ON otp.id = d.outputtimeperiodid
+    LEFT JOIN timeperiods itp ON itp.id = d.inputtimeperiodid
+    LEFT JOIN routingtemplates r ON r.id = d.routingtemplateid
+    LEFT JOIN hotcommands h ON h.id = d.hotcommandid
+    WHERE rpt_inrange(d.name, "From", "To") ORDER BY d.name;
+END;
+$$;
