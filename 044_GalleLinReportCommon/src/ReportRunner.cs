@@ -33,7 +33,7 @@ namespace GalleLin.ReportCommon
         /// </summary>
         public async Task<XtraReport> GetReport(ReportType reportType, Dictionary<string, object?> filters)
         {
-            var rows = await GetData((ReportTypes)reportType.ID, reportType.Name, filters ?? new Dictionary<string, object?>()).ConfigureAwait(false);
+            var rows = await GetData((ReportTypes)reportType.ID, reportType.Name, filters!).ConfigureAwait(false);
             if (rows == null || rows.Count == 0)
                 throw new NoDataAvailableException();
 
@@ -47,23 +47,22 @@ namespace GalleLin.ReportCommon
         }
 
         /// <summary>The rows of the type's IReportData method (the methods carry the ReportTypes member names).</summary>
-        private async Task<IList> GetData(ReportTypes type, string name, Dictionary<string, object?> filters)
+        private async Task<IList> GetData(ReportTypes type, string name, Dictionary<string, object> objects)
         {
             var h = ReportFilterHelper.Instance;
-            var objects = filters!;
-            var f = h.ToStringDictionary(objects!);
+            var f = h.ToStringDictionary(objects);
             int? Int(string key) => h.GetIntNullable(f, key);
             switch (type)
             {
                 case ReportTypes.AllAccessLevels: return await Rows(reportData.AllAccessLevels(f));
-                case ReportTypes.AlarmHistory: return await Rows(reportData.EventsReport(objects!, ViewHistoricalLogRecordsType.Alarms));
+                case ReportTypes.AlarmHistory: return await Rows(reportData.EventsReport(objects, ViewHistoricalLogRecordsType.Alarms));
                 case ReportTypes.CardholderAccess: return await Rows(reportData.CardholderAccess(h.GetIntArray(f, ReportFilterNames.ObjectIDs)));
                 case ReportTypes.Cardholder: return await Rows(reportData.Cardholder(h.GetIntArray(f, ReportFilterNames.ObjectIDs), h.GetEnum(f, ReportFilterNames.CardholderReportFieldsGroup, CardholderReportFieldsGroup.All)));
                 case ReportTypes.DoorConfiguration: return await Rows(reportData.DoorConfiguration(f));
                 case ReportTypes.DoorStatus: return await Rows(reportData.DoorStatus(Int(ReportFilterNames.TenantID), Int(ReportFilterNames.ControllerID), h.GetIntArray(f, ReportFilterNames.ObjectIDs)));
                 case ReportTypes.ElevatorConfiguration: return await Rows(reportData.ElevatorConfiguration(f));
                 case ReportTypes.ElevatorStatus: return await Rows(reportData.ElevatorStatus(f));
-                case ReportTypes.EventReport: return await Rows(f.ContainsKey(ReportFilterNames.DeviceId) ? reportData.EventsReportByObject(objects!) : reportData.EventsReport(objects!, ViewHistoricalLogRecordsType.All));
+                case ReportTypes.EventReport: return await Rows(f.ContainsKey(ReportFilterNames.DeviceId) ? reportData.EventsReportByObject(objects) : reportData.EventsReport(objects, ViewHistoricalLogRecordsType.All));
                 case ReportTypes.Holidays: return await Rows(reportData.Holidays(f));
                 case ReportTypes.InputConfiguration: return await Rows(reportData.InputConfiguration(f));
                 case ReportTypes.OutputConfiguration: return await Rows(reportData.OutputConfiguration(f));
@@ -87,13 +86,13 @@ namespace GalleLin.ReportCommon
                 case ReportTypes.UserbyAccessPoint: return await Rows(reportData.UserbyAccessPoint(h.GetEnum(f, ReportFilterNames.HardwareType, HardwareType.AllHardware), h.GetInt(f, ReportFilterNames.DeviceId), h.GetBoolNullable(f, ReportFilterNames.Active), h.GetEnum(f, ReportFilterNames.GlobalHardwareType, default(GlobalHardwareType))));
                 case ReportTypes.DeviceMap: return await Rows(reportData.DeviceMap());
                 case ReportTypes.DoorByTenants: return await Rows(reportData.DoorByTenants(Int(ReportFilterNames.TenantID), Int(ReportFilterNames.ControllerID)));
-                case ReportTypes.HistoryUserByDateRange: return await Rows(reportData.SimpleHistoryReport(objects!, CardholderType.Cardholder, HardwareType.AllHardware, FilterCategory.CardholderAccessReport));
-                case ReportTypes.HistoryDoorByDateRange: return await Rows(reportData.SimpleHistoryReport(objects!, null, HardwareType.Engines, FilterCategory.CardholderAccessReport));
-                case ReportTypes.HistoryCredentialCodeByDateRange: return await Rows(reportData.SimpleHistoryReport(objects!, null, HardwareType.AllHardware, FilterCategory.Credentials, FilterCategory.All_System));
+                case ReportTypes.HistoryUserByDateRange: return await Rows(reportData.SimpleHistoryReport(objects, CardholderType.Cardholder, HardwareType.AllHardware, FilterCategory.CardholderAccessReport));
+                case ReportTypes.HistoryDoorByDateRange: return await Rows(reportData.SimpleHistoryReport(objects, null, HardwareType.Engines, FilterCategory.CardholderAccessReport));
+                case ReportTypes.HistoryCredentialCodeByDateRange: return await Rows(reportData.SimpleHistoryReport(objects, null, HardwareType.AllHardware, FilterCategory.Credentials, FilterCategory.All_System));
                 case ReportTypes.NotUsedAccessLevels: return await Rows(reportData.NotUsedAccessLevels(Int(ReportFilterNames.TenantID)));
                 case ReportTypes.TimePeriodsUsage: return await Rows(reportData.TimePeriodsUsage(f));
                 case ReportTypes.Visitors: return await Rows(reportData.Visitors(h.GetIntArray(f, ReportFilterNames.ObjectIDs)));
-                case ReportTypes.VisitorsHistoryByDateRange: return await Rows(reportData.SimpleHistoryReport(objects!, CardholderType.Visitor, HardwareType.AllHardware, FilterCategory.VisitorVisitorReport));
+                case ReportTypes.VisitorsHistoryByDateRange: return await Rows(reportData.SimpleHistoryReport(objects, CardholderType.Visitor, HardwareType.AllHardware, FilterCategory.VisitorVisitorReport));
                 case ReportTypes.ObjectsByCardholder: return await Rows(reportData.ObjectsByCardholder(f));
                 case ReportTypes.CardholdersCustom: return await Rows(reportData.Cardholder(h.RestoreParts<CardholderCustomFieldsFilter>(f, ReportFilterNames.CardholderReportFieldSettings) ?? new CardholderCustomFieldsFilter()));
                 default: throw new NotImplementedException($"The report \"{name}\" has no data source.");
