@@ -94,6 +94,7 @@ namespace GalleLin.Tests.Reports
                 host.StopAsync().Wait(TimeSpan.FromSeconds(10));
                 host.Dispose();
                 routingManager.ShutdownAsync().Wait(TimeSpan.FromSeconds(10));
+                Directory.Delete(folder, true);
             }
         }
     }
