@@ -341,3 +341,58 @@ BEGIN
     WHERE rpt_inrange(d.name, "From", "To") ORDER BY d.name;
 END;
 $$;
+
+-- DCD reports over the DCD tables (net.dcd.sql): the doors' status, the doors of each tenant and site
+-- with their settings, and the controllers' (sites') configuration.
+CREATE OR REPLACE FUNCTION rpt_doorsstatus("OperatorID" integer DEFAULT NULL, "TenantID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL, "IDs" xml DEFAULT NULL)
+RETURNS TABLE (id integer, name text, address smallint, online boolean, readertype integer, version text, isemergency boolean)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT d.id, d.name, d.address, d.online, d.readertype, NULL::text,
+        coalesce((SELECT e.enableemergency FROM dcddoorsemergency e WHERE e.doorid = d.id), false)
+    FROM dcddoors d
+    WHERE ("TenantID" IS NULL OR d.tenantid = "TenantID") AND ("SiteID" IS NULL OR d.controllerid = "SiteID")
+      AND (cardinality(rpt_ids("IDs")) = 0 OR d.id = ANY (rpt_ids("IDs")))
+    ORDER BY d.name;
+END;
+$$;
+
+CREATE OR REPLACE FUNCTION rpt_doorbytenant("OperatorID" integer DEFAULT NULL, "TenantID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL)
+RETURNS TABLE (tenantid integer, tenantname text, siteid integer, sitename text, id integer, name text, description text, online boolean,
+    address smallint, lockdevicetype integer, readertype integer, keypadenabled boolean, doorpin integer, pinonlytimeperiod text,
+    cardonlytimeperiod text, abamode integer, firstrelaymode integer, firstrelayactiveseconds smallint, firstrelayactivationtimeperiod text,
+    firstrelayrexactive boolean, secondrelaymode integer, secondrelayactiveseconds smallint, secondrelayactivationtimeperiod text,
+    sendrequesttoexit boolean, sendrequesttoexittimeperiod text, alarmmode integer, antipassbackmode integer, togglemode boolean,
+    toggletimeperiod text)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT d.tenantid, t.name::text, d.controllerid, s.name, d.id, d.name, d.description, d.online, d.address, d.lockdevicetype, d.readertype,
+        d.keypadenabled, d.doorpin, (SELECT p.name FROM timeperiods p WHERE p.id = d.pinonlytimeperiod),
+        (SELECT p.name FROM timeperiods p WHERE p.id = d.cardonlytimeperiod), d.abamode, d.firstrelaymode, d.firstrelayactiveseconds,
+        (SELECT p.name FROM timeperiods p WHERE p.id = d.firstrelayactivationtimeperiod), d.rexactivefirstrelay, d.secondrelaymode,
+        d.secondrelayactiveseconds, (SELECT p.name FROM timeperiods p WHERE p.id = d.secondrelayactivationtimeperiod), d.sendrequesttoexit,
+        (SELECT p.name FROM timeperiods p WHERE p.id = d.sendrequesttoexittimeperiod), d.alarmmode, d.antipassbackmode, d.togglemode,
+        (SELECT p.name FROM timeperiods p WHERE p.id = d.toggletimeperiod)
+    FROM dcddoors d
+    LEFT JOIN dcdsites s ON s.id = d.controllerid
+    LEFT JOIN tenants t ON t.id = d.tenantid
+    WHERE ("TenantID" IS NULL OR d.tenantid = "TenantID") AND ("SiteID" IS NULL OR d.controllerid = "SiteID")
+    ORDER BY t.name, s.name, d.name;
+END;
+$$;
+
+CREATE OR REPLACE FUNCTION rpt_controllerconfig("From" text DEFAULT NULL, "To" text DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS TABLE (name text, online boolean, tenant text, address integer, ipaddress text, port smallint, daylightsavingenabled boolean,
+    timezoneid text, onlinestatus integer, hardwaretypeid integer)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT s.name, coalesce(s.online, false), t.name::text, s.address::integer, s.ipaddress, s.ipport, coalesce(s.daylightsavingenabled, false),
+        s.timezoneid, CASE WHEN s.online THEN 1 ELSE 0 END, 1
+    FROM dcdsites s
+    LEFT JOIN tenants t ON t.id = s.tenantid
+    WHERE rpt_inrange(s.name, "From", "To") ORDER BY s.name;
+END;
+$$;
