@@ -134,7 +134,7 @@ CREATE TABLE IF NOT EXISTS holidays (
     holidaytype integer,
     holidaylength smallint,
     removeafterdate boolean,
-    holidaydate integer,
+    holidaydate timestamp,
     occurrence integer,
     dayofweek integer,
     month integer,
