@@ -62,7 +62,7 @@ namespace GalleLin.Common
         CardReader = 26,
         Cardholder = 27,
         Cards = 28,
-        CommunicatorLanlato = 29,
+        CommunicatorLanlato = Lanlato,
         Controller = 30,
         CyberLock = 31,
         DCDMillennium = 32,

@@ -27,5 +27,5 @@ INSERT INTO communicators (id, module, class, enabled) VALUES
     (2,  'GalleLin.Communicators.MercuryCommunicator.dll',       'GalleLin.Communicators.MercuryCommunicator.ControllerManager',               true),
     (5,  'GalleLin.Communicators.AssaAbloyCommunicator.dll',     'GalleLin.Communicators.AssaAbloyCommunicator.AssaAbloyCommunicator',         true),
     (16, 'GalleLin.Communicators.MobileLockOneCommunicator.dll', 'GalleLin.Communicators.MobileLockOneCommunicator.MobileLockOneCommunicator', true),
-    (29, 'GalleLin.Communicators.LanlatoCommunicator.dll',       'GalleLin.Communicators.LanlatoCommunicator.LanlatoCommunicator',             true)
+    (18, 'GalleLin.Communicators.LanlatoCommunicator.dll',       'GalleLin.Communicators.LanlatoCommunicator.LanlatoCommunicator',             true)
 ON CONFLICT (id) DO NOTHING;
