@@ -268,6 +268,7 @@ namespace GalleLin.DataProvider
                         .WithSqlParam("UserId", System.Data.DbType.Int32, door.UserId)
                         .WithSqlParam("ControllerId", System.Data.DbType.Int32, door.ControllerID)
                         .WithSqlParam("Address", System.Data.DbType.Int32, door.Address)
+                        .WithSqlParam("ReaderID", System.Data.DbType.Int32, door.ReaderID)
                         .WithSqlParam("Name", System.Data.DbType.String, door.Name == null ? (object)DBNull.Value : door.Name)
                         .WithSqlParam("Description", System.Data.DbType.String, door.Description == null ? (object)DBNull.Value : door.Description);
                     // The scalar is expected to be the new door's ID as an int. A null or non-int
@@ -302,6 +303,7 @@ namespace GalleLin.DataProvider
                         .WithSqlParam("UserId", System.Data.DbType.Int32, door.UserId)
                         .WithSqlParam("ControllerId", System.Data.DbType.Int32, door.ControllerID)
                         .WithSqlParam("Address", System.Data.DbType.Int32, door.Address)
+                        .WithSqlParam("ReaderID", System.Data.DbType.Int32, door.ReaderID)
                         .WithSqlParam("Name", System.Data.DbType.String, door.Name == null ? (object)DBNull.Value : door.Name)
                         .WithSqlParam("Description", System.Data.DbType.String, door.Description == null ? (object)DBNull.Value : door.Description);
                     // The typed ExecuteScalarAsync already yields Int32, so the extra cast changes
