@@ -54,21 +54,22 @@ LANGUAGE sql AS $$
     ON CONFLICT (name) DO UPDATE SET value = EXCLUDED.value;
 $$;
 
--- Hubs and locks as a configuration change adds, updates and deletes them (an added one gets the
--- next id; a lock's tenant is set when it is added).
+-- Hubs and locks as the hub's device list adds, updates and deletes them (id: the device's id; an
+-- update carries no name, tenant or hub, which stay as they are).
 CREATE OR REPLACE FUNCTION lanlatohubs_add("ID" integer, "TenantID" integer, "Name" text, "Description" text, "OnLine" boolean,
     "DeviceID" text, "MacAddress" text, "Locks" integer)
 RETURNS integer
 LANGUAGE sql AS $$
     INSERT INTO lanlatohubs (id, tenantid, name, description, online, deviceid, macaddress, locks)
-    SELECT coalesce(max(id), 0) + 1, coalesce($2, 0), $3, $4, $5, $6, $7, coalesce($8, 0) FROM lanlatohubs
+    VALUES ($1, coalesce($2, 0), $3, $4, $5, $6, $7, coalesce($8, 0))
     RETURNING id;
 $$;
 CREATE OR REPLACE FUNCTION lanlatohubs_update("ID" integer, "TenantID" integer, "Name" text, "Description" text, "OnLine" boolean,
     "DeviceID" text, "MacAddress" text, "Locks" integer)
 RETURNS void
 LANGUAGE sql AS $$
-    UPDATE lanlatohubs SET tenantid = coalesce($2, 0), name = $3, description = $4, online = $5, deviceid = $6, macaddress = $7, locks = coalesce($8, 0)
+    UPDATE lanlatohubs SET name = coalesce($3, name), description = coalesce($4, description), online = $5, deviceid = $6,
+        macaddress = $7, locks = coalesce($8, 0)
     WHERE id = $1;
 $$;
 CREATE OR REPLACE FUNCTION lanlatohubs_delete("ID" integer)
@@ -82,14 +83,15 @@ CREATE OR REPLACE FUNCTION lanlatolock_add("ID" integer, "AltTenantID" integer, 
 RETURNS integer
 LANGUAGE sql AS $$
     INSERT INTO lanlatolocks (id, tenantid, alttenantid, controllerid, name, online, deviceid, macaddress)
-    SELECT coalesce(max(id), 0) + 1, coalesce($8, 0), $2, coalesce($3, 0), $4, $5, $6, $7 FROM lanlatolocks
+    VALUES ($1, coalesce($8, 0), $2, coalesce($3, 0), $4, $5, $6, $7)
     RETURNING id;
 $$;
 CREATE OR REPLACE FUNCTION lanlatolock_update("ID" integer, "AltTenantID" integer, "ControllerID" integer, "Name" text, "OnLine" boolean,
     "DeviceID" text, "MacAddress" text)
 RETURNS void
 LANGUAGE sql AS $$
-    UPDATE lanlatolocks SET alttenantid = $2, controllerid = coalesce($3, 0), name = $4, online = $5, deviceid = $6, macaddress = $7
+    UPDATE lanlatolocks SET alttenantid = $2, controllerid = coalesce(nullif($3, 0), controllerid), name = coalesce($4, name), online = $5,
+        deviceid = $6, macaddress = $7
     WHERE id = $1;
 $$;
 CREATE OR REPLACE FUNCTION lanlatolock_delete("ID" integer)

@@ -63,14 +63,14 @@ LANGUAGE sql STABLE AS $$
     SELECT name, value FROM mobilelockoneconfiguration WHERE name = $1;
 $$;
 
--- Gateways and locks as a configuration change adds, updates and deletes them (an added one gets
--- the next id; a lock's tenant is set when it is added).
+-- Gateways and locks as the cloud's synchronisation adds, updates and deletes them (id: the cloud's
+-- id; a lock's tenant is set when it is added).
 CREATE OR REPLACE FUNCTION mobilelockonegateways_add("ID" integer, "TenantID" integer, "Name" text, "Description" text, "MacAddress" text,
     "Type" smallint, "NetworkName" text, "OnLine" boolean, "Locks" integer)
 RETURNS integer
 LANGUAGE sql AS $$
     INSERT INTO mobilelockonegateways (id, tenantid, name, description, macaddress, type, networkname, online, locks)
-    SELECT coalesce(max(id), 0) + 1, coalesce($2, 0), $3, $4, $5, coalesce($6, 0), $7, coalesce($8, false), coalesce($9, 0) FROM mobilelockonegateways
+    VALUES ($1, coalesce($2, 0), $3, $4, $5, coalesce($6, 0), $7, coalesce($8, false), coalesce($9, 0))
     RETURNING id;
 $$;
 CREATE OR REPLACE FUNCTION mobilelockonegateways_update("ID" integer, "TenantID" integer, "Name" text, "Description" text, "MacAddress" text,
@@ -94,7 +94,7 @@ RETURNS integer
 LANGUAGE sql AS $$
     INSERT INTO mobilelockonelocks (id, name, locknumber, description, macaddress, featurevalue, hasgateway, lockdata, timezonerawoffset,
         alttenantid, online, tenantid)
-    SELECT coalesce(max(id), 0) + 1, $2, $3, $4, $5, $6, coalesce($7, false), $8, coalesce($9, 0), $10, $11, coalesce($12, 0) FROM mobilelockonelocks
+    VALUES ($1, $2, $3, $4, $5, $6, coalesce($7, false), $8, coalesce($9, 0), $10, $11, coalesce($12, 0))
     RETURNING id;
 $$;
 CREATE OR REPLACE FUNCTION mobilelockonelock_update("ID" integer, "Name" text, "LockNumber" text, "Description" text, "MacAddress" text,
