@@ -565,8 +565,10 @@ public class AssaAbloyCommunicator : MarshalByRefObject, ICommunicator, IVersion
 
             case HardwareCommands.Reset:
             case HardwareCommands.ClearAlarms:
+            case HardwareCommands.Synchronize:
+            case HardwareCommands.Initialization:
                 // ObjectID 0 means every online controller; any other value targets that one
-                // controller.
+                // controller (Dsr._ProcessDsrCommand runs Synchronize and Initialization).
                 if (cmd.ObjectID != 0)
                 {
                     Dsr dsrTarget = _dsrManager.FindByID(cmd.ObjectID);

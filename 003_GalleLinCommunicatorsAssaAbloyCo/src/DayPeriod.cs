@@ -43,9 +43,9 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                     .Concat(downloaded.Except(toDownload, a => a.ID, b => b.ID).Select(v => v.Address));
                 var toAdd = toDownload.Where(v => v.Address == Guid.Empty.ToString());
                 var toModify = toDownload.Where(v => v.Address != Guid.Empty.ToString())
-                    .Where(v => !SameContent(v.Period, downloaded.First(d => d.ID == v.ID).Period));
+                    .Where(v => !SameContent(v.Period, downloaded.First(d => d.ID == v.ID).Period)).ToList();
                 var toRedownload = toDownload.Where(v => v.Address != Guid.Empty.ToString())
-                    .Except(toModify, a => a.ID, b => b.ID);
+                    .Except(toModify, a => a.ID, b => b.ID).ToList();
 
                 foreach (var address in toRemove)
                 {

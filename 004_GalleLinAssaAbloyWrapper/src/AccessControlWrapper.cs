@@ -35,24 +35,26 @@ namespace GalleLin.AssaAbloyWrapper
             _client.deviceSpecificCommand(accessPointId, deviceSpecificCommandType);
         }
 
+        // An empty list comes from the DSR as no elements, which the generated client reads as
+        // null: the id lists and finds give an empty array instead.
         public string[] getUserIds()
         {
-            return _client.getUserIds();
+            return _client.getUserIds() ?? [];
         }
 
         public User[] findUsers(string[] userIds)
         {
-            return _client.findUsers(userIds);
+            return _client.findUsers(userIds) ?? [];
         }
 
         public string[] getAuthorizationIds()
         {
-            return _client.getAuthorizationIds();
+            return _client.getAuthorizationIds() ?? [];
         }
 
         public Authorization[] findAuthorizations(string[] authorizationIds)
         {
-            return _client.findAuthorizations(authorizationIds);
+            return _client.findAuthorizations(authorizationIds) ?? [];
         }
 
         public string addUser(User user, DsrUUID requestId)
@@ -77,21 +79,21 @@ namespace GalleLin.AssaAbloyWrapper
 
         public string[] getScheduleIds()
         {
-            return _client.getScheduleIds();
+            return _client.getScheduleIds() ?? [];
         }
 
         public Schedule[] findSchedules(string[] scheduleIds)
         {
-            return _client.findSchedules(scheduleIds);
+            return _client.findSchedules(scheduleIds) ?? [];
         }
 
         public string[] getAccessPointModeIds()
         {
-            return _client.getAccessPointModeIds();
+            return _client.getAccessPointModeIds() ?? [];
         }
         public AccessPointMode[] findAccessPointModes(string[] accessPointModeIds)
         {
-            return _client.findAccessPointModes(accessPointModeIds);
+            return _client.findAccessPointModes(accessPointModeIds) ?? [];
         }
 
         public string addSchedule(Schedule schedule, DsrUUID requestId)
@@ -146,22 +148,22 @@ namespace GalleLin.AssaAbloyWrapper
 
         public string[] getDayExceptionIds()
         {
-            return _client.getDayExceptionIds();
+            return _client.getDayExceptionIds() ?? [];
         }
 
         public DayException[] findDayExceptions(string[] getDayExceptionIds)
         {
-            return _client.findDayExceptions(getDayExceptionIds);
+            return _client.findDayExceptions(getDayExceptionIds) ?? [];
         }
 
         public string[] getDayExceptionGroupIds()
         {
-            return _client.getDayExceptionGroupIds();
+            return _client.getDayExceptionGroupIds() ?? [];
         }
 
         public DayExceptionGroup[] findDayExceptionGroups(string[] getDayExceptionGroupIds)
         {
-            return _client.findDayExceptionGroups(getDayExceptionGroupIds);
+            return _client.findDayExceptionGroups(getDayExceptionGroupIds) ?? [];
         }
 
         public void removeDayExceptionFromDayExceptionGroup(string dayExceptionGroupId, string dayExceptionId, DsrUUID requestId)
@@ -176,12 +178,12 @@ namespace GalleLin.AssaAbloyWrapper
 
         public string[] getDayPeriodIds()
         {
-            return _client.getDayPeriodIds();
+            return _client.getDayPeriodIds() ?? [];
         }
 
         public DayPeriod[] findDayPeriods(string[] dayPeriodIds)
         {
-            return _client.findDayPeriods(dayPeriodIds);
+            return _client.findDayPeriods(dayPeriodIds) ?? [];
         }
 
         public void removeDayPeriodFromSchedule(string v1, string v2, DsrUUID dsrUUID)

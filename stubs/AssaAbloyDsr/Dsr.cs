@@ -146,6 +146,12 @@ public sealed class Dsr : IDsrManagement, IDsrAccessControl, IAsyncDisposable
         return new AccessControl.deviceSpecificCommandResponse();
     }
 
+    public AccessControl.setDateTimeResponse setDateTime(AccessControl.setDateTime request)
+    {
+        DoorCommand("setDateTime", request.accessPointId);
+        return new AccessControl.setDateTimeResponse();
+    }
+
     public Management.setAccessPointEndpointParamsResponse setAccessPointEndpointParams(Management.setAccessPointEndpointParams request)
     {
         DoorCommand("setAccessPointEndpointParams", request.accessPointId);

@@ -55,6 +55,10 @@ public interface IDsrAccessControl
     [XmlSerializerFormat(SupportFaults = true)]
     AccessControl.deviceSpecificCommandResponse deviceSpecificCommand(AccessControl.deviceSpecificCommand request);
 
+    [OperationContract(Action = Dsr.Namespace + "/AccessControlInterface/setDateTimeRequest", ReplyAction = Dsr.Namespace + "/AccessControlInterface/setDateTimeResponse")]
+    [XmlSerializerFormat(SupportFaults = true)]
+    AccessControl.setDateTimeResponse setDateTime(AccessControl.setDateTime request);
+
     [OperationContract(Action = Dsr.Namespace + "/AccessControlInterface/getUserIdsRequest", ReplyAction = Dsr.Namespace + "/AccessControlInterface/getUserIdsResponse")]
     [XmlSerializerFormat(SupportFaults = true)]
     AccessControl.getUserIdsResponse getUserIds(AccessControl.getUserIds request);

@@ -2,7 +2,9 @@
 // (server certificate not checked), says hello, announces its one lock (device group) and sends a
 // status request (the server answers it after handling the announcement), then answers
 // what 002's ClientHolder asks: a door opening command gets a door opening result followed by one
-// door state notification (OPEN). Every PDU received is recorded as 001's PDU.ReadPDU returns it.
+// door state notification (OPEN); a device list command gets its devices (itself as the gateway and
+// its locks, each a 12-byte device id holding the device group id). Every PDU received is recorded
+// as 001's PDU.ReadPDU returns it.
 using System.Collections.Concurrent;
 using System.Net.Security;
 using System.Net.Sockets;
@@ -29,7 +31,21 @@ public sealed class Hub : IAsyncDisposable
     /// <summary>Completes when the server has answered the status request sent after the announcement.</summary>
     public Task Announced => _Announced.Task;
 
-    public Hub(int deviceGroupID) { DeviceGroupID = PelvoMex.DeviceGroupID.ToHex(deviceGroupID); }
+    /// <summary>Device group id of the hub itself in its device list.</summary>
+    public string HubGroupID { get; }
+
+    /// <summary>Device group ids of the locks in its device list (its one lock unless changed).</summary>
+    public List<string> Locks { get; } = new();
+
+    public Hub(int deviceGroupID, int hubGroupID = 1)
+    {
+        DeviceGroupID = PelvoMex.DeviceGroupID.ToHex(deviceGroupID);
+        HubGroupID = PelvoMex.DeviceGroupID.ToHex(hubGroupID);
+        Locks.Add(DeviceGroupID);
+    }
+
+    /// <summary>The 24 hex digits of a device's id: MAC part, device group id (digits 10-15), rest.</summary>
+    public static string DeviceIdentity(string deviceGroupID) => "0A0B0C0D0E" + deviceGroupID + "00000000";
 
     public async Task ConnectAsync(int port)
     {
@@ -57,6 +73,13 @@ public sealed class Hub : IAsyncDisposable
                 Received.Add(pdu);
                 if (pdu.PDUID == PDUID.StatusResponse)
                     _Announced.TrySetResult();
+                if (pdu.PDUID == PDUID.GetDeviceListCommand)
+                {
+                    var hub = DeviceIdentity(HubGroupID);
+                    var devices = new List<DeviceDefinition> { new() { DeviceIdentity = hub, Host = hub, DeviceType = ProductClass.GATEWAY } };
+                    devices.AddRange(Locks.Select(l => new DeviceDefinition { DeviceIdentity = DeviceIdentity(l), Host = hub, DeviceType = ProductClass.LOCK }));
+                    new HubDeviceListResult { Devices = devices }.SendPDU(_Ssl!);
+                }
                 if (pdu.PDUID == PDUID.DoorOpeningCommand)
                 {
                     string id = ReadDoorOpeningDeviceGroupID(pdu);

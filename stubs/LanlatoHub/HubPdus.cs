@@ -1,7 +1,7 @@
 // Stands in for the hub side of the ACU protocol: the PDUs an ACU hub sends to the server, built with
 // 001's PDU framing (length prefix, PDU ID, UINTVAR-prefixed IDs) in the layout 001's PDUFactory
 // reads them (_ReadHelloRequest, _ReadDeviceGroupInfoNotification, _ReadDoorOpeningResult,
-// _ReadDoorState).
+// _ReadDoorState, _ReadGetDeviceListResult).
 using System.Text;
 using PelvoMex;
 using PelvoMex.PDUs;
@@ -59,4 +59,21 @@ public class HubStatusRequest : PDU
 {
     public HubStatusRequest() { PDUID = PDUID.StatusRequest; }
     public override void Build() => Build(r => r.Add((byte)Status.OK));
+}
+
+/// <summary>Device list: UINTVAR count, then per device its id and its host's id (12 bytes each) and its product class.</summary>
+public class HubDeviceListResult : PDU
+{
+    public List<DeviceDefinition> Devices { get; set; } = new();
+    public HubDeviceListResult() { PDUID = PDUID.GetDeviceListResult; }
+    public override void Build() => Build(r =>
+    {
+        r.AddRange(_WriteUintVar(Devices.Count));
+        foreach (var device in Devices)
+        {
+            r.AddRange(Convert.FromHexString(device.DeviceIdentity!));
+            r.AddRange(Convert.FromHexString(device.Host!));
+            r.Add((byte)device.DeviceType);
+        }
+    });
 }

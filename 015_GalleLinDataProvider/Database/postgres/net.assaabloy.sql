@@ -75,7 +75,8 @@ CREATE TABLE IF NOT EXISTS assaabloyreaders (
     visibleindicator boolean NOT NULL DEFAULT false,
     dateupdated      timestamp NOT NULL DEFAULT now()
 );
-CREATE OR REPLACE FUNCTION assaabloyreaders_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "ControllerID" integer DEFAULT NULL)
+CREATE OR REPLACE FUNCTION assaabloyreaders_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL,
+    "ControllerID" integer DEFAULT NULL)
 RETURNS SETOF assaabloyreaders
 LANGUAGE sql STABLE AS $$
     SELECT * FROM assaabloyreaders t
@@ -93,7 +94,8 @@ CREATE TABLE IF NOT EXISTS assaabloydoors (
     unlocktime   integer NOT NULL DEFAULT 5,
     dateupdate   timestamp NOT NULL DEFAULT now()
 );
-CREATE OR REPLACE FUNCTION assaabloydoors_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "ControllerID" integer DEFAULT NULL)
+CREATE OR REPLACE FUNCTION assaabloydoors_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL,
+    "ControllerID" integer DEFAULT NULL)
 RETURNS SETOF assaabloydoors
 LANGUAGE sql STABLE AS $$
     SELECT * FROM assaabloydoors t
@@ -124,26 +126,32 @@ LANGUAGE sql AS $$
     DELETE FROM assaabloycontrollermap WHERE id = assaabloycontrollermap_delete."ID";
 $$;
 
-CREATE OR REPLACE FUNCTION assaabloydevicemap_update("ID" integer, "ControllerID" integer, "Type" integer, "Address" uuid)
+CREATE OR REPLACE FUNCTION assaabloydevicemap_update("ID" integer DEFAULT NULL, "ControllerID" integer DEFAULT NULL,
+    "Type" integer DEFAULT NULL, "Address" uuid DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
     INSERT INTO assaabloydevicemap (controllerid, id, type, address)
     VALUES (assaabloydevicemap_update."ControllerID", assaabloydevicemap_update."ID", assaabloydevicemap_update."Type", assaabloydevicemap_update."Address")
     ON CONFLICT (controllerid, id, type) DO UPDATE SET address = EXCLUDED.address, download = now();
 $$;
-CREATE OR REPLACE FUNCTION assaabloydevicemap_delete("ID" integer, "ControllerID" integer, "Type" integer, "Address" uuid)
+-- A null leaves that column out of the match (no id, type, address: the controller's whole map).
+CREATE OR REPLACE FUNCTION assaabloydevicemap_delete("ID" integer DEFAULT NULL, "ControllerID" integer DEFAULT NULL,
+    "Type" integer DEFAULT NULL, "Address" uuid DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
     DELETE FROM assaabloydevicemap
-    WHERE controllerid = assaabloydevicemap_delete."ControllerID" AND id = assaabloydevicemap_delete."ID" AND type = assaabloydevicemap_delete."Type";
+    WHERE controllerid = $2 AND ($1 IS NULL OR id = $1) AND ($3 IS NULL OR type = $3) AND ($4 IS NULL OR address = $4);
 $$;
 
 -- Readers and doors the readers' synchronisation adds and deletes (address: the access point id).
-CREATE OR REPLACE FUNCTION assaabloyreaders_add("Name" text, "Description" text, "ControllerID" integer, "Address" uuid,
-    "SerialNumber" text, "AccessPointType" integer, "ReaderType" integer, "FirmwareVersion" text, "FirmwareTampered" boolean,
-    "Confirmed" boolean, "OnLine" boolean, "MagCardFieldID" integer, "ScheduleID" integer, "AESEncryptionKey" text,
-    "AwakeTime" integer, "AudibleFeedback" boolean, "AudibleIndicator" boolean, "VisibleFeedback" boolean,
-    "VisibleIndicator" boolean, "DateUpdated" timestamp)
+CREATE OR REPLACE FUNCTION assaabloyreaders_add("Name" text, "Description" text DEFAULT NULL,
+    "ControllerID" integer DEFAULT NULL, "Address" uuid DEFAULT NULL, "SerialNumber" text DEFAULT NULL,
+    "AccessPointType" integer DEFAULT NULL, "ReaderType" integer DEFAULT NULL, "FirmwareVersion" text DEFAULT NULL,
+    "FirmwareTampered" boolean DEFAULT NULL, "Confirmed" boolean DEFAULT NULL, "OnLine" boolean DEFAULT NULL,
+    "MagCardFieldID" integer DEFAULT NULL, "ScheduleID" integer DEFAULT NULL, "AESEncryptionKey" text DEFAULT NULL,
+    "AwakeTime" integer DEFAULT NULL, "AudibleFeedback" boolean DEFAULT NULL, "AudibleIndicator" boolean DEFAULT NULL,
+    "VisibleFeedback" boolean DEFAULT NULL, "VisibleIndicator" boolean DEFAULT NULL,
+    "DateUpdated" timestamp DEFAULT NULL)
 RETURNS integer
 LANGUAGE sql AS $$
     INSERT INTO assaabloyreaders (id, name, description, controllerid, address, serialnumber, accesspointtype, readertype,
@@ -154,21 +162,23 @@ LANGUAGE sql AS $$
     RETURNING id;
 $$;
 -- The reader as edited (every column) ...
-CREATE OR REPLACE FUNCTION assaabloyreaders_update("ID" integer, "Name" text, "Description" text, "ControllerID" integer, "Address" uuid,
-    "SerialNumber" text, "AccessPointType" integer, "ReaderType" integer, "FirmwareVersion" text, "FirmwareTampered" boolean,
-    "Confirmed" boolean, "OnLine" boolean, "MagCardFieldID" integer, "ScheduleID" integer, "AESEncryptionKey" text,
-    "AwakeTime" integer, "AudibleFeedback" boolean, "AudibleIndicator" boolean, "VisibleFeedback" boolean,
-    "VisibleIndicator" boolean, "DateUpdated" timestamp)
+CREATE OR REPLACE FUNCTION assaabloyreaders_update("ID" integer, "ControllerID" integer, "AccessPointType" integer,
+    "ReaderType" integer, "FirmwareTampered" boolean, "Confirmed" boolean, "OnLine" boolean, "AwakeTime" integer,
+    "AudibleFeedback" boolean, "AudibleIndicator" boolean, "VisibleFeedback" boolean, "VisibleIndicator" boolean,
+    "DateUpdated" timestamp, "Name" text DEFAULT NULL, "Description" text DEFAULT NULL, "Address" uuid DEFAULT NULL,
+    "SerialNumber" text DEFAULT NULL, "FirmwareVersion" text DEFAULT NULL, "MagCardFieldID" integer DEFAULT NULL,
+    "ScheduleID" integer DEFAULT NULL, "AESEncryptionKey" text DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
-    UPDATE assaabloyreaders SET name = $2, description = $3, controllerid = $4, address = $5, serialnumber = $6,
-        accesspointtype = $7, readertype = $8, firmwareversion = $9, firmwaretampered = $10, confirmed = $11, online = $12,
-        magcardfieldid = $13, scheduleid = $14, aesencryptionkey = $15, awaketime = $16, audiblefeedback = $17,
-        audibleindicator = $18, visiblefeedback = $19, visibleindicator = $20, dateupdated = coalesce($21, now())
+    UPDATE assaabloyreaders SET name = $14, description = $15, controllerid = $2, address = coalesce($16, address), serialnumber = $17,
+        accesspointtype = $3, readertype = $4, firmwareversion = $18, firmwaretampered = $5, confirmed = $6, online = $7,
+        magcardfieldid = $19, scheduleid = $20, aesencryptionkey = $21, awaketime = $8, audiblefeedback = $9,
+        audibleindicator = $10, visiblefeedback = $11, visibleindicator = $12, dateupdated = coalesce($13, now())
     WHERE id = $1;
 $$;
 -- ... or its state as the DSR reports it (a null leaves the column as it is).
-CREATE OR REPLACE FUNCTION assaabloyreaders_update("ID" integer, "Address" uuid DEFAULT NULL, "Confirmed" boolean DEFAULT NULL, "Online" boolean DEFAULT NULL)
+CREATE OR REPLACE FUNCTION assaabloyreaders_update("ID" integer, "Address" uuid DEFAULT NULL,
+    "Confirmed" boolean DEFAULT NULL, "Online" boolean DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
     UPDATE assaabloyreaders SET address = coalesce($2, address), confirmed = coalesce($3, confirmed), online = coalesce($4, online)
@@ -180,7 +190,9 @@ LANGUAGE sql AS $$
     DELETE FROM assaabloyreaders WHERE id = assaabloyreaders_delete."ID";
 $$;
 
-CREATE OR REPLACE FUNCTION assaabloydoors_add("UserId" integer, "ControllerId" integer, "Address" integer, "Name" text, "Description" text, "ReaderID" integer DEFAULT 0)
+CREATE OR REPLACE FUNCTION assaabloydoors_add("UserId" integer, "ControllerId" integer DEFAULT NULL,
+    "Address" integer DEFAULT NULL, "Name" text DEFAULT NULL, "Description" text DEFAULT NULL,
+    "ReaderID" integer DEFAULT 0)
 RETURNS integer
 LANGUAGE sql AS $$
     INSERT INTO assaabloydoors (id, name, description, controllerid, readerid)
@@ -260,19 +272,20 @@ RETURNS TABLE ("ID" integer, "ControllerID" integer, "Address" uuid)
 LANGUAGE sql STABLE AS $$
     SELECT id, controllerid, address FROM assaabloycardmap WHERE controllerid = assaabloycardmap_getlist."ControllerID";
 $$;
-CREATE OR REPLACE FUNCTION assaabloycardmap_update("ID" integer, "ControllerID" integer, "Address" uuid)
+CREATE OR REPLACE FUNCTION assaabloycardmap_update("ID" integer, "ControllerID" integer DEFAULT NULL,
+    "Address" uuid DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
     INSERT INTO assaabloycardmap (controllerid, id, address) VALUES ($2, $1, $3)
     ON CONFLICT (controllerid, id) DO UPDATE SET address = EXCLUDED.address;
 $$;
 -- No address: every card of the controller.
-CREATE OR REPLACE FUNCTION assaabloycardmap_delete("ControllerID" integer, "Address" uuid)
+CREATE OR REPLACE FUNCTION assaabloycardmap_delete("ControllerID" integer, "Address" uuid DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
     DELETE FROM assaabloycardmap WHERE controllerid = $1 AND ($2 IS NULL OR address = $2);
 $$;
-CREATE OR REPLACE FUNCTION assaabloycardmap_getcardholderid("ControllerID" integer, "Address" uuid)
+CREATE OR REPLACE FUNCTION assaabloycardmap_getcardholderid("ControllerID" integer, "Address" uuid DEFAULT NULL)
 RETURNS integer
 LANGUAGE plpgsql STABLE AS $$
 BEGIN
@@ -346,7 +359,8 @@ END;
 $$;
 
 -- An object's last state (objectstatus) with its category's and event type's names.
-CREATE OR REPLACE FUNCTION objectstatus_getlist("ObjectID" integer DEFAULT NULL, "EventCategoryID" integer DEFAULT NULL, "ObjectTypeID" integer DEFAULT NULL)
+CREATE OR REPLACE FUNCTION objectstatus_getlist("ObjectID" integer DEFAULT NULL, "EventCategoryID" integer DEFAULT NULL,
+    "ObjectTypeID" integer DEFAULT NULL)
 RETURNS TABLE (objectid integer, objecttypeid integer, statusdatetime timestamp, eventcategoryid integer,
     eventtypeid smallint, categoryname text, eventname text)
 LANGUAGE plpgsql STABLE AS $$

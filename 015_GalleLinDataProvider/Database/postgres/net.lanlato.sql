@@ -47,7 +47,7 @@ LANGUAGE sql STABLE AS $$
 $$;
 
 -- A server option saved (Name/Value as the start reads them).
-CREATE OR REPLACE FUNCTION lanlato_configurationupdate("Name" text, "Value" text)
+CREATE OR REPLACE FUNCTION lanlato_configurationupdate("Name" text, "Value" text DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
     INSERT INTO lanlatoconfiguration (name, value) VALUES ($1, $2)
@@ -56,16 +56,18 @@ $$;
 
 -- Hubs and locks as the hub's device list adds, updates and deletes them (id: the device's id; an
 -- update carries no name, tenant or hub, which stay as they are).
-CREATE OR REPLACE FUNCTION lanlatohubs_add("ID" integer, "TenantID" integer, "Name" text, "Description" text, "OnLine" boolean,
-    "DeviceID" text, "MacAddress" text, "Locks" integer)
+CREATE OR REPLACE FUNCTION lanlatohubs_add("ID" integer, "TenantID" integer DEFAULT NULL, "Name" text DEFAULT NULL,
+    "Description" text DEFAULT NULL, "OnLine" boolean DEFAULT NULL, "DeviceID" text DEFAULT NULL,
+    "MacAddress" text DEFAULT NULL, "Locks" integer DEFAULT NULL)
 RETURNS integer
 LANGUAGE sql AS $$
     INSERT INTO lanlatohubs (id, tenantid, name, description, online, deviceid, macaddress, locks)
     VALUES ($1, coalesce($2, 0), $3, $4, $5, $6, $7, coalesce($8, 0))
     RETURNING id;
 $$;
-CREATE OR REPLACE FUNCTION lanlatohubs_update("ID" integer, "TenantID" integer, "Name" text, "Description" text, "OnLine" boolean,
-    "DeviceID" text, "MacAddress" text, "Locks" integer)
+CREATE OR REPLACE FUNCTION lanlatohubs_update("ID" integer, "TenantID" integer DEFAULT NULL, "Name" text DEFAULT NULL,
+    "Description" text DEFAULT NULL, "OnLine" boolean DEFAULT NULL, "DeviceID" text DEFAULT NULL,
+    "MacAddress" text DEFAULT NULL, "Locks" integer DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
     UPDATE lanlatohubs SET name = coalesce($3, name), description = coalesce($4, description), online = $5, deviceid = $6,
@@ -78,16 +80,18 @@ LANGUAGE sql AS $$
     DELETE FROM lanlatohubs WHERE id = $1;
 $$;
 
-CREATE OR REPLACE FUNCTION lanlatolock_add("ID" integer, "AltTenantID" integer, "ControllerID" integer, "Name" text, "OnLine" boolean,
-    "DeviceID" text, "MacAddress" text, "TenantID" integer)
+CREATE OR REPLACE FUNCTION lanlatolock_add("ID" integer, "AltTenantID" integer DEFAULT NULL,
+    "ControllerID" integer DEFAULT NULL, "Name" text DEFAULT NULL, "OnLine" boolean DEFAULT NULL,
+    "DeviceID" text DEFAULT NULL, "MacAddress" text DEFAULT NULL, "TenantID" integer DEFAULT NULL)
 RETURNS integer
 LANGUAGE sql AS $$
     INSERT INTO lanlatolocks (id, tenantid, alttenantid, controllerid, name, online, deviceid, macaddress)
     VALUES ($1, coalesce($8, 0), $2, coalesce($3, 0), $4, $5, $6, $7)
     RETURNING id;
 $$;
-CREATE OR REPLACE FUNCTION lanlatolock_update("ID" integer, "AltTenantID" integer, "ControllerID" integer, "Name" text, "OnLine" boolean,
-    "DeviceID" text, "MacAddress" text)
+CREATE OR REPLACE FUNCTION lanlatolock_update("ID" integer, "AltTenantID" integer DEFAULT NULL,
+    "ControllerID" integer DEFAULT NULL, "Name" text DEFAULT NULL, "OnLine" boolean DEFAULT NULL,
+    "DeviceID" text DEFAULT NULL, "MacAddress" text DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
     UPDATE lanlatolocks SET alttenantid = $2, controllerid = coalesce(nullif($3, 0), controllerid), name = coalesce($4, name), online = $5,

@@ -12,7 +12,7 @@ RETURNS TABLE ("Name" integer, "Value" text)
 LANGUAGE sql STABLE AS $$
     SELECT name, value FROM mobilelockoneconfiguration;
 $$;
-CREATE OR REPLACE FUNCTION mobilelockone_saveconfigurationoption("Name" integer, "Value" text)
+CREATE OR REPLACE FUNCTION mobilelockone_saveconfigurationoption("Name" integer, "Value" text DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
     INSERT INTO mobilelockoneconfiguration (name, value)
@@ -65,16 +65,20 @@ $$;
 
 -- Gateways and locks as the cloud's synchronisation adds, updates and deletes them (id: the cloud's
 -- id; a lock's tenant is set when it is added).
-CREATE OR REPLACE FUNCTION mobilelockonegateways_add("ID" integer, "TenantID" integer, "Name" text, "Description" text, "MacAddress" text,
-    "Type" smallint, "NetworkName" text, "OnLine" boolean, "Locks" integer)
+CREATE OR REPLACE FUNCTION mobilelockonegateways_add("ID" integer, "TenantID" integer DEFAULT NULL,
+    "Name" text DEFAULT NULL, "Description" text DEFAULT NULL, "MacAddress" text DEFAULT NULL,
+    "Type" smallint DEFAULT NULL, "NetworkName" text DEFAULT NULL, "OnLine" boolean DEFAULT NULL,
+    "Locks" integer DEFAULT NULL)
 RETURNS integer
 LANGUAGE sql AS $$
     INSERT INTO mobilelockonegateways (id, tenantid, name, description, macaddress, type, networkname, online, locks)
     VALUES ($1, coalesce($2, 0), $3, $4, $5, coalesce($6, 0), $7, coalesce($8, false), coalesce($9, 0))
     RETURNING id;
 $$;
-CREATE OR REPLACE FUNCTION mobilelockonegateways_update("ID" integer, "TenantID" integer, "Name" text, "Description" text, "MacAddress" text,
-    "Type" smallint, "NetworkName" text, "OnLine" boolean, "Locks" integer)
+CREATE OR REPLACE FUNCTION mobilelockonegateways_update("ID" integer, "TenantID" integer DEFAULT NULL,
+    "Name" text DEFAULT NULL, "Description" text DEFAULT NULL, "MacAddress" text DEFAULT NULL,
+    "Type" smallint DEFAULT NULL, "NetworkName" text DEFAULT NULL, "OnLine" boolean DEFAULT NULL,
+    "Locks" integer DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
     UPDATE mobilelockonegateways SET tenantid = coalesce($2, 0), name = $3, description = $4, macaddress = $5, type = coalesce($6, 0),
@@ -87,9 +91,10 @@ LANGUAGE sql AS $$
     DELETE FROM mobilelockonegateways WHERE id = $1;
 $$;
 
-CREATE OR REPLACE FUNCTION mobilelockonelock_add("ID" integer, "Name" text, "LockNumber" text, "Description" text, "MacAddress" text,
-    "FeatureValue" text, "HasGateway" boolean, "LockData" text, "TimezoneRawOffset" integer, "AltTenantID" integer, "OnLine" boolean,
-    "TenantID" integer)
+CREATE OR REPLACE FUNCTION mobilelockonelock_add("ID" integer, "Name" text DEFAULT NULL, "LockNumber" text DEFAULT NULL,
+    "Description" text DEFAULT NULL, "MacAddress" text DEFAULT NULL, "FeatureValue" text DEFAULT NULL,
+    "HasGateway" boolean DEFAULT NULL, "LockData" text DEFAULT NULL, "TimezoneRawOffset" integer DEFAULT NULL,
+    "AltTenantID" integer DEFAULT NULL, "OnLine" boolean DEFAULT NULL, "TenantID" integer DEFAULT NULL)
 RETURNS integer
 LANGUAGE sql AS $$
     INSERT INTO mobilelockonelocks (id, name, locknumber, description, macaddress, featurevalue, hasgateway, lockdata, timezonerawoffset,
@@ -97,8 +102,10 @@ LANGUAGE sql AS $$
     VALUES ($1, $2, $3, $4, $5, $6, coalesce($7, false), $8, coalesce($9, 0), $10, $11, coalesce($12, 0))
     RETURNING id;
 $$;
-CREATE OR REPLACE FUNCTION mobilelockonelock_update("ID" integer, "Name" text, "LockNumber" text, "Description" text, "MacAddress" text,
-    "FeatureValue" text, "HasGateway" boolean, "LockData" text, "TimezoneRawOffset" integer, "AltTenantID" integer, "OnLine" boolean)
+CREATE OR REPLACE FUNCTION mobilelockonelock_update("ID" integer, "Name" text DEFAULT NULL,
+    "LockNumber" text DEFAULT NULL, "Description" text DEFAULT NULL, "MacAddress" text DEFAULT NULL,
+    "FeatureValue" text DEFAULT NULL, "HasGateway" boolean DEFAULT NULL, "LockData" text DEFAULT NULL,
+    "TimezoneRawOffset" integer DEFAULT NULL, "AltTenantID" integer DEFAULT NULL, "OnLine" boolean DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
     UPDATE mobilelockonelocks SET name = $2, locknumber = $3, description = $4, macaddress = $5, featurevalue = $6,
@@ -125,7 +132,8 @@ LANGUAGE sql STABLE AS $$
     SELECT cardholderid, login, username, password, remoteunlock FROM mobilelockonecardholders
     WHERE $1 IS NULL OR cardholderid = $1;
 $$;
-CREATE OR REPLACE FUNCTION mobilelockonecardholders_update("CardholderID" integer, "Login" text, "Username" text, "Password" text, "RemoteUnlock" boolean)
+CREATE OR REPLACE FUNCTION mobilelockonecardholders_update("CardholderID" integer, "Login" text DEFAULT NULL,
+    "Username" text DEFAULT NULL, "Password" text DEFAULT NULL, "RemoteUnlock" boolean DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
     INSERT INTO mobilelockonecardholders (cardholderid, login, username, password, remoteunlock) VALUES ($1, $2, $3, $4, coalesce($5, false))
@@ -160,7 +168,8 @@ RETURNS TABLE ("CardID" integer, "LockCardID" integer)
 LANGUAGE sql STABLE AS $$
     SELECT cardid, lockcardid FROM mobilelockonecardmap WHERE lockid = $1;
 $$;
-CREATE OR REPLACE FUNCTION mobilelockonecardmap_update("LockID" integer, "CardID" integer, "LockCardID" integer)
+CREATE OR REPLACE FUNCTION mobilelockonecardmap_update("LockID" integer, "CardID" integer DEFAULT NULL,
+    "LockCardID" integer DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
     INSERT INTO mobilelockonecardmap (lockid, cardid, lockcardid) VALUES ($1, $2, $3)
@@ -184,7 +193,8 @@ RETURNS TABLE ("CardID" integer, "LockEKeyID" integer)
 LANGUAGE sql STABLE AS $$
     SELECT cardid, lockekeyid FROM mobilelockoneekeymap WHERE lockid = $1;
 $$;
-CREATE OR REPLACE FUNCTION mobilelockoneekeymap_update("LockID" integer, "CardID" integer, "LockEKeyID" integer)
+CREATE OR REPLACE FUNCTION mobilelockoneekeymap_update("LockID" integer, "CardID" integer DEFAULT NULL,
+    "LockEKeyID" integer DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
     INSERT INTO mobilelockoneekeymap (lockid, cardid, lockekeyid) VALUES ($1, $2, $3)
@@ -212,7 +222,8 @@ BEGIN
 END;
 $$;
 -- ... those cards (only those of app users, for eKeys) ...
-CREATE OR REPLACE FUNCTION mobilelockonecard_gettodownloadlist("LockID" integer, "FENRIVEXCardholdersOnly" boolean DEFAULT false)
+CREATE OR REPLACE FUNCTION mobilelockonecard_gettodownloadlist("LockID" integer,
+    "FENRIVEXCardholdersOnly" boolean DEFAULT false)
 RETURNS TABLE ("ID" integer, "Card" bigint, "PINCode" integer, "FacilityCode" integer, "Active" boolean, "Activation" timestamp,
     "Expiration" timestamp, "RemoteUnlock" boolean)
 LANGUAGE plpgsql STABLE AS $$
