@@ -15,17 +15,20 @@ namespace GalleLin.Tests.AssaAbloy
 {
     /// <summary>
     /// The AssaAbloy communicator (003) behind the controller manager (CommunicatorJobFixture), with
-    /// a stand-in DSR on loopback (stubs/AssaAbloyDsr) knowing one access point. The company
-    /// database holds one controller at the stand-in's address, its reader on that access point
-    /// with door 5, and door 6 mapped to an access point the DSR does not know. The communicator's
-    /// callback host listens on the address its settings file (beside the module) names.
+    /// two stand-in DSRs on loopback (stubs/AssaAbloyDsr) knowing one access point each. The company
+    /// database holds a controller at each stand-in's address: controller 1 with its reader on its
+    /// DSR's access point and door 5, controller 2 with door 6 and its reader mapped to an access
+    /// point its DSR does not know. The communicator's callback host listens on the address its
+    /// settings file (beside the module) names.
     /// </summary>
     public sealed class AssaAbloyJobFixture : CommunicatorJobFixture
     {
-        public const int ControllerID = 1, ReaderID = 7, DoorID = 5, UnknownDoorID = 6;
+        public const int ControllerID = 1, ReaderID = 7, DoorID = 5, OtherControllerID = 2, OtherReaderID = 8, UnknownDoorID = 6;
+        public const int TimePeriodID = 20, TimePeriodItemID = 21, AccessLevelID = 30, CardID = 41, CardNumber = 4711;
         public static readonly string AccessPointID = "5d0c9b3e-7a41-4c2e-9f6b-2b7d1e0a4c11";
         public static readonly string UnknownAccessPointID = "9e1f0a2b-3c4d-4e5f-8a9b-0c1d2e3f4a5b";
         public Dsr Dsr { get; private set; }
+        public Dsr OtherDsr { get; private set; }
         private static readonly string SettingsFile = Path.Combine(AppContext.BaseDirectory, "AssaAbloyCommunicatorSettings.json");
 
         protected override string Prefix => "assaabloytest ";
@@ -38,9 +41,22 @@ namespace GalleLin.Tests.AssaAbloy
             Dsr = await StartDsrOnShortPort(new Management.AccessPoint { id = AccessPointID, serialNumber = "SN-7", online = true, confirmed = true });
             await Execute(net, $"INSERT INTO assaabloycontrollers (id, name, online, ipaddress, ipport, pollperiod) VALUES ({ControllerID}, 'DSR', true, '127.0.0.1', @p0, 30)", (short)Dsr.Port);
             await Execute(net, $"INSERT INTO assaabloyreaders (id, name, controllerid, address, serialnumber) VALUES ({ReaderID}, 'Reader', {ControllerID}, @p0, 'SN-7')", Guid.Parse(AccessPointID));
-            await Execute(net, $"INSERT INTO assaabloydoors (id, name, controllerid, readerid) VALUES ({DoorID}, 'Door', {ControllerID}, {ReaderID}), ({UnknownDoorID}, 'Gone', {ControllerID}, 0)");
+            await Execute(net, $"INSERT INTO assaabloydoors (id, name, controllerid, readerid) VALUES ({DoorID}, 'Door', {ControllerID}, {ReaderID})");
             await Execute(net, $"INSERT INTO assaabloydevicemap (controllerid, id, type, address) VALUES ({ControllerID}, {ReaderID}, {(int)ObjectType.AssaAbloyReader}, @p0), ({ControllerID}, {DoorID}, {(int)ObjectType.AssaAbloyDoor}, @p0)", Guid.Parse(AccessPointID));
-            await Execute(net, $"INSERT INTO assaabloydevicemap (controllerid, id, type, address) VALUES ({ControllerID}, {UnknownDoorID}, {(int)ObjectType.AssaAbloyDoor}, @p0)", Guid.Parse(UnknownAccessPointID));
+
+            OtherDsr = await StartDsrOnShortPort(new Management.AccessPoint { id = Guid.NewGuid().ToString(), serialNumber = "SN-9", online = true, confirmed = true });
+            await Execute(net, $"INSERT INTO assaabloycontrollers (id, name, online, ipaddress, ipport, pollperiod) VALUES ({OtherControllerID}, 'Other DSR', true, '127.0.0.1', @p0, 30)", (short)OtherDsr.Port);
+            await Execute(net, $"INSERT INTO assaabloyreaders (id, name, controllerid, address, serialnumber) VALUES ({OtherReaderID}, 'Gone reader', {OtherControllerID}, @p0, 'SN-8')", Guid.Parse(UnknownAccessPointID));
+            await Execute(net, $"INSERT INTO assaabloydoors (id, name, controllerid, readerid) VALUES ({UnknownDoorID}, 'Gone', {OtherControllerID}, {OtherReaderID})");
+            await Execute(net, $"INSERT INTO assaabloydevicemap (controllerid, id, type, address) VALUES ({OtherControllerID}, {OtherReaderID}, {(int)ObjectType.AssaAbloyReader}, @p0), ({OtherControllerID}, {UnknownDoorID}, {(int)ObjectType.AssaAbloyDoor}, @p0)", Guid.Parse(UnknownAccessPointID));
+
+            // The user's access control: office hours (Monday and Tuesday 08:00-17:00) on the door
+            // for the access level Staff, which one cardholder's card holds.
+            await Execute(net, $"INSERT INTO timeperiods (id, name, isenabled) VALUES ({TimePeriodID}, 'Office hours', true)");
+            await Execute(net, $"INSERT INTO timeperioditems (id, timeperiodid, timefrom, timeto) VALUES ({TimePeriodItemID}, {TimePeriodID}, '2000-01-01 08:00', '2000-01-01 17:00')");
+            await Execute(net, $"INSERT INTO timeperioditemdays (timeperioditemid, daytypeid, daynumber) VALUES ({TimePeriodItemID}, 1, 0), ({TimePeriodItemID}, 2, 0)");
+            await AddAccessLevelAsync(net, AccessLevelID, "Staff", TimePeriodID);
+            await AddCardAsync(net, CardID, CardNumber, AccessLevelID);
 
             // The communicator's settings (AssaAbloyCommunicatorSettings.json beside the module):
             // where its callback host listens and the URL it registers with the DSR.
@@ -48,16 +64,37 @@ namespace GalleLin.Tests.AssaAbloy
             File.WriteAllText(SettingsFile, $"{{ \"CallbackBindingAddress\": \"http://127.0.0.1:{callbackPort}\", \"CallbackHostName\": \"http://127.0.0.1:{callbackPort}/DsrCallback\" }}");
         }
 
-        /// <summary>The controller is online once it has registered its callback with the DSR.</summary>
-        protected override async Task StartedAsync() =>
-            Assert.NotNull(await EventAsync(e => e.ObjectTypeID == (int)ObjectType.AssaAbloyController && e.StateValueID?.StateID == (int)EventStateIDs.AssaAbloyControllerCommunicationStatus && e.StateValueID.Value.EndsWith(".Online")));
+        /// <summary>A controller is online once it has registered its callback with its DSR.</summary>
+        protected override async Task StartedAsync()
+        {
+            foreach (var controllerID in new[] { ControllerID, OtherControllerID })
+                Assert.NotNull(await EventAsync(e => e.ObjectID == controllerID && e.ObjectTypeID == (int)ObjectType.AssaAbloyController && e.StateValueID?.StateID == (int)EventStateIDs.AssaAbloyControllerCommunicationStatus && e.StateValueID.Value.EndsWith(".Online")));
+        }
 
         public override async Task DisposeAsync()
         {
             await base.DisposeAsync();
             await Dsr.DisposeAsync();
+            await OtherDsr.DisposeAsync();
             File.Delete(SettingsFile);
         }
+
+        /// <summary>An access level of type Access on the door, in the time period.</summary>
+        public static async Task AddAccessLevelAsync(string net, int accessLevelID, string name, int timePeriodID)
+        {
+            await Execute(net, "INSERT INTO accesslevels (id, name, assaabloyaccessleveltypeid) VALUES (@p0, @p1, 1)", accessLevelID, name);
+            await Execute(net, $"INSERT INTO accesslevelobjects (accesslevelid, objectid, objecttypeid, hardwaretypeid, timeperiodid) VALUES (@p0, {DoorID}, {(int)ObjectType.AssaAbloyDoor}, {(int)HardwareType.AssaAbloy}, @p1)", accessLevelID, timePeriodID);
+        }
+
+        /// <summary>A cardholder's card holding the access level.</summary>
+        public static async Task AddCardAsync(string net, int cardID, int cardNumber, int accessLevelID)
+        {
+            await Execute(net, "INSERT INTO cardholders (id, firstname, lastname) VALUES (@p0, 'Ann', 'Lee')", cardID);
+            await Execute(net, "INSERT INTO cards (id, cardholderid, cardnumber, encodedcardnumber, facilitycode) VALUES (@p0, @p0, @p1, @p1, 1)", cardID, (short)cardNumber);
+            await Execute(net, "INSERT INTO cardaccesslevels (cardid, accesslevelid, accesslevelnameid) VALUES (@p0, @p1, @p1)", cardID, accessLevelID);
+        }
+
+        public string NetDatabase => Prefix + "MillenniumNet";
 
         /// <summary>The stand-in on a free port that fits the controller's smallint ipport column.</summary>
         private static async Task<Dsr> StartDsrOnShortPort(params Management.AccessPoint[] accessPoints)
@@ -125,21 +162,128 @@ namespace GalleLin.Tests.AssaAbloy
 
             var error = await fixture.EventAsync(e => e.ObjectID == AssaAbloyJobFixture.UnknownDoorID && e.StateValueID?.StateID == (int)EventStateIDs.AssaAbloyDoorControlStatus && e.StateValueID.Value.EndsWith(".LockError"));
             Assert.NotNull(error);
-            Assert.Contains("lock " + AssaAbloyJobFixture.UnknownAccessPointID, fixture.Dsr.Calls);
+            Assert.Contains("lock " + AssaAbloyJobFixture.UnknownAccessPointID, fixture.OtherDsr.Calls);
             Assert.Contains("Unknown access point", error.AdditionalInfo);
             Assert.DoesNotContain(fixture.RoutingManager.Events, e => e.ObjectID == AssaAbloyJobFixture.UnknownDoorID && e.StateValueID?.Value?.EndsWith(".LockCompleted") == true);
         }
 
-        [Fact]
-        public async Task A_door_download_whose_door_the_dsr_fails_ends_in_DownloadError_with_the_doors_error_not_DownloadCompleted()
+        private static readonly string[] Failures = { ".Error", ".DownloadError", ".ErrorItem", ".ReaderStatusAborted", ".ReaderStatusError", ".SendDataFailed", ".DownloadFail" };
+
+        /// <summary>
+        /// The controller's download statuses (their value names) the routing manager got after the
+        /// mark, once each of the awaited ones has come (up to 30 s).
+        /// </summary>
+        private async Task<string[]> DownloadStatusesAsync(int mark, params string[] awaited)
         {
-            // The door (changed since its last download) goes to its lock as deviceSpecificCommand,
-            // which the DSR stand-in does not serve.
-            await fixture.Send(HardwareCommands.Updated, ObjectType.AssaAbloyDoor, AssaAbloyJobFixture.DoorID);
+            string[] statuses = null;
+            for (var i = 0; i < 300; i++)
+            {
+                statuses = fixture.RoutingManager.Events.Skip(mark)
+                    .Where(e => e.ObjectID == AssaAbloyJobFixture.ControllerID && e.StateValueID?.StateID == (int)EventStateIDs.AssaAbloyControllerDownloadStatus)
+                    .Select(e => e.StateValueID.Value.Substring(e.StateValueID.Value.LastIndexOf('.')) + " " + e.AdditionalInfo).ToArray();
+                if (awaited.All(a => statuses.Any(v => v.StartsWith(a + " "))))
+                    break;
+                await Task.Delay(100);
+            }
+            return statuses;
+        }
+
+        private static void AssertCompleted(string[] statuses, params string[] completed)
+        {
+            foreach (var status in completed)
+                Assert.Contains(statuses, v => v.StartsWith(status + " "));
+            Assert.DoesNotContain(statuses, v => Failures.Any(f => v.StartsWith(f + " ")));
+        }
+
+        /// <summary>The access level Staff on the DSR: its authorization with the door's access point and the card's user.</summary>
+        private void AssertAuthorization()
+        {
+            var users = fixture.Dsr.Entities<AccessControl.User>().Select(u => u.id).ToArray();
+            Assert.Contains(fixture.Dsr.Entities<AccessControl.Authorization>(), a =>
+                a.accessPointId?.Contains(AssaAbloyJobFixture.AccessPointID) == true && a.userId?.Any(users.Contains) == true);
+        }
+
+        /// <summary>Office hours on the DSR: a schedule whose day period is Monday and Tuesday.</summary>
+        private void AssertOfficeHours()
+        {
+            var period = Assert.Single(fixture.Dsr.Entities<AccessControl.DayPeriod>(), p => p.days?.SequenceEqual(new[] { AccessControl.WeekDay.MONDAY, AccessControl.WeekDay.TUESDAY }) == true);
+            Assert.Contains(fixture.Dsr.Entities<AccessControl.Schedule>(), sc => sc.dayPeriodIds?.Contains(period.id) == true);
+        }
+
+        [Fact]
+        public async Task Synchronize_on_the_controller_downloads_holidays_time_periods_readers_doors_cards_and_access_levels()
+        {
+            var mark = fixture.RoutingManager.Events.Count;
+            await fixture.Send(HardwareCommands.Synchronize, ObjectType.AssaAbloyController, AssaAbloyJobFixture.ControllerID);
+
+            // Holidays end Ok, time periods and doors DownloadCompleted, readers ReaderStatusDone,
+            // cards SendDataSucceeded, access levels DownloadSuccess.
+            var statuses = await DownloadStatusesAsync(mark, ".Ok", ".DownloadCompleted", ".ReaderStatusDone", ".SendDataSucceeded", ".DownloadSuccess");
+            AssertCompleted(statuses, ".Ok", ".DownloadCompleted", ".ReaderStatusDone", ".SendDataSucceeded", ".DownloadSuccess");
+            Assert.Equal(2, statuses.Count(v => v.StartsWith(".DownloadCompleted ")));
+            AssertOfficeHours();
+            AssertAuthorization();
+        }
+
+        [Fact]
+        public async Task Synchronize_on_the_holiday_groups_downloads_the_holidays()
+        {
+            var mark = fixture.RoutingManager.Events.Count;
+            await fixture.Send(HardwareCommands.Synchronize, ObjectType.HolidayGroup, 0);
+
+            AssertCompleted(await DownloadStatusesAsync(mark, ".Ok"), ".RefreshHoliday", ".Ok");
+            Assert.Contains("getDayExceptionIds", fixture.Dsr.Calls);
+        }
+
+        [Fact]
+        public async Task Synchronize_on_the_time_periods_downloads_the_office_hours_as_a_schedule()
+        {
+            var mark = fixture.RoutingManager.Events.Count;
+            await fixture.Send(HardwareCommands.Synchronize, ObjectType.DayPeriod, 0);
+
+            AssertCompleted(await DownloadStatusesAsync(mark, ".DownloadCompleted"), ".DownloadStarted", ".DownloadCompleted");
+            AssertOfficeHours();
+        }
+
+        [Fact]
+        public async Task Synchronize_on_the_door_downloads_the_door_a_new_card_and_its_access_level()
+        {
+            // A new cardholder's card with a new access level on the door (office hours).
+            await AssaAbloyJobFixture.AddAccessLevelAsync(fixture.NetDatabase, 31, "Visitors", AssaAbloyJobFixture.TimePeriodID);
+            await AssaAbloyJobFixture.AddCardAsync(fixture.NetDatabase, 42, 4712, 31);
+            var mark = fixture.RoutingManager.Events.Count;
+            await fixture.Send(HardwareCommands.Synchronize, ObjectType.AssaAbloyDoor, AssaAbloyJobFixture.DoorID);
+
+            var statuses = await DownloadStatusesAsync(mark, ".DownloadCompleted", ".SendDataSucceeded", ".DownloadSuccess");
+            AssertCompleted(statuses, ".DownloadCompleted", ".SendDataStarted", ".SendDataSucceeded", ".DownloadStart", ".DownloadSuccess");
+            Assert.Contains(fixture.Dsr.Calls, c => c.StartsWith("deviceSpecificCommand " + AssaAbloyJobFixture.AccessPointID));
+            Assert.Equal(2, fixture.Dsr.Entities<AccessControl.User>().Length);
+            AssertAuthorization();
+        }
+
+        [Fact]
+        public async Task An_updated_time_period_downloads_a_new_access_level_on_it()
+        {
+            await AssaAbloyJobFixture.AddAccessLevelAsync(fixture.NetDatabase, 32, "Cleaners", AssaAbloyJobFixture.TimePeriodID);
+            await TestDatabase.ExecuteAsync(fixture.NetDatabase, "INSERT INTO cardaccesslevels (cardid, accesslevelid, accesslevelnameid) VALUES (@p0, 32, 32)", AssaAbloyJobFixture.CardID);
+            var mark = fixture.RoutingManager.Events.Count;
+            await fixture.Send(HardwareCommands.Updated, ObjectType.DayPeriod, AssaAbloyJobFixture.TimePeriodID);
+
+            AssertCompleted(await DownloadStatusesAsync(mark, ".DownloadSuccess"), ".DownloadStart", ".DownloadSuccess");
+            Assert.Contains(fixture.Dsr.Calls, c => c.StartsWith("addAuthorization ") || c.StartsWith("modifyAuthorization "));
+            AssertAuthorization();
+        }
+
+        [Fact]
+        public async Task A_door_download_whose_access_point_the_dsr_lacks_ends_in_DownloadError_with_the_doors_error_not_DownloadCompleted()
+        {
+            // The door (changed since its last download) is on a reader whose access point its DSR
+            // does not list.
+            await fixture.Send(HardwareCommands.Updated, ObjectType.AssaAbloyDoor, AssaAbloyJobFixture.UnknownDoorID);
 
             bool IsDownloadStatus(GrpcEvent e, string value) =>
-                e.ObjectID == AssaAbloyJobFixture.ControllerID && e.StateValueID?.StateID == (int)EventStateIDs.AssaAbloyControllerDownloadStatus && e.StateValueID.Value.EndsWith(value);
-            var doorError = $"Door.Modify(): Controller {AssaAbloyJobFixture.ControllerID}, Door {AssaAbloyJobFixture.DoorID}, Name Door, Error No operation found";
+                e.ObjectID == AssaAbloyJobFixture.OtherControllerID && e.StateValueID?.StateID == (int)EventStateIDs.AssaAbloyControllerDownloadStatus && e.StateValueID.Value.EndsWith(value);
+            var doorError = $"Door.Modify(): Controller {AssaAbloyJobFixture.OtherControllerID}, Door {AssaAbloyJobFixture.UnknownDoorID}, Name Gone, Error Cannot find address for door {AssaAbloyJobFixture.UnknownDoorID} on Controller {AssaAbloyJobFixture.OtherControllerID}";
             var result = await fixture.EventAsync(e => (IsDownloadStatus(e, ".DownloadError") && e.AdditionalInfo?.Contains(doorError) == true) || IsDownloadStatus(e, ".DownloadCompleted"));
             Assert.NotNull(result);
             Assert.EndsWith(".DownloadError", result.StateValueID.Value);

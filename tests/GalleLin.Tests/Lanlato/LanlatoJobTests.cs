@@ -102,5 +102,25 @@ namespace GalleLin.Tests.Lanlato
             Assert.EndsWith(".DOORSTATE_OPEN", doorState.StateValueID.Value);
             Assert.Equal((int)HardwareType.CommunicatorLanlato, doorState.HardwareTypeID);
         }
+
+        [Fact]
+        public async Task Synchronize_stores_the_hubs_device_list_adding_the_hub_and_a_new_lock_and_updating_the_known_one()
+        {
+            await using var hub = new Hub(LanlatoJobFixture.LockID);
+            hub.Locks.Add("00002B");
+            await hub.ConnectAsync(fixture.LanlatoPort);
+            await hub.Announced.WaitAsync(TimeSpan.FromSeconds(10));
+
+            await fixture.Send(HardwareCommands.Synchronize, ObjectType.Communicator, 0);
+
+            var net = "lanlatotest MillenniumNet";
+            for (var i = 0; i < 200 && TestDatabase.Scalar(net, "SELECT count(*) FROM lanlatolocks WHERE id = 43") is 0L; i++)
+                await Task.Delay(100);
+            // The hub (group 000001) added under its id, the new lock added on it, the known lock's
+            // device id and MAC updated (its name kept).
+            Assert.Equal("000001", TestDatabase.Scalar(net, "SELECT deviceid FROM lanlatohubs WHERE id = 1"));
+            Assert.Equal("00002B|1|0A0B0C0D0E00002B", TestDatabase.Scalar(net, "SELECT name || '|' || controllerid || '|' || macaddress FROM lanlatolocks WHERE id = 43"));
+            Assert.Equal("Front door|00002A|0A0B0C0D0E00002A", TestDatabase.Scalar(net, "SELECT name || '|' || deviceid || '|' || macaddress FROM lanlatolocks WHERE id = @p0", ("p0", (object)LanlatoJobFixture.LockID)));
+        }
     }
 }

@@ -107,5 +107,25 @@ namespace GalleLin.Tests.MobileLockOne
             var rename = requests.FindIndex(r => r.Path == "v3/lock/rename");
             Assert.InRange(refresh, 0, rename - 1);
         }
+
+        [Fact]
+        public async Task Synchronize_stores_the_clouds_gateways_and_locks_adding_updating_and_deleting_rows()
+        {
+            // A lock the cloud has and the company database not yet, and one the database has and
+            // the cloud no longer.
+            fixture.Cloud.AddLock(103, "Garage", 7);
+            var net = "mlotest MillenniumNet";
+            await TestDatabase.ExecuteAsync(net, "INSERT INTO mobilelockonelocks (id, name) VALUES (104, 'Old shed')");
+
+            await fixture.Send(HardwareCommands.Synchronize, ObjectType.MobileLockOneConfig, 0);
+
+            for (var i = 0; i < 200 && TestDatabase.Scalar(net, "SELECT count(*) FROM mobilelockonelocks WHERE id = 104") is not 0L; i++)
+                await Task.Delay(100);
+            Assert.Equal("Hall gateway,Yard gateway", TestDatabase.Scalar(net, "SELECT string_agg(name, ',' ORDER BY id) FROM mobilelockonegateways"));
+            Assert.Equal("101,102,103", TestDatabase.Scalar(net, "SELECT string_agg(id::text, ',' ORDER BY id) FROM mobilelockonelocks"));
+            Assert.Equal("Garage|L103|data103", TestDatabase.Scalar(net, "SELECT name || '|' || locknumber || '|' || lockdata FROM mobilelockonelocks WHERE id = 103"));
+            // The known lock keeps its name and gets the cloud's lock number and data.
+            Assert.Equal("Front door|L101|data101", TestDatabase.Scalar(net, "SELECT name || '|' || locknumber || '|' || lockdata FROM mobilelockonelocks WHERE id = 101"));
+        }
     }
 }
