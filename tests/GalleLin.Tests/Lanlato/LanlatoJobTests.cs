@@ -28,7 +28,7 @@ namespace GalleLin.Tests.Lanlato
         public int LanlatoPort { get; } = TestDatabase.FreePort();
 
         protected override string Prefix => "lanlatotest ";
-        protected override HardwareType HardwareType => HardwareType.CommunicatorLanlato;
+        protected override HardwareType HardwareType => HardwareType.Lanlato;
 
         protected override async Task PrepareAsync(string net)
         {
