@@ -19,6 +19,8 @@ namespace GalleLin.Tests
         /// <summary>Drops and creates the database, then loads the schema files matching each pattern, in name order.</summary>
         public static void Create(string name, params string[] patterns)
         {
+            // The earlier fixtures' idle pooled connections would otherwise add up past the server's limit.
+            NpgsqlConnection.ClearAllPools();
             Execute("postgres", $"DROP DATABASE IF EXISTS \"{name}\" WITH (FORCE)");
             Execute("postgres", $"CREATE DATABASE \"{name}\"");
             foreach (var pattern in patterns)
