@@ -396,3 +396,169 @@ BEGIN
     WHERE rpt_inrange(s.name, "From", "To") ORDER BY s.name;
 END;
 $$;
+
+-- Configuration and status reports of the DCD devices (net.dcd.sql): the elevators with their
+-- site's elevator card formats, the elevators' status, the inputs (door and elevator alarms) and
+-- the outputs (RCD relays), each on the report screen's name range. (rpt_DoorsConfig is not here:
+-- 016's DoorsConfig has no properties to read into.)
+CREATE OR REPLACE FUNCTION rpt_elevatorsconfig("From" text DEFAULT NULL, "To" text DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS TABLE (name text, site text, online boolean, address smallint, readertype integer, cardformat text, weigandmode integer, abamode integer)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT e.name, s.name, e.online, e.address, e.readertype,
+        (SELECT string_agg(f.name, ', ' ORDER BY sf.rownumber) FROM dcdsiteelevatorcardformats sf JOIN cardformats f ON f.id = sf.cardformatid
+         WHERE sf.siteid = e.controllerid),
+        e.weigandmode, e.abamode
+    FROM dcdelevators e
+    LEFT JOIN dcdsites s ON s.id = e.controllerid
+    WHERE rpt_inrange(e.name, "From", "To") ORDER BY e.name;
+END;
+$$;
+
+CREATE OR REPLACE FUNCTION rpt_elevatorstatus("From" text DEFAULT NULL, "To" text DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS TABLE (id integer, name text, address smallint, online boolean)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT e.id, e.name, e.address, e.online FROM dcdelevators e WHERE rpt_inrange(e.name, "From", "To") ORDER BY e.name;
+END;
+$$;
+
+-- ObjectType DCDDoorAlarm (9) and DCDElevatorAlarm (28), HardwareType DCD (1); an elevator alarm's
+-- elevator stands in the door's place.
+CREATE OR REPLACE FUNCTION rpt_inputconfig("From" text DEFAULT NULL, "To" text DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS TABLE (name text, doorname text, number smallint, ignoretimeperiod text, shuntdelay smallint, alarmpointmode integer, ajartime smallint,
+    priority smallint, objecttype integer, hardwaretype integer)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT i.name, i.doorname, i.number, p.name, i.shuntdelay, i.alarmpointmode, i.ajartime, i.priority, i.objecttype, 1
+    FROM (SELECT a.name, d.name AS doorname, a.number, a.ignoretimeperiodid, a.shuntdelay, a.alarmpointmode, a.ajartime, a.priority, 9 AS objecttype
+          FROM dcddooralarms a LEFT JOIN dcddoors d ON d.id = a.doorid
+          UNION ALL
+          SELECT a.name, e.name, a.number, a.ignoretimeperiodid, a.shuntdelay, 0, 0::smallint, a.priority, 28
+          FROM dcdelevatoralarms a LEFT JOIN dcdelevators e ON e.id = a.elevatorid) i
+    LEFT JOIN timeperiods p ON p.id = i.ignoretimeperiodid
+    WHERE rpt_inrange(i.name, "From", "To") ORDER BY i.doorname, i.number;
+END;
+$$;
+
+CREATE OR REPLACE FUNCTION rpt_outputconfig("From" text DEFAULT NULL, "To" text DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS TABLE (name text, rcdname text, address smallint, mode integer, timeperiod text, timevalue smallint)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT r.name, c.name, r.address, r.mode, p.name, r.timevalue
+    FROM dcdrcdrelays r
+    LEFT JOIN dcdrcds c ON c.id = r.rcdid
+    LEFT JOIN timeperiods p ON p.id = r.timeperiodid
+    WHERE rpt_inrange(r.name, "From", "To") ORDER BY c.name, r.address;
+END;
+$$;
+
+-- Each time period on the name range with what uses it (access levels, DCD devices, alarm
+-- definitions), one row per use; an unused period has an empty UsedBy.
+CREATE OR REPLACE FUNCTION rpt_timeperiodsusage("From" text DEFAULT NULL, "To" text DEFAULT NULL, "TenantID" integer DEFAULT NULL)
+RETURNS TABLE (timeperiod text, usedby text)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT p.name, u.usedby
+    FROM timeperiods p
+    LEFT JOIN (
+        SELECT o.timeperiodid AS tp, 'Access Level: ' || a.name AS usedby FROM accesslevelobjects o JOIN accesslevels a ON a.id = o.accesslevelid
+        UNION SELECT unnest(ARRAY[d.pinonlytimeperiod, d.cardonlytimeperiod, d.firstrelayactivationtimeperiod, d.secondrelayactivationtimeperiod,
+            d.sendrequesttoexittimeperiod, d.toggletimeperiod]), 'Door: ' || d.name FROM dcddoors d
+        UNION SELECT unnest(ARRAY[e.pinonlytimeperiod, e.cardonlytimeperiod, e.timeperiodid]), 'Elevator: ' || e.name FROM dcdelevators e
+        UNION SELECT f.activetimeperiodid, 'Floor: ' || f.name FROM dcdfloors f
+        UNION SELECT a.ignoretimeperiodid, 'Input: ' || a.name FROM dcddooralarms a
+        UNION SELECT a.ignoretimeperiodid, 'Input: ' || a.name FROM dcdelevatoralarms a
+        UNION SELECT r.timeperiodid, 'Output: ' || r.name FROM dcdrcdrelays r
+        UNION SELECT unnest(ARRAY[ad.timeperiodid, ad.outputtimeperiodid, ad.inputtimeperiodid]), 'Alarm: ' || ad.name FROM alarmeventdefinitions ad
+    ) u ON u.tp = p.id
+    WHERE rpt_inrange(p.name, "From", "To")
+      AND ("TenantID" IS NULL OR NOT EXISTS (SELECT 1 FROM timeperiodtenants t WHERE t.timeperiodid = p.id)
+           OR EXISTS (SELECT 1 FROM timeperiodtenants t WHERE t.timeperiodid = p.id AND t.tenantid = "TenantID"))
+    ORDER BY p.name, u.usedby;
+END;
+$$;
+
+-- The cards whose access levels reach a device (an access level's object: "DeviceId" of hardware
+-- type "HardwareTypeId"; a device id of 0 or less, or the "any hardware" types AllHardware (21),
+-- GlobalHardware (49), None (73) and eVVAny (106), leave that filter open).
+CREATE OR REPLACE FUNCTION rpt_userbyaccesspoint("OperatorID" integer DEFAULT NULL, "HardwareTypeId" integer DEFAULT NULL, "DeviceId" integer DEFAULT NULL,
+    "GlobalHardwareType" integer DEFAULT NULL, "IsActive" boolean DEFAULT NULL)
+RETURNS TABLE (lastname text, firstname text, middlename text, middleinitial text, employeeid text, licenseplateno text, accesslevelname text,
+    timeperiodname text, cardnumber smallint, facilitycode smallint, encodedcardnumber bigint, active boolean, expired boolean)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT DISTINCT h.lastname::text, h.firstname::text, h.middlename::text, left(h.middlename, 1)::text, h.employeeid::text, h.licenseplateno::text,
+        a.name, p.name, c.cardnumber, c.facilitycode, c.encodedcardnumber, c.active, coalesce(c.expirationdate < now(), false)
+    FROM accesslevelobjects o
+    JOIN cardaccesslevels ca ON ca.accesslevelid = o.accesslevelid
+    JOIN cards c ON c.id = ca.cardid
+    JOIN cardholders h ON h.id = c.cardholderid
+    LEFT JOIN accesslevels a ON a.id = o.accesslevelid
+    LEFT JOIN timeperiods p ON p.id = o.timeperiodid
+    WHERE ("DeviceId" IS NULL OR "DeviceId" <= 0 OR o.objectid = "DeviceId")
+      AND ("HardwareTypeId" IS NULL OR "HardwareTypeId" IN (21, 49, 73, 106) OR o.hardwaretypeid = "HardwareTypeId")
+      AND ("IsActive" IS NULL OR c.active = "IsActive")
+    ORDER BY 1, 2, 11, 7;
+END;
+$$;
+
+-- DCD doors (ObjectType DCDDoor, 3) that more than one access level opens, one row per door and
+-- access level; and the cards that hold more than one access level opening the same door.
+CREATE OR REPLACE FUNCTION rpt_doorswithoverlappedaccesslevels("OperatorID" integer DEFAULT NULL, "TenantID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL,
+    "DoorID" integer DEFAULT NULL)
+RETURNS TABLE (doorname text, accesslevelname text, timeperiodname text)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT d.name, a.name, p.name
+    FROM dcddoors d
+    JOIN accesslevelobjects o ON o.objecttypeid = 3 AND o.objectid = d.id
+    LEFT JOIN accesslevels a ON a.id = o.accesslevelid
+    LEFT JOIN timeperiods p ON p.id = o.timeperiodid
+    WHERE (SELECT count(DISTINCT o2.accesslevelid) FROM accesslevelobjects o2 WHERE o2.objecttypeid = 3 AND o2.objectid = d.id) > 1
+      AND ("TenantID" IS NULL OR d.tenantid = "TenantID") AND ("SiteID" IS NULL OR d.controllerid = "SiteID") AND ("DoorID" IS NULL OR d.id = "DoorID")
+    ORDER BY d.name, a.name;
+END;
+$$;
+
+CREATE OR REPLACE FUNCTION rpt_cardswithoverlappedaccesslevels("OperatorID" integer DEFAULT NULL, "tenantID" integer DEFAULT NULL,
+    "controllerID" integer DEFAULT NULL, "doorID" integer DEFAULT NULL, "cardholderID" integer DEFAULT NULL)
+RETURNS TABLE (firstname text, lastname text, middlename text, employeeid text, encodedcardnumber bigint, doorid integer, doorname text,
+    accesslevelid integer, accesslevelname text, timeperiodid integer, timeperiodname text)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT h.firstname::text, h.lastname::text, h.middlename::text, h.employeeid::text, c.encodedcardnumber, d.id, d.name, o.accesslevelid, a.name,
+        o.timeperiodid, p.name
+    FROM cards c
+    JOIN cardholders h ON h.id = c.cardholderid
+    JOIN cardaccesslevels ca ON ca.cardid = c.id
+    JOIN accesslevelobjects o ON o.accesslevelid = ca.accesslevelid AND o.objecttypeid = 3
+    JOIN dcddoors d ON d.id = o.objectid
+    LEFT JOIN accesslevels a ON a.id = o.accesslevelid
+    LEFT JOIN timeperiods p ON p.id = o.timeperiodid
+    WHERE (SELECT count(DISTINCT ca2.accesslevelid) FROM cardaccesslevels ca2
+           JOIN accesslevelobjects o2 ON o2.accesslevelid = ca2.accesslevelid AND o2.objecttypeid = 3 AND o2.objectid = d.id
+           WHERE ca2.cardid = c.id) > 1
+      AND ("tenantID" IS NULL OR d.tenantid = "tenantID") AND ("controllerID" IS NULL OR d.controllerid = "controllerID")
+      AND ("doorID" IS NULL OR d.id = "doorID") AND ("cardholderID" IS NULL OR h.id = "cardholderID")
+    ORDER BY h.lastname, h.firstname, c.encodedcardnumber, d.name, a.name;
+END;
+$$;
+
+-- Every object's last state (objectstatus, net.routingmanager.sql), from which 045's device map
+-- reads the devices' online state.
+CREATE OR REPLACE FUNCTION objectstatuses_online_getlist()
+RETURNS TABLE (objectid integer, objecttypeid integer, statusdatetime timestamp, eventcategoryid integer, eventtypeid smallint)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY SELECT s.objectid, s.objecttypeid, s.time, s.eventcategoryid, s.eventtypeid::smallint FROM objectstatus s;
+END;
+$$;
