@@ -25,7 +25,7 @@ namespace GalleLin.Tests.Reports
         /// <summary>
         /// At their time, a tenants report (csv) and an events report of the previous day (xlsx) are
         /// written into the company's reports folder, mailed and recorded; a report type without a
-        /// data source is recorded with its message.
+        /// data source is recorded with its message; a users-by-access-point report (csv, not mailed) lists a card's access levels.
         /// </summary>
         [Fact]
         public async Task ScheduledReports_AreWrittenMailedAndRecorded()
@@ -36,6 +36,10 @@ namespace GalleLin.Tests.Reports
             foreach (var (name, value) in new[] { ("SmtpServer", "127.0.0.1"), ("SmtpServerPort", smtp.Configuration.Port.ToString()), ("SmtpEmail", "system@example.com"), ("ReportsPath", folder) })
                 Execute(Net, "INSERT INTO customeroptions(name, value) VALUES (@name, @value)", ("name", name), ("value", value));
             Execute(Net, "INSERT INTO tenants(id, name) VALUES (1, 'North Tower'), (2, 'South, Annex')");
+            Execute(Net, "INSERT INTO timeperiods(id, name) VALUES (1, 'Office hours'); INSERT INTO accesslevels(id, name) VALUES (1, 'Staff'); "
+                + "INSERT INTO accesslevelobjects(accesslevelid, objectid, objecttypeid, hardwaretypeid, timeperiodid) VALUES (1, 1, 3, 1, 1); "
+                + "INSERT INTO cardholders(id, firstname, lastname) VALUES (1, 'Ann', 'Lee'); INSERT INTO cards(id, cardholderid, cardnumber, encodedcardnumber) VALUES (1, 1, 1, 1001); "
+                + "INSERT INTO cardaccesslevels(cardid, accesslevelid, accesslevelnameid) VALUES (1, 1, 1)");
             foreach (var (at, objectName) in new[] { (DateTime.Today.AddHours(-12), "Yesterday door"), (DateTime.Today.AddDays(-3), "Old door") })
                 Execute(Log, "INSERT INTO events(eventcategoryid, eventid, objecttypeid, objectid, objectname, encodedcardnumber, facilitycode, hardwaretypeid, dateadd) "
                     + "VALUES (1, 1, @type, 1, @name, 0, 1, 1, @at)", ("type", (int)ObjectType.Cardholder), ("name", objectName), ("at", at));
@@ -55,10 +59,11 @@ namespace GalleLin.Tests.Reports
                 int events = Schedule(("ReportID", "11"), ("ReportName", "Events Report"), ("Email", "ops@example.com"), ("EmailFileType", "2"),
                     ("DateTimeRangeOffset", TimeSpan.FromDays(-1).ToString("c")));
                 int eventLog = Schedule(("ReportID", "105"), ("ReportName", "EventLog"), ("EmailFileType", "0"));
-                foreach (var id in new[] { tenants, events, eventLog })
+                int users = Schedule(("ReportID", "38"), ("ReportName", "Users by Access Point"), ("EmailFileType", "3"));
+                foreach (var id in new[] { tenants, events, eventLog, users })
                     await client.GetRequiredService<ISchedule>().ScheduleChanged(1, id);
 
-                Assert.True(await SchedulerHostFixture.WaitFor(() => Task.FromResult(Convert.ToInt64(Scalar(Net, "SELECT count(*) FROM reportscheduled")) == 3)));
+                Assert.True(await SchedulerHostFixture.WaitFor(() => Task.FromResult(Convert.ToInt64(Scalar(Net, "SELECT count(*) FROM reportscheduled")) == 4)));
                 (string File, string Email, string Error) Run(int id)
                 {
                     var row = Scalar(Net, "SELECT concat_ws('|', coalesce(reportresult, ''), coalesce(emailresult, ''), coalesce(error, '')) FROM reportscheduled WHERE scheduledtaskid = @id", ("id", id)).ToString().Split('|');
@@ -84,6 +89,10 @@ namespace GalleLin.Tests.Reports
                 }
 
                 Assert.Contains("has no data source", Run(eventLog).Error);
+
+                var usersRun = Run(users);
+                Assert.Equal(("", ""), (usersRun.Email, usersRun.Error));
+                Assert.Contains(File.ReadAllLines(Path.Combine(folder, usersRun.File)), x => x.StartsWith("Lee,Ann,") && x.Contains(",Staff,Office hours,1,0,1001,"));
 
                 Assert.Equal(2, smtp.ReceivedEmailCount);
                 Assert.All(smtp.ReceivedEmail, mail => Assert.Equal("ops@example.com", mail.ToAddresses.Single().Address));
