@@ -143,6 +143,9 @@ public partial class AutoMapperProfile : Profile
         CreateMap<DataProvider.Models.MillenniumNet.Reports.ReportVisitor, ReportCommon.Models.ReportVisitor>();
         CreateMap<DataProvider.Models.MillenniumNet.Reports.UserByAccessGroup, ReportCommon.Models.ReportUserByAccessGroup>();
         CreateMap<DataProvider.Models.MillenniumNet.Reports.ReportTimePeriod, ReportCommon.Models.ReportTimePeriod>();
+        CreateMap<DataProvider.Models.MillenniumNet.Reports.ReportTimePeriodUsage, ReportCommon.Models.ReportTimePeriodUsage>();
+        CreateMap<DataProvider.Models.MillenniumNet.Reports.DoorsWithOverlappedAccessLevels, ReportCommon.Models.DoorWithOverlappedAccessLevels>();
+        CreateMap<DataProvider.Models.MillenniumNet.Reports.CardsWithOverlappedAccessLevel, ReportCommon.Models.CardWithOverlappedAccessLevels>();
         CreateMap<DataProvider.Models.MillenniumNet.Reports.OperatorList, ReportCommon.Models.ReportOperator>();
 
         // The report's MiddleInitial takes the record's MiddleName. The reverse map writes the
