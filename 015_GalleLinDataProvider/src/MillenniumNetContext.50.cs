@@ -388,8 +388,8 @@ namespace GalleLin.DataProvider
                 {
                     command = this.LoadStoredProc($"GroupObjects_GetByObjectID")
                     .WithSqlParam("ObjectID", DbType.Int32, ObjectID)
-                    .WithSqlParam("ObjectTypeID", DbType.Byte, (byte)ObjectTypeID)
-                    .WithSqlParam("HardwareTypeID", DbType.Byte, (byte)HardwareTypeID);
+                    .WithSqlParam("ObjectTypeID", DbType.Byte, ObjectTypeID)
+                    .WithSqlParam("HardwareTypeID", DbType.Byte, HardwareTypeID);
 
                     command.ExecuteStoredProc(h =>
                     {
@@ -422,8 +422,8 @@ namespace GalleLin.DataProvider
                     // Creating Command object
                     command = this.LoadStoredProc($"GroupObjects_GetByObjectID")
                     .WithSqlParam("ObjectID", DbType.Int32, ObjectID)
-                    .WithSqlParam("ObjectTypeID", DbType.Byte, (byte)ObjectTypeID)
-                    .WithSqlParam("HardwareTypeID", DbType.Byte, (byte)HardwareTypeID);
+                    .WithSqlParam("ObjectTypeID", DbType.Byte, ObjectTypeID)
+                    .WithSqlParam("HardwareTypeID", DbType.Byte, HardwareTypeID);
 
                     // Calling Command object
                     await command.ExecuteStoredProcAsync(h =>

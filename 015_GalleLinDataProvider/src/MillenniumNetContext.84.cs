@@ -310,9 +310,9 @@ namespace GalleLin.DataProvider
                         command = this
                         .LoadStoredProc("rpt_UserByAccessPoint")
                         .WithSqlParam("OperatorID", DbType.Int32, OperatorID)
-                        .WithSqlParam("HardwareTypeId", DbType.Int32, (int)HardwareTypeId)
+                        .WithSqlParam("HardwareTypeId", DbType.Int32, HardwareTypeId)
                         .WithSqlParam("DeviceId", DbType.Int32, DeviceId)
-                        .WithSqlParam("GlobalHardwareType", DbType.Int32, (int)GlobalHardwareType)
+                        .WithSqlParam("GlobalHardwareType", DbType.Int32, GlobalHardwareType)
                         .WithSqlParam("IsActive", DbType.Boolean, IsActive);
                     }
                     await command.ExecuteStoredProcAsync(handler =>

@@ -413,7 +413,7 @@ namespace GalleLin.DataProvider
                     // ID is bound as DbType.Byte, so every ThreatLevel value sent must fit in 0 to
                     // 255.
                     command ??= this.LoadStoredProc("ThreatLevels_GetList", withReturn: false, loadOptions)
-                        .WithSqlParam("ID", System.Data.DbType.Byte, (byte?)ID);
+                        .WithSqlParam("ID", System.Data.DbType.Byte, ID);
 
                     command.ExecuteStoredProc((handler) =>
                     {
@@ -447,7 +447,7 @@ namespace GalleLin.DataProvider
                 return await this.ExecuteCodeAsync(async () => {
                     var loadOptions = StoredProcExtensions.GetLoadOptions(ID);
                     command ??= this.LoadStoredProc("ThreatLevels_GetList", withReturn: false, loadOptions)
-                        .WithSqlParam("ID", System.Data.DbType.Byte, (byte?)ID);
+                        .WithSqlParam("ID", System.Data.DbType.Byte, ID);
 
                     await command.ExecuteStoredProcAsync((handler) =>
                     {
@@ -484,7 +484,7 @@ namespace GalleLin.DataProvider
             {
                 this.ExecuteCode(() => {
                     command ??= this.LoadStoredProc("ThreatLevels_Update")
-                        .WithSqlParam("ID", System.Data.DbType.Byte, (byte)ID)
+                        .WithSqlParam("ID", System.Data.DbType.Byte, ID)
             				.WithSqlParam("LogoffAll", System.Data.DbType.Boolean, LogoffAll)
             				.WithSqlParam("IsCurrent", System.Data.DbType.Boolean, IsCurrent);
 
@@ -520,7 +520,7 @@ namespace GalleLin.DataProvider
             {
                 await this.ExecuteCodeAsync(async () => {
                     command ??= this.LoadStoredProc("ThreatLevels_Update")
-                        .WithSqlParam("ID", System.Data.DbType.Byte, (byte)ID)
+                        .WithSqlParam("ID", System.Data.DbType.Byte, ID)
             				.WithSqlParam("LogoffAll", System.Data.DbType.Boolean, LogoffAll)
             				.WithSqlParam("IsCurrent", System.Data.DbType.Boolean, IsCurrent);
 

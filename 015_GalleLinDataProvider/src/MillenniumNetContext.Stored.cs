@@ -168,7 +168,7 @@ public partial class MillenniumNetContext
 
                 // The enum value is sent as its underlying Int32 value.
                 if (cardhodlerType != null)
-                    command.WithSqlParam("CardholderType", DbType.Int32, (int)cardhodlerType.Value);
+                    command.WithSqlParam("CardholderType", DbType.Int32, cardhodlerType.Value);
 
                 // Unlike the access-level reports, OperatorID is added here only when it is set.
                 if (OperatorID != null)
@@ -227,7 +227,7 @@ public partial class MillenniumNetContext
                     command.WithSqlParam("IDs", DbType.Xml, GalleLin.Common.Helpers.ArrayToXml(ids, "ids", "id"));
 
                 if (cardhodlerType != null)
-                    command.WithSqlParam("CardholderType", DbType.Int32, (int)cardhodlerType.Value);
+                    command.WithSqlParam("CardholderType", DbType.Int32, cardhodlerType.Value);
 
                 if (OperatorID != null)
                     command.WithSqlParam("OperatorID", DbType.Int32, OperatorID);

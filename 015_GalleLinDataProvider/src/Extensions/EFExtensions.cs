@@ -59,7 +59,8 @@ namespace GalleLin.DataProvider.Extensions
                 if (paramValue == null)
                     parameter.Value = DBNull.Value;
                 else
-                    parameter.Value = paramValue;
+                    // Npgsql, unlike SqlClient, takes no enum for a typed parameter: its number goes.
+                    parameter.Value = ToDbValue(paramValue);
             });
 
             if (cmd.Parameters.Contains(paramName))
