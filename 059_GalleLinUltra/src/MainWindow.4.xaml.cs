@@ -151,7 +151,7 @@ namespace GalleLin.Ultra
             var threatLevelsList = new ObservableCollection<UniversalItem<ThreatLevel>>();
             // Every value of the threat level enum is listed with its description attribute as
             // display text.
-            foreach (ThreatLevel item in Enum.GetValues<ThreatLevel>())
+            foreach (ThreatLevel item in Enum.GetValues<ThreatLevel>().Distinct())
             {
                 threatLevelsList.Add(new UniversalItem<ThreatLevel>(item, AttributeHelper.GetDescriptionAttribute(item)));
             }

@@ -63,7 +63,7 @@ namespace GalleLin.Ultra.Helpers
             }
 
             ThreatLevelsList = new ObservableCollection<UniversalItem<ThreatLevel>>();
-            foreach (ThreatLevel i in Enum.GetValues<ThreatLevel>())
+            foreach (ThreatLevel i in Enum.GetValues<ThreatLevel>().Distinct())
             {
                 ThreatLevelsList.Add(new UniversalItem<ThreatLevel>(i, AttributeHelper.GetDescriptionAttribute(i)));
             }

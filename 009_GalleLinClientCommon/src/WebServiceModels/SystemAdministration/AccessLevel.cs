@@ -60,7 +60,7 @@ namespace GalleLin.ClientCommon.WebServiceModels.SystemAdministration
             accessLevelObjects = new ObservableCollection<AccessLevelObject>();
 
             // A new access level starts with every ThreatLevel value selected.
-            foreach (ThreatLevel threatLevel in Enum.GetValues(typeof(ThreatLevel)))
+            foreach (ThreatLevel threatLevel in Enum.GetValues<ThreatLevel>().Distinct())
             {
                 threatLevels.Add(threatLevel);
             }
