@@ -9791,7 +9791,7 @@ namespace GalleLin.DataProvider
                     command ??= this.LoadStoredProc("Holidays_GetList")
                         .WithSqlParam("ID", DbType.Int32, ID)
                         .WithSqlParam("OperatorID", DbType.Int32, OperatorID);
-                    command.ExecuteStoredProc(h => result = h.ReadToList<Holiday>(), CommandBehavior.SingleResult);
+                    command.ExecuteStoredProc(h => result = h.ReadToList<Holiday>(FillHolidayLists), CommandBehavior.SingleResult);
                     logger.LogDebug($"Holidays_GetList @ID={ID}, @OperatorID={OperatorID}{Environment.NewLine}{result?.ToJson()}");
                     return result ?? new List<Holiday>();
                 });
@@ -9818,7 +9818,7 @@ namespace GalleLin.DataProvider
                     command ??= this.LoadStoredProc("Holidays_GetList")
                         .WithSqlParam("ID", DbType.Int32, ID)
                         .WithSqlParam("OperatorID", DbType.Int32, OperatorID);
-                    await command.ExecuteStoredProcAsync(async h => result = await h.ReadToListAsync<Holiday>(ct: ct).ConfigureAwait(false), CommandBehavior.SingleResult, ct).ConfigureAwait(false);
+                    await command.ExecuteStoredProcAsync(async h => result = await h.ReadToListAsync<Holiday>(FillHolidayLists, ct: ct).ConfigureAwait(false), CommandBehavior.SingleResult, ct).ConfigureAwait(false);
                     logger.LogDebug($"Holidays_GetList @ID={ID}, @OperatorID={OperatorID}{Environment.NewLine}{result?.ToJson()}");
                     return result ?? new List<Holiday>();
                 }, ct).ConfigureAwait(false);
@@ -9832,6 +9832,13 @@ namespace GalleLin.DataProvider
                 if (command != null)
                     await command.DisposeAsync().ConfigureAwait(false);
             }
+        }
+
+        /// <summary>A holiday's holiday lists and tenants, from the row's arrays.</summary>
+        private static void FillHolidayLists(Holiday holiday, IDataReader reader)
+        {
+            holiday.InHolidayList = new List<int>(reader["holidaylistids"] as int[] ?? []);
+            holiday.InTenant = new List<int>(reader["tenantids"] as int[] ?? []);
         }
 
         /// <summary>Runs Holidays_Update.</summary>

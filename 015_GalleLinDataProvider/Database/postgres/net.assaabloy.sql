@@ -347,14 +347,14 @@ BEGIN
 END;
 $$;
 
--- The holiday lists each holiday is in (holidays.inholidaylist), for the holiday groups' download.
+-- The holiday lists each holiday is in (holidays.holidaylistids), for the holiday groups' download.
 CREATE OR REPLACE FUNCTION holidaylistcontains_getlist("ID" integer DEFAULT NULL)
 RETURNS TABLE ("HolidayID" integer, "HolidayListID" integer)
 LANGUAGE plpgsql STABLE AS $$
 BEGIN
     RETURN QUERY
-    SELECT DISTINCT h.id, h.inholidaylist FROM holidays h
-    WHERE h.inholidaylist IS NOT NULL AND ($1 IS NULL OR h.inholidaylist = $1);
+    SELECT DISTINCT h.id, l.id FROM holidays h, unnest(h.holidaylistids) l(id)
+    WHERE $1 IS NULL OR l.id = $1;
 END;
 $$;
 

@@ -138,8 +138,8 @@ CREATE TABLE IF NOT EXISTS holidays (
     occurrence integer,
     dayofweek integer,
     month integer,
-    inholidaylist integer,
-    intenant integer,
+    holidaylistids integer[], -- 016's InHolidayList and InTenant, which 015's Holidays_GetList fills from these arrays
+    tenantids integer[],
     holidayname text,
     lastmodby text,
     lastmodwhen timestamp

@@ -55,6 +55,8 @@ namespace GalleLin.Tests.AssaAbloy
             await Execute(net, $"INSERT INTO timeperioditemdays (timeperioditemid, daytypeid, daynumber) VALUES ({TimePeriodItemID}, 1, 0), ({TimePeriodItemID}, 2, 0)");
             await AddAccessLevelAsync(net, AccessLevelID, "Staff", TimePeriodID);
             await AddCardAsync(net, CardID, CardNumber, AccessLevelID);
+            // The user's holiday: next New year's day, for every tenant (0), in holiday list 1.
+            await Execute(net, "INSERT INTO holidays (id, name, holidaytype, holidaylength, removeafterdate, holidaydate, tenantids, holidaylistids) VALUES (50, 'New year', 1, 1, false, @p0, '{0}', '{1}')", new DateTime(DateTime.Today.Year + 1, 1, 1));
 
             // The communicator's settings (AssaAbloyCommunicatorSettings.json beside the module):
             // where its callback host listens and the URL it registers with the DSR.
@@ -231,6 +233,7 @@ namespace GalleLin.Tests.AssaAbloy
 
             AssertCompleted(await DownloadStatusesAsync(mark, ".Ok"), ".RefreshHoliday", ".Ok");
             Assert.Contains("getDayExceptionIds", fixture.Dsr.Calls);
+            Assert.NotEmpty(fixture.Dsr.Entities<AccessControl.DayException>());
         }
 
         [Fact]
