@@ -27,6 +27,12 @@ namespace SelectPdf
 
         public void Save(string fileName)
         {
+            using var file = File.Create(fileName);
+            Save(file);
+        }
+
+        public void Save(Stream output)
+        {
             var pages = new List<string>();
             for (int i = 0; i == 0 || i < lines.Count; i += LinesPerPage)
             {
@@ -67,7 +73,8 @@ namespace SelectPdf
                 Write($"{offset:D10} 00000 n \n");
             }
             Write($"trailer\n<< /Size {objects.Count + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
-            File.WriteAllBytes(fileName, stream.ToArray());
+            stream.Position = 0;
+            stream.CopyTo(output);
         }
 
         public void Close()

@@ -74,43 +74,12 @@ namespace DevExpress.XtraReports.UI
         /// <summary>The same workbook as ExportToXlsx: the stand-in writes no BIFF (Excel 97) file.</summary>
         public void ExportToXls(Stream stream) => ExportToXlsx(stream);
 
-        /// <summary>A PDF of text lines (title, header, rows, cells joined by " | "), Helvetica 9pt, 60 lines an A4 page.</summary>
+        /// <summary>A PDF of text lines (title, header, rows, cells joined by " | "), written by the SelectPdf stand-in's text PDF.</summary>
         public void ExportToPdf(Stream stream)
         {
             var (columns, rows) = Table();
-            // Long lines are wrapped at the page width (115 characters).
-            var lines = new[] { Title, string.Empty }.Concat(new[] { columns }.Concat(rows).Select(x => string.Join(" | ", x)))
-                .SelectMany(l => Enumerable.Range(0, Math.Max(1, (l.Length + 114) / 115)).Select(i => l.Substring(i * 115, Math.Min(115, l.Length - i * 115)))).ToList();
-            var pages = new List<string>();
-            for (int i = 0; i == 0 || i < lines.Count; i += 60)
-                pages.Add("BT /F1 9 Tf 12 TL 30 810 Td\n" + string.Concat(lines.Skip(i).Take(60).Select(l => "(" + l.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)") + ") Tj T*\n")) + "ET");
-
-            // Objects: 1 catalog, 2 page tree, 3 font, then a page and its content stream per page.
-            var objects = new List<string>
-            {
-                "<< /Type /Catalog /Pages 2 0 R >>",
-                "<< /Type /Pages /Kids [" + string.Join(" ", pages.Select((p, n) => $"{4 + n * 2} 0 R")) + $"] /Count {pages.Count} >>",
-                "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >>",
-            };
-            for (int n = 0; n < pages.Count; n++)
-            {
-                objects.Add($"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 3 0 R >> >> /Contents {5 + n * 2} 0 R >>");
-                objects.Add($"<< /Length {Encoding.Latin1.GetByteCount(pages[n])} >>\nstream\n{pages[n]}\nendstream");
-            }
-            using var pdf = new MemoryStream();
-            void Write(string s) { byte[] b = Encoding.Latin1.GetBytes(s); pdf.Write(b, 0, b.Length); }
-            Write("%PDF-1.4\n");
-            var offsets = new List<long>();
-            for (int n = 0; n < objects.Count; n++)
-            {
-                offsets.Add(pdf.Position);
-                Write($"{n + 1} 0 obj\n{objects[n]}\nendobj\n");
-            }
-            long xref = pdf.Position;
-            Write($"xref\n0 {objects.Count + 1}\n0000000000 65535 f \n" + string.Concat(offsets.Select(o => $"{o:D10} 00000 n \n")));
-            Write($"trailer\n<< /Size {objects.Count + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
-            pdf.Position = 0;
-            pdf.CopyTo(stream);
+            var lines = new[] { Title, string.Empty }.Concat(new[] { columns }.Concat(rows).Select(x => string.Join(" | ", x)));
+            new SelectPdf.PdfDocument(lines).Save(stream);
         }
 
         public void Dispose()
