@@ -15,13 +15,13 @@ namespace GalleLin.Common
         Car = 2,
         [Display(Name = "Property")]
         Property = 3,
-        Cars = 4,
-        Employee = 5,
-        Employees = 6,
-        Empoloyees = 7,
-        Staff = 8,
+        Cars = Car,
+        Employee = Cardholder,
+        Employees = Cardholder,
+        Empoloyees = Cardholder,
+        Staff = Cardholder,
         Tenant = 9,
         Unspecified = 10,
-        Vehicle = 11,
+        Vehicle = Car,
     }
 }

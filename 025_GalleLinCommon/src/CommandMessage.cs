@@ -54,8 +54,8 @@ namespace GalleLin.Common
             Pin,
             ThreatLevel,
             Unknown_12,
-            CardholderID3,
-            CardsWithAccessIDs,
+            CardholderID3 = CardholderID,
+            CardsWithAccessIDs = IDList,
         }
 
         public int CompanyID { get; set; }

@@ -352,7 +352,7 @@ namespace GalleLin.Common
         NormalForTime = 253,
         OSPageAccepted = 254,
         ObjectDeleted = 255,
-        OpenDoorFENRIVEX = 256,
+        OpenDoorFENRIVEX = FENRIVEX_Momentary,
         OpenTimedAccessEx = 257,
         OverrideFloorRelayCommand = 259,
         OverrideLockFloor = 260,

@@ -37,7 +37,7 @@ namespace GalleLin.Tests.MellaTor
             await TestDatabase.ExecuteAsync(net, "INSERT INTO cctvsettings (name, value) VALUES ('OnLine', 'true'), ('MGI_CCTVOnline', 'true'), ('MGI_LPRCompanyNameUnique', @p0), ('UseFaceRecognition', 'true'), ('RALNERIXNotificationServerCollection', 'collection-one')", CompanyNameUnique);
             await TestDatabase.ExecuteAsync(net, $"INSERT INTO cctvcameras (id, name, cctvtype, tenantid) VALUES ({CameraID}, @p0, 0, {TenantID})", "Gate camera");
             await TestDatabase.ExecuteAsync(net, $@"INSERT INTO cctvcameras (id, name, cctvtype, tenantid, doorid, doorobjecttypeid) VALUES ({GateCameraID}, 'Car park camera', 0, {TenantID}, {DoorID}, {(int)ObjectType.DCDDoor});
-                INSERT INTO cardholders (id, lastname, employeeid, cardholdertype) VALUES (40, 'Van', 'KL789M', {(int)CardholderType.Vehicle});
+                INSERT INTO cardholders (id, lastname, employeeid, cardholdertype) VALUES (40, 'Van', 'KL789M', {(int)CardholderType.Car});
                 INSERT INTO cards (id, cardholderid, cardnumber, encodedcardnumber) VALUES (41, 40, 1, 789)");
             // The routing manager's end, events and commands, named after the host's own.
             int port = TestDatabase.FreePort();

@@ -81,7 +81,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
         {
             var hardwareTypes = new System.Collections.Generic.List<HardwareType>();
 
-            var allHardwareTypes = Enum.GetValues<HardwareType>();
+            var allHardwareTypes = Enum.GetValues<HardwareType>().Distinct();
 
             foreach (var hardwareType in allHardwareTypes)
             {

@@ -226,7 +226,7 @@ public class OperatorEventFiltersCache : CacheBase
                 ch = (OperatorEventFilter)level.Clone();
                 ch.Events.Clear();
                 var list = new List<HardwareType>();
-                foreach (HardwareType hType in Enum.GetValues<HardwareType>())
+                foreach (HardwareType hType in Enum.GetValues<HardwareType>().Distinct())
                 {
                     if (hType != HardwareType.Unknown && globalData.License.IsHardwareEnabled(hType))
                         list.Add(hType);

@@ -30,7 +30,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
             this.globalData = globalData;
             InitializeComponent();
 
-            foreach (HardwareType hardwareType in Enum.GetValues<HardwareType>())
+            foreach (HardwareType hardwareType in Enum.GetValues<HardwareType>().Distinct())
             {
                 // Other always gets a tab; every other hardware kind gets one only when the
                 // license enables it.

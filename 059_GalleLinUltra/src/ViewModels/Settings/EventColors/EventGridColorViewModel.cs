@@ -81,7 +81,7 @@ namespace GalleLin.Ultra.ViewModels.Settings.EventColors
 
             //Get hardware for hardware type
             List<HardwareType> hardwares = new List<HardwareType>();
-            foreach (HardwareType type in Enum.GetValues<HardwareType>())
+            foreach (HardwareType type in Enum.GetValues<HardwareType>().Distinct())
             {
                 if (globalData.License.IsHardwareEnabled(type))
                 {
