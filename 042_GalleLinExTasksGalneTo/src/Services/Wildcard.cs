@@ -168,11 +168,10 @@ public class Wildcard : IExTaskModule
             foreach (var tenantID in tenants)
                 await millenniumNet.CardholderTenants_AddAsync(new CardholderTenant { CardholderID = cardholder.ID, TenantID = tenantID }, token).ConfigureAwait(false);
         }
-        else if (cardholder.FirstName != row.FirstName || cardholder.LastName != row.LastName || cardholder.BuildingName != row.Building)
+        else if (cardholder.FirstName != row.FirstName || cardholder.LastName != row.LastName)
         {
             cardholder.FirstName = row.FirstName;
             cardholder.LastName = row.LastName;
-            cardholder.BuildingName = row.Building;
             await millenniumNet.Cardholders_UpdateAsync(cardholder, token).ConfigureAwait(false);
         }
 

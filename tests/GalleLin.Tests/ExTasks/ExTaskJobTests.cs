@@ -70,7 +70,7 @@ namespace GalleLin.Tests.ExTasks
             int south = (int)Scalar(NetDb, "INSERT INTO accesslevels(name) VALUES ('South Hall') RETURNING id");
             int lobby = (int)Scalar(NetDb, "INSERT INTO accesslevels(name) VALUES ('Lobby') RETURNING id");
             // G2 lived in North and moves to South.
-            int g2 = (int)Scalar(NetDb, "INSERT INTO cardholders(firstname, lastname, employeeid, buildingname) VALUES ('Bob', 'Ray', 'G2', 'North') RETURNING id");
+            int g2 = (int)Scalar(NetDb, "INSERT INTO cardholders(firstname, lastname, employeeid, buildingname, dateupdate) VALUES ('Bob', 'Ray', 'G2', 'North', '2020-01-01') RETURNING id");
             int g2Card = (int)Scalar(NetDb, "INSERT INTO cards(cardholderid, cardnumber, encodedcardnumber, cardformat) VALUES (@h, 1, 2001, 1) RETURNING id", ("h", g2));
             Execute(NetDb, "INSERT INTO cardaccesslevels(cardid, accesslevelid, accesslevelnameid) VALUES (@c, @l, @n)",
                 ("c", g2Card), ("l", north), ("n", (int)CardholderField.Card_AccessLevel0));
@@ -103,6 +103,8 @@ namespace GalleLin.Tests.ExTasks
             Assert.Equal(new DateTime(2099, 12, 31), Scalar(NetDb, "SELECT max(expirationtime) FROM cardaccesslevels WHERE accesslevelid = @l", ("l", lobby)));
             // G2 moved: the old building's level is gone, the new one is there, no mandatory level (not new).
             Assert.Equal($"{south}", Scalar(NetDb, levels, ("e", "G2")));
+            // Its names are unchanged and the update stores no building, so its record is not rewritten (nor on the next cycle).
+            Assert.Equal(new DateTime(2020, 1, 1), Scalar(NetDb, "SELECT dateupdate FROM cardholders WHERE id = @h", ("h", g2)));
         }
 
         [Fact]
