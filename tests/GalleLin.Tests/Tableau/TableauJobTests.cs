@@ -34,7 +34,6 @@ namespace GalleLin.Tests.Tableau
             await TestDatabase.ExecuteAsync(Host.Net, "INSERT INTO tableaureports (id, name, filename, workbookname) VALUES (1, 'Doors swipes', 'DoorsSwipes', 'DoorsSwipes')");
             await TestDatabase.ExecuteAsync(Host.Log, @"INSERT INTO eventcategories (id, name) VALUES (5, 'Access Control'), (2, 'System');
                 INSERT INTO eventtypes (eventcategoryid, eventid, eventtext) VALUES (5, 1, 'Access granted'), (2, 1, 'Service started');
-                INSERT INTO hardwaretypes (id, name) VALUES (1, 'Mercury');
                 INSERT INTO events (eventcategoryid, eventid, origintypeid, originid, originname, objecttypeid, objectid, objectname, encodedcardnumber, facilitycode, hardwaretypeid, dateadd, timeoffset, servertimeoffset) VALUES
                 (5, 1, 3, 4, 'Front door', 17, 9, 'Smith, Anna', 1234, 12, 1, '2025-01-10 12:00', 120, 60),
                 (5, 1, 3, 4, 'Front door', 17, 9, 'Smith, Anna', 1234, 12, 1, '2025-01-09 12:00', 120, 60),
