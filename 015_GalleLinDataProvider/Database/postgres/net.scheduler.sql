@@ -153,12 +153,16 @@ $$;
 -- A schedule saved by the web server (049 SchedulerTaskHelper.SaveSchedule): Schedules_Add answers
 -- the new ID; on an update the old parameters and devices are deleted (ParamName, ObjectID and
 -- ObjectTypeID left out = all of them) and written again, one ScheduleParameters_Update per
--- parameter. A group's hardware type comes from Groups_GetList.
-CREATE OR REPLACE FUNCTION schedules_add("TenantID" integer, "ScheduleTypeID" integer, "Enabled" boolean, "TimeZone" text,
-    "RunOnce" boolean, "RunOnceOn" timestamp, "DeleteOnSuccess" boolean, "RunEveryStartDate" timestamp, "RunEveryEndDate" timestamp,
-    "RecurrenceType" integer, "RecurrenceOnDay" integer, "DayOfWeek" integer, "Month" integer, "RunEveryDayOfMonth" smallint,
-    "RunEveryDay" smallint, "RunEveryOccursOnce" integer, "RunEveryOccursOnceAt" timestamp, "RunEveryOccursEveryTimePeriod" smallint,
-    "RunEveryOccursEveryStartAt" timestamp, "RunEveryOccursEveryEndAt" timestamp, "Notification" text)
+-- parameter. A group's hardware type comes from Groups_GetList. 015 leaves a null value out (a once
+-- schedule has no RunEvery dates, a periodic one no RunOnceOn), so those parameters have defaults, and
+-- the ones after them too, as PostgreSQL asks (the table's defaults).
+CREATE OR REPLACE FUNCTION schedules_add("TenantID" integer, "ScheduleTypeID" integer, "Enabled" boolean, "TimeZone" text DEFAULT NULL,
+    "RunOnce" boolean DEFAULT false, "RunOnceOn" timestamp DEFAULT NULL, "DeleteOnSuccess" boolean DEFAULT false,
+    "RunEveryStartDate" timestamp DEFAULT NULL, "RunEveryEndDate" timestamp DEFAULT NULL, "RecurrenceType" integer DEFAULT 0,
+    "RecurrenceOnDay" integer DEFAULT 0, "DayOfWeek" integer DEFAULT 0, "Month" integer DEFAULT 0, "RunEveryDayOfMonth" smallint DEFAULT NULL,
+    "RunEveryDay" smallint DEFAULT NULL, "RunEveryOccursOnce" integer DEFAULT 0, "RunEveryOccursOnceAt" timestamp DEFAULT NULL,
+    "RunEveryOccursEveryTimePeriod" smallint DEFAULT NULL, "RunEveryOccursEveryStartAt" timestamp DEFAULT NULL,
+    "RunEveryOccursEveryEndAt" timestamp DEFAULT NULL, "Notification" text DEFAULT NULL)
 RETURNS integer
 LANGUAGE sql AS $$
     INSERT INTO schedules(tenantid, scheduletypeid, enabled, timezone, runonce, runonceon, deleteonsuccess, runeverystartdate,
@@ -168,11 +172,13 @@ LANGUAGE sql AS $$
     RETURNING id;
 $$;
 
-CREATE OR REPLACE FUNCTION schedules_update("ID" integer, "TenantID" integer, "ScheduleTypeID" integer, "Enabled" boolean, "TimeZone" text,
-    "RunOnce" boolean, "RunOnceOn" timestamp, "DeleteOnSuccess" boolean, "RunEveryStartDate" timestamp, "RunEveryEndDate" timestamp,
-    "RecurrenceType" integer, "RecurrenceOnDay" integer, "DayOfWeek" integer, "Month" integer, "RunEveryDayOfMonth" smallint,
-    "RunEveryDay" smallint, "RunEveryOccursOnce" integer, "RunEveryOccursOnceAt" timestamp, "RunEveryOccursEveryTimePeriod" smallint,
-    "RunEveryOccursEveryStartAt" timestamp, "RunEveryOccursEveryEndAt" timestamp, "Notification" text)
+CREATE OR REPLACE FUNCTION schedules_update("ID" integer, "TenantID" integer, "ScheduleTypeID" integer, "Enabled" boolean, "TimeZone" text DEFAULT NULL,
+    "RunOnce" boolean DEFAULT false, "RunOnceOn" timestamp DEFAULT NULL, "DeleteOnSuccess" boolean DEFAULT false,
+    "RunEveryStartDate" timestamp DEFAULT NULL, "RunEveryEndDate" timestamp DEFAULT NULL, "RecurrenceType" integer DEFAULT 0,
+    "RecurrenceOnDay" integer DEFAULT 0, "DayOfWeek" integer DEFAULT 0, "Month" integer DEFAULT 0, "RunEveryDayOfMonth" smallint DEFAULT NULL,
+    "RunEveryDay" smallint DEFAULT NULL, "RunEveryOccursOnce" integer DEFAULT 0, "RunEveryOccursOnceAt" timestamp DEFAULT NULL,
+    "RunEveryOccursEveryTimePeriod" smallint DEFAULT NULL, "RunEveryOccursEveryStartAt" timestamp DEFAULT NULL,
+    "RunEveryOccursEveryEndAt" timestamp DEFAULT NULL, "Notification" text DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
     UPDATE schedules SET tenantid = $2, scheduletypeid = $3, enabled = $4, timezone = $5, runonce = $6, runonceon = $7,

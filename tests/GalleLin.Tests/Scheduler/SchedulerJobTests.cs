@@ -5,7 +5,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using GalleLin.Common;
 using GalleLin.Common.Interfaces;
+using GalleLin.DataProvider.Interfaces;
 using GalleLin.GrpcSchedulerClient.Infrastructure;
+using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Interfaces;
 using GalleLin.ServerCommon.Models;
 using Grpc.Core;
@@ -137,20 +139,19 @@ namespace GalleLin.Tests.Scheduler
         }
 
         /// <summary>
-        /// A once-at operator command stored by the web server is announced over gRPC
-        /// (ScheduleChanged); at its time the scheduler sends the command to the routing manager and,
-        /// as the schedule asks, removes it.
+        /// A once-at operator command saved as the web server saves it (049 SaveSchedule: stored for
+        /// tomorrow, then moved to its time) is announced over gRPC (ScheduleChanged); at its time the
+        /// scheduler sends the command to the routing manager and, as the schedule asks, removes it.
         /// </summary>
         [Fact]
         public async Task ScheduleChanged_RunsItsTaskAtItsTime()
         {
             var at = DateTime.Now.AddSeconds(3);
-            var id = Convert.ToInt32(Scalar(SchedulerHostFixture.Net,
-                "INSERT INTO schedules(scheduletypeid, runonce, runonceon, deleteonsuccess) VALUES (@type, true, @at, true) RETURNING id",
-                ("type", (int)ScheduleTaskType.OperatorCommand), ("at", at)));
-            foreach (var (name, value) in new[] { ("CommandID", ((int)HardwareCommands.Door_Unlock).ToString()), ("ObjectID", "7") })
-                Execute(SchedulerHostFixture.Net, "INSERT INTO scheduleparameters(scheduleid, paramname, paramvalue) VALUES (@id, @name, @value)",
-                    ("id", id), ("name", name), ("value", value));
+            var task = await Save(new ScheduledTask { ID = int.MaxValue, TaskType = ScheduleTaskType.OperatorCommand, ScheduleType = ScheduleType.OnceAt });
+            task.OnceAtSchedule = new ScheduledTask.OnceAtthis { StartAt = at, DeleteOnSuccess = true };
+            task.Parameters["CommandID"] = ((int)HardwareCommands.Door_Unlock).ToString();
+            task.Parameters["ObjectID"] = "7";
+            var id = (await Save(task)).ID;
 
             await fixture.Client.GetRequiredService<ISchedule>().ScheduleChanged(1, id);
 
@@ -163,25 +164,42 @@ namespace GalleLin.Tests.Scheduler
         }
 
         /// <summary>
-        /// A weekly schedule that occurs once a day (OnceAt) runs at the time of day it stores.
+        /// A weekly schedule that occurs once a day (OnceAt), saved through SaveSchedule with the
+        /// defaults (the 1st of the month) and then with every day and its time, runs at the time of
+        /// day it stores. Report schedules (047's Report, the client's Reports) are saved and updated
+        /// the same way.
         /// </summary>
         [Fact]
         public async Task PeriodicSchedule_RunsAtItsTimeOfDay()
         {
             var at = DateTime.Now.AddSeconds(4);
-            var id = Convert.ToInt32(Scalar(SchedulerHostFixture.Net,
-                "INSERT INTO schedules(scheduletypeid, runeverystartdate, runeveryenddate, runeverydayofmonth, runeveryday, runeveryoccursonce, runeveryoccursonceat) " +
-                "VALUES (@type, @start, @end, 0, 127, @occur, @at) RETURNING id",
-                ("type", (int)ScheduleTaskType.OperatorCommand), ("start", DateTime.Today.AddDays(-1)), ("end", PublicConst.MaxDateTime),
-                ("occur", (int)OccurType.OnceAt), ("at", at)));
-            foreach (var (name, value) in new[] { ("CommandID", ((int)HardwareCommands.Door_Unlock).ToString()), ("ObjectID", "8") })
-                Execute(SchedulerHostFixture.Net, "INSERT INTO scheduleparameters(scheduleid, paramname, paramvalue) VALUES (@id, @name, @value)",
-                    ("id", id), ("name", name), ("value", value));
+            var task = await Save(new ScheduledTask { ID = int.MaxValue, TaskType = ScheduleTaskType.OperatorCommand, ScheduleType = ScheduleType.Periodic });
+            task.PeriodicSchedule = new ScheduledTask.Periodic { StartDate = DateTime.Today.AddDays(-1), Occur = OccurType.OnceAt, AtTime = at,
+                Sunday = true, Monday = true, Tuesday = true, Wednesday = true, Thursday = true, Friday = true, Saturday = true };
+            task.Parameters["CommandID"] = ((int)HardwareCommands.Door_Unlock).ToString();
+            task.Parameters["ObjectID"] = "8";
+            var id = (await Save(task)).ID;
 
             await fixture.Client.GetRequiredService<ISchedule>().ScheduleChanged(1, id);
 
             Assert.True(await SchedulerHostFixture.WaitFor(() => Task.FromResult(fixture.RoutingManager.Commands.ToArray().Any(x => x.ObjectID == 8))));
             Assert.True(DateTime.Now >= at.AddMilliseconds(-at.Millisecond));
+            foreach (var type in new[] { ScheduleTaskType.Report, ScheduleTaskType.Reports })
+                Assert.Equal(type, (await Save(await Save(new ScheduledTask { ID = int.MaxValue, TaskType = type, ScheduleType = ScheduleType.OnceAt }))).TaskType);
+        }
+
+        /// <summary>
+        /// Saves the task through 049's SaveSchedule as the scheduler host's services give it, in
+        /// company 1's database, and reads it back.
+        /// </summary>
+        private async Task<ScheduledTask> Save(ScheduledTask task)
+        {
+            using var scope = fixture.Host.Services.CreateScope();
+            var net = scope.ServiceProvider.GetRequiredService<IMillenniumNet>();
+            net.ChangeDatabase(SchedulerHostFixture.Net);
+            await net.OpenAsync();
+            var helper = scope.ServiceProvider.GetRequiredService<ISchedulerTaskHelper>();
+            return (await helper.ReadSchedules(net, ID: await helper.SaveSchedule(net, task))).Single();
         }
 
         /// <summary>
