@@ -62,7 +62,8 @@ namespace GalleLin.ReportCommon
                 case ReportTypes.DoorStatus: return await Rows(reportData.DoorStatus(Int(ReportFilterNames.TenantID), Int(ReportFilterNames.ControllerID), h.GetIntArray(f, ReportFilterNames.ObjectIDs)));
                 case ReportTypes.ElevatorConfiguration: return await Rows(reportData.ElevatorConfiguration(f));
                 case ReportTypes.ElevatorStatus: return await Rows(reportData.ElevatorStatus(f));
-                case ReportTypes.EventReport: return await Rows(f.ContainsKey(ReportFilterNames.DeviceId) ? reportData.EventsReportByObject(objects) : reportData.EventsReport(objects, ViewHistoricalLogRecordsType.All));
+                // The event monitor sends its range under EventsReport's keys; EventsReportByObject reads the DateTimeRange keys.
+                case ReportTypes.EventReport: return await Rows(f.ContainsKey(ReportFilterNames.DeviceId) ? reportData.EventsReportByObject(new Dictionary<string, object>(objects) { [ReportFilterNames.DateTimeRangeFrom] = objects[ReportFilterNames.DateRangeFrom], [ReportFilterNames.DateTimeRangeTo] = objects[ReportFilterNames.DateRangeTo] }) : reportData.EventsReport(objects, ViewHistoricalLogRecordsType.All));
                 case ReportTypes.Holidays: return await Rows(reportData.Holidays(f));
                 case ReportTypes.InputConfiguration: return await Rows(reportData.InputConfiguration(f));
                 case ReportTypes.OutputConfiguration: return await Rows(reportData.OutputConfiguration(f));
