@@ -87,7 +87,7 @@ public partial class Reports {
 
 	/// <summary>
 	/// Reads the log rows of the range from the log database, its archives and its files
-	/// (IHisLogDataReader), keeps those the normalizer's filter passes and normalizes them.
+	/// (IHisLogDataReader), keeps those of the filter's objects that the normalizer's filter passes and normalizes them.
 	/// </summary>
 	private async Task<IList<HistoricalLogRowReport>> _HistoryReport(string databaseName, string databaseLogName, int companyID, int operatorID, HistoryReportFilter filter, string searchString, int? objectID, ObjectType? objectType) {
 		try {
@@ -95,6 +95,8 @@ public partial class Reports {
 			using var scope = serviceProvider.CreateScope();
 			var normalizer = scope.ServiceProvider.GetRequiredService<IHistoricalLogRowNormalizer>();
 			await normalizer.Prepare(databaseName, companyID, operatorID, filter).ConfigureAwait(false);
+			// The objects asked for (a door report's DoorIDs once Prepare has copied them), as the archived rows are kept.
+			var objectIDs = filter.ObjectIDs?.ToHashSet();
 
 			((ICustomerDatabase)millenniumContext).ChangeDatabase(databaseName);
 			var folder = (await millenniumContext.CustomerOptions_GetListAsync(CustomerOption.HistoricalLog).ConfigureAwait(false)).FirstOrDefault()?.Value ?? string.Empty;
@@ -115,7 +117,7 @@ public partial class Reports {
 				},
 				rd => {
 					var row = _ReadHistoricalLogRow(rd, filter.TimezoneOffset);
-					if (normalizer.Filter(row))
+					if (normalizer.Filter(row) && (objectIDs == null || objectIDs.Count == 0 || objectIDs.Contains(row.ObjectID)))
 						result.Add(normalizer.Normalize(row));
 				},
 				xml => result.AddRange(HistoricalLogRowReader.FilterAndRead(xml, normalizer, filter).Where(normalizer.Filter)),
