@@ -59,8 +59,21 @@ namespace GalleLin.Services.Scheduler.Schedules
                     OperatorID = Converter.ToInt32(Parameter("OperatorID"), 0),
                     ExecutionType = EventStateValue.AuditState.ValueIDs.RunScheduledReport
                 };
+                // The schedule screen stores the filters as text (dates as "u", ID lists as "1,2", flags as
+                // True/False, enums by name); the history reports read them typed.
+                var h = ReportFilterHelper.Instance;
+                object? Typed(string name) => name switch
+                {
+                    ReportFilterNames.ObjectIDs or ReportFilterNames.DoorIDs => h.GetIntArray(task.Parameters, name),
+                    ReportFilterNames.TenantID or ReportFilterNames.CardholderID or ReportFilterNames.TimezoneOffset => h.GetInt(task.Parameters, name),
+                    ReportFilterNames.DateTimeRangeIsInclusive => h.GetBool(task.Parameters, name, true),
+                    ReportFilterNames.DateRangeFrom or ReportFilterNames.DateRangeTo or ReportFilterNames.DateTimeRangeFrom or ReportFilterNames.DateTimeRangeTo => h.GetDateTime(task.Parameters, name),
+                    ReportFilterNames.HardwareType => h.GetEnum(task.Parameters, name, HardwareType.None),
+                    ReportFilterNames.CredentialCodes => h.GetCredentialCodes(task.Parameters, name),
+                    _ => task.Parameters[name]
+                };
+                var filters = task.Parameters.ToDictionary(x => x.Key, x => Typed(x.Key));
                 // The schedule screen stores a date range as an offset from the run.
-                var filters = task.Parameters.ToDictionary(x => x.Key, x => (object?)x.Value);
                 if (task.Parameters.TryGetValue(ReportFilterNames.DateTimeRangeOffset, out var offset))
                 {
                     ReportFilterHelper.Instance.GetDateRangeFromOffset(offset, out var from, out var to);
