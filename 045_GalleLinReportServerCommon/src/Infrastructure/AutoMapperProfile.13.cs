@@ -75,6 +75,11 @@ namespace GalleLin.ReportServerCommon.Infrastructure
             CreateMap<MercuryInputOutputLink, ClientCommon.WebServiceModels.Mercury.MercuryInputOutputLink>().ForMember(o => o.IsActivation, c => c.MapFrom(c => c.IsActivationTrigger)).ReverseMap()
                 .ForPath(o=>o.IsActivationTrigger,opt=>opt.MapFrom(c=>c.IsActivation));
 
+            // The controller map tags HardwareType as Mercury and ObjectType as MercuryController.
+            CreateMap<GalleLin.DataProvider.Models.MillenniumNet.MercuryController, GalleLin.ClientCommon.WebServiceModels.Mercury.MercuryController>()
+                .ForMember(o => o.HardwareType, c => c.MapFrom(c => HardwareType.Mercury))
+                .ForMember(o => o.ObjectType, opt => opt.MapFrom(s => ObjectType.MercuryController));
+
             // The door map tags HardwareType as Mercury and ObjectType as MercuryDoor. It ignores
             // the same client-only fields as the other maps.
             CreateMap<MercuryDoor, GalleLin.ClientCommon.WebServiceModels.Mercury.MercuryDoor>()

@@ -91,6 +91,21 @@ namespace GalleLin.ReportServerCommon.Infrastructure
                  .ForMember(d => d.ObjectID, opt => opt.Ignore())
                   ;
 
+            // A stored status names its object type and event category by ID; the device's name,
+            // hardware and states are not in it and stay at their defaults.
+            CreateMap<ObjectStatus, DeviceStatus>()
+                 .ForMember(t => t.ObjectType, c => c.MapFrom(d => d.ObjectTypeID))
+                 .ForMember(t => t.CategoryID, c => c.MapFrom(d => d.EventCategoryID))
+                 .ForMember(d => d.Name, opt => opt.Ignore())
+                 .ForMember(d => d.HardwareType, opt => opt.Ignore())
+                 .ForMember(d => d.Status, opt => opt.Ignore())
+                 .ForMember(d => d.OnlineStatus, opt => opt.Ignore())
+                 .ForMember(d => d.DependentDevice, opt => opt.Ignore())
+                 .ForMember(d => d.DependenceDeviceStatus, opt => opt.Ignore())
+                 .ForMember(d => d.Information, opt => opt.Ignore())
+                 .ForMember(d => d.InformationTime, opt => opt.Ignore())
+                 ;
+
             // Doors report HardwareType.Reader and ObjectType.Door; the lowercase status and
             // statusTime members feed Information and InformationTime.
             CreateMap<DoorStatusSituation, DeviceStatus>()

@@ -147,6 +147,7 @@ public partial class AutoMapperProfile : Profile
         CreateMap<DataProvider.Models.MillenniumNet.Reports.DoorsWithOverlappedAccessLevels, ReportCommon.Models.DoorWithOverlappedAccessLevels>();
         CreateMap<DataProvider.Models.MillenniumNet.Reports.CardsWithOverlappedAccessLevel, ReportCommon.Models.CardWithOverlappedAccessLevels>();
         CreateMap<DataProvider.Models.MillenniumNet.Reports.OperatorList, ReportCommon.Models.ReportOperator>();
+        CreateMap<DataProvider.Models.MillenniumNet.Reports.DoorByTenant, ReportCommon.Models.DoorByTenant>();
 
         // The report's MiddleInitial takes the record's MiddleName. The reverse map writes the
         // model's MiddleInitial into the record's MiddleInitial, not into MiddleName, so a round

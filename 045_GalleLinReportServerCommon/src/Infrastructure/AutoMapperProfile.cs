@@ -43,6 +43,24 @@ namespace GalleLin.ReportServerCommon.Infrastructure
                     .ForMember(opt => opt.Parent, opt => opt.Ignore())
                     .ForMember(opt => opt.SelectedAll, opt => opt.Ignore());
 
+                // The DCD hardware the device map lists is reported with HardwareType.DCD and its
+                // kind's ObjectType as fixed values, as the door alarms are.
+                void Dcd<TSource, TDestination>(GalleLin.Common.ObjectType objectType) where TDestination : ClientCommon.WebServiceModels.BaseHardwareClass =>
+                    CreateMap<TSource, TDestination>()
+                        .ForMember(c => c.HardwareType, opt => opt.MapFrom(c => GalleLin.Common.HardwareType.DCD))
+                        .ForMember(s => s.Selected, opt => opt.Ignore())
+                        .ForMember(s => s.HardwareId, opt => opt.Ignore())
+                        .ForMember(s => s.ObjectType, opt => opt.MapFrom(s => objectType))
+                        .ForMember(opt => opt.Parent, opt => opt.Ignore())
+                        .ForMember(opt => opt.SelectedAll, opt => opt.Ignore());
+                Dcd<DataProvider.Models.MillenniumNet.DCDSite, GalleLin.ClientCommon.WebServiceModels.DCD.DCDSite>(GalleLin.Common.ObjectType.DCDSite);
+                Dcd<DataProvider.Models.MillenniumNet.DCDDoor, GalleLin.ClientCommon.WebServiceModels.DCD.DCDDoor>(GalleLin.Common.ObjectType.DCDDoor);
+                Dcd<DataProvider.Models.MillenniumNet.DCDElevator, GalleLin.ClientCommon.WebServiceModels.DCD.DCDElevator>(GalleLin.Common.ObjectType.DCDElevator);
+                Dcd<DataProvider.Models.MillenniumNet.DCDFloor, GalleLin.ClientCommon.WebServiceModels.DCD.DCDFloor>(GalleLin.Common.ObjectType.DCDFloor);
+                Dcd<DataProvider.Models.MillenniumNet.DCDRcd, GalleLin.ClientCommon.WebServiceModels.DCD.DCDRcd>(GalleLin.Common.ObjectType.DCDRcd);
+                Dcd<DataProvider.Models.MillenniumNet.DCDRcdRelay, GalleLin.ClientCommon.WebServiceModels.DCD.DCDRcdRelay>(GalleLin.Common.ObjectType.DCDRcdRelay);
+                Dcd<DataProvider.Models.MillenniumNet.DCDElevatorCar, GalleLin.ClientCommon.WebServiceModels.DCD.DCDElevatorCar>(GalleLin.Common.ObjectType.DCDElevatorCar);
+
                 // ObjectType is ignored here, so categories leave it at its default rather than
                 // receiving a fixed type.
                 CreateMap<DataProvider.Models.MillenniumNet.ReportCategory, ClientCommon.WebServiceModels.Reports.ReportCategory>()
@@ -87,6 +105,9 @@ namespace GalleLin.ReportServerCommon.Infrastructure
                   .ForMember(x => x.Selected, opt => opt.Ignore())
                   .ForMember(x => x.Parent, opt => opt.Ignore())
                   .ForMember(x => x.SelectedAll, opt => opt.Ignore());
+                CreateMap<GalleLin.ServerCommon.ScheduledTask.OnceAtthis, GalleLin.ClientCommon.WebServiceModels.SystemAdministration.ScheduledTask.OnceAtthis>();
+                CreateMap<GalleLin.ServerCommon.ScheduledTask.Periodic, GalleLin.ClientCommon.WebServiceModels.SystemAdministration.ScheduledTask.Periodic>();
+                CreateMap<GalleLin.ServerCommon.ScheduledTask.ScheduleDevice, GalleLin.ClientCommon.WebServiceModels.SystemAdministration.ScheduledTask.ScheduleDevice>();
 
                 // The group and photo are left unset by this map.
                 CreateMap<DataProvider.Models.MillenniumNet.Reports.Cardholder, ReportCardholderGrouped>()

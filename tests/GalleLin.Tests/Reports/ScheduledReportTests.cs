@@ -1,9 +1,14 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using ClosedXML.Excel;
+using GalleLin.ClientCommon.WebServiceModels.Reports;
 using GalleLin.Common;
+using GalleLin.ReportCommon;
+using GalleLin.ReportCommon.Models;
 using GalleLin.ServerCommon.Interfaces;
 using GalleLin.Tests.Scheduler;
 using Microsoft.Extensions.DependencyInjection;
@@ -25,7 +30,10 @@ namespace GalleLin.Tests.Reports
         /// <summary>
         /// At their time, a tenants report (csv) and an events report of the previous day (xlsx) are
         /// written into the company's reports folder, mailed and recorded; a report type without a
-        /// data source is recorded with its message; a users-by-access-point report (csv, not mailed) lists a card's access levels.
+        /// data source is recorded with its message; a users-by-access-point report (csv, not mailed) lists a card's access levels;
+        /// the DCD door and RCD status, schedule, device map and doors-by-tenant reports list their rows, and a door's access
+        /// history (its filters stored as the schedule screen stores them) lists that door's DCD events only, as do the
+        /// event monitor's report of the door and the Doors screen's access history.
         /// </summary>
         [Fact]
         public async Task ScheduledReports_AreWrittenMailedAndRecorded()
@@ -39,7 +47,14 @@ namespace GalleLin.Tests.Reports
             Execute(Net, "INSERT INTO timeperiods(id, name) VALUES (1, 'Office hours'); INSERT INTO accesslevels(id, name) VALUES (1, 'Staff'); "
                 + "INSERT INTO accesslevelobjects(accesslevelid, objectid, objecttypeid, hardwaretypeid, timeperiodid) VALUES (1, 1, 3, 1, 1); "
                 + "INSERT INTO cardholders(id, firstname, lastname) VALUES (1, 'Ann', 'Lee'); INSERT INTO cards(id, cardholderid, cardnumber, encodedcardnumber) VALUES (1, 1, 1, 1001); "
-                + "INSERT INTO cardaccesslevels(cardid, accesslevelid, accesslevelnameid) VALUES (1, 1, 1)");
+                + "INSERT INTO cardaccesslevels(cardid, accesslevelid, accesslevelnameid) VALUES (1, 1, 1); "
+                + "INSERT INTO dcdsites(id, name, tenantid) VALUES (1, 'Lobby site', 1); "
+                + "INSERT INTO dcddoors(id, name, tenantid, controllerid) VALUES (7, 'Door seven', 1, 1), (8, 'Door eight', 1, 1)");
+            foreach (var (id, type, category) in new[] { (8, ObjectType.DCDDoor, EventStateIDs.DCDDoorStatus), (1, ObjectType.DCDRcd, EventStateIDs.DCDRcdStatus) })
+                Execute(Net, "SELECT objectstatus_update(@id, @category, @type, 1)", ("id", id), ("category", (int)category), ("type", (int)type));
+            foreach (var door in new[] { 7, 8 })
+                Execute(Log, "INSERT INTO events(eventcategoryid, eventid, objecttypeid, objectid, objectname, encodedcardnumber, facilitycode, hardwaretypeid, dateadd) "
+                    + "VALUES (5, 1, @type, @door, @name, 0, 0, 1, @at)", ("type", (int)ObjectType.DCDDoor), ("door", door), ("name", "Event at door " + door), ("at", DateTime.Today.AddHours(-2)));
             foreach (var (at, objectName) in new[] { (DateTime.Today.AddHours(-12), "Yesterday door"), (DateTime.Today.AddDays(-3), "Old door") })
                 Execute(Log, "INSERT INTO events(eventcategoryid, eventid, objecttypeid, objectid, objectname, encodedcardnumber, facilitycode, hardwaretypeid, dateadd) "
                     + "VALUES (1, 1, @type, 1, @name, 0, 1, 1, @at)", ("type", (int)ObjectType.Cardholder), ("name", objectName), ("at", at));
@@ -60,10 +75,20 @@ namespace GalleLin.Tests.Reports
                     ("DateTimeRangeOffset", TimeSpan.FromDays(-1).ToString("c")));
                 int eventLog = Schedule(("ReportID", "105"), ("ReportName", "EventLog"), ("EmailFileType", "0"));
                 int users = Schedule(("ReportID", "38"), ("ReportName", "Users by Access Point"), ("EmailFileType", "3"));
-                foreach (var id in new[] { tenants, events, eventLog, users })
+                var listed = new Dictionary<int, string>
+                {
+                    [Schedule(("ReportID", "29"), ("ReportName", "DCD Door Status"), ("EmailFileType", "3"))] = "8,,",
+                    [Schedule(("ReportID", "31"), ("ReportName", "DCD RCD Status"), ("EmailFileType", "3"))] = "1,,",
+                    [Schedule(("ReportID", "34"), ("ReportName", "Schedule"), ("EmailFileType", "3"), ("ScheduleTaskTypes", ((int)ScheduleTaskType.Reports).ToString()))] = ",Reports,0,True,Reports,OnceAt,",
+                    [Schedule(("ReportID", "39"), ("ReportName", "Device Map"), ("EmailFileType", "3"))] = "Door eight",
+                    [Schedule(("ReportID", "40"), ("ReportName", "Door by Tenants"), ("EmailFileType", "3"))] = "Door eight",
+                    [Schedule(("ReportID", "42"), ("ReportName", "DCD Door History"), ("EmailFileType", "3"), ("DateTimeRangeFrom", DateTime.Today.AddDays(-3).ToString("u")),
+                        ("DateTimeRangeTo", DateTime.Today.AddDays(1).AddSeconds(-1).ToString("u")), ("DateTimeRangeIsInclusive", "False"), ("DoorIDs", "8"), ("DoorNames", "Door eight"))] = "Event at door 8",
+                };
+                foreach (var id in new[] { tenants, events, eventLog, users }.Concat(listed.Keys))
                     await client.GetRequiredService<ISchedule>().ScheduleChanged(1, id);
 
-                Assert.True(await SchedulerHostFixture.WaitFor(() => Task.FromResult(Convert.ToInt64(Scalar(Net, "SELECT count(*) FROM reportscheduled")) == 4)));
+                Assert.True(await SchedulerHostFixture.WaitFor(() => Task.FromResult(Convert.ToInt64(Scalar(Net, "SELECT count(*) FROM reportscheduled")) == 4 + listed.Count)));
                 (string File, string Email, string Error) Run(int id)
                 {
                     var row = Scalar(Net, "SELECT concat_ws('|', coalesce(reportresult, ''), coalesce(emailresult, ''), coalesce(error, '')) FROM reportscheduled WHERE scheduledtaskid = @id", ("id", id)).ToString().Split('|');
@@ -93,6 +118,32 @@ namespace GalleLin.Tests.Reports
                 var usersRun = Run(users);
                 Assert.Equal(("", ""), (usersRun.Email, usersRun.Error));
                 Assert.Contains(File.ReadAllLines(Path.Combine(folder, usersRun.File)), x => x.StartsWith("Lee,Ann,") && x.Contains(",Staff,Office hours,1,0,1001,"));
+
+                foreach (var (id, row) in listed)
+                {
+                    var run = Run(id);
+                    Assert.Equal("", run.Error);
+                    var lines = File.ReadAllLines(Path.Combine(folder, run.File));
+                    Assert.Contains(lines, x => x.Contains(row));
+                    Assert.DoesNotContain(lines, x => x.Contains("door 7"));
+                }
+
+                // The event monitor's report of door 8 and the Doors screen's access history of door 8, with the filters they pass.
+                using (var scope = host.Services.CreateScope())
+                {
+                    scope.ServiceProvider.GetRequiredService<IReportData>().Configuration = new ReportConfiguration { DatabaseName = Net, LogDatabaseName = Log, CompanyID = 1 };
+                    var runner = scope.ServiceProvider.GetRequiredService<ReportRunner>();
+                    foreach (var (type, filters) in new[]
+                    {
+                        (11, new Dictionary<string, object> { { "DateRangeFrom", DateTime.Now.AddDays(-7) }, { "DateRangeTo", DateTime.Now }, { "DeviceId", 8 }, { "DeviceType", ObjectType.DCDDoor } }),
+                        (42, new Dictionary<string, object> { { "DateTimeRangeFrom", DateTime.Today.AddDays(-3) }, { "DateTimeRangeTo", DateTime.Today.AddDays(1).AddSeconds(-1) },
+                            { "DateTimeRangeIsInclusive", false }, { "DoorIDs", new[] { 8 } }, { "DoorNames", "Door eight" } }),
+                    })
+                    {
+                        using var report = await runner.GetReport(new ReportType { ID = type, Name = "History" }, filters);
+                        Assert.Equal("Event at door 8", Assert.Single(((IEnumerable)report.DataSource).Cast<HistoricalLogRowReport>()).ObjectName);
+                    }
+                }
 
                 Assert.Equal(2, smtp.ReceivedEmailCount);
                 Assert.All(smtp.ReceivedEmail, mail => Assert.Equal("ops@example.com", mail.ToAddresses.Single().Address));
