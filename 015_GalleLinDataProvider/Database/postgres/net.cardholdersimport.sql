@@ -202,6 +202,9 @@ LANGUAGE sql STABLE AS $$
     LIMIT cardholders_getlist."RowsToRead";
 $$;
 -- ReturnID: 015's output parameter, filled from the result's column of that name.
+-- The form without TenantsString and CardholderType goes, so that a database loaded before keeps one cardholders_add.
+DROP FUNCTION IF EXISTS cardholders_add(text, text, text, text, text, integer, timestamp, timestamp, text, timestamp, integer, text, text, text,
+    text, text, text, text, timestamp, boolean, text, text, text, boolean, integer, text, boolean, text, integer, boolean, text, boolean);
 CREATE OR REPLACE FUNCTION cardholders_add("EmployeeID" text DEFAULT NULL, "FirstName" text DEFAULT NULL, "MiddleName" text DEFAULT NULL,
     "LastName" text DEFAULT NULL, "Company" text DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "DateFrom" timestamp DEFAULT NULL,
     "DateTo" timestamp DEFAULT NULL, "Notes" text DEFAULT NULL, "DateOfBirth" timestamp DEFAULT NULL, "Department" integer DEFAULT NULL,
@@ -210,13 +213,14 @@ CREATE OR REPLACE FUNCTION cardholders_add("EmployeeID" text DEFAULT NULL, "Firs
     "Reference" text DEFAULT NULL, "BuildingName" text DEFAULT NULL, "RoomNumber" text DEFAULT NULL, "IsHostUser" boolean DEFAULT NULL,
     "LockCount" integer DEFAULT NULL, "EmergencyInformation" text DEFAULT NULL, "SuppressPartialBlockingAlarms" boolean DEFAULT NULL,
     "CCTVVoipID" text DEFAULT NULL, "CCTVDefaultCamera" integer DEFAULT NULL, "CCTVOperatorControl" boolean DEFAULT NULL,
-    "EmailAddress" text DEFAULT NULL, "isALocker" boolean DEFAULT NULL)
+    "EmailAddress" text DEFAULT NULL, "isALocker" boolean DEFAULT NULL, "TenantsString" text DEFAULT NULL, "CardholderType" integer DEFAULT 0)
 RETURNS TABLE ("ReturnID" integer)
 LANGUAGE sql AS $$
     INSERT INTO cardholders(employeeid, firstname, middlename, lastname, company, datefrom, dateto, notes, dateofbirth, department,
-        position, street, county, city, state, postalcode, countrycode, reference, buildingname, roomnumber, emailaddress)
+        position, street, county, city, state, postalcode, countrycode, reference, buildingname, roomnumber, emailaddress, tenantsstring, cardholdertype)
     VALUES ("EmployeeID", "FirstName", "MiddleName", "LastName", "Company", "DateFrom", "DateTo", "Notes", "DateOfBirth", "Department",
-        "Position", "Street", "County", "City", "State", "PostalCode", "CountryCode", "Reference", "BuildingName", "RoomNumber", "EmailAddress")
+        "Position", "Street", "County", "City", "State", "PostalCode", "CountryCode", "Reference", "BuildingName", "RoomNumber", "EmailAddress",
+        "TenantsString", "CardholderType")
     RETURNING id;
 $$;
 -- Every field is sent on each call (a null one is left out, so it becomes NULL): a full overwrite.
