@@ -267,9 +267,16 @@ namespace GalleLin.Services.Scheduler
 
                     // A connected transport is not enough. The hub must also confirm the token
                     // through VerifyConnection; a refusal is a failed attempt like the others below.
+                    // It ends its connection (Closed unhooked meanwhile, so no reconnect starts), so
+                    // the next attempt starts one and reports OnLine.
                     if (connection.State != HubConnectionState.Connected
                             || !await connection.InvokeAsync<bool>("VerifyConnection", Token).ConfigureAwait(false))
+                    {
+                        connection.Closed -= Connection_Closed;
+                        await connection.StopAsync().ConfigureAwait(false);
+                        connection.Closed += Connection_Closed;
                         throw new Microsoft.AspNetCore.SignalR.HubException($"FENRIVEX hub did not confirm the company token. Company={CompanyName}");
+                    }
                     // Success ends the failure run and restores the shortest wait.
                     timeOut = 1000*5;
                     connectionFailedTime = DateTime.MaxValue;
