@@ -70,17 +70,32 @@ namespace GalleLin.Tests.DcdCommunicator
             this.fixture = fixture;
         }
 
-        /// <summary>The frame 017's driver builds for a primary-relay unlock of the door (OVERRIDE, 24 hours).</summary>
-        private static byte[] UnlockFrame()
+        /// <summary>
+        /// The frame 017's driver builds with the named packet for the door: a primary-relay unlock
+        /// (OVERRIDE, 24 hours) or a remote unlock pulse (REMOTEUNLOCK).
+        /// </summary>
+        private static byte[] DoorFrame(string name)
         {
-            var type = Driver.GetType("GalleLin.Communicators.DcdCommunicator.Driver.OVERRIDE");
+            var type = Driver.GetType("GalleLin.Communicators.DcdCommunicator.Driver." + name);
             var cmd = Activator.CreateInstance(type, true);
             type.GetField("wSiteNumber").SetValue(cmd, DcdJobFixture.SiteAddress);
             type.GetField("bDeviceNumber").SetValue(cmd, DcdJobFixture.DoorAddress);
-            type.GetField("bMode").SetValue(cmd, Enum.Parse(type.GetNestedType("OverrideMode"), "Unlocked"));
-            type.GetField("bHours").SetValue(cmd, (byte)24);
+            if (name == "OVERRIDE")
+            {
+                type.GetField("bMode").SetValue(cmd, Enum.Parse(type.GetNestedType("OverrideMode"), "Unlocked"));
+                type.GetField("bHours").SetValue(cmd, (byte)24);
+            }
             var packet = type.GetMethod("GetRequestPacket").Invoke(cmd, null);
             return (byte[])packet.GetType().GetProperty("Buffer").GetValue(packet);
+        }
+
+        /// <summary>Whether the site gets the frame: the driver polls it all the time, so the frame is looked for among the others, up to a deadline.</summary>
+        private bool SiteGets(byte[] expected)
+        {
+            for (var until = DateTime.UtcNow.AddSeconds(20); DateTime.UtcNow < until;)
+                if (fixture.Device.Requests.TryTake(out var frame, 500) && frame.SequenceEqual(expected))
+                    return true;
+            return false;
         }
 
         [Fact]
@@ -88,13 +103,7 @@ namespace GalleLin.Tests.DcdCommunicator
         {
             await fixture.Send(HardwareCommands.Door_Unlock, ObjectType.DCDDoor, DcdJobFixture.DoorID);
 
-            // The driver polls the site all the time: look for the frame among the others, up to a deadline.
-            var expected = UnlockFrame();
-            byte[] unlock = null;
-            for (var until = DateTime.UtcNow.AddSeconds(20); unlock == null && DateTime.UtcNow < until;)
-                if (fixture.Device.Requests.TryTake(out var frame, 500) && frame.SequenceEqual(expected))
-                    unlock = frame;
-            Assert.NotNull(unlock);
+            Assert.True(SiteGets(DoorFrame("OVERRIDE")));
 
             // The site's tamper goes into its history; the driver's next history poll reads it.
             fixture.Device.QueueHistory(DcdJobFixture.SiteAddress, 0 /* H_TAMPER */, DateTime.UtcNow, DcdJobFixture.SiteBoard);
@@ -118,6 +127,7 @@ namespace GalleLin.Tests.DcdCommunicator
             Assert.Equal((int)ObjectType.DCDDoor, received.ObjectTypeID);
             Assert.Equal(DcdJobFixture.DoorID, received.ObjectID);
             Assert.Equal(DcdJobFixture.CompanyID, received.CompanyID);
+            Assert.Equal((int)HardwareType.DCD, received.HardwareTypeID);
 
             // A request-to-exit on the same board, read by the next history poll.
             fixture.Device.QueueHistory(DcdJobFixture.SiteAddress, 0xE /* H_REQUESTTOEXIT */, DateTime.UtcNow, DcdJobFixture.DoorAddress);
@@ -127,6 +137,36 @@ namespace GalleLin.Tests.DcdCommunicator
             Assert.NotNull(received);
             Assert.Equal((int)ObjectType.DCDDoor, received.ObjectTypeID);
             Assert.Equal(DcdJobFixture.DoorID, received.ObjectID);
+        }
+
+        /// <summary>
+        /// A FENRIVEX open-door for the door, as the scheduler's FENRIVEXActions builds it and sends it
+        /// over gRPC, for a card whose access level holds the door at all times: the site gets the
+        /// door's remote unlock and the routing manager the cardholder's access at the door.
+        /// </summary>
+        [Fact]
+        public async Task A_fenrivex_open_door_for_a_card_with_access_unlocks_the_door_and_reports_the_access()
+        {
+            var net = "dcdtest MillenniumNet";
+            int Insert(string sql, params (string, object)[] values) => Convert.ToInt32(TestDatabase.Scalar(net, sql + " RETURNING id", values));
+            int cardholder = Insert("INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('Mia', 'Mobile', 'M1')");
+            int card = Insert("INSERT INTO cards(cardholderid, cardnumber, encodedcardnumber, facilitycode, active, activationdate, expirationdate) VALUES (@h, 1, 930001, 1, true, now() - interval '1 day', now() + interval '1 year')", ("h", cardholder));
+            int level = Insert("INSERT INTO accesslevels(name) VALUES ('Front door')");
+            TestDatabase.Execute(net, "INSERT INTO accesslevelobjects(accesslevelid, objectid, objecttypeid, hardwaretypeid, timeperiodid) VALUES (@l, @d, @t, @hw, -1);"
+                + "INSERT INTO cardaccesslevels(cardid, accesslevelid, accesslevelnameid) VALUES (@c, @l, 1)",
+                ("l", level), ("d", DcdJobFixture.DoorID), ("t", (int)ObjectType.DCDDoor), ("hw", (int)HardwareType.DCD), ("c", card));
+
+            var command = new CommandMessage { CommandID = HardwareCommands.OpenDoorFENRIVEX, HardwareType = ObjectType.DCDDoor.ObjectType2HardwareType(), ObjectID = DcdJobFixture.DoorID, ObjectType = ObjectType.DCDDoor, CompanyID = DcdJobFixture.CompanyID };
+            command.AdditionalParameters.Add(CommandMessage.AdditionalParametersEnum.CardsWithAccessIDs, new int[] { card });
+            command.AdditionalParameters.Add(CommandMessage.AdditionalParametersEnum.CardholderID3, cardholder);
+            await fixture.Client.SendCommandMessage(new[] { command });
+
+            Assert.True(SiteGets(DoorFrame("REMOTEUNLOCK")));
+            var access = typeof(EventStateValue.Cardholder.AccessStatus.ValueIDs).FullName + "." + EventStateValue.Cardholder.AccessStatus.ValueIDs.DCAA_Access;
+            var received = await fixture.EventAsync(e => e.StateValueID?.Value == access && e.ObjectID == cardholder);
+            Assert.NotNull(received);
+            Assert.Equal((int)ObjectType.Cardholder, received.ObjectTypeID);
+            Assert.Equal(DcdJobFixture.DoorID, received.OriginID);
         }
 
         [Fact]
