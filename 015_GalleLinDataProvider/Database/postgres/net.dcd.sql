@@ -317,10 +317,12 @@ CREATE TABLE IF NOT EXISTS dcdrcds (
     controllerid integer NOT NULL,
     address      smallint NOT NULL DEFAULT 0
 );
+-- The controller key goes out as siteid too, which 015's DCDRcds_GetList reads.
+DROP FUNCTION IF EXISTS dcdrcds_getlist(integer, integer, integer);
 CREATE OR REPLACE FUNCTION dcdrcds_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL)
-RETURNS SETOF dcdrcds
+RETURNS TABLE (id integer, name text, description text, tenantid integer, controllerid integer, address smallint, siteid integer)
 LANGUAGE sql STABLE AS $$
-    SELECT * FROM dcdrcds t
+    SELECT t.*, t.controllerid FROM dcdrcds t
     WHERE (dcdrcds_getlist."ID" IS NULL OR t.id = dcdrcds_getlist."ID")
       AND (dcdrcds_getlist."SiteID" IS NULL OR t.controllerid = dcdrcds_getlist."SiteID")
     ORDER BY t.id;

@@ -49,7 +49,8 @@ namespace GalleLin.Tests.Reports
                 + "INSERT INTO cardholders(id, firstname, lastname) VALUES (1, 'Ann', 'Lee'); INSERT INTO cards(id, cardholderid, cardnumber, encodedcardnumber) VALUES (1, 1, 1, 1001); "
                 + "INSERT INTO cardaccesslevels(cardid, accesslevelid, accesslevelnameid) VALUES (1, 1, 1); "
                 + "INSERT INTO dcdsites(id, name, tenantid) VALUES (1, 'Lobby site', 1); "
-                + "INSERT INTO dcddoors(id, name, tenantid, controllerid) VALUES (7, 'Door seven', 1, 1), (8, 'Door eight', 1, 1)");
+                + "INSERT INTO dcddoors(id, name, tenantid, controllerid) VALUES (7, 'Door seven', 1, 1), (8, 'Door eight', 1, 1); "
+                + "INSERT INTO dcdrcds(id, name, tenantid, controllerid) VALUES (1, 'Gate RCD', 1, 1)");
             foreach (var (id, type, category) in new[] { (8, ObjectType.DCDDoor, EventStateIDs.DCDDoorStatus), (1, ObjectType.DCDRcd, EventStateIDs.DCDRcdStatus) })
                 Execute(Net, "SELECT objectstatus_update(@id, @category, @type, 1)", ("id", id), ("category", (int)category), ("type", (int)type));
             foreach (var door in new[] { 7, 8 })
@@ -80,7 +81,7 @@ namespace GalleLin.Tests.Reports
                     [Schedule(("ReportID", "29"), ("ReportName", "DCD Door Status"), ("EmailFileType", "3"))] = "8,,",
                     [Schedule(("ReportID", "31"), ("ReportName", "DCD RCD Status"), ("EmailFileType", "3"))] = "1,,",
                     [Schedule(("ReportID", "34"), ("ReportName", "Schedule"), ("EmailFileType", "3"), ("ScheduleTaskTypes", ((int)ScheduleTaskType.Reports).ToString()))] = ",Reports,0,True,Reports,OnceAt,",
-                    [Schedule(("ReportID", "39"), ("ReportName", "Device Map"), ("EmailFileType", "3"))] = "Door eight",
+                    [Schedule(("ReportID", "39"), ("ReportName", "Device Map"), ("EmailFileType", "3"))] = "Gate RCD",
                     [Schedule(("ReportID", "40"), ("ReportName", "Door by Tenants"), ("EmailFileType", "3"))] = "Door eight",
                     [Schedule(("ReportID", "42"), ("ReportName", "DCD Door History"), ("EmailFileType", "3"), ("DateTimeRangeFrom", DateTime.Today.AddDays(-3).ToString("u")),
                         ("DateTimeRangeTo", DateTime.Today.AddDays(1).AddSeconds(-1).ToString("u")), ("DateTimeRangeIsInclusive", "False"), ("DoorIDs", "8"), ("DoorNames", "Door eight"))] = "Event at door 8",
