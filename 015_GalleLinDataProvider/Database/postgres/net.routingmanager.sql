@@ -295,10 +295,12 @@ CREATE TABLE IF NOT EXISTS timeperiodtenants (
     timeperiodid integer,
     tenantid integer
 );
-CREATE OR REPLACE FUNCTION timeperiodtenants_getlist()
+DROP FUNCTION IF EXISTS timeperiodtenants_getlist();
+CREATE OR REPLACE FUNCTION timeperiodtenants_getlist("TimePeriodID" integer DEFAULT NULL)
 RETURNS SETOF timeperiodtenants
 LANGUAGE sql STABLE AS $$
-    SELECT * FROM timeperiodtenants;
+    SELECT * FROM timeperiodtenants t
+    WHERE timeperiodtenants_getlist."TimePeriodID" IS NULL OR t.timeperiodid = timeperiodtenants_getlist."TimePeriodID";
 $$;
 
 CREATE TABLE IF NOT EXISTS timeperiods (
