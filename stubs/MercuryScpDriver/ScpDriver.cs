@@ -64,7 +64,12 @@ namespace MercuryScpDriver
                     case CmdCreateChannel:
                         return channels.TryAdd(Short(rec, ChannelId), Short(rec, ChannelType));
                     case CmdDeleteChannel:
-                        return channels.Remove(Short(rec, ChannelId));
+                        {
+                            // The replies still waiting on a deleted channel go with it.
+                            int channel = Short(rec, ChannelId);
+                            replies.RemoveAll(r => r.Channel == channel);
+                            return channels.Remove(channel);
+                        }
                     case CmdCreateScp:
                         {
                             int id = Short(rec, NewScpId);
