@@ -447,7 +447,9 @@ namespace GalleLin.Communicators.MercuryCommunicator
                             deviceNumber, controllerID, objectID, deviceType.ToString()));
                     }
 
-                    _Add(sqlConn, controllerID, objectID, deviceType, deviceNumber, new DeviceAddress());
+                    // The row keeps the object's address: a door row without one is a reserved
+                    // pair ACR (Door.getPairAcrNumber), which Device.Hardware.Download skips.
+                    _Add(sqlConn, controllerID, objectID, deviceType, deviceNumber, address);
                     arrid[deviceNumber] = 1; // метка о занятости
                 }
             }
