@@ -10,6 +10,7 @@ using MercuryScpDriver;
 using Xunit;
 using DoorControl = GalleLin.Common.EventStateValue.MercuryDoor.ControlStatus.ValueIDs;
 using DoorSecurityMode = GalleLin.Common.EventStateValue.MercuryDoor.SecurityMode.ValueIDs;
+using DownloadStatus = GalleLin.Common.EventStateValue.MercuryController.DownloadStatus.ValueIDs;
 using OutputControl = GalleLin.Common.EventStateValue.MercuryOutput.ControlStatus.ValueIDs;
 using OutputStatus = GalleLin.Common.EventStateValue.MercuryOutput.OutputStatus.ValueIDs;
 
@@ -19,12 +20,13 @@ namespace GalleLin.Tests.Mercury
     /// The Mercury communicator (037) behind the controller manager, driving the SCP driver
     /// stand-in (stubs/MercuryScpDriver), which keeps the simulated controller and answers from the
     /// commands it gets. The company database holds one online controller (SCP 1) with one output
-    /// on control point 3, and one door, which 037 numbers in its device map (the first free
-    /// reader number, ACR 0).
+    /// on control point 3, one door with its in reader, which 037 numbers in its device map (the
+    /// first free reader number, ACR 0), and one input, numbered when its configuration is
+    /// downloaded (the first free input number, monitor point 0).
     /// </summary>
     public sealed class MercuryJobFixture : CommunicatorJobFixture
     {
-        public const int ControllerID = 1, OutputID = 21, ControlPoint = 3, DoorID = 31, Acr = 0;
+        public const int ControllerID = 1, OutputID = 21, ControlPoint = 3, DoorID = 31, Acr = 0, InputID = 41, MonitorPoint = 0;
         public const short PulseDuration = 5;
 
         protected override string Prefix => "mercurytest ";
@@ -37,7 +39,9 @@ namespace GalleLin.Tests.Mercury
             await Execute(net, "INSERT INTO mercurycontrollers (id, name, online, typeid, address, timezoneid, username, password, ipaddress, ipport) VALUES (@p0, 'Panel', true, 1, 0, 'UTC', 'admin', 'pass', '127.0.0.1', 3001)", ControllerID);
             await Execute(net, "INSERT INTO mercuryoutputs (id, name, controllerid, mrmodelid, channel, sio, number, pulsetype, pulseduration) VALUES (@p0, 'Siren', @p1, 82, 0, 0, 1, 0, @p2)", OutputID, ControllerID, PulseDuration);
             await Execute(net, "INSERT INTO mercurydevicemap (controllerid, objectid, devicetype, devicenumber, mrmodelid, channel, sio, number) VALUES (@p0, @p1, 5, @p2, 82, 0, 0, 1), (@p0, @p1, 240, @p2, 0, 0, 0, -1)", ControllerID, OutputID, ControlPoint);
-            await Execute(net, "INSERT INTO mercurydoors (id, name, controllerid, mrmodelid, channel, sio, number, unlocktime) VALUES (@p0, 'Entrance', @p1, 82, 0, 0, 0, 5)", DoorID, ControllerID);
+            await Execute(net, "INSERT INTO mercuryreaders (id, name, controllerid, mrmodelid, channel, sio, number) VALUES (32, 'Entrance in', @p0, 82, 0, 0, 0)", ControllerID);
+            await Execute(net, "INSERT INTO mercurydoors (id, name, controllerid, mrmodelid, channel, sio, number, unlocktime, inreaderid) VALUES (@p0, 'Entrance', @p1, 82, 0, 0, 0, 5, 32)", DoorID, ControllerID);
+            await Execute(net, "INSERT INTO mercuryinputs (id, name, controllerid, mrmodelid, channel, sio, number) VALUES (@p0, 'Motion', @p1, 82, 0, 0, 2)", InputID, ControllerID);
         }
     }
 
@@ -63,6 +67,14 @@ namespace GalleLin.Tests.Mercury
         {
             var cmnd = new SCP_CMND { command = CommandType.ACRCmnd };
             cmnd.cu.acr_mode = new CC_ACR_MODE { scp_number = MercuryJobFixture.ControllerID, acr_number = MercuryJobFixture.Acr, acr_mode = mode };
+            return MemoryMarshal.AsBytes(MemoryMarshal.CreateSpan(ref cmnd, 1)).Slice(4).ToArray();
+        }
+
+        /// <summary>The monitor point mask 037 builds for an input shunt (CC_MP_MASK, set), as the driver gets its record.</summary>
+        private static byte[] ShuntCommand()
+        {
+            var cmnd = new SCP_CMND { command = CommandType.MonitorPointMaskCtrl };
+            cmnd.cu.mp_mask = new CC_MP_MASK { scp_number = MercuryJobFixture.ControllerID, mp_number = MercuryJobFixture.MonitorPoint, set_clear = 1 };
             return MemoryMarshal.AsBytes(MemoryMarshal.CreateSpan(ref cmnd, 1)).Slice(4).ToArray();
         }
 
@@ -118,6 +130,28 @@ namespace GalleLin.Tests.Mercury
             Assert.Equal((int)ObjectType.MercuryDoor, unlocked.ObjectTypeID);
             // Its reader-mode transaction for ACR 0 is the door's security mode.
             Assert.NotNull(await fixture.EventAsync(e => e.ObjectID == MercuryJobFixture.DoorID && e.StateValueID.Value.StartsWith(typeof(DoorSecurityMode).FullName + ".")));
+        }
+
+        [Fact]
+        public async Task A_controller_download_ends_completed_and_a_shunt_on_a_configured_input_reaches_its_monitor_point()
+        {
+            // The download detaches and re-creates the controller's channel; the detach's reply dies with the old channel.
+            await fixture.Send(HardwareCommands.Download, ObjectType.MercuryController, MercuryJobFixture.ControllerID);
+            Assert.NotNull(await fixture.EventAsync(e => e.ObjectID == MercuryJobFixture.ControllerID && e.StateValueID.Value == typeof(DownloadStatus).FullName + "." + DownloadStatus.Completed));
+            Assert.DoesNotContain(fixture.RoutingManager.Events, e => e.StateValueID.Value == typeof(DownloadStatus).FullName + "." + DownloadStatus.Failed);
+
+            await fixture.Send(HardwareCommands.Download_Configuration, ObjectType.MercuryInput, MercuryJobFixture.InputID);
+            await fixture.Send(HardwareCommands.Input_Shunt, ObjectType.MercuryInput, MercuryJobFixture.InputID);
+            Assert.NotNull(await CommandAsync(ShuntCommand(), CommandType.MonitorPointMaskCtrl));
+        }
+
+        [Fact]
+        public async Task A_door_download_sends_the_doors_access_control_reader_record()
+        {
+            await fixture.Send(HardwareCommands.Download, ObjectType.MercuryDoor, MercuryJobFixture.DoorID);
+
+            Assert.NotNull(await fixture.EventAsync(e => e.ObjectID == MercuryJobFixture.DoorID && e.StateValueID.Value == typeof(DownloadStatus).FullName + "." + DownloadStatus.Downloaded));
+            Assert.Contains(ScpDriver.Received(), c => c.Command == (int)CommandType.AccessControlReaderCfg);
         }
     }
 }
