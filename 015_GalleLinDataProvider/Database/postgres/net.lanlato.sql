@@ -8,10 +8,12 @@ CREATE TABLE IF NOT EXISTS lanlatoconfiguration (
     name text PRIMARY KEY,
     value text
 );
-CREATE OR REPLACE FUNCTION lanlato_configurationgetlist()
+-- One setting by its name (Lanlato_GetConfigurationOption), or all of them.
+DROP FUNCTION IF EXISTS lanlato_configurationgetlist();
+CREATE OR REPLACE FUNCTION lanlato_configurationgetlist("Name" text DEFAULT NULL)
 RETURNS TABLE ("Name" text, "Value" text)
 LANGUAGE sql STABLE AS $$
-    SELECT name, value FROM lanlatoconfiguration;
+    SELECT c.name, c.value FROM lanlatoconfiguration c WHERE $1 IS NULL OR c.name = $1;
 $$;
 
 CREATE TABLE IF NOT EXISTS lanlatohubs (

@@ -32,7 +32,7 @@ namespace GalleLin.Tests.Lanlato
 
         protected override async Task PrepareAsync(string net)
         {
-            await Execute(net, "INSERT INTO lanlatoconfiguration (name, value) VALUES ('ServerIP', '127.0.0.1'), ('ServerPort', @p0), ('ServerEncryption', 'True')", LanlatoPort.ToString());
+            await Execute(net, "INSERT INTO lanlatoconfiguration (name, value) VALUES ('ServerIP', '127.0.0.1'), ('ServerPort', @p0), ('ServerEncryption', 'True'), ('DefaultTenant', '3')", LanlatoPort.ToString());
             await Execute(net, "INSERT INTO lanlatolocks (id, name, deviceid) VALUES (@p0, 'Front door', '000000000000000000002A00')", LockID);
         }
     }
@@ -114,10 +114,10 @@ namespace GalleLin.Tests.Lanlato
             var net = "lanlatotest MillenniumNet";
             for (var i = 0; i < 200 && TestDatabase.Scalar(net, "SELECT count(*) FROM lanlatolocks WHERE id = 43") is 0L; i++)
                 await Task.Delay(100);
-            // The hub (group 000001) added under its id, the new lock added on it, the known lock's
-            // device id and MAC updated (its name kept).
+            // The hub (group 000001) added under its id, the new lock added on it in the default tenant,
+            // the known lock's device id and MAC updated (its name kept).
             Assert.Equal("000001", TestDatabase.Scalar(net, "SELECT deviceid FROM lanlatohubs WHERE id = 1"));
-            Assert.Equal("00002B|1|0A0B0C0D0E00002B", TestDatabase.Scalar(net, "SELECT name || '|' || controllerid || '|' || macaddress FROM lanlatolocks WHERE id = 43"));
+            Assert.Equal("00002B|1|0A0B0C0D0E00002B|3", TestDatabase.Scalar(net, "SELECT name || '|' || controllerid || '|' || macaddress || '|' || tenantid FROM lanlatolocks WHERE id = 43"));
             Assert.Equal("Front door|00002A|0A0B0C0D0E00002A", TestDatabase.Scalar(net, "SELECT name || '|' || deviceid || '|' || macaddress FROM lanlatolocks WHERE id = @p0", ("p0", (object)LanlatoJobFixture.LockID)));
         }
     }
