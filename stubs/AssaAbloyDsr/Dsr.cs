@@ -152,6 +152,12 @@ public sealed class Dsr : IDsrManagement, IDsrAccessControl, IAsyncDisposable
         return new AccessControl.setDateTimeResponse();
     }
 
+    public AccessControl.reloadAccessPointProvisioningDataResponse reloadAccessPointProvisioningData(AccessControl.reloadAccessPointProvisioningData request)
+    {
+        DoorCommand("reloadAccessPointProvisioningData", request.accessPointId);
+        return new AccessControl.reloadAccessPointProvisioningDataResponse();
+    }
+
     public Management.setAccessPointEndpointParamsResponse setAccessPointEndpointParams(Management.setAccessPointEndpointParams request)
     {
         DoorCommand("setAccessPointEndpointParams", request.accessPointId);

@@ -59,6 +59,10 @@ public interface IDsrAccessControl
     [XmlSerializerFormat(SupportFaults = true)]
     AccessControl.setDateTimeResponse setDateTime(AccessControl.setDateTime request);
 
+    [OperationContract(Action = Dsr.Namespace + "/AccessControlInterface/reloadAccessPointProvisioningDataRequest", ReplyAction = Dsr.Namespace + "/AccessControlInterface/reloadAccessPointProvisioningDataResponse")]
+    [XmlSerializerFormat(SupportFaults = true)]
+    AccessControl.reloadAccessPointProvisioningDataResponse reloadAccessPointProvisioningData(AccessControl.reloadAccessPointProvisioningData request);
+
     [OperationContract(Action = Dsr.Namespace + "/AccessControlInterface/getUserIdsRequest", ReplyAction = Dsr.Namespace + "/AccessControlInterface/getUserIdsResponse")]
     [XmlSerializerFormat(SupportFaults = true)]
     AccessControl.getUserIdsResponse getUserIds(AccessControl.getUserIds request);

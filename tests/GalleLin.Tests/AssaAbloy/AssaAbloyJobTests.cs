@@ -260,6 +260,11 @@ namespace GalleLin.Tests.AssaAbloy
             Assert.Contains(fixture.Dsr.Calls, c => c.StartsWith("deviceSpecificCommand " + AssaAbloyJobFixture.AccessPointID));
             Assert.Equal(2, fixture.Dsr.Entities<AccessControl.User>().Length);
             AssertAuthorization();
+
+            // It ends reloading the access point's provisioning data.
+            var reload = await fixture.EventAsync(e => e.ObjectID == AssaAbloyJobFixture.DoorID && e.StateValueID?.StateID == (int)EventStateIDs.AssaAbloyDoorControlStatus && (e.StateValueID.Value.EndsWith(".ReloadDataCompleted") || e.StateValueID.Value.EndsWith(".ReloadDataError")));
+            Assert.EndsWith(".ReloadDataCompleted", reload?.StateValueID.Value);
+            Assert.Contains("reloadAccessPointProvisioningData " + AssaAbloyJobFixture.AccessPointID, fixture.Dsr.Calls);
         }
 
         [Fact]
