@@ -144,7 +144,7 @@ namespace Intercom2NUnit
                         if (next < log.Count || wait.IsCancellationRequested)
                         {
                             subscriptions[id] = log.Count;
-                            var events = log.Skip(next).Select((e, n) => new { id = next + n + 1, utcTime = e.UtcTime, upTime = 0, tzShift = 0, @event = e.Name, @params = e.Params });
+                            var events = log.Skip(next).Select((e, n) => new { id = next + n + 1, utcTime = e.UtcTime, upTime = 0, tzShift = 0, @event = e.Name, @params = e.Params }).ToArray();
                             return Results.Json(new { success = true, result = new { events } });
                         }
                     }

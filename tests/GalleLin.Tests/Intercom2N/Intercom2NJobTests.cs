@@ -51,10 +51,15 @@ namespace GalleLin.Tests.Intercom2N
         [Fact]
         public async Task Synchronisation_ReadsTheUnitsLogIntoEvents_AndPushesTheDirectoryWithinTheLicence()
         {
-            // A card read at the unit comes back as an event naming the cardholder the unit's user is.
-            fixture.Unit.AddLogEvent("RFIDAccess", new Dictionary<string, string> { ["ap"] = "0", ["direction"] = "in", ["reader"] = "internal", ["uid"] = "00A1", ["uuid"] = Intercom2NJobFixture.AnnaUuid.ToString(), ["valid"] = "true" });
+            // Card reads at the unit (five back to back) come back as events, each once, naming the cardholder
+            // the unit's user is.
+            for (int i = 0; i < 5; i++)
+                fixture.Unit.AddLogEvent("RFIDAccess", new Dictionary<string, string> { ["ap"] = "0", ["direction"] = "in", ["reader"] = "internal", ["uid"] = "00A1", ["uuid"] = Intercom2NJobFixture.AnnaUuid.ToString(), ["valid"] = "true" });
             var swipe = await fixture.Host.WaitEvent(e => e.StateValueID.Value.EndsWith(".RFIDAccess"), TimeSpan.FromSeconds(30));
             Assert.NotNull(swipe);
+            await ExTaskJobHost.WaitUntil(() => fixture.Host.RoutingManager.Events.Count(e => e.StateValueID.Value.EndsWith(".RFIDAccess")) >= 5);
+            await Task.Delay(1000);
+            Assert.Equal(5, fixture.Host.RoutingManager.Events.Count(e => e.StateValueID.Value.EndsWith(".RFIDAccess")));
             Assert.Equal(1, swipe.ObjectID);
             Assert.Equal(new[] { "Entry", "Arrival", "Internal", "161", "Smith, Anna", "Valid" }, swipe.FormatArgs);
 
