@@ -216,10 +216,16 @@ CREATE TABLE IF NOT EXISTS dcdelevators (
     timeperiodid                    integer NOT NULL DEFAULT 0,
     rs485reader                     boolean NOT NULL DEFAULT false
 );
+-- The controller key goes out as siteid too, which 015's DCDElevators_GetList reads.
+DROP FUNCTION IF EXISTS dcdelevators_getlist(integer, integer, integer);
 CREATE OR REPLACE FUNCTION dcdelevators_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL)
-RETURNS SETOF dcdelevators
+RETURNS TABLE (id integer, name text, description text, tenantid integer, controllerid integer, online boolean, address smallint,
+    readertype integer, weigandmode integer, abamode integer, keypadenabled boolean, pin integer, pinonlytimeperiod integer,
+    cardonlytimeperiod integer, togglemode boolean, slottype integer, tripleslotsascassette boolean, enableremotereportcards boolean,
+    remotereportcardseachalarmcount integer, enablecarcallaction boolean, enableremotearm boolean, bidirection boolean,
+    readcarddisablesarm boolean, timeperiodid integer, rs485reader boolean, siteid integer)
 LANGUAGE sql STABLE AS $$
-    SELECT * FROM dcdelevators t
+    SELECT t.*, t.controllerid FROM dcdelevators t
     WHERE (dcdelevators_getlist."ID" IS NULL OR t.id = dcdelevators_getlist."ID")
       AND (dcdelevators_getlist."SiteID" IS NULL OR t.controllerid = dcdelevators_getlist."SiteID")
     ORDER BY t.id;
@@ -237,12 +243,14 @@ CREATE TABLE IF NOT EXISTS dcdelevatoralarms (
     tenantid           integer NOT NULL DEFAULT 0,
     oldid              integer NOT NULL DEFAULT 0
 );
+-- The elevator's controller key goes out as siteid too, which 015's DCDElevatorAlarms_GetList reads.
+DROP FUNCTION IF EXISTS dcdelevatoralarms_getlist(integer, integer, integer, integer);
 CREATE OR REPLACE FUNCTION dcdelevatoralarms_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "ElevatorID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL)
 RETURNS TABLE (id integer, name text, description text, elevatorid integer, number smallint, ignoretimeperiodid integer,
-    shuntdelay smallint, priority smallint, tenantid integer, oldid integer, elevatorname text, controllerid integer)
+    shuntdelay smallint, priority smallint, tenantid integer, oldid integer, elevatorname text, controllerid integer, siteid integer)
 LANGUAGE sql STABLE AS $$
     SELECT a.id, a.name, a.description, a.elevatorid, a.number, a.ignoretimeperiodid, a.shuntdelay, a.priority, a.tenantid,
-           a.oldid, e.name, e.controllerid
+           a.oldid, e.name, e.controllerid, e.controllerid
     FROM dcdelevatoralarms a JOIN dcdelevators e ON e.id = a.elevatorid
     WHERE (dcdelevatoralarms_getlist."ID" IS NULL OR a.id = dcdelevatoralarms_getlist."ID")
       AND (dcdelevatoralarms_getlist."ElevatorID" IS NULL OR a.elevatorid = dcdelevatoralarms_getlist."ElevatorID")
@@ -258,10 +266,12 @@ CREATE TABLE IF NOT EXISTS dcdelevatorcars (
     description  text,
     address      smallint NOT NULL DEFAULT 0
 );
+-- The controller key goes out as siteid too, which 015's DCDElevatorCars_GetList reads.
+DROP FUNCTION IF EXISTS dcdelevatorcars_getlist(integer, integer, integer);
 CREATE OR REPLACE FUNCTION dcdelevatorcars_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL)
-RETURNS SETOF dcdelevatorcars
+RETURNS TABLE (id integer, controllerid integer, name text, description text, address smallint, siteid integer)
 LANGUAGE sql STABLE AS $$
-    SELECT * FROM dcdelevatorcars t
+    SELECT t.*, t.controllerid FROM dcdelevatorcars t
     WHERE (dcdelevatorcars_getlist."ID" IS NULL OR t.id = dcdelevatorcars_getlist."ID")
       AND (dcdelevatorcars_getlist."SiteID" IS NULL OR t.controllerid = dcdelevatorcars_getlist."SiteID")
     ORDER BY t.id;
@@ -298,10 +308,14 @@ CREATE TABLE IF NOT EXISTS dcdfloors (
     floorlevel         integer NOT NULL DEFAULT 0,
     mapname            text
 );
+-- The controller key goes out as siteid too, which 015's DCDFloors_GetList reads.
+DROP FUNCTION IF EXISTS dcdfloors_getlist(integer, integer, integer, integer);
 CREATE OR REPLACE FUNCTION dcdfloors_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL, "ElevatorID" integer DEFAULT NULL)
-RETURNS SETOF dcdfloors
+RETURNS TABLE (id integer, name text, description text, tenantid integer, controllerid integer, address smallint, elevatorid integer,
+    activetimeperiodid integer, secondsactive smallint, relaymode integer, alttenantid integer, number integer, firelevel boolean,
+    usefloorplan boolean, floorlevel integer, mapname text, siteid integer)
 LANGUAGE sql STABLE AS $$
-    SELECT * FROM dcdfloors t
+    SELECT t.*, t.controllerid FROM dcdfloors t
     WHERE (dcdfloors_getlist."ID" IS NULL OR t.id = dcdfloors_getlist."ID")
       AND (dcdfloors_getlist."SiteID" IS NULL OR t.controllerid = dcdfloors_getlist."SiteID")
       AND (dcdfloors_getlist."ElevatorID" IS NULL OR t.elevatorid = dcdfloors_getlist."ElevatorID")
