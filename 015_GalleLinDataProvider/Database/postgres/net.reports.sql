@@ -528,8 +528,11 @@ BEGIN
 END;
 $$;
 
+-- The async form sends tenantID/controllerID/doorID/cardholderID, the sync form TenantID/SiteID/DoorID/CardholderID.
+DROP FUNCTION IF EXISTS rpt_cardswithoverlappedaccesslevels(integer, integer, integer, integer, integer);
 CREATE OR REPLACE FUNCTION rpt_cardswithoverlappedaccesslevels("OperatorID" integer DEFAULT NULL, "tenantID" integer DEFAULT NULL,
-    "controllerID" integer DEFAULT NULL, "doorID" integer DEFAULT NULL, "cardholderID" integer DEFAULT NULL)
+    "controllerID" integer DEFAULT NULL, "doorID" integer DEFAULT NULL, "cardholderID" integer DEFAULT NULL,
+    "TenantID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL, "DoorID" integer DEFAULT NULL, "CardholderID" integer DEFAULT NULL)
 RETURNS TABLE (firstname text, lastname text, middlename text, employeeid text, encodedcardnumber bigint, doorid integer, doorname text,
     accesslevelid integer, accesslevelname text, timeperiodid integer, timeperiodname text)
 LANGUAGE plpgsql STABLE AS $$
@@ -547,8 +550,10 @@ BEGIN
     WHERE (SELECT count(DISTINCT ca2.accesslevelid) FROM cardaccesslevels ca2
            JOIN accesslevelobjects o2 ON o2.accesslevelid = ca2.accesslevelid AND o2.objecttypeid = 3 AND o2.objectid = d.id
            WHERE ca2.cardid = c.id) > 1
-      AND ("tenantID" IS NULL OR d.tenantid = "tenantID") AND ("controllerID" IS NULL OR d.controllerid = "controllerID")
-      AND ("doorID" IS NULL OR d.id = "doorID") AND ("cardholderID" IS NULL OR h.id = "cardholderID")
+      AND (coalesce("tenantID", "TenantID") IS NULL OR d.tenantid = coalesce("tenantID", "TenantID"))
+      AND (coalesce("controllerID", "SiteID") IS NULL OR d.controllerid = coalesce("controllerID", "SiteID"))
+      AND (coalesce("doorID", "DoorID") IS NULL OR d.id = coalesce("doorID", "DoorID"))
+      AND (coalesce("cardholderID", "CardholderID") IS NULL OR h.id = coalesce("cardholderID", "CardholderID"))
     ORDER BY h.lastname, h.firstname, c.encodedcardnumber, d.name, a.name;
 END;
 $$;
