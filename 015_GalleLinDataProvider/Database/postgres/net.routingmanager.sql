@@ -27,10 +27,12 @@ CREATE TABLE IF NOT EXISTS alarmackmessages (
     message text,
     isalarm boolean
 );
-CREATE OR REPLACE FUNCTION alarmackmessages_getlist()
+-- One message by its ID (015's AlarmAckMessages_GetList sends it when given), or all of them.
+DROP FUNCTION IF EXISTS alarmackmessages_getlist();
+CREATE OR REPLACE FUNCTION alarmackmessages_getlist("ID" integer DEFAULT NULL)
 RETURNS SETOF alarmackmessages
 LANGUAGE sql STABLE AS $$
-    SELECT * FROM alarmackmessages;
+    SELECT * FROM alarmackmessages t WHERE alarmackmessages_getlist."ID" IS NULL OR t.id = alarmackmessages_getlist."ID";
 $$;
 
 CREATE TABLE IF NOT EXISTS alarmeventdefinitionhotcommands (
