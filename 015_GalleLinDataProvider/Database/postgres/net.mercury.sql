@@ -382,11 +382,13 @@ LANGUAGE sql AS $$
     INSERT INTO mercurycardsoncontrollers VALUES (mercurycardsoncontrollers_updatecard."ControllerID", mercurycardsoncontrollers_updatecard."EncodedCardNumber", now())
     ON CONFLICT (controllerid, encodedcardnumber) DO UPDATE SET datedownload = EXCLUDED.datedownload;
 $$;
-CREATE OR REPLACE FUNCTION mercurycardsoncontrollers_deletecard("ControllerID" integer, "EncodedCardNumber" bigint)
+-- No card number (037's Card.Reset on a controller reset): every card recorded for the controller.
+CREATE OR REPLACE FUNCTION mercurycardsoncontrollers_deletecard("ControllerID" integer, "EncodedCardNumber" bigint DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
     DELETE FROM mercurycardsoncontrollers
-    WHERE controllerid = mercurycardsoncontrollers_deletecard."ControllerID" AND encodedcardnumber = mercurycardsoncontrollers_deletecard."EncodedCardNumber";
+    WHERE controllerid = mercurycardsoncontrollers_deletecard."ControllerID"
+      AND (mercurycardsoncontrollers_deletecard."EncodedCardNumber" IS NULL OR encodedcardnumber = mercurycardsoncontrollers_deletecard."EncodedCardNumber");
 $$;
 CREATE OR REPLACE FUNCTION mercurycardsoncontrollers_gettodelete("ControllerID" integer)
 RETURNS TABLE (encodedcardnumber bigint)
