@@ -5,9 +5,12 @@
 -- Columns named as 016's entities; parameters by 015's quoted names.
 
 -- cardholders and cards: as net.cardholdersimport.sql defines them (loaded before this file).
--- OnlyDisabled: cardholders with no active card.
+-- OnlyDisabled: cardholders with no active card. OperatorID (015's other Cardholders_Search forms always send it)
+-- is taken and not used.
+DROP FUNCTION IF EXISTS cardholders_search(integer, text, integer, integer, boolean);
 CREATE OR REPLACE FUNCTION cardholders_search("ID" integer DEFAULT NULL, "EmployeeID" text DEFAULT NULL,
-    "CardholderType" integer DEFAULT NULL, "MaxRowsToRead" integer DEFAULT 2147483647, "OnlyDisabled" boolean DEFAULT false)
+    "CardholderType" integer DEFAULT NULL, "MaxRowsToRead" integer DEFAULT 2147483647, "OnlyDisabled" boolean DEFAULT false,
+    "OperatorID" integer DEFAULT NULL)
 RETURNS SETOF cardholders
 LANGUAGE sql STABLE AS $$
     SELECT * FROM cardholders c
