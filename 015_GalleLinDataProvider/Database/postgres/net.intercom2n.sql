@@ -27,10 +27,22 @@ RETURNS void
 LANGUAGE sql AS $$
     UPDATE intercom2n SET logid = intercom2n_setlogid."LogID" WHERE id = intercom2n_setlogid."ID";
 $$;
-CREATE OR REPLACE FUNCTION intercom2n_update("ID" integer, "DownloadDate" timestamp)
+-- 015's Intercom2N_UpdateDownloadDate sends the download date, its Intercom2N_Update the whole unit
+-- (Downloaded its download date); one left out (NULL) is kept.
+DROP FUNCTION IF EXISTS intercom2n_update(integer, timestamp);
+CREATE OR REPLACE FUNCTION intercom2n_update("ID" integer, "DownloadDate" timestamp DEFAULT NULL, "Name" varchar DEFAULT NULL,
+    "TenantID" integer DEFAULT NULL, "Description" varchar DEFAULT NULL, "Online" boolean DEFAULT NULL,
+    "HttpsProtocol" boolean DEFAULT NULL, "Address" varchar DEFAULT NULL, "Login" varchar DEFAULT NULL,
+    "Password" varchar DEFAULT NULL, "LogID" bigint DEFAULT NULL, "Downloaded" timestamp DEFAULT NULL)
 RETURNS void
 LANGUAGE sql AS $$
-    UPDATE intercom2n SET downloaded = intercom2n_update."DownloadDate" WHERE id = intercom2n_update."ID";
+    UPDATE intercom2n SET downloaded = coalesce(intercom2n_update."DownloadDate", intercom2n_update."Downloaded", downloaded),
+        name = coalesce(intercom2n_update."Name", name), tenantid = coalesce(intercom2n_update."TenantID", tenantid),
+        description = coalesce(intercom2n_update."Description", description), online = coalesce(intercom2n_update."Online", online),
+        httpsprotocol = coalesce(intercom2n_update."HttpsProtocol", httpsprotocol), address = coalesce(intercom2n_update."Address", address),
+        login = coalesce(intercom2n_update."Login", login), password = coalesce(intercom2n_update."Password", password),
+        logid = coalesce(intercom2n_update."LogID", logid)
+    WHERE id = intercom2n_update."ID";
 $$;
 
 -- The cardholders each unit serves, with what its directory and the PBX get of them.
