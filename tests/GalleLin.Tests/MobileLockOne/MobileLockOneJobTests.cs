@@ -107,6 +107,18 @@ namespace GalleLin.Tests.MobileLockOne
         }
 
         [Fact]
+        public async Task A_changed_time_period_downloads_the_locks_an_access_level_has_it_on()
+        {
+            await TestDatabase.ExecuteAsync("mlotest MillenniumNet", "INSERT INTO timeperiods (id, name) VALUES (5, 'Office'); INSERT INTO accesslevels (id, name) VALUES (5, 'Front staff'); "
+                + "INSERT INTO accesslevelobjects (accesslevelid, objectid, objecttypeid, hardwaretypeid, timeperiodid) VALUES (5, @p0, @p1, @p2, 5)",
+                MobileLockOneJobFixture.LockID, (int)ObjectType.MobileLockOneLock, (int)HardwareType.MobileLockOne);
+
+            await fixture.Send(HardwareCommands.Update, ObjectType.TimePeriod, 5);
+
+            Assert.NotNull(await fixture.EventAsync(e => e.ObjectID == MobileLockOneJobFixture.LockID && e.StateValueID.Value.EndsWith(".EKeysDownloading")));
+        }
+
+        [Fact]
         public async Task Synchronize_stores_the_clouds_gateways_and_locks_adding_updating_and_deleting_rows()
         {
             // A lock the cloud has and the company database not yet, and one the database has and
