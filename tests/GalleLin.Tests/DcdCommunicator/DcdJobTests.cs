@@ -72,7 +72,7 @@ namespace GalleLin.Tests.DcdCommunicator
 
         /// <summary>
         /// The frame 017's driver builds with the named packet for the door: a primary-relay unlock
-        /// (OVERRIDE, 24 hours) or a remote unlock pulse (REMOTEUNLOCK).
+        /// (OVERRIDE, 24 hours), a remote unlock pulse (REMOTEUNLOCK) or an antipassback forgive (FORGIVE).
         /// </summary>
         private static byte[] DoorFrame(string name)
         {
@@ -113,6 +113,19 @@ namespace GalleLin.Tests.DcdCommunicator
             Assert.Equal((int)ObjectType.DCDSite, received.ObjectTypeID);
             Assert.Equal(DcdJobFixture.SiteID, received.ObjectID);
             Assert.Equal(DcdJobFixture.CompanyID, received.CompanyID);
+        }
+
+        /// <summary>
+        /// The door screen's Momentary and Forgive Antipassback buttons, as 059 sends them (aliases of
+        /// the door's Door_Momentary and Door_Forgive_APB): the site gets the pulse and the forgive.
+        /// </summary>
+        [Fact]
+        public async Task The_door_screens_momentary_and_forgive_antipassback_reach_the_site_as_the_pulse_and_forgive_frames()
+        {
+            await fixture.Send(HardwareCommands.Momentary, ObjectType.DCDDoor, DcdJobFixture.DoorID);
+            Assert.True(SiteGets(DoorFrame("REMOTEUNLOCK")));
+            await fixture.Send(HardwareCommands.ForgiveAntipassback, ObjectType.DCDDoor, DcdJobFixture.DoorID);
+            Assert.True(SiteGets(DoorFrame("FORGIVE")));
         }
 
         [Fact]
