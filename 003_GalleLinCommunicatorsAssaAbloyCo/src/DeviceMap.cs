@@ -38,7 +38,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
         public DeviceMap(Dsr dsr)
         {
             _dsr = dsr;
-            foreach (ObjectType ot in Enum.GetValues(typeof(ObjectType)))
+            foreach (ObjectType ot in Enum.GetValues<ObjectType>().Distinct())
             {
                 // Every ObjectType value gets an empty list up front, so lookups on these types
                 // never miss a key.

@@ -72,7 +72,8 @@ namespace GalleLin.Common
         Dahua = 36,
         DahuaCCTV = 37,
         DcdTgwB = 38,
-        Default = 39,
+        [Display(Name = "Common")]
+        Default = Common,
         DevLanlatoLock = 40,
         DigitalCodeDevice = 41,
         DigitalWatchDog = 42,

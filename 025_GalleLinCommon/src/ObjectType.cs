@@ -364,7 +364,8 @@ namespace GalleLin.Common
         MercurySoftApplication = 231,
         MercuryTimePeriods = 232,
         MercuryTimePeriods2 = 233,
-        MobileLockOneConfiguration = 234,
+        [Display(Name = "MobileLockOne Config")]
+        MobileLockOneConfiguration = MobileLockOneConfig,
         MobileLockOneReader = 235,
         MonitorPoint = 236,
         MorphoController = 237,

@@ -24,8 +24,9 @@ CREATE TABLE IF NOT EXISTS objecttypes (
     id integer PRIMARY KEY,
     name text
 );
--- The object types the code defines (025 ObjectType: each value and its display name), as the routing
--- manager names an event's object type (GetObjectTypeName) in the log, its alarm mails and pushes.
+-- The object types the code defines (025 ObjectType: each value once and its display name;
+-- MobileLockOneConfiguration is another name of MobileLockOneConfig), as the routing manager names an
+-- event's object type (GetObjectTypeName) in the log, its alarm mails and pushes.
 INSERT INTO objecttypes (id, name) VALUES
     (0, 'Undefined'),
     (1, 'DCD Site'),
@@ -236,7 +237,6 @@ INSERT INTO objecttypes (id, name) VALUES
     (231, 'MercurySoftApplication'),
     (232, 'MercuryTimePeriods'),
     (233, 'MercuryTimePeriods2'),
-    (234, 'MobileLockOneConfiguration'),
     (235, 'MobileLockOneReader'),
     (236, 'MonitorPoint'),
     (237, 'MorphoController'),

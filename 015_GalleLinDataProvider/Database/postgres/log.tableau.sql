@@ -10,9 +10,9 @@ CREATE TABLE IF NOT EXISTS hardwaretypes (
     id integer PRIMARY KEY,
     name text
 );
--- The hardware types the code defines (025 HardwareType: each value once, by its first name; Engines,
--- UlsWsCredentialCenter and CommunicatorLanlato are other names of DCD and Lanlato), which an event's
--- hardware type joins.
+-- The hardware types the code defines (025 HardwareType: each value once, by its first name; Default,
+-- Engines, UlsWsCredentialCenter and CommunicatorLanlato are other names of Common, DCD and Lanlato),
+-- which an event's hardware type joins.
 INSERT INTO hardwaretypes (id, name) VALUES
     (0, 'Common'),
     (1, 'DCD'),
@@ -51,7 +51,6 @@ INSERT INTO hardwaretypes (id, name) VALUES
     (36, 'Dahua'),
     (37, 'DahuaCCTV'),
     (38, 'DcdTgwB'),
-    (39, 'Default'),
     (40, 'DevLanlatoLock'),
     (41, 'DigitalCodeDevice'),
     (42, 'DigitalWatchDog'),

@@ -110,13 +110,15 @@ namespace GalleLin.Tests.ControllerManager
                 // Company 1 is unlicensed: no communicator of it is loaded, so its command goes nowhere.
                 new GalleLin.Common.CommandMessage { CompanyID = 1, CommandID = HardwareCommands.Reset_Configuration, ObjectType = ObjectType.Controller, ObjectID = 7, HardwareType = HardwareType.Default },
                 new GalleLin.Common.CommandMessage { CompanyID = 3, CommandID = HardwareCommands.Reset_Configuration, ObjectType = ObjectType.Controller, ObjectID = 8, HardwareType = HardwareType.DCD },
+                // One built without a hardware type (as 046's threat-level and card commands are) goes to every type.
+                new GalleLin.Common.CommandMessage { CompanyID = 3, CommandID = HardwareCommands.Reset_Configuration, ObjectType = ObjectType.Controller, ObjectID = 10 },
             });
             await Until(() => received.Count > 0);
             // A command a loaded module sends through the holder (IModulesHolder) takes the same way.
             ((IModulesHolder)CommunicatorsHolder.Instance).SendCommand(new GalleLin.Common.CommandMessage { CompanyID = 3, CommandID = HardwareCommands.Reset_Configuration, ObjectType = ObjectType.Controller, ObjectID = 9, HardwareType = HardwareType.DCD });
             await Until(() => received.Count > 1);
 
-            Assert.Equal(new[] { 8, 9 }, received.SelectMany(batch => batch).Select(c => c.ObjectID));
+            Assert.Equal(new[] { 8, 10, 9 }, received.SelectMany(batch => batch).Select(c => c.ObjectID));
         }
 
         [Fact]
