@@ -54,7 +54,9 @@ namespace GalleLin.Common
         Lanlato = 18,
         AC300 = 19,
         ASC = 20,
-        AllHardware = 21,
+        // The "any hardware" value of a report filter: 045's normalizer checks AllHardware, its archive
+        // reader and 044's HistoryReportFilter None.
+        AllHardware = None,
         AssaAbloyController = 22,
         AssaAbloyLocks = 23,
         Astra512 = 24,

@@ -11,7 +11,8 @@ CREATE TABLE IF NOT EXISTS hardwaretypes (
     name text
 );
 -- The hardware types the code defines (025 HardwareType: each value once, by its first name; Default,
--- Engines, UlsWsCredentialCenter and CommunicatorLanlato are other names of Common, DCD and Lanlato),
+-- Engines, UlsWsCredentialCenter, CommunicatorLanlato and AllHardware are other names of Common, DCD,
+-- Lanlato and None),
 -- which an event's hardware type joins.
 INSERT INTO hardwaretypes (id, name) VALUES
     (0, 'Common'),
@@ -34,7 +35,6 @@ INSERT INTO hardwaretypes (id, name) VALUES
     (18, 'Lanlato'),
     (19, 'AC300'),
     (20, 'ASC'),
-    (21, 'AllHardware'),
     (22, 'AssaAbloyController'),
     (23, 'AssaAbloyLocks'),
     (24, 'Astra512'),

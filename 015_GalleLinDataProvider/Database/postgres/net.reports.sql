@@ -485,8 +485,8 @@ END;
 $$;
 
 -- The cards whose access levels reach a device (an access level's object: "DeviceId" of hardware
--- type "HardwareTypeId"; a device id of 0 or less, or the "any hardware" types AllHardware (21),
--- GlobalHardware (49), None (73) and eVVAny (106), leave that filter open).
+-- type "HardwareTypeId"; a device id of 0 or less, or the "any hardware" types None (73, also named
+-- AllHardware), GlobalHardware (49) and eVVAny (106), leave that filter open).
 CREATE OR REPLACE FUNCTION rpt_userbyaccesspoint("OperatorID" integer DEFAULT NULL, "HardwareTypeId" integer DEFAULT NULL, "DeviceId" integer DEFAULT NULL,
     "GlobalHardwareType" integer DEFAULT NULL, "IsActive" boolean DEFAULT NULL)
 RETURNS TABLE (lastname text, firstname text, middlename text, middleinitial text, employeeid text, licenseplateno text, accesslevelname text,
@@ -503,7 +503,7 @@ BEGIN
     LEFT JOIN accesslevels a ON a.id = o.accesslevelid
     LEFT JOIN timeperiods p ON p.id = o.timeperiodid
     WHERE ("DeviceId" IS NULL OR "DeviceId" <= 0 OR o.objectid = "DeviceId")
-      AND ("HardwareTypeId" IS NULL OR "HardwareTypeId" IN (21, 49, 73, 106) OR o.hardwaretypeid = "HardwareTypeId")
+      AND ("HardwareTypeId" IS NULL OR "HardwareTypeId" IN (49, 73, 106) OR o.hardwaretypeid = "HardwareTypeId")
       AND ("IsActive" IS NULL OR c.active = "IsActive")
     ORDER BY 1, 2, 11, 7;
 END;
