@@ -180,11 +180,9 @@ namespace GalleLin.DataProvider
                                .WithSqlParam("CurrentTime",DbType.DateTime2,CurrentTime)
                         ;
                     
-				    // Each time-period ID is read from the one column (ReadToList maps columns to the
-				    // properties of its type, and an int has none).
 				    // AffectedRecords is copied into NumberOfResults only for the debug log below;
 				    // the method's return value is the list itself.
-				    command.ExecuteStoredProc(h => { result = new List<int>(); while (h.Reader.Read()) result.Add(h.Reader.GetInt32(0)); }, CommandBehavior.SingleResult)
+				    command.ExecuteStoredProc(h => {result = h.ReadToList<int>(null, int.MaxValue); }, CommandBehavior.SingleResult)
 				           .AffectedRecords.Set(out int NumberOfResults);
 				    
                     logger.LogDebug($"Cards_GetAclTimePeriodList @CardID={CardID},@ObjectID={ObjectID},@ObjectType={(int)ObjectType},@HardwareTypeID={(int)HardwareTypeID},@AccessLevelObjectTypeID={(int)AccessLevelObjectTypeID},@NumberOfResults={NumberOfResults}, @CurrentTime={CurrentTime}"+ Environment.NewLine+
@@ -224,7 +222,7 @@ namespace GalleLin.DataProvider
                     
 				    // The async overload returns result as it stands, which may be null, and does
 				    // not log; __retval is not used.
-				    var __retval = await command.ExecuteStoredProcAsync(h => { result = new List<int>(); while (h.Reader.Read()) result.Add(h.Reader.GetInt32(0)); }, CommandBehavior.SingleResult).ConfigureAwait(false);
+				    var __retval = await command.ExecuteStoredProcAsync(h => {result = h.ReadToList<int>(null, int.MaxValue); }, CommandBehavior.SingleResult).ConfigureAwait(false);
                     return result;
                 }, ct).ConfigureAwait(false);
             }

@@ -154,10 +154,7 @@ namespace GalleLin.DataProvider
 
         c.ExecuteStoredProc(h =>
         {
-          // Each lock ID is read from the one column (ReadToList maps columns to the properties of
-          // its type, and an int has none).
-          result = new List<Int32>();
-          while (h.Reader.Read()) result.Add(h.Reader.GetInt32(0));
+          result = h.ReadToList<Int32>();
         }, CommandBehavior.SingleResult);
 
         logger.LogDebug($"{MobileLockOneTimePeriod_GetLocksCmd} => {result?.ToJson()}");
@@ -179,8 +176,7 @@ namespace GalleLin.DataProvider
 
         await c.ExecuteStoredProcAsync(async h =>
         {
-          result = new List<Int32>();
-          while (await h.Reader.ReadAsync(ct).ConfigureAwait(false)) result.Add(h.Reader.GetInt32(0));
+          result = await h.ReadToListAsync<Int32>(ct: ct).ConfigureAwait(false);
         }, CommandBehavior.SingleResult, ct).ConfigureAwait(false);
 
         logger.LogDebug($"{MobileLockOneTimePeriod_GetLocksCmd} => {result?.ToJson()}");

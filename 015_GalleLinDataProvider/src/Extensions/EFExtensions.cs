@@ -493,6 +493,14 @@ namespace GalleLin.DataProvider.Extensions
             {
                 IList<T> rVal = new List<T>();
 
+                // A number or a string has no properties to map: each row gives its first column.
+                if (typeof(T).IsPrimitive || typeof(T) == typeof(string))
+                {
+                    while (rVal.Count < RowsToRead && dr.Read())
+                        rVal.Add((T)Convert.ChangeType(dr.GetValue(0), typeof(T)));
+                    return rVal;
+                }
+
                 IEnumerable<PropertyInfo> props = typeof(T).GetRuntimeProperties();
                 List<Tuple<string, int>> cols = new List<Tuple<string, int>>();
                 foreach (DataRow record in dr.GetSchemaTable().Rows)
@@ -621,6 +629,13 @@ namespace GalleLin.DataProvider.Extensions
                     return await Task.Factory.StartNew(() => this.MapToList(dr, configuteItem, RowsToRead), ct).ConfigureAwait(false);
 
                 IList<T> rVal = new List<T>();
+
+                if (typeof(T).IsPrimitive || typeof(T) == typeof(string))
+                {
+                    while (rVal.Count < RowsToRead && await dr.ReadAsync(ct))
+                        rVal.Add((T)Convert.ChangeType(dr.GetValue(0), typeof(T)));
+                    return rVal;
+                }
 
                 IEnumerable<PropertyInfo> props = typeof(T).GetRuntimeProperties();
                 List<Tuple<string, int>> cols = new List<Tuple<string, int>>();
