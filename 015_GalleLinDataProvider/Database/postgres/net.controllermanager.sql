@@ -16,3 +16,10 @@ LANGUAGE sql STABLE AS $$
     WHERE (groupobjects_getlist."GroupID" IS NULL OR g.groupid = groupobjects_getlist."GroupID")
       AND (groupobjects_getlist."HardwareTypeID" IS NULL OR g.hardwaretypeid = groupobjects_getlist."HardwareTypeID");
 $$;
+
+-- GroupObjects_Add: a member added to a group.
+CREATE OR REPLACE FUNCTION groupobjects_add("GroupID" integer, "ObjectID" bigint, "ObjectTypeID" integer, "HardwareType" integer)
+RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO groupobjects(groupid, objectid, objecttypeid, hardwaretypeid) VALUES ($1, $2, $3, $4);
+$$;

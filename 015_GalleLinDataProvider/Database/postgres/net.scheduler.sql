@@ -233,6 +233,12 @@ LANGUAGE sql STABLE AS $$
     ORDER BY g.id;
 $$;
 
+CREATE OR REPLACE FUNCTION groups_add("Name" text, "GlobalObjectTypeID" integer, "TenantID" integer, "Description" text DEFAULT NULL)
+RETURNS integer
+LANGUAGE sql AS $$
+    INSERT INTO groups(name, globalobjecttypeid, tenantid, description) VALUES ($1, $2, $3, $4) RETURNING id;
+$$;
+
 -- Grouped operator commands (016 ScheduleGrouped): a named pair of schedules, one starting and
 -- one ending the command.
 CREATE TABLE IF NOT EXISTS schedulesgrouped (
