@@ -232,11 +232,12 @@ namespace GalleLin.Services.ControllerManager
                                 && (message.HardwareType == HardwareType.Default || message.HardwareType == communicator.HardwareType))
                             {
                                 isProcessed = true;
-                                // Group commands are not forwarded as-is. Each group member whose
-                                // hardware type equals this communicator's becomes its own
-                                // command, with GroupType reset to Default and HardwareType set to
-                                // the communicator's type.
-                                if (message.ObjectType == ObjectType.GroupObject)
+                                // Group commands (ObjectType Group, or the threat level's door
+                                // group: GroupType ObjectGroup) are not forwarded as-is. Each group
+                                // member whose hardware type equals this communicator's becomes its
+                                // own command, with GroupType reset to Default and HardwareType
+                                // set to the communicator's type.
+                                if (message.ObjectType == ObjectType.Group || message.GroupType == GlobalHardwareType.ObjectGroup)
                                 {
                                     // The member lookup runs once per matching communicator. A
                                     // group command matching three communicators queries the

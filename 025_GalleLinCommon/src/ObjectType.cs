@@ -331,7 +331,6 @@ namespace GalleLin.Common
         Floor = 196,
         FloorButton = 197,
         GroupList = 199,
-        GroupObject = 200,
         HIDLock = 201,
         HIDReader = 202,
         HardwareCalendar = 203,

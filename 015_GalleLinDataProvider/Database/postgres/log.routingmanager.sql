@@ -204,7 +204,6 @@ INSERT INTO objecttypes (id, name) VALUES
     (196, 'Floor'),
     (197, 'FloorButton'),
     (199, 'GroupList'),
-    (200, 'GroupObject'),
     (201, 'HIDLock'),
     (202, 'HIDReader'),
     (203, 'HardwareCalendar'),

@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using GalleLin.Common;
+using GalleLin.DataProvider.Interfaces;
+using GalleLin.DataProvider.Models.MillenniumNet;
 using GalleLin.ServerCommon;
 using GalleLin.ServerCommon.Interfaces;
 using GalleLin.Services.ControllerManager;
@@ -119,6 +121,39 @@ namespace GalleLin.Tests.ControllerManager
             await Until(() => received.Count > 1);
 
             Assert.Equal(new[] { 8, 10, 9 }, received.SelectMany(batch => batch).Select(c => c.ObjectID));
+        }
+
+        /// <summary>
+        /// A group's command reaches the communicator as one command on each member of its hardware
+        /// type: the threat level's door-group lock (046: ObjectType Door, GroupType ObjectGroup, no
+        /// hardware type) and a group command as the client's group schedules name it (ObjectType Group).
+        /// </summary>
+        [Fact]
+        public async Task A_group_command_reaches_the_communicator_as_a_command_on_each_member()
+        {
+            var dcd = ControllerManagerHostFixture.LoadDcdBehindTheGate(6);
+            var received = (Queue<GalleLin.Common.CommandMessage[]>)dcd.GetType().GetField("commandQueue").GetValue(dcd);
+            await host.Client.CompanyAdded(1);
+            // The door group as the client makes it, through 015's group functions.
+            using var scope = host.Host.Services.CreateScope();
+            var net = scope.ServiceProvider.GetRequiredService<IMillenniumNet>();
+            net.ChangeDatabase("cmtest MillenniumNet");
+            await net.OpenAsync();
+            var group = await net.Groups_AddAsync(new Group { Name = "Doors", GlobalObjectTypeID = GlobalHardwareType.Door });
+            foreach (var door in new[] { 5, 910 })
+                await net.GroupObjects_AddAsync(new GroupObject { GroupID = group.ID, ObjectID = door, ObjectTypeID = ObjectType.DCDDoor, HardwareTypeID = HardwareType.DCD });
+
+            await host.Client.SendCommandMessage(new[]
+            {
+                new GalleLin.Common.CommandMessage { CompanyID = 6, CommandID = HardwareCommands.Door_Lock, GroupType = GlobalHardwareType.ObjectGroup, ObjectID = group.ID, ObjectType = ObjectType.Door },
+                new GalleLin.Common.CommandMessage { CompanyID = 6, CommandID = HardwareCommands.Door_Unlock, ObjectID = group.ID, ObjectType = ObjectType.Group, HardwareType = ObjectType.Group.ObjectType2HardwareType() },
+            });
+            await Until(() => received.Count > 0);
+
+            var commands = received.SelectMany(batch => batch).ToList();
+            Assert.Equal(new[] { (HardwareCommands.Door_Lock, 5), (HardwareCommands.Door_Lock, 910), (HardwareCommands.Door_Unlock, 5), (HardwareCommands.Door_Unlock, 910) },
+                commands.Select(c => (c.CommandID, c.ObjectID)));
+            Assert.All(commands, c => Assert.Equal((ObjectType.DCDDoor, HardwareType.DCD), (c.ObjectType, c.HardwareType)));
         }
 
         [Fact]
