@@ -1,5 +1,6 @@
 -- DCD communicator (017 DCDMillenniumNet): what its start and a door command read from a company
--- database. DCDSites_GetList reads columns 0-18 by position (015) and the rest by name; the device
+-- database. DCDSites_GetList reads columns 0-18 by position (015) and the rest by name, trimming
+-- each site's MacAddress and EncryptionKey (never null, as 015 trims them unchecked); the device
 -- map ties a door to its site (controller) and its address there. Functions the start calls whose
 -- rows this schema does not hold return no rows. Parameters by 015's quoted names.
 CREATE TABLE IF NOT EXISTS dcdsites (
@@ -27,7 +28,8 @@ CREATE TABLE IF NOT EXISTS dcdsites (
     timezoneid text,
     daylightsavingenabled boolean,
     useencryption boolean,
-    encryptionkey text
+    encryptionkey text NOT NULL DEFAULT '',
+    macaddress text NOT NULL DEFAULT ''
 );
 CREATE OR REPLACE FUNCTION dcdsites_getlist("ID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
 RETURNS SETOF dcdsites

@@ -36,6 +36,8 @@ namespace GalleLin.Tests.ControllerManager
         public IControllerManagerServer Client;
         public RecordingRoutingManager RoutingManager { get; } = new RecordingRoutingManager();
         private IHost host;
+        /// <summary>The controller manager host's services.</summary>
+        public IServiceProvider Services => host.Services;
         private Server routingManager;
         private ServiceProvider clientProvider;
 

@@ -5,7 +5,9 @@ using System.Reflection;
 using System.Threading.Tasks;
 using DcdDevice;
 using GalleLin.Common;
+using GalleLin.DataProvider.Interfaces;
 using GalleLin.Tests.ControllerManager;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace GalleLin.Tests.DcdCommunicator
@@ -180,6 +182,22 @@ namespace GalleLin.Tests.DcdCommunicator
             Assert.NotNull(received);
             Assert.Equal((int)ObjectType.Cardholder, received.ObjectTypeID);
             Assert.Equal(DcdJobFixture.DoorID, received.OriginID);
+        }
+
+        /// <summary>
+        /// The site's event is named as the routing manager names it (046 RMMillenniumNet.GetObjectName,
+        /// from DCDSites_GetList).
+        /// </summary>
+        [Fact]
+        public async Task The_sites_event_is_named_from_the_site_list()
+        {
+            var online = typeof(EventStateValue.DCDSite.CommunicationStatus.ValueIDs).FullName + "." + EventStateValue.DCDSite.CommunicationStatus.ValueIDs.Online;
+            var received = await fixture.EventAsync(e => e.StateValueID?.Value == online);
+            using var scope = fixture.Services.CreateScope();
+            var net = scope.ServiceProvider.GetRequiredService<IMillenniumNet>();
+            net.ChangeDatabase("dcdtest MillenniumNet");
+            var names = Activator.CreateInstance(typeof(GalleLin.Services.RoutingManager.EventProcessor).Assembly.GetType("GalleLin.Services.RoutingManager.RMMillenniumNet"), net);
+            Assert.Equal("Site", names.GetType().GetMethod("GetObjectName").Invoke(names, new object[] { received.ObjectID, (ObjectType)received.ObjectTypeID }));
         }
 
         [Fact]
