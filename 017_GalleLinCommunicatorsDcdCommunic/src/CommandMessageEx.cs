@@ -116,9 +116,14 @@ namespace GalleLin.Communicators.DcdCommunicator
         /// <summary>
         /// Sends the command's event for the given stage. Starting goes out once, with the first
         /// packet or where a handler sends it itself; info, when given, replaces AdditionalInfo.
+        /// A command whose handler set no state value (one it does not handle) sends none.
         /// </summary>
         public Task SendEvent(EventType type, string info = null)
         {
+            if (eventMessage.StateValueID == null)
+            {
+                return Task.CompletedTask;
+            }
             if (type == EventType.Starting)
             {
                 if (!startEventEnabled || startEventSent)

@@ -186,10 +186,12 @@ namespace GalleLin.Tests.DcdCommunicator
 
         /// <summary>
         /// The site's event is named as the routing manager names it (046 RMMillenniumNet.GetObjectName,
-        /// from DCDSites_GetList).
+        /// from DCDSites_GetList), and of the commands the site's start queues (UpdateAll), whose
+        /// handlers set no state value, no event reaches the routing manager without one (046 reads
+        /// each event's state).
         /// </summary>
         [Fact]
-        public async Task The_sites_event_is_named_from_the_site_list()
+        public async Task The_sites_event_is_named_from_the_site_list_and_its_start_sends_no_event_without_a_state()
         {
             var online = typeof(EventStateValue.DCDSite.CommunicationStatus.ValueIDs).FullName + "." + EventStateValue.DCDSite.CommunicationStatus.ValueIDs.Online;
             var received = await fixture.EventAsync(e => e.StateValueID?.Value == online);
@@ -198,6 +200,8 @@ namespace GalleLin.Tests.DcdCommunicator
             net.ChangeDatabase("dcdtest MillenniumNet");
             var names = Activator.CreateInstance(typeof(GalleLin.Services.RoutingManager.EventProcessor).Assembly.GetType("GalleLin.Services.RoutingManager.RMMillenniumNet"), net);
             Assert.Equal("Site", names.GetType().GetMethod("GetObjectName").Invoke(names, new object[] { received.ObjectID, (ObjectType)received.ObjectTypeID }));
+
+            Assert.Null(await fixture.EventAsync(e => e.StateValueID == null));
         }
 
         [Fact]
