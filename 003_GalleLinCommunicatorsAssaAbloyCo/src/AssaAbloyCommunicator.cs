@@ -706,19 +706,17 @@ public class AssaAbloyCommunicator : MarshalByRefObject, ICommunicator, IVersion
         }
 
         /// <summary>
-        /// Read from Settings when the queue is built; the field initialiser runs before StartAsync
-        /// sets the logger, so this can be null unless Settings.Default.Logger was set earlier.
+        /// Read from Settings at each use, so it is the logger StartAsync sets there.
         /// </summary>
-        readonly ILogger logger = Settings.Default.Logger;
+        ILogger logger => Settings.Default.Logger;
         public void Enqueue(Priority priority, Command cmd)
         {
             lock (_lock)
             {
-                // A command with the same CommandID, ObjectID and ObjectType as one already
-                // waiting at this priority is dropped and only logged, even when it targets a
-                // different Dsr; the check covers this priority list only, so the same command can
-                // wait at two priorities.
-                var found = _queue[( int )priority].FirstOrDefault(val => val.Cmd.CommandID == cmd.Cmd.CommandID && val.Cmd.ObjectID == cmd.Cmd.ObjectID && val.Cmd.ObjectType == cmd.Cmd.ObjectType);
+                // A command with the same Dsr, CommandID, ObjectID and ObjectType as one already
+                // waiting at this priority is dropped and only logged; the check covers this
+                // priority list only, so the same command can wait at two priorities.
+                var found = _queue[( int )priority].FirstOrDefault(val => val.Dsr.ID == cmd.Dsr.ID && val.Cmd.CommandID == cmd.Cmd.CommandID && val.Cmd.ObjectID == cmd.Cmd.ObjectID && val.Cmd.ObjectType == cmd.Cmd.ObjectType);
                 if (found == null)
                     _queue[( int )priority].Add(cmd);
                 else
@@ -733,7 +731,7 @@ public class AssaAbloyCommunicator : MarshalByRefObject, ICommunicator, IVersion
         {
             lock (_lock)
             {
-                var found = _queue[( int )priority].FirstOrDefault(val => val.Cmd.CommandID == cmd.Cmd.CommandID && val.Cmd.ObjectID == cmd.Cmd.ObjectID && val.Cmd.ObjectType == cmd.Cmd.ObjectType);
+                var found = _queue[( int )priority].FirstOrDefault(val => val.Dsr.ID == cmd.Dsr.ID && val.Cmd.CommandID == cmd.Cmd.CommandID && val.Cmd.ObjectID == cmd.Cmd.ObjectID && val.Cmd.ObjectType == cmd.Cmd.ObjectType);
                 if (found == null)
                     _queue[( int )priority].Insert(0, cmd);
                 else

@@ -234,6 +234,9 @@ namespace GalleLin.Tests.AssaAbloy
             AssertCompleted(await DownloadStatusesAsync(mark, ".Ok"), ".RefreshHoliday", ".Ok");
             Assert.Contains("getDayExceptionIds", fixture.Dsr.Calls);
             Assert.NotEmpty(fixture.Dsr.Entities<AccessControl.DayException>());
+            // The other DSR gets them too.
+            Assert.NotNull(await fixture.EventAsync(e => e.ObjectID == AssaAbloyJobFixture.OtherControllerID && e.StateValueID?.StateID == (int)EventStateIDs.AssaAbloyControllerDownloadStatus && e.StateValueID.Value.EndsWith(".Ok")));
+            Assert.NotEmpty(fixture.OtherDsr.Entities<AccessControl.DayException>());
         }
 
         [Fact]
