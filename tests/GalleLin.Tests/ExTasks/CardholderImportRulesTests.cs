@@ -98,11 +98,13 @@ namespace GalleLin.Tests.ExTasks
                 Field(CardholderField.Card_EncodedCardNumber, 3, 1), Field(CardholderField.Card_FacilityCode, 4, 1), Field(CardholderField.Card_AccessLevel0, 5, 1),
             };
 
-            await Import("Kim,Park,K1,5005,12,Gym\n", ImportRules.UpdateAndInsert, fields, importNew: true);
+            await Import("Kim,Park,K1,5005,12,Gym\nLou,Park,K2,50O5,12,Gym\n", ImportRules.UpdateAndInsert, fields, importNew: true);
 
             Assert.Equal("Gym", Scalar(RulesDb, "SELECT a.name FROM cardholders h JOIN cards c ON c.cardholderid = h.id AND c.cardnumber = 1 " +
                 "AND c.encodedcardnumber = 5005 AND c.facilitycode = 12 JOIN cardaccesslevels l ON l.cardid = c.id JOIN accesslevels a ON a.id = l.accesslevelid " +
                 "WHERE h.employeeid = 'K1'"));
+            // A card number that does not parse adds no card.
+            Assert.Equal(0L, Scalar(RulesDb, "SELECT count(*) FROM cardholders h JOIN cards c ON c.cardholderid = h.id WHERE h.employeeid = 'K2'"));
         }
 
         [Fact]

@@ -210,12 +210,14 @@ internal class ImportCardsHelper : IImportCardsHelper
                     // insert card
                     
                     long encodedCardNumber = -1;
-                    // The -1 defaults mark a value that was absent. An empty cell leaves -1, which
-                    // makes the card skipped below, since both fields are needed to create a card.
+                    // The -1 defaults mark a value that was absent. An empty cell leaves -1, and a
+                    // value that does not parse is set back to -1, which makes the card skipped
+                    // below, since both fields are needed to create a card.
                     int facilityCode = -1;
                     if (!string.IsNullOrEmpty(encodedCardNumberString) && !long.TryParse(encodedCardNumberString, out encodedCardNumber))
                     {
                         await importLogger.Write("Card {0} has invalid Encoded Card Number ({1}) for cardholder '{2}' and skipped.", card.Key, encodedCardNumberString, DisplayNameParent(importRow));
+                        encodedCardNumber = -1;
                     }
                     var facilityCodeFiled = card.FirstOrDefault(f => f.SystemColumnID == (int)CardholderField.Card_FacilityCode);
                     if (facilityCodeFiled != null)
@@ -225,6 +227,7 @@ internal class ImportCardsHelper : IImportCardsHelper
                         if (!string.IsNullOrEmpty(facilityCodeString) && !int.TryParse(facilityCodeString, out facilityCode))
                         {
                             await importLogger.Write("Card {0} has invalid Facility Code ({1}) for cardholder '{2}' and skipped.", card.Key, facilityCodeString, DisplayNameParent(importRow));
+                            facilityCode = -1;
                         }
                     }
 
