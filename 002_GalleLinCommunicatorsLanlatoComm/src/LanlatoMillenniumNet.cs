@@ -174,10 +174,10 @@ namespace GalleLin.Communicators.LanlatoCommunicator
         public async Task<IList<int>> Cards_GetAclTimePeriodListAsync(int cardID, int lockID, DateTime lockCurrentTime, 
             CancellationToken ct = new CancellationToken())
         {
-            // The lock is always queried as an Lanlato lock device and an access-level reader, so
+            // The lock is always queried as an access level's Lanlato door, as the client stores it, so
             // callers pass only the card and lock IDs. lockCurrentTime is forwarded unchanged so
             // schedules are evaluated at the lock's clock, not this server's.
-            return await _DoAction(async m => await m.Cards_GetAclTimePeriodListAsync(cardID, lockID, ObjectType.DevLanlatoLock, HardwareType.DevLanlatoLock, AccessLevelObjectType.Reader, lockCurrentTime, ct));
+            return await _DoAction(async m => await m.Cards_GetAclTimePeriodListAsync(cardID, lockID, ObjectType.DevLanlatoLock, HardwareType.Lanlato, AccessLevelObjectType.Door, lockCurrentTime, ct));
         }
         #endregion
         #region ITimePeriods

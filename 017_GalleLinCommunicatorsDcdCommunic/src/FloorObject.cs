@@ -287,7 +287,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             // Access-level time periods are checked against the controller's clock, not the
             // server's.
             var controllerTime = controllerObject.LocalTimeToControllerTime(cmndMsg.Time);
-            int[] ids = await sqlAccess.Cards_GetAclTimePeriodListAsync(card.ID, cmndMsg.ObjectID, cmndMsg.ObjectType, cmndMsg.HardwareType, AccessLevelObjectType.Site, controllerTime);
+            int[] ids = await sqlAccess.Cards_GetAclTimePeriodListAsync(card.ID, cmndMsg.ObjectID, cmndMsg.ObjectType, cmndMsg.HardwareType, AccessLevelObjectType.Floor, controllerTime);
             if (ids.Where(row => DcdCommunicator.Instance.TimePeriodManager.IsActive(row, cmndMsg.HardwareType, controllerTime, controllerObject.Config.TenantID)).Any()) return FENRIVEXError.Success;
             return FENRIVEXError.InvalidTime;
         }

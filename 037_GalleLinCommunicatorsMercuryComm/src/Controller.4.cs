@@ -274,7 +274,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                         }
                         // check access
                         var controllerTime = LocalTimeToControllerTime(cmndMsg.Time);
-                        var trueTimePeriods = SqlConn.Cards_GetAclTimePeriodList(cardID, cmndMsg.ObjectID, cmndMsg.ObjectType, cmndMsg.HardwareType, AccessLevelObjectType.Reader, controllerTime);
+                        var trueTimePeriods = SqlConn.Cards_GetAclTimePeriodList(cardID, cmndMsg.ObjectID, cmndMsg.ObjectType, cmndMsg.HardwareType, AccessLevelObjectType.Floor, controllerTime);
                         // Access is granted if at least one access period returned for this card
                         // and reader is active now.
                         if (trueTimePeriods.Where(row => ControllerManager.Instance.TimePeriodManager.IsActive(row, cmndMsg.HardwareType, controllerTime, this.TenantID)).Any(_ => true))
@@ -344,7 +344,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
                         // check access
                         var controllerTime = LocalTimeToControllerTime(cmndMsg.Time);
-                        var trueTimePeriods = SqlConn.Cards_GetAclTimePeriodList(cardID, cmndMsg.ObjectID, cmndMsg.ObjectType, cmndMsg.HardwareType, AccessLevelObjectType.Reader, controllerTime);
+                        var trueTimePeriods = SqlConn.Cards_GetAclTimePeriodList(cardID, cmndMsg.ObjectID, cmndMsg.ObjectType, cmndMsg.HardwareType, AccessLevelObjectType.Floor, controllerTime);
 
                         if (trueTimePeriods.Where(row => ControllerManager.Instance.TimePeriodManager.IsActive(row, cmndMsg.HardwareType, controllerTime, this.TenantID)).Any())
                         {

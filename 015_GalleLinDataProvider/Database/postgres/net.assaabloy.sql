@@ -294,8 +294,8 @@ BEGIN
 END;
 $$;
 
--- The access levels on the controller's doors (access level objects of ObjectType.AssaAbloyDoor
--- 34), each with its AssaAbloy type and time period ...
+-- The access levels on the controller's doors (access level objects of AccessLevelObjectType.Door 1
+-- and HardwareType.AssaAbloy 5), each with its AssaAbloy type and time period ...
 CREATE OR REPLACE FUNCTION assaabloyaccesslevel_getlist("ControllerID" integer)
 RETURNS TABLE ("AccessLevelID" integer, "Type" smallint, "TimePeriodID" integer, "DoorID" integer)
 LANGUAGE plpgsql STABLE AS $$
@@ -305,7 +305,7 @@ BEGIN
     FROM accesslevelobjects o
     JOIN assaabloydoors d ON d.id = o.objectid AND d.controllerid = $1
     JOIN accesslevels al ON al.id = o.accesslevelid
-    WHERE o.objecttypeid = 34;
+    WHERE o.objecttypeid = 1 AND o.hardwaretypeid = 5;
 END;
 $$;
 -- ... the active cards holding those access levels ...

@@ -491,7 +491,7 @@ LANGUAGE sql AS $$
 $$;
 
 -- A site's cards (016's DCDCardsMap, DCDCard, DCDCardsMapCount, DCDCardsRefreshTime): a card
--- reaches a site through its access levels' objects there (doors, ObjectTypeID 3, of the site);
+-- reaches a site through its access levels' doors there (AccessLevelObjectType.Door 1 of HardwareType.DCD 1; ObjectType DCDDoor 3);
 -- DateUpdate is its cardholder's. The date the site's online devices (the xml's rows) last took
 -- their cards; the cards a site holds.
 CREATE OR REPLACE FUNCTION dcdcardsmap_getlist("SiteID" integer DEFAULT NULL, "LastUpdateTime" timestamp DEFAULT NULL, "ObjectTypeID" integer DEFAULT NULL,
@@ -503,11 +503,11 @@ LANGUAGE sql STABLE AS $$
            (a.activationtime IS NULL OR a.activationtime <= now()) AND (a.expirationtime IS NULL OR a.expirationtime > now()), h.dateupdate
     FROM cards c JOIN cardholders h ON h.id = c.cardholderid
     JOIN cardaccesslevels a ON a.cardid = c.id
-    JOIN accesslevelobjects o ON o.accesslevelid = a.accesslevelid AND o.objecttypeid = 3
+    JOIN accesslevelobjects o ON o.accesslevelid = a.accesslevelid AND o.objecttypeid = 1 AND o.hardwaretypeid = 1
     JOIN dcddoors d ON d.id = o.objectid
     WHERE (dcdcardsmap_getlist."SiteID" IS NULL OR d.controllerid = dcdcardsmap_getlist."SiteID")
       AND (dcdcardsmap_getlist."LastUpdateTime" IS NULL OR h.dateupdate IS NULL OR h.dateupdate > dcdcardsmap_getlist."LastUpdateTime")
-      AND (dcdcardsmap_getlist."ObjectTypeID" IS NULL OR o.objecttypeid = dcdcardsmap_getlist."ObjectTypeID")
+      AND (dcdcardsmap_getlist."ObjectTypeID" IS NULL OR dcdcardsmap_getlist."ObjectTypeID" = 3)
       AND (dcdcardsmap_getlist."ObjectID" IS NULL OR o.objectid = dcdcardsmap_getlist."ObjectID")
       AND (dcdcardsmap_getlist."CardholderID" IS NULL OR c.cardholderid = dcdcardsmap_getlist."CardholderID")
       AND (dcdcardsmap_getlist."CardID" IS NULL OR c.id = dcdcardsmap_getlist."CardID");
@@ -524,7 +524,7 @@ RETURNS TABLE (total integer, pin integer)
 LANGUAGE sql STABLE AS $$
     SELECT count(DISTINCT c.id)::integer, count(DISTINCT c.id) FILTER (WHERE coalesce(c.pincode, 0) <> 0)::integer
     FROM cards c JOIN cardaccesslevels a ON a.cardid = c.id JOIN accesslevelobjects o ON o.accesslevelid = a.accesslevelid
-    WHERE c.active AND o.objectid = cards_dcdgetcount."ObjectID" AND o.objecttypeid = cards_dcdgetcount."TypeID";
+    WHERE c.active AND o.objectid = cards_dcdgetcount."ObjectID" AND o.objecttypeid = 1 AND o.hardwaretypeid = 1 AND cards_dcdgetcount."TypeID" = 3;
 $$;
 CREATE OR REPLACE FUNCTION cards_dcdgetlist("CardholderID" integer DEFAULT NULL)
 RETURNS TABLE (cardid integer, cardholderid integer, cardformat integer, facilitycode smallint, encodedcardnumber bigint, pin integer,
@@ -590,7 +590,7 @@ LANGUAGE sql AS $$
     ON CONFLICT (controllerid, cardid) DO UPDATE SET mode = EXCLUDED.mode, dateupdate = EXCLUDED.dateupdate;
 $$;
 
--- A card's access-level time periods on an object (of a hardware type) at CurrentTime.
+-- A card's access-level time periods on an object (of an AccessLevelObjectType and a hardware type) at CurrentTime.
 CREATE OR REPLACE FUNCTION cards_getacltimeperiodlist("CardID" integer, "ObjectID" integer, "ObjectType" integer, "HardwareTypeID" integer DEFAULT NULL,
     "AccessLevelObjectTypeID" integer DEFAULT NULL, "CurrentTime" timestamp DEFAULT NULL)
 RETURNS TABLE (timeperiodid integer)
@@ -598,21 +598,21 @@ LANGUAGE sql STABLE AS $$
     SELECT DISTINCT o.timeperiodid
     FROM cardaccesslevels a JOIN accesslevelobjects o ON o.accesslevelid = a.accesslevelid
     WHERE a.cardid = cards_getacltimeperiodlist."CardID" AND o.objectid = cards_getacltimeperiodlist."ObjectID"
-      AND o.objecttypeid = cards_getacltimeperiodlist."ObjectType"
+      AND o.objecttypeid = cards_getacltimeperiodlist."AccessLevelObjectTypeID"
       AND (cards_getacltimeperiodlist."HardwareTypeID" IS NULL OR o.hardwaretypeid = cards_getacltimeperiodlist."HardwareTypeID")
       AND (a.activationtime IS NULL OR a.activationtime <= coalesce(cards_getacltimeperiodlist."CurrentTime", now()))
       AND (a.expirationtime IS NULL OR a.expirationtime > coalesce(cards_getacltimeperiodlist."CurrentTime", now()));
 $$;
 
--- An access level's objects on a site (016's DCDAccessLevelObject): its doors there, with the
--- door's reader and card formats.
+-- An access level's objects on a site (016's DCDAccessLevelObject): its doors there (Door 1 of
+-- HardwareType.DCD 1, returned as ObjectType DCDDoor 3), with the door's reader and card formats.
 CREATE OR REPLACE FUNCTION accesslevelobjects_dcdgetlist("siteID" integer DEFAULT NULL, "accessLevelID" integer DEFAULT NULL)
 RETURNS TABLE (accesslevelid integer, siteid integer, objectid integer, objecttypeid integer, timeperiodid integer, readertype integer,
     keypadenabled boolean, cardformatid integer, rownumber integer)
 LANGUAGE sql STABLE AS $$
-    SELECT o.accesslevelid, d.controllerid, o.objectid, o.objecttypeid, o.timeperiodid, d.readertype, d.keypadenabled,
+    SELECT o.accesslevelid, d.controllerid, o.objectid, 3, o.timeperiodid, d.readertype, d.keypadenabled,
            coalesce(f.cardformatid, 0), coalesce(f.rownumber, 0)::integer
-    FROM accesslevelobjects o JOIN dcddoors d ON o.objecttypeid = 3 AND d.id = o.objectid
+    FROM accesslevelobjects o JOIN dcddoors d ON o.objecttypeid = 1 AND o.hardwaretypeid = 1 AND d.id = o.objectid
     LEFT JOIN dcddoorcardformats f ON f.doorid = d.id
     WHERE (accesslevelobjects_dcdgetlist."siteID" IS NULL OR d.controllerid = accesslevelobjects_dcdgetlist."siteID")
       AND (accesslevelobjects_dcdgetlist."accessLevelID" IS NULL OR o.accesslevelid = accesslevelobjects_dcdgetlist."accessLevelID");

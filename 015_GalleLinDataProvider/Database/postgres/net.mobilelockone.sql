@@ -206,8 +206,8 @@ LANGUAGE sql AS $$
     DELETE FROM mobilelockoneekeymap WHERE lockid = $1 AND ($2 IS NULL OR lockekeyid = $2);
 $$;
 
--- What a lock gets: the access levels on it (access level objects of ObjectType.MobileLockOneLock
--- 77) with each card holding them and the card's activation on that level ...
+-- What a lock gets: the access levels on it (access level objects of AccessLevelObjectType.Door 1
+-- and HardwareType.MobileLockOne 16) with each card holding them and the card's activation on that level ...
 CREATE OR REPLACE FUNCTION mobilelockoneaccesslevel_gettodownload("ControllerID" integer)
 RETURNS TABLE ("AccessLevelID" integer, "AccessLevelActivationTime" timestamp, "AccessLevelExpirationTime" timestamp,
     "TimePeriodID" integer, "DoorID" integer, "CardID" integer)
@@ -218,7 +218,7 @@ BEGIN
     FROM accesslevelobjects o
     JOIN cardaccesslevels cal ON cal.accesslevelid = o.accesslevelid
     JOIN cards c ON c.id = cal.cardid AND c.active
-    WHERE o.objecttypeid = 77 AND o.objectid = $1;
+    WHERE o.objecttypeid = 1 AND o.hardwaretypeid = 16 AND o.objectid = $1;
 END;
 $$;
 -- ... those cards (only those of app users, for eKeys) ...
@@ -246,7 +246,7 @@ BEGIN
     SELECT (SELECT t.name FROM timeperiods t WHERE t.id = i.timeperiodid LIMIT 1), i.timeperiodid, i.id, i.timefrom, i.timeto,
         coalesce((SELECT bit_or(1 << d.daytypeid) FROM timeperioditemdays d WHERE d.timeperioditemid = i.id AND d.daytypeid BETWEEN 0 AND 6), 0)::smallint
     FROM timeperioditems i
-    WHERE i.timeperiodid IN (SELECT o.timeperiodid FROM accesslevelobjects o WHERE o.objecttypeid = 77 AND o.objectid = $1);
+    WHERE i.timeperiodid IN (SELECT o.timeperiodid FROM accesslevelobjects o WHERE o.objecttypeid = 1 AND o.hardwaretypeid = 16 AND o.objectid = $1);
 END;
 $$;
 CREATE OR REPLACE FUNCTION mobilelockonetimeperiod_getlocks("TimePeriodID" integer)
@@ -254,6 +254,6 @@ RETURNS TABLE ("LockID" integer)
 LANGUAGE plpgsql STABLE AS $$
 BEGIN
     RETURN QUERY
-    SELECT DISTINCT o.objectid FROM accesslevelobjects o WHERE o.objecttypeid = 77 AND o.timeperiodid = $1;
+    SELECT DISTINCT o.objectid FROM accesslevelobjects o WHERE o.objecttypeid = 1 AND o.hardwaretypeid = 16 AND o.timeperiodid = $1;
 END;
 $$;

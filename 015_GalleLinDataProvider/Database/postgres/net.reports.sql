@@ -509,7 +509,7 @@ BEGIN
 END;
 $$;
 
--- DCD doors (ObjectType DCDDoor, 3) that more than one access level opens, one row per door and
+-- DCD doors (AccessLevelObjectType.Door 1 of HardwareType.DCD 1) that more than one access level opens, one row per door and
 -- access level; and the cards that hold more than one access level opening the same door.
 CREATE OR REPLACE FUNCTION rpt_doorswithoverlappedaccesslevels("OperatorID" integer DEFAULT NULL, "TenantID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL,
     "DoorID" integer DEFAULT NULL)
@@ -519,10 +519,10 @@ BEGIN
     RETURN QUERY
     SELECT d.name, a.name, p.name
     FROM dcddoors d
-    JOIN accesslevelobjects o ON o.objecttypeid = 3 AND o.objectid = d.id
+    JOIN accesslevelobjects o ON o.objecttypeid = 1 AND o.hardwaretypeid = 1 AND o.objectid = d.id
     LEFT JOIN accesslevels a ON a.id = o.accesslevelid
     LEFT JOIN timeperiods p ON p.id = o.timeperiodid
-    WHERE (SELECT count(DISTINCT o2.accesslevelid) FROM accesslevelobjects o2 WHERE o2.objecttypeid = 3 AND o2.objectid = d.id) > 1
+    WHERE (SELECT count(DISTINCT o2.accesslevelid) FROM accesslevelobjects o2 WHERE o2.objecttypeid = 1 AND o2.hardwaretypeid = 1 AND o2.objectid = d.id) > 1
       AND ("TenantID" IS NULL OR d.tenantid = "TenantID") AND ("SiteID" IS NULL OR d.controllerid = "SiteID") AND ("DoorID" IS NULL OR d.id = "DoorID")
     ORDER BY d.name, a.name;
 END;
@@ -543,12 +543,12 @@ BEGIN
     FROM cards c
     JOIN cardholders h ON h.id = c.cardholderid
     JOIN cardaccesslevels ca ON ca.cardid = c.id
-    JOIN accesslevelobjects o ON o.accesslevelid = ca.accesslevelid AND o.objecttypeid = 3
+    JOIN accesslevelobjects o ON o.accesslevelid = ca.accesslevelid AND o.objecttypeid = 1 AND o.hardwaretypeid = 1
     JOIN dcddoors d ON d.id = o.objectid
     LEFT JOIN accesslevels a ON a.id = o.accesslevelid
     LEFT JOIN timeperiods p ON p.id = o.timeperiodid
     WHERE (SELECT count(DISTINCT ca2.accesslevelid) FROM cardaccesslevels ca2
-           JOIN accesslevelobjects o2 ON o2.accesslevelid = ca2.accesslevelid AND o2.objecttypeid = 3 AND o2.objectid = d.id
+           JOIN accesslevelobjects o2 ON o2.accesslevelid = ca2.accesslevelid AND o2.objecttypeid = 1 AND o2.hardwaretypeid = 1 AND o2.objectid = d.id
            WHERE ca2.cardid = c.id) > 1
       AND (coalesce("tenantID", "TenantID") IS NULL OR d.tenantid = coalesce("tenantID", "TenantID"))
       AND (coalesce("controllerID", "SiteID") IS NULL OR d.controllerid = coalesce("controllerID", "SiteID"))

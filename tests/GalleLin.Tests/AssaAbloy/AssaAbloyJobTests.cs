@@ -83,7 +83,7 @@ namespace GalleLin.Tests.AssaAbloy
         public static async Task AddAccessLevelAsync(string net, int accessLevelID, string name, int timePeriodID)
         {
             await Execute(net, "INSERT INTO accesslevels (id, name, assaabloyaccessleveltypeid) VALUES (@p0, @p1, 1)", accessLevelID, name);
-            await Execute(net, $"INSERT INTO accesslevelobjects (accesslevelid, objectid, objecttypeid, hardwaretypeid, timeperiodid) VALUES (@p0, {DoorID}, {(int)ObjectType.AssaAbloyDoor}, {(int)HardwareType.AssaAbloy}, @p1)", accessLevelID, timePeriodID);
+            await Execute(net, $"INSERT INTO accesslevelobjects (accesslevelid, objectid, objecttypeid, hardwaretypeid, timeperiodid) VALUES (@p0, {DoorID}, {(int)AccessLevelObjectType.Door}, {(int)HardwareType.AssaAbloy}, @p1)", accessLevelID, timePeriodID);
         }
 
         /// <summary>A cardholder's card holding the access level.</summary>

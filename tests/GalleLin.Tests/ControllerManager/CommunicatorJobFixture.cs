@@ -160,6 +160,23 @@ namespace GalleLin.Tests.ControllerManager
             });
         }
 
+        /// <summary>
+        /// A cardholder's active card whose access level holds the door at all times, as the client
+        /// stores a door: AccessLevelObjectType.Door of the communicator's hardware type.
+        /// </summary>
+        public (int Cardholder, int Card) CardWithAccessTo(int doorID)
+        {
+            var net = Prefix + "MillenniumNet";
+            int Insert(string sql, params (string, object)[] values) => Convert.ToInt32(TestDatabase.Scalar(net, sql + " RETURNING id", values));
+            int cardholder = Insert("INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('Mia', 'Mobile', 'M1')");
+            int card = Insert("INSERT INTO cards(cardholderid, cardnumber, encodedcardnumber, facilitycode, active, activationdate, expirationdate) VALUES (@h, 1, 930001, 1, true, now() - interval '1 day', now() + interval '1 year')", ("h", cardholder));
+            int level = Insert("INSERT INTO accesslevels(name) VALUES ('Front door')");
+            TestDatabase.Execute(net, "INSERT INTO accesslevelobjects(accesslevelid, objectid, objecttypeid, hardwaretypeid, timeperiodid) VALUES (@l, @d, @t, @hw, -1);"
+                + "INSERT INTO cardaccesslevels(cardid, accesslevelid, accesslevelnameid) VALUES (@c, @l, 1)",
+                ("l", level), ("d", doorID), ("t", (int)AccessLevelObjectType.Door), ("hw", (int)HardwareType), ("c", card));
+            return (cardholder, card);
+        }
+
         /// <summary>The first event the routing manager's end got that matches, waiting up to 20 s.</summary>
         public async Task<GalleLin.Grpc.HardwareEventMessageService.HardwareEventMessage> EventAsync(Func<GalleLin.Grpc.HardwareEventMessageService.HardwareEventMessage, bool> match)
         {

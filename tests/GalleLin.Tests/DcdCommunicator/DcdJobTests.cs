@@ -160,14 +160,7 @@ namespace GalleLin.Tests.DcdCommunicator
         [Fact]
         public async Task A_fenrivex_open_door_for_a_card_with_access_unlocks_the_door_and_reports_the_access()
         {
-            var net = "dcdtest MillenniumNet";
-            int Insert(string sql, params (string, object)[] values) => Convert.ToInt32(TestDatabase.Scalar(net, sql + " RETURNING id", values));
-            int cardholder = Insert("INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('Mia', 'Mobile', 'M1')");
-            int card = Insert("INSERT INTO cards(cardholderid, cardnumber, encodedcardnumber, facilitycode, active, activationdate, expirationdate) VALUES (@h, 1, 930001, 1, true, now() - interval '1 day', now() + interval '1 year')", ("h", cardholder));
-            int level = Insert("INSERT INTO accesslevels(name) VALUES ('Front door')");
-            TestDatabase.Execute(net, "INSERT INTO accesslevelobjects(accesslevelid, objectid, objecttypeid, hardwaretypeid, timeperiodid) VALUES (@l, @d, @t, @hw, -1);"
-                + "INSERT INTO cardaccesslevels(cardid, accesslevelid, accesslevelnameid) VALUES (@c, @l, 1)",
-                ("l", level), ("d", DcdJobFixture.DoorID), ("t", (int)ObjectType.DCDDoor), ("hw", (int)HardwareType.DCD), ("c", card));
+            var (cardholder, card) = fixture.CardWithAccessTo(DcdJobFixture.DoorID);
 
             var command = new CommandMessage { CommandID = HardwareCommands.OpenDoorFENRIVEX, HardwareType = ObjectType.DCDDoor.ObjectType2HardwareType(), ObjectID = DcdJobFixture.DoorID, ObjectType = ObjectType.DCDDoor, CompanyID = DcdJobFixture.CompanyID };
             command.AdditionalParameters.Add(CommandMessage.AdditionalParametersEnum.CardsWithAccessIDs, new int[] { card });

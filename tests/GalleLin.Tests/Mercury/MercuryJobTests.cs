@@ -132,6 +132,22 @@ namespace GalleLin.Tests.Mercury
             Assert.NotNull(await fixture.EventAsync(e => e.ObjectID == MercuryJobFixture.DoorID && e.StateValueID.Value.StartsWith(typeof(DoorSecurityMode).FullName + ".")));
         }
 
+        /// <summary>
+        /// A FENRIVEX momentary unlock of the door for a card whose access level holds the door (as the
+        /// client stores a door: Door, Mercury) unlocks it: the driver's momentary unlock completes the grant.
+        /// </summary>
+        [Fact]
+        public async Task A_fenrivex_momentary_for_a_card_with_access_unlocks_the_door()
+        {
+            var (_, card) = fixture.CardWithAccessTo(MercuryJobFixture.DoorID);
+            var command = new CommandMessage { CompanyID = MercuryJobFixture.CompanyID, CommandID = HardwareCommands.FENRIVEX_Momentary, ObjectType = ObjectType.MercuryDoor, ObjectID = MercuryJobFixture.DoorID, HardwareType = HardwareType.Mercury };
+            command.AdditionalParameters.Add(CommandMessage.AdditionalParametersEnum.CardID, card);
+            command.AdditionalParameters.Add(CommandMessage.AdditionalParametersEnum.AclLocationId, 0);
+            await fixture.Client.SendCommandMessage(new[] { command });
+
+            Assert.NotNull(await fixture.EventAsync(e => e.ObjectID == MercuryJobFixture.DoorID && e.StateValueID.Value == typeof(DoorControl).FullName + "." + DoorControl.FenrivexGrantComplete));
+        }
+
         [Fact]
         public async Task A_controller_download_ends_completed_and_a_shunt_on_a_configured_input_reaches_its_monitor_point()
         {

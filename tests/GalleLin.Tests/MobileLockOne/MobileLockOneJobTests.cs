@@ -111,7 +111,7 @@ namespace GalleLin.Tests.MobileLockOne
         {
             await TestDatabase.ExecuteAsync("mlotest MillenniumNet", "INSERT INTO timeperiods (id, name) VALUES (5, 'Office'); INSERT INTO accesslevels (id, name) VALUES (5, 'Front staff'); "
                 + "INSERT INTO accesslevelobjects (accesslevelid, objectid, objecttypeid, hardwaretypeid, timeperiodid) VALUES (5, @p0, @p1, @p2, 5)",
-                MobileLockOneJobFixture.LockID, (int)ObjectType.MobileLockOneLock, (int)HardwareType.MobileLockOne);
+                MobileLockOneJobFixture.LockID, (int)AccessLevelObjectType.Door, (int)HardwareType.MobileLockOne);
 
             await fixture.Send(HardwareCommands.Update, ObjectType.TimePeriod, 5);
 

@@ -45,7 +45,7 @@ namespace GalleLin.Tests.Reports
                 Execute(Net, "INSERT INTO customeroptions(name, value) VALUES (@name, @value)", ("name", name), ("value", value));
             Execute(Net, "INSERT INTO tenants(id, name) VALUES (1, 'North Tower'), (2, 'South, Annex')");
             Execute(Net, "INSERT INTO timeperiods(id, name) VALUES (1, 'Office hours'); INSERT INTO accesslevels(id, name) VALUES (1, 'Staff'); "
-                + "INSERT INTO accesslevelobjects(accesslevelid, objectid, objecttypeid, hardwaretypeid, timeperiodid) VALUES (1, 1, 3, 1, 1); "
+                + "INSERT INTO accesslevelobjects(accesslevelid, objectid, objecttypeid, hardwaretypeid, timeperiodid) VALUES (1, 1, 1, 1, 1); "
                 + "INSERT INTO cardholders(id, firstname, lastname) VALUES (1, 'Ann', 'Lee'); INSERT INTO cards(id, cardholderid, cardnumber, encodedcardnumber) VALUES (1, 1, 1, 1001); "
                 + "INSERT INTO cardaccesslevels(cardid, accesslevelid, accesslevelnameid) VALUES (1, 1, 1); "
                 + "INSERT INTO dcdsites(id, name, tenantid) VALUES (1, 'Lobby site', 1); "
