@@ -150,8 +150,8 @@ namespace GalleLin.Services.Scheduler
                             {
                                 AccessLevelID = accessLevel.ID,
                                 ObjectID = device.ID,
-                                ObjectTypeID = device.TypeID.ObjectType2GlobalHardwareType() == GlobalHardwareType.Reader
-                                    ? AccessLevelObjectType.Reader
+                                ObjectTypeID = device.TypeID.ObjectType2GlobalHardwareType() == GlobalHardwareType.Doors
+                                    ? AccessLevelObjectType.Door
                                     : AccessLevelObjectType.Controller,
                                 HardwareTypeID = device.TypeID.ObjectType2HardwareType(),
                                 TimePeriodID = -1
@@ -226,6 +226,7 @@ namespace GalleLin.Services.Scheduler
         {
             switch (accessLevelObject.ObjectTypeID)
             {
+                case AccessLevelObjectType.Door:
                 case AccessLevelObjectType.Reader:
                     switch (accessLevelObject.HardwareTypeID)
                     {
