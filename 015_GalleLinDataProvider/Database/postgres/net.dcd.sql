@@ -491,8 +491,8 @@ LANGUAGE sql AS $$
 $$;
 
 -- A site's cards (016's DCDCardsMap, DCDCard, DCDCardsMapCount, DCDCardsRefreshTime): a card
--- reaches a site through its access levels' doors there (AccessLevelObjectType.Door 1 of HardwareType.DCD 1; ObjectType DCDDoor 3);
--- DateUpdate is its cardholder's. The date the site's online devices (the xml's rows) last took
+-- reaches a site through its access levels' doors there (AccessLevelObjectType.Door 1 of
+-- HardwareType.DCD 1; the ObjectTypeID asked is a door's ObjectType, DCDDoor 3); DateUpdate is its cardholder's. The date the site's online devices (the xml's rows) last took
 -- their cards; the cards a site holds.
 CREATE OR REPLACE FUNCTION dcdcardsmap_getlist("SiteID" integer DEFAULT NULL, "LastUpdateTime" timestamp DEFAULT NULL, "ObjectTypeID" integer DEFAULT NULL,
     "ObjectID" integer DEFAULT NULL, "CardholderID" integer DEFAULT NULL, "CardID" integer DEFAULT NULL)

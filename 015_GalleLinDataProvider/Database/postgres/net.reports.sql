@@ -509,8 +509,8 @@ BEGIN
 END;
 $$;
 
--- DCD doors (AccessLevelObjectType.Door 1 of HardwareType.DCD 1) that more than one access level opens, one row per door and
--- access level; and the cards that hold more than one access level opening the same door.
+-- DCD doors (AccessLevelObjectType.Door 1 of HardwareType.DCD 1) that more than one access level
+-- opens, one row per door and access level; and the cards that hold more than one access level opening the same door.
 CREATE OR REPLACE FUNCTION rpt_doorswithoverlappedaccesslevels("OperatorID" integer DEFAULT NULL, "TenantID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL,
     "DoorID" integer DEFAULT NULL)
 RETURNS TABLE (doorname text, accesslevelname text, timeperiodname text)
