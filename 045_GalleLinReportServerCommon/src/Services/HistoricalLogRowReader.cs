@@ -27,13 +27,17 @@ internal static class HistoricalLogRowReader
             switch (source.Name)
             {
                 case "Log":
-                    // A non-null row here has passed every filter checked so far. When the range
-                    // is not inclusive, only its time of day is compared, so a window such as
-                    // 08:00 to 17:00 keeps a 09:30 event on any date. A window whose end is
-                    // earlier than its start, such as 22:00 to 06:00, matches nothing.
+                    // A non-null row here has passed every filter checked so far. It is kept when
+                    // its DateAdd lies in the range (from included, to not, as HistoricalLog_Search
+                    // keeps the database rows); when the range is not inclusive, its time of day
+                    // must also lie in the daily window, so 08:00 to 17:00 keeps a 09:30 event on
+                    // any date of the range. A window whose end is earlier than its start, such as
+                    // 22:00 to 06:00, matches nothing.
                     if (historicalLogRow != null)
                     {
-                        if (filter.DateTimeRangeIsInclusive)
+                        if (historicalLogRow.DateAdd < filter.DateTimeRangeFrom || historicalLogRow.DateAdd >= filter.DateTimeRangeTo)
+                            historicalLogRow = null;
+                        else if (filter.DateTimeRangeIsInclusive)
                             yield return normalizer.Normalize(historicalLogRow);
                         else if (historicalLogRow.LocalTime.TimeOfDay >= filter.DateTimeRangeFrom.TimeOfDay && historicalLogRow.LocalTime.TimeOfDay <= filter.DateTimeRangeTo.TimeOfDay)
                             yield return normalizer.Normalize(historicalLogRow);
@@ -206,8 +210,8 @@ internal static class HistoricalLogRowReader
         }
 
         // The last row has no following "Log" to trigger its output, so it is emitted here using
-        // the same time-of-day rule.
-        if (historicalLogRow == null)
+        // the same range and time-of-day rules.
+        if (historicalLogRow == null || historicalLogRow.DateAdd < filter.DateTimeRangeFrom || historicalLogRow.DateAdd >= filter.DateTimeRangeTo)
             yield break;
         if (filter.DateTimeRangeIsInclusive)
             yield return normalizer.Normalize(historicalLogRow);

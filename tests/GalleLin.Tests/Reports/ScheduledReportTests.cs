@@ -31,7 +31,8 @@ namespace GalleLin.Tests.Reports
         /// At their time, a tenants report (csv) and an events report of the previous day (xlsx) are
         /// written into the company's reports folder, mailed and recorded; a report type without a
         /// data source is recorded with its message; a users-by-access-point report (csv, not mailed) lists a card's access levels;
-        /// the DCD door and RCD status, schedule, device map and doors-by-tenant reports list their rows, and a door's access
+        /// the DCD door and RCD status, schedule, device map and doors-by-tenant reports list their rows, a
+        /// user's history over part of an archive (written by the archiving job) lists the archived rows inside its range only, and a door's access
         /// history (its filters stored as the schedule screen stores them) lists that door's DCD events only, as do the
         /// event monitor's report of the door and the Doors screen's access history.
         /// </summary>
@@ -41,7 +42,7 @@ namespace GalleLin.Tests.Reports
             SchedulerHostFixture.CreateDatabases(Prefix);
             using var smtp = SimpleSmtpServer.Start(FreePort());
             var folder = Directory.CreateTempSubdirectory("t30_reports").FullName;
-            foreach (var (name, value) in new[] { ("SmtpServer", "127.0.0.1"), ("SmtpServerPort", smtp.Configuration.Port.ToString()), ("SmtpEmail", "system@example.com"), ("ReportsPath", folder) })
+            foreach (var (name, value) in new[] { ("SmtpServer", "127.0.0.1"), ("SmtpServerPort", smtp.Configuration.Port.ToString()), ("SmtpEmail", "system@example.com"), ("ReportsPath", folder), ("UltraFoldersPath", folder), ("HistoricalLog", folder) })
                 Execute(Net, "INSERT INTO customeroptions(name, value) VALUES (@name, @value)", ("name", name), ("value", value));
             Execute(Net, "INSERT INTO tenants(id, name) VALUES (1, 'North Tower'), (2, 'South, Annex')");
             Execute(Net, "INSERT INTO timeperiods(id, name) VALUES (1, 'Office hours'); INSERT INTO accesslevels(id, name) VALUES (1, 'Staff'); "
@@ -56,7 +57,7 @@ namespace GalleLin.Tests.Reports
             foreach (var door in new[] { 7, 8 })
                 Execute(Log, "INSERT INTO events(eventcategoryid, eventid, objecttypeid, objectid, objectname, encodedcardnumber, facilitycode, hardwaretypeid, dateadd) "
                     + "VALUES (5, 1, @type, @door, @name, 0, 0, 1, @at)", ("type", (int)ObjectType.DCDDoor), ("door", door), ("name", "Event at door " + door), ("at", DateTime.Today.AddHours(-2)));
-            foreach (var (at, objectName) in new[] { (DateTime.Today.AddHours(-12), "Yesterday door"), (DateTime.Today.AddDays(-3), "Old door") })
+            foreach (var (at, objectName) in new[] { (DateTime.Today.AddHours(-12), "Yesterday door"), (DateTime.Today.AddDays(-3), "Old door"), (DateTime.Today.AddDays(-5), "Older door") })
                 Execute(Log, "INSERT INTO events(eventcategoryid, eventid, objecttypeid, objectid, objectname, encodedcardnumber, facilitycode, hardwaretypeid, dateadd) "
                     + "VALUES (1, 1, @type, 1, @name, 0, 1, 1, @at)", ("type", (int)ObjectType.Cardholder), ("name", objectName), ("at", at));
 
@@ -71,6 +72,11 @@ namespace GalleLin.Tests.Reports
                         Execute(Net, "INSERT INTO scheduleparameters(scheduleid, paramname, paramvalue) VALUES (@id, @name, @value)", ("id", id), ("name", name), ("value", value));
                     return id;
                 }
+                var archive = Convert.ToInt32(Scalar(Net, "INSERT INTO schedules(scheduletypeid, runonce, runonceon) VALUES (@type, true, @at) RETURNING id",
+                    ("type", (int)ScheduleTaskType.HistoricalLogArchiving), ("at", DateTime.Now.AddSeconds(2))));
+                Execute(Net, "INSERT INTO scheduleparameters(scheduleid, paramname, paramvalue) VALUES (@id, 'Months', '0'), (@id, 'Days', '2')", ("id", archive));
+                await client.GetRequiredService<ISchedule>().ScheduleChanged(1, archive);
+                Assert.True(await SchedulerHostFixture.WaitFor(() => Task.FromResult(Convert.ToInt64(Scalar(Log, "SELECT count(*) FROM logfiles")) == 1)));
                 int tenants = Schedule(("ReportID", "33"), ("ReportName", "Tenants"), ("Email", "ops@example.com"), ("EmailFileType", "3"));
                 int events = Schedule(("ReportID", "11"), ("ReportName", "Events Report"), ("Email", "ops@example.com"), ("EmailFileType", "2"),
                     ("DateTimeRangeOffset", TimeSpan.FromDays(-1).ToString("c")));
@@ -85,6 +91,8 @@ namespace GalleLin.Tests.Reports
                     [Schedule(("ReportID", "40"), ("ReportName", "Door by Tenants"), ("EmailFileType", "3"))] = "Door eight",
                     [Schedule(("ReportID", "42"), ("ReportName", "DCD Door History"), ("EmailFileType", "3"), ("DateTimeRangeFrom", DateTime.Today.AddDays(-3).ToString("u")),
                         ("DateTimeRangeTo", DateTime.Today.AddDays(1).AddSeconds(-1).ToString("u")), ("DateTimeRangeIsInclusive", "False"), ("DoorIDs", "8"), ("DoorNames", "Door eight"))] = "Event at door 8",
+                    [Schedule(("ReportID", "41"), ("ReportName", "User History"), ("EmailFileType", "3"), ("DateTimeRangeFrom", DateTime.Today.AddDays(-4).ToString("u")),
+                        ("DateTimeRangeTo", DateTime.Today.AddDays(-2).ToString("u")), ("ObjectIDs", "1"))] = "Old door",
                 };
                 foreach (var id in new[] { tenants, events, eventLog, users }.Concat(listed.Keys))
                     await client.GetRequiredService<ISchedule>().ScheduleChanged(1, id);
@@ -126,7 +134,7 @@ namespace GalleLin.Tests.Reports
                     Assert.Equal("", run.Error);
                     var lines = File.ReadAllLines(Path.Combine(folder, run.File));
                     Assert.Contains(lines, x => x.Contains(row));
-                    Assert.DoesNotContain(lines, x => x.Contains("door 7"));
+                    Assert.DoesNotContain(lines, x => x.Contains("door 7") || x.Contains("Older door"));
                 }
 
                 // The event monitor's report of door 8 and the Doors screen's access history of door 8, with the filters they pass.
