@@ -33,8 +33,8 @@ public partial class Reports {
 	}
 
 	/// <summary>
-	/// Statuses of the devices of one object type, one entry per device, from the device-map status
-	/// list; from/to bound the status time when they parse as dates.
+	/// Statuses of the devices of one object type, one entry per device (named from its DCD door or
+	/// RCD row), from the device-map status list; from/to bound the status time when they parse as dates.
 	/// </summary>
 	public async Task<List<DCDDeviceStatuses>> DCDDevicesStatuses(string DatabaseName, int CompanyID, int OperatorID, ObjectType objectType, string from, string to, int UTCTimeOffsetMinutes, IEnumerable<int> controllerIDs = null) {
 		logger.LogInformation($"{Helpers.GetFullName(this, nameof(DCDDevicesStatuses))}({objectType}, {from}, {to}, {UTCTimeOffsetMinutes})");
@@ -43,12 +43,17 @@ public partial class Reports {
 			bool hasFrom = DateTime.TryParse(from, out var dateFrom);
 			bool hasTo = DateTime.TryParse(to, out var dateTo);
 			var statuses = await serviceProvider.GetRequiredService<IDeviceMapHelper>().GetStatus(DatabaseName, null, objectType).ConfigureAwait(false);
+			((ICustomerDatabase)millenniumContext).ChangeDatabase(DatabaseName);
+			var names = objectType == ObjectType.DCDDoor
+				? (await millenniumContext.DCDDoors_GetListAsync(OperatorID: OperatorID).ConfigureAwait(false)).ToDictionary(x => x.ID, x => x.Name)
+				: (await millenniumContext.DCDRcds_GetListAsync(OperatorID: OperatorID).ConfigureAwait(false)).ToDictionary(x => x.ID, x => x.Name);
 			return statuses
 				.Where(x => ids == null || ids.Contains(x.ObjectID))
 				.Where(x => (!hasFrom || x.StatusDateTime.AddMinutes(UTCTimeOffsetMinutes) >= dateFrom) && (!hasTo || x.StatusDateTime.AddMinutes(UTCTimeOffsetMinutes) <= dateTo))
 				.GroupBy(x => x.ObjectID)
 				.Select(g => new DCDDeviceStatuses {
 					ID = g.Key,
+					Name = names.GetValueOrDefault(g.Key),
 					StatusDate = g.Max(x => x.StatusDateTime).AddMinutes(UTCTimeOffsetMinutes),
 					CurrentStatuses = g.ToList()
 				})

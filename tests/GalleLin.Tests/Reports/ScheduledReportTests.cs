@@ -31,7 +31,7 @@ namespace GalleLin.Tests.Reports
         /// At their time, a tenants report (csv) and an events report of the previous day (xlsx) are
         /// written into the company's reports folder, mailed and recorded; a report type without a
         /// data source is recorded with its message; a users-by-access-point report (csv, not mailed) lists a card's access levels;
-        /// the DCD door and RCD status, schedule, device map and doors-by-tenant reports list their rows, a
+        /// the DCD door and RCD status (each device named), schedule, device map and doors-by-tenant reports list their rows, a
         /// user's history over part of an archive (written by the archiving job) lists the archived rows inside its range only, and a door's access
         /// history (its filters stored as the schedule screen stores them) lists that door's DCD events only, as do the
         /// event monitor's report of the door and the Doors screen's access history.
@@ -84,8 +84,8 @@ namespace GalleLin.Tests.Reports
                 int users = Schedule(("ReportID", "38"), ("ReportName", "Users by Access Point"), ("EmailFileType", "3"));
                 var listed = new Dictionary<int, string>
                 {
-                    [Schedule(("ReportID", "29"), ("ReportName", "DCD Door Status"), ("EmailFileType", "3"))] = "8,,",
-                    [Schedule(("ReportID", "31"), ("ReportName", "DCD RCD Status"), ("EmailFileType", "3"))] = "1,,",
+                    [Schedule(("ReportID", "29"), ("ReportName", "DCD Door Status"), ("EmailFileType", "3"))] = "8,Door eight,",
+                    [Schedule(("ReportID", "31"), ("ReportName", "DCD RCD Status"), ("EmailFileType", "3"))] = "1,Gate RCD,",
                     [Schedule(("ReportID", "34"), ("ReportName", "Schedule"), ("EmailFileType", "3"), ("ScheduleTaskTypes", ((int)ScheduleTaskType.Reports).ToString()))] = ",Reports,0,True,Reports,OnceAt,",
                     [Schedule(("ReportID", "39"), ("ReportName", "Device Map"), ("EmailFileType", "3"))] = "Gate RCD",
                     [Schedule(("ReportID", "40"), ("ReportName", "Door by Tenants"), ("EmailFileType", "3"))] = "Door eight",
