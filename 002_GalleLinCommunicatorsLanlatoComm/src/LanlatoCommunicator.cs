@@ -302,7 +302,7 @@ namespace GalleLin.Communicators.LanlatoCommunicator
                 default:
                     // Types not handled here are logged as unsupported only when addressed to this
                     // communicator. Commands meant for other hardware are dropped silently.
-                    if (cmd.HardwareType == HardwareType.CommunicatorLanlato)
+                    if (cmd.HardwareType == HardwareType.Lanlato)
                     {
                         Common.CommonLog.Instance.WriteError($"{LanlatoCommunicator.Lanlato}[CID={CustomerID}].ProcessCommand(): Unsupported command {cmd}", null);
                     }

@@ -47,7 +47,7 @@ namespace GalleLin.Communicators.LanlatoCommunicator
         {
             var eventMessage = new HardwareEventMessage()
             {
-                HardwareTypeID = HardwareType.CommunicatorLanlato,
+                HardwareTypeID = HardwareType.Lanlato,
                 CompanyID = LanlatoCommunicator.Instance.CustomerID,
                 ObjectID = 0, // is Communicator boolen
                 ObjectTypeID = ObjectType.Communicator,
@@ -67,7 +67,7 @@ namespace GalleLin.Communicators.LanlatoCommunicator
         {
             var eventMessage = new HardwareEventMessage()
             {
-                HardwareTypeID = HardwareType.CommunicatorLanlato,
+                HardwareTypeID = HardwareType.Lanlato,
                 CompanyID = LanlatoCommunicator.Instance.CustomerID,
                 ObjectID = 0, // is Communicator boolen
                 ObjectTypeID = ObjectType.Communicator,
@@ -109,7 +109,7 @@ namespace GalleLin.Communicators.LanlatoCommunicator
 
             var eventMessage = new HardwareEventMessage()
             {
-                HardwareTypeID = HardwareType.CommunicatorLanlato,
+                HardwareTypeID = HardwareType.Lanlato,
                 CompanyID = LanlatoCommunicator.Instance.CustomerID,
                 ObjectID = deviceGroupID.ID,
                 ObjectTypeID = ObjectType.HardwareLock,
@@ -184,7 +184,7 @@ namespace GalleLin.Communicators.LanlatoCommunicator
 
             var eventMessage = new HardwareEventMessage()
             {
-                HardwareTypeID = HardwareType.CommunicatorLanlato,
+                HardwareTypeID = HardwareType.Lanlato,
                 CompanyID = LanlatoCommunicator.Instance.CustomerID, // свидетельствует о том что объект(см. ниже) принадлежит компании
                 ObjectID = lockId,
                 ObjectTypeID = ObjectType.HardwareLock,
@@ -212,7 +212,7 @@ namespace GalleLin.Communicators.LanlatoCommunicator
             var cardholder = dbCardholders is not null && dbCardholders.Any() ? dbCardholders.FirstOrDefault() : null;
             var eventMessage = new HardwareEventMessage()
             {
-                HardwareTypeID = HardwareType.CommunicatorLanlato,
+                HardwareTypeID = HardwareType.Lanlato,
                 CompanyID = LanlatoCommunicator.Instance.CustomerID, // свидетельствует о том что объект(см. ниже) принадлежит компании
                 OriginID = card.CardholderID,
                 OriginTypeID = ObjectType.Cardholder, // выполнено полномочиями

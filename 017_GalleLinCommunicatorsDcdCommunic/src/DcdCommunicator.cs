@@ -214,7 +214,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 				System.Diagnostics.Trace.WriteLine("Null State Value");
 			}
 			eventMessage.CompanyID = CustomerID;
-			eventMessage.HardwareTypeID = HardwareType.UlsWsCredentialCenter;
+			eventMessage.HardwareTypeID = HardwareType.DCD;
 			if ((DCDSettings.Default.LogDetail & LogDetailEnum.Time) != 0)
 			{
 				if (string.IsNullOrEmpty(eventMessage.AdditionalInfo))

@@ -88,7 +88,7 @@ namespace GalleLin.ReportCommon
                 case ReportTypes.DeviceMap: return await Rows(reportData.DeviceMap());
                 case ReportTypes.DoorByTenants: return await Rows(reportData.DoorByTenants(Int(ReportFilterNames.TenantID), Int(ReportFilterNames.ControllerID)));
                 case ReportTypes.HistoryUserByDateRange: return await Rows(reportData.SimpleHistoryReport(objects, CardholderType.Cardholder, HardwareType.AllHardware, FilterCategory.CardholderAccessReport));
-                case ReportTypes.HistoryDoorByDateRange: return await Rows(reportData.SimpleHistoryReport(objects, null, HardwareType.Engines, FilterCategory.CardholderAccessReport));
+                case ReportTypes.HistoryDoorByDateRange: return await Rows(reportData.SimpleHistoryReport(objects, null, HardwareType.DCD, FilterCategory.CardholderAccessReport));
                 case ReportTypes.HistoryCredentialCodeByDateRange: return await Rows(reportData.SimpleHistoryReport(objects, null, HardwareType.AllHardware, FilterCategory.Credentials, FilterCategory.All_System));
                 case ReportTypes.NotUsedAccessLevels: return await Rows(reportData.NotUsedAccessLevels(Int(ReportFilterNames.TenantID)));
                 case ReportTypes.TimePeriodsUsage: return await Rows(reportData.TimePeriodsUsage(f));

@@ -10,9 +10,8 @@ CREATE TABLE IF NOT EXISTS hardwaretypes (
     id integer PRIMARY KEY,
     name text
 );
--- The hardware types the code defines (025 HardwareType: each value once, by its first name; Default,
--- Engines, UlsWsCredentialCenter, CommunicatorLanlato and AllHardware are other names of Common, DCD,
--- Lanlato and None),
+-- The hardware types the code defines (025 HardwareType: each value once, by its first name; Default
+-- and AllHardware are other names of Common and None),
 -- which an event's hardware type joins.
 INSERT INTO hardwaretypes (id, name) VALUES
     (0, 'Common'),

@@ -81,7 +81,7 @@ namespace GalleLin.ReportServerCommon.Services
                         break;
                     case FilterCategory.CardholderAccessReport:
                         _CarholderIdToEmployeeId = cardholdersLight.ToDictionary(t => t.ID, t => t.EmployeeID);
-                        if (_Filter?.HardwareType == HardwareType.Engines)
+                        if (_Filter?.HardwareType == HardwareType.DCD)
                         {
                             // This overwrites ObjectIDs on the filter object the caller passed in,
                             // so the caller sees the change after Prepare returns.
@@ -370,7 +370,7 @@ namespace GalleLin.ReportServerCommon.Services
             try
             {
                 // Hardware names and ownership are loaded only when the company's license enables
-                // Engines hardware. Otherwise the maps stay empty, and name filling returns rows
+                // DCD hardware. Otherwise the maps stay empty, and name filling returns rows
                 // unchanged.
                 LicenseInfo lics = new LicenseInfo(_License.GetLicense(companyID));
 
@@ -381,7 +381,7 @@ namespace GalleLin.ReportServerCommon.Services
                 {
                     return _Mapper.Map<IList<Tenant>>(await millenniumContext.Tenants_GetListAsync(ID: null, OperatorID: operatorID));
                 });
-                if (lics.IsHardwareEnabled(HardwareType.Engines))
+                if (lics.IsHardwareEnabled(HardwareType.DCD))
                 {
                     // Sites are fetched once and handed to all four object types through
                     // Task.FromResult, which avoids repeating the same query.

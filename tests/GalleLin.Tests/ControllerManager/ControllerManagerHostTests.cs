@@ -96,6 +96,23 @@ namespace GalleLin.Tests.ControllerManager
             Assert.DoesNotContain(CommunicatorsHolder.Instance.Communicators, c => c.CompanyID == 2);
         }
 
+        /// <summary>
+        /// A communicators restart over gRPC (as the Restart communicators screen's request is sent) stops the company's DCD
+        /// communicator with a stop event naming it DCD; the unlicensed company loads none again.
+        /// </summary>
+        [Fact]
+        public async Task A_communicators_restart_stops_the_dcd_communicator_and_reports_it_by_its_name()
+        {
+            ControllerManagerHostFixture.LoadDcdBehindTheGate(2);
+            var restart = new GalleLin.Common.CommandMessage { CompanyID = 2, CommandID = HardwareCommands.CommunicatorsRestart };
+            restart.AdditionalParameters.Add(GalleLin.Common.CommandMessage.AdditionalParametersEnum.ListHardwareTypes, new[] { HardwareType.DCD });
+            await host.Client.SendCommandMessage(new[] { restart });
+            await Until(() => host.RoutingManager.Events.Any(e => e.CompanyID == 2));
+
+            Assert.Equal("DCD Communicator", Assert.Single(host.RoutingManager.Events, e => e.CompanyID == 2).ObjectName);
+            Assert.DoesNotContain(CommunicatorsHolder.Instance.Communicators, c => c.CompanyID == 2);
+        }
+
         [Fact]
         public async Task A_command_reaches_the_loaded_communicator_of_its_company_only()
         {

@@ -98,7 +98,7 @@ namespace GalleLin.Tests.Lanlato
             Assert.Equal(LanlatoJobFixture.LockID, doorState.ObjectID);
             Assert.Equal("Front door", doorState.ObjectName);
             Assert.EndsWith(".DOORSTATE_OPEN", doorState.StateValueID.Value);
-            Assert.Equal((int)HardwareType.CommunicatorLanlato, doorState.HardwareTypeID);
+            Assert.Equal((int)HardwareType.Lanlato, doorState.HardwareTypeID);
         }
 
         [Fact]

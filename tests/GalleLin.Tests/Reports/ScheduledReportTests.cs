@@ -32,7 +32,7 @@ namespace GalleLin.Tests.Reports
         /// written into the company's reports folder, mailed and recorded; a report type without a
         /// data source is recorded with its message; a users-by-access-point report (csv, not mailed) lists a card's access levels;
         /// the DCD door and RCD status, schedule, device map and doors-by-tenant reports list their rows, and a door's access
-        /// history (its filters stored as the schedule screen stores them) lists that door's DCD events only, as do the
+        /// history (its filters stored as the schedule screen stores them) lists that door's DCD events only (DCD in their hardware column), as do the
         /// event monitor's report of the door and the Doors screen's access history.
         /// </summary>
         [Fact]
@@ -84,7 +84,7 @@ namespace GalleLin.Tests.Reports
                     [Schedule(("ReportID", "39"), ("ReportName", "Device Map"), ("EmailFileType", "3"))] = "Gate RCD",
                     [Schedule(("ReportID", "40"), ("ReportName", "Door by Tenants"), ("EmailFileType", "3"))] = "Door eight",
                     [Schedule(("ReportID", "42"), ("ReportName", "DCD Door History"), ("EmailFileType", "3"), ("DateTimeRangeFrom", DateTime.Today.AddDays(-3).ToString("u")),
-                        ("DateTimeRangeTo", DateTime.Today.AddDays(1).AddSeconds(-1).ToString("u")), ("DateTimeRangeIsInclusive", "False"), ("DoorIDs", "8"), ("DoorNames", "Door eight"))] = "Event at door 8",
+                        ("DateTimeRangeTo", DateTime.Today.AddDays(1).AddSeconds(-1).ToString("u")), ("DateTimeRangeIsInclusive", "False"), ("DoorIDs", "8"), ("DoorNames", "Door eight"))] = "Event at door 8,0,0,,,DCD,",
                 };
                 foreach (var id in new[] { tenants, events, eventLog, users }.Concat(listed.Keys))
                     await client.GetRequiredService<ISchedule>().ScheduleChanged(1, id);

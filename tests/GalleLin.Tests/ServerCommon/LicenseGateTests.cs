@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Threading.Tasks;
+using GalleLin.Common;
 using GalleLin.DataProvider.Interfaces;
 using GalleLin.DataProvider.Models.MillenniumMaster;
 using GalleLin.ServerCommon;
@@ -31,6 +32,20 @@ namespace GalleLin.Tests.ServerCommon
             Assert.Empty(license.LicenseFeatureLevel);
             // A demo licence ends the check before the company database is read.
             Assert.Empty(await new ExTaskLicenseHelper(licenses, null, null).GetAllowedExTasks(1, "MillenniumNet1"));
+        }
+
+        /// <summary>
+        /// The client's view of a licence whose feature levels (as its key gives them) hold DCD and Lanlato
+        /// hardware: both hardware types are enabled, looked up by their names.
+        /// </summary>
+        [Fact]
+        public void Licensed_dcd_and_lanlato_hardware_is_enabled_in_the_clients_licence()
+        {
+            var license = new GalleLin.Common.License();
+            license.LicenseFeatureLevel[LicenseFeature.DCD] = 2;
+            license.LicenseFeatureLevel[LicenseFeature.Lanlato] = 1;
+
+            Assert.Equal(new[] { HardwareType.DCD, HardwareType.Lanlato }, new GalleLin.ClientCommon.WebServiceModels.LicenseInfo(license).GetAllowedHardwareTypes());
         }
 
         // Throwaway numbers: they only let FossKey start, so the stored value is what is checked.
