@@ -31,8 +31,6 @@ namespace GalleLin.Common
         Disabled = 12,
         Lost = 13,
         Nothing = 15,
-        // An alarm that has passed its trigger delay: the state the routing manager sets as Ready.
-        Passed = Ready,
         Ready = 17,
         Timeout = 18,
         Verified = 19,

@@ -506,7 +506,7 @@ namespace GalleLin.Services.RoutingManager
                     // Если это первичное событие или потерянное (§Ошибка пропуска потерянных значительного события в РМ·)
                     var firstEvent = routingLevel == fullMessage.RoutingLevel && fullMessage.AckCount == 0;
                     var lostEvent = fullMessage.AlarmState == AlarmState.Lost && routingLevel == RoutingLevel.Significant;
-                    var needRouting = firstEvent && (fullMessage.AlarmState == AlarmState.Passed || lostEvent);
+                    var needRouting = firstEvent && (fullMessage.AlarmState == AlarmState.Ready || lostEvent);
 
                     if (!needRouting)
                         continue;
