@@ -75,13 +75,32 @@ $$;
 
 CREATE OR REPLACE FUNCTION dcdsiteevents_getlist("SiteID" integer DEFAULT NULL)
 RETURNS TABLE (siteid integer, eventtypeid integer) LANGUAGE sql STABLE AS $$ SELECT 0, 0 WHERE false; $$;
+-- A card format's DCD layout (016's DCDCardFormat; CardTypeID the format's own): the bits of the
+-- facility and of the user (card) number in the full card number a site is sent.
+CREATE TABLE IF NOT EXISTS dcdcardformats (
+    cardformatid     integer PRIMARY KEY,
+    facilityidsize   smallint NOT NULL DEFAULT 0,
+    useridsize       smallint NOT NULL DEFAULT 0,
+    cardformatstring text
+);
+CREATE OR REPLACE FUNCTION dcdcardformats_modify("CardFormatID" integer, "FacilityIDSize" smallint, "UserIDSize" smallint, "CardFormatString" text)
+RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO dcdcardformats VALUES (dcdcardformats_modify."CardFormatID", dcdcardformats_modify."FacilityIDSize", dcdcardformats_modify."UserIDSize",
+        dcdcardformats_modify."CardFormatString")
+    ON CONFLICT (cardformatid) DO UPDATE SET facilityidsize = EXCLUDED.facilityidsize, useridsize = EXCLUDED.useridsize, cardformatstring = EXCLUDED.cardformatstring;
+$$;
+DROP FUNCTION IF EXISTS dcdcardformats_getlist(integer);
 CREATE OR REPLACE FUNCTION dcdcardformats_getlist("CardFormatID" integer DEFAULT NULL)
-RETURNS TABLE (id integer) LANGUAGE sql STABLE AS $$ SELECT 0 WHERE false; $$;
+RETURNS TABLE (id integer, facilityidsize smallint, useridsize smallint, cardformatstring text, cardtypeid smallint)
+LANGUAGE sql STABLE AS $$
+    SELECT c.id, f.facilityidsize, f.useridsize, f.cardformatstring, c.cardtypeid
+    FROM dcdcardformats f JOIN cardformats c ON c.id = f.cardformatid
+    WHERE dcdcardformats_getlist."CardFormatID" IS NULL OR c.id = dcdcardformats_getlist."CardFormatID";
+$$;
 CREATE OR REPLACE FUNCTION dcdholidaysmap_getlist("SiteID" integer DEFAULT NULL)
 RETURNS TABLE (siteid integer) LANGUAGE sql STABLE AS $$ SELECT 0 WHERE false; $$;
 CREATE OR REPLACE FUNCTION dcdtimeperiodsmap_getlist("SiteID" integer DEFAULT NULL)
-RETURNS TABLE (siteid integer) LANGUAGE sql STABLE AS $$ SELECT 0 WHERE false; $$;
-CREATE OR REPLACE FUNCTION dcdaccesslevelobjectsmap_getlist("SiteID" integer DEFAULT NULL)
 RETURNS TABLE (siteid integer) LANGUAGE sql STABLE AS $$ SELECT 0 WHERE false; $$;
 CREATE OR REPLACE FUNCTION parkinggates_getblokedlist("ObjectTypeID" smallint DEFAULT NULL)
 RETURNS TABLE (objectid integer) LANGUAGE sql STABLE AS $$ SELECT 0 WHERE false; $$;
@@ -618,6 +637,19 @@ LANGUAGE sql STABLE AS $$
     LEFT JOIN dcddoorcardformats f ON f.doorid = d.id
     WHERE (accesslevelobjects_dcdgetlist."siteID" IS NULL OR d.controllerid = accesslevelobjects_dcdgetlist."siteID")
       AND (accesslevelobjects_dcdgetlist."accessLevelID" IS NULL OR o.accesslevelid = accesslevelobjects_dcdgetlist."accessLevelID");
+$$;
+-- The same for 017's older access-level map (016's DCDAccessLevelObjectsMap): FormatNumber the
+-- format's slot on the door's reader, DateUpdate the access level's last map update
+-- (dcdaccesslevelobjectsmap_update).
+DROP FUNCTION IF EXISTS dcdaccesslevelobjectsmap_getlist(integer);
+CREATE OR REPLACE FUNCTION dcdaccesslevelobjectsmap_getlist("SiteID" integer DEFAULT NULL)
+RETURNS TABLE (siteid integer, accesslevelid integer, timeperiodid integer, readertype integer, keypadenabled boolean, cardformatid integer,
+    formatnumber smallint, objectid integer, objecttypeid integer, dateupdate timestamp)
+LANGUAGE sql STABLE AS $$
+    SELECT o.siteid, o.accesslevelid, o.timeperiodid, o.readertype, o.keypadenabled, o.cardformatid, o.rownumber::smallint, o.objectid,
+           o.objecttypeid, m.datedownload
+    FROM accesslevelobjects_dcdgetlist(dcdaccesslevelobjectsmap_getlist."SiteID") o
+    LEFT JOIN dcdaccesslevelobjectsmapdownloads m ON m.accesslevelid = o.accesslevelid;
 $$;
 
 -- The card counts a device's dashboard shows: those the device holds and those the database gives it.

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Numerics;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading.Tasks;
@@ -15,12 +16,14 @@ namespace GalleLin.Tests.DcdCommunicator
     /// <summary>
     /// The DCD communicator (017) behind the controller manager (CommunicatorJobFixture), with a
     /// stand-in DCD site on loopback (stubs/DcdDevice). The company database holds one online site
-    /// at the stand-in's port and one door mapped to it; a door just added (configured and mapped,
-    /// not yet downloaded) and a door just removed (its map row offline, not yet downloaded).
+    /// at the stand-in's port and one door mapped to it, whose Wiegand reader takes the site's card
+    /// format (34 bits: 8 of facility, 24 of card) in its first slot; a door just added (configured
+    /// and mapped, not yet downloaded) and a door just removed (its map row offline, not yet
+    /// downloaded).
     /// </summary>
     public sealed class DcdJobFixture : CommunicatorJobFixture
     {
-        public const int SiteID = 1, DoorID = 5, AddedDoorID = 6, RemovedDoorID = 8;
+        public const int SiteID = 1, DoorID = 5, AddedDoorID = 6, RemovedDoorID = 8, CardFormatID = 2;
         public const ushort SiteAddress = 7;
         public const byte DoorAddress = 3, AddedDoorAddress = 4, RemovedDoorAddress = 9;
         public const int SiteBoard = 127;
@@ -34,7 +37,8 @@ namespace GalleLin.Tests.DcdCommunicator
             await Execute(net, $"INSERT INTO dcdsites (id, address, sortid, name, hwoptions, timeout, controllertohost, ipaddress, ipport, online, timezoneid, daylightsavingenabled, useencryption) VALUES ({SiteID}, {SiteAddress}, 1, 'Site', 0, 5000, false, '127.0.0.1', @p0, true, 'UTC', false, false)", (short)Device.Port);
             // The door (its own owner) and the site itself, which the site reports as board 127.
             await Execute(net, $"INSERT INTO dcddevicemap (objectid, deviceaddr, controllerid, controlleraddr, objecttypeid, stateid, name) VALUES ({DoorID}, {DoorAddress}, {SiteID}, {SiteAddress}, {(int)ObjectType.DCDDoor}, 0, @p0), ({SiteID}, {SiteBoard}, {SiteID}, {SiteAddress}, {(int)ObjectType.DCDSite}, 0, 'Site')", "Door");
-            await Execute(net, $"INSERT INTO dcddoors (id, name, controllerid, address) VALUES ({AddedDoorID}, 'Added door', {SiteID}, {AddedDoorAddress})");
+            await Execute(net, $"INSERT INTO dcddoors (id, name, controllerid, address, readertype) VALUES ({DoorID}, 'Door', {SiteID}, {DoorAddress}, {(int)GalleLin.Common.DCD.ReaderType.Wiegand}), ({AddedDoorID}, 'Added door', {SiteID}, {AddedDoorAddress}, 0)");
+            await Execute(net, $"INSERT INTO cardformats (id, name, cardtypeid) VALUES ({CardFormatID}, 'DCD 34', {(int)CardFormatType.Wiegand}); SELECT dcdcardformats_modify({CardFormatID}, 8::smallint, 24::smallint, @p0); INSERT INTO dcddoorcardformats VALUES ({DoorID}, {CardFormatID}, 1)", "e" + new string('E', 16) + new string('O', 16) + "o");
             await Execute(net, $"INSERT INTO dcddevicemap (objectid, deviceaddr, controllerid, controlleraddr, objecttypeid, stateid, dateupdate, name) VALUES ({AddedDoorID}, {AddedDoorAddress}, {SiteID}, {SiteAddress}, {(int)ObjectType.DCDDoor}, 0, now(), 'Added door'), ({RemovedDoorID}, {RemovedDoorAddress}, {SiteID}, {SiteAddress}, {(int)ObjectType.DCDDoor}, 2, now(), 'Removed door')");
         }
 
@@ -87,8 +91,31 @@ namespace GalleLin.Tests.DcdCommunicator
                 type.GetField("bMode").SetValue(cmd, Enum.Parse(type.GetNestedType("OverrideMode"), "Unlocked"));
                 type.GetField("bHours").SetValue(cmd, (byte)24);
             }
-            var packet = type.GetMethod("GetRequestPacket").Invoke(cmd, null);
+            return Buffer(cmd);
+        }
+
+        private static byte[] Buffer(object cmd)
+        {
+            var packet = cmd.GetType().GetMethod("GetRequestPacket").Invoke(cmd, null);
             return (byte[])packet.GetType().GetProperty("Buffer").GetValue(packet);
+        }
+
+        /// <summary>
+        /// The frame 017's driver builds to give the site a card for the door at all times (SITEDUPDATEUSER,
+        /// time zone 0): its full number in the reader's first Wiegand format.
+        /// </summary>
+        private static byte[] CardFrame(long fullCardNumber)
+        {
+            var type = Driver.GetType("GalleLin.Communicators.DcdCommunicator.Driver.SITEDUPDATEUSER");
+            var cmd = Activator.CreateInstance(type, true);
+            type.GetField("wSiteNumber").SetValue(cmd, DcdJobFixture.SiteAddress);
+            ((bool[])type.GetField("DoorMap").GetValue(cmd))[DcdJobFixture.DoorAddress] = true;
+            var suc = type.GetField("suc").GetValue(cmd);
+            var signifier = suc.GetType().GetField("bSignifier");
+            signifier.SetValue(suc, Enum.Parse(signifier.FieldType, "Wiegand1"));
+            suc.GetType().GetField("FullCardNumber").SetValue(suc, new BigInteger(fullCardNumber));
+            type.GetField("suc").SetValue(cmd, suc);
+            return Buffer(cmd);
         }
 
         /// <summary>Whether the site gets the frame: the driver polls it all the time, so the frame is looked for among the others, up to a deadline.</summary>
@@ -195,6 +222,23 @@ namespace GalleLin.Tests.DcdCommunicator
             Assert.Equal("Site", names.GetType().GetMethod("GetObjectName").Invoke(names, new object[] { received.ObjectID, (ObjectType)received.ObjectTypeID }));
 
             Assert.Null(await fixture.EventAsync(e => e.StateValueID == null));
+        }
+
+        /// <summary>
+        /// A card of the site's format whose access level holds the door as the client stores it
+        /// (Door of DCD): the door's download (017's older card download, as unlicensed) gives the
+        /// site the card for the door.
+        /// </summary>
+        [Fact]
+        public async Task A_door_download_gives_the_site_a_card_whose_access_level_holds_the_door()
+        {
+            var (_, card) = fixture.CardWithAccessTo(DcdJobFixture.DoorID);
+            TestDatabase.Execute("dcdtest MillenniumNet", "UPDATE cards SET cardformat = @f WHERE id = @c", ("f", DcdJobFixture.CardFormatID), ("c", card));
+
+            await fixture.Send(HardwareCommands.FullDownload, ObjectType.DCDDoor, DcdJobFixture.DoorID);
+
+            // Facility 1 above the 24 bits of card 930001.
+            Assert.True(SiteGets(CardFrame((1L << 24) + 930001)));
         }
 
         [Fact]
