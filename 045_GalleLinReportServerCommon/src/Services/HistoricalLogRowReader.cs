@@ -19,6 +19,14 @@ internal static class HistoricalLogRowReader
     {
         var objectIDs = filter.ObjectIDs?.ToHashSet();
         var objectTypes = filter.GetObjectTypes().ToHashSet();
+        // A row is kept when its DateAdd lies in the range (from included, to not, as
+        // HistoricalLog_Search keeps the database rows); when the range is not inclusive, its time
+        // of day must also lie in the daily window, so 08:00 to 17:00 keeps a 09:30 event on any
+        // date of the range. A window whose end is earlier than its start, such as 22:00 to 06:00,
+        // matches nothing.
+        bool Kept(HistoricalLogRowReport row) => row.DateAdd >= filter.DateTimeRangeFrom && row.DateAdd < filter.DateTimeRangeTo
+            && (filter.DateTimeRangeIsInclusive
+                || (row.LocalTime.TimeOfDay >= filter.DateTimeRangeFrom.TimeOfDay && row.LocalTime.TimeOfDay <= filter.DateTimeRangeTo.TimeOfDay));
         HistoricalLogRowReport historicalLogRow = null;
         while (source.Read())
         {
@@ -27,23 +35,9 @@ internal static class HistoricalLogRowReader
             switch (source.Name)
             {
                 case "Log":
-                    // A non-null row here has passed every filter checked so far. It is kept when
-                    // its DateAdd lies in the range (from included, to not, as HistoricalLog_Search
-                    // keeps the database rows); when the range is not inclusive, its time of day
-                    // must also lie in the daily window, so 08:00 to 17:00 keeps a 09:30 event on
-                    // any date of the range. A window whose end is earlier than its start, such as
-                    // 22:00 to 06:00, matches nothing.
-                    if (historicalLogRow != null)
-                    {
-                        if (historicalLogRow.DateAdd < filter.DateTimeRangeFrom || historicalLogRow.DateAdd >= filter.DateTimeRangeTo)
-                            historicalLogRow = null;
-                        else if (filter.DateTimeRangeIsInclusive)
-                            yield return normalizer.Normalize(historicalLogRow);
-                        else if (historicalLogRow.LocalTime.TimeOfDay >= filter.DateTimeRangeFrom.TimeOfDay && historicalLogRow.LocalTime.TimeOfDay <= filter.DateTimeRangeTo.TimeOfDay)
-                            yield return normalizer.Normalize(historicalLogRow);
-                        else
-                            historicalLogRow = null;
-                    }
+                    // A non-null row here has passed every filter checked so far.
+                    if (historicalLogRow != null && Kept(historicalLogRow))
+                        yield return normalizer.Normalize(historicalLogRow);
 
                     // Every row gets the filter's timezone offset before its fields are read, so
                     // LocalTime on the row is computed with that offset.
@@ -210,12 +204,8 @@ internal static class HistoricalLogRowReader
         }
 
         // The last row has no following "Log" to trigger its output, so it is emitted here using
-        // the same range and time-of-day rules.
-        if (historicalLogRow == null || historicalLogRow.DateAdd < filter.DateTimeRangeFrom || historicalLogRow.DateAdd >= filter.DateTimeRangeTo)
-            yield break;
-        if (filter.DateTimeRangeIsInclusive)
-            yield return normalizer.Normalize(historicalLogRow);
-        else if (historicalLogRow.LocalTime.TimeOfDay >= filter.DateTimeRangeFrom.TimeOfDay && historicalLogRow.LocalTime.TimeOfDay <= filter.DateTimeRangeTo.TimeOfDay)
+        // the same rule.
+        if (historicalLogRow != null && Kept(historicalLogRow))
             yield return normalizer.Normalize(historicalLogRow);
     }
 }
