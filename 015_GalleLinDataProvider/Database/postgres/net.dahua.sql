@@ -31,7 +31,8 @@ CREATE TABLE IF NOT EXISTS accesslevelobjects (
     hardwaretypeid integer NOT NULL,
     timeperiodid   integer
 );
--- The door by its id and hardware type (an access level keeps its own object kinds, AccessLevelObjectType).
+-- The door as an access level holds it: AccessLevelObjectType.Door 1 with its id and hardware type (a floor of
+-- the same id is not it); the ObjectTypeID asked (the door's ObjectType) is not used.
 CREATE OR REPLACE FUNCTION dahuacamera_getcars("DoorID" integer, "HardwareTypeID" integer, "ObjectTypeID" integer)
 RETURNS TABLE ("LicensePlate" text, "ActivationDate" timestamp, "ExpirationDate" timestamp, "CardNumber" text, "OwnerName" text)
 LANGUAGE sql STABLE AS $$
@@ -40,7 +41,7 @@ LANGUAGE sql STABLE AS $$
     JOIN cardaccesslevels a ON a.accesslevelid = o.accesslevelid
     JOIN cards c ON c.id = a.cardid AND c.active
     JOIN cardholders h ON h.id = c.cardholderid
-    WHERE o.objectid = $1 AND o.hardwaretypeid = $2 AND coalesce(h.licenseplateno, '') <> '';
+    WHERE o.objecttypeid = 1 AND o.objectid = $1 AND o.hardwaretypeid = $2 AND coalesce(h.licenseplateno, '') <> '';
 $$;
 
 CREATE TABLE IF NOT EXISTS dahuacameracars (

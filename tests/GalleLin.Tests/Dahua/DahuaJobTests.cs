@@ -29,7 +29,12 @@ namespace GalleLin.Tests.Dahua
             await TestDatabase.ExecuteAsync(net, "INSERT INTO cardholders (id, firstname, lastname, licenseplateno) VALUES (1, 'John', 'Smith', 'AB123CD')");
             await TestDatabase.ExecuteAsync(net, "INSERT INTO cards (id, cardholderid, cardnumber, encodedcardnumber, activationdate, expirationdate) VALUES (1, 1, 1, 4242, '2025-01-01 09:30', '2030-01-01 18:30')");
             await TestDatabase.ExecuteAsync(net, "INSERT INTO cardaccesslevels (cardid, accesslevelid, accesslevelnameid) VALUES (1, 7, 7)");
-            await TestDatabase.ExecuteAsync(net, "INSERT INTO accesslevelobjects (accesslevelid, objectid, objecttypeid, hardwaretypeid) VALUES (7, @p0, 1, @p1)", DoorID, (int)HardwareType.DCD);
+            await TestDatabase.ExecuteAsync(net, "INSERT INTO accesslevelobjects (accesslevelid, objectid, objecttypeid, hardwaretypeid) VALUES (7, @p0, @p1, @p2)", DoorID, (int)AccessLevelObjectType.Door, (int)HardwareType.DCD);
+            // A second car whose level holds only the DCD floor of the door's id: not a car of the door.
+            await TestDatabase.ExecuteAsync(net, "INSERT INTO cardholders (id, firstname, lastname, licenseplateno) VALUES (2, 'Jane', 'Doe', 'GT700GG')");
+            await TestDatabase.ExecuteAsync(net, "INSERT INTO cards (id, cardholderid, cardnumber, encodedcardnumber, activationdate, expirationdate) VALUES (2, 2, 1, 4343, '2025-01-01 09:30', '2030-01-01 18:30')");
+            await TestDatabase.ExecuteAsync(net, "INSERT INTO cardaccesslevels (cardid, accesslevelid, accesslevelnameid) VALUES (2, 8, 8)");
+            await TestDatabase.ExecuteAsync(net, "INSERT INTO accesslevelobjects (accesslevelid, objectid, objecttypeid, hardwaretypeid) VALUES (8, @p0, @p1, @p2)", DoorID, (int)AccessLevelObjectType.Floor, (int)HardwareType.DCD);
             await host.StartHostAsync();
         }
 
@@ -53,7 +58,7 @@ namespace GalleLin.Tests.Dahua
             Assert.EndsWith(".LicensePlateDetected", plate.StateValueID.Value);
             Assert.Equal(1, plate.ObjectID);
 
-            // The door's cars, sent to the camera as its white list, are then kept as the camera's list.
+            // The door's cars (not the floor's), sent to the camera as its white list, are then kept as the camera's list.
             await ExTaskJobHost.WaitUntil(() => camera.WhiteList.Count > 0);
             var car = Assert.Single(camera.WhiteList);
             Assert.Equal(("AB123CD", "4242", "John Smith", "2030-01-01 18:30:00"), (car["Plate No."], car["Card No."], car["Owner Name"], car["End Time"]));
