@@ -86,7 +86,7 @@ namespace GalleLin.Services.Scheduler
                         folder = filesHelper.CreateTempDirectory();
                     Directory.CreateDirectory(folder);
 
-                    var work = filesHelper.CreateTempDirectory();
+                    var work = filesHelper.CreateNewTempDirectory();
                     var zipName = Path.Combine(folder, $"{FileNamePrefix}{company.DatabaseName}_{DateTime.Now:yyyyMMddHHmmss}.zip");
                     using (var zip = ZipFile.Open(zipName, ZipArchiveMode.Create))
                     {
@@ -118,7 +118,7 @@ namespace GalleLin.Services.Scheduler
                 {
                     using var scope = factory.CreateScope();
                     var company = await GetCompany(scope, CompanyID).ConfigureAwait(false);
-                    var work = filesHelper.CreateTempDirectory();
+                    var work = filesHelper.CreateNewTempDirectory();
                     ZipFile.ExtractToDirectory(BackupFile, work, true);
                     await RestoreOne(scope, company.DatabaseName, Path.Combine(work, company.DatabaseName + ".backup"), token).ConfigureAwait(false);
                     if (RestoreHistoricalLog)

@@ -493,7 +493,8 @@ namespace GalleLin.Tests.Scheduler
         /// <summary>
         /// A company whose databases have the default names (with spaces, as
         /// "MillenniumNet - Prototype") is backed up into a zip of both databases and restored from
-        /// it: a cardholder added after the backup is gone again.
+        /// it: a cardholder added after the backup is gone again. Another job's file in the shared
+        /// temp folder outlives both, and with no DatabaseBackupPath the zip stays in that folder.
         /// </summary>
         [Fact]
         public async Task BackupRestore_DefaultDatabaseNames()
@@ -504,26 +505,31 @@ namespace GalleLin.Tests.Scheduler
             Execute("t14_MillenniumMaster", "INSERT INTO companies(id, name, databasename, historicallog) VALUES (2, 'Company 2', @net, @log) ON CONFLICT (id) DO NOTHING",
                 ("net", net), ("log", log));
             var folder = Directory.CreateTempSubdirectory("t14_backup").FullName;
+            string id = Path.GetFileName(folder), shared = Path.Combine(Path.GetTempPath(), "MillenniumGalleLin"), other = Path.Combine(shared, id + ".log");
+            Directory.CreateDirectory(shared);
+            File.WriteAllText(other, "another job's file");
             Execute(net, "INSERT INTO customeroptions(name, value) VALUES (@name, @value)", ("name", CustomerOption.DatabaseBackupPath.ToString()), ("value", folder));
             Execute(net, "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('Before', 'Backup', '')");
             var backup = fixture.Client.GetRequiredService<IBackupRestoreDatabase>();
 
             Assert.True(await backup.BackupDatabase(2, false, "t14_"));
 
-            string zipName = null;
-            Assert.True(await SchedulerHostFixture.WaitFor(() =>
+            // The one zip of the pattern in the folder once it holds both databases, else null.
+            string Zip(string dir, string pattern)
             {
                 try
                 {
-                    zipName = Directory.GetFiles(folder, "*.zip").Single();
-                    using var zip = System.IO.Compression.ZipFile.OpenRead(zipName);
-                    return Task.FromResult(zip.Entries.Select(x => x.Name).OrderBy(x => x).SequenceEqual(new[] { log + ".backup", net + ".backup" }));
+                    var name = Directory.GetFiles(dir, pattern).Single();
+                    using var zip = System.IO.Compression.ZipFile.OpenRead(name);
+                    return zip.Entries.Select(x => x.Name).OrderBy(x => x).SequenceEqual(new[] { log + ".backup", net + ".backup" }) ? name : null;
                 }
                 catch (Exception e) when (e is IOException || e is InvalidDataException || e is InvalidOperationException)
                 {
-                    return Task.FromResult(false);
+                    return null;
                 }
-            }));
+            }
+            string zipName = null;
+            Assert.True(await SchedulerHostFixture.WaitFor(() => Task.FromResult((zipName = Zip(folder, "*.zip")) != null)));
 
             Execute(net, "INSERT INTO cardholders(firstname, lastname, employeeid) VALUES ('After', 'Backup', '')");
             Assert.True(await backup.RestoreDatabase(2, zipName, true));
@@ -534,13 +540,23 @@ namespace GalleLin.Tests.Scheduler
                 try
                 {
                     return Task.FromResult(Convert.ToInt64(Scalar(net, "SELECT count(*) FROM cardholders WHERE firstname = 'After'")) == 0
-                        && Convert.ToInt64(Scalar(net, "SELECT count(*) FROM cardholders WHERE firstname = 'Before'")) == 1);
+                        && Convert.ToInt64(Scalar(net, "SELECT count(*) FROM cardholders WHERE firstname = 'Before'")) == 1
+                        && Convert.ToInt64(Scalar(net, "SELECT count(*) FROM customeroptions WHERE name = @name", ("name", CustomerOption.DatabaseBackupPath.ToString()))) == 1);
                 }
                 catch (PostgresException)
                 {
                     return Task.FromResult(false);
                 }
             }));
+
+            // The option is restored, so its delete holds; jobs run one at a time, so once this zip is whole the backup and restore above are over.
+            Execute(net, "DELETE FROM customeroptions WHERE name = @name", ("name", CustomerOption.DatabaseBackupPath.ToString()));
+            Assert.True(await backup.BackupDatabase(2, false, id));
+            Assert.True(await SchedulerHostFixture.WaitFor(() => Task.FromResult((zipName = Zip(shared, id + "*.zip")) != null)));
+            Assert.True(File.Exists(other));
+            Assert.True(File.Exists(zipName));
+            File.Delete(zipName);
+            File.Delete(other);
         }
     }
 }
