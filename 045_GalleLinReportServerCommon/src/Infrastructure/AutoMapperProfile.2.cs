@@ -148,6 +148,7 @@ public partial class AutoMapperProfile : Profile
         CreateMap<DataProvider.Models.MillenniumNet.Reports.CardsWithOverlappedAccessLevel, ReportCommon.Models.CardWithOverlappedAccessLevels>();
         CreateMap<DataProvider.Models.MillenniumNet.Reports.OperatorList, ReportCommon.Models.ReportOperator>();
         CreateMap<DataProvider.Models.MillenniumNet.Reports.DoorByTenant, ReportCommon.Models.DoorByTenant>();
+        CreateMap<DataProvider.Models.MillenniumNet.Reports.DoorsConfig, ReportCommon.Models.DCDDoorConfig>();
 
         // The report's MiddleInitial takes the record's MiddleName. The reverse map writes the
         // model's MiddleInitial into the record's MiddleInitial, not into MiddleName, so a round
