@@ -397,10 +397,32 @@ BEGIN
 END;
 $$;
 
--- Configuration and status reports of the DCD devices (net.dcd.sql): the elevators with their
--- site's elevator card formats, the elevators' status, the inputs (door and elevator alarms) and
--- the outputs (RCD relays), each on the report screen's name range. (rpt_DoorsConfig is not here:
--- 016's DoorsConfig has no properties to read into.)
+-- Configuration and status reports of the DCD devices (net.dcd.sql): the doors with their settings
+-- (time periods by name) on the report's tenant, site and door, where null means any; the elevators
+-- with their site's elevator card formats, the elevators' status, the inputs (door and elevator
+-- alarms) and the outputs (RCD relays), each on the report screen's name range.
+CREATE OR REPLACE FUNCTION rpt_doorsconfig("TenantID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL, "DoorID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
+RETURNS TABLE (name text, description text, online boolean, address smallint, lockdevicetype integer, readertype integer, keypadenabled boolean,
+    doorpin integer, pinonlytimeperiod text, cardonlytimeperiod text, alarmmode integer, abamode integer, weigandmode integer,
+    firstrelaymode integer, firstrelayactivationtimeperiod text, firstrelayactiveseconds smallint, firstrelayrexactive boolean,
+    secondrelaymode integer, secondrelayactivationtimeperiod text, secondrelayactiveseconds smallint, sendrequesttoexit boolean,
+    sendrequesttoexittimeperiod text, antipassbackmode integer, togglemode boolean, toggletimeperiod text)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT d.name, d.description, d.online, d.address, d.lockdevicetype, d.readertype, d.keypadenabled, d.doorpin,
+        (SELECT p.name FROM timeperiods p WHERE p.id = d.pinonlytimeperiod), (SELECT p.name FROM timeperiods p WHERE p.id = d.cardonlytimeperiod),
+        d.alarmmode, d.abamode, d.weigandmode, d.firstrelaymode, (SELECT p.name FROM timeperiods p WHERE p.id = d.firstrelayactivationtimeperiod),
+        d.firstrelayactiveseconds, d.rexactivefirstrelay, d.secondrelaymode, (SELECT p.name FROM timeperiods p WHERE p.id = d.secondrelayactivationtimeperiod),
+        d.secondrelayactiveseconds, d.sendrequesttoexit, (SELECT p.name FROM timeperiods p WHERE p.id = d.sendrequesttoexittimeperiod),
+        d.antipassbackmode, d.togglemode, (SELECT p.name FROM timeperiods p WHERE p.id = d.toggletimeperiod)
+    FROM dcddoors d
+    WHERE ("TenantID" IS NULL OR d.tenantid = "TenantID") AND ("SiteID" IS NULL OR d.controllerid = "SiteID")
+      AND ("DoorID" IS NULL OR d.id = "DoorID")
+    ORDER BY d.name;
+END;
+$$;
+
 CREATE OR REPLACE FUNCTION rpt_elevatorsconfig("From" text DEFAULT NULL, "To" text DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
 RETURNS TABLE (name text, site text, online boolean, address smallint, readertype integer, cardformat text, weigandmode integer, abamode integer)
 LANGUAGE plpgsql STABLE AS $$

@@ -31,7 +31,9 @@ namespace GalleLin.Tests.Reports
         /// At their time, a tenants report (csv) and an events report of the previous day (xlsx) are
         /// written into the company's reports folder, mailed and recorded; a report type without a
         /// data source is recorded with its message; a users-by-access-point report (csv, not mailed) lists a card's access levels;
-        /// the DCD door and RCD status (each device named), schedule, device map and doors-by-tenant reports list their rows, a
+        /// the DCD door and RCD status (each device named), schedule, device map and doors-by-tenant reports list their rows, the DCD
+        /// doors' configuration (7) lists each door's settings and time period names, narrowed by its door or controller filter
+        /// (so too on the client's report path), a
         /// user's history over part of an archive (written by the archiving job) lists the archived rows inside its range only, and a door's access
         /// history (its filters stored as the schedule screen stores them) lists that door's DCD events only (DCD in their hardware column), as do the
         /// event monitor's report of the door and the Doors screen's access history.
@@ -49,8 +51,8 @@ namespace GalleLin.Tests.Reports
                 + "INSERT INTO accesslevelobjects(accesslevelid, objectid, objecttypeid, hardwaretypeid, timeperiodid) VALUES (1, 1, 1, 1, 1); "
                 + "INSERT INTO cardholders(id, firstname, lastname) VALUES (1, 'Ann', 'Lee'); INSERT INTO cards(id, cardholderid, cardnumber, encodedcardnumber) VALUES (1, 1, 1, 1001); "
                 + "INSERT INTO cardaccesslevels(cardid, accesslevelid, accesslevelnameid) VALUES (1, 1, 1); "
-                + "INSERT INTO dcdsites(id, name, tenantid) VALUES (1, 'Lobby site', 1); "
-                + "INSERT INTO dcddoors(id, name, tenantid, controllerid) VALUES (7, 'Door seven', 1, 1), (8, 'Door eight', 1, 1); "
+                + "INSERT INTO dcdsites(id, name, tenantid) VALUES (1, 'Lobby site', 1), (2, 'Garage site', 1); "
+                + "INSERT INTO dcddoors(id, name, tenantid, controllerid, address, cardonlytimeperiod) VALUES (7, 'Door seven', 1, 2, 1, 0), (8, 'Door eight', 1, 1, 2, 1); "
                 + "INSERT INTO dcdrcds(id, name, tenantid, controllerid) VALUES (1, 'Gate RCD', 1, 1)");
             foreach (var (id, type, category) in new[] { (8, ObjectType.DCDDoor, EventStateIDs.DCDDoorStatus), (1, ObjectType.DCDRcd, EventStateIDs.DCDRcdStatus) })
                 Execute(Net, "SELECT objectstatus_update(@id, @category, @type, 1)", ("id", id), ("category", (int)category), ("type", (int)type));
@@ -82,10 +84,12 @@ namespace GalleLin.Tests.Reports
                     ("DateTimeRangeOffset", TimeSpan.FromDays(-1).ToString("c")));
                 int eventLog = Schedule(("ReportID", "105"), ("ReportName", "EventLog"), ("EmailFileType", "0"));
                 int users = Schedule(("ReportID", "38"), ("ReportName", "Users by Access Point"), ("EmailFileType", "3"));
+                int doorsConfig = Schedule(("ReportID", "7"), ("ReportName", "Doors Configuration"), ("EmailFileType", "3"), ("DoorID", "8"));
                 var listed = new Dictionary<int, string>
                 {
                     [Schedule(("ReportID", "29"), ("ReportName", "DCD Door Status"), ("EmailFileType", "3"))] = "8,Door eight,",
                     [Schedule(("ReportID", "31"), ("ReportName", "DCD RCD Status"), ("EmailFileType", "3"))] = "1,Gate RCD,",
+                    [doorsConfig] = "Door eight,,True,2,Undefined,Undefined,None,None,False,0,,Office hours,",
                     [Schedule(("ReportID", "34"), ("ReportName", "Schedule"), ("EmailFileType", "3"), ("ScheduleTaskTypes", ((int)ScheduleTaskType.Reports).ToString()))] = ",Reports,0,True,Reports,OnceAt,",
                     [Schedule(("ReportID", "39"), ("ReportName", "Device Map"), ("EmailFileType", "3"))] = "Gate RCD",
                     [Schedule(("ReportID", "40"), ("ReportName", "Door by Tenants"), ("EmailFileType", "3"))] = "Door eight",
@@ -134,7 +138,7 @@ namespace GalleLin.Tests.Reports
                     Assert.Equal("", run.Error);
                     var lines = File.ReadAllLines(Path.Combine(folder, run.File));
                     Assert.Contains(lines, x => x.Contains(row));
-                    Assert.DoesNotContain(lines, x => x.Contains("door 7") || x.Contains("Older door"));
+                    Assert.DoesNotContain(lines, x => x.Contains("door 7") || x.Contains("Older door") || (id == doorsConfig && x.Contains("Door seven")));
                 }
 
                 // The event monitor's report of door 8 and the Doors screen's access history of door 8, with the filters they pass.
@@ -151,6 +155,13 @@ namespace GalleLin.Tests.Reports
                     {
                         using var report = await runner.GetReport(new ReportType { ID = type, Name = "History" }, filters);
                         Assert.Equal("Event at door 8", Assert.Single(((IEnumerable)report.DataSource).Cast<HistoricalLogRowReport>()).ObjectName);
+                    }
+                    // The doors' configuration with the report screen's tenant, controller and door filters (-1 is all).
+                    foreach (var (filter, value, doors) in new[] { ("TenantID", -1, "Door eight:Office hours,Door seven:"), ("ControllerID", 2, "Door seven:"), ("DoorID", 8, "Door eight:Office hours") })
+                    {
+                        using var report = await runner.GetReport(new ReportType { ID = 7, Name = "Doors Configuration" },
+                            new Dictionary<string, object> { ["TenantID"] = -1, ["ControllerID"] = -1, ["DoorID"] = -1, [filter] = value });
+                        Assert.Equal(doors, string.Join(",", ((IEnumerable)report.DataSource).Cast<DCDDoorConfig>().Select(x => x.Name + ":" + x.CardOnlyTimePeriod)));
                     }
                 }
 
