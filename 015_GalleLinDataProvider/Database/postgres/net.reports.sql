@@ -398,9 +398,10 @@ END;
 $$;
 
 -- Configuration and status reports of the DCD devices (net.dcd.sql): the doors with their settings
--- (time periods by name) on the report's tenant, site and door, where null means any; the elevators
--- with their site's elevator card formats, the elevators' status, the inputs (door and elevator
--- alarms) and the outputs (RCD relays), each on the report screen's name range.
+-- (those of rpt_doorbytenant, with the Wiegand mode) on the report's tenant, site and door, where
+-- null means any; the elevators with their site's elevator card formats, the elevators' status,
+-- the inputs (door and elevator alarms) and the outputs (RCD relays), each on the report screen's
+-- name range.
 CREATE OR REPLACE FUNCTION rpt_doorsconfig("TenantID" integer DEFAULT NULL, "SiteID" integer DEFAULT NULL, "DoorID" integer DEFAULT NULL, "OperatorID" integer DEFAULT NULL)
 RETURNS TABLE (name text, description text, online boolean, address smallint, lockdevicetype integer, readertype integer, keypadenabled boolean,
     doorpin integer, pinonlytimeperiod text, cardonlytimeperiod text, alarmmode integer, abamode integer, weigandmode integer,
@@ -410,16 +411,14 @@ RETURNS TABLE (name text, description text, online boolean, address smallint, lo
 LANGUAGE plpgsql STABLE AS $$
 BEGIN
     RETURN QUERY
-    SELECT d.name, d.description, d.online, d.address, d.lockdevicetype, d.readertype, d.keypadenabled, d.doorpin,
-        (SELECT p.name FROM timeperiods p WHERE p.id = d.pinonlytimeperiod), (SELECT p.name FROM timeperiods p WHERE p.id = d.cardonlytimeperiod),
-        d.alarmmode, d.abamode, d.weigandmode, d.firstrelaymode, (SELECT p.name FROM timeperiods p WHERE p.id = d.firstrelayactivationtimeperiod),
-        d.firstrelayactiveseconds, d.rexactivefirstrelay, d.secondrelaymode, (SELECT p.name FROM timeperiods p WHERE p.id = d.secondrelayactivationtimeperiod),
-        d.secondrelayactiveseconds, d.sendrequesttoexit, (SELECT p.name FROM timeperiods p WHERE p.id = d.sendrequesttoexittimeperiod),
-        d.antipassbackmode, d.togglemode, (SELECT p.name FROM timeperiods p WHERE p.id = d.toggletimeperiod)
-    FROM dcddoors d
-    WHERE ("TenantID" IS NULL OR d.tenantid = "TenantID") AND ("SiteID" IS NULL OR d.controllerid = "SiteID")
-      AND ("DoorID" IS NULL OR d.id = "DoorID")
-    ORDER BY d.name;
+    SELECT b.name, b.description, b.online, b.address, b.lockdevicetype, b.readertype, b.keypadenabled, b.doorpin, b.pinonlytimeperiod,
+        b.cardonlytimeperiod, b.alarmmode, b.abamode, d.weigandmode, b.firstrelaymode, b.firstrelayactivationtimeperiod,
+        b.firstrelayactiveseconds, b.firstrelayrexactive, b.secondrelaymode, b.secondrelayactivationtimeperiod, b.secondrelayactiveseconds,
+        b.sendrequesttoexit, b.sendrequesttoexittimeperiod, b.antipassbackmode, b.togglemode, b.toggletimeperiod
+    FROM rpt_doorbytenant("OperatorID", "TenantID", "SiteID") b
+    JOIN dcddoors d ON d.id = b.id
+    WHERE "DoorID" IS NULL OR b.id = "DoorID"
+    ORDER BY b.name;
 END;
 $$;
 
