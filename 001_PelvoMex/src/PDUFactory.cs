@@ -572,18 +572,19 @@ namespace PelvoMex
             }
 
             int valueLength = _ReadUintVar(data, startIndex, out nextIndex);
+            int textStart = nextIndex;
 
-            // The text starts one byte after startIndex. Example: prefix 0x03 followed by 'A' 'B'
+            // The text starts right after the length prefix. Example: prefix 0x03 followed by 'A' 'B'
             // 'C' yields "ABC" and nextIndex = startIndex + 4.
-            nextIndex = startIndex + 1 + valueLength;
+            nextIndex = textStart + valueLength;
             // When the declared length runs past the data, an empty string comes back, but
             // nextIndex has already moved past the declared length.
-            if(valueLength < 0 || data.Length - (startIndex + 1) < valueLength)
+            if(valueLength < 0 || data.Length - textStart < valueLength)
             {
                 return string.Empty;
             }
 
-            return encoding.GetString(data, startIndex + 1, valueLength);
+            return encoding.GetString(data, textStart, valueLength);
         }
 
         /// <summary>
