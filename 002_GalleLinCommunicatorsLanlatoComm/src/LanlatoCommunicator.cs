@@ -196,9 +196,9 @@ namespace GalleLin.Communicators.LanlatoCommunicator
                     break;
 
                 default:
-                    // Not awaited. The worker moves on as soon as the first await inside yields,
-                    // so these handlers can overlap with later commands.
-                    _ProcessNonLanlatoCommand(cmd).ConfigureAwait(false);
+                    // Blocks the worker until the handler finishes, so these handlers run in
+                    // order and never overlap with later commands.
+                    _ProcessNonLanlatoCommand(cmd).Wait();
                     break;
             }
         }
