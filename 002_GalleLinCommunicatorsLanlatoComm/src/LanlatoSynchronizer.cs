@@ -22,8 +22,8 @@ namespace GalleLin.Communicators.LanlatoCommunicator
 		private bool _Initialized = false;
 
 		/// <summary>
-		/// Maps DB ID to DeviceID for hubs loaded at Init. An entry is removed once that hub has
-		/// been synced, so a later sync of the same ID inserts instead of updating.
+		/// Maps DB ID to DeviceID for hubs loaded at Init. Entries are kept after a sync and added
+		/// after an insert, so a later sync of the same ID updates.
 		/// </summary>
 		private Dictionary<int, string> _HubsDbIds = new Dictionary<int, string>();
 
@@ -132,9 +132,9 @@ namespace GalleLin.Communicators.LanlatoCommunicator
 			if (_HubsDbIds.ContainsKey(newHubInDb.ID))
 			{
 				CompanyLog.Instance.Log.Information($"Updating Hub {hub.DeviceIdentity}");
-				// Removed before the update, so a second definition with the same ID in this run
-				// goes down the insert path.
-				_HubsDbIds.Remove(newHubInDb.ID);
+				// Kept in the map, so a second definition with the same ID in this run
+				// goes down the update path.
+				_HubsDbIds[newHubInDb.ID] = newHubInDb.DeviceGroupID;
 				await _SqlAccess.LanlatoHubs_UpdateAsync(
 				_MapHubModel(newHubInDb));
 
@@ -147,6 +147,7 @@ namespace GalleLin.Communicators.LanlatoCommunicator
 				//insert hub
 				await _SqlAccess.LanlatoHubs_AddAsync(
 				_MapHubModel(newHubInDb, defaultTenantId));
+				_HubsDbIds[newHubInDb.ID] = newHubInDb.DeviceGroupID;
 
 				LanlatoCommunicator.Instance.EventSender.SendSynchronizationStatus(
 					EventStateValue.LanlatoConfig.SynchronizationStatus.ValueIDs.HubAdded, new string[] { newHubInDb.DeviceGroupID });
@@ -173,7 +174,7 @@ namespace GalleLin.Communicators.LanlatoCommunicator
 			if (_LocksDbIds.ContainsKey(newLockInDb.ID))
 			{
 				CompanyLog.Instance.Log.Information($"Updating Lock {@lock.DeviceIdentity}");
-				_LocksDbIds.Remove(newLockInDb.ID);
+				_LocksDbIds[newLockInDb.ID] = newLockInDb.DeviceGroupID;
 				await _SqlAccess.LanlatoLocks_UpdateAsync(
 				_MapLockModel(newLockInDb));
 
@@ -186,6 +187,7 @@ namespace GalleLin.Communicators.LanlatoCommunicator
 				//insert lock
 				await _SqlAccess.LanlatoLocks_AddAsync(
 				_MapLockModel(newLockInDb, hubInDb.ID, defaultTenantId));
+				_LocksDbIds[newLockInDb.ID] = newLockInDb.DeviceGroupID;
 
 				LanlatoCommunicator.Instance.EventSender.SendSynchronizationStatus(
 					EventStateValue.LanlatoConfig.SynchronizationStatus.ValueIDs.LockAdded, new string[] { newLockInDb.DeviceGroupID });
