@@ -205,40 +205,53 @@ namespace GalleLin.Communicators.LanlatoCommunicator
 						tcp.NoDelay = true;
 						CompanyLog.Instance.Log.Information($"New connection from {tcp?.Client?.RemoteEndPoint}");
 
-						// now wrap SslStream
-						CompanyLog.Instance.Log.Information($"Authenticate as Server..");
-						SslStream ssl = new SslStream(tcp.GetStream(), false);
-
-						if (null != _ServerCertificate)
+						TcpClient accepted = tcp;
+						_ = Task.Run(async () =>
 						{
-							ssl.AuthenticateAsServer(
-							_ServerCertificate,
-							clientCertificateRequired: false,
-							checkCertificateRevocation: false,
-							enabledSslProtocols: SslProtocols.Tls12
-							);
-						}
-						// Writes that stall longer than 10 seconds fail instead of hanging the
-						// sender.
-						ssl.WriteTimeout = 10_000;
-						CompanyLog.Instance.Log.Information($"Authenticate as Server..OK");
+							try
+							{
+								// now wrap SslStream
+								CompanyLog.Instance.Log.Information($"Authenticate as Server..");
+								SslStream ssl = new SslStream(accepted.GetStream(), false);
 
-						// put this in the dictionary
-						ClientHolder client = new ClientHolder(tcp, ssl);
-						CompanyLog.Instance.Log.Information($"Connection {client.Guid} from {tcp?.Client?.RemoteEndPoint}");
-						if (!_Clients.TryAdd(client.Guid, client))
-						{
-							// shouldn't happen, but just in case:
-							tcp.Dispose();
-							CompanyLog.Instance.Log.Warning($"Connection {client.Guid} was not added");
-							continue;
-						}
+								if (null != _ServerCertificate)
+								{
+									await ssl.AuthenticateAsServerAsync(new SslServerAuthenticationOptions
+									{
+										ServerCertificate = _ServerCertificate,
+										ClientCertificateRequired = false,
+										CertificateRevocationCheckMode = X509RevocationMode.NoCheck,
+										EnabledSslProtocols = SslProtocols.Tls12
+									}, token).ConfigureAwait(false);
+								}
+								// Writes that stall longer than 10 seconds fail instead of hanging the
+								// sender.
+								ssl.WriteTimeout = 10_000;
+								CompanyLog.Instance.Log.Information($"Authenticate as Server..OK");
 
-						// handle in background
-						// (reads PDUs until something breaks or we are canceled)
-						_ = _HandleClientAsync(client, token);
+								// put this in the dictionary
+								ClientHolder client = new ClientHolder(accepted, ssl);
+								CompanyLog.Instance.Log.Information($"Connection {client.Guid} from {accepted?.Client?.RemoteEndPoint}");
+								if (!_Clients.TryAdd(client.Guid, client))
+								{
+									// shouldn't happen, but just in case:
+									accepted.Dispose();
+									CompanyLog.Instance.Log.Warning($"Connection {client.Guid} was not added");
+									return;
+								}
 
-						_PrintClients();
+								// handle in background
+								// (reads PDUs until something breaks or we are canceled)
+								_ = _HandleClientAsync(client, token);
+
+								_PrintClients();
+							}
+							catch (Exception ex)
+							{
+								CompanyLog.Instance.Log.Error("Accepting Loop caught an error while accepting new connection", ex);
+								try { accepted.Dispose(); } catch { }
+							}
+						});
 					}
 				}
 				catch (ObjectDisposedException ex)
