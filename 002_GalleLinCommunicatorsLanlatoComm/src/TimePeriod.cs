@@ -14,6 +14,7 @@ namespace GalleLin.Communicators.LanlatoCommunicator
         private List<int> vacationList = new List<int>();
         private DateTime checkVacationDateTime;
         private bool activeVacationFlag = false;
+        private int checkVacationTenantID;
 
         public TimePeriod(int TimePeriodID)
         {
@@ -41,11 +42,12 @@ namespace GalleLin.Communicators.LanlatoCommunicator
 
         public bool IsVacation(DateTime time, List<Holiday> holidays, int tenantID)
         {
-            // The result is cached for one calendar day; any other day recomputes it. The first
+            // The result is cached for one calendar day and tenant; any other day or tenant recomputes it. The first
             // call always recomputes because the default date is far away.
-            if ((checkVacationDateTime - time).Days != 0) /// we set activeVacationFlag for only one day
+            if ((checkVacationDateTime - time).Days != 0 || checkVacationTenantID != tenantID) /// we set activeVacationFlag for only one day
             {
                 checkVacationDateTime = new DateTime(time.Year, time.Month, time.Day);
+                checkVacationTenantID = tenantID;
                 activeVacationFlag = false;
                 Dictionary<int, Boolean> activeHolidayList = new Dictionary<int, bool>();
                 foreach (Holiday h in holidays)
