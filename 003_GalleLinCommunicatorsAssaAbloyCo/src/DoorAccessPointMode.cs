@@ -74,9 +74,9 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 // doorAccessPointModeDBList is the cached items we have confirmed so far as being added to the device (from DeviceMap)
                 // doorAccessPointModeToDownloadList is the set compiled from ALL the doors in the system
 
-                IEnumerable<string> doorAccessPointModeToRemoveAddressList = doorAccessPointModeAAList.Except(doorAccessPointModeDBList, a => a.Address, b => b.Address).Select(v => v.Address);
-                // Removal list is the union of two sets: device modes not in the local map, and
-                // mapped modes no longer wanted. An address in both sets is listed twice and gets
+                IEnumerable<string> doorAccessPointModeToRemoveAddressList = doorAccessPointModeAAList.Except(doorAccessPointModeDBList, a => a.Address, b => b.Address).Except(doorAccessPointModeToDownloadList, a => a.Address, b => b.Address).Select(v => v.Address);
+                // Removal list is the union of two sets: device modes neither in the local map nor
+                // held by a wanted mode, and mapped modes no longer wanted. An address in both sets is listed twice and gets
                 // two removal attempts.
                 doorAccessPointModeToRemoveAddressList = doorAccessPointModeToRemoveAddressList.Concat(doorAccessPointModeDBList.Except(doorAccessPointModeToDownloadList, a => a.Address, b => b.Address).Select(v => v.Address));
 
