@@ -41,11 +41,11 @@ namespace GalleLin.AssaAbloyWrapper.AccessControl
 
         public EventMap()
         {
-            // Every slot starts as an empty list, so a code with no entries yields an empty
-            // enumeration instead of failing on a null list.
+            // Every slot starts as null until its code is registered. GetMap treats a null slot as
+            // empty, so an unregistered code yields an empty enumeration instead of failing.
             for (int i = 0; i < eventMapArray.Length; ++i)
             {
-                eventMapArray[i] = new List<Item>();
+                eventMapArray[i] = null;
             }
 
             // AddMap resolves state and value types by name in this assembly, so this must be set
@@ -126,7 +126,7 @@ namespace GalleLin.AssaAbloyWrapper.AccessControl
         {
             // Codes at or above Size yield nothing instead of indexing past the array. The code
             // must also be non-negative to index safely.
-            if ((int)logCode < Size)
+            if ((int)logCode < Size && eventMapArray[(int)logCode] != null)
             {
                 foreach (Item item in eventMapArray[(int)logCode])
                 {
