@@ -39,8 +39,8 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             // stored and returned for each key.
             return _serializerCache.GetOrAdd(key, k =>
             {
-                // With no namespace the root name is ignored and the type's default root is used.
-                if (string.IsNullOrEmpty(ns))
+                // With no root name and no namespace the type's default root is used.
+                if (string.IsNullOrEmpty(ns) && string.IsNullOrEmpty(name))
                 {
                     return new XmlSerializer(type);
                 }
