@@ -386,7 +386,7 @@ static class Util
 				switch (val)
 				{
 					case "NONE":        return AssaAbloyDoor.ContactStatus.ValueIDs.Closed;
-					case "CLOSED":      return AssaAbloyDoor.ContactStatus.ValueIDs.Open;
+					case "CLOSED":      return AssaAbloyDoor.ContactStatus.ValueIDs.Closed;
 					case "DOOR_HELD":   return AssaAbloyDoor.ContactStatus.ValueIDs.HeldOpen;
 					case "FORCED_OPEN": return AssaAbloyDoor.ContactStatus.ValueIDs.ForcedOpen;
 					default:
