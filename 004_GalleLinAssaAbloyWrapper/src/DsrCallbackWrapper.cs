@@ -21,7 +21,7 @@ namespace GalleLin.AssaAbloyWrapper
 
         public void Open(int ID, string bindingUrl, string callbackUrl, Action<newEvent> newEvent, Action<notifyUpdated> _processNotify)
         {
-            lock (this)
+            lock (_lock)
             {
                 if (_dsrSet.Count == 0)
                 {
@@ -47,7 +47,18 @@ namespace GalleLin.AssaAbloyWrapper
                     });
 
                     _app.Services.GetRequiredService<ServiceMetadataBehavior>().HttpGetEnabled = true;
-                    _app.RunAsync();
+                    try
+                    {
+                        _app.StartAsync().GetAwaiter().GetResult();
+                    }
+                    catch
+                    {
+                        // A host that failed to start (e.g. its port is taken) is let go, so the
+                        // next Open builds a new one.
+                        _app.DisposeAsync().AsTask().GetAwaiter().GetResult();
+                        _app = null;
+                        throw;
+                    }
                 }
                 _dsrSet.Add(ID);
             }
@@ -63,6 +74,7 @@ namespace GalleLin.AssaAbloyWrapper
                     if (_dsrSet.Count == 0)
                     {
                         _app?.StopAsync().GetAwaiter().GetResult();
+                        _app?.DisposeAsync().AsTask().GetAwaiter().GetResult();
                         _app = null;
                     }
                 }
