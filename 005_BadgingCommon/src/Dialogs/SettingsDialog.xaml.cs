@@ -10,6 +10,8 @@ namespace Badging.Common.Dialogs;
 
 public partial class SettingsDialog : ThemedWindow
 {
+    private readonly string _originalPrinter = Settings.Default.DefaultPrinter;
+
     public SettingsDialog()
     {
         InitializeComponent();
@@ -32,6 +34,7 @@ public partial class SettingsDialog : ThemedWindow
     }
     private void _CancelButton_Click(object sender, RoutedEventArgs e)
     {
+        Settings.Default.DefaultPrinter = _originalPrinter;
         DialogResult = false;
     }
 
