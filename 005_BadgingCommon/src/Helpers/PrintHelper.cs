@@ -67,6 +67,7 @@ namespace Badging.Common.Helpers
             try
             {
                 doc.PrintPage += _Document_PrintPage;
+                doc.BeginPrint += (s, args) => _Side = 0;
                 doc.DefaultPageSettings.Landscape = _IsLandscape(_Visuals);
                 // With two sides and a duplex printer, both faces print on one sheet.
                 if (visuals.Length == 2 && doc.PrinterSettings.CanDuplex)
@@ -137,6 +138,7 @@ namespace Badging.Common.Helpers
                 {
                     encoder.Frames.Add(BitmapFrame.Create(image));
                     encoder.Save(stream);
+                    stream.Position = 0;
 
                     // The WPF bitmap reaches GDI+ as PNG bytes. The stream must stay open while
                     // the GDI+ image is in use.
