@@ -146,7 +146,10 @@ namespace Badging.DataProvider.Common.Converters
                 var enc = new System.Windows.Media.Imaging.PngBitmapEncoder();
                 enc.Frames.Add(BitmapFrame.Create(source));
                 enc.Save(outStream);
-                return new System.Drawing.Bitmap(outStream);
+                using (var streamBitmap = new System.Drawing.Bitmap(outStream))
+                {
+                    return new System.Drawing.Bitmap(streamBitmap);
+                }
             }
         }
 
