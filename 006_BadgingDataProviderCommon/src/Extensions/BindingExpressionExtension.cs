@@ -32,6 +32,11 @@ namespace Badging.DataProvider.Common.Extensions
 				}
 			}
 
+			if (obj != null && !(obj is T) && typeof(T) == typeof(string))
+			{
+				return (T)(object)obj.ToString();
+			}
+
 			return (T)obj;
 		}
 	}
