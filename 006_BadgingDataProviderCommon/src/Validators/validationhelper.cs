@@ -46,7 +46,7 @@ namespace Badging.DataProvider.Common.Validators
 	      {
 	        var bind = BindingOperations.GetBinding(parent, prop);
 
-	        if (bind.ValidationRules.Count > 0)
+	        if (bind != null && bind.ValidationRules.Count > 0)
 	        {
 	          var expression = BindingOperations.GetBindingExpression(parent, prop);
 
