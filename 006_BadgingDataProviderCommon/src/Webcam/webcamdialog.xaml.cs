@@ -52,6 +52,7 @@ namespace Badging.DataProvider.Common.Webcam
 
 	  CaptureDevice _CaptureDevice;
 	  CroppingAdorner _CroppingAdorner;
+	  int _ViewVersion;
 
 	  public WebCamDialog()
 	  {
@@ -151,6 +152,7 @@ namespace Badging.DataProvider.Common.Webcam
 	  {
 	    // The current device is stopped and disposed first, so only one capture device is open at
 	    // a time.
+	    var version = ++_ViewVersion;
 	    await _DisposeWebcamCapture();
 
 	    if (_DevicesList.SelectedItem == null)
@@ -175,6 +177,12 @@ namespace Badging.DataProvider.Common.Webcam
 	            selected.Characteristic,
 	            OnPixelBufferArrived);
 
+	      if (version != _ViewVersion)
+	      {
+	        device.Dispose();
+	        return;
+	      }
+
 	      _CaptureDevice = device;
 	      await _CaptureDevice.StartAsync();
 
@@ -185,6 +193,10 @@ namespace Badging.DataProvider.Common.Webcam
 	    }
 	    catch
 	    {
+	      // A failure of an earlier selection leaves the newer selection's camera alone.
+	      if (version != _ViewVersion)
+	        return;
+
 	      // Clears _CaptureDevice, so Capture does nothing until a camera starts.
 	      await _DisposeWebcamCapture();
 	      _Message.Foreground = new SolidColorBrush(Colors.Red);
@@ -349,7 +361,10 @@ namespace Badging.DataProvider.Common.Webcam
 	        encoder.Frames.Add(BitmapFrame.Create(source));
 	        encoder.Save(memory);
 
-	        return new System.Drawing.Bitmap(memory);
+	        using (var bitmap = new System.Drawing.Bitmap(memory))
+	        {
+	          return new System.Drawing.Bitmap(bitmap);
+	        }
 	      }
 	    }
 	  }
