@@ -140,6 +140,7 @@ namespace Badging.Designer.Helpers
                 // characters throws ArgumentOutOfRangeException.
                 var binding = new Binding("DataObject." + value.Substring(2));
                 BindingOperations.SetBinding(comboBox, ComboBox.SelectedValueProperty, binding);
+                Global.Static.NeedToSave = true;
 
                 UndoRedoManager.Instance.UpdateProperties();
             }
