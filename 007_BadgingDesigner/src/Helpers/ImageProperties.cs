@@ -203,7 +203,9 @@ namespace Badging.Designer.Helpers
                             logo.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
                             logo.UriSource = new Uri(uniqueFileName);
                             logo.EndInit();
+                            UndoRedoManager.Instance.ChangeSingleProperty(Image.SourceProperty, _Image.Source, logo);
                             _Image.Source = logo;
+                            Global.Static.NeedToSave = true;
                         }
                         else
                         {
@@ -213,12 +215,24 @@ namespace Badging.Designer.Helpers
                             logo.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
                             logo.UriSource = new Uri((string)_Property.Value);
                             logo.EndInit();
+                            UndoRedoManager.Instance.ChangeSingleProperty(Image.SourceProperty, _Image.Source, logo);
                             _Image.Source = logo;
+                            Global.Static.NeedToSave = true;
                         }
                     }
                     catch (NotSupportedException)
                     {
                         Xceed.Wpf.Toolkit.MessageBox.Show("Image is not supported or has an incorrect format", "Invalid image", MessageBoxButton.OK, MessageBoxImage.Warning);
+                        _Property.FieldName = string.Empty;
+                    }
+                    catch (UriFormatException)
+                    {
+                        Xceed.Wpf.Toolkit.MessageBox.Show("Image path is not valid", "Invalid image", MessageBoxButton.OK, MessageBoxImage.Warning);
+                        _Property.FieldName = string.Empty;
+                    }
+                    catch (System.IO.IOException)
+                    {
+                        Xceed.Wpf.Toolkit.MessageBox.Show("Image file could not be found or read", "Invalid image", MessageBoxButton.OK, MessageBoxImage.Warning);
                         _Property.FieldName = string.Empty;
                     }
                     break;
