@@ -240,11 +240,11 @@ namespace Badging.Designer.Helpers
                 if (value != angle)
                 {
                     // The live transform is changed in place, so a clone must be taken first to
-                    // keep the old angle for undo. The live object itself is passed as the new
+                    // keep the old angle for undo. A clone of the live object is passed as the new
                     // value.
                     RotateTransform oldRotateTransform = rotateTransform.Clone();
                     rotateTransform.Angle = value;
-                    UndoRedoManager.Instance.ChangeSingleProperty(System.Windows.Controls.TextBlock.RenderTransformProperty, oldRotateTransform, rotateTransform);
+                    UndoRedoManager.Instance.ChangeSingleProperty(System.Windows.Controls.TextBlock.RenderTransformProperty, oldRotateTransform, rotateTransform.Clone());
                     Global.Static.NeedToSave = true;
                 }
             }
@@ -411,9 +411,11 @@ namespace Badging.Designer.Helpers
                 Canvas.SetLeft(pdfContainer, Canvas.GetLeft(_TextBlock));
                 Canvas.SetTop(pdfContainer, Canvas.GetTop(_TextBlock));
 
-                // Max limits and the canvas position are cleared because the container now holds
-                // the position. This lets the text measure at its natural size while the Viewbox
-                // does the fitting.
+                // Size, max limits and the canvas position are cleared because the container now
+                // holds the size and position. This lets the text measure at its natural size
+                // while the Viewbox does the fitting.
+                _TextBlock.ClearValue(FrameworkElement.WidthProperty);
+                _TextBlock.ClearValue(FrameworkElement.HeightProperty);
                 _TextBlock.ClearValue(FrameworkElement.MaxWidthProperty);
                 _TextBlock.ClearValue(FrameworkElement.MaxHeightProperty);
 
@@ -512,6 +514,7 @@ namespace Badging.Designer.Helpers
         {
             // This uses ActualWidth and ActualHeight, which WPF updates on layout, not Width and
             // Height. The angle is kept and no undo entry is recorded.
+            _TextBlock.UpdateLayout();
             RotateTransform rotateTransform = _GetTransform();
             rotateTransform.CenterX = _TextBlock.ActualWidth / 2;
             rotateTransform.CenterY = _TextBlock.ActualHeight / 2;
