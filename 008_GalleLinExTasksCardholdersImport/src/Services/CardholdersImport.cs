@@ -26,6 +26,8 @@ namespace GalleLin.ExTasks.CardholdersImport.Services
         private ConcurrentQueue<string> filesQueue;
         private ModifiedFileSystemWatcher folderWatcher;
         private IModulesHolder ModulesHolder;
+        private readonly object queueLock = new object();
+        private bool isProcessing;
         public CardholdersImport(ILoggerAdapter<CardholdersImport> logger, IConfigReader configReader, IServiceProvider serviceProvider)
         {
             this.logger = logger;
@@ -76,7 +78,7 @@ namespace GalleLin.ExTasks.CardholdersImport.Services
                         await ImportConfig.WaitReady(filename).ConfigureAwait(false);
                         filesQueue.Enqueue(filename);
                     }
-                    _ = ProcessQueue();
+                    StartWorkerIfIdle();
                 }
                 else
                 {
@@ -111,14 +113,21 @@ namespace GalleLin.ExTasks.CardholdersImport.Services
         private async void FilesChanged_Changed(object sender, FileSystemEventArgs e)
         {
             await ImportConfig.WaitReady(e.FullPath).ConfigureAwait(false);
-            var count = filesQueue.Count;
             filesQueue.Enqueue(e.FullPath);
-            // Only the event that finds the queue empty starts a worker; otherwise the running
+            // Only an event that finds no worker running starts one; otherwise the running
             // loop picks the file up.
-            if (count == 0)
+            StartWorkerIfIdle();
+        }
+
+        private void StartWorkerIfIdle()
+        {
+            lock (queueLock)
             {
-                _ = ProcessQueue();
+                if (isProcessing)
+                    return;
+                isProcessing = true;
             }
+            _ = ProcessQueue().ContinueWith(t => { lock (queueLock) { isProcessing = false; } }, TaskContinuationOptions.NotOnRanToCompletion);
         }
 
         private async Task ProcessQueue()
@@ -127,11 +136,19 @@ namespace GalleLin.ExTasks.CardholdersImport.Services
             // on the root provider.
             var importer = serviceProvider.GetRequiredService<IImporter>();
             await importer.ConfigureImport(CustomerID, DatabaseName, ModulesHolder, cancelTokenSource.Token).ConfigureAwait(false);
-            while (filesQueue.Count > 0)
+            while (true)
             {
+                lock (queueLock)
+                {
+                    if (filesQueue.IsEmpty)
+                    {
+                        isProcessing = false;
+                        return;
+                    }
+                }
                 string fileName = string.Empty;
-                // Peek, then import, then dequeue, so Count stays above zero while a file is being
-                // imported and FilesChanged_Changed starts no second worker.
+                // Peek, then import, then dequeue, so the file stays at the head of the queue
+                // while it is being imported.
                 if (filesQueue.TryPeek(out fileName))
                 {
                     await importer.ImportCardholdersAsync(fileName, cancelTokenSource.Token).ConfigureAwait(false);
@@ -142,6 +159,10 @@ namespace GalleLin.ExTasks.CardholdersImport.Services
                 // by this loop.
                 if (cancelTokenSource.IsCancellationRequested)
                     break;
+            }
+            lock (queueLock)
+            {
+                isProcessing = false;
             }
         }
 
