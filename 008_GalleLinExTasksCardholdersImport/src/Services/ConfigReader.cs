@@ -116,10 +116,11 @@ namespace GalleLin.ExTasks.CardholdersImport.Services
             catch (Exception ex)
             {
                 logger.LogError(ex, $"{Helpers.GetMethodFullName(this, "ReadConfig")}");
+                config = null;
             }
 
-            // Set only when the read threw before config was created; a failure after that point
-            // returns the partly filled config.
+            // Null whenever the read threw, so a partly filled config is never
+            // returned.
             if (config == null)
             {
 
