@@ -49,6 +49,8 @@ namespace GalleLin.Services.ControllerManager
         private int SendEventTryCount = 0;
         private readonly ILogger logger;
         private readonly SemaphoreSlim readLock;
+        private readonly SemaphoreSlim eventPumpLock = new SemaphoreSlim(1, 1);
+        private readonly SemaphoreSlim commandPumpLock = new SemaphoreSlim(1, 1);
         private Timer EventQueueAddedTimer = null;
         /// <summary>
         /// Total send attempts per event message, not extra retries.
@@ -127,6 +129,7 @@ namespace GalleLin.Services.ControllerManager
             {
                 return;
             }
+            await eventPumpLock.WaitAsync();
             while (true)
             {
                 HardwareEventMessage[] messages;
@@ -136,7 +139,7 @@ namespace GalleLin.Services.ControllerManager
                 }
                 if (messages == null)
                 {
-                    return;
+                    break;
                 }
                 try
                 {
@@ -195,6 +198,7 @@ namespace GalleLin.Services.ControllerManager
                     }
                 }
             }
+            eventPumpLock.Release();
         }
 
         /// <summary>
@@ -205,6 +209,7 @@ namespace GalleLin.Services.ControllerManager
         /// </summary>
         private async void CommandQueue_QueueObjectAdded(object sender, EventArgs e)
         {
+            await commandPumpLock.WaitAsync();
             while (true)
             {
                 CommandMessage[] commands;
@@ -214,9 +219,9 @@ namespace GalleLin.Services.ControllerManager
                 }
                 if (commands == null)
                 {
-                    return;
+                    break;
                 }
-                if (!EnableSendCommand) return;
+                if (!EnableSendCommand) break;
                 try
                 {
                     bool isProcessed = false;
@@ -242,6 +247,7 @@ namespace GalleLin.Services.ControllerManager
                                     // The member lookup runs once per matching communicator. A
                                     // group command matching three communicators queries the
                                     // members three times.
+                                    millenniumNet.ChangeDatabase(communicator.DataBaseName);
                                     IList<GroupObject> groupObjects = await millenniumNet.GroupObjects_GetListAsync(message.ObjectID).ConfigureAwait(false);
                                     foreach (var obj in groupObjects)
                                     {
@@ -289,6 +295,7 @@ namespace GalleLin.Services.ControllerManager
                         break;
                 }
             }
+            commandPumpLock.Release();
         }
 
         /// <summary>
@@ -437,14 +444,21 @@ namespace GalleLin.Services.ControllerManager
             // before Init.
             if (Initialized)
             {
-                Parallel.ForEach(Communicators, async (CompanyCommunicatorInfo item) =>
+                await Task.WhenAll(Communicators.Select(async (CompanyCommunicatorInfo item) =>
                 {
-                    ServiceCollection sc = new();
-                    foreach (var desc in serviceCollection)
-                        sc.Add(desc);
-                    await item.Interface.StartAsync(item.CompanyID, item.DataBaseName, sc, this).ConfigureAwait(false);
-                    logger.LogInformation($"Communicator for {item.HardwareType} started. Company: {item.CompanyID}, DataBaseName: {item.DataBaseName}");
-                });
+                    try
+                    {
+                        ServiceCollection sc = new();
+                        foreach (var desc in serviceCollection)
+                            sc.Add(desc);
+                        await item.Interface.StartAsync(item.CompanyID, item.DataBaseName, sc, this).ConfigureAwait(false);
+                        logger.LogInformation($"Communicator for {item.HardwareType} started. Company: {item.CompanyID}, DataBaseName: {item.DataBaseName}");
+                    }
+                    catch (Exception ex)
+                    {
+                        logger.LogError(ex, $"Starting communicator {item.HardwareType} error.");
+                    }
+                })).ConfigureAwait(false);
             }
             logger.LogInformation($"ControllerManager V{Assembly.GetExecutingAssembly().GetName().Version} started.");
         }
@@ -542,13 +556,13 @@ namespace GalleLin.Services.ControllerManager
                     millenniumMaster.Close();
                 }
                 LoadCommunicatorsByCompany(company, communicatorTypes, communicators, command);
-                Parallel.ForEach(Communicators.Where(x => x.CompanyID == CompanyID && (communicators == null || communicators.Contains(x.HardwareType))), async (CompanyCommunicatorInfo item) =>
+                await Task.WhenAll(Communicators.Where(x => x.CompanyID == CompanyID && (communicators == null || communicators.Contains(x.HardwareType))).Select(async (CompanyCommunicatorInfo item) =>
                 {
                     ServiceCollection sc = new();
                     foreach (var desc in serviceCollection)
                         sc.Add(desc);
                     await item.Interface.StartAsync(item.CompanyID, item.DataBaseName, sc, this).ConfigureAwait(false);
-                });
+                })).ConfigureAwait(false);
                 // Sending is enabled again and the command pump is kicked, so commands held back
                 // during StopCustomer are delivered.
                 EnableSendCommand = true;
