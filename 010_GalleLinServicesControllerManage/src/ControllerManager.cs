@@ -143,9 +143,8 @@ public class ControllerManager : IControllerManagerServer
     {
         lock (CommunicatorsHolder.Instance)
         {
-            // Start goes ahead only while the holder is not Initialized; otherwise it does
-            // nothing.
-            if (CommunicatorsHolder.Instance.Initialized)
+            // Start does nothing unless the holder is Initialized.
+            if (!CommunicatorsHolder.Instance.Initialized)
                 return Task.CompletedTask;
         }
         return CommunicatorsHolder.Instance.InitCustomer(CompanyID, communicators, command, true);
