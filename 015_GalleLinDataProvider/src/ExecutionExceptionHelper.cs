@@ -175,7 +175,7 @@ namespace GalleLin.DataProvider
                         var connect = context.Database.GetDbConnection();
                         if (connect.ConnectionString.Contains("MillenniumNet - Prototype"))
                         {
-                            throw new Exception("Sql Connection was not opened");
+                            throw new Exception("Sql Connection was not opened", e);
                         }
 
                         if (context.Database.ProviderName.Contains("PostgreSQL") || IsNeedReRunCommandMsSql(e))
