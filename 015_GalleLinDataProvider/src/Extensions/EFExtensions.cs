@@ -141,9 +141,9 @@ namespace GalleLin.DataProvider.Extensions
         public static IUltraDbCommand WithSqlParam(this IUltraDbCommand cmd, string paramName, DbType paramType,
                                         Action<IDbDataParameter> configureParam = null)
         {
-            // Passes a null value with PassNullValue left false, so the null rules of WithSqlParam
-            // apply.
-            return cmd.WithSqlParam(paramName, paramType, null, configureParam);
+            // Passes a null value with PassNullValue set to true, so the parameter is added with
+            // DBNull.Value and configureParam runs.
+            return cmd.WithSqlParam(paramName, paramType, null, configureParam, true);
         }
 
 
