@@ -425,7 +425,7 @@ namespace GalleLin.DataProvider
                 .LoadStoredProc("LogFiles_GetList_Ex")
                 .WithSqlParam("FromDate", System.Data.DbType.DateTime, startDate)
                 .WithSqlParam("ToDate", System.Data.DbType.DateTime, endDate)
-                .WithSqlParam("Tenants", System.Data.DbType.AnsiString, tenants.Join("|").SetEmptyIfNull())
+                .WithSqlParam("Tenants", System.Data.DbType.AnsiString, (tenants?.Join("|")).SetEmptyIfNull())
                 .WithSqlParam("GetAllRecordsCount", System.Data.DbType.Boolean, getCounters, p => p.SetZeroIfNull());
 
                 // 30 minutes is 1800 seconds.
@@ -435,7 +435,7 @@ namespace GalleLin.DataProvider
             {
                 result = await handler.ReadToListAsync<LogFile>(logger: logger).ConfigureAwait(false);
             });
-            this.logger.LogDebug($"LogFiles_GetList @FromDate={startDate}, @ToDate={endDate}, @Tenants={string.Join("|", tenants)}, @GetAllRecordsCount={getCounters}", category: LogCategory.Dashboard);
+            this.logger.LogDebug($"LogFiles_GetList @FromDate={startDate}, @ToDate={endDate}, @Tenants={string.Join("|", tenants ?? Array.Empty<string>())}, @GetAllRecordsCount={getCounters}", category: LogCategory.Dashboard);
 
             return result ?? new List<LogFile>();
         }
@@ -456,9 +456,9 @@ namespace GalleLin.DataProvider
             }
             await command.ExecuteStoredProcAsync(async (handler) =>
             {
-                // First throws InvalidOperationException if the procedure returns no rows. The
+                // The result is an empty string if the procedure returns no rows. The
                 // single LogFile row is then turned into text through its ToString.
-                result = Convert.ToString((await handler.ReadToListAsync<LogFile>(logger: logger).ConfigureAwait(false)).First());
+                result = Convert.ToString((await handler.ReadToListAsync<LogFile>(logger: logger).ConfigureAwait(false)).FirstOrDefault());
             });
             this.logger.LogDebug($"LogFiles_GetEarlierInfo @FromDate={dateTime}", category: LogCategory.Dashboard);
 
