@@ -528,6 +528,7 @@ namespace GalleLin.DataProvider
                                         .WithSqlParam("Operators", System.Data.DbType.Xml, operatorsXml.ToString())
                                         .WithSqlParam("Tenants", System.Data.DbType.Xml, tenantsXml.ToString())
                                            ;
+                                          command.CommandTimeout = 3600;
                                       }
                                       command.ExecuteStoredProc((h) =>
                                       {
