@@ -72,7 +72,7 @@ public partial class MillenniumLogContext : DbContext, IMillenniumLog, ICustomer
             // MaxID keeps its default when the second set has no row; a null MaxID value would
             // make the cast throw.
             if (await reader.ReadAsync(ct).ConfigureAwait(false)) result.MaxID = (int)reader["MaxID"];
-        }, CommandBehavior.SingleResult, ct).ConfigureAwait(false);
+        }, CommandBehavior.Default, ct).ConfigureAwait(false);
 
         logger.LogDebug(
             $@"Alarms_GetList @MaxRecords={MaxRecords}, @OperatorID={OperatorID}, @Tenants={Tenants}, @FirstID={FirstID}, @TopID={TopID}{Environment.NewLine}{result?.ToJson()}");
