@@ -211,7 +211,7 @@ namespace GalleLin.DataProvider
                             // type would throw.
                             result.MaxID = (int)reader["MaxID"];
                         }
-                    }, CommandBehavior.SingleResult);
+                    }, CommandBehavior.Default);
                     logger.LogDebug($"Alarms_GetList @MaxRecords={MaxRecords}, @OperatorID={OperatorID}, @Tenants={Tenants}, @FirstID={FirstID}, @TopID={TopID}{Environment.NewLine}{result?.ToJson()}");
                     return result;
                 });
