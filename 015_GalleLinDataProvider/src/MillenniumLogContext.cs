@@ -108,7 +108,7 @@ namespace GalleLin.DataProvider
                 }
                 catch
                 {
-                    // ignored
+                    throw;
                 }
             }
         }
@@ -128,7 +128,7 @@ namespace GalleLin.DataProvider
                 }
                 catch
                 {
-                    // ignored
+                    throw;
                 }
             }
         }
