@@ -90,8 +90,7 @@ namespace GalleLin.DataProvider
 			{
 				try
 				{
-					// Failures to open or to set the language are swallowed; the caller only sees
-					// them on the next command.
+					// Failures to open or to set the language are passed on to the caller.
 					cnn.Open();
 
 					// SET LANGUAGE is SQL Server syntax, so it is skipped on PostgreSQL; it fixes
@@ -99,7 +98,7 @@ namespace GalleLin.DataProvider
 					if (!this.IsPostgreSql())
 						GetDatabase().ExecuteSqlRaw("SET LANGUAGE us_english;");
 				}
-				catch { }
+				catch { throw; }
 			}
 		}
 
@@ -116,7 +115,7 @@ namespace GalleLin.DataProvider
 					if (!this.IsPostgreSql())
 						await GetDatabase().ExecuteSqlRawAsync("SET LANGUAGE us_english;").ConfigureAwait(false);
 				}
-				catch { }
+				catch { throw; }
 			}
 		}
 
