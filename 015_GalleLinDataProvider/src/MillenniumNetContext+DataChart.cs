@@ -102,7 +102,7 @@ namespace GalleLin.DataProvider
         public void ThreatLevel_Update(ThreatLevel ID, bool? LogoffAll, bool? IsCurrent)
         {
             // Null flags are sent as database nulls, and what they mean is up to the procedure.
-            IUltraDbCommand command = this.LoadStoredProc("ThreatLevels_Update")
+            using IUltraDbCommand command = this.LoadStoredProc("ThreatLevels_Update")
                                           .WithSqlParam("ID", DbType.Byte, (byte)ID)
                                           .WithSqlParam("LogoffAll", DbType.Boolean, LogoffAll)
                                           .WithSqlParam("IsCurrent", DbType.Boolean, IsCurrent)
