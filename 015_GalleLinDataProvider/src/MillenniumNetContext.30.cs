@@ -197,7 +197,7 @@ namespace GalleLin.DataProvider
 					this.logger.LogDebug($"DCDCardsOnControllers_GetCardsCount @ControllerID={ControllerID}, @ObjectID={ObjectID}, @ObjectTypeID={ObjectTypeID}" + Environment.NewLine + result?.ToJson());
 					// No row gives a default-constructed count instead of null. Callers never
 					// receive null, but they cannot tell "no row" apart from a zero count.
-					return result?[0] ?? new DCDCardsOnDeviceCount();
+					return result?.Count > 0 ? result[0] : new DCDCardsOnDeviceCount();
 				});
 			}
 			catch (Exception ex)
@@ -232,7 +232,7 @@ namespace GalleLin.DataProvider
 					}, CommandBehavior.SingleRow);
 
 					this.logger.LogDebug($"DCDCardsOnControllers_GetCardsCount @ControllerID={ControllerID}, @ObjectID={ObjectID}, @ObjectTypeID={ObjectTypeID}" + Environment.NewLine + result?.ToJson());
-					return result?[0] ?? new DCDCardsOnDeviceCount();
+					return result?.Count > 0 ? result[0] : new DCDCardsOnDeviceCount();
 				}, ct).ConfigureAwait(false);
 			}
 			catch (Exception ex)
