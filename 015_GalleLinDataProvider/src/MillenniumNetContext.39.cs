@@ -137,6 +137,8 @@ namespace GalleLin.DataProvider
                         .WithSqlParam("ElevatorID", Floor.ElevatorID);
                     }
 
+                    await command.ExecuteNonQueryAsync(ct).ConfigureAwait(false);
+
                     // The caller gets back the same object it passed in.
                     return Floor;
                 }, ct).ConfigureAwait(false);
