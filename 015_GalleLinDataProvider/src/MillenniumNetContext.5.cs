@@ -152,7 +152,7 @@ public partial class MillenniumNetContext : DbContext, IMillenniumNet
         }
         finally
         {
-            command?.DisposeAsync();
+            command?.Dispose();
         }
     }
 
