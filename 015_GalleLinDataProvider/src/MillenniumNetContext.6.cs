@@ -303,7 +303,6 @@ public partial class MillenniumNetContext : DbContext,
                        command = this.LoadStoredProc("AssaAbloyCardFormats_Modify")
                         .WithSqlParamWhereNotNull(nameof(cardFormat.AssaAbloyCardFormatID), DbType.Int32, cardFormat.AssaAbloyCardFormatID)
                         .WithSqlParam(nameof(cardFormat.Name), cardFormat.Name)
-                        .WithSqlParam(nameof(cardFormat.AssaAbloyCardFormatID), cardFormat.AssaAbloyCardFormatID)
                         ;
                        // The command is passed to ExecuteSprocAccessor rather than read through a
                        // handler, because no rows are mapped back.
