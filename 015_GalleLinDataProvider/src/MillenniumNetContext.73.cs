@@ -91,7 +91,8 @@ public partial class MillenniumNetContext : DbContext, IMillenniumNet
                 // The cast unboxes the scalar, so the procedure's first column must come back as a
                 // 32-bit int. When the procedure returns no row, ExecuteScalar yields null, and
                 // the method then returns null.
-                return (int?)command.ExecuteScalar();
+                var scalar = command.ExecuteScalar();
+                return scalar is DBNull ? null : (int?)scalar;
             });
         }
         catch (Exception e)
