@@ -388,7 +388,11 @@ namespace GalleLin.DataProvider
                     this,
                     () =>
                     {
-                        command ??= this.LoadStoredProc("OperatorCommandResult_Delete");
+                        command ??= this.LoadStoredProc("OperatorCommandResult_Delete")
+                            .WithSqlParam(nameof(result.OperatorID), result.OperatorID)
+                            .WithSqlParam(nameof(result.CommandID), result.CommandID)
+                            .WithSqlParam(nameof(result.ObjectID), result.ObjectID)
+                            .WithSqlParam(nameof(result.ObjectTypeID), result.ObjectTypeID);
                         result.EventID = command.ExecuteScalar<int>();
                     });
             }
@@ -411,7 +415,11 @@ namespace GalleLin.DataProvider
                         this,
                         async () =>
                         {
-                            command ??= this.LoadStoredProc("OperatorCommandResult_Delete");
+                            command ??= this.LoadStoredProc("OperatorCommandResult_Delete")
+                                .WithSqlParam(nameof(result.OperatorID), result.OperatorID)
+                                .WithSqlParam(nameof(result.CommandID), result.CommandID)
+                                .WithSqlParam(nameof(result.ObjectID), result.ObjectID)
+                                .WithSqlParam(nameof(result.ObjectTypeID), result.ObjectTypeID);
                             result.EventID = await command.ExecuteScalarAsync<int>(ct: ct);
                         },
                         ct)
