@@ -117,12 +117,12 @@ namespace GalleLin.DataProvider
                         .WithSqlParam("Type", System.Data.DbType.Int32, Type);
                     command.ExecuteStoredProc((handler) =>
                     {
-                        // Every row read has its ControllerID overwritten with the argument, not
-                        // the stored value. With no ControllerID filter, every row comes back with
-                        // ControllerID 0.
+                        // When a ControllerID filter is given, every row read has its ControllerID
+                        // set to the argument. With no ControllerID filter, the stored value is
+                        // kept.
                         result = handler.ReadToList<AssaAbloyDeviceMap>((c, r) =>
                         {
-                            c.ControllerID = ControllerID.GetValueOrDefault();
+                            if (ControllerID.HasValue) c.ControllerID = ControllerID.Value;
                         }, int.MaxValue);
                     }, CommandBehavior.SingleResult);
                     // The log prefix names ControllerMap while the procedure is DeviceMap. Search
@@ -161,9 +161,9 @@ namespace GalleLin.DataProvider
                     {
                         result = handler.ReadToList<AssaAbloyDeviceMap>((c, r) =>
                         {
-                            // Same overwrite as the synchronous version: a null filter gives
-                            // ControllerID 0 on every row.
-                            c.ControllerID = ControllerID.GetValueOrDefault();
+                            // Same as the synchronous version: a null filter keeps the stored
+                            // ControllerID on every row.
+                            if (ControllerID.HasValue) c.ControllerID = ControllerID.Value;
                         }, int.MaxValue);
                     }, CommandBehavior.SingleResult, ct).ConfigureAwait(false);
                     this.logger.LogDebug($"AssaAbloyControllerMap_GetList @ControllerID={ControllerID}" + $"@Type={Type}" + $"{Environment.NewLine}{result?.ToJson()}");
