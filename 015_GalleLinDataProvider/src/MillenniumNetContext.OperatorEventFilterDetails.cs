@@ -76,7 +76,8 @@ partial class MillenniumNetContext
                 command ??= this.LoadStoredProc("OperatorEventFilterDetails_Add")
                    .WithSqlParam("OperatorID", detail.OperatorID)
                    .WithSqlParam("OperatorEventFilterID", detail.OperatorEventFilterID)
-                   .WithSqlParam("Color", detail.Color);
+                   .WithSqlParam("Color", detail.Color)
+                   .WithSqlParam("HotCommandID", detail.HotCommandID);
 
                 await command.ExecuteNonQueryAsync(ct).ConfigureAwait(false);
 
