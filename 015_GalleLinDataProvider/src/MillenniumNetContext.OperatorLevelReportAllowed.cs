@@ -22,6 +22,7 @@ public partial class MillenniumNetContext
         IList<OperatorLevelReportAllowed> result = null;
         command ??= this.LoadStoredProc("OperatorLevelReportAllowed_GetList")
             .WithSqlParam(nameof(OperatorLevel), DbType.Int32, OperatorLevel);
+        using var commandDisposable = command as IDisposable;
 
         // SingleResult lets the reader ignore any later result sets.
         await command.ExecuteStoredProcAsync(async (h) =>
