@@ -26,6 +26,7 @@ public partial class MillenniumNetContext
             .WithSqlParam(nameof(right.UIInterfaceID), DbType.Int16, (short)right.UIInterfaceID)
             .WithSqlParam(nameof(right.RightID), DbType.Byte, (byte)right.RightID);
 
+        using var commandDisposable = command as IDisposable;
         command.ExecuteNonQuery();
         // Logged only after the call returns; if ExecuteNonQuery throws, no log entry is written.
         this.logger.LogDebug($"OperatorLevelRights_Add {right.ToJson()}");
@@ -43,6 +44,7 @@ public partial class MillenniumNetContext
             .WithSqlParam(nameof(right.UIInterfaceID), DbType.Int16, (short)right.UIInterfaceID)
             .WithSqlParam(nameof(right.RightID), DbType.Byte, (byte)right.RightID);
 
+        using var commandDisposable = command as IDisposable;
         await command.ExecuteNonQueryAsync(ct).ConfigureAwait(false);
         this.logger.LogDebug($"OperatorLevelRights_Add {right.ToJson()}");
     }
@@ -55,6 +57,7 @@ public partial class MillenniumNetContext
         command ??= this.LoadStoredProc("OperatorLevelRights_CheckDelete")
             .WithSqlParam(nameof(ID), DbType.Int32, ID);
 
+        using var commandDisposable = command as IDisposable;
         await command.ExecuteStoredProcAsync(async (h) =>
         {
             // Collects the first column of every row, in the order the reader returns them.
@@ -73,6 +76,7 @@ public partial class MillenniumNetContext
         command ??= this.LoadStoredProc("OperatorLevelRights_GetList")
             .WithSqlParam(nameof(OperatorLevelID), DbType.Int32, OperatorLevelID);
 
+        using var commandDisposable = command as IDisposable;
         command.ExecuteStoredProc((h) =>
             result = h.ReadToList<OperatorLevelRight>(null, int.MaxValue), CommandBehavior.SingleResult);
         this.logger.LogDebug($"OperatorLevelRights_GetList @{nameof(OperatorLevelID)}={OperatorLevelID}{Environment.NewLine}{result?.ToJson()}");
