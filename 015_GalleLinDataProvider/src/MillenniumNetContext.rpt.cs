@@ -64,7 +64,7 @@ namespace GalleLin.DataProvider
         }
         /// <summary>
         /// This is the async version of rpt_DoorsConfig. Here the tenant, site and door values are
-        /// passed as given, including negatives. The cancellation token goes to the execution
+        /// sent as null when negative, as in the sync version. The cancellation token goes to the execution
         /// helper.
         /// </summary>
         public async Task<IList<DoorsConfig>> rpt_DoorsConfigAsync(int? TenantID = null, int? SiteID = null, int? DoorID = null, int? OperatorID = null, CancellationToken ct = default)
@@ -79,9 +79,9 @@ namespace GalleLin.DataProvider
                     if (command is null)
                     {
                         command = this.LoadStoredProc("rpt_DoorsConfig")
-                            .WithSqlParam("TenantID", DbType.Int32, TenantID)
-                            .WithSqlParam("SiteID", DbType.Int32, SiteID)
-                            .WithSqlParam("DoorID", DbType.Int32, DoorID)
+                            .WithSqlParam("TenantID", DbType.Int32, TenantID >= 0 ? TenantID : null)
+                            .WithSqlParam("SiteID", DbType.Int32, SiteID >= 0 ? SiteID : null)
+                            .WithSqlParam("DoorID", DbType.Int32, DoorID >= 0 ? DoorID : null)
                             .WithSqlParam("OperatorID", DbType.Int32, OperatorID);
                     }
 
