@@ -36,6 +36,7 @@ namespace GalleLin.DataProvider.Models.MillenniumNet.Reports
             ExpirationDate = origin.ExpirationDate;
             Active = origin.Active;
             AccessLevelName = origin.AccessLevelName;
+            AccessLevelValue = origin.AccessLevelValue;
         }
 
         public int ID { get; set; }
