@@ -138,6 +138,8 @@ namespace GalleLin.Communicators.DcdCommunicator.AutoConfig
         /// </summary>
         public async void ReadConfig(CommandMessage cmnd)
         {
+            try
+            {
             if (cmnd.AdditionalParameters.ContainsKey(CommandMessage.AdditionalParametersEnum.MacAddress))
             {
                 ScuController controller = ScuController.GetControllerByMacAddress((string)cmnd.AdditionalParameters[CommandMessage.AdditionalParametersEnum.MacAddress]);
@@ -158,15 +160,23 @@ namespace GalleLin.Communicators.DcdCommunicator.AutoConfig
                 }
             }
             await SaveResultToDatabase(cmnd, null);
+            }
+            catch (System.Exception ex)
+            {
+                logger.LogError(ex, "AutoConfig.ReadConfig() failed {0}", cmnd);
+                await WriteOperatorCommandResultInDb(cmnd, ex.Message);
+            }
         }
 
         /// <summary>
         /// Applies only the fields present in the JSON settings carried in the HostName parameter,
-        /// then saves them and stores the controller's resulting state. Any exception here escapes
-        /// the async void method unlogged.
+        /// then saves them and stores the controller's resulting state. Any exception here is
+        /// logged and its message stored as the command result.
         /// </summary>
         public async void SaveConfig(CommandMessage cmnd)
         {
+            try
+            {
             if (cmnd.AdditionalParameters.ContainsKey(CommandMessage.AdditionalParametersEnum.MacAddress))
             {
                 ScuController controller = ScuController.GetControllerByMacAddress((string)cmnd.AdditionalParameters[CommandMessage.AdditionalParametersEnum.MacAddress]);
@@ -239,6 +249,12 @@ namespace GalleLin.Communicators.DcdCommunicator.AutoConfig
                 }
             }
             await SaveResultToDatabase(cmnd, null);
+            }
+            catch (System.Exception ex)
+            {
+                logger.LogError(ex, "AutoConfig.SaveConfig() failed {0}", cmnd);
+                await WriteOperatorCommandResultInDb(cmnd, ex.Message);
+            }
         }
 
         /// <summary>
