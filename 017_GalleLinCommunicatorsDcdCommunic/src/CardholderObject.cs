@@ -236,6 +236,8 @@ namespace GalleLin.Communicators.DcdCommunicator
                 }
                 if (lastUpdateTime == DateTime.MinValue)
                 {
+                    await refreshTimer.On(startTime);
+                    dashboard.Refresh(true);
                     return;
                 }
             }
@@ -302,6 +304,9 @@ namespace GalleLin.Communicators.DcdCommunicator
                             LastCardID = CardID;
                             if (controllerObject.DownloadManager.IsCanceled(cmndMsg))
                             {
+                                InitUpdateCardSet(false, cmndMsg);
+                                await refreshTimer.On(startTime);
+                                dashboard.Refresh(true);
                                 throw new DCDObjectException("Card download aborted");
                             }
                         }
@@ -400,7 +405,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                 }
 
                 // Sends the last card of this pass. This block runs once per cardholder pass, so
-                // LastCardID carries into the next pass.
+                // LastCardID, the pending send and the packets are reset before the next pass.
                 if (LastCardID > 0)
                 {
                     Result r = await sendCardTask;
@@ -410,6 +415,9 @@ namespace GalleLin.Communicators.DcdCommunicator
                     r = await sendCard(commands, LastCardID, DeviceAddr);
                     AddedCount += r.Added;
                     RemovedCount += r.Deleted;
+                    commands.Clear();
+                    sendCardTask = Task.FromResult<Result>(new Result(0, 0));
+                    LastCardID = 0;
                 }
                 InitUpdateCardSet(false, cmndMsg);
 
