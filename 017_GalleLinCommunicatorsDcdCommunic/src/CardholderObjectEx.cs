@@ -480,6 +480,9 @@ namespace GalleLin.Communicators.DcdCommunicator
             // It is turned back on from startTime once the download is done.
             RefreshTimer.Off();
             dashboard.Refresh(false);
+            bool isRefreshOn = false;
+            try
+            {
             
             var accessLevelMap = controllerObject.AccessLevelMap as AccessLevelMapEx;
             // An incremental command aimed at a door or elevator is handled like a single-device
@@ -536,6 +539,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 
             await RefreshTimer.On(startTime);
             dashboard.Refresh(true);
+            isRefreshOn = true;
 
             TimeSpan delta = DateTime.Now - startTime;
             string skippedInfo = string.Empty;
@@ -572,6 +576,15 @@ namespace GalleLin.Communicators.DcdCommunicator
             // Uses the controller-wide success time, so access levels are pruned only relative to
             // the last full success.
             await accessLevelMap.RemoveUnused(controllerObject.GetSuccessCardDownloadTime(false));
+            }
+            finally
+            {
+                if (!isRefreshOn)
+                {
+                    await RefreshTimer.On(startTime);
+                    dashboard.Refresh(true);
+                }
+            }
         }
         
         /// <summary>
@@ -857,9 +870,9 @@ namespace GalleLin.Communicators.DcdCommunicator
                 dtActivationDate = dtActivationDate < dtDeactivationTime ? dtActivationDate : dtDeactivationTime;
                 dtActivationDate = dtActivationDate < dtActivationTime ? dtActivationDate : dtActivationTime;
 
-                // Only ExpirationTime is cached, so a cache hit can return a different value than
-                // a fresh query.
-                LastExpirationDate = dtDeactivationTime;
+                // The earliest date is cached, so a cache hit returns the same value as a fresh
+                // query.
+                LastExpirationDate = dtActivationDate;
                 if (cmndMsg != null)
                     LastUpdateTime = cmndMsg.Time;
                 return dtActivationDate;
