@@ -13,6 +13,7 @@ namespace GalleLin.Communicators.DcdCommunicator
         protected System.Threading.Timer RefreshTimer;
         protected System.Collections.Generic.HashSet<System.Tuple<int, ObjectType, System.DateTime>>
             RefreshDevices = new System.Collections.Generic.HashSet<System.Tuple<int, ObjectType, System.DateTime>>();
+        private readonly object refreshDevicesLock = new object();
 
         public Dashboard(ControllerObject controllerObject)
         {
@@ -37,7 +38,7 @@ namespace GalleLin.Communicators.DcdCommunicator
         public void RefreshAdd(int objectID, ObjectType typeID, System.DateTime time)
         {
             System.Tuple<int, ObjectType, System.DateTime> RefreshDevice = System.Tuple.Create(objectID, typeID, time);
-            lock (RefreshDevices)
+            lock (this.refreshDevicesLock)
             {
                 this.RefreshDevices.Add(RefreshDevice);
             }
@@ -55,7 +56,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             System.Collections.Generic.HashSet<System.Tuple<int, ObjectType, System.DateTime>> request;
             // Swaps in a fresh set under the lock so RefreshAdd can keep adding while the old
             // batch is polled.
-            lock (RefreshDevices)
+            lock (this.refreshDevicesLock)
             {
                 request = this.RefreshDevices;
                 this.RefreshDevices = new System.Collections.Generic.HashSet<System.Tuple<int, ObjectType, System.DateTime>>();
