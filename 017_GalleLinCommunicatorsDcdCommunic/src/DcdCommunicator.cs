@@ -52,19 +52,23 @@ namespace GalleLin.Communicators.DcdCommunicator
 			bool isFirst;
 			lock (commandQueue)
 			{
-				isFirst = commandQueue.Count == 0;
+				isFirst = commandQueue.Count == 0 || firstStart;
+				firstStart = false;
 				commandQueue.Enqueue(commands);
 			}
-			if (!isFirst && !firstStart)
+			if (!isFirst)
 			{
 				return;
 			}
 			if (Instance == null)
 			{
 				logger.LogError("DcdCommunicator is not initialized {0}", string.Join("\n", from c in commands select c.ToString()));
+				lock (commandQueue)
+				{
+					firstStart = true;
+				}
 				return;
 			}
-			firstStart = false;
 			while (true)
 			{
 				lock (commandQueue)
