@@ -52,10 +52,8 @@ namespace GalleLin.Communicators.DcdCommunicator
                 return;
             }
 
-            // The stamp is set before loading. If the load throws, a later call with the same time
-            // still returns early and the cache stays partly filled or cleared.
-            refreshTime = time;
-
+            // The stamp is set only after a successful load, so a later call with the same time
+            // reloads if this load throws.
             try
             {
                 await initLock.EnterWriteLockAsync();
@@ -70,6 +68,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 
                 // Build indexes
                 BuildIndex();
+                refreshTime = time;
             }
             finally
             {
@@ -387,8 +386,16 @@ namespace GalleLin.Communicators.DcdCommunicator
             if (updateCount > 0)
             {
                 // The list has shrunk, so both indexes are rebuilt to drop the removed items. This
-                // rebuild runs outside the write lock used by SafeRemoveAll.
-                BuildIndex();
+                // rebuild runs under the write lock.
+                try
+                {
+                    initLock.EnterWriteLock();
+                    BuildIndex();
+                }
+                finally
+                {
+                    initLock.ExitWriteLock();
+                }
             }
 
             if (updated || updateCount > 0)
@@ -427,7 +434,15 @@ namespace GalleLin.Communicators.DcdCommunicator
 
             if (updateCount > 0)
             {
-                BuildIndex();
+                try
+                {
+                    initLock.EnterWriteLock();
+                    BuildIndex();
+                }
+                finally
+                {
+                    initLock.ExitWriteLock();
+                }
             }
 
             if (updated || updateCount > 0)
@@ -563,9 +578,8 @@ namespace GalleLin.Communicators.DcdCommunicator
                     items = index[ID];
                 }
 
-                // Where is deferred, so the filter runs after the read lock is released, when the
-                // caller enumerates. The public callers call ToList outside the lock.
-                return items.Where(match);
+                // The filter is materialized here, so it runs while the read lock is held.
+                return items.Where(match).ToList();
             }
             catch
             {
