@@ -672,7 +672,7 @@ namespace GalleLin.Communicators.DcdCommunicator {
 
                         // Floors are matched to relays 0-15 by index, and floors missing from the
                         // map are skipped.
-                        for (int floor = 0; floor < 16; ++floor) {
+                        for (int floor = 0; floor < 16 && floor < status.abRelay.Length; ++floor) {
                             em.ObjectID = deviceMap.Millennium2iAccess(em.ObjectTypeID, controllerObject.ID, EcuBoard, floor, objectType);
                             if (em.ObjectID != -1) {
                                 if (operatorCommand) {
