@@ -219,12 +219,6 @@ namespace GalleLin.Communicators.DcdCommunicator
             return;
          }
          await controllerObject.SetDeviceMap(false, cmndMsg);
-         // DownloadDoor stops after the device map refresh. Only DownloadHolLev, DownloadAlarms or
-         // a zero ObjectID reach the door packets below.
-         if (cmndMsg.CommandID == HardwareCommands.DownloadDoor)
-         {
-            return;
-         }
          // Alarm downloads skip the holiday, time-period, access-level and cardholder steps and
          // send only the door packets.
          if ((cmndMsg.ObjectID > 0) && (cmndMsg.CommandID != HardwareCommands.DownloadAlarms))
