@@ -204,7 +204,7 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
                         Action = "Recv";
                         // The reply waits on recvReady with the ReadTimeout limit; the early
                         // return below is taken when no reply comes in time.
-                        if (await Util.WaitOneAsync(recvReady, ReadTimeout, cancellationTokenSource.Token))
+                        if (!await Util.WaitOneAsync(recvReady, ReadTimeout, cancellationTokenSource.Token))
                         {
                             return ChannelResult.NoAnswer;    // нет ответа
                         }
