@@ -51,8 +51,19 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
             }
             catch (Exception)
             {
-                // A cancelled wait leaves its entry in the dictionary, marked cancelled.
+                // A cancelled wait marks its entry cancelled and removes it from the dictionary.
                 task.TrySetCanceled();
+
+                lock (this)
+                {
+                    TaskCompletionSource<TcpClient> current = null;
+
+                    if (clientDictionary.TryGetValue(id, out current) && current == task
+                        && clientDictionary.Remove(id) && clientDictionary.Count == 0)
+                    {
+                        acceptCancellationTokenSource.Cancel();
+                    }
+                }
                 throw;
             }
         }
