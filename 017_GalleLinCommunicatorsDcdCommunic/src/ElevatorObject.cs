@@ -45,7 +45,7 @@ namespace GalleLin.Communicators.DcdCommunicator
 					break;
 				case HardwareCommands.Hw_Cmd_DeviceDownloadFull:
 					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDSite.DownloadStatus(Common.EventStateValue.DCDSite.DownloadStatus.ValueIDs.Device);
-					await IncrementalDownload(cmndMsg);
+					await FullDownload(cmndMsg);
 					break;
 				case HardwareCommands.Hw_Cmd_DeviceDownloadCardholders:
 					cmndMsg.eventMessage.StateValueID = new Common.EventStateValue.DCDSite.DownloadStatus(Common.EventStateValue.DCDSite.DownloadStatus.ValueIDs.Cardholders);
