@@ -362,6 +362,8 @@ namespace GalleLin.Communicators.DcdCommunicator
                 // Removed floors get their relay settings cleared on the controller.
                 SENDACCESSPOINTRELAYS relayCmd = new SENDACCESSPOINTRELAYS(controllerObject);
                 relayCmd.wSiteNumber = (ushort)controllerObject.Config.Address;
+                // The removed floor's relay, from its map row: iAccess2Millennium finds no removed item.
+                relayCmd.bAccessPointNumber = (byte)controllerObject.EcuMap.GetFloorAddress(floor.OwnerAddress, floor.DeviceAddress);
                 relayCmd.bTimezone1 = 0xff;
                 relayCmd.bMode1 = 0;
                 relayCmd.bTime1 = 0;
