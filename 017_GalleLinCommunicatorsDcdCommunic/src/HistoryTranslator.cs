@@ -201,7 +201,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             }
             catch (SqlException e)
             {
-                logger.LogError(e, "HistoryTranslator.Process() SQLException {0}", answer.ToString());
+                logger.LogError(e, "HistoryTranslator.Process() SQLException {0}", answer);
                 return Result.SqlError;
             }
             catch (Exception ex)
