@@ -294,9 +294,9 @@ namespace GalleLin.Communicators.DcdCommunicator
                 {
                     rcdUpdated = true;
 
-                    // The board number is the RCD address plus 100, e.g. address 3 gives 103. The
+                    // The board number comes from Address2Board, e.g. address 3 gives 103. The
                     // byte cast wraps for results above 255.
-                    int address = row.RCDAddress + 100;
+                    int address = Address2Board(row.RCDAddress);
                     byte relayNumber = row.RelayNumber;
 
                     rcdCmd.bDeviceNumber = (byte)address;
@@ -409,8 +409,8 @@ namespace GalleLin.Communicators.DcdCommunicator
             foreach (DeviceMapItem item in query)
             {
                 ipcCmd.wSiteNumber = controllerObject.Config.Address;
-                // The same plus 100 board numbering as in downloadRelay applies here.
-                ipcCmd.bDeviceNumber = (byte)(item.OwnerAddress + 100);
+                // The same Address2Board numbering as in downloadRelay applies here.
+                ipcCmd.bDeviceNumber = (byte)Address2Board(item.OwnerAddress);
                 ipcCmd.bRelayNumber = (byte)(item.DeviceAddress);
                 ipcCmd.bMode = RCDRELAY.Mode.TimePeriodActivation;
                 // Board 100 relay 0 is cleared back to Supervisor mode instead of timed
