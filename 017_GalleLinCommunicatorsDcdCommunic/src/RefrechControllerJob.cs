@@ -62,6 +62,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             // Periodic push starts with state false; it first fires after one full interval, not
             // at start.
             var refreshTimer = new Timer(OnTimeChanged, false, timerInterval, timerInterval);
+            cancellationTokenSource.Token.Register(() => refreshTimer.Dispose());
             while (true)
             {
                 // Expected wake time is prev + 1 minute; a real wake more than 30 seconds away
