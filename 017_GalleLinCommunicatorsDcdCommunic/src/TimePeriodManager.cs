@@ -231,6 +231,7 @@ namespace GalleLin.Communicators.DcdCommunicator
         private List<int> vacationList = new List<int>();
         private DateTime checkVacationDateTime;
         private bool activeVacationFlag = false;
+        private int checkVacationTenantID;
 
         public TimePeriod(int TimePeriodID)
         {
@@ -266,24 +267,28 @@ namespace GalleLin.Communicators.DcdCommunicator
         /// </summary>
         public bool IsVacation(DateTime time, List<Holiday> holidays, int tenantID)
         {
-            // Days of the difference is zero for any time on the cached day, so the scan runs once
-            // per day.
-            if ((checkVacationDateTime - time).Days != 0)
+            lock (holidays)
             {
-                checkVacationDateTime = new DateTime(time.Year, time.Month, time.Day);
-                activeVacationFlag = false;
-
-                var activeHolidayList = new Dictionary<int /*HolidayListID*/, bool>();
-                foreach (var holiday in holidays)
+                // Days of the difference is zero for any time on the cached day, so the scan runs once
+                // per day and tenant.
+                if (((checkVacationDateTime - time).Days != 0) || (checkVacationTenantID != tenantID))
                 {
-                    // Only multi-day holidays linked to this period count as vacations.
-                    if ((holiday.Duration > 1) && vacationList.Contains(holiday.ID) && holiday.IsActive(time, activeHolidayList, tenantID) == true)
+                    checkVacationDateTime = new DateTime(time.Year, time.Month, time.Day);
+                    checkVacationTenantID = tenantID;
+                    activeVacationFlag = false;
+
+                    var activeHolidayList = new Dictionary<int /*HolidayListID*/, bool>();
+                    foreach (var holiday in holidays)
                     {
-                        activeVacationFlag = true;
+                        // Only multi-day holidays linked to this period count as vacations.
+                        if ((holiday.Duration > 1) && vacationList.Contains(holiday.ID) && holiday.IsActive(time, activeHolidayList, tenantID) == true)
+                        {
+                            activeVacationFlag = true;
+                        }
                     }
                 }
+                return activeVacationFlag;
             }
-            return activeVacationFlag;
         }
     }
 
@@ -422,7 +427,8 @@ namespace GalleLin.Communicators.DcdCommunicator
                             return false;
                     }
 
-                    return timePeriod.IsActive(hardwareType, time, IsHoliday(time, hardwareType, tenantID), activeHolidayList);
+                    lock (holidays)
+                        return timePeriod.IsActive(hardwareType, time, IsHoliday(time, hardwareType, tenantID), activeHolidayList);
                 }
                 else
                 {
@@ -430,7 +436,8 @@ namespace GalleLin.Communicators.DcdCommunicator
                     // An empty entry is added so later lookups of this ID return false without
                     // logging again.
                     timePeriod = new TimePeriod(TimePeriodID);
-                    timePeriods.Add(TimePeriodID, timePeriod);
+                    lock (holidays)
+                        timePeriods = new Dictionary<int, TimePeriod>(timePeriods) { [TimePeriodID] = timePeriod };
                 }
             }
             catch (Exception err)
