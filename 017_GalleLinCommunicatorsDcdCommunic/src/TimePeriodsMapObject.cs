@@ -214,7 +214,7 @@ internal class TimePeriodsMapObject : DCDObject
         timeMap[0xff] = 0; // Access ID = 0  - Never
         timeMap[0x0] = -1; // Access ID = -1 - Unlimited
 
-        foreach (var timeRow in timeSet)
+        foreach (var timeRow in timeSet.OrderBy(row => row.HardwareID == -1))
         {
             int HardwareID = timeRow.HardwareID;
             int TimePeriodID = timeRow.TimePeriodID;
