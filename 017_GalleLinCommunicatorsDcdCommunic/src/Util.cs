@@ -40,8 +40,8 @@ internal static class Util
         var internalTask = tcs.Task;
         if (!cancellationToken.IsCancellationRequested)
         {
-            // The result is true when the wait timed out, not when the handle was signalled.
-            var rwh = ThreadPool.RegisterWaitForSingleObject(waitHandle, (state, timedOut) => tcs.TrySetResult(timedOut), null, timeout, true);
+            // The result is true when the handle was signalled, and false when the wait timed out.
+            var rwh = ThreadPool.RegisterWaitForSingleObject(waitHandle, (state, timedOut) => tcs.TrySetResult(!timedOut), null, timeout, true);
             var rwhc = ThreadPool.RegisterWaitForSingleObject(cancellationToken.WaitHandle, (a, b) => tcs.TrySetCanceled(), null, -1, true);
 
             // Checked again after registering, to catch a cancellation that arrived between the
@@ -51,13 +51,13 @@ internal static class Util
                 tcs.TrySetCanceled(cancellationToken);
             }
 
-            // Both registrations are removed once the task finishes; this continuation does not
-            // run if the token is cancelled first.
+            // Both registrations are removed once the task finishes, including when it is
+            // cancelled.
             internalTask.ContinueWith((_) =>
                                       {
                                           rwh.Unregister(null);
                                           rwhc.Unregister(null);
-                                      }, cancellationToken);
+                                      }, CancellationToken.None);
         }
         else
         {
