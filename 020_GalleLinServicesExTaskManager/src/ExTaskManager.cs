@@ -206,10 +206,10 @@ namespace GalleLin.Services.ExTaskManager
 
 		private Task CustomerCommunicatorStart(int CompanyID, ExTaskType[] exTasks, CommandMessage command)
 		{
-			// Start is passed on only while the holder is not yet initialised, the reverse of the
-			// reinit and stop checks.
+			// Start is passed on only while the holder is initialised, as with the reinit and stop
+			// checks.
 			lock (ExTasksHolder.Instance)
-				if (ExTasksHolder.Instance.Initialized)
+				if (!ExTasksHolder.Instance.Initialized)
 					return Task.CompletedTask;
 			return ExTasksHolder.Instance.InitCustomer(CompanyID, exTasks, command);
 		}
