@@ -51,6 +51,7 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
 
     private readonly int maxRetry = 2;
     private readonly SemaphoreSlim readLock;
+    private readonly SemaphoreSlim sendEventLock = new SemaphoreSlim(1, 1);
     public ExTasksHolder(
         ILoggerFactory loggerFactory,
         ILoggerAdapter<ExTasksHolder> logger,
@@ -80,6 +81,12 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
     public static void SetServiceCollection(IServiceCollection services)
     {
         serviceCollection = services;
+    }
+
+    private CompanyExTaskInfo[] SnapshotExTasks()
+    {
+        lock (ExTasks)
+            return ExTasks.ToArray();
     }
 
     public bool Init()
@@ -252,6 +259,10 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
         }
         readLock.Release();
 
+        // Only one drain runs at a time, so a batch is sent and dequeued by a single handler.
+        await sendEventLock.WaitAsync().ConfigureAwait(false);
+        try
+        {
         while (true)
         {
             HardwareEventMessage[] events;
@@ -323,6 +334,11 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
                     break;
             }
 
+        }
+        }
+        finally
+        {
+            sendEventLock.Release();
         }
     }
 
@@ -410,7 +426,7 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
             // never retried.
             try
             {
-                foreach (CompanyExTaskInfo item in ExTasks)
+                foreach (CompanyExTaskInfo item in SnapshotExTasks())
                 {
                     // Each module receives only the events for its own company. The array can be
                     // empty.
@@ -458,7 +474,7 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
             try
             {
                 bool isProcessed = false;
-                foreach (CompanyExTaskInfo item in ExTasks)
+                foreach (CompanyExTaskInfo item in SnapshotExTasks())
                 {
                     var smsg = new List<CommandMessage>();
                     foreach (var om in msg)
@@ -600,7 +616,8 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
                         continue;
                     }
                     CompanyExTaskInfo n1 = new CompanyExTaskInfo(company.ID, item.ID, context, taskInterface, company.DatabaseName);
-                    ExTasks.Add(n1);
+                    lock (ExTasks)
+                        ExTasks.Add(n1);
                     logger.LogInformation("ExTask {0} added. Company: {1}, DataBaseName: {2}, Class: {3}", item.Name, company.ID, company.DatabaseName, item.Class);
 
                 }
@@ -647,7 +664,8 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
 
             foreach (CompanyExTaskInfo item in ExTasksToStop.AsParallel())
             {
-                ExTasks.Remove(item);
+                lock (ExTasks)
+                    ExTasks.Remove(item);
                 try
                 {
                     await item.Interface!.StopAsync().ConfigureAwait(false);
@@ -691,14 +709,14 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
             }
             await LoadExTasksByCompany(comp, exTasks, command).ConfigureAwait(false);
 
-            Parallel.ForEach(ExTasks.Where(x => x.CompanyID == CompanyID && (exTasks == null || exTasks.Contains(x.TaskType))), async (CompanyExTaskInfo item) =>
+            await Task.WhenAll(SnapshotExTasks().Where(x => x.CompanyID == CompanyID && (exTasks == null || exTasks.Contains(x.TaskType))).Select(async (CompanyExTaskInfo item) =>
             {
                 IServiceCollection services = new ServiceCollection();
                 foreach (ServiceDescriptor serv in serviceCollection)
                     services.Add(serv);
 
                 await item.Interface!.StartAsync(item.CompanyID, item.DataBaseName, services, this).ConfigureAwait(false);
-            });
+            })).ConfigureAwait(false);
 
             // Incoming processing resumes here. The Send queues are not drained here.
             EnableSendCommand = true;
@@ -721,10 +739,11 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
         {
             // Only this company's requested modules are rolled back. Modules of other companies
             // keep running.
-            var ExTasksToStop = ExTasks.Where(x => x.CompanyID == CompanyID && (exTasks == null || exTasks.Contains(x.TaskType)));
+            var ExTasksToStop = SnapshotExTasks().Where(x => x.CompanyID == CompanyID && (exTasks == null || exTasks.Contains(x.TaskType))).ToArray();
             foreach (CompanyExTaskInfo item in ExTasksToStop.AsParallel())
             {
-                ExTasks.Remove(item);
+                lock (ExTasks)
+                    ExTasks.Remove(item);
                 try
                 {
                     await item.Interface!.StopAsync().ConfigureAwait(false);
