@@ -116,7 +116,7 @@ namespace GalleLin.Common.DCD
             // With an offset, the stored time is read as machine-local, converted to UTC, then
             // shifted. For example, a UTC+2 machine, 10:00 and offset -300 gives 08:00 minus 5h =
             // 03:00.
-            if (UTCTimeOffsetMinutes != 0)
+            if (UTCTimeOffsetMinutes != 0 && status.StatusDateTime != DateTime.MinValue)
             {
                 // ConvertTimeToUtc throws if a Utc-kind value is paired with the Local zone, so
                 // the kind is cleared first. This changes the caller's status object.
