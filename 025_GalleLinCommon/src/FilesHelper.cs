@@ -75,12 +75,18 @@ namespace GalleLin.Common {
         }
 
         /// <summary>
-        /// Copy, then clear. Source's files are cleared even after swallowed copy failures, and the
-        /// Source folder itself remains.
+        /// Copies each file, then deletes it from Source only if its copy succeeded; the Source
+        /// folder itself remains.
         /// </summary>
         public void MoveDirectory(string Source, string Destination, bool ThrowException = false) {
-            this.CopyDirectory(Source, Destination, ThrowException);
-            this.ClearDirectory(Source, ThrowException);
+            foreach (var file in Directory.GetFiles(Source, "*.*")) {
+                try {
+                    this.FileCopy(file, Path.Combine(Destination, Path.GetFileName(file)), true);
+                    File.Delete(file);
+                } catch {
+                    if (ThrowException) throw;
+                }
+            }
         }
 
         /// <summary>
