@@ -21,8 +21,13 @@ namespace GalleLin.Common.HistoricalLog
             // Null until the first "Log" element, so field elements appearing before any "Log" are
             // ignored.
             HistoricalLogRow curRow = null;
-            while (source.Read())
+            // Set when an empty field's read has already moved onto the next element, which must
+            // then be handled without another Read.
+            bool reread = false;
+            while (reread || source.Read())
             {
+                bool fieldRead = source.NodeType == XmlNodeType.Element && source.IsEmptyElement
+                    && curRow != null && source.Name != "Log";
                 // Element names are matched by exact, case-sensitive spelling; unknown elements
                 // are skipped.
                 if (source.NodeType == XmlNodeType.Element)
@@ -162,7 +167,11 @@ namespace GalleLin.Common.HistoricalLog
                                         );
 						        }
 							break;
+                        default:
+                            fieldRead = false;
+                            break;
                     }
+                reread = fieldRead && source.NodeType == XmlNodeType.Element;
             }
             // The last row has no following "Log" to trigger it, so it is yielded after the reader
             // reaches the end.
