@@ -11,7 +11,7 @@ namespace GalleLin.Common
     {
 		/// <summary>
 		/// Saves the content to a file; the returned task completes after the copy finishes and the
-		/// stream is closed, whether the copy succeeded or not.
+		/// stream is closed, and fails with the copy's error if the copy failed.
 		/// </summary>
 		public static System.Threading.Tasks.Task ReadAsFileAsync(this HttpContent content, string filename, bool overwrite)
         {
@@ -30,7 +30,7 @@ namespace GalleLin.Common
 				fileStream = new FileStream(pathname, FileMode.Create, FileAccess.Write, FileShare.None);
 				// The stream is closed in the continuation, not here, because the copy is still
 				// running when this method returns.
-				return content.CopyToAsync(fileStream).ContinueWith(copyTask => { fileStream.Close(); });
+				return content.CopyToAsync(fileStream).ContinueWith(copyTask => { fileStream.Close(); copyTask.GetAwaiter().GetResult(); });
 			}
 			catch
 			{
