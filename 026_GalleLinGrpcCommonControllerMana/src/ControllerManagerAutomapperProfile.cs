@@ -61,8 +61,12 @@ namespace GalleLin.GrpcCommonControllerManager
                 return new GalleLin.Common.ComponentVersion((ComponentCategories)source.Category)
                 {
                     ProductName = source.ProductName, 
-                    ProductVersion = new Version (source.ProductVersion.Major, source.ProductVersion.Minor, 
-                        source.ProductVersion.Build, source.ProductVersion.Revision)
+                    ProductVersion = source.ProductVersion.Build < 0
+                        ? new Version (source.ProductVersion.Major, source.ProductVersion.Minor)
+                        : source.ProductVersion.Revision < 0
+                            ? new Version (source.ProductVersion.Major, source.ProductVersion.Minor, source.ProductVersion.Build)
+                            : new Version (source.ProductVersion.Major, source.ProductVersion.Minor, 
+                                source.ProductVersion.Build, source.ProductVersion.Revision)
                 };
             }
         }
