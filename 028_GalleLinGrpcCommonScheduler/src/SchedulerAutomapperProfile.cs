@@ -158,12 +158,15 @@ namespace GalleLin.GrpcCommonScheduler
                 // The wire message carries the version as four integers, so a System.Version is
                 // rebuilt here. That constructor throws ArgumentOutOfRangeException if any part is
                 // negative, and System.Version reports an unset Build or Revision as -1, so the
-                // same throw can come from the forward map's four-part mapping when those parts
-                // were never set.
+                // shorter constructors are used when those parts arrive negative.
                 return new GalleLin.Common.ComponentVersion((ComponentCategories)source.Category)
                 {
                     ProductName = source.ProductName,
-                    ProductVersion = new Version(source.ProductVersion.Major,
+                    ProductVersion = source.ProductVersion.Build < 0
+                      ? new Version(source.ProductVersion.Major, source.ProductVersion.Minor)
+                      : source.ProductVersion.Revision < 0
+                        ? new Version(source.ProductVersion.Major, source.ProductVersion.Minor, source.ProductVersion.Build)
+                        : new Version(source.ProductVersion.Major,
                       source.ProductVersion.Minor,
                       source.ProductVersion.Build,
                       source.ProductVersion.Revision)
