@@ -287,6 +287,7 @@ namespace GalleLin.ExTasks.Intercom2N.Services
                         if (intercom.Online)
                         {
                             logger.LogInformation($"Customer: {CustomerID} Load intercom {intercom.ID}");
+                            RemoveIntercom(intercom.ID);
                             var newScope = serviceProvider.CreateScope();
                             IIntercomAction device = newScope.ServiceProvider.GetRequiredService<IIntercomAction>();
                             devices[intercom.ID] = (device, newScope);
