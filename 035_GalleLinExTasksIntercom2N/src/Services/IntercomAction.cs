@@ -648,7 +648,7 @@ namespace GalleLin.ExTasks.Intercom2N.Services
                     {
                         // Device entries whose name matches no database cardholder are dropped
                         // from the cache. On a duplicate GUID the first entry is kept.
-                        if (fromdbData.ContainsKey(item.Value))
+                        if (fromdbData.ContainsKey(item.Value.StartsWith("##$$@@") ? item.Value.Substring(6) : item.Value))
                         {
                             if (tempUsers.ContainsKey(item.Key))
                             {
@@ -1001,7 +1001,7 @@ namespace GalleLin.ExTasks.Intercom2N.Services
                                     Extension = LicensePlateNo,
                                     Name = fullName,
                                     Secret = password,
-                                    FollowMeList = String.Join<int>('-', Converter.StringToArrayOfInt(item.FollowMeList.Replace('-', ',')))
+                                    FollowMeList = item.FollowMeList == null ? String.Empty : String.Join<int>('-', Converter.StringToArrayOfInt(item.FollowMeList.Replace('-', ',')))
                                 });
                             }
                         }
