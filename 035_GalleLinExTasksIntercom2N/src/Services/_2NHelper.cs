@@ -338,9 +338,9 @@ public class _2NHelper : I2NHelper
             ResponseResult r = await GetConfigurationAsync(ct).ConfigureAwait(false);
             if (r.IsAvailable != ResponseResult.ResponseAvailability.Available)
             {
-                // On failure Result is assumed to be an ErrorResponse; a non-JSON error body would
-                // leave it null.
-                ErrorResponse er = (ErrorResponse)r.Result;
+                // On failure Result is normally an ErrorResponse; a non-JSON error body leaves it
+                // null, so an empty one is built instead.
+                ErrorResponse er = r.Result as ErrorResponse ?? new ErrorResponse();
                 er.Error.Description = r.ErrorText;
                 return er;
             }
@@ -396,7 +396,7 @@ public class _2NHelper : I2NHelper
                 return (LogSubscribeResponse)r.Result;
             // As elsewhere, a failed call returns the parsed ErrorResponse with the composed error
             // text copied into its Description.
-            ErrorResponse er = (ErrorResponse)r.Result;
+            ErrorResponse er = r.Result as ErrorResponse ?? new ErrorResponse();
             er.Error.Description = r.ErrorText;
             return er;
         }
@@ -440,7 +440,7 @@ public class _2NHelper : I2NHelper
             ResponseResult r = await GetResponseAsync<EventsResponse, ErrorResponse>("/api/log/pull", p, ct).ConfigureAwait(false);
             if (r.IsAvailable == ResponseResult.ResponseAvailability.Available)
                 return (EventsResponse)r.Result;
-            ErrorResponse er = (ErrorResponse)r.Result;
+            ErrorResponse er = r.Result as ErrorResponse ?? new ErrorResponse();
             er.Error.Description = r.ErrorText;
             return er;
         }
