@@ -26,8 +26,8 @@ internal sealed partial class Controller
             throw new NullReferenceException("ControllerThreadCommand._CardHolderCmnd() CommandMessage is null");
         }
 
-        // packetTag is set only by the download cases. The cardholder cases build their packet in
-        // tag, so here packetTag stays null.
+        // packetTag holds the packet that a case adds under the parent tag. The cardholder cases
+        // also start tag from that packet.
         Tag? packetTag = null;
         Tag? tag;
         
@@ -285,7 +285,7 @@ internal sealed partial class Controller
                     Event.CardHolder.Send(this, cmndMsg.ObjectID, EventStateValue.Cardholder.ControlStatus.ValueIDs.CancellationCmndReceived, _communicator, DateTime.Now);
                     // Each card call receives the current tag and returns the one the next card
                     // builds on. The EditingTag scope still refers to the packet created here.
-                    tag = parentTag.AddChild(Tag.Value.Packet);
+                    tag = packetTag = parentTag.AddChild(Tag.Value.Packet);
 
                     using (new EditingTag(tag))
                     {
@@ -320,7 +320,7 @@ internal sealed partial class Controller
                 try
                 {
                     Event.CardHolder.Send(this, cmndMsg.ObjectID, EventStateValue.Cardholder.ControlStatus.ValueIDs.ActivateCmndReceived, _communicator, DateTime.Now);
-                    tag = parentTag.AddChild(Tag.Value.Packet);
+                    tag = packetTag = parentTag.AddChild(Tag.Value.Packet);
 
                     using (new EditingTag(tag))
                     {
@@ -353,7 +353,7 @@ internal sealed partial class Controller
                 try
                 {
                     Event.CardHolder.Send(this, cmndMsg.ObjectID, EventStateValue.Cardholder.ControlStatus.ValueIDs.InactivateCmndReceived, _communicator, DateTime.Now);
-                    tag = parentTag.AddChild(Tag.Value.Packet);
+                    tag = packetTag = parentTag.AddChild(Tag.Value.Packet);
 
                     using (new EditingTag(tag))
                     {
@@ -388,7 +388,7 @@ internal sealed partial class Controller
                     // This event overload also takes -1 and the company. It differs from the other
                     // cardholder cases.
                     Event.CardHolder.Send(this, cmndMsg.ObjectID, -1, Company, EventStateValue.Cardholder.ControlStatus.ValueIDs.MarkInCmndReceived, _communicator, DateTime.Now);
-                    tag = parentTag.AddChild(Tag.Value.Packet);
+                    tag = packetTag = parentTag.AddChild(Tag.Value.Packet);
 
                     using (new EditingTag(tag))
                     {
@@ -486,6 +486,7 @@ internal sealed partial class Controller
                         {
                             try
                             {
+                                tag = null;
                                 var sio = new Sio(this, item.Channel, item.Sio, (short)item.SioModel);
                                 tag = sio.Remove(packetTag);
 
@@ -498,11 +499,15 @@ internal sealed partial class Controller
                                 {
                                     _logger.LogError(ex, "ControllerThreadCommand._SioCmnd.Sio_Download.Remove: ");
                                 }
-                                // tag is null if no module has produced a tag yet. In that case
-                                // there is nothing to mark as Failed.
+                                // tag is null if this module has produced no tag. In that case
+                                // the packet is marked as Failed.
                                 if (tag != null)
                                 {
                                     tag.Status = CommandStatus.Failed;
+                                }
+                                else
+                                {
+                                    packetTag.Status = CommandStatus.Failed;
                                 }
                             }
                         }
@@ -512,6 +517,7 @@ internal sealed partial class Controller
                         {
                             try
                             {
+                                tag = null;
                                 var sio = new Sio(this, item.Channel, item.Sio, (short)item.SioModel);
                                 tag = sio.Download(packetTag);
 
@@ -528,6 +534,10 @@ internal sealed partial class Controller
                                 if (tag != null)
                                 {
                                     tag.Status = CommandStatus.Failed;
+                                }
+                                else
+                                {
+                                    packetTag.Status = CommandStatus.Failed;
                                 }
                             }
                         }
