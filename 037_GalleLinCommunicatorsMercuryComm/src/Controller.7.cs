@@ -124,9 +124,7 @@ internal sealed partial class Controller
                     continue;
                 }
 
-                // Fault rules here have no 32-limit check after the Alarm/AlarmSecure pair, so
-                // several such links in a row can push the counters past 32 until a later Repair
-                // link checks them.
+                // Fault rules here check the 32 limit after each rule, as the activation path does.
                 if (action == OutputAction.Alarm || action == OutputAction.AlarmSecure)
                 {
                     switch (pulseType)
@@ -152,6 +150,11 @@ internal sealed partial class Controller
                     _SetTriggerActionMonitor(nTriggerNumber, (short)outputDevice.DeviceNumber, CP_CommandTypes,
                         (short)pulseDuration, (short)repeatPulseDuration);
                     nTriggerNumber++;
+                    if (cpNumber >= 32 || nTriggerNumber >= 32)
+                    {
+                        _logger.LogError("IOLinkTriggers Num > 32");
+                        break;
+                    }
 
                     if (action == OutputAction.AlarmSecure)
                     {
@@ -161,6 +164,11 @@ internal sealed partial class Controller
                         _SetTriggerActionMonitor(nTriggerNumber, (short)outputDevice.DeviceNumber, CP_CommandTypes,
                             (short)pulseDuration, (short)repeatPulseDuration);
                         nTriggerNumber++;
+                        if (cpNumber >= 32 || nTriggerNumber >= 32)
+                        {
+                            _logger.LogError("IOLinkTriggers Num > 32");
+                            break;
+                        }
                     }
                 }
                 else
@@ -367,9 +375,8 @@ internal sealed partial class Controller
                 //Active procedure
                 _SetTriggerSpecControl(1, autoOnTimePeriodID, nCPNum, nTriggerNumber);
                 nCPNum++;
-                // Pulse type itself is passed as OnTime and the pulse durations shift into OffTime
-                // and RepeatCount, following the parameter order of _SetTriggerActionControl.
-                _SetTriggerActionControl(1, nTriggerNumber, outputDevice.DeviceNumber, CP_CommandTypes, (short)pulseType, (short)pulseDuration, (short)repeatPulseDuration);
+                // The pulse durations are passed as OnTime and OffTime, as in the IO link path.
+                _SetTriggerActionControl(1, nTriggerNumber, outputDevice.DeviceNumber, CP_CommandTypes, (short)pulseDuration, (short)repeatPulseDuration);
                 nTriggerNumber++;
 
                 //Deactive procedure
@@ -377,7 +384,7 @@ internal sealed partial class Controller
                 nCPNum++;
                 // The inactive-period procedure always returns the output to CP_ON, whatever the
                 // pulse type.
-                _SetTriggerActionControl(0, nTriggerNumber, outputDevice.DeviceNumber, CPCommandType.On, (short)pulseType, (short)pulseDuration, (short)repeatPulseDuration);
+                _SetTriggerActionControl(0, nTriggerNumber, outputDevice.DeviceNumber, CPCommandType.On, (short)pulseDuration, (short)repeatPulseDuration);
                 nTriggerNumber++;
                 // Checked only after both slots are written; the count rises by 2 from an even
                 // start, so it reaches 64 exactly and never passes it.
@@ -550,6 +557,12 @@ internal sealed partial class Controller
                     // for it.
                     if (unlockZone.DeviceNumber != 2)
                     {
+                        if (triggerNumber > 126 || procNumber > 126)
+                        {
+                            _logger.LogError("ReaderAutoTriggers Num > 128");
+                            break;
+                        }
+
                         readerMode = reader.Mode;
                         _SetTriggerActionReader(procNumber, (short)readerDevice.DeviceNumber, unlockMode, scp, parentTag);
                         // With first-person-in set, the unlock waits for the first entry during
@@ -587,6 +600,12 @@ internal sealed partial class Controller
                     var toggleZone = DeviceMap.GetItem(this, door.ToggleTimePeriodID, MercuryDeviceType.AccessLevelTimezone);
                     if (toggleZone.DeviceNumber != 2)
                     {
+                        if (triggerNumber > 125 || procNumber > 126)
+                        {
+                            _logger.LogError("ReaderAutoTriggers Num > 128");
+                            break;
+                        }
+
                         readerMode = reader.Mode;
                         // A negative variable number sets up the trigger on the variable's cleared
                         // state; the positive form below uses its set state. The first procedure
@@ -628,6 +647,12 @@ internal sealed partial class Controller
                     var pinZone = DeviceMap.GetItem(this, reader.PinTimePeriodID, MercuryDeviceType.AccessLevelTimezone);
                     if (pinZone.DeviceNumber != 2)
                     {
+                        if (triggerNumber > 126 || procNumber > 126)
+                        {
+                            _logger.LogError("ReaderAutoTriggers Num > 128");
+                            break;
+                        }
+
                         _SetTriggerSpecReader(TriggerMode.ONACTIVETZ, pinZone.DeviceNumber, (short)readerDevice.DeviceNumber, triggerNumber, procNumber, 1, scp, parentTag);
                         triggerNumber++;
                         _SetTriggerActionReader(procNumber, (short)readerDevice.DeviceNumber, readerMode, scp, parentTag);
@@ -639,8 +664,8 @@ internal sealed partial class Controller
                     }
                 }
 
-                // Checked once per door after up to six slots have been used, so the last door can
-                // go past 127 before the loop stops.
+                // Checked once per door after up to six slots have been used; each block above also
+                // checks for room before writing, so no slot past 127 is used.
                 if (triggerNumber >= 128 || procNumber >= 128)
                 {
                     _logger.LogError("ReaderAutoTriggers Num > 128");
