@@ -175,8 +175,15 @@ namespace GalleLin.Communicators.MercuryCommunicator
             if (State != ControllerState.Online)
             {
                 _logger.LogWarning("Reconnect Controller " + Name);
-                Offline();
-                Online();
+                try
+                {
+                    Offline();
+                    Online();
+                }
+                catch (Exception excpt)
+                {
+                    _logger.LogError(excpt, "Controller.OfflineTimeout() Reconnect controller.");
+                }
             }
         }
 
@@ -430,10 +437,10 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 }
                 try
                 {
-                    // Teardown order is detach, then _CreateScp, then delete channel. The queue is
+                    // Teardown order is detach, then delete SCP, then delete channel. The queue is
                     // cleared only if all three succeed.
                     _DetachScp();
-                    _CreateScp();
+                    _DeleteScp();
                     _DeleteChannel();
 
                     State = ControllerState.Disconnected;
@@ -451,6 +458,11 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
         public void Stop()
         {
+            if (_offlineTimer != null)
+            {
+                _offlineTimer.Dispose();
+                _offlineTimer = null;
+            }
             try
             {
 				// Teardown failures are logged but do not stop the rest of the shutdown.
@@ -461,7 +473,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 _logger.LogError(excpt, "Controller.Stop() Turn controller offline.");
             }
 
-            _sendedCommands.Stop();
+            _sendedCommands?.Stop();
 			if (_timerCommandStatus != null)
 			{
 				_timerCommandStatus.Dispose();
