@@ -540,8 +540,8 @@ namespace GalleLin.Communicators.MercuryCommunicator
         #region Sio
 
         /// <summary>
-        /// Returns all stored boards of the controller except those whose model, channel and Sio
-        /// match a row marked for deletion.
+        /// Returns the stored boards of the controller whose model, channel and Sio match a row
+        /// marked for deletion.
         /// </summary>
         public static IList<DeviceMap> GetToDeleteSio(Controller controller)
         {
@@ -559,16 +559,17 @@ namespace GalleLin.Communicators.MercuryCommunicator
                     MercuryDeviceType.AUXILIARYCONTROLLER, address.Sio + 32 * address.Channel, address));
             }
 
+            List<DeviceMap> found = new();
             foreach (var id in idlist)
             {
                 DeviceMap mapFind = list.Find(item => id.Type == item.SioModel && id.Channel == item.Channel && id.Sio == item.Sio);
-                if (mapFind != null)
+                if (mapFind != null && !found.Contains(mapFind))
                 {
-                    list.Remove(mapFind);
+                    found.Add(mapFind);
                 }
             }
 
-            return list;
+            return found;
         }
 
         /// <summary>
