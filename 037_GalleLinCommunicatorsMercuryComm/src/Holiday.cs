@@ -133,9 +133,16 @@ namespace GalleLin.Communicators.MercuryCommunicator
             holidayDate = holidayDate.AddDays(HolidayLength - 1);
             if (holidayDate < new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day))
             {
-                // Only the year rolls forward. A week-day-of-month date keeps this year's day
-                // number even though next year the weekday may fall on another day.
+                // A one-time holiday that has passed sends nothing. Otherwise the year rolls
+                // forward, and a week-day-of-month date is worked out again for next year.
+                if (Type == HolidayType.OneTime) { return parentTag; }
                 year += 1; // holiday was passed. Move to next year
+                if (Type == HolidayType.WeekDayOfMonth)
+                {
+                    DateTime nextDate = _WeekDayOfMonth(year, Month, (System.DayOfWeek)Week, Day);
+                    if (nextDate.Month != Month) { return parentTag; } // exclude next month
+                    day = (short)nextDate.Day;
+                }
             }
 
             cmd.cu.scp_holiday.day = day;
@@ -169,6 +176,12 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
 
         // Internal functions
+
+        private static DateTime _WeekDayOfMonth(int year, int month, System.DayOfWeek dayOfWeek, int week)
+        {
+            DateTime first = new DateTime(year, month, 1);
+            return first.AddDays(((int)dayOfWeek - (int)first.DayOfWeek + 7) % 7 + (week - 1) * 7);
+        }
 
         void _Load()
         {
