@@ -108,8 +108,8 @@ namespace GalleLin.Communicators.MercuryCommunicator
             cmd.cu.ip.debounce = 4;                         // The controller will convert input to IPCOS_OPEN or IPCOS_CLOSED if signal was stable within 50 mS
             cmd.cu.ip.hold_time = 0;                        // not use for IPCVT_OPN_CLS
             cmd.cu.ip.icvt_num = InputIcvtNum.NormallyClosed;
-            // Supervised inputs are always sent as normally open, whatever IsOpen holds.
-            if (Supervised == Flag.On || NormalOpen == Flag.On) { cmd.cu.ip.icvt_num = InputIcvtNum.NormallyOpen; };
+            // Inputs are sent as normally open only when IsOpen holds.
+            if (NormalOpen == Flag.On) { cmd.cu.ip.icvt_num = InputIcvtNum.NormallyOpen; };
             Tag tag = Driver.Command(ref cmd, Scp, parentTag);
             if (tag == null) { throw new InvalidOperationException(string.Format("Input.Download(): Download Input is failed. controller:{0}, input:{1}, sio:{2}, number{3}", ControllerID, ID, this.Sio, this.Number)); }
 
