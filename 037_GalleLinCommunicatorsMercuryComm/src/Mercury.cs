@@ -194,7 +194,19 @@ Root is {12}"
             {
                 // Fires every 10 s, starting 10 s after creation, and runs Collect on the whole
                 // tree so timeouts are found without new traffic.
-                _timer = new System.Threading.Timer(OnTimer, state: null, dueTime: 10000, period: 10000);
+                _timer = new System.Threading.Timer(_OnTimerWeak, state: new WeakReference<Tag>(this), dueTime: 10000, period: 10000);
+            }
+        }
+
+        /// <summary>
+        /// Timer callback that holds the tag only weakly, so an unused tag can be finalized
+        /// </summary>
+        /// <param name="state"></param>
+        private static void _OnTimerWeak(object state)
+        {
+            if (state is WeakReference<Tag> weak && weak.TryGetTarget(out Tag tag))
+            {
+                tag.OnTimer(null);
             }
         }
 
