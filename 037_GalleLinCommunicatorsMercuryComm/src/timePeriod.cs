@@ -317,30 +317,29 @@ namespace GalleLin.Communicators.MercuryCommunicator
                         _logger.LogError(string.Format("TimePeriod._LoadDays(): Unknown day {0}", Converter.ToEnum<GalleLin.Common.DayOfWeek>(dayRow.DayTypeID)));
                         break;
                 }
-                // The holiday lists are read again for each day row, so an item with no day rows
-                // gets no holiday flags.
-                foreach (TimePeriodItemHoliday holidayListRow in _sqlConn.TimePeriodItemHolidayLists_GetList(simlpeTimePeriodID))
+            }
+            // The holiday lists are read once for the item, whether or not it has day rows.
+            foreach (TimePeriodItemHoliday holidayListRow in _sqlConn.TimePeriodItemHolidayLists_GetList(simlpeTimePeriodID))
+            {
+                int holidayList = holidayListRow.HolidayListID;
+                // Only holiday list IDs 1 to 4 map to controller holiday bits.
+                switch (holidayList)
                 {
-                    int holidayList = holidayListRow.HolidayListID;
-                    // Only holiday list IDs 1 to 4 map to controller holiday bits.
-                    switch (holidayList)
-                    {
-                        case 1:
-                            days |= MercDaysType.Holiday1;
-                            break;
-                        case 2:
-                            days |= MercDaysType.Holiday2;
-                            break;
-                        case 3:
-                            days |= MercDaysType.Holiday3;
-                            break;
-                        case 4:
-                            days |= MercDaysType.Holiday4;
-                            break;
-                        default:
-                            _logger.LogError(string.Format("TimePeriod._LoadDays(): Unknown Holiday List {0}", holidayList));
-                            break;
-                    }
+                    case 1:
+                        days |= MercDaysType.Holiday1;
+                        break;
+                    case 2:
+                        days |= MercDaysType.Holiday2;
+                        break;
+                    case 3:
+                        days |= MercDaysType.Holiday3;
+                        break;
+                    case 4:
+                        days |= MercDaysType.Holiday4;
+                        break;
+                    default:
+                        _logger.LogError(string.Format("TimePeriod._LoadDays(): Unknown Holiday List {0}", holidayList));
+                        break;
                 }
             }
             // Zero means the item has no days or holidays, so the controller never activates it.
@@ -468,6 +467,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             private int ID;
             private DateTime checkVacationDateTime;
             private bool activeVacationFlag;
+            private int checkVacationTenantID;
 
             private List<SimpleTimePeriod> simpleTimePeriods = new List<SimpleTimePeriod>();
             private List<int> vacationList = new List<int>();
@@ -500,11 +500,12 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
             public bool IsVacation(DateTime time, List<Holiday> holidays, int tenantID)
             {
-                // The vacation result is cached for each calendar day; the first call compares
+                // The vacation result is cached for each calendar day and tenant; the first call compares
                 // against DateTime.MinValue, so the cache is filled then.
-                if ((checkVacationDateTime - time).Days != 0) // if DateTime is changed
+                if ((checkVacationDateTime - time).Days != 0 || checkVacationTenantID != tenantID) // if DateTime is changed
                 {
                     checkVacationDateTime = new DateTime(time.Year, time.Month, time.Day);
+                    checkVacationTenantID = tenantID;
                     activeVacationFlag = false;
                     // The active-list dictionary is thrown away here, so vacation checks never
                     // change the shared holiday list.
@@ -567,6 +568,8 @@ namespace GalleLin.Communicators.MercuryCommunicator
                             break;
                         case GalleLin.Common.HolidayType.Annual:
                             dateFound = Helpers.GetAnnualHoliday(out holidayDate, dateTime.Year, holidayDate.Month, holidayDate.Day);
+                            if (dateFound && dateTime.Date < holidayDate && Helpers.GetAnnualHoliday(out DateTime previousDate, dateTime.Year - 1, holidayDate.Month, holidayDate.Day))
+                                holidayDate = previousDate;
                             break;
                         case GalleLin.Common.HolidayType.Installation:
                             dateFound = true;
@@ -606,6 +609,8 @@ namespace GalleLin.Communicators.MercuryCommunicator
         private List<Holiday> holidays = new List<Holiday>();
         private DateTime checkHolidayDateTime = new DateTime();
         private bool activeHolidayFlag = false;
+        private int checkHolidayTenantID;
+        private GalleLin.Common.HardwareType checkHolidayHardwareType;
         private System.Threading.ReaderWriterLock initLock = new System.Threading.ReaderWriterLock();
 
         public TimePeriodManager(MercuryMillenniumNet sqlAccess)
@@ -647,7 +652,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 return true;
             try
             {
-                initLock.AcquireReaderLock(-1);
+                initLock.AcquireWriterLock(-1);
                 // Door controllers return inactive during a vacation before the normal holiday and
                 // weekday check runs.
                 if (timePeriods.TryGetValue(TimePeriodID, out TimePeriod timePeriod))
@@ -673,7 +678,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             }
             finally
             {
-                initLock.ReleaseReaderLock();
+                initLock.ReleaseWriterLock();
             }
             return false;
         }
@@ -730,12 +735,14 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
         private bool IsHoliday(DateTime time, GalleLin.Common.HardwareType hardwareType, int tenantID)
         {
-            // The holiday result is cached per date and is shared across every tenant and hardware
+            // The holiday result is cached per date, tenant and hardware
             // type. The first call after Init always recomputes it because the field is reset to
             // DateTime.MinValue.
-            if (checkHolidayDateTime != time.Date) // if DateTime is changed
+            if (checkHolidayDateTime != time.Date || checkHolidayTenantID != tenantID || checkHolidayHardwareType != hardwareType) // if DateTime is changed
             {
                 checkHolidayDateTime = time.Date;
+                checkHolidayTenantID = tenantID;
+                checkHolidayHardwareType = hardwareType;
                 activeHolidayFlag = false;
                 activeHolidayList.Clear();
                 foreach (Holiday holiday in holidays)
