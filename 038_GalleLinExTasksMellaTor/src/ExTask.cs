@@ -93,14 +93,14 @@ namespace GalleLin.ExTasks.MellaTor
                     {
                         if (eventData.ObjectName == CCTVType.Milestone.ToString())
                         {
-                            // The restart is not awaited, so this loop keeps going and later
-                            // events can reach the module while it is stopped or restarting.
-                            // Exceptions inside this task are not observed here.
-                            Task.Run(() =>
+                            // The restart, the module's Stop included, is awaited, so later
+                            // events reach the module only after it has restarted.
+                            // Exceptions inside this task propagate to the caller.
+                            await Task.Run(async () =>
                                 {
                                     // Stop, Off event, Start, On event: listeners see Off before
                                     // the module comes back, and On only after Start returns.
-                                    dornemex.Stop();
+                                    await dornemex.Stop();
 
                                     TasksHolder.SendEvent(new HardwareEventMessage
                                     {
