@@ -155,12 +155,14 @@ namespace GalleLin.ExTasks.MellaTor.Services
         {
             int retryCount = 0;
             bool connected = false;
+            var token = cancelTokenSourceFaceRecognitionEvents.Token;
 
-            // Keeps retrying until the Connect message is written. The delay is 1000 ms, then 5000
-            // ms once retryCount passes 30, and 60000 ms once it passes 42. For example, after the
-            // 31st failure each wait is 5000 ms.
+            // Keeps retrying until the Connect message is written or listening is cancelled. The
+            // delay is 1000 ms, then 5000 ms once retryCount passes 30, and 60000 ms once it passes
+            // 42. For example, after the 31st failure each wait is 5000 ms.
             while (!connected)
             {
+                token.ThrowIfCancellationRequested();
                 try
                 {
                     var client = grpcClientFactory.CreateClient<NotificationService.NotificationServiceClient>("FaceRecognitionNotification");
@@ -230,7 +232,7 @@ namespace GalleLin.ExTasks.MellaTor.Services
                     if (retryCount != int.MaxValue)
                         retryCount++;
 
-                    await Task.Delay(timeOut);
+                    await Task.Delay(timeOut, token);
                 }
             }
         }
