@@ -117,8 +117,8 @@ namespace GalleLin.ExTasks.MellaTor.Services
         }
 
         /// <summary>
-        /// Retries until the Connect message is written. There is no attempt limit, only a
-        /// cancellation-free delay between tries.
+        /// Retries until the Connect message is written or the listener is cancelled. There is no
+        /// attempt limit, only a delay between tries.
         /// </summary>
         private async Task OpenConnection(string CompanyNameUnique)
         {
@@ -126,8 +126,9 @@ namespace GalleLin.ExTasks.MellaTor.Services
 
             int retryCount = 0;
             bool connected = false;
+            CancellationToken token = cancelTokenSourceLPREvents.Token;
 
-            while (!connected)
+            while (!connected && !token.IsCancellationRequested)
             {
                 try
                 {
@@ -201,7 +202,7 @@ namespace GalleLin.ExTasks.MellaTor.Services
                         retryCount++;
                     }
 
-                    await Task.Delay(IntervalMs);
+                    await Task.Delay(IntervalMs, token);
                 }
             }
         }
@@ -247,6 +248,8 @@ namespace GalleLin.ExTasks.MellaTor.Services
                         case NotificationMessage.ActionOneofCase.CloseAll:
                             // CloseAll cancels the listener without a restart, so no reconnect
                             // follows.
+                            pingTimer?.Dispose();
+                            pingTimer = null;
                             cancelTokenSourceLPREvents?.Cancel();
                             break;
                         case NotificationMessage.ActionOneofCase.Message:
