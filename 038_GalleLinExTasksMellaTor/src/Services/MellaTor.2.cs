@@ -168,6 +168,19 @@ namespace GalleLin.ExTasks.MellaTor.Services
             return result;
         }
 
+        private static string GetWatchToken(string extra)
+        {
+            if (string.IsNullOrEmpty(extra)) { return string.Empty; }
+            try
+            {
+                return JsonConvert.DeserializeObject<Camera>(extra)?.WatchToken ?? string.Empty;
+            }
+            catch (JsonException)
+            {
+                return string.Empty;
+            }
+        }
+
         /// <summary>
         /// Synhronizes cameras in MGI DB and Cloud DB 
         /// </summary>
@@ -206,7 +219,7 @@ namespace GalleLin.ExTasks.MellaTor.Services
                                     .Select(x =>
                                             new Tuple<int, string>(
                                                 x.ID,
-                                                JsonConvert.DeserializeObject<Camera>(x.Extra)?.WatchToken ?? string.Empty))
+                                                GetWatchToken(x.Extra)))
                                 );
                     // Cameras without a watch token, such as rows whose Extra cannot be parsed,
                     // cannot be streamed and are dropped.
@@ -303,8 +316,9 @@ namespace GalleLin.ExTasks.MellaTor.Services
                     result = response?.Result ?? string.Empty;
                 }
 
-                // Only the notifications are stopped here. They are not restarted in this method.
+                // Notifications are restarted so they pick up the changed faces.
                 await faceRecognitionNotification.Stop().ConfigureAwait(false);
+                faceRecognitionNotification.Start(DatabaseName, CustomerID, ModulesHolder, cancelTokenSource.Token);
             }
             catch (OperationCanceledException) { /* do nothing */ }
             catch (Exception ex)
@@ -443,19 +457,19 @@ namespace GalleLin.ExTasks.MellaTor.Services
 
                         using (var img = SKBitmap.Decode(FullFileName))
                         using (var resizedImg = ScaleImageForAWS(img))
+                        using (var encoded = resizedImg.Encode(SKEncodedImageFormat.Jpeg, 100))
                         {
                             var request = new CreateFaceModel
                             {
                                 CardholderID = CHid,
                                 CollectionName = CollectionName,
                                 FileName = FileName,
-                                File = Google.Protobuf.ByteString.CopyFrom(resizedImg.Bytes)
+                                File = Google.Protobuf.ByteString.CopyFrom(encoded.ToArray())
                             };
 
                             var response = await client.CreateAsync(request, cancellationToken: cancelTokenSource.Token).ConfigureAwait(false);
-                            // Each upload overwrites result, so only the status of the last upload
-                            // is returned.
-                            result = response?.Result ?? string.Empty;
+                            // The status of the first failed upload is kept and returned.
+                            if (string.IsNullOrEmpty(result)) { result = response?.Result ?? string.Empty; }
                         }
                     }
                 }
