@@ -93,8 +93,8 @@ namespace GalleLin.ExTasks.MellaTor.Services
         /// <param name="command">Command with clip parameters</param>
         private async Task CreateAlarmClip(ExTaskCommand command)
         {
-            // These are declared outside the try block so the catch and finally blocks can see
-            // them. Only cameraToken and SI_Key are read after assignment.
+            // These are declared outside the try block so the catch block can see them. Only
+            // cameraToken and SI_Key are read after assignment.
             var SI_Key = string.Empty;
             var cameraToken = string.Empty;
             var createClips = false;
@@ -213,16 +213,6 @@ namespace GalleLin.ExTasks.MellaTor.Services
             catch (Exception ex)
             {
                 logger.LogError(ex, "CreateAlarmClip error.");
-            }
-            finally
-            {
-                // This resets taskStarted even though this method never sets it. As a result, a
-                // clip request that finishes during a camera sync re-enables a second concurrent
-                // sync.
-                lock (this)
-                {
-                    taskStarted = false;
-                }
             }
         }
 
@@ -524,8 +514,8 @@ namespace GalleLin.ExTasks.MellaTor.Services
                     };
 
                     var channelInfo = await mgiHelper.GetChannelInfoAsync(channel.token, null, null);
-                    // FindSystemTimeZoneById throws on an unknown id. The catch then ends the
-                    // whole loop and returns only the cameras collected so far.
+                    // FindSystemTimeZoneById throws on an unknown id. The catch then logs and
+                    // rethrows, so no partial list is returned.
                     camera.Timezone = TimeZoneInfo.FindSystemTimeZoneById(channelInfo.timezone).Id;
                     camera.WatchToken = channel.token;
                     camera.AllToken = channel.token;
@@ -536,6 +526,7 @@ namespace GalleLin.ExTasks.MellaTor.Services
             catch (Exception ex)
             {
                 logger.LogError(ex, Helpers.GetMethodFullName(this, nameof(GetCamerasSIKeyAsync)));
+                throw;
             }
 
             return list;
@@ -567,6 +558,7 @@ namespace GalleLin.ExTasks.MellaTor.Services
             catch (Exception ex)
             {
                 logger.LogError(ex, Helpers.GetMethodFullName(this, nameof(GetCamerasLKeyAsync)));
+                throw;
             }
 
             return list;
