@@ -622,11 +622,11 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
             public long startDate { get => Activation != default ? ((new DateTimeOffset?(Activation.GetValueOrDefault()) == DateTimeOffset.MaxValue) ? 0 : ((DateTimeOffset)Activation.Value).ToUnixTimeMilliseconds()) : 0; }
             public DateTime? Expiration { get; set; }
             /// <summary>
-            /// endDate is 0 whenever Activation is null, even if Expiration is set. With Activation
-            /// set and Expiration null it converts the default DateTime. A value of 0 means no end
+            /// endDate is 0 when Expiration is null, otherwise Expiration as Unix milliseconds;
+            /// the MaxValue test maps the largest date to 0. A value of 0 means no end
             /// bound, and the filter before the add and modify steps keeps such cards.
             /// </summary>
-            public long endDate { get => Activation != default ? ((new DateTimeOffset?(Expiration.GetValueOrDefault()) > DateTimeOffset.MaxValue) ? 0 : ((DateTimeOffset)Expiration.Value).ToUnixTimeMilliseconds()) : 0; }
+            public long endDate { get => Expiration != default ? ((new DateTimeOffset?(Expiration.GetValueOrDefault()) == DateTimeOffset.MaxValue) ? 0 : ((DateTimeOffset)Expiration.Value).ToUnixTimeMilliseconds()) : 0; }
             public bool Active { get; set; }
             public CardType CardType => (CyclicConfig != null && CyclicConfig.Length > 0) ? CardType.Cyclic : CardType.Normal;
             public CyclicConfig[] CyclicConfig { get; set; }
