@@ -42,7 +42,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
             // The switch starts at Information so the header below is written whatever level is
             // configured.
             LoggingLevelSwitch levelSwitch = new LoggingLevelSwitch(LogEventLevel.Information);
-            Serilog.LoggerConfiguration logConfiguration = new LoggerConfiguration();
+            Serilog.LoggerConfiguration logConfiguration = new LoggerConfiguration().MinimumLevel.Verbose();
             // Each call builds a new logger for the given company. Daily rolling inserts the date
             // before the extension of MLO-{id}-.log. Each file is capped at 1073741824 bytes
             // (1024³, 1 GiB), and LogFileArchiveEntriesCount files are kept. The sink accepts
