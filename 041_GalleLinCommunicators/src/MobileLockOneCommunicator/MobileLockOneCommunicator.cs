@@ -178,9 +178,9 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
             case HardwareCommands.Update:
               CompanyLog.Instance.Log.Information("Configuration update command received");
               this.CardholderService.ResetPrefix();
-              // Tasks started with ConfigureAwait(false) are not awaited. The worker moves to the
-              // next command while they still run, and their exceptions are not caught here.
-              this.ClientManager.Init().ConfigureAwait(false);
+              // Waited on, so a Synchronize queued after it runs with the new settings and token;
+              // its exceptions reach the worker's log.
+              this.ClientManager.Init().Wait();
               break;
             case HardwareCommands.Synchronize:
               CompanyLog.Instance.Log.Information("Synchronize command received");
