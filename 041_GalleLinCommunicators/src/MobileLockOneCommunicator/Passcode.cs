@@ -470,8 +470,8 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
                     var firstAccessLevel = filteredAccessLevels.FirstOrDefault();
                     if (firstAccessLevel != null)
                     {
-                        item.Activation = Utils.MaxDate(item.Activation?.DateTime, firstAccessLevel.AccessLevelActivationTime);
-                        item.Expiration = Utils.MinDate(item.Expiration?.DateTime, firstAccessLevel.AccessLevelExpirationTime);
+                        item.Activation = Utils.MaxDate(item.Activation?.LocalDateTime, firstAccessLevel.AccessLevelActivationTime);
+                        item.Expiration = Utils.MinDate(item.Expiration?.LocalDateTime, firstAccessLevel.AccessLevelExpirationTime);
                     }
                 }
             }
