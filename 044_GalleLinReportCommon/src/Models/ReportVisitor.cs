@@ -57,6 +57,7 @@ namespace GalleLin.ReportCommon.Models
             ExpirationDate = origin.ExpirationDate;
             Active = origin.Active;
             AccessLevelName = origin.AccessLevelName;
+            AccessLevelValue = origin.AccessLevelValue;
         }
     }
 }
