@@ -259,7 +259,7 @@ namespace GalleLin.ReportCommon
             // Any other offset counts back from now; presets are negative, so a positive value
             // such as "2.00:00:00" gives from two days before now.
             to = DateTime.Now;
-            from = to.Add(-timeSpan);
+            from = to.Add(-timeSpan.Duration());
 
             return;
         }
@@ -338,7 +338,15 @@ namespace GalleLin.ReportCommon
             var root = parameters[key];
             if (string.IsNullOrEmpty(root)) return default;
 
-            var rootPartitionableProperty = JsonConvert.DeserializeObject<RootPartitionableProperty>(root);
+            RootPartitionableProperty rootPartitionableProperty;
+            try
+            {
+                rootPartitionableProperty = JsonConvert.DeserializeObject<RootPartitionableProperty>(root);
+            }
+            catch (JsonException)
+            {
+                return JsonConvert.DeserializeObject<T>(root);
+            }
             if (rootPartitionableProperty == null) return default;
             if (!rootPartitionableProperty.IsRoot)
                 return JsonConvert.DeserializeObject<T>(root);
