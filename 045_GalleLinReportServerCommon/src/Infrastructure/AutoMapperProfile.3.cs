@@ -27,7 +27,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
                 .ForMember(d => d.IsActive, opt => opt.Ignore())
                 .ForMember(d => d.Parent, opt => opt.Ignore())
                 .ForMember(d => d.IsAssignedToImage, opt => opt.Ignore())
-                .ForMember(d => d.Name, opt => opt.Ignore())
+                .ForMember(d => d.Name, opt => opt.MapFrom(s => s.Name))
                 .ForMember(d => d.Parameters, opt => opt.Ignore())
                 .ForMember(d => d.Filters, opt => opt.Ignore())
                 .ForMember(d => d.IsSecondTfa, opt => opt.MapFrom(s => s.TFA_Secret != null));
