@@ -395,7 +395,7 @@ namespace GalleLin.ReportServerCommon.Services
                                 {
                                     Device = opDoor,
                                     IconVisible = false,
-                                    HardwareType = GlobalHardwareType.Output,
+                                    HardwareType = GlobalHardwareType.Input,
                                     DeviceType = AttributeHelper.GetDescriptionAttribute(opDoor.ObjectType)
                                 };
                                 fl.Child.Add(opDoorDMI);
@@ -491,7 +491,7 @@ namespace GalleLin.ReportServerCommon.Services
                                      .OrderBy(x => x, new ByNameSorterGeneric()))
                         {
                             //Input
-                            dar.Child.Add(new DeviceMapItem(item.ID, item.ObjectType)
+                            dar.Child.Add(new DeviceMapItem(inDoor.ID, inDoor.ObjectType)
                             {
                                 Device = inDoor,
                                 IconVisible = false,
@@ -525,7 +525,7 @@ namespace GalleLin.ReportServerCommon.Services
                                      .OrderBy(x => x, new ByNameSorterGeneric()))
                         {
                             //Input
-                            dar.Child.Add(new DeviceMapItem(item.ID, item.ObjectType)
+                            dar.Child.Add(new DeviceMapItem(inDoor.ID, inDoor.ObjectType)
                             {
                                 Device = inDoor,
                                 IconVisible = false,
