@@ -437,8 +437,8 @@ namespace GalleLin.ReportServerCommon.Services
 						Configuration.CompanyID,
 						Configuration.OperatorID,
 						objectType,
-						filters.ContainsKey("TextFrom")?filters["TextFrom"]:string.Empty,
-						filters.ContainsKey("TextTo")?filters["TextTo"]:string.Empty,
+						filters?.ContainsKey("TextFrom") == true ? filters["TextFrom"] : string.Empty,
+						filters?.ContainsKey("TextTo") == true ? filters["TextTo"] : string.Empty,
 						UTCTimeOffsetMinutes,
 						IDs
 						).ConfigureAwait(false);
