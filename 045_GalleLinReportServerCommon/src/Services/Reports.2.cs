@@ -120,7 +120,7 @@ public partial class Reports : Interfaces.IReports {
 		}
 		catch (Exception ex) {
 			logger.LogError(ex, $"Cardholder({DatabaseName}, {OperatorID}, {fieldSettings?.ToJson()})");
-			return new List<ExpandoObject>();
+			throw;
 		}
 	}
 	private void _AddCardholderRecord(SortedDictionary<string, ExpandoObject> result, int ID, IMillenniumNet oConn, int operatorID, IServiceScope scope, string databaseName, int[] cards, GalleLin.ReportCommon.Models.CardholderField[] fields, CardholderWriter writer, bool incudeImages, CardholdersFoldersInformation folders) {
