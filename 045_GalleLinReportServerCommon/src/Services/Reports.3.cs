@@ -117,9 +117,9 @@ public partial class Reports : IReports
         if (groupedOperatorCommands != null)
         {
             // A group is kept only when both halves match the Enabled filter, so a group with one
-            // enabled and one disabled half drops out for either filter value. This dereferences
-            // StartSchedule and EndSchedule, which stay null when a referenced schedule was not
-            // found.
+            // enabled and one disabled half drops out for either filter value. Groups whose
+            // StartSchedule or EndSchedule was not found are dropped first.
+            groupedOperatorCommands.RemoveAll(g => g.StartSchedule == null || g.EndSchedule == null);
             if (groupedOperatorCommands.Count > 0 && isEnabled != null)
                 groupedOperatorCommands = groupedOperatorCommands.Where(gt => gt.StartSchedule.Enabled == isEnabled.Value && gt.EndSchedule.Enabled == isEnabled.Value).ToList();
             // This dereferences StartSchedule and EndSchedule and their Parameters for every
