@@ -36,12 +36,6 @@ namespace GalleLin.ReportServerCommon.Services
 
         private readonly IConfiguration configuration;
 
-        /// <summary>
-        /// Filled on first use by GetOperatorLevelReportAllowedsList and never cleared for the life
-        /// of this instance.
-        /// </summary>
-        private IEnumerable<OperatorLevelReportAllowed> operatorLevelReportAlloweds;
-
         #region Constructors and Destructors
 
         public Reports(ILoggerAdapter<Reports> logger,
@@ -120,24 +114,22 @@ namespace GalleLin.ReportServerCommon.Services
 
         private async Task<IEnumerable<OperatorLevelReportAllowed>> GetOperatorLevelReportAllowedsList(int OperatorLevelID)
         {
+            IEnumerable<OperatorLevelReportAllowed> allowed;
             try
             {
-                // The list is cached on the first call and reused afterwards, so a later call with
-                // a different OperatorLevelID still gets the first level's entries. The Where is
-                // deferred, so the filter runs again on each enumeration of the cached sequence.
-                if (operatorLevelReportAlloweds == null) // taking from cached list
-                {
-                    // Entries whose ReportID maps to a ReportTypes value marked not implemented
-                    // are dropped here, so neither categories nor report types ever offer them.
-                    operatorLevelReportAlloweds = (await ((IOperatorLevelReportAllowed)millenniumContext).OperatorLevelReportAllowed_GetListAsync(OperatorLevelID).ConfigureAwait(false))
-                        .Where(x => !AttributeHelper.IsNotImplemented((ReportTypes)x.ReportID));
-                }
+                // The list is read on each call for the given OperatorLevelID from the current
+                // database. The Where is deferred, so the filter runs again on each enumeration
+                // of the returned sequence. Entries whose ReportID maps to a ReportTypes value
+                // marked not implemented are dropped here, so neither categories nor report types
+                // ever offer them.
+                allowed = (await ((IOperatorLevelReportAllowed)millenniumContext).OperatorLevelReportAllowed_GetListAsync(OperatorLevelID).ConfigureAwait(false))
+                    .Where(x => !AttributeHelper.IsNotImplemented((ReportTypes)x.ReportID));
             }
             catch
             {
                 throw;
             }
-            return operatorLevelReportAlloweds;
+            return allowed;
         }
 
         #endregion
