@@ -90,11 +90,12 @@ namespace GalleLin.Services.RoutingManager
             // lock.
             if (expirationEventsCache == null)
             {
-                expirationEventsCache = new HashSet<KeyValuePair<EventStateIDs, short>>();
+                var loadedEvents = new HashSet<KeyValuePair<EventStateIDs, short>>();
                 foreach (var expirationEvent in ElvetiaNet.CardEventExpirations_GetList())
                 {
-                    expirationEventsCache.Add(new KeyValuePair<EventStateIDs, short>(expirationEvent.EventCategoryID, expirationEvent.EventTypeID));
+                    loadedEvents.Add(new KeyValuePair<EventStateIDs, short>(expirationEvent.EventCategoryID, expirationEvent.EventTypeID));
                 }
+                expirationEventsCache = loadedEvents;
             }
 
             return expirationEventsCache.Contains(new KeyValuePair<EventStateIDs, short>(fullMessage.StateValueID.StateID, Convert.ToInt16(fullMessage.StateValueID.ValueID)));
