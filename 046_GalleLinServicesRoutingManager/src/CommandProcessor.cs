@@ -342,7 +342,11 @@ namespace GalleLin.Services.RoutingManager
                     // Dequeue only after processing so a concurrent enqueue sees Count > 1 and
                     // does not start a second loop.
                     lock (commandQueue)
+                    {
                         commandQueue.Dequeue();
+                        if (commandQueue.Count == 0)
+                            break;
+                    }
                 }
             }
             catch (Exception ex)
