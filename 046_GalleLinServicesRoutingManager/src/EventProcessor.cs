@@ -17,8 +17,8 @@ namespace GalleLin.Services.RoutingManager
 {
 	/// <summary>
 	/// Routes each hardware event to the processor of its company, and to the external task service
-	/// when any company is licensed for it. The processor map is guarded by rwLock; only Init takes
-	/// the writer lock.
+	/// when any company is licensed for it. The processor map is guarded by rwLock; Init and
+	/// CompanyDeleted take the writer lock.
 	/// </summary>
 	public class EventProcessor : IEventProcessor, IHardwareEventMessage
 	{
@@ -207,7 +207,7 @@ namespace GalleLin.Services.RoutingManager
 		{
 			try
 			{
-				rwLock.AcquireReaderLock(-1);
+				rwLock.AcquireWriterLock(-1);
 
 				if (customersEventProcessor.TryGetValue(CompanyID, out var customerEventProcessor))
 				{
@@ -221,7 +221,7 @@ namespace GalleLin.Services.RoutingManager
 			}
 			finally
 			{
-				rwLock.ReleaseReaderLock();
+				rwLock.ReleaseWriterLock();
 			}
 		}
 
@@ -303,9 +303,8 @@ namespace GalleLin.Services.RoutingManager
 						if ((e is ExecutionException exe) && (exe.IsVisibleToUser) &&
 							(e.Message.EndsWith("service is not available.")))
 						{
-							// On the last attempt an alarm event for this company is sent through
-							// Send. Its state is not Database_is_not_found, so the alarm is
-							// forwarded to the external task service as well.
+							// On the last attempt an alarm event for this company is sent to its
+							// processor only, not to the external task service.
 							if (retry == 1)
 							{
 								var alarmMessage = new HardwareEventMessage
@@ -317,7 +316,7 @@ namespace GalleLin.Services.RoutingManager
 									StateValueID = new EventStateValue.SoftwareConfiguration(EventStateValue.SoftwareConfiguration.ValueIDs.License_not_found),
 									Tenants = new List<int>() { 0 }
 								};
-								Send(alarmMessage);
+								GetCustomerEventProcessor(alarmMessage.CompanyID)?.Send(alarmMessage);
 							}
 						}
 						else
