@@ -453,12 +453,14 @@ namespace GalleLin.Services.RoutingManager
 
             // Returned when no matching record or property is found.
             string typeName = "Unknown";
-            // Example: ObjectType.Operators gives "Operatorss_GetList", because the enum name is
-            // used as is with an "s" appended. The method must exist under exactly that name.
-            string callName = string.Format("{0}s_GetList", ObjectTypeID);
+            // The enum name is tried as is first, e.g. ObjectType.Intercom2N gives
+            // "Intercom2N_GetList". If no such method exists, an "s" is appended, e.g.
+            // ObjectType.Operator gives "Operators_GetList".
+            string callName = string.Format("{0}_GetList", ObjectTypeID);
             // GetMethod by name alone throws AmbiguousMatchException if the provider type has
             // overloads with this name.
-            MethodInfo methodInfo = millenniumNet.GetType().GetMethod(callName);
+            MethodInfo methodInfo = millenniumNet.GetType().GetMethod(callName)
+                ?? millenniumNet.GetType().GetMethod(string.Format("{0}s_GetList", ObjectTypeID));
             if (methodInfo != null)
             {
                 // Fills every parameter with its declared default, so the target method's
