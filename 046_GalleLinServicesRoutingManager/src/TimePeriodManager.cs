@@ -17,6 +17,7 @@ namespace GalleLin.Services.RoutingManager
     {
         private int ID;
         private DateTime checkVacationDateTime;
+        private int checkVacationTenantID;
         private bool activeVacationFlag = false;
         private List<SimpleTimePeriod> simpleTimePeriods = new List<SimpleTimePeriod>();
         private List<int> vacationList = new List<int>();
@@ -50,15 +51,15 @@ namespace GalleLin.Services.RoutingManager
         }
 
         /// <summary>
-        /// The result is cached per calendar day, so the holiday list is scanned once per date. The
-        /// cache is not keyed on tenant, so a second tenant asking on the same day gets the first
-        /// tenant's answer.
+        /// The result is cached per calendar day and tenant, so the holiday list is scanned once per
+        /// date and tenant.
         /// </summary>
         internal bool IsVacation(DateTime time, List<Holiday> holidays, int tenantID)
         {
-            if(checkVacationDateTime != time.Date)
+            if(checkVacationDateTime != time.Date || checkVacationTenantID != tenantID)
             {
                 checkVacationDateTime = new DateTime(time.Year, time.Month, time.Day);
+                checkVacationTenantID = tenantID;
                 activeVacationFlag = false;
                 Dictionary<int, bool> activeHolidayList = new Dictionary<int, bool>();
                 foreach(Holiday item in holidays)
@@ -108,7 +109,7 @@ namespace GalleLin.Services.RoutingManager
         /// <summary>
         /// Marks every holiday list this holiday belongs to in activeHolidayList and returns true
         /// when dateTime falls within Duration days from the holiday's start date for the current
-        /// year.
+        /// year, or for the previous year when this year's start is later than dateTime.
         /// </summary>
         internal bool IsActive(DateTime dateTime, Dictionary<int, bool> activeHolidayList, int tenantID)
         {
@@ -124,6 +125,11 @@ namespace GalleLin.Services.RoutingManager
                 // Example: a start of March 3 with Duration 3 covers March 3, 4 and 5, where
                 // ts.Days is 0, 1 and 2. Duration 0 or less never matches.
                 TimeSpan ts = dateTime.Date - holidayDate;
+                if (ts.Days < 0 && (holidayType == HolidayType.Relative && Helpers.GetRelativeHoliday(out holidayDate, dateTime.Year - 1, Month, Week, Occurrence)
+                    || (holidayType == HolidayType.Annual && Helpers.GetAnnualHoliday(out holidayDate, dateTime.Year - 1, holidayDate.Month, holidayDate.Day))))
+                {
+                    ts = dateTime.Date - holidayDate;
+                }
                 if(ts.Days >= 0 && ts.Days < Duration)
                 {
                     foreach(int item in holidayList)
@@ -157,6 +163,8 @@ namespace GalleLin.Services.RoutingManager
         private Dictionary<int, bool> activeHolidayList = new Dictionary<int, bool>();
         private List<Holiday> holidays = new List<Holiday>();
         private DateTime checkHolidayDateTime = new DateTime();
+        private int checkHolidayTenantID;
+        private bool checkHolidayRetCrt;
         private bool activeHolidayFlag = false;
         ReaderWriterLock initLock = new ReaderWriterLock();
 
@@ -208,12 +216,15 @@ namespace GalleLin.Services.RoutingManager
                 initLock.AcquireReaderLock(Timeout.Infinite);
                 if (timePeriods.TryGetValue(TimePeriodID, out TimePeriod item))
                 {
-                    // For RetCrt hardware, an active vacation overrides the schedule.
-                    if (hardwareType == HardwareType.RetCrt && item.IsVacation(time, holidays, tenantID))
+                    lock (activeHolidayList)
                     {
-                        return false;
+                        // For RetCrt hardware, an active vacation overrides the schedule.
+                        if (hardwareType == HardwareType.RetCrt && item.IsVacation(time, holidays, tenantID))
+                        {
+                            return false;
+                        }
+                        return item.IsActive(hardwareType, time, IsHoliday(time, hardwareType, tenantID), activeHolidayList);
                     }
-                    return item.IsActive(hardwareType, time, IsHoliday(time, hardwareType, tenantID), activeHolidayList);
                 }
                 // An unknown ID is registered as an empty period, so later calls return false.
                 // This adds to the dictionary while holding only the reader lock.
@@ -295,15 +306,17 @@ namespace GalleLin.Services.RoutingManager
         }
 
         /// <summary>
-        /// The result is cached per date in checkHolidayDateTime and activeHolidayList, shared by
-        /// all callers. Hardware type and tenant are not part of the cache key, so the first query
-        /// of a day decides the result for all later queries that day.
+        /// The result is cached per date, tenant and RetCrt flag in checkHolidayDateTime and
+        /// activeHolidayList, shared by all callers.
         /// </summary>
         private bool IsHoliday(DateTime time, HardwareType hardwareType, int tenantID)
         {
-            if (checkHolidayDateTime != time.Date)
+            bool isRetCrt = hardwareType == HardwareType.RetCrt;
+            if (checkHolidayDateTime != time.Date || checkHolidayTenantID != tenantID || checkHolidayRetCrt != isRetCrt)
             {
                 checkHolidayDateTime = time.Date;
+                checkHolidayTenantID = tenantID;
+                checkHolidayRetCrt = isRetCrt;
                 activeHolidayFlag = false;
                 activeHolidayList.Clear();
                 foreach(Holiday holiday in holidays)
