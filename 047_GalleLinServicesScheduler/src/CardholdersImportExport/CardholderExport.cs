@@ -339,12 +339,12 @@ namespace GalleLin.Services.Scheduler.CardholdersImportExport
                                 string folder = string.Empty;
                                 if (imagesReader["ImageTypeID"].ToEnum<ImageType>() == ImageType.Image)
                                 {
-                                    filePath = Path.Combine(folders.CardholderImagesPath, (string)imagesReader["FileName"]);
+                                    filePath = string.IsNullOrEmpty(folders.CardholderImagesPath) ? string.Empty : Path.Combine(folders.CardholderImagesPath, (string)imagesReader["FileName"]);
                                     folder = "Images";
                                 }
                                 else
                                 {
-                                    filePath = Path.Combine(folders.CardholderSignsPath, (string)imagesReader["FileName"]);
+                                    filePath = string.IsNullOrEmpty(folders.CardholderSignsPath) ? string.Empty : Path.Combine(folders.CardholderSignsPath, (string)imagesReader["FileName"]);
                                     folder = "Signs";
                                 }
                                 // Each file is added to the zip at most once, even if several rows
