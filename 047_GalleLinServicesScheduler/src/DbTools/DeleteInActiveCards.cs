@@ -112,6 +112,12 @@ namespace GalleLin.Services.Scheduler.DbTools
           errorCaption + Environment.NewLine + $"Company with ID = {companyID} not found.").ConfigureAwait(false);
         return (null, null);
       }
+      if (String.IsNullOrEmpty(company.DatabaseName) || String.IsNullOrEmpty(company.HistoricalLog))
+      {
+        await longOperation.UpdateStatusInfo(LongOperationInfo.LongOperationType.DeleteInActiveCards, companyID, operatorID, 100,
+          errorCaption + Environment.NewLine + $"Company with ID = {companyID} has no database configured.").ConfigureAwait(false);
+        return (null, null);
+      }
       return (company.DatabaseName, company.HistoricalLog);
     }
 
