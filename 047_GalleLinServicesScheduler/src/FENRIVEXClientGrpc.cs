@@ -259,14 +259,14 @@ public class FENRIVEXClientGrpc:IUMCClient,IDisposable
               // so it is closed.
               if (ConnectionId != st.Connected.ConnectionId)
               {
-                  await Close();
+                  Close();
+                  return;
               }
               break;
           case CommandMessages.ActionOneofCase.OpenDoor:
-            // A command for another connection ends this loop with return, which skips the
-            // Reconnect at the end.
+            // A command for another connection is skipped and the loop reads the next one.
             if (ConnectionId != st.OpenDoor.ConnectionId)
-              return;
+              continue;
             await fenrivexActions.OpenDoor(CompanyID, DatabaseName, new OpenDoorRequest{
               CardID= st.OpenDoor.CardID,
               CompanyToken=st.OpenDoor.CompanyToken,
@@ -276,14 +276,14 @@ public class FENRIVEXClientGrpc:IUMCClient,IDisposable
             break;
           case CommandMessages.ActionOneofCase.GetDoors:
             if (ConnectionId != st.GetDoors.ConnectionId)
-              return;
+              continue;
             await fenrivexActions.GetDoors(CompanyID, DatabaseName, new SendDoorsListRequest{
                 CardID= st.GetDoors.CardID,
                 CompanyToken= st.GetDoors?.CompanyToken}).ConfigureAwait(false);
             break;
           case CommandMessages.ActionOneofCase.GetCards:
             if (ConnectionId != st.GetCards.ConnectionId)
-              return;
+              continue;
             await fenrivexActions.GetCards(CompanyID, DatabaseName, new SendCardsListRequest{
                 CardholderID=st.GetCards.CardholderID,
                 CardID= st.GetCards.CardID,
@@ -291,7 +291,7 @@ public class FENRIVEXClientGrpc:IUMCClient,IDisposable
             break;
           case CommandMessages.ActionOneofCase.LockOneEvent:
             if (ConnectionId != st.LockOneEvent.ConnectionId)
-              return;
+              continue;
             await fenrivexActions.SendMobileLockOneEvent(CompanyID, DatabaseName, new LockRecordsNotification{
               lockId=st.LockOneEvent.LockID,
               lockMac=st.LockOneEvent.LockMac,
@@ -299,7 +299,7 @@ public class FENRIVEXClientGrpc:IUMCClient,IDisposable
             break;
           case CommandMessages.ActionOneofCase.LockOneCredential:
             if (ConnectionId != st.LockOneCredential.ConnectionId)
-              return;
+              continue;
             await fenrivexActions.SendMobileLockOneCredentials(CompanyID, DatabaseName, new MobileLockOneCredentials{
               Username=st.LockOneCredential.Username,
               Password=st.LockOneCredential.Password
@@ -308,7 +308,7 @@ public class FENRIVEXClientGrpc:IUMCClient,IDisposable
             break;
           case CommandMessages.ActionOneofCase.LiveView:
             if (ConnectionId != st.LiveView.ConnectionId)
-              return;
+              continue;
             await fenrivexActions.GetLiveView(CompanyID, DatabaseName, new GetLiveViewRequest{
                 CompanyToken=st.LiveView.CompanyToken,
                 CardholderID=st.LiveView.CardholderID,
@@ -317,7 +317,7 @@ public class FENRIVEXClientGrpc:IUMCClient,IDisposable
             break;
           case CommandMessages.ActionOneofCase.Shutdown:
             if (ConnectionId != st.Shutdown.ConnectionId)
-              return;
+              continue;
             // ID 1 clears the token, so the Reconnect that may follow stops after closing instead
             // of connecting again.
             if (st.Shutdown.ID == 1)
@@ -332,7 +332,7 @@ public class FENRIVEXClientGrpc:IUMCClient,IDisposable
             return;
           case CommandMessages.ActionOneofCase.CreateVisitor:
             if (ConnectionId != st.CreateVisitor.ConnectionId)
-              return;
+              continue;
             // Not awaited, so the loop reads the next command without waiting for the visitor to
             // be created.
             fenrivexActions.CreateVisitor(CompanyID, DatabaseName, new VisitorCreateRequest{
@@ -349,7 +349,7 @@ public class FENRIVEXClientGrpc:IUMCClient,IDisposable
             break;
           case CommandMessages.ActionOneofCase.DeleteVisitor:
             if (ConnectionId != st.DeleteVisitor.ConnectionId)
-              return;
+              continue;
             fenrivexActions.DeleteVisitor(CompanyID, DatabaseName, st.DeleteVisitor.CompanyToken, st.DeleteVisitor.RequestID, st.DeleteVisitor.VisitorID).ConfigureAwait(false);
             break;
         }
@@ -396,7 +396,10 @@ public class FENRIVEXClientGrpc:IUMCClient,IDisposable
       await Close(IfReconnectCalled: true).ConfigureAwait(false);
     // With an empty token the client stays closed.
     if (string.IsNullOrEmpty(Token))
+    {
+      reconnectConnectionCalled=false;
       return;
+    }
     cancellationTokenSource = new CancellationTokenSource();
     reconnectConnectionCalled=false;
     await Connect().ConfigureAwait(false);
