@@ -98,21 +98,21 @@ public class FENRIVEXClientHolder : IFenrivexNotification, IService, IStartStop
         }
     }
 
-    public Task Stop()
+    public async Task Stop()
     {
         logger.LogInformation($"{Common.Helpers.GetMethodFullName(this, "Stop")}(); called");
         try
         {
             foreach (IUMCClient client in clients)
             {
-                client.Close();
+                await client.Close().ConfigureAwait(false);
             }
+            clients.Clear();
         }
         catch (Exception ex)
         {
             logger.LogError(ex, $"{Common.Helpers.GetMethodFullName(this, "Stop")}();");
         }
-        return Task.CompletedTask;
     }
 
     public Task<bool> IsConnected(int CompanyID)
