@@ -401,7 +401,7 @@ namespace GalleLin.Services.Scheduler
                     foreach (var task in taskList)
                     {
                         task.CompanyID = CompanyID;
-                        schedulerHelper.RemoveJob(CompanyID, ScheduleID);
+                        schedulerHelper.RemoveJob(CompanyID, task.ID);
                         if (task.Enabled)
                             schedulerHelper.AddJob(CompanyID, task);
                     }
