@@ -300,7 +300,7 @@ namespace GalleLin.Services.Scheduler.Schedules
                             logger.LogInformation($"{this.GetFullName()}. XML file created");
                             // The zip is built in the temp folder and only then moved, so the
                             // target folder never holds a half-written archive.
-                            using (var zip = new FileStream(sZipFile, FileMode.OpenOrCreate))
+                            using (var zip = new FileStream(sZipFile, FileMode.Create))
                             {
                                 using (var archive = new ZipArchive(zip, ZipArchiveMode.Create))
                                     archive.CreateEntryFromFile(sFile, Path.GetFileName(sFile));
