@@ -127,7 +127,7 @@ namespace GalleLin.ServerCommon.Services.CardholdersImport
                 }
 
                 // Get Data from the XLWorkbook to DataTable.
-                for (int row_no = headerIncluded == true ? 2 : 1; row_no <= firstWorkSheet.RowsUsed().Count(); row_no++)
+                for (int row_no = headerIncluded == true ? 2 : 1; row_no <= (firstWorkSheet.LastRowUsed()?.RowNumber() ?? 0); row_no++)
                 {
                     var currentRow = firstWorkSheet.Row(row_no).CellsUsed();
                     var newRow = table.NewRow();
