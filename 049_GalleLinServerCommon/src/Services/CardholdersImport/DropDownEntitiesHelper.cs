@@ -110,7 +110,7 @@ namespace GalleLin.ServerCommon.Services.CardholdersImport
                     {
                         // Without pre-import, the unknown value is cleared and only a warning is
                         // logged.
-                        row[item.UserColumnID] = null;
+                        row[item.UserColumnID] = DBNull.Value;
                         // AcceptChanges marks the row unchanged after each replacement, so the
                         // edits don't appear as pending modifications.
                         row.AcceptChanges();
