@@ -21,9 +21,9 @@ namespace GalleLin.ServerCommon.Services
             else if (DatabaseName != other.DatabaseName)
             {
                 // MillenniumMaster sorts first, then MillenniumLog, then everything else. Two
-                // other databases with different names compare equal here and return 0 without
-                // checking Order.
-                return DbOrder(DatabaseName).CompareTo(DbOrder(other.DatabaseName));
+                // other databases with different names are then ordered by name.
+                int dbCompare = DbOrder(DatabaseName).CompareTo(DbOrder(other.DatabaseName));
+                return dbCompare != 0 ? dbCompare : string.CompareOrdinal(DatabaseName, other.DatabaseName);
             }
             else if (other.Order != Order)
             {
