@@ -64,9 +64,8 @@ namespace GalleLin.ServerCommon.Services
                     }
                     else
                     {
-                        // A missing end date also becomes the current time, which leaves NoEndDate
-                        // false for such rows.
-                        s.PeriodicSchedule.EndDate = System.DateTime.Now;
+                        // A missing end date is read as no end date, which sets NoEndDate below.
+                        s.PeriodicSchedule.EndDate = PublicConst.MaxDateTime;
                     }
                     // The end date PublicConst.MaxDateTime is the stored form of "no end date";
                     // SaveSchedule writes it back when NoEndDate is set.
