@@ -27,7 +27,7 @@ public class Tableau(ILoggerAdapter<Tableau> logger, GalleLin.Ultra.Interfaces.S
                 var filePath = Path.Combine(folder, plugin.FileName);
                 // A plugin is skipped only when the local file exists and its assembly version is
                 // at least the server's; a missing or older file is downloaded over the old path.
-                if (File.Exists(filePath) && AssemblyName.GetAssemblyName(filePath).Version >= plugin.Version)
+                if (File.Exists(filePath) && GetLocalVersion(filePath) is { } localVersion && localVersion >= plugin.Version)
                 {
                     continue;
                 }
@@ -42,9 +42,20 @@ public class Tableau(ILoggerAdapter<Tableau> logger, GalleLin.Ultra.Interfaces.S
         }
         catch (Exception ex)
         {
-            // Any other failure, including an unreadable local assembly, stops the remaining
-            // downloads and is only logged.
+            // Any other failure stops the remaining downloads and is only logged.
             logger.LogError(ex, Helpers.GetFullName(this));            
+        }
+    }
+
+    private static Version? GetLocalVersion(string filePath)
+    {
+        try
+        {
+            return AssemblyName.GetAssemblyName(filePath).Version;
+        }
+        catch (Exception ex) when (ex is BadImageFormatException or IOException)
+        {
+            return null;
         }
     }
 }
