@@ -68,7 +68,7 @@ namespace GalleLin.Ultra.Business.Services.Settings
 
         /// <summary>
         /// Fetches tasks of one type from the server and rebuilds each as the typed schedule
-        /// resolved from the service provider. On failure it returns an empty list after reporting
+        /// resolved from the service provider. On failure it returns null after reporting
         /// the error.
         /// </summary>
         private async Task<IEnumerable<ScheduledTask>> GetList(ITreeForm form, ScheduleTaskType ScheduleType, ILongTask LongTask = null)
@@ -116,7 +116,7 @@ namespace GalleLin.Ultra.Business.Services.Settings
 
                         default:
                             // Inside the try, so an unsupported type is logged and reported like a
-                            // server error and ends with an empty list.
+                            // server error and ends with null.
                             throw new Exception("Unknown schedule class for schedule:" + ScheduleType.ToString());
                     }
 
@@ -132,9 +132,17 @@ namespace GalleLin.Ultra.Business.Services.Settings
             {
                 logger.LogError(ex, Helpers.GetFullName(this, "GetList"));
                 LongTask?.LongTask?.Finish(LongTaskType.LoadSchedules);
-                // Uses form, not LongTask, so a failure with a null form and only LongTask given
-                // throws here.
-                form.ContentHolder.RequestErrorParce(ex);
+                // Without a form the error is reported through the main window, read on the UI
+                // thread since this catch may run on a pool thread.
+                if (form != null)
+                {
+                    form.ContentHolder.RequestErrorParce(ex);
+                }
+                else
+                {
+                    System.Windows.Application.Current.Dispatcher.InvokeAsync(() => System.Windows.Application.Current.MainWindow.RequestErrorParce(ex));
+                }
+                returnValue = null;
             }
 
             return returnValue;
@@ -155,8 +163,8 @@ namespace GalleLin.Ultra.Business.Services.Settings
                 return schedules;
             }
 
-            // A failed fetch returns an empty list, yet the type is still recorded below as
-            // loaded, so later calls will not retry it.
+            // A failed fetch returns null, and the type is then not recorded below as
+            // loaded, so later calls retry it.
             IEnumerable<ScheduledTask> fillSchedules = await GetList(form, ScheduleType, LongTask);
 
             if (schedules == null)
@@ -171,12 +179,15 @@ namespace GalleLin.Ultra.Business.Services.Settings
 
             // Appends into the existing cached collection so views already bound to it see the new
             // tasks.
-            foreach (var fillSchedule in fillSchedules)
+            foreach (var fillSchedule in fillSchedules ?? Enumerable.Empty<ScheduledTask>())
             { 
                 schedules.Add(fillSchedule);
             }
 
-            loadedSchedules.Add(new ScheduleTaskTypeHelper(ScheduleType));
+            if (fillSchedules != null)
+            {
+                loadedSchedules.Add(new ScheduleTaskTypeHelper(ScheduleType));
+            }
 
             globalData.Cache.AddToCache<ScheduledTask>(form, schedules);
             globalData.Cache.AddToCache<ScheduleTaskTypeHelper>(form, loadedSchedules);
