@@ -44,11 +44,11 @@ namespace GalleLin.Ultra.Helpers
 
                 //Checks if OS is 32 or 64, and checks registry path accordingly
 
-                if (Is64BitWindows() || !Environment.Is64BitOperatingSystem)
+                if (Is64BitWindows())
                     // 64 bit - nothing needs to be in path
                     uninstallKey = string.Format(registryKey, "", "X64");
                 else
-                    uninstallKey = string.Format(registryKey, @"WOW6432Node\", "x86");
+                    uninstallKey = string.Format(registryKey, Environment.Is64BitOperatingSystem ? @"WOW6432Node\" : "", "x86");
 
                 try
                 {
