@@ -146,7 +146,7 @@ namespace GalleLin.Ultra.Helpers
                                     {
                                         if (card.EncodedCardNumber == data.EncodedCardNumber && card.FacilityCode == data.FacilityCode)
                                         {
-                                            var cardFormat = cardFormats.FirstOrDefault(x => x.ID == card.CardFormat);
+                                            var cardFormat = cardFormats?.FirstOrDefault(x => x.ID == card.CardFormat);
                                             if (cardFormat != null)
                                             {
                                                 data.CardFormat = cardFormat.Name;
