@@ -169,13 +169,16 @@ namespace GalleLin.Ultra.Helpers
 
             // Stops once nothing is left; otherwise re-arms for another two seconds. A null timer
             // means StopLongTaskMonitor ran meanwhile.
-            if (this.operationToMonitor.Count == 0)
+            lock (this)
             {
-                this.StopLongTaskMonitor();
-            }
-            else if (this.longTaskTimer != null)
-            {
-                this.longTaskTimer.Enabled = true;
+                if (this.operationToMonitor.Count == 0)
+                {
+                    this.StopLongTaskMonitor();
+                }
+                else if (this.longTaskTimer != null)
+                {
+                    this.longTaskTimer.Enabled = true;
+                }
             }
 
         }
