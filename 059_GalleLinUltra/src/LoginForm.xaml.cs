@@ -201,7 +201,7 @@ namespace GalleLin.Ultra
                 }
             }
 
-            if (string.IsNullOrEmpty(globalData.Operator.ServerUrl.Trim()))
+            if (string.IsNullOrEmpty(globalData.Operator.ServerUrl?.Trim()))
             {
                 ThemedMessageBox.Show(Title, "Server Url is required field", System.Windows.MessageBoxButton.OK, MessageBoxResult.OK,
                     new ThemedMessageBoxParameters(System.Windows.MessageBoxImage.Error, false) { Owner = this, ShowActivated = true, AllowTextSelection = true, WindowStartupLocation = WindowStartupLocation.CenterOwner });
@@ -735,7 +735,7 @@ namespace GalleLin.Ultra
                 }
             }
 
-            if (string.IsNullOrEmpty(globalData.Operator.ServerUrl.Trim()))
+            if (string.IsNullOrEmpty(globalData.Operator.ServerUrl?.Trim()))
             {
                 ThemedMessageBox.Show(Title, "Server Url is required field", System.Windows.MessageBoxButton.OK, MessageBoxResult.OK,
                     new ThemedMessageBoxParameters(System.Windows.MessageBoxImage.Error, false) { Owner = this, ShowActivated = true, AllowTextSelection = true, WindowStartupLocation = WindowStartupLocation.CenterOwner });
