@@ -178,7 +178,8 @@ public class AlarmEventReceiver : IDisposable, IEventReaderHelper
         IMainWindow wind = Application.Current.Windows.OfType<IMainWindow>().FirstOrDefault()?.Window as IMainWindow ?? throw new Exception("Root window not found");
         LastAlarmID = 0;
         CurrentErrorCountForEventRead = 0;
-        while (!cancellationTokenSource.IsCancellationRequested)
+        var token = cancellationTokenSource.Token;
+        while (!token.IsCancellationRequested)
         {
             try
             {
@@ -196,7 +197,7 @@ public class AlarmEventReceiver : IDisposable, IEventReaderHelper
                     // ConfigureAwait(false) lets the rest of each pass run off the UI thread. That
                     // is why every change to Events, Alarms or a bound alarm below goes through
                     // Dispatcher.BeginInvoke.
-                    message = await eventMonitor.GetMessages(param, cancellationTokenSource.Token).ConfigureAwait(false);
+                    message = await eventMonitor.GetMessages(param, token).ConfigureAwait(false);
                     CurrentErrorCountForEventRead = 0;
 
                     // A successful read clears the restart flag, so later failures count toward
@@ -320,7 +321,7 @@ public class AlarmEventReceiver : IDisposable, IEventReaderHelper
                         item.EventDate = item.EventDate.ToLocalTime();
                         // AlarmID identifies the alarm and ID the individual record, so several
                         // records can update one entry.
-                        var msg = Alarms.FirstOrDefault(x => x.AlarmID == item.AlarmID);
+                        var msg = Application.Current.Dispatcher.Invoke(() => Alarms.FirstOrDefault(x => x.AlarmID == item.AlarmID), DispatcherPriority.Background);
                         if (msg == null)
                         {
                             // Only alarms not yet Verified are shown. Sound, the details popup and
