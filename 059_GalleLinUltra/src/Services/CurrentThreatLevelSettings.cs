@@ -82,7 +82,7 @@ namespace GalleLin.Ultra.Services
                     }
                 );
 
-                // Only reached after a successful read, so any exception leaves polling stopped.
+                // Re-armed after a successful read; logged errors below re-arm the timer too.
                 threatLevelTimer.Change(threatLevelTimerInterval, -1);
             }
             catch (OperationCanceledException)
@@ -108,23 +108,29 @@ namespace GalleLin.Ultra.Services
             }
             catch (GalleLin.Common.ExecutionException ex)
             {
-                // Matches the exact message text; any other ExecutionException is only logged.
+                // Matches the exact message text; any other ExecutionException is logged and polling continues.
                 if (ex.IsVisibleToUser && ex.Message.Equals("Your session has expired."))
                 {
-                    Stop();
-                    if (mainWindow?.DatabaseRestored == false)
-                    {
-                        (Application.Current.Resources["Logout"] as RoutedCommand)?.Execute("Your session has expired.", Application.Current.MainWindow);
-                    }
+                    Application.Current.Dispatcher.BeginInvoke(() =>
+                        {
+                            Stop();
+                            if (mainWindow?.DatabaseRestored == false)
+                            {
+                                (Application.Current.Resources["Logout"] as RoutedCommand)?.Execute("Your session has expired.", Application.Current.MainWindow);
+                            }
+                        }
+                    );
                 }
                 else
                 {
                     logger.LogError(ex, GalleLin.Common.Helpers.GetFullName(this, nameof(ReadThreatLevel)));
+                    threatLevelTimer.Change(threatLevelTimerInterval, -1);
                 }
             }
             catch (Exception ex)
             {
                 logger.LogError(ex, GalleLin.Common.Helpers.GetFullName(this, nameof(ReadThreatLevel)));
+                threatLevelTimer.Change(threatLevelTimerInterval, -1);
             }
         }
 
