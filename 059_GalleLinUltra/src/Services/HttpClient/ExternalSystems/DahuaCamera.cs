@@ -35,7 +35,7 @@ namespace GalleLin.Ultra.Services.HttpClient.ExternalSystems
         {
             try
             {
-                logger.LogInformation($"{this.GetFullName()}({camera.ToJson()})");
+                logger.LogInformation($"{this.GetFullName()}({camera.IPAddress}:{camera.Port})");
                 return await client.Post<bool>(globalData.Operator.ServerUrl, "WebServices/DahuaCamera/ValidateAddress", camera, null, token);
             }
             catch (OperationCanceledException)
@@ -45,9 +45,7 @@ namespace GalleLin.Ultra.Services.HttpClient.ExternalSystems
             }
             catch (Exception ex)
             {
-                // The camera is logged as JSON on both entry and failure. Any credentials it
-                // carries appear in both log lines.
-                logger.LogError(ex, $"{this.GetFullName()}({camera.ToJson()})");
+                logger.LogError(ex, $"{this.GetFullName()}({camera.IPAddress}:{camera.Port})");
                 throw;
             }
         }
@@ -59,7 +57,7 @@ namespace GalleLin.Ultra.Services.HttpClient.ExternalSystems
         {
             try
             {
-                logger.LogInformation($"{this.GetFullName()}({camera.ToJson()})");
+                logger.LogInformation($"{this.GetFullName()}()");
                 return await client.Post<bool>(globalData.Operator.ServerUrl, "WebServices/DahuaCamera/ValidateCredential", camera, null, token);
             }
             catch (OperationCanceledException)
@@ -68,7 +66,7 @@ namespace GalleLin.Ultra.Services.HttpClient.ExternalSystems
             }
             catch (Exception ex)
             {
-                logger.LogError(ex, $"{this.GetFullName()}({camera.ToJson()})");
+                logger.LogError(ex, $"{this.GetFullName()}()");
                 throw;
             }
         }
