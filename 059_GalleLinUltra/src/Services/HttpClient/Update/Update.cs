@@ -33,7 +33,7 @@ public class Update : IUpdate
         try
         {
             logger.LogInformation("" + Helpers.GetFullName(this, nameof(StartUpdate)) + "(" + FileName + ")");
-            return client.Post<string>(globalData.Operator.ServerUrl, $"WebServices/Update/IsUpdateFinished", FileName, null, token);
+            return client.Post<string>(globalData.Operator.ServerUrl, $"WebServices/Update/StartUpdate", FileName, null, token);
         }
         catch (OperationCanceledException)
         {
