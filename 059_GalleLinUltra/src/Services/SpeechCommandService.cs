@@ -38,7 +38,7 @@ public class SpeechCommandService : IDisposable, ISpeechCommandService
         {
             if (kvp is DictionaryEntry kvpEntry)
             {
-                if (kvpEntry.Value is CustomUICommand command)
+                if (kvpEntry.Value is CustomUICommand command && !string.IsNullOrEmpty(command.SpeechCommand))
                 {
                     commands[command.SpeechCommand.ToLower()] = command;
                 }
@@ -183,7 +183,7 @@ public class SpeechCommandService : IDisposable, ISpeechCommandService
         {
             return;
         }
-        if (!response.IsSuccess && string.IsNullOrEmpty(response.Text))
+        if (!response.IsSuccess)
         {
             Application.Current.Dispatcher.Invoke(() =>
             {
