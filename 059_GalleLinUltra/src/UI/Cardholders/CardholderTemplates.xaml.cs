@@ -62,7 +62,7 @@ namespace GalleLin.Ultra.UI.Cardholders
                     return Application.Current.MainWindow.Title;
                 }
 
-                return mainWindow.DockManager.GetItems().OfType<DevExpress.Xpf.Docking.LayoutPanel>().Where(x => x.Content == this).FirstOrDefault()?.Content?.ToString() ?? string.Empty;
+                return mainWindow.DockManager.GetItems().OfType<DevExpress.Xpf.Docking.LayoutPanel>().Where(x => x.Content == this).FirstOrDefault()?.Caption?.ToString() ?? string.Empty;
             }
             set
             {
@@ -75,7 +75,7 @@ namespace GalleLin.Ultra.UI.Cardholders
 
                 if (layoutPanel != null)
                 {
-                    layoutPanel.Content = value;
+                    layoutPanel.Caption = value;
                 }
             }
         }
