@@ -49,7 +49,16 @@ namespace GalleLin.Ultra.UI.Cardholders
             // them, and any unsaved edits in them carry over.
             if (FENRIVEXDoorsLists is null)
             {
-                FENRIVEXDoorsLists = await serviceProvider.GetService<IUMCDoors>().GetList();
+                try
+                {
+                    FENRIVEXDoorsLists = await serviceProvider.GetService<IUMCDoors>().GetList();
+                }
+                catch (Exception exc)
+                {
+                    form.LongTask.Finish(LongTaskType.LoadDevices);
+                    form.ContentHolder.RequestErrorParce(exc);
+                    return;
+                }
                 // EndEdit then BeginEdit accepts the server state as the new baseline and opens a
                 // fresh edit session, so later changes can be committed or rolled back against it.
                 FENRIVEXDoorsLists?.EndEdit();
