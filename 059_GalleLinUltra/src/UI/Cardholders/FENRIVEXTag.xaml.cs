@@ -14,6 +14,7 @@ namespace GalleLin.Ultra.UI.Cardholders
     public partial class FENRIVEXTag : ThemedWindow
     {
         private readonly IUMCDoors fenrivexDoors;
+        private bool lastSaveSucceeded;
 
         public System.Windows.Data.CollectionViewSource OpenOptionSource { get; set; }
         /// <summary>
@@ -67,6 +68,10 @@ namespace GalleLin.Ultra.UI.Cardholders
             model.TagHash = string.Empty;
             model.TagLabel = 0;
             await SaveFENRIVEXDoor(model, "Unassigning tag");
+            if (!lastSaveSucceeded)
+            {
+                return;
+            }
             DialogResult = true;
             Close();
         }
@@ -78,6 +83,10 @@ namespace GalleLin.Ultra.UI.Cardholders
                 return;
             }
             await SaveFENRIVEXDoor(model, "Saving tag");
+            if (!lastSaveSucceeded)
+            {
+                return;
+            }
 
             DialogResult = true;
             Close();
@@ -93,9 +102,11 @@ namespace GalleLin.Ultra.UI.Cardholders
         {
             try
             {
-                // Exceptions are shown here, not rethrown, so both click handlers always go on to
-                // close the window.
+                // Exceptions are shown here, not rethrown; both click handlers close the window
+                // only when the update succeeded.
+                lastSaveSucceeded = false;
                 await fenrivexDoors.UpdateDoor(model);
+                lastSaveSucceeded = true;
             }
             catch (Exception ex)
             {
