@@ -120,9 +120,16 @@ namespace GalleLin.Ultra.UI.DatabaseOperatrion
       // at once.
       if (!Application.Current.Dispatcher.CheckAccess())
       {
-        Application.Current.Dispatcher.BeginInvoke(() =>
+        Application.Current.Dispatcher.BeginInvoke(async () =>
         {
-          DownloadExportedFile(form, filename); ;
+          try
+          {
+            await DownloadExportedFile(form, filename);
+          }
+          catch (Exception e)
+          {
+            HttpExceptionParcer.RequestErrorParce(form.ContentHolder, e, null);
+          }
         });
         return;
       }
