@@ -95,7 +95,7 @@ namespace GalleLin.Ultra.UI.DatabaseOperatrion.DbToolControls
         /// The parent is looked up again rather than using the cached treeForm, so a click with no
         /// form above does nothing.
         /// </summary>
-        private void RunButton_Click(object sender, RoutedEventArgs e)
+        private async void RunButton_Click(object sender, RoutedEventArgs e)
         {
             ITreeForm formParent = this.FindParent<ITreeForm>();
             if (formParent is null)
@@ -105,8 +105,25 @@ namespace GalleLin.Ultra.UI.DatabaseOperatrion.DbToolControls
             // must call Finish to clear it.
             formParent.LongTask.Start(LongTaskType.TaskActive);
 
-            // Not awaited. An exception from the server call is not seen here.
-            RunTask(FromDate, DeleteInActiveCard);
+            // An exception from the server call ends the busy state and is shown to the user.
+            try
+            {
+                await RunTask(FromDate, DeleteInActiveCard);
+            }
+            catch (Exception ex)
+            {
+                formParent.LongTask.Finish(LongTaskType.TaskActive);
+                ThemedMessageBox.Show("Inactive cards delete", ex.Message,
+                    MessageBoxButton.OK,
+                    MessageBoxResult.OK,
+                    new ThemedMessageBoxParameters(MessageBoxImage.Error, false)
+                    {
+                        Owner = Window.GetWindow(this),
+                        ShowActivated = true,
+                        AllowTextSelection = true,
+                        WindowStartupLocation = WindowStartupLocation.CenterOwner
+                    });
+            }
         }
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
@@ -117,9 +134,8 @@ namespace GalleLin.Ultra.UI.DatabaseOperatrion.DbToolControls
                     return;
 
                 runButton.Click -= RunButton_Click;
-                // This clears every button in the shared panel, not only Run, so buttons the form
-                // added itself go too.
-                treeForm.BottomButtonsStackPanel.Children.Clear();
+                // Only the Run button is removed; buttons the form added itself stay.
+                treeForm.BottomButtonsStackPanel.Children.Remove(runButton);
                 runButton = null;
             }
         }
