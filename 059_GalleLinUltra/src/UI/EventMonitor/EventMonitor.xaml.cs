@@ -140,6 +140,8 @@ public partial class EventMonitor : UserControl, ITreeForm, IRemoveOnCloseEvent,
         // takes the whole space.
         AlarmsGridHeight.Height = System.Windows.GridLength.Auto;
         AlarmsGridHeight.MinHeight = 0;
+        EventsGridHeight.Height = new System.Windows.GridLength(1, GridUnitType.Star);
+        EventsGridHeight.MinHeight = 80;
         AlarmsGrid.Visibility = Visibility.Collapsed;
         AlarmEventSplitter.Visibility = Visibility.Collapsed;
         EventLogGrid.Visibility = Visibility.Visible;
@@ -150,6 +152,8 @@ public partial class EventMonitor : UserControl, ITreeForm, IRemoveOnCloseEvent,
         if (IsSplitEnabled) return;
         EventsGridHeight.Height = System.Windows.GridLength.Auto;
         EventsGridHeight.MinHeight = 0;
+        AlarmsGridHeight.Height = new System.Windows.GridLength(1, GridUnitType.Star);
+        AlarmsGridHeight.MinHeight = 80;
         AlarmEventSplitter.Visibility = Visibility.Collapsed;
         EventLogGrid.Visibility = Visibility.Collapsed;
         AlarmsGrid.Visibility = Visibility.Visible;
