@@ -315,5 +315,20 @@ namespace GalleLin.Tests.AssaAbloy
             var states = fixture.RoutingManager.Events.Where(IsLockState).Select(e => e.StateValueID.Value.Substring(e.StateValueID.Value.LastIndexOf('.') + 1));
             Assert.Equal(new[] { "Unlocked", "Lockdown", "Locked" }, states);
         }
+
+        [Fact]
+        public async Task A_closed_door_contact_the_dsr_notifies_becomes_a_closed_door_state()
+        {
+            await fixture.Dsr.NotifyUpdatedAsync(new DsrCallback.AccessPoint
+            {
+                id = AssaAbloyJobFixture.AccessPointID,
+                online = true,
+                accessPointAttributes = new[] { new DsrCallback.AccessPointAttributeValue { name = DsrCallback.AccessPointAttribute.CONTACT_STATUS, Value = "CLOSED" } },
+            });
+
+            var contact = await fixture.EventAsync(e => e.ObjectID == AssaAbloyJobFixture.DoorID && e.StateValueID?.StateID == (int)EventStateIDs.AssaAbloyDoorContactStatus);
+            Assert.NotNull(contact);
+            Assert.EndsWith(".Closed", contact.StateValueID.Value);
+        }
     }
 }
