@@ -146,6 +146,7 @@ namespace Badging.DataProvider.Common.Converters
                 var enc = new System.Windows.Media.Imaging.PngBitmapEncoder();
                 enc.Frames.Add(BitmapFrame.Create(source));
                 enc.Save(outStream);
+                outStream.Position = 0;
                 using (var streamBitmap = new System.Drawing.Bitmap(outStream))
                 {
                     return new System.Drawing.Bitmap(streamBitmap);
