@@ -360,6 +360,7 @@ namespace Badging.DataProvider.Common.Webcam
 	        var encoder = new PngBitmapEncoder();
 	        encoder.Frames.Add(BitmapFrame.Create(source));
 	        encoder.Save(memory);
+	        memory.Position = 0;
 
 	        using (var bitmap = new System.Drawing.Bitmap(memory))
 	        {
