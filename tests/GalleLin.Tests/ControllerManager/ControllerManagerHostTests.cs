@@ -37,7 +37,9 @@ namespace GalleLin.Tests.ControllerManager
             var net = Prefix + "MillenniumNet";
             TestDatabase.Create(Prefix + "MillenniumMaster", "master*.sql");
             TestDatabase.Create(net, "net*.sql");
-            TestDatabase.Execute(Prefix + "MillenniumMaster", "INSERT INTO companies (id, name, databasename, historicallog) VALUES (1, 'One', @net, 'log'), (2, 'Two', @net, 'log') ON CONFLICT DO NOTHING", ("net", net));
+            // Company 9 keeps its data in a database of its own.
+            TestDatabase.Create(net + "9", "net.controllermanager.sql");
+            TestDatabase.Execute(Prefix + "MillenniumMaster", "INSERT INTO companies (id, name, databasename, historicallog) VALUES (1, 'One', @net, 'log'), (2, 'Two', @net, 'log'), (9, 'Nine', @net9, 'log') ON CONFLICT DO NOTHING", ("net", net), ("net9", net + "9"));
 
             var routingManagerPort = TestDatabase.FreePort();
             routingManager = RoutingManager.Serve(routingManagerPort);
@@ -171,6 +173,32 @@ namespace GalleLin.Tests.ControllerManager
             Assert.Equal(new[] { (HardwareCommands.Door_Lock, 5), (HardwareCommands.Door_Lock, 910), (HardwareCommands.Door_Unlock, 5), (HardwareCommands.Door_Unlock, 910) },
                 commands.Select(c => (c.CommandID, c.ObjectID)));
             Assert.All(commands, c => Assert.Equal((ObjectType.DCDDoor, HardwareType.DCD), (c.ObjectType, c.HardwareType)));
+        }
+
+        /// <summary>
+        /// A group command reads its members in its own company's database, also when a company with
+        /// a database of its own was loaded after it.
+        /// </summary>
+        [Fact]
+        public async Task A_group_command_reads_its_members_in_its_company_database()
+        {
+            var dcd = ControllerManagerHostFixture.LoadDcdBehindTheGate(8);
+            var received = (Queue<GalleLin.Common.CommandMessage[]>)dcd.GetType().GetField("commandQueue").GetValue(dcd);
+            using var scope = host.Host.Services.CreateScope();
+            var net = scope.ServiceProvider.GetRequiredService<IMillenniumNet>();
+            net.ChangeDatabase("cmtest MillenniumNet");
+            await net.OpenAsync();
+            var group = await net.Groups_AddAsync(new Group { Name = "Gates", GlobalObjectTypeID = GlobalHardwareType.Door });
+            await net.GroupObjects_AddAsync(new GroupObject { GroupID = group.ID, ObjectID = 12, ObjectTypeID = ObjectType.DCDDoor, HardwareTypeID = HardwareType.DCD });
+            await host.Client.CompanyAdded(9);
+
+            await host.Client.SendCommandMessage(new[]
+            {
+                new GalleLin.Common.CommandMessage { CompanyID = 8, CommandID = HardwareCommands.Door_Lock, ObjectID = group.ID, ObjectType = ObjectType.Group, HardwareType = ObjectType.Group.ObjectType2HardwareType() },
+            });
+            await Until(() => received.Count > 0);
+
+            Assert.Equal(new[] { (HardwareCommands.Door_Lock, 12) }, received.SelectMany(batch => batch).Select(c => (c.CommandID, c.ObjectID)));
         }
 
         [Fact]
