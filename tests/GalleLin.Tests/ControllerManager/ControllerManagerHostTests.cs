@@ -201,6 +201,33 @@ namespace GalleLin.Tests.ControllerManager
             Assert.Equal(new[] { (HardwareCommands.Door_Lock, 12) }, received.SelectMany(batch => batch).Select(c => (c.CommandID, c.ObjectID)));
         }
 
+        /// <summary>
+        /// A communicators stop and start over gRPC (as the Communicators screen sends them): the
+        /// commands held back by the stop go out after the start.
+        /// </summary>
+        [Fact]
+        public async Task Commands_held_back_by_a_communicators_stop_go_out_after_the_start()
+        {
+            var dcd = ControllerManagerHostFixture.LoadDcdBehindTheGate(7);
+            var received = (Queue<GalleLin.Common.CommandMessage[]>)dcd.GetType().GetField("commandQueue").GetValue(dcd);
+            GalleLin.Common.CommandMessage Lifecycle(HardwareCommands command)
+            {
+                var message = new GalleLin.Common.CommandMessage { CompanyID = 1, CommandID = command };
+                message.AdditionalParameters.Add(GalleLin.Common.CommandMessage.AdditionalParametersEnum.ListHardwareTypes, new[] { HardwareType.DCD });
+                return message;
+            }
+
+            await host.Client.SendCommandMessage(new[] { Lifecycle(HardwareCommands.CommunicatorsStop) });
+            await host.Client.SendCommandMessage(new[]
+            {
+                new GalleLin.Common.CommandMessage { CompanyID = 7, CommandID = HardwareCommands.Reset_Configuration, ObjectType = ObjectType.Controller, ObjectID = 11, HardwareType = HardwareType.DCD },
+            });
+            await host.Client.SendCommandMessage(new[] { Lifecycle(HardwareCommands.CommunicatorsStart) });
+            await Until(() => received.Count > 0);
+
+            Assert.Equal(new[] { 11 }, received.SelectMany(batch => batch).Select(c => c.ObjectID));
+        }
+
         [Fact]
         public async Task GetVersions_lists_the_service_and_the_loaded_communicators_of_the_company()
         {
