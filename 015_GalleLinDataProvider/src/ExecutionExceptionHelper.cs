@@ -141,10 +141,10 @@ namespace GalleLin.DataProvider
                     {
                         var connect = context.Database.GetDbConnection();
                         // Work on the main database is never retried; the failure is replaced by a
-                        // generic exception and the original error is dropped.
+                        // generic exception that keeps the original error as its inner exception.
                         if (connect.ConnectionString.Contains("MillenniumNet - Prototype"))
                         {
-                            throw new Exception("Sql Connection was not opened");
+                            throw new Exception("Sql Connection was not opened", e);
                         }
 
                         // On PostgreSQL the connection is always reopened; on SQL Server only when
@@ -222,7 +222,7 @@ namespace GalleLin.DataProvider
                         var connect = context.Database.GetDbConnection();
                         if (connect.ConnectionString.Contains("MillenniumNet - Prototype"))
                         {
-                            throw new Exception("Sql Connection was not opened");
+                            throw new Exception("Sql Connection was not opened", e);
                         }
 
                         if (context.Database.ProviderName.Contains("PostgreSQL") || IsNeedReRunCommandMsSql(e))
@@ -250,7 +250,7 @@ namespace GalleLin.DataProvider
                         var connect = context.Database.GetDbConnection();
                         if (connect.ConnectionString.Contains("MillenniumNet - Prototype"))
                         {
-                            throw new Exception("Sql Connection was not opened");
+                            throw new Exception("Sql Connection was not opened", e);
                         }
 
                         if (context.Database.ProviderName.Contains("PostgreSQL") || IsNeedReRunCommandMsSql(e))
@@ -293,7 +293,7 @@ namespace GalleLin.DataProvider
                         var connect = context.Database.GetDbConnection();
                         if (connect.ConnectionString.Contains("MillenniumNet - Prototype"))
                         {
-                            throw new Exception("Sql Connection was not opened");
+                            throw new Exception("Sql Connection was not opened", e);
                         }
 
                         if (context.Database.ProviderName.Contains("PostgreSQL") || IsNeedReRunCommandMsSql(e))
@@ -346,7 +346,7 @@ namespace GalleLin.DataProvider
                         var connect = context.Database.GetDbConnection();
                         if (connect.ConnectionString.Contains("MillenniumNet - Prototype"))
                         {
-                            throw new Exception("Sql Connection was not opened");
+                            throw new Exception("Sql Connection was not opened", ex);
                         }
 
                         if (context.Database.ProviderName.Contains("PostgreSQL") || IsNeedReRunCommandMsSql(ex))
