@@ -665,8 +665,8 @@ namespace GalleLin.DataProvider
                         .WithSqlParam("EventCategoryID", DbType.Int32, (int)EventCategoryID)
                         .WithSqlParam("EventID", DbType.Int16, EventID)
                         .WithSqlParam("ObjectID", DbType.Int32, ObjectID)
-                       .WithSqlParam("MessageId", DbType.Int64, null, p => p.Direction = ParameterDirection.InputOutput)
-                        .WithSqlParam("EnterTime", DbType.DateTime, null, p => p.Direction = ParameterDirection.InputOutput);
+                       .WithSqlParam("MessageId", DbType.Int64, null, p => p.Direction = ParameterDirection.InputOutput, true)
+                        .WithSqlParam("EnterTime", DbType.DateTime, null, p => p.Direction = ParameterDirection.InputOutput, true);
 
                         command.ExecuteStoredProc((h) =>
                         {
