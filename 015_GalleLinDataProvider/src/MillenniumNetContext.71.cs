@@ -210,7 +210,7 @@ public partial class MillenniumNetContext
         {
             if (command != null)
             {
-                command.DisposeAsync();
+                command.Dispose();
             }
         }
     }
