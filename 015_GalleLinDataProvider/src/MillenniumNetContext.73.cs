@@ -123,9 +123,9 @@ public partial class MillenniumNetContext : DbContext, IMillenniumNet
                 AddProcedureParameter(command, "ObjectID", DbType.Int32, ObjectID);
                 AddProcedureParameter(command, "ObjectTypeID", DbType.Int32, (int)ObjectTypeID);
 
-                // As in the synchronous version, the unboxing cast accepts only a boxed int or
-                // null.
-                return (int?)await command.ExecuteScalarAsync(ct);
+                // As in the synchronous version, a NULL value gives null as no row does.
+                var scalar = await command.ExecuteScalarAsync(ct);
+                return scalar is DBNull ? null : (int?)scalar;
             }, ct).ConfigureAwait(false);
         }
         catch (Exception e)

@@ -465,7 +465,7 @@ CREATE TABLE IF NOT EXISTS objectalttenants (
     alttenantid integer,
     PRIMARY KEY (objectid, objecttypeid)
 );
--- SETOF: no row when the object has none (015 reads a missing row as null, a NULL value not).
+-- SETOF: no row when the object has none (015 reads a missing row or a NULL value as null).
 CREATE OR REPLACE FUNCTION objects_getalttenant("ObjectID" integer, "ObjectTypeID" integer)
 RETURNS SETOF integer
 LANGUAGE sql STABLE AS $$
