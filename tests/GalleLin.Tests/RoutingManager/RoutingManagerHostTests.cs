@@ -140,6 +140,25 @@ namespace GalleLin.Tests.RoutingManager
         }
 
         [Fact]
+        public async Task Send_ObjectWhoseAlternateTenantIsNull_StoresTheEvent()
+        {
+            // The event's one tenant gets a second, the object's alternate: a NULL one means none.
+            Execute(RoutingManagerHostFixture.Net, "INSERT INTO objectalttenants(objectid, objecttypeid, alttenantid) VALUES (708, @t, NULL)", ("t", (int)ObjectType.DCDDoor));
+            int lastID = Convert.ToInt32(Scalar(RoutingManagerHostFixture.Log, "SELECT coalesce(max(id), 0) FROM events"));
+            var wait = fixture.Events.WaitMessage(1, lastID, int.MaxValue, TimeSpan.FromSeconds(20));
+
+            await fixture.Events.Send(new HardwareEventMessage
+            {
+                CompanyID = 1, ObjectTypeID = ObjectType.DCDDoor, ObjectID = 708, ObjectName = "Door 708", HardwareTypeID = HardwareType.DCD,
+                StateValueID = new EventStateValue.DCDDoor.DoorStatus(EventStateValue.DCDDoor.DoorStatus.ValueIDs.Open),
+            });
+
+            var answer = await wait;
+            Assert.True(answer.EventID > lastID, "WaitMessage did not answer with the new event");
+            Assert.Equal(708, Scalar(RoutingManagerHostFixture.Log, "SELECT objectid FROM events WHERE id = @id", ("id", answer.EventID)));
+        }
+
+        [Fact]
         public async Task SendCommandMessage_NotTheRoutingManagers_ReachesTheControllerManager()
         {
             await fixture.Commands.SendCommandMessage(new[]
