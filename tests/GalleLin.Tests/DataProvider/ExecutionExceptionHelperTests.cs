@@ -78,6 +78,17 @@ namespace GalleLin.Tests.DataProvider
         }
 
         [Fact]
+        public void ExecuteCode_OnTheMainDatabase_KeepsTheCause()
+        {
+            using var context = SqlServerContext("MillenniumNet - Prototype");
+
+            var error = Assert.Throws<Exception>(() =>
+                context.ExecuteCode<int>(() => throw new InvalidOperationException("function missing")));
+
+            Assert.Equal("function missing", Assert.IsType<InvalidOperationException>(error.InnerException).Message);
+        }
+
+        [Fact]
         public void ParseException_TakesCodeAndTextFromTheProcedureMessage_AndShowsCodesFrom60000()
         {
             var logger = new LoggerAdapter<ExecutionExceptionHelperTests>(NullLogger<ExecutionExceptionHelperTests>.Instance);
