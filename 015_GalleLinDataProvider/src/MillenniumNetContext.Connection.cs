@@ -79,7 +79,7 @@ namespace GalleLin.DataProvider
                 }
                 catch
                 {
-                    // ignored
+                    throw;
                 }
             }
         }
@@ -99,7 +99,7 @@ namespace GalleLin.DataProvider
                 }
                 catch
                 {
-                    // ignored
+                    throw;
                 }
             }
         }
