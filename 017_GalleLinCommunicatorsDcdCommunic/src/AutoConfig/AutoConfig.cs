@@ -259,7 +259,7 @@ namespace GalleLin.Communicators.DcdCommunicator.AutoConfig
 
         /// <summary>
         /// The result starts as "Site Not found" and is only replaced when the controller is found.
-        /// GetDeviceMap then sets Error to its own outcome.
+        /// GetDeviceMap then sets Error to its own outcome, or to its exception's message.
         /// </summary>
         public async void SearchBoards(CommandMessage cmnd)
         {
@@ -272,8 +272,16 @@ namespace GalleLin.Communicators.DcdCommunicator.AutoConfig
                 if (controller != null)
                 {
                     List<Device> boards = new List<Device>();
-                    result.Error = await controller.GetDeviceMap(boards);
-                    result.Boards = boards.Select(b => new BoardReadConfig() { Address = b.Address, DeviceType = b.DeviceType, Firmware = b.Firmware }).ToList();
+                    try
+                    {
+                        result.Error = await controller.GetDeviceMap(boards);
+                        result.Boards = boards.Select(b => new BoardReadConfig() { Address = b.Address, DeviceType = b.DeviceType, Firmware = b.Firmware }).ToList();
+                    }
+                    catch (System.Exception ex)
+                    {
+                        logger.LogError(ex, "AutoConfig.SearchBoards() failed {0}", cmnd);
+                        result.Error = ex.Message;
+                    }
                 }
             }
             await SaveResultToDatabase(cmnd, result);
