@@ -303,6 +303,8 @@ namespace GalleLin.Communicators.DcdCommunicator
         private Dictionary<int, TimePeriod> timePeriods = new Dictionary<int, TimePeriod>();
         private Dictionary<int /*HolidayListID*/, bool> activeHolidayList = new Dictionary<int, bool>();
         private DateTime checkHolidayDateTime;
+        private int checkHolidayTenantID;
+        private bool checkHolidayDCD;
         private bool activeHolidayFlag = false;
         private List<Holiday> holidays = new List<Holiday>();
         private AsyncReaderWriterLock initLock = new AsyncReaderWriterLock();
@@ -384,14 +386,16 @@ namespace GalleLin.Communicators.DcdCommunicator
         }
 
         /// <summary>
-        /// Cached per date only, not per tenant or hardware type; a call with other tenant or
-        /// hardware on the same day gets the first result.
+        /// Cached per date, tenant and DCD flag (which decides the holidays that count).
         /// </summary>
         bool IsHoliday(DateTime time, HardwareType hardwareType, int tenantID)
         {
-            if (checkHolidayDateTime != time.Date)
+            bool isDCD = hardwareType == HardwareType.DCD;
+            if (checkHolidayDateTime != time.Date || checkHolidayTenantID != tenantID || checkHolidayDCD != isDCD)
             {
                 checkHolidayDateTime = time.Date;
+                checkHolidayTenantID = tenantID;
+                checkHolidayDCD = isDCD;
                 activeHolidayFlag = false;
                 activeHolidayList.Clear();
 
