@@ -18,14 +18,14 @@ namespace GalleLin.Tests.DcdCommunicator
     /// stand-in DCD site on loopback (stubs/DcdDevice). The company database holds one online site
     /// at the stand-in's port and one door mapped to it, whose Wiegand reader takes the site's card
     /// format (34 bits: 8 of facility, 24 of card) in its first slot; a door just added (configured
-    /// and mapped, not yet downloaded) and a door just removed (its map row offline, not yet
-    /// downloaded).
+    /// and mapped, not yet downloaded), a door just changed (the same) and a door just removed (its
+    /// map row offline, not yet downloaded).
     /// </summary>
     public sealed class DcdJobFixture : CommunicatorJobFixture
     {
-        public const int SiteID = 1, DoorID = 5, AddedDoorID = 6, RemovedDoorID = 8, CardFormatID = 2;
+        public const int SiteID = 1, DoorID = 5, AddedDoorID = 6, ChangedDoorID = 7, RemovedDoorID = 8, CardFormatID = 2;
         public const ushort SiteAddress = 7;
-        public const byte DoorAddress = 3, AddedDoorAddress = 4, RemovedDoorAddress = 9;
+        public const byte DoorAddress = 3, AddedDoorAddress = 4, ChangedDoorAddress = 5, RemovedDoorAddress = 9;
         public const int SiteBoard = 127;
         public DcdDeviceStub Device { get; } = DeviceOnShortPort();
 
@@ -37,9 +37,9 @@ namespace GalleLin.Tests.DcdCommunicator
             await Execute(net, $"INSERT INTO dcdsites (id, address, sortid, name, hwoptions, timeout, controllertohost, ipaddress, ipport, online, timezoneid, daylightsavingenabled, useencryption) VALUES ({SiteID}, {SiteAddress}, 1, 'Site', 0, 5000, false, '127.0.0.1', @p0, true, 'UTC', false, false)", (short)Device.Port);
             // The door (its own owner) and the site itself, which the site reports as board 127.
             await Execute(net, $"INSERT INTO dcddevicemap (objectid, deviceaddr, controllerid, controlleraddr, objecttypeid, stateid, name) VALUES ({DoorID}, {DoorAddress}, {SiteID}, {SiteAddress}, {(int)ObjectType.DCDDoor}, 0, @p0), ({SiteID}, {SiteBoard}, {SiteID}, {SiteAddress}, {(int)ObjectType.DCDSite}, 0, 'Site')", "Door");
-            await Execute(net, $"INSERT INTO dcddoors (id, name, controllerid, address, readertype) VALUES ({DoorID}, 'Door', {SiteID}, {DoorAddress}, {(int)GalleLin.Common.DCD.ReaderType.Wiegand}), ({AddedDoorID}, 'Added door', {SiteID}, {AddedDoorAddress}, 0)");
+            await Execute(net, $"INSERT INTO dcddoors (id, name, controllerid, address, readertype) VALUES ({DoorID}, 'Door', {SiteID}, {DoorAddress}, {(int)GalleLin.Common.DCD.ReaderType.Wiegand}), ({AddedDoorID}, 'Added door', {SiteID}, {AddedDoorAddress}, 0), ({ChangedDoorID}, 'Changed door', {SiteID}, {ChangedDoorAddress}, 0)");
             await Execute(net, $"INSERT INTO cardformats (id, name, cardtypeid) VALUES ({CardFormatID}, 'DCD 34', {(int)CardFormatType.Wiegand}); SELECT dcdcardformats_modify({CardFormatID}, 8::smallint, 24::smallint, @p0); INSERT INTO dcddoorcardformats VALUES ({DoorID}, {CardFormatID}, 1)", "e" + new string('E', 16) + new string('O', 16) + "o");
-            await Execute(net, $"INSERT INTO dcddevicemap (objectid, deviceaddr, controllerid, controlleraddr, objecttypeid, stateid, dateupdate, name) VALUES ({AddedDoorID}, {AddedDoorAddress}, {SiteID}, {SiteAddress}, {(int)ObjectType.DCDDoor}, 0, now(), 'Added door'), ({RemovedDoorID}, {RemovedDoorAddress}, {SiteID}, {SiteAddress}, {(int)ObjectType.DCDDoor}, 2, now(), 'Removed door')");
+            await Execute(net, $"INSERT INTO dcddevicemap (objectid, deviceaddr, controllerid, controlleraddr, objecttypeid, stateid, dateupdate, name) VALUES ({AddedDoorID}, {AddedDoorAddress}, {SiteID}, {SiteAddress}, {(int)ObjectType.DCDDoor}, 0, now(), 'Added door'), ({ChangedDoorID}, {ChangedDoorAddress}, {SiteID}, {SiteAddress}, {(int)ObjectType.DCDDoor}, 0, now(), 'Changed door'), ({RemovedDoorID}, {RemovedDoorAddress}, {SiteID}, {SiteAddress}, {(int)ObjectType.DCDDoor}, 2, now(), 'Removed door')");
         }
 
         /// <summary>Commands go only to an online site: waits for the driver to report the stand-in online.</summary>
@@ -255,6 +255,18 @@ namespace GalleLin.Tests.DcdCommunicator
             }
             Assert.IsType<DateTime>(downloaded);
             Assert.Equal(0L, removed);
+        }
+
+        /// <summary>A door's DownloadDoor for a changed door sends the door and stores it as downloaded.</summary>
+        [Fact]
+        public async Task A_door_download_command_for_a_changed_door_sends_it_and_stores_it_as_downloaded()
+        {
+            await fixture.Send(HardwareCommands.DownloadDoor, ObjectType.DCDDoor, DcdJobFixture.ChangedDoorID);
+
+            object downloaded = null;
+            for (var until = DateTime.UtcNow.AddSeconds(30); DateTime.UtcNow < until && downloaded is null or DBNull; await Task.Delay(200))
+                downloaded = TestDatabase.Scalar("dcdtest MillenniumNet", $"SELECT datedownload FROM dcddevicemap WHERE objectid = {DcdJobFixture.ChangedDoorID} AND objecttypeid = {(int)ObjectType.DCDDoor}");
+            Assert.IsType<DateTime>(downloaded);
         }
     }
 }
