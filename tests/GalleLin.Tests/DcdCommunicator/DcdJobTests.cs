@@ -19,13 +19,14 @@ namespace GalleLin.Tests.DcdCommunicator
     /// at the stand-in's port and one door mapped to it, whose Wiegand reader takes the site's card
     /// format (34 bits: 8 of facility, 24 of card) in its first slot; a door just added (configured
     /// and mapped, not yet downloaded), a door just changed (the same) and a door just removed (its
-    /// map row offline, not yet downloaded).
+    /// map row offline, not yet downloaded); a floor removed from the site (its map row deleted, on
+    /// relay 2 of the first elevator board).
     /// </summary>
     public sealed class DcdJobFixture : CommunicatorJobFixture
     {
-        public const int SiteID = 1, DoorID = 5, AddedDoorID = 6, ChangedDoorID = 7, RemovedDoorID = 8, CardFormatID = 2;
+        public const int SiteID = 1, DoorID = 5, AddedDoorID = 6, ChangedDoorID = 7, RemovedDoorID = 8, RemovedFloorID = 21, CardFormatID = 2;
         public const ushort SiteAddress = 7;
-        public const byte DoorAddress = 3, AddedDoorAddress = 4, ChangedDoorAddress = 5, RemovedDoorAddress = 9;
+        public const byte DoorAddress = 3, AddedDoorAddress = 4, ChangedDoorAddress = 5, RemovedDoorAddress = 9, RemovedFloorRelay = 2;
         public const int SiteBoard = 127;
         public DcdDeviceStub Device { get; } = DeviceOnShortPort();
 
@@ -40,6 +41,7 @@ namespace GalleLin.Tests.DcdCommunicator
             await Execute(net, $"INSERT INTO dcddoors (id, name, controllerid, address, readertype) VALUES ({DoorID}, 'Door', {SiteID}, {DoorAddress}, {(int)GalleLin.Common.DCD.ReaderType.Wiegand}), ({AddedDoorID}, 'Added door', {SiteID}, {AddedDoorAddress}, 0), ({ChangedDoorID}, 'Changed door', {SiteID}, {ChangedDoorAddress}, 0)");
             await Execute(net, $"INSERT INTO cardformats (id, name, cardtypeid) VALUES ({CardFormatID}, 'DCD 34', {(int)CardFormatType.Wiegand}); SELECT dcdcardformats_modify({CardFormatID}, 8::smallint, 24::smallint, @p0); INSERT INTO dcddoorcardformats VALUES ({DoorID}, {CardFormatID}, 1)", "e" + new string('E', 16) + new string('O', 16) + "o");
             await Execute(net, $"INSERT INTO dcddevicemap (objectid, deviceaddr, controllerid, controlleraddr, objecttypeid, stateid, dateupdate, name) VALUES ({AddedDoorID}, {AddedDoorAddress}, {SiteID}, {SiteAddress}, {(int)ObjectType.DCDDoor}, 0, now(), 'Added door'), ({ChangedDoorID}, {ChangedDoorAddress}, {SiteID}, {SiteAddress}, {(int)ObjectType.DCDDoor}, 0, now(), 'Changed door'), ({RemovedDoorID}, {RemovedDoorAddress}, {SiteID}, {SiteAddress}, {(int)ObjectType.DCDDoor}, 2, now(), 'Removed door')");
+            await Execute(net, $"INSERT INTO dcddevicemap (objectid, deviceaddr, controllerid, controlleraddr, owneraddr, objecttypeid, stateid, dateupdate, name) VALUES ({RemovedFloorID}, {RemovedFloorRelay}, {SiteID}, {SiteAddress}, 0, {(int)ObjectType.DCDFloor}, 3, now(), 'Removed floor')");
         }
 
         /// <summary>Commands go only to an online site: waits for the driver to report the stand-in online.</summary>
@@ -267,6 +269,26 @@ namespace GalleLin.Tests.DcdCommunicator
             for (var until = DateTime.UtcNow.AddSeconds(30); DateTime.UtcNow < until && downloaded is null or DBNull; await Task.Delay(200))
                 downloaded = TestDatabase.Scalar("dcdtest MillenniumNet", $"SELECT datedownload FROM dcddevicemap WHERE objectid = {DcdJobFixture.ChangedDoorID} AND objecttypeid = {(int)ObjectType.DCDDoor}");
             Assert.IsType<DateTime>(downloaded);
+        }
+
+        /// <summary>
+        /// A floor download clears the removed floor's own relay (ECU 0, relay 2: access point 86)
+        /// to no time zone, not another access point's.
+        /// </summary>
+        [Fact]
+        public async Task A_floor_download_clears_the_relay_of_the_removed_floor()
+        {
+            var type = Driver.GetType("GalleLin.Communicators.DcdCommunicator.Driver.SENDACCESSPOINTRELAYS");
+            var cmd = Activator.CreateInstance(type, new object[] { null });
+            type.GetField("wSiteNumber").SetValue(cmd, DcdJobFixture.SiteAddress);
+            type.GetField("bAccessPointNumber").SetValue(cmd, (byte)(99 - 16 + 1 + DcdJobFixture.RemovedFloorRelay));
+            type.GetField("bTimezone1").SetValue(cmd, (byte)0xff);
+            type.GetField("bTimezone2").SetValue(cmd, (byte)0xff);
+            type.GetField("bElevatorRelay").SetValue(cmd, true);
+
+            await fixture.Send(HardwareCommands.FULL_DOWNLOAD_DATA, ObjectType.DCDFloor, 0);
+
+            Assert.True(SiteGets(Buffer(cmd)));
         }
     }
 }
