@@ -230,7 +230,7 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
         // are starting.
         if (Initialized)
         {
-            Parallel.ForEach(ExTasks, async (CompanyExTaskInfo item) =>
+            await Task.WhenAll(SnapshotExTasks().Select(async (CompanyExTaskInfo item) =>
             {
                 // Each module gets its own copy of the registered services, so registrations it
                 // adds are not seen by other modules. SetServiceCollection must have been called
@@ -241,7 +241,7 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
 
                 await item.Interface!.StartAsync(item.CompanyID, item.DataBaseName, services, this).ConfigureAwait(false);
                 logger.LogInformation("ExTask {0} started. Company: {1}, DataBaseName: {2}", item.TaskType, item.CompanyID, item.DataBaseName);
-            });
+            })).ConfigureAwait(false);
         }
         logger.LogInformation("ExTaskManager V{0} started.",Assembly.GetExecutingAssembly().GetName().Version);
     }
@@ -660,7 +660,7 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
         {
             // A null CompanyID matches every company, and null exTasks matches every type. ToArray
             // takes a snapshot, so items can be removed from ExTasks inside the loop.
-            var ExTasksToStop = ExTasks.Where(c => c.CompanyID == (CompanyID ?? c.CompanyID) && (exTasks == null || exTasks.Contains(c.TaskType))).ToArray();
+            var ExTasksToStop = SnapshotExTasks().Where(c => c.CompanyID == (CompanyID ?? c.CompanyID) && (exTasks == null || exTasks.Contains(c.TaskType))).ToArray();
 
             foreach (CompanyExTaskInfo item in ExTasksToStop.AsParallel())
             {
