@@ -79,9 +79,8 @@ namespace GalleLin.Services.ExTaskManager
 		{
 			CompanyExTaskInfo exTaskInfo = null;
 
-			// This locks the manager instance, whereas the other methods lock the holder instance,
-			// so the two do not exclude each other.
-			lock (this)
+			// The holder's list is locked, as the holder locks it when it adds or removes a task.
+			lock (ExTasksHolder.Instance.ExTasks)
 				exTaskInfo = ExTasksHolder.Instance.ExTasks.FirstOrDefault(item => command.CompanyID == item.CompanyID && command.ExTaskType == item.TaskType);
 
 			if (exTaskInfo != null)
@@ -117,7 +116,7 @@ namespace GalleLin.Services.ExTaskManager
 				ProductVersion = Assembly.GetAssembly(GetType()).GetName().Version
 			});
 
-			lock (ExTasksHolder.Instance)
+			lock (ExTasksHolder.Instance.ExTasks)
 				foreach (var exTask in ExTasksHolder.Instance.ExTasks.Where(x => x.CompanyID == CompanyID).AsParallel())
 				{
 					var version = exTask.Interface.GetVersion().Result;
