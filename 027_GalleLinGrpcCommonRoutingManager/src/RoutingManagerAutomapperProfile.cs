@@ -85,7 +85,11 @@ namespace GalleLin.GrpcCommonRoutingManager
             public ComponentVersion Convert(Grpc.ControllerManager.ComponentVersion source, ComponentVersion destination, ResolutionContext context) => new GalleLin.Common.ComponentVersion((Common.ComponentCategories)source.Category)
                 {
                     ProductName = source.ProductName,
-                    ProductVersion = new Version(source.ProductVersion.Major, source.ProductVersion.Minor, source.ProductVersion.Build, source.ProductVersion.Revision)
+                    ProductVersion = source.ProductVersion.Build < 0
+                        ? new Version(source.ProductVersion.Major, source.ProductVersion.Minor)
+                        : source.ProductVersion.Revision < 0
+                            ? new Version(source.ProductVersion.Major, source.ProductVersion.Minor, source.ProductVersion.Build)
+                            : new Version(source.ProductVersion.Major, source.ProductVersion.Minor, source.ProductVersion.Build, source.ProductVersion.Revision)
                 };
         }
     }
