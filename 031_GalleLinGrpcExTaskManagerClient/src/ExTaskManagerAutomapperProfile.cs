@@ -95,7 +95,11 @@ namespace GalleLin.GrpcCommonExTaskManager
             public ComponentVersion Convert(Grpc.ControllerManager.ComponentVersion source, ComponentVersion destination, ResolutionContext context) => new ComponentVersion((ComponentCategories)source.Category)
                 {
                     ProductName = source.ProductName,
-                    ProductVersion = new Version(source.ProductVersion.Major, source.ProductVersion.Minor, source.ProductVersion.Build, source.ProductVersion.Revision)
+                    ProductVersion = source.ProductVersion.Build < 0
+                        ? new Version(source.ProductVersion.Major, source.ProductVersion.Minor)
+                        : source.ProductVersion.Revision < 0
+                            ? new Version(source.ProductVersion.Major, source.ProductVersion.Minor, source.ProductVersion.Build)
+                            : new Version(source.ProductVersion.Major, source.ProductVersion.Minor, source.ProductVersion.Build, source.ProductVersion.Revision)
                 };
         }
     }
