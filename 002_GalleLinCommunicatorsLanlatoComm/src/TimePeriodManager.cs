@@ -52,6 +52,8 @@ namespace GalleLin.Communicators.LanlatoCommunicator
                         break;
                     case HolidayType.Annual:
                         checkActive = Helpers.GetAnnualHoliday(out holidayDate, dateTime.Year, holidayDate.Month, holidayDate.Day);
+                        if (checkActive && dateTime.Date < holidayDate && Helpers.GetAnnualHoliday(out var previousDate, dateTime.Year - 1, holidayDate.Month, holidayDate.Day))
+                            holidayDate = previousDate;
                         break;
                     case HolidayType.Range:
                         checkActive = true;
@@ -87,6 +89,7 @@ namespace GalleLin.Communicators.LanlatoCommunicator
         private Dictionary<int, TimePeriod> timePeriods = new Dictionary<int, TimePeriod>();
         private Dictionary<int, bool> activeHolidayList = new Dictionary<int, bool>();
         private DateTime checkHolidayDateTime;
+        private int checkHolidayTenantID;
         private bool activeHolidayFlag = false;
         private List<Holiday> holidays = new List<Holiday>();
 
@@ -138,13 +141,14 @@ namespace GalleLin.Communicators.LanlatoCommunicator
         }
 
         /// <summary>
-        /// Cached per date.
+        /// Cached per date and tenant.
         /// </summary>
         bool IsHoliday(DateTime time, int tenantID)
         {
-            if (checkHolidayDateTime != time.Date)
+            if (checkHolidayDateTime != time.Date || checkHolidayTenantID != tenantID)
             {
                 checkHolidayDateTime = time.Date;
+                checkHolidayTenantID = tenantID;
                 activeHolidayFlag = false;
                 activeHolidayList.Clear();
                 foreach (var holiday in holidays)
