@@ -130,8 +130,37 @@ namespace GalleLin.Tests.ExTaskManager
             Assert.Equal(Enumerable.Range(1, 20), Sent().OrderBy(id => id));
         }
 
+        [Fact]
+        public async Task ExTasksStart_after_an_ExTasksStop_passes_on_the_commands_held_meanwhile()
+        {
+            var probe = new RecordingExTask();
+            var info = new CompanyExTaskInfo(ExTaskJobHost.CompanyID, ExTaskType.Tableau, new WeakReference(null), probe, "t16_net");
+            lock (ExTasksHolder.Instance.ExTasks)
+                ExTasksHolder.Instance.ExTasks.Add(info);
+            try
+            {
+                // The stop names no task type, so it unloads nothing and only holds incoming commands.
+                await fixture.Client.SendCommandMessage(new[]
+                {
+                    new CommandMessage { CompanyID = ExTaskJobHost.CompanyID, CommandID = HardwareCommands.ExtTasksStop, Time = DateTime.Now },
+                    new CommandMessage { CompanyID = ExTaskJobHost.CompanyID, CommandID = HardwareCommands.Door_Unlock, ObjectType = ObjectType.Door, ObjectID = 9, Time = DateTime.Now },
+                });
+                await Task.Delay(1000);
+                Assert.DoesNotContain(probe.Commands(), c => c.ObjectID == 9);
+
+                await fixture.Client.SendCommandMessage(new[] { new CommandMessage { CompanyID = ExTaskJobHost.CompanyID, CommandID = HardwareCommands.ExtTasksStart, Time = DateTime.Now } });
+
+                await ExTaskJobHost.WaitUntil(() => probe.Commands().Any(c => c.ObjectID == 9));
+            }
+            finally
+            {
+                lock (ExTasksHolder.Instance.ExTasks)
+                    ExTasksHolder.Instance.ExTasks.Remove(info);
+            }
+        }
+
         /// <summary>
-        /// Records the event batches the holder hands an ExTask.
+        /// Records the event and command batches the holder hands an ExTask.
         /// </summary>
         private sealed class RecordingExTask : IExTask
         {
@@ -145,7 +174,20 @@ namespace GalleLin.Tests.ExTaskManager
             }
 
             public Task<ComponentVersion> GetVersion() => Task.FromResult(new ComponentVersion(ComponentCategories.ExTasks));
-            public Task SendCommandMessageAsync(CommandMessage[] commands, CancellationToken cancellation = default) => Task.CompletedTask;
+            private readonly List<CommandMessage> commands = new List<CommandMessage>();
+
+            public CommandMessage[] Commands()
+            {
+                lock (commands)
+                    return commands.ToArray();
+            }
+
+            public Task SendCommandMessageAsync(CommandMessage[] commands, CancellationToken cancellation = default)
+            {
+                lock (this.commands)
+                    this.commands.AddRange(commands);
+                return Task.CompletedTask;
+            }
             public Task StartAsync(int CustomerID, string DatabaseName, IServiceCollection serviceCollection, IModulesHolder TasksHolder, CancellationToken cancellation = default) => Task.CompletedTask;
             public Task StopAsync(CancellationToken cancellation = default) => Task.CompletedTask;
             public Task<string> ExecuteExTaskCommand(ExTaskCommand command) => Task.FromResult("probe");
