@@ -26,7 +26,8 @@ namespace GalleLin.Tests.Mercury
     /// </summary>
     public sealed class MercuryJobFixture : CommunicatorJobFixture
     {
-        public const int ControllerID = 1, OutputID = 21, ControlPoint = 3, DoorID = 31, Acr = 0, InputID = 41, MonitorPoint = 0;
+        public const int ControllerID = 1, OutputID = 21, ControlPoint = 3, DoorID = 31, Acr = 0, InputID = 41, MonitorPoint = 0, SupervisedInputID = 42;
+        public const short SupervisedInputNumber = 3;
         public const short PulseDuration = 5;
 
         protected override string Prefix => "mercurytest ";
@@ -42,6 +43,7 @@ namespace GalleLin.Tests.Mercury
             await Execute(net, "INSERT INTO mercuryreaders (id, name, controllerid, mrmodelid, channel, sio, number) VALUES (32, 'Entrance in', @p0, 82, 0, 0, 0)", ControllerID);
             await Execute(net, "INSERT INTO mercurydoors (id, name, controllerid, mrmodelid, channel, sio, number, unlocktime, inreaderid) VALUES (@p0, 'Entrance', @p1, 82, 0, 0, 0, 5, 32)", DoorID, ControllerID);
             await Execute(net, "INSERT INTO mercuryinputs (id, name, controllerid, mrmodelid, channel, sio, number) VALUES (@p0, 'Motion', @p1, 82, 0, 0, 2)", InputID, ControllerID);
+            await Execute(net, "INSERT INTO mercuryinputs (id, name, controllerid, mrmodelid, channel, sio, number, isopen, issupervised) VALUES (@p0, 'Door contact', @p1, 82, 0, 0, @p2, false, true)", SupervisedInputID, ControllerID, SupervisedInputNumber);
         }
     }
 
@@ -159,6 +161,24 @@ namespace GalleLin.Tests.Mercury
             await fixture.Send(HardwareCommands.Download_Configuration, ObjectType.MercuryInput, MercuryJobFixture.InputID);
             await fixture.Send(HardwareCommands.Input_Shunt, ObjectType.MercuryInput, MercuryJobFixture.InputID);
             Assert.NotNull(await CommandAsync(ShuntCommand(), CommandType.MonitorPointMaskCtrl));
+        }
+
+        [Fact]
+        public async Task A_supervised_normally_closed_input_is_configured_normally_closed()
+        {
+            await fixture.Send(HardwareCommands.Download_Configuration, ObjectType.MercuryInput, MercuryJobFixture.SupervisedInputID);
+
+            CC_IP? configuration = null;
+            for (var i = 0; i < 200 && configuration == null; i++)
+            {
+                configuration = ScpDriver.Received().Where(c => c.Command == (int)CommandType.InputCfg)
+                    .Select(c => (CC_IP?)MemoryMarshal.Read<CC_IP>(c.Record))
+                    .FirstOrDefault(ip => ip.Value.input == MercuryJobFixture.SupervisedInputNumber);
+                if (configuration == null)
+                    await Task.Delay(100);
+            }
+            Assert.NotNull(configuration);
+            Assert.Equal(InputIcvtNum.NormallyClosed, configuration.Value.icvt_num);
         }
 
         [Fact]
