@@ -262,6 +262,8 @@ namespace GalleLin.ExTasks.MellaTor.Services
                         case NotificationMessage.ActionOneofCase.Command:
                             // A Command from the server cancels the token. This ends the loop and
                             // the pings without reconnecting.
+                            pingTimer?.Dispose();
+                            pingTimer = null;
                             cancelTokenSourceFaceRecognitionEvents?.Cancel();
                             break;
                         case NotificationMessage.ActionOneofCase.Message:
