@@ -156,13 +156,16 @@ namespace GalleLin.ExTasks.SoltaVo
                 }
                 while (!string.IsNullOrEmpty(endpoint));
             }
+            // A failed or cancelled read is thrown, not returned as the channels read so far: the
+            // camera sync would delete every camera missing from a short list.
             catch (OperationCanceledException)
             {
-                return cameras;
+                throw;
             }
             catch (Exception ex)
             {
                 logger.LogError(ex, "Read channels from " + endpoint);
+                throw;
             }
             return cameras;
         }
@@ -296,13 +299,16 @@ namespace GalleLin.ExTasks.SoltaVo
                 }
                 while (!string.IsNullOrEmpty(endpoint));
             }
+            // A failed or cancelled read is thrown, not returned as the channels read so far: the
+            // camera sync would delete every camera missing from a short list.
             catch (OperationCanceledException)
             {
-                return cameras;
+                throw;
             }
             catch (Exception ex)
             {
                 logger.LogError(ex, "Read channels from " + endpoint);
+                throw;
             }
             return cameras;
         }
@@ -667,9 +673,16 @@ namespace GalleLin.ExTasks.SoltaVo
 
             // The server's own API endpoint and l_key are used, so channels are read from that
             // server and not from ServerAddress.
-            var cameras = await GetChannelsAsync(server.l_key ?? string.Empty, result.ServerAddress, cancellationToken);
-            if (cameras == null)
+            IEnumerable<Channel> cameras;
+            try
+            {
+                cameras = await GetChannelsAsync(server.l_key ?? string.Empty, result.ServerAddress, cancellationToken);
+            }
+            catch (Exception)
+            {
+                // A failed read leaves the token empty, as a list without the camera does.
                 return result;
+            }
 
             var ncamera = cameras.FirstOrDefault(x => x.name?.Equals(parts[2], StringComparison.InvariantCultureIgnoreCase) == true);
 
