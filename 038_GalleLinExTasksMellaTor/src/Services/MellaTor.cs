@@ -468,9 +468,12 @@ namespace GalleLin.ExTasks.MellaTor.Services
 
                 foreach (var camera in cameras)
                 {
-                    // Extra is assumed to hold valid camera JSON. A bad row throws, which ends the
-                    // whole fill loop, and the cameras after it are not polled.
-                    var mgiCamera = JsonConvert.DeserializeObject<Camera>(camera.Extra);
+                    // A row whose Extra holds no camera JSON cannot be polled and is skipped; the
+                    // cameras after it are still polled.
+                    Camera? mgiCamera;
+                    try { mgiCamera = JsonConvert.DeserializeObject<Camera>(camera.Extra ?? string.Empty); }
+                    catch (JsonException) { continue; }
+                    if (mgiCamera == null) { continue; }
                     // TryAdd keeps an existing entry, so repeated fills neither duplicate cameras
                     // nor reset their LastEventTime.
                     camerasToReadEvents.TryAdd(camera.ID, new CameraEvent
