@@ -38,6 +38,15 @@ namespace GalleLin.Tests.ReportCommon
         }
 
         [Fact]
+        public void DateRangeOffset_FiveDayPreset_CountsBackFromNow()
+        {
+            helper.GetDateRangeFromOffset(helper.Prev5Days.ToString(), out var from, out var to);
+
+            Assert.True(from < to);
+            Assert.Equal(TimeSpan.FromDays(5), to - from);
+        }
+
+        [Fact]
         public void DateRangeOffset_UnreadableText_FallsBackToYesterday()
         {
             helper.GetDateRangeFromOffset("not a span", out var from, out var to);
@@ -58,6 +67,16 @@ namespace GalleLin.Tests.ReportCommon
             Assert.Equal((json.Length + 449) / 450, parameters.Count - 1);
             Assert.NotEqual(json, parameters[ReportFilterNames.ObjectIDs]);
             Assert.Equal(values, helper.RestoreParts<int[]>(parameters, ReportFilterNames.ObjectIDs));
+        }
+
+        [Fact]
+        public void SplitParts_ShortArrayIsStoredAsIs_AndRestored()
+        {
+            var parameters = new Dictionary<string, string>();
+
+            helper.SplitParts(parameters, ReportFilterNames.ObjectIDs, "[1,2,3]");
+
+            Assert.Equal(new[] { 1, 2, 3 }, helper.RestoreParts<int[]>(parameters, ReportFilterNames.ObjectIDs));
         }
 
         [Fact]
