@@ -66,6 +66,24 @@ namespace GalleLin.Tests.ServerCommon
         }
 
         [Fact]
+        public async Task Xlsx_with_a_blank_row_reads_the_rows_after_it()
+        {
+            var path = Path.Combine(dir, "b.xlsx");
+            using (var workbook = new XLWorkbook())
+            {
+                var sheet = workbook.AddWorksheet("Cardholders");
+                sheet.Cell(1, 1).Value = "First";
+                sheet.Cell(2, 1).Value = "Ann";
+                sheet.Cell(4, 1).Value = "Bob";
+                workbook.SaveAs(path);
+            }
+
+            var table = await new Reader().Read(path, ExportFileFormat.Excel, true);
+
+            Assert.Equal("Bob", table.Rows[table.Rows.Count - 1][0]);
+        }
+
+        [Fact]
         public async Task Other_formats_are_refused()
         {
             var path = Path.Combine(dir, "a.csv");
