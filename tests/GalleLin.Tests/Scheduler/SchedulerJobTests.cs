@@ -189,6 +189,28 @@ namespace GalleLin.Tests.Scheduler
         }
 
         /// <summary>
+        /// A once-at operator command announced, then disabled and announced with schedule 0 (reload
+        /// all), loses its job: at its time no command is sent.
+        /// </summary>
+        [Fact]
+        public async Task ScheduleChanged_ReloadAll_DropsADisabledSchedule()
+        {
+            var at = DateTime.Now.AddSeconds(3);
+            var task = await Save(new ScheduledTask { ID = int.MaxValue, TaskType = ScheduleTaskType.OperatorCommand, ScheduleType = ScheduleType.OnceAt });
+            task.OnceAtSchedule = new ScheduledTask.OnceAtthis { StartAt = at };
+            task.Parameters["CommandID"] = ((int)HardwareCommands.Door_Unlock).ToString();
+            task.Parameters["ObjectID"] = "9";
+            var id = (await Save(task)).ID;
+            await fixture.Client.GetRequiredService<ISchedule>().ScheduleChanged(1, id);
+
+            Execute(SchedulerHostFixture.Net, "UPDATE schedules SET enabled = false WHERE id = @id", ("id", id));
+            await fixture.Client.GetRequiredService<ISchedule>().ScheduleChanged(1, 0);
+
+            await Task.Delay(at.AddSeconds(3) - DateTime.Now);
+            Assert.DoesNotContain(fixture.RoutingManager.Commands.ToArray(), x => x.ObjectID == 9);
+        }
+
+        /// <summary>
         /// Saves the task through 049's SaveSchedule as the scheduler host's services give it, in
         /// company 1's database, and reads it back.
         /// </summary>
