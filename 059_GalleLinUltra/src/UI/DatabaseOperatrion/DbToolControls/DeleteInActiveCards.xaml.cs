@@ -227,7 +227,16 @@ namespace GalleLin.Ultra.UI.DatabaseOperatrion.DbToolControls
             // If the dialog is cancelled, nothing is downloaded and no message is shown.
             if (sd.ShowDialog() == true)
             {
-                await serviceProvider.GetService<IFileUploader>()!.DownloadFile(filename, DownloadFileType.Unknown, sd.FileName);
+                // The callback drops this task, so a failed download is shown here.
+                try
+                {
+                    await serviceProvider.GetService<IFileUploader>()!.DownloadFile(filename, DownloadFileType.Unknown, sd.FileName);
+                }
+                catch (Exception ex)
+                {
+                    this.RequestErrorParce(ex);
+                    return;
+                }
                 ThemedMessageBox.Show("Inactive cards", "File with inactive cards downloaded.",
                     MessageBoxButton.OK,
                     MessageBoxResult.OK,
