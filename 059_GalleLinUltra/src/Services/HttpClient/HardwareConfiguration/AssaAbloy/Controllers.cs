@@ -97,16 +97,16 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
         /// <summary>
         /// A cancelled list call yields an empty sequence, never null.
         /// </summary>
-        public Task<IEnumerable<ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyController>> GetList(CancellationToken token = default)
+        public async Task<IEnumerable<ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyController>> GetList(CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{GalleLin.Common.Helpers.GetFullName(this)}");
-                return client.Get<IEnumerable<ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyController>>(globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Controllers", null, token, 100);
+                return await client.Get<IEnumerable<ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyController>>(globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Controllers", null, token, 100);
             }
             catch (OperationCanceledException)
             {
-                return Task.FromResult(Array.Empty<ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyController>().AsEnumerable());
+                return Array.Empty<ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyController>().AsEnumerable();
             }
             catch (Exception ex)
             {
