@@ -83,9 +83,9 @@ namespace GalleLin.Communicators.DcdCommunicator
                 {
                     var timeSpan = dateTime.Date - holidayDate;
                     // A holiday that began late last year may still run on into this year.
-                    if (timeSpan.Days < 0 && (holidayType == HolidayType.Relative && Helpers.GetRelativeHoliday(out holidayDate, dateTime.Year - 1, Month, Week, Occurrence)
-                        || (holidayType == HolidayType.Annual && Helpers.GetAnnualHoliday(out holidayDate, dateTime.Year - 1, holidayDate.Month, holidayDate.Day))))
-                        timeSpan = dateTime.Date - holidayDate;
+                    if (timeSpan.Days < 0 && (holidayType == HolidayType.Relative && Helpers.GetRelativeHoliday(out DateTime previousDate, dateTime.Year - 1, Month, Week, Occurrence)
+                        || (holidayType == HolidayType.Annual && Helpers.GetAnnualHoliday(out previousDate, dateTime.Year - 1, holidayDate.Month, holidayDate.Day))))
+                        timeSpan = dateTime.Date - previousDate;
                     // Covers Duration days from the start date, e.g. start 1 May, Duration 3 gives
                     // 1 to 3 May; Duration 0 never matches.
                     if (timeSpan.Days >= 0 && timeSpan.Days < Duration)

@@ -125,10 +125,10 @@ namespace GalleLin.Services.RoutingManager
                 // Example: a start of March 3 with Duration 3 covers March 3, 4 and 5, where
                 // ts.Days is 0, 1 and 2. Duration 0 or less never matches.
                 TimeSpan ts = dateTime.Date - holidayDate;
-                if (ts.Days < 0 && (holidayType == HolidayType.Relative && Helpers.GetRelativeHoliday(out holidayDate, dateTime.Year - 1, Month, Week, Occurrence)
-                    || (holidayType == HolidayType.Annual && Helpers.GetAnnualHoliday(out holidayDate, dateTime.Year - 1, holidayDate.Month, holidayDate.Day))))
+                if (ts.Days < 0 && (holidayType == HolidayType.Relative && Helpers.GetRelativeHoliday(out DateTime previousDate, dateTime.Year - 1, Month, Week, Occurrence)
+                    || (holidayType == HolidayType.Annual && Helpers.GetAnnualHoliday(out previousDate, dateTime.Year - 1, holidayDate.Month, holidayDate.Day))))
                 {
-                    ts = dateTime.Date - holidayDate;
+                    ts = dateTime.Date - previousDate;
                 }
                 if(ts.Days >= 0 && ts.Days < Duration)
                 {
