@@ -88,28 +88,10 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 // Here Day holds the occurrence (1st, 2nd, ...) and Week holds the day of week as
                 // a DayOfWeek value, Sunday = 0.
                 case HolidayType.WeekDayOfMonth:
-                    int activeHolidayMonth = Month;
-                    DateTime firstDayOfMonth = new DateTime(DateTime.Now.Year, activeHolidayMonth, 1);
-                    System.DayOfWeek dayOfWeek = (System.DayOfWeek)Week;
-                    int week = Day;
-                    DateTime weekDayOfMonth;
-                    // Finds the first matching weekday on or after the 1st. Example: the 1st is a
-                    // Thursday (4) and Monday (1) is wanted, so 7 + 1 - 4 = 3 days later gives the
-                    // 4th.
-                    if (firstDayOfMonth.DayOfWeek > dayOfWeek)
-                    {
-                        weekDayOfMonth = firstDayOfMonth.AddDays(7 + (int)dayOfWeek - (int)firstDayOfMonth.DayOfWeek); // next week
-                    }
-                    else
-                    {
-                        weekDayOfMonth = firstDayOfMonth.AddDays((int)dayOfWeek - (int)firstDayOfMonth.DayOfWeek);
-                    }
-                    // Example: the first Monday is the 4th, so occurrence 3 adds 14 days and gives
-                    // the 18th.
-                    weekDayOfMonth = weekDayOfMonth.AddDays((week - 1) * 7); // n week
+                    DateTime weekDayOfMonth = _WeekDayOfMonth(DateTime.Now.Year, Month, (System.DayOfWeek)Week, Day);
                     // An occurrence that runs past the month end (such as a 5th Monday that does
                     // not exist) sends nothing and hands back the parent tag unchanged.
-                    if (activeHolidayMonth != weekDayOfMonth.Month) { return parentTag; } // exclude next month
+                    if (Month != weekDayOfMonth.Month) { return parentTag; } // exclude next month
                     day = (short)weekDayOfMonth.Day;
                     month = (short)weekDayOfMonth.Month;
                     year = (short)weekDayOfMonth.Year;
@@ -177,6 +159,12 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
         // Internal functions
 
+        /// <summary>
+        /// The week-th dayOfWeek of the month, counted from the first matching weekday on or after
+        /// the 1st. Example: the 1st is a Thursday (4) and Monday (1) is wanted, so (1 - 4 + 7) % 7
+        /// = 3 days later gives the 4th, and week 3 adds 14 days and gives the 18th. A week past the
+        /// month end gives a date in the next month.
+        /// </summary>
         private static DateTime _WeekDayOfMonth(int year, int month, System.DayOfWeek dayOfWeek, int week)
         {
             DateTime first = new DateTime(year, month, 1);
