@@ -79,9 +79,8 @@ namespace GalleLin.Services.ExTaskManager
 		{
 			CompanyExTaskInfo exTaskInfo = null;
 
-			// The holder's list is locked, as the holder locks it when it adds or removes a task.
-			lock (ExTasksHolder.Instance.ExTasks)
-				exTaskInfo = ExTasksHolder.Instance.ExTasks.FirstOrDefault(item => command.CompanyID == item.CompanyID && command.ExTaskType == item.TaskType);
+			// A snapshot of the holder's list, taken under the lock the holder adds and removes under.
+			exTaskInfo = ExTasksHolder.Instance.SnapshotExTasks().FirstOrDefault(item => command.CompanyID == item.CompanyID && command.ExTaskType == item.TaskType);
 
 			if (exTaskInfo != null)
 				return exTaskInfo.Interface.ExecuteExTaskCommand(command);
@@ -116,16 +115,15 @@ namespace GalleLin.Services.ExTaskManager
 				ProductVersion = Assembly.GetAssembly(GetType()).GetName().Version
 			});
 
-			lock (ExTasksHolder.Instance.ExTasks)
-				foreach (var exTask in ExTasksHolder.Instance.ExTasks.Where(x => x.CompanyID == CompanyID).AsParallel())
-				{
-					var version = exTask.Interface.GetVersion().Result;
+			foreach (var exTask in ExTasksHolder.Instance.SnapshotExTasks().Where(x => x.CompanyID == CompanyID).AsParallel())
+			{
+				var version = exTask.Interface.GetVersion().Result;
 
-					// Only the first version seen for each product name is kept, so the service
-					// entry and duplicate task types are not listed twice.
-					if (!versions.Any(x => x.ProductName == version.ProductName))
-						versions.Add(version);
-				}
+				// Only the first version seen for each product name is kept, so the service
+				// entry and duplicate task types are not listed twice.
+				if (!versions.Any(x => x.ProductName == version.ProductName))
+					versions.Add(version);
+			}
 
 			return Task.FromResult(versions);
 		}

@@ -83,7 +83,7 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
         serviceCollection = services;
     }
 
-    private CompanyExTaskInfo[] SnapshotExTasks()
+    internal CompanyExTaskInfo[] SnapshotExTasks()
     {
         lock (ExTasks)
             return ExTasks.ToArray();
