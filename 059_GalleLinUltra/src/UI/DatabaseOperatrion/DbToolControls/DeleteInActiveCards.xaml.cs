@@ -113,16 +113,7 @@ namespace GalleLin.Ultra.UI.DatabaseOperatrion.DbToolControls
             catch (Exception ex)
             {
                 formParent.LongTask.Finish(LongTaskType.TaskActive);
-                ThemedMessageBox.Show("Inactive cards delete", ex.Message,
-                    MessageBoxButton.OK,
-                    MessageBoxResult.OK,
-                    new ThemedMessageBoxParameters(MessageBoxImage.Error, false)
-                    {
-                        Owner = Window.GetWindow(this),
-                        ShowActivated = true,
-                        AllowTextSelection = true,
-                        WindowStartupLocation = WindowStartupLocation.CenterOwner
-                    });
+                this.RequestErrorParce(ex);
             }
         }
 
