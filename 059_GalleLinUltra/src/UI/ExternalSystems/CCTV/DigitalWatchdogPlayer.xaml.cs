@@ -27,6 +27,7 @@ namespace GalleLin.Ultra.UI.ExternalSystems.CCTV
         private readonly GlobalData globalData;
         private readonly ICctvSettings cctvSettingBusiness;
         private readonly Interfaces.ServerClient.ExternalSystems.ICctvSettings cctvSettingsClient;
+        private int loadVersion;
         public DigitalWatchdogPlayer(GlobalData globalData, ICctvSettings cctvSettingBusiness, Interfaces.ServerClient.ExternalSystems.ICctvSettings cctvSettingsClient)
         {
             this.globalData = globalData;
@@ -42,6 +43,7 @@ namespace GalleLin.Ultra.UI.ExternalSystems.CCTV
         private async void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             if (DesignerProperties.GetIsInDesignMode(this)) return;
+            var currentLoad = ++loadVersion;
 
             // CefSharp has to be initialized before a ChromiumWebBrowser can be created; if that
             // fails, the view stays blank with no message.
@@ -125,6 +127,8 @@ namespace GalleLin.Ultra.UI.ExternalSystems.CCTV
                     serverAddress = globalData.DigitalWatchdogCloudBasedAddress;
             }
 
+            if (currentLoad != loadVersion || !IsLoaded)
+                return;
             // Login and Password are handed to the request handler, not put into the URL.
             var browser = new ChromiumWebBrowser
             {
@@ -151,6 +155,7 @@ namespace GalleLin.Ultra.UI.ExternalSystems.CCTV
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
+            loadVersion++;
             try
             {
                 // Only the first child is disposed. Any exception from disposal is swallowed so
