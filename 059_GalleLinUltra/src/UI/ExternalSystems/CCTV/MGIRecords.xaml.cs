@@ -151,14 +151,15 @@ namespace GalleLin.Ultra.UI.ExternalSystems.CCTV
             if (cache == null)
                 return;
 
-            // GetRecords returning false disables the button so no further page is requested until
-            // the search window or camera changes re-enable it.
-            if (!await cache.GetRecords(tree, camera, requestOffset) && loadMoreButton != null)
-                loadMoreButton.IsEnabled = false;
-
             // The offset advances even when the request fails or returns nothing; it is only reset
             // to zero by a search time or camera change.
+            var offset = requestOffset;
             requestOffset += requestLimit;
+
+            // GetRecords returning false disables the button so no further page is requested until
+            // the search window or camera changes re-enable it.
+            if (!await cache.GetRecords(tree, camera, offset) && loadMoreButton != null)
+                loadMoreButton.IsEnabled = false;
         }
 
         private void DownloadRecord_Clicked(object sender, RoutedEventArgs e)
