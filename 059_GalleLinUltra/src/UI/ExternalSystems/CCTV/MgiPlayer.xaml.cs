@@ -150,7 +150,15 @@ namespace GalleLin.Ultra.UI.ExternalSystems.CCTV
             // goes through the Dispatcher.
             Task.Run(async () =>
             {
-                await LoadVideo(camera, longTask);
+                try
+                {
+                    await LoadVideo(camera, longTask);
+                }
+                catch (Exception ex)
+                {
+                    longTask.LongTask.Finish(LongTaskType.ReadCameraInfo);
+                    Dispatcher.BeginInvoke(new Action(() => window.Window.RequestErrorParce(ex)));
+                }
             });
         }
 
