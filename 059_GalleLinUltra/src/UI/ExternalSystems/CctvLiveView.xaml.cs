@@ -159,9 +159,9 @@ namespace GalleLin.Ultra.UI.ExternalSystems
                     RowsCount = layout.Rows;
                     ColumnsCount = layout.Columns;
 
-                    var liveViewCameras = CamerasGrid.Children.OfType<LiveViewCamera>().ToArray();
-                    // The i-th saved ID goes to the i-th LiveViewCamera in Children order, which
-                    // is the order SaveLayoutButton_Click writes. Extra IDs or extra tiles are
+                    var liveViewCameras = CamerasGrid.Children.OfType<LiveViewCamera>().OrderBy(x => Grid.GetColumn(x)).ThenBy(x => Grid.GetRow(x)).ToArray();
+                    // The i-th saved ID goes to the i-th LiveViewCamera in column-then-row order,
+                    // which is the order SaveLayoutButton_Click writes. Extra IDs or extra tiles are
                     // ignored.
                     for (var i = 0; i < layout.Cameras.Length && i < liveViewCameras.Length; i++)
                     {
@@ -351,9 +351,9 @@ namespace GalleLin.Ultra.UI.ExternalSystems
             layout.LeftColWidth = (int)LeftColumn.Width.Value;
             layout.Rows = RowsCount;
             layout.Columns = ColumnsCount;
-            // One ID per tile, in Children order. WindowLoaded maps them back by that same order
-            // and skips ID 0.
-            layout.Cameras = CamerasGrid.Children.OfType<LiveViewCamera>().Select(x => x.ID).ToArray();
+            // One ID per tile, in column-then-row order; a maximized tile counts at the cell kept in
+            // its Tag. WindowLoaded maps them back by that same order and skips ID 0.
+            layout.Cameras = CamerasGrid.Children.OfType<LiveViewCamera>().OrderBy(x => x.Tag is Tuple<int, int> cell ? cell.Item2 : Grid.GetColumn(x)).ThenBy(x => x.Tag is Tuple<int, int> cell ? cell.Item1 : Grid.GetRow(x)).Select(x => x.ID).ToArray();
 
             try
             {
