@@ -46,8 +46,8 @@ public partial class Intercom2N : UserControl, IValidateForm, IUIType
             return;
         }
         // RemoveAt happens before Dispose so the browser is out of the visual tree when it is torn
-        // down. The loop breaks at once because removal shifts later indexes, and only the first
-        // ChromiumWebBrowser found is disposed.
+        // down. The index steps back after each removal because removal shifts later indexes, and
+        // every ChromiumWebBrowser found is disposed.
         for (int i = 0; i < this.BrowserHolder.Children.Count; i++)
         {
             var child = this.BrowserHolder.Children[i];
@@ -55,7 +55,7 @@ public partial class Intercom2N : UserControl, IValidateForm, IUIType
             {
                 this.BrowserHolder.Children.RemoveAt(i);
                 browser.Dispose();
-                break;
+                i--;
             }
         }
         // Clear empties the holder of any remaining children without disposing them.
