@@ -291,29 +291,38 @@ public class ControllersCache(GlobalData globalData, ILoggerAdapter<ControllersC
                 return;
             }
 
-            var readerList = await ((App)Application.Current).serviceProvider.GetRequiredService<IReaders>().GetList();
-            // Sync the cached reader list in place rather than replacing it, so bound views keep
-            // their source; ToArray snapshots the difference before the list is modified during
-            // the loop.
-            foreach (var item in readerList.Except(list).ToArray())
-                list.Add(item);
-            // Second pass drops readers the server no longer returns; Except relies on the item
-            // type's equality, so items that do not compare equal are removed and re-added.
-            foreach (var item in list.Except(readerList).ToArray())
-                list.Remove(item);
-
-            var doorsList = globalData.Cache.Get<AssaAbloyDoor>();
-
-            if (doorsList != null)
+            try
             {
-                var assaAbloyDoorsList = await ((App)Application.Current).serviceProvider.GetRequiredService<IDoors>().GetList();
+                var readerList = await ((App)Application.Current).serviceProvider.GetRequiredService<IReaders>().GetList();
+                // Sync the cached reader list in place rather than replacing it, so bound views keep
+                // their source; ToArray snapshots the difference before the list is modified during
+                // the loop.
+                foreach (var item in readerList.Except(list).ToArray())
+                    list.Add(item);
+                // Second pass drops readers the server no longer returns; Except relies on the item
+                // type's equality, so items that do not compare equal are removed and re-added.
+                foreach (var item in list.Except(readerList).ToArray())
+                    list.Remove(item);
 
-                // Doors are synced the same way, and only when a door list is already cached;
-                // otherwise nothing is loaded.
-                foreach (var item in assaAbloyDoorsList.Except(doorsList).ToArray())
-                    doorsList.Add(item);
-                foreach (var item in doorsList.Except(assaAbloyDoorsList).ToArray())
-                    doorsList.Remove(item);
+                var doorsList = globalData.Cache.Get<AssaAbloyDoor>();
+
+                if (doorsList != null)
+                {
+                    var assaAbloyDoorsList = await ((App)Application.Current).serviceProvider.GetRequiredService<IDoors>().GetList();
+
+                    // Doors are synced the same way, and only when a door list is already cached;
+                    // otherwise nothing is loaded.
+                    foreach (var item in assaAbloyDoorsList.Except(doorsList).ToArray())
+                        doorsList.Add(item);
+                    foreach (var item in doorsList.Except(assaAbloyDoorsList).ToArray())
+                        doorsList.Remove(item);
+                }
+            }
+            catch (Exception ex)
+            {
+                form.LongTask.Finish(LongTaskType.SendImportReadersCommand);
+                HttpExceptionParcer.RequestErrorParce(form.ContentHolder, ex);
+                return;
             }
         }
 
