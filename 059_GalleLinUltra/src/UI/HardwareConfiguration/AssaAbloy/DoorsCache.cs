@@ -246,7 +246,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.AssaAbloy
             door.AltTenantID = -1;
 
             // With no readers cached, the reader and controller are left unset.
-            AssaAbloyReader? reader = globalData.Cache.Get<AssaAbloyReader>().FirstOrDefault();
+            AssaAbloyReader? reader = globalData.Cache.Get<AssaAbloyReader>()?.FirstOrDefault();
             if (reader != null)
             {
                 door.ControllerID = reader.ControllerID;
