@@ -271,7 +271,10 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.AssaAbloy
                 var setEdited = reader.HasChanges;
                 reader.Confirmed = true;
                 if (!setEdited)
+                {
                     reader.EndEdit();
+                    reader.BeginEdit();
+                }
             }
             // May run a second time after an earlier Finish in the error branches.
             form.LongTask.Finish(LongTaskType.SendConfirmReadersCommand);
