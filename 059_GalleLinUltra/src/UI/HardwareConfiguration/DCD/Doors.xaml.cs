@@ -605,6 +605,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
             }
             catch (Exception ex)
             {
+                parentWindow?.LongTask.Finish(LongTaskEnum.OpenReport);
                 new ErrorModalWindow(ex).ShowDialog();
             }
         }
@@ -1057,7 +1058,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
                         door.AddEmergencyMode();
                     }
 
-                    if (door.EmergencyMode.HasChanges == true)
+                    if (doorCopy.EmergencyMode.HasChanges == true)
                     {
                         door.HasChanges = true;
                     }
