@@ -45,7 +45,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
             InitializeComponent();
 
             // If the operator has no right entry or only Browse, Execute is hidden.
-            var right = globalData.OperatorRights?.OperatorRights?.FirstOrDefault(x => x.Page == UIInterface.DCD_BioMedRelays)?.Right;
+            var right = globalData.OperatorRights?.OperatorRights?.FirstOrDefault(x => x.Page == UIInterface.DCD_Elevator)?.Right;
             if (right == null || right == Rights.Browse)
             {
                 ExecuteBtn.Visibility = Visibility.Collapsed;
