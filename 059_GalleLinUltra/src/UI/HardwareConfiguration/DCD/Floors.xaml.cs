@@ -305,7 +305,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
             if (written == null || floor == null || el == null) return false;
 
             bool blnDisplay;
-            blnDisplay = (written.ID != el.TenantID);
+            blnDisplay = (written.ID == el.TenantID);
 
             return blnDisplay;
 
