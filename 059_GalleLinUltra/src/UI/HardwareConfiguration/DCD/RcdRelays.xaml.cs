@@ -171,6 +171,19 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
 			if (parentWindow == null)
 				parentWindow = this.FindParent<ITreeForm>();
 
+			if (e.OldValue is ClientCommon.WebServiceModels.DCD.DCDRcdRelay oldRelay)
+			{
+				oldRelay.PropertyChanged -= Relay_PropertyChanged;
+				PropertyChangedSubscribed = false;
+
+				// unbind previous
+				BindingOperations.ClearBinding(DevicesList, DevExpress.Xpf.Editors.BaseEdit.EditValueProperty);
+				BindingOperations.ClearBinding(EventsList, DevExpress.Xpf.Editors.BaseEdit.EditValueProperty);
+
+				this.IsEnabled = true;
+				parentWindow?.DeleteButtonEnabler(true);
+			}
+
 			if (e.NewValue is ClientCommon.WebServiceModels.DCD.DCDRcdRelay)
 			{
 				relay = (ClientCommon.WebServiceModels.DCD.DCDRcdRelay)e.NewValue;
@@ -209,18 +222,6 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
 				// чтобы при смене обекта сразу выставить все корректно
 				await Dispatcher.BeginInvoke(
 							new Action(() => { RenderComplete(); }), System.Windows.Threading.DispatcherPriority.ContextIdle);
-			}
-			if (e.OldValue is ClientCommon.WebServiceModels.DCD.DCDRcdRelay oldRelay)
-			{
-				oldRelay.PropertyChanged -= Relay_PropertyChanged;
-				PropertyChangedSubscribed = false;
-
-				// unbind previous
-				BindingOperations.ClearBinding(DevicesList, DevExpress.Xpf.Editors.BaseEdit.EditValueProperty);
-				BindingOperations.ClearBinding(EventsList, DevExpress.Xpf.Editors.BaseEdit.EditValueProperty);
-
-				this.IsEnabled = true;
-				parentWindow?.DeleteButtonEnabler(true);
 			}
 		}
 
@@ -566,9 +567,9 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
 							foreach (var id in Converter.StringToArrayOfInt(elevator.SelectedEvents))
 							{
 								ElevatorEventType elevatorEvent;
-								// Elevator ids below 10 are the elevator event type itself, with
+								// Elevator ids below 100 are the elevator event type itself, with
 								// no alarm.
-								if (id < 10)
+								if (id < 100)
 									elevatorEvent = Converter.ToEnum<ElevatorEventType>(id);
 								else
 								{
