@@ -102,8 +102,15 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
                 {
                     // The full relay list is fetched and filtered locally, because only the new
                     // unit's relays are wanted.
-                    foreach (var relay in (await ((App)Application.Current).serviceProvider.GetService<IRcdRelays>().GetList()).Where(x => x.RCDID == rcd.ID))
-                        rcdRelaysCached.Add(relay);
+                    try
+                    {
+                        foreach (var relay in (await ((App)Application.Current).serviceProvider.GetService<IRcdRelays>().GetList()).Where(x => x.RCDID == rcd.ID))
+                            rcdRelaysCached.Add(relay);
+                    }
+                    catch (Exception ex)
+                    {
+                        HttpExceptionParcer.RequestErrorParce(form.ContentHolder, ex);
+                    }
                 }
 
                 //добавление RCD в кеш
