@@ -209,7 +209,10 @@ namespace GalleLin.Ultra.UI.Maps
                 }
             }
 
-            EnableTimer();
+            if (!this.ControlUnloaded)
+            {
+                EnableTimer();
+            }
         }
 
         /// <summary>
@@ -964,7 +967,7 @@ namespace GalleLin.Ultra.UI.Maps
                 }
                 catch (Exception ex)
                 {
-                    treeForm!.LongTask.Finish(LongTaskType.LoadFloormapDetailed);
+                    treeForm?.LongTask?.Finish(LongTaskType.LoadFloormapDetailed);
                     this.RequestErrorParce(ex);
                 }
 
@@ -1307,6 +1310,11 @@ namespace GalleLin.Ultra.UI.Maps
         private void WindowControl_Loaded(object sender, RoutedEventArgs e)
         {
             this.ControlUnloaded = false;
+
+            if (this.DetailedValue is not null)
+            {
+                EnableTimer();
+            }
 
             treeForm = this.FindParent<ITreeForm>();
             if (treeForm is null)
