@@ -45,7 +45,7 @@ namespace GalleLin.Ultra.UI.Maps
                 // update without ConfigInterface update shows every command; holding both hides
                 // advanced camera and projector commands. A null OperatorRights compares as null,
                 // not false, and also yields the empty list.
-                contentHolder.CommandSource = globalData.OperatorRights?.OperatorRights.Any(x => x.Page == UIInterface.GeoMap && x.Right == Rights.Update) == false
+                contentHolder.CommandSource = globalData.OperatorRights?.OperatorRights.Any(x => x.Page == UIInterface.GeoMap && x.Right == Rights.Update) == true
                     ? globalData.OperatorRights?.OperatorRights.Any(x => x.Page == UIInterface.ConfigInterface && x.Right == Rights.Update) == false
                         ? new ObservableCollection<OperatorCommand>(globalData.OperatorCommands ?? new List<OperatorCommand>())
                         : new ObservableCollection<OperatorCommand>(globalData.OperatorCommands?.Where(x => !IsCameraOrProjector(x.ObjectType) || !AttributeHelper.IsAdvancedCommand(x.Command)) ?? new List<OperatorCommand>())
