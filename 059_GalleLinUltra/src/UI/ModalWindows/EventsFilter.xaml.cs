@@ -569,11 +569,15 @@ namespace GalleLin.Ultra.UI.ModalWindows
             {
                 return this.GetServerData<Operator>(this, globalData,
                     () => operatorsList.GetList(this, this))
-                    .ContinueWith(t => new ObservableCollection<BaseHardwareClass>(
-                        addedItems.Union(
-                            globalData.Cache.Get<Operator>().Cast<BaseHardwareClass>()
-                        )
-                    ));
+                    .ContinueWith(t =>
+                    {
+                        t.GetAwaiter().GetResult();
+                        return new ObservableCollection<BaseHardwareClass>(
+                            addedItems.Union(
+                                globalData.Cache.Get<Operator>()?.Cast<BaseHardwareClass>() ?? Enumerable.Empty<BaseHardwareClass>()
+                            )
+                        );
+                    });
             }
             else
             {
