@@ -989,7 +989,8 @@ public partial class TreeFormControl : UserControl, ITreeForm, IRemoveOnCloseEve
                     {
                         // Waiting for the previous load keeps GetFullElement calls from
                         // overlapping, so a slow earlier load cannot finish after the current one.
-                        await loadInfo;
+                        while (!loadInfo.IsCompleted)
+                            await loadInfo;
                         loadInfo = RootTreeSelectedItem.GetFullElement(this, Props as IBaseClass);
                         await loadInfo;
                     }
@@ -1011,7 +1012,8 @@ public partial class TreeFormControl : UserControl, ITreeForm, IRemoveOnCloseEve
 
                 if (RootTreeSelectedItem.GetFullElement != null)
                 {
-                    await loadInfo;
+                    while (!loadInfo.IsCompleted)
+                        await loadInfo;
                     loadInfo = RootTreeSelectedItem.GetFullElement(this, AddedItems[0] as IBaseClass);
                     await loadInfo;
                 }
