@@ -157,6 +157,7 @@ namespace GalleLin.Ultra.UI.ModalWindows
                     LongTask.Finish(LongTaskType.GetQrCode);
 
                     Extentions.HttpExceptionParcer.RequestErrorParce(this, ex);
+                    return;
                 }
 
                 QrCode.Source = Helpers.LoadBitmapFromArray.LoadImage(bytes);
