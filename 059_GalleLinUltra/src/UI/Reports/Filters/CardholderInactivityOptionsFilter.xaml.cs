@@ -65,9 +65,12 @@ namespace GalleLin.Ultra.UI.Reports.Filters
             if (sender is not CheckBox checkBox)
                 return;
 
-            // The raised name is the checkbox's name, for example "ShowDisabledCardsCheckBox", not
-            // the matching property name.
-            RaisePropertyChanged(checkBox.Name);
+            // The raised name is the matching property name, for example "ShowDisabledCards".
+            string propertyName = checkBox == ShowDisabledCardsCheckBox ? nameof(ShowDisabledCards)
+                : checkBox == ShowExpiredUsersCheckBox ? nameof(ShowExpiredUsers)
+                : checkBox == ShowUsersWithoutCardsCheckBox ? nameof(ShowUsersWithoutCards)
+                : checkBox.Name;
+            RaisePropertyChanged(propertyName);
         }
 
         #endregion
