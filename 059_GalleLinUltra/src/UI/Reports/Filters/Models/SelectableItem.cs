@@ -77,10 +77,12 @@ namespace GalleLin.Ultra.UI.Reports.Filters.Models
         /// </summary>
         public bool IsSelected
         {
-            // A plain auto-property, so assigning IsSelected raises no PropertyChanged.
-            get;
-            set;
+            // Assigning a different value raises PropertyChanged.
+            get { return this.isSelected; }
+            set { this.Set(ref this.isSelected, value); }
         }
+
+        private bool isSelected;
 
         /// <summary>
         /// Occurs when a property value changes.
