@@ -242,7 +242,7 @@ namespace GalleLin.Ultra.UI.Reports.Filters
                     this.RequestErrorParce(ex);
                 }
 
-                await Application.Current.Dispatcher.InvokeAsync<Task>(async () =>
+                await await Application.Current.Dispatcher.InvokeAsync<Task>(async () =>
                 {
                     ObservableCollection<BaseHardwareClass> controllers = await _OperatorCommandHelper.Load_Controllers(allowedHardwareTypes, treeForm, treeForm, new List<BaseHardwareClass>());
                     ObservableCollection<BaseHardwareClass> doors = await _OperatorCommandHelper.Load_Doors(allowedHardwareTypes, treeForm, treeForm, new List<BaseHardwareClass>());
@@ -362,15 +362,20 @@ namespace GalleLin.Ultra.UI.Reports.Filters
                     if (group.Objects == null)
                         group.Objects = new ObservableCollection<BaseHardwareClass>();
                     var allowedHardwareTypes = _OperatorCommandHelper.GetAllowedHardwareTypes();
-                    var items = await _OperatorCommandHelper.Load_Doors(allowedHardwareTypes, treeForm, treeForm, new List<BaseHardwareClass>());
+                    ObservableCollection<BaseHardwareClass> items = null;
                     Group? loadedGroup = null;
                     try
                     {
+                        items = await _OperatorCommandHelper.Load_Doors(allowedHardwareTypes, treeForm, treeForm, new List<BaseHardwareClass>());
                         var groupsClient = (Application.Current as App)?.serviceProvider.GetService<IGroups>();
                         loadedGroup = await groupsClient.Get(group.ID);
                     }
                     catch (Exception ex)
                     {
+                        lock (_LoadedGroups)
+                        {
+                            _LoadedGroups.Remove(group.ID);
+                        }
                         treeForm.LongTask.Finish(LongTaskType.LoadItems);
                         treeForm.ContentHolder.RequestErrorParce(ex);
                         return;
