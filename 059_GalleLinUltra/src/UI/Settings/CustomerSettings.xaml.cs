@@ -263,7 +263,7 @@ public partial class CustomerSettings : IGetDataContext, IUIType, IValidateForm,
     /// </summary>
     async void CardholderSynchronize_Click(object sender, RoutedEventArgs e)
     {
-        form = this.FindParent<ITreeForm>();
+        var form = this.form = this.FindParent<ITreeForm>();
         if (form == null) return;
 
         try
