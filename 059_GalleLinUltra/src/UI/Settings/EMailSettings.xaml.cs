@@ -184,6 +184,7 @@ namespace GalleLin.Ultra.UI.Settings
                     catch (Exception ex)
                     {
                         HttpExceptionParcer.RequestErrorParce(form, ex);
+                        return;
                     }
                     // An empty result counts as success; any other text is shown as the error
                     // message.
