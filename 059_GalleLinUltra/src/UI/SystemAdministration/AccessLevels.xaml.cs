@@ -548,6 +548,9 @@ namespace GalleLin.Ultra.UI.SystemAdministration
             if (!(this.DataContext is AccessLevel level))
                 return;
 
+            if (!(TimePeriodList.SelectedItem is BaseHardwareClass))
+                return;
+
             for (int i = 0; i < AvailableList.SelectedItems.Count; i++)
             {
                 // Every selected object gets the one time period selected in TimePeriodList.
