@@ -404,8 +404,9 @@ namespace GalleLin.Ultra.UI.SystemAdministration
 					if (t.Exception != null)
 					{
 						// Rethrowing here faults the returned task, so the caller awaiting it sees
-						// the error; LoadDevices is then never finished on this path, because the
-						// Finish call below is skipped.
+						// the error; LoadDevices is finished first, because the Finish call below
+						// is skipped on this path.
+						longTask.LongTask.Finish(LongTaskType.LoadDevices);
 						t.Exception.Handle(x =>
 						{
 							throw x;
