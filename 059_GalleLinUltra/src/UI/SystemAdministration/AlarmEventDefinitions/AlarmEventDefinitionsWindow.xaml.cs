@@ -1052,7 +1052,7 @@ public partial class AlarmEventDefinitionsWindow : UserControl, IValidateForm, I
                     {
                         SelectedDevice = previous;
                     }));
-                    break;
+                    return;
                 case MessageBoxResult.Yes:
                     WindowLoaded = false;
                     // The previous device is put back and the definition is saved. Only a save
