@@ -693,7 +693,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
 
             // Both views are refreshed afterwards because their filters read group state that may
             // have changed.
-            group.EndEdit();
+            group.CancelEdit();
             group.BeginEdit();
             ((ListCollectionView)AssignedListSource.View).Refresh();
             ((ListCollectionView)AvailableListSource.View).Refresh();
