@@ -1043,6 +1043,8 @@ namespace GalleLin.Ultra.UI.SystemAdministration.Dashboard
                 layout = await mainWin.ShowLayoutDocument(win, windowType,
                     new BitmapImage(new Uri("pack://application:,,,/" + Assembly.GetExecutingAssembly().GetName().Name + ";component/Images/small/Reports.png")));
                 inst = layout?.Content as DashboardDeviceStatusWin;
+                if (layout is null)
+                    return;
                 if (layout is not null && inst is null)
                 {
                     mainWin.DockManager.DockController.Close(layout);
