@@ -113,7 +113,6 @@ namespace GalleLin.Ultra.UI.SystemAdministration
                 if (PropertyChangedSubscribed)
                 {
                     parentWindow.ContentHolder.SizeChanged -= ParentWindow_SizeChanged;
-                    PropertyChangedSubscribed = false;
                 }
             }
             parentWindow = null;
@@ -232,7 +231,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
             if (e.OldValue != null)
             {
                 ((Group)e.OldValue).PropertyChanged -= Groups_PropertyChanged;
-                PropertyChangedSubscribed = false;
+                PropertyChangedSubscribed = e.NewValue != null;
             }
         }
 
