@@ -287,7 +287,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
             if (DataContext is not OperatorEventFilter operatorEventFilter)
                 return;
 
-            operatorEventFilter.EndEdit();
+            operatorEventFilter.CancelEdit();
             operatorEventFilter.BeginEdit();
 
             // Re-sync the checkboxes from the filter's Events after the edit cycle restarts.
