@@ -106,7 +106,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
             switch (propertyName)
             {
                 case "Login":
-                    if (string.IsNullOrWhiteSpace(this.Name))
+                    if (string.IsNullOrWhiteSpace(cls.Name))
                         error = "Login name is required";
                     break;
                 case "Password":
@@ -252,6 +252,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
                 // Errors are reported through the shared HTTP error handler, and the success
                 // message is not shown.
                 HttpExceptionParcer.RequestErrorParce(this, ex);
+                this.form?.LongTask.Finish(LongTaskType.ClearSecretToken);
                 return;
             }
             this.form?.LongTask.Finish(LongTaskType.ClearSecretToken);
