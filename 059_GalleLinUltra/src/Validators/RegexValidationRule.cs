@@ -31,7 +31,7 @@ namespace GalleLin.Ultra.Validators
                 BindingExpression exp = ( BindingExpression ) value;
                 string propertyName = exp.ParentBinding.Path.Path;
 
-                var propertyValue = exp.DataItem.GetType().GetProperty( propertyName )?.GetValue( exp.DataItem, null );
+                var propertyValue = exp.DataItem?.GetType().GetProperty( propertyName )?.GetValue( exp.DataItem, null );
                 if ( propertyValue != null )
                     textValue = propertyValue.ToString();
             }
