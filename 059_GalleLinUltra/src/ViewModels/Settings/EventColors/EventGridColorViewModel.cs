@@ -201,13 +201,15 @@ namespace GalleLin.Ultra.ViewModels.Settings.EventColors
                         // A new object is created instead of reusing the source's instance, so
                         // this view model's PropertyChanged subscriptions never point into another
                         // instance's colours.
-                        EventColors.Add(new EventColor()
+                        var newColor = new EventColor()
                         {
                             Background = color.Background,
                             Foreground = color.Foreground,
                             EventCategoryID = color.EventCategoryID,
                             EventTypeID = color.EventTypeID,
-                        });
+                        };
+                        newColor.PropertyChanged += color_PropertyChanged;
+                        EventColors.Add(newColor);
                     } else
                     {
                         item.Background = color.Background;
