@@ -145,6 +145,7 @@ public class GrpcServer : IHostedService, IDisposable
 		catch (Exception ex)
 		{
 			logger.LogError(ex, Helpers.GetMethodFullName(this, nameof(StartAsync)));
+			throw;
 		}
 	}
 
