@@ -164,6 +164,33 @@ namespace GalleLin.Tests.Scheduler
         }
 
         /// <summary>
+        /// With its gRPC port already taken the scheduler host does not start, rather than running
+        /// with no endpoint.
+        /// </summary>
+        [Fact]
+        public void Start_FailsWhenItsPortIsTaken()
+        {
+            var taken = new System.Net.Sockets.TcpListener(System.Net.IPAddress.IPv6Any, 0);
+            taken.Server.DualMode = true;
+            taken.Start();
+            try
+            {
+                using var host = GalleLin.UltraScheduler.Program.BuildHost(new[]
+                {
+                    "--ConnectionStrings:PostgreConnection=Host=127.0.0.1;Database=t14_{0};Username=ultra;Password=ultra;Application Name={1}",
+                    "--Ultra:ServerType=PostgreSql",
+                    "--Ultra:ServicesConfiguration:ServerPort=" + ((System.Net.IPEndPoint)taken.LocalEndpoint).Port,
+                    "--Ultra:Scheduler:WebMonitorPort=0",
+                });
+                Assert.ThrowsAny<Exception>(() => host.Start());
+            }
+            finally
+            {
+                taken.Stop();
+            }
+        }
+
+        /// <summary>
         /// A weekly schedule that occurs once a day (OnceAt), saved through SaveSchedule with the
         /// defaults (the 1st of the month) and then with every day and its time, runs at the time of
         /// day it stores. Report schedules (047's Report, the client's Reports) are saved and updated
