@@ -92,6 +92,8 @@ public partial class Intercom2N : UserControl, IValidateForm, IUIType
             }
             // Get the supported jpg resolution of the source camera
             var Resolution = await Intercom2N.CameraResolution(treecontrol, address, data.Login, data.Password);
+            // Unloaded may have run during the requests; a browser added after it stays undisposed.
+            if (!this.IsLoaded) return;
             // This frame rate goes into the query string. For a 640x480 camera the URL ends
             // "api/camera/snapshot?width=640&height=480&fps=5".
             const int Fps = 5;
