@@ -702,7 +702,10 @@ namespace GalleLin.Ultra.UI.Maps
                 {
                     // Wait for any load still running before starting the next one, so a late
                     // earlier load cannot overwrite this map.
-                    await this.LoadDetaledTask;
+                    while (!this.LoadDetaledTask.IsCompleted)
+                    {
+                        await this.LoadDetaledTask;
+                    }
                     LoadDetaledTask = LoadDetaledValue(this.FloorMapTree.ID);
                     await LoadDetaledTask;
 
@@ -1578,7 +1581,10 @@ namespace GalleLin.Ultra.UI.Maps
 
                 // Wait for any running load, as in WindowControl_DataContextChanged, so loads do
                 // not interleave.
-                await this.LoadDetaledTask;
+                while (!this.LoadDetaledTask.IsCompleted)
+                {
+                    await this.LoadDetaledTask;
+                }
                 LoadDetaledTask = LoadDetaledValue(this.FloorMapTree.ID);
                 await LoadDetaledTask;
 
