@@ -134,6 +134,7 @@ public partial class HistoricalLogSettings : UserControl, IUIType, IGetDataConte
 
     private async void DownloadFile_Click(object sender, RoutedEventArgs e)
     {
+        var form = this.form;
         if (form is null)
             return;
 
