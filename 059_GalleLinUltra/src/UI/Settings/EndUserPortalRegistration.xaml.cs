@@ -210,6 +210,7 @@ namespace GalleLin.Ultra.UI.Settings
         /// </summary>
         private async void sendDataToPortal_Click(object sender, RoutedEventArgs e)
         {
+            var form = this.form;
             if (form is not null)
             {
                 if (!Validate())
