@@ -107,6 +107,7 @@ namespace GalleLin.Ultra.UI.Diagnostics
 
     private async void UpgradeButton_Clicked(object sender, RoutedEventArgs e)
     {
+      var form = this.form;
       var dlg = new OpenFileDialog();
       if (globalData.WindowsPlatform)
       {
