@@ -434,7 +434,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
             if (e.OldValue != null)
             {
                 ((AccessLevel)e.OldValue).PropertyChanged -= AccessLevels_PropertyChanged;
-                PropertyChangedSubscribed = false;
+                PropertyChangedSubscribed = e.NewValue != null;
             }
             RebindList();
         }
