@@ -233,7 +233,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration
                 }
             }
 
-            //Remove subscription for previous memory block and set bool value to false
+            //Remove subscription for previous memory block; the bool value stays true if the new one was subscribed above
             if (e.OldValue is CardFormat)
             {
                 if (e.OldValue is CardFormat _oldCardFormat)
@@ -241,7 +241,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration
                     // Unsubscribing from the old context keeps a replaced CardFormat from still
                     // driving this control.
                     _oldCardFormat.PropertyChanged -= CardFormats_PropertyChanged;
-                    PropertyChangedSubscribed = false;
+                    PropertyChangedSubscribed = e.NewValue is CardFormat;
                 }
             }
         }
