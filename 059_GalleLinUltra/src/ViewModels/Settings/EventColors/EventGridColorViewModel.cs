@@ -116,6 +116,7 @@ namespace GalleLin.Ultra.ViewModels.Settings.EventColors
                                 BackgroundColor = 0xFFFFFF,
                             };
 
+                            color.PropertyChanged += color_PropertyChanged;
                             EventColors.Add(color);
                         }
                         catItem.Events.Add(new EventGridColor(item, color));
