@@ -9,13 +9,16 @@ namespace GalleLin.ClientCommon.WebServiceModels;
 public class Operator : BaseHardwareClass, System.ComponentModel.IDataErrorInfo
 {
     /// <summary>
-    /// The operators screen's check: the password and its confirmation must match (a domain
-    /// account has no password here). Other properties carry no rule.
+    /// The operators screen's checks: its ValidateOperator callback while it shows this operator,
+    /// then the password and its confirmation must match (a domain account has no password here).
     /// </summary>
     public string this[string columnName]
     {
         get
         {
+            var error = ValidateOperator?.Invoke(this, columnName);
+            if (!string.IsNullOrEmpty(error))
+                return error;
             if ((columnName == nameof(Password) || columnName == nameof(ConfirmPwd))
                 && !IsDomainAccount && (Password ?? string.Empty) != (ConfirmPwd ?? string.Empty))
             {
@@ -28,6 +31,17 @@ public class Operator : BaseHardwareClass, System.ComponentModel.IDataErrorInfo
     [Newtonsoft.Json.JsonIgnore]
     [System.Text.Json.Serialization.JsonIgnore]
     public string Error => null;
+
+    /// <summary>
+    /// The login name, which is the operator's Name (the operators screen binds it as Login).
+    /// </summary>
+    [Newtonsoft.Json.JsonIgnore]
+    [System.Text.Json.Serialization.JsonIgnore]
+    public string Login
+    {
+        get { return Name; }
+        set { Name = value; }
+    }
 
     private string password;
     public string Password
