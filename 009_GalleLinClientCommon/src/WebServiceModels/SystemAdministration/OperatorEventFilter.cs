@@ -24,6 +24,35 @@ public class OperatorEventFilter : BaseHardwareClass
         RaisePropertyChanged(nameof(Events));
     }
 
+    /// <summary>
+    /// Updates data; the events are copied into this filter's own list
+    /// </summary>
+    /// <param name="source">source to update from</param>
+    public override void Update(BaseClass source)
+    {
+        base.Update(source);
+        if (source is OperatorEventFilter filter)
+        {
+            Events.Clear();
+            foreach (OperatorEventFilterItem item in filter.Events)
+            {
+                Events.Add(CommonMapper.CloneValueType(item));
+            }
+        }
+    }
+
+    /// <summary>
+    /// Cancel edit: restores the name, description and events from Original
+    /// </summary>
+    public override void CancelEdit()
+    {
+        if (Original != null)
+        {
+            Update(Original);
+        }
+        base.CancelEdit();
+    }
+
     private System.Collections.Generic.List<int> filters;
     public System.Collections.Generic.List<int> Filters
     {
