@@ -21,5 +21,33 @@ namespace GalleLin.ClientCommon.WebServiceModels.SystemAdministration
         public int ParentGroupID { get; set; }
         public object TreeElement { get; set; }
         public bool bExpand { get; set; }
+
+        /// <summary>
+        /// Updates data; the member objects are copied into this group's own list
+        /// </summary>
+        /// <param name="source">source to update from</param>
+        public override void Update(BaseClass source)
+        {
+            base.Update(source);
+            if (source is Group group)
+            {
+                Objects.Clear();
+                foreach (BaseHardwareClass item in group.Objects)
+                {
+                    Objects.Add(item);
+                }
+            }
+        }
+        /// <summary>
+        /// Cancel edit: restores the name, tenant and member objects from Original
+        /// </summary>
+        public override void CancelEdit()
+        {
+            if (Original != null)
+            {
+                Update(Original);
+            }
+            base.CancelEdit();
+        }
     }
 }
