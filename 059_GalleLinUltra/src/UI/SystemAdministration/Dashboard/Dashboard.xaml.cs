@@ -1045,7 +1045,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration.Dashboard
                 inst = layout?.Content as DashboardDeviceStatusWin;
                 if (layout is null)
                     return;
-                if (layout is not null && inst is null)
+                if (inst is null)
                 {
                     mainWin.DockManager.DockController.Close(layout);
                     return;
