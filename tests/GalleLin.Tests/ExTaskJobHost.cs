@@ -127,7 +127,7 @@ namespace GalleLin.Tests
             var name = (string)TestDatabase.Scalar(database, "SELECT name FROM extasks_getlist() WHERE id = @id", ("id", (int)taskType));
             var className = (string)TestDatabase.Scalar(database, "SELECT class FROM extasks_getlist() WHERE id = @id", ("id", (int)taskType));
             Assert.NotNull(name);
-            var host = GalleLin.Tests.ControllerManager.CommunicatorJobFixture.OutputOf(Path.Combine("030_GalleLinGrpcExTaskManager", "host"));
+            var host = GalleLin.Tests.ControllerManager.CommunicatorJobFixture.OutputOf(Path.Combine("GalleLin.GrpcExTaskManager", "host"));
             return (Path.ChangeExtension(Path.Combine(host, "extaskmodules", name), ".dll"), className.Replace("RALNERIX.", "GalleLin.ExTasks."));
         }
 

@@ -55,11 +55,11 @@ namespace GalleLin.Tests
         {
             for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
             {
-                var path = Path.Combine(dir.FullName, "015_GalleLinDataProvider", "Database", "postgres");
+                var path = Path.Combine(dir.FullName, "GalleLin.DataProvider", "Database", "postgres");
                 if (Directory.Exists(path))
                     return path;
             }
-            throw new DirectoryNotFoundException("015_GalleLinDataProvider/Database/postgres");
+            throw new DirectoryNotFoundException("GalleLin.DataProvider/Database/postgres");
         }
 
         public static int FreePort()

@@ -29,7 +29,7 @@ namespace GalleLin.Tests.AssaAbloy
         public static readonly string UnknownAccessPointID = "9e1f0a2b-3c4d-4e5f-8a9b-0c1d2e3f4a5b";
         public Dsr Dsr { get; private set; }
         public Dsr OtherDsr { get; private set; }
-        private static readonly string SettingsFile = Path.Combine(OutputOf("022_GalleLinUltraControllerManager"), "communicatordlls", "AssaAbloyCommunicatorSettings.json");
+        private static readonly string SettingsFile = Path.Combine(OutputOf("GalleLin.UltraControllerManager"), "communicatordlls", "AssaAbloyCommunicatorSettings.json");
 
         protected override string Prefix => "assaabloytest ";
         protected override HardwareType HardwareType => HardwareType.AssaAbloy;

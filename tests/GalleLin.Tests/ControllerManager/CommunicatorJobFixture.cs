@@ -87,7 +87,7 @@ namespace GalleLin.Tests.ControllerManager
         {
             var module = (string)TestDatabase.Scalar(master, "SELECT module FROM communicators_getlist(true) WHERE id = @id", ("id", (int)hardwareType));
             var className = (string)TestDatabase.Scalar(master, "SELECT class FROM communicators_getlist(true) WHERE id = @id", ("id", (int)hardwareType));
-            var loader = AssemblyLoader.GetWeakContext(Path.ChangeExtension(Path.Combine(OutputOf("022_GalleLinUltraControllerManager"), "communicatordlls", module), ".dll"));
+            var loader = AssemblyLoader.GetWeakContext(Path.ChangeExtension(Path.Combine(OutputOf("GalleLin.UltraControllerManager"), "communicatordlls", module), ".dll"));
             var communicator = (ICommunicator)((AssemblyLoader)loader.Target).Load(className.Replace("RALNERIX.", "GalleLin.Communicators."));
             CommunicatorsHolder.Instance.Communicators.Add(new CompanyCommunicatorInfo
             {

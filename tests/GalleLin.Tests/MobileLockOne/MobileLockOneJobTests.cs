@@ -24,7 +24,7 @@ namespace GalleLin.Tests.MobileLockOne
     {
         public const int LockID = 101, OfflineLockID = 102;
         public const string Username = "admin1", Password = "pass1";
-        private static readonly string SettingsFile = Path.Combine(OutputOf("022_GalleLinUltraControllerManager"), "communicatordlls", "MobileLockOneSettings.json");
+        private static readonly string SettingsFile = Path.Combine(OutputOf("GalleLin.UltraControllerManager"), "communicatordlls", "MobileLockOneSettings.json");
         public Cloud Cloud { get; } = new Cloud("client-1", "secret-1") { TokenLifetime = 3600 };
 
         protected override string Prefix => "mlotest ";

@@ -26,7 +26,7 @@ namespace GalleLin.Tests.Tableau
 
         public async Task InitializeAsync()
         {
-            AppContext.SetData("APP_CONTEXT_BASE_DIRECTORY", GalleLin.Tests.ControllerManager.CommunicatorJobFixture.OutputOf(Path.Combine("030_GalleLinGrpcExTaskManager", "host")) + Path.DirectorySeparatorChar);
+            AppContext.SetData("APP_CONTEXT_BASE_DIRECTORY", GalleLin.Tests.ControllerManager.CommunicatorJobFixture.OutputOf(Path.Combine("GalleLin.GrpcExTaskManager", "host")) + Path.DirectorySeparatorChar);
             await Server.StartAsync();
             await Host.CreateDatabasesAsync(new[] { "net*.sql" }, new[] { "log.routingmanager.sql", "log.tableau.sql" });
             await TestDatabase.ExecuteAsync(Host.Net, @"INSERT INTO customeroptions (name, value) VALUES ('TableauLogin', 'reports'), ('TableauPassword', 'tableau-secret'),

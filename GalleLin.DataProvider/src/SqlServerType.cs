@@ -1,0 +1,13 @@
+namespace GalleLin.ServerCommon
+{
+    // Moved here from GalleLin.ServerCommon/src/Enums.cs (same namespace) to break the cycle
+    // 015 -> 049 (this enum) / 049 -> 015 (IMillenniumNet).
+    public enum SqlServerType
+    {
+        /// <summary>
+        /// Listed first, so it is 0 and is the default of SqlServerType.
+        /// </summary>
+        MsSqlServer,
+        PostgreSql
+    }
+}
