@@ -23,11 +23,11 @@ namespace GalleLin.Tests
 {
     /// <summary>
     /// For the ExTask modules' job tests (Dahua, DigitalWatchDog, Intercom2N, Tableau): the external-task
-    /// manager host (030/host BuildHost) on loopback against PostgreSQL with databases of its own (prefix;
-    /// company 1 without a licence, schema files of 015/Database/postgres), the routing manager's end held
+    /// manager host (GalleLin.GrpcExTaskManager/host BuildHost) on loopback against PostgreSQL with databases of its own (prefix;
+    /// company 1 without a licence, schema files of GalleLin.DataProvider/Database/postgres), the routing manager's end held
     /// here (RecordingRoutingManager), an ExTask module begun behind the licence gate as ExTasksHolder loads
     /// and starts one (the module and class the company's extasks row names, from extaskmodules/ of the
-    /// host's output, 030/host), and, if given, the root of the job's stand-in trusted for the test's user
+    /// host's output, GalleLin.GrpcExTaskManager/host), and, if given, the root of the job's stand-in trusted for the test's user
     /// (CurrentUser\Root) while it runs.
     /// </summary>
     public sealed class ExTaskJobHost : IAsyncDisposable
@@ -119,7 +119,7 @@ namespace GalleLin.Tests
 
         /// <summary>
         /// The module file and class of the ExTask type as ExTasksHolder.LoadExTasksByCompany takes them from
-        /// the company's extasks rows: extaskmodules/&lt;Name&gt; of the host's output (030/host) with the
+        /// the company's extasks rows: extaskmodules/&lt;Name&gt; of the host's output (GalleLin.GrpcExTaskManager/host) with the
         /// extension changed to .dll, and the class with its RALNERIX. prefix rewritten.
         /// </summary>
         public static (string Dll, string Class) ModuleOf(string database, ExTaskType taskType)

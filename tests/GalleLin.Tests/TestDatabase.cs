@@ -10,7 +10,7 @@ namespace GalleLin.Tests
 {
     /// <summary>
     /// The host fixtures' PostgreSQL (127.0.0.1, role ultra) with the schema files of
-    /// 015/Database/postgres, and free loopback ports.
+    /// GalleLin.DataProvider/Database/postgres, and free loopback ports.
     /// </summary>
     public static class TestDatabase
     {

@@ -14,7 +14,7 @@ using DsrCallback = GalleLin.AssaAbloyWrapper.DsrCallback;
 namespace GalleLin.Tests.AssaAbloy
 {
     /// <summary>
-    /// The AssaAbloy communicator (003) behind the controller manager (CommunicatorJobFixture), with
+    /// The AssaAbloy communicator (GalleLin.Communicators.AssaAbloyCommunicator) behind the controller manager (CommunicatorJobFixture), with
     /// two stand-in DSRs on loopback (stubs/AssaAbloyDsr) knowing one access point each. The company
     /// database holds a controller at each stand-in's address: controller 1 with its reader on its
     /// DSR's access point and door 5, controller 2 with door 6 and its reader mapped to an access

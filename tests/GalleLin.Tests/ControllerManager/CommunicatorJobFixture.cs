@@ -21,11 +21,11 @@ using Xunit;
 namespace GalleLin.Tests.ControllerManager
 {
     /// <summary>
-    /// The controller manager host (022 BuildHost) on loopback against PostgreSQL (own databases,
-    /// schema files of 015/Database/postgres, company 1 without a licence), the routing manager's
+    /// The controller manager host (GalleLin.UltraControllerManager BuildHost) on loopback against PostgreSQL (own databases,
+    /// schema files of GalleLin.DataProvider/Database/postgres, company 1 without a licence), the routing manager's
     /// end held here (RecordingRoutingManager of the Lanlato test, on loopback TLS), and one
     /// communicator loaded behind the licence gate as the holder loads and starts one (the module
-    /// and class master's communicators row names, from communicatordlls/ of 022's output, through
+    /// and class master's communicators row names, from communicatordlls/ of GalleLin.UltraControllerManager's output, through
     /// AssemblyLoader, added to the holder, started with a copy of the holder's service collection
     /// and the holder as IModulesHolder). A job's fixture fills the company database and starts its
     /// stand-ins first.
@@ -81,7 +81,7 @@ namespace GalleLin.Tests.ControllerManager
         /// <summary>
         /// A communicator loaded as CommunicatorsHolder.LoadCommunicatorsByCompany loads a licensed one:
         /// the module and class the master's communicators row of the hardware type names, the file in
-        /// communicatordlls/ of the host's output (022), through AssemblyLoader, added to the holder.
+        /// communicatordlls/ of the host's output (GalleLin.UltraControllerManager), through AssemblyLoader, added to the holder.
         /// </summary>
         public static ICommunicator Load(string master, int companyID, HardwareType hardwareType, string databaseName)
         {
@@ -110,7 +110,7 @@ namespace GalleLin.Tests.ControllerManager
 
         /// <summary>
         /// Starts the host on a free port as Main does (settings naming the prefix's databases and the
-        /// routing manager at its port) and makes its client (029).
+        /// routing manager at its port) and makes its client (GalleLin.GrpcControllerManagerClient).
         /// </summary>
         public static async Task<(IHost Host, ServiceProvider ClientProvider)> StartHostAsync(string prefix, int routingManagerPort)
         {

@@ -18,9 +18,9 @@ using Xunit;
 namespace GalleLin.Tests.ControllerManager
 {
     /// <summary>
-    /// The controller manager host (022 Program.BuildHost) on loopback TLS against PostgreSQL with
-    /// the schema files of 015/Database/postgres loaded into databases of its own, called through
-    /// the 029 client, the routing manager's end held here (RecordingRoutingManager). Company 1 and
+    /// The controller manager host (GalleLin.UltraControllerManager Program.BuildHost) on loopback TLS against PostgreSQL with
+    /// the schema files of GalleLin.DataProvider/Database/postgres loaded into databases of its own, called through
+    /// the GalleLin.GrpcControllerManagerClient client, the routing manager's end held here (RecordingRoutingManager). Company 1 and
     /// 2 stand in the master database without a licence.
     /// </summary>
     public class ControllerManagerHostFixture : IAsyncLifetime
@@ -131,7 +131,7 @@ namespace GalleLin.Tests.ControllerManager
                 // Company 1 is unlicensed: no communicator of it is loaded, so its command goes nowhere.
                 new GalleLin.Common.CommandMessage { CompanyID = 1, CommandID = HardwareCommands.Reset_Configuration, ObjectType = ObjectType.Controller, ObjectID = 7, HardwareType = HardwareType.Default },
                 new GalleLin.Common.CommandMessage { CompanyID = 3, CommandID = HardwareCommands.Reset_Configuration, ObjectType = ObjectType.Controller, ObjectID = 8, HardwareType = HardwareType.DCD },
-                // One built without a hardware type (as 046's threat-level and card commands are) goes to every type.
+                // One built without a hardware type (as GalleLin.Services.RoutingManager's threat-level and card commands are) goes to every type.
                 new GalleLin.Common.CommandMessage { CompanyID = 3, CommandID = HardwareCommands.Reset_Configuration, ObjectType = ObjectType.Controller, ObjectID = 10 },
             });
             await Until(() => received.Count > 0);
@@ -153,7 +153,7 @@ namespace GalleLin.Tests.ControllerManager
             var dcd = ControllerManagerHostFixture.LoadDcdBehindTheGate(6);
             var received = (Queue<GalleLin.Common.CommandMessage[]>)dcd.GetType().GetField("commandQueue").GetValue(dcd);
             await host.Client.CompanyAdded(1);
-            // The door group as the client makes it, through 015's group functions.
+            // The door group as the client makes it, through GalleLin.DataProvider's group functions.
             using var scope = host.Host.Services.CreateScope();
             var net = scope.ServiceProvider.GetRequiredService<IMillenniumNet>();
             net.ChangeDatabase("cmtest MillenniumNet");

@@ -9,7 +9,7 @@ using Xunit;
 namespace GalleLin.Tests.Dahua
 {
     /// <summary>
-    /// The Dahua module (012, its helper 013 at extaskmodules/submodules/DahuaHelper.dll) behind the
+    /// The Dahua module (GalleLin.ExTasks.Dahua, its helper GalleLin.ExTasks.Dahua.DahuaHelper at extaskmodules/submodules/DahuaHelper.dll) behind the
     /// gate in the external-task manager (ExTaskJobHost), with the company's Dahua camera at the door
     /// of a cardholder's card; the camera is the NetSDK stand-in's TrafficCamera at the address and
     /// with the login of the camera's settings.

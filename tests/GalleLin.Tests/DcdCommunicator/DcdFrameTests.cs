@@ -7,7 +7,7 @@ using Xunit;
 namespace GalleLin.Tests.DcdCommunicator
 {
     /// <summary>
-    /// The frame rule of 017's driver (RequestPacket builds, AnswerPacket parses): STX, protocol
+    /// The frame rule of GalleLin.Communicators.DcdCommunicator's driver (RequestPacket builds, AnswerPacket parses): STX, protocol
     /// char, site as three digits, data, XOR of everything after STX as two hex digits, ETX. The
     /// driver's classes are internal: reached by reflection.
     /// </summary>

@@ -14,7 +14,7 @@ using Xunit;
 namespace GalleLin.Tests.DcdCommunicator
 {
     /// <summary>
-    /// The DCD communicator (017) behind the controller manager (CommunicatorJobFixture), with a
+    /// The DCD communicator (GalleLin.Communicators.DcdCommunicator) behind the controller manager (CommunicatorJobFixture), with a
     /// stand-in DCD site on loopback (stubs/DcdDevice). The company database holds one online site
     /// at the stand-in's port and one door mapped to it, whose Wiegand reader takes the site's card
     /// format (34 bits: 8 of facility, 24 of card) in its first slot; a door just added (configured
@@ -79,7 +79,7 @@ namespace GalleLin.Tests.DcdCommunicator
         }
 
         /// <summary>
-        /// The frame 017's driver builds with the named packet for the door: a primary-relay unlock
+        /// The frame GalleLin.Communicators.DcdCommunicator's driver builds with the named packet for the door: a primary-relay unlock
         /// (OVERRIDE, 24 hours), a remote unlock pulse (REMOTEUNLOCK) or an antipassback forgive (FORGIVE).
         /// </summary>
         private static byte[] DoorFrame(string name)
@@ -103,7 +103,7 @@ namespace GalleLin.Tests.DcdCommunicator
         }
 
         /// <summary>
-        /// The frame 017's driver builds to give the site a card for the door at all times (SITEDUPDATEUSER,
+        /// The frame GalleLin.Communicators.DcdCommunicator's driver builds to give the site a card for the door at all times (SITEDUPDATEUSER,
         /// time zone 0): its full number in the reader's first Wiegand format.
         /// </summary>
         private static byte[] CardFrame(long fullCardNumber)
@@ -147,7 +147,7 @@ namespace GalleLin.Tests.DcdCommunicator
         }
 
         /// <summary>
-        /// The door screen's Momentary and Forgive Antipassback buttons, as 059 sends them (aliases of
+        /// The door screen's Momentary and Forgive Antipassback buttons, as GalleLin.Ultra sends them (aliases of
         /// the door's Door_Momentary and Door_Forgive_APB): the site gets the pulse and the forgive.
         /// </summary>
         [Fact]
@@ -207,9 +207,9 @@ namespace GalleLin.Tests.DcdCommunicator
         }
 
         /// <summary>
-        /// The site's event is named as the routing manager names it (046 RMMillenniumNet.GetObjectName,
+        /// The site's event is named as the routing manager names it (GalleLin.Services.RoutingManager RMMillenniumNet.GetObjectName,
         /// from DCDSites_GetList), and of the commands the site's start queues (UpdateAll), whose
-        /// handlers set no state value, no event reaches the routing manager without one (046 reads
+        /// handlers set no state value, no event reaches the routing manager without one (GalleLin.Services.RoutingManager reads
         /// each event's state).
         /// </summary>
         [Fact]
@@ -228,7 +228,7 @@ namespace GalleLin.Tests.DcdCommunicator
 
         /// <summary>
         /// A card of the site's format whose access level holds the door as the client stores it
-        /// (Door of DCD): the door's download (017's older card download, as unlicensed) gives the
+        /// (Door of DCD): the door's download (GalleLin.Communicators.DcdCommunicator's older card download, as unlicensed) gives the
         /// site the card for the door.
         /// </summary>
         [Fact]

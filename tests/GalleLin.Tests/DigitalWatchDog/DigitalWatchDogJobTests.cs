@@ -10,7 +10,7 @@ using Xunit;
 namespace GalleLin.Tests.DigitalWatchDog
 {
     /// <summary>
-    /// The Digital Watchdog module (018) behind the gate in the external-task manager (ExTaskJobHost),
+    /// The Digital Watchdog module (GalleLin.ExTasks.DigitalWatchDogCCTV) behind the gate in the external-task manager (ExTaskJobHost),
     /// its server the DW server stand-in on loopback, at the address and with the login of the
     /// company's CCTV settings; a camera sync asked through the manager's gRPC client.
     /// </summary>

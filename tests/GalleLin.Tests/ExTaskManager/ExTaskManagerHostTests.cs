@@ -13,10 +13,10 @@ using Xunit;
 namespace GalleLin.Tests.ExTaskManager
 {
     /// <summary>
-    /// The external-task manager host (030/host BuildHost, ExTaskJobHost) on loopback against PostgreSQL: a
+    /// The external-task manager host (GalleLin.GrpcExTaskManager/host BuildHost, ExTaskJobHost) on loopback against PostgreSQL: a
     /// master database of its own (t16_MillenniumMaster) with the host's schema file and company 1, which
     /// has no licence, and its company database (t16_net) with the ExTask manager's schema file. Called
-    /// through the routing manager's client (031); the routing manager's end is ExTaskJobHost's.
+    /// through the routing manager's client (GalleLin.GrpcExTaskManagerClient); the routing manager's end is ExTaskJobHost's.
     /// </summary>
     public sealed class ExTaskManagerHostFixture : IAsyncLifetime
     {

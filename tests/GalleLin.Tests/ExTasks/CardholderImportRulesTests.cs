@@ -13,7 +13,7 @@ using static GalleLin.Tests.TestDatabase;
 namespace GalleLin.Tests.ExTasks
 {
     /// <summary>
-    /// The rules the cardholder import rests on (049 CardholderImport/CardholdersDelete with the import
+    /// The rules the cardholder import rests on (GalleLin.ServerCommon CardholderImport/CardholdersDelete with the import
     /// engine), run with the host's services against company 2 (t17_rules).
     /// </summary>
     [Collection("ExTaskModules")]

@@ -13,8 +13,8 @@ using static GalleLin.Tests.TestDatabase;
 namespace GalleLin.Tests.ExTasks
 {
     /// <summary>
-    /// The jobs of the ExTask modules 008 (hot-folder cardholder import), 042 (GalneTo: RMS rows and
-    /// the dorm file) and 043 (Rave notification), each begun behind the licence gate in the
+    /// The jobs of the ExTask modules GalleLin.ExTasks.CardholdersImport (hot-folder cardholder import), GalleLin.ExTasks.GalneTo (GalneTo: RMS rows and
+    /// the dorm file) and GalleLin.ExTasks.RaveNotification (Rave notification), each begun behind the licence gate in the
     /// external-task manager host, against company 1 (t17_net).
     /// </summary>
     [Collection("ExTaskModules")]

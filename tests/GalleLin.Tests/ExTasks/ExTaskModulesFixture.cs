@@ -15,7 +15,7 @@ using static GalleLin.Tests.TestDatabase;
 namespace GalleLin.Tests.ExTasks
 {
     /// <summary>
-    /// The external-task manager host (030/host BuildHost, ExTaskJobHost) on loopback against PostgreSQL with a master
+    /// The external-task manager host (GalleLin.GrpcExTaskManager/host BuildHost, ExTaskJobHost) on loopback against PostgreSQL with a master
     /// database of its own (t17_MillenniumMaster): company 1 (t17_net) and company 2 (t17_rules), with no
     /// licence, so the host loads no ExTask. A test's module begins behind the gate: the module and class
     /// the company's extasks row names, loaded from extaskmodules/ of the host's output (ExTaskJobHost.ModuleOf)

@@ -13,7 +13,7 @@ using Xunit;
 namespace GalleLin.Tests.Intercom2N
 {
     /// <summary>
-    /// 035 Intercom2N loaded behind the licence gate in the external-task manager host, with one unit (the
+    /// GalleLin.ExTasks.Intercom2N Intercom2N loaded behind the licence gate in the external-task manager host, with one unit (the
     /// 2N stand-in, over HTTPS with its login) whose directory holds Anna Smith, a cardholder of the unit.
     /// </summary>
     public sealed class Intercom2NJobFixture : IAsyncLifetime

@@ -18,7 +18,7 @@ using Xunit;
 namespace GalleLin.Tests.Lanlato
 {
     /// <summary>
-    /// The Lanlato communicator (002) behind the controller manager (CommunicatorJobFixture). Its
+    /// The Lanlato communicator (GalleLin.Communicators.LanlatoCommunicator) behind the controller manager (CommunicatorJobFixture). Its
     /// TLS server listens on the port of the company's Lanlato configuration with the embedded
     /// ACU.p12 (no certificate configured).
     /// </summary>
@@ -48,7 +48,7 @@ namespace GalleLin.Tests.Lanlato
             return Task.FromResult(new Google.Protobuf.WellKnownTypes.Empty());
         }
 
-        /// <summary>Serves this end on loopback TLS at the port, with the TLS pair the services embed (060's).</summary>
+        /// <summary>Serves this end on loopback TLS at the port, with the TLS pair the services embed (GalleLin.UltraRoutingManager's).</summary>
         public Server Serve(int port)
         {
             string Resource(string name)

@@ -13,7 +13,7 @@ using Xunit;
 namespace GalleLin.Tests.MellaTor
 {
     /// <summary>
-    /// The MellaTor ExTask (038) behind the licence gate in the external-task manager (ExTaskJobHost),
+    /// The MellaTor ExTask (GalleLin.ExTasks.MellaTor) behind the licence gate in the external-task manager (ExTaskJobHost),
     /// with the recognition servers' stand-in (stubs/RecognitionServer) named by the host's settings, and
     /// the routing manager's end (events and commands) held here. A camera with a door (DCD door 7), and
     /// at the company a car (vehicle cardholder) with a card.

@@ -17,10 +17,10 @@ using OutputStatus = GalleLin.Common.EventStateValue.MercuryOutput.OutputStatus.
 namespace GalleLin.Tests.Mercury
 {
     /// <summary>
-    /// The Mercury communicator (037) behind the controller manager, driving the SCP driver
+    /// The Mercury communicator (GalleLin.Communicators.MercuryCommunicator) behind the controller manager, driving the SCP driver
     /// stand-in (stubs/MercuryScpDriver), which keeps the simulated controller and answers from the
     /// commands it gets. The company database holds one online controller (SCP 1) with one output
-    /// on control point 3, one door with its in reader, which 037 numbers in its device map (the
+    /// on control point 3, one door with its in reader, which GalleLin.Communicators.MercuryCommunicator numbers in its device map (the
     /// first free reader number, ACR 0), and one input, numbered when its configuration is
     /// downloaded (the first free input number, monitor point 0).
     /// </summary>
@@ -56,7 +56,7 @@ namespace GalleLin.Tests.Mercury
             this.fixture = fixture;
         }
 
-        /// <summary>The control point command 037 builds for the output (CC_CP_CTL), as the driver gets its record.</summary>
+        /// <summary>The control point command GalleLin.Communicators.MercuryCommunicator builds for the output (CC_CP_CTL), as the driver gets its record.</summary>
         private static byte[] ControlPointCommand(CPCommandType command)
         {
             var cmnd = new SCP_CMND { command = CommandType.ControlPointCmnd };
@@ -64,7 +64,7 @@ namespace GalleLin.Tests.Mercury
             return MemoryMarshal.AsBytes(MemoryMarshal.CreateSpan(ref cmnd, 1)).Slice(4).ToArray();
         }
 
-        /// <summary>The reader-mode command 037 builds for a door unlock (CC_ACR_MODE, Unlock), as the driver gets its record.</summary>
+        /// <summary>The reader-mode command GalleLin.Communicators.MercuryCommunicator builds for a door unlock (CC_ACR_MODE, Unlock), as the driver gets its record.</summary>
         private static byte[] AcrModeCommand(ACRMode mode)
         {
             var cmnd = new SCP_CMND { command = CommandType.ACRCmnd };
@@ -72,7 +72,7 @@ namespace GalleLin.Tests.Mercury
             return MemoryMarshal.AsBytes(MemoryMarshal.CreateSpan(ref cmnd, 1)).Slice(4).ToArray();
         }
 
-        /// <summary>The monitor point mask 037 builds for an input shunt (CC_MP_MASK, set), as the driver gets its record.</summary>
+        /// <summary>The monitor point mask GalleLin.Communicators.MercuryCommunicator builds for an input shunt (CC_MP_MASK, set), as the driver gets its record.</summary>
         private static byte[] ShuntCommand()
         {
             var cmnd = new SCP_CMND { command = CommandType.MonitorPointMaskCtrl };

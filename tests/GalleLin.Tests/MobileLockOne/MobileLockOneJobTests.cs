@@ -13,7 +13,7 @@ using ControlStatus = GalleLin.Common.EventStateValue.MobileLockOneLock.ControlS
 namespace GalleLin.Tests.MobileLockOne
 {
     /// <summary>
-    /// The MobileLockOne communicator (041) behind the controller manager, pointed by its settings
+    /// The MobileLockOne communicator (GalleLin.Communicators.MobileLockOneCommunicator) behind the controller manager, pointed by its settings
     /// file (MobileLockOneSettings.json beside the module, ApiUrl) at the cloud stand-in
     /// (stubs/MobileLockOneCloud) on loopback. The company database holds the cloud credentials and
     /// two locks: one the cloud reaches through an online gateway, one whose gateway is offline.

@@ -20,9 +20,9 @@ using static GalleLin.Tests.TestDatabase;
 namespace GalleLin.Tests.RoutingManager
 {
     /// <summary>
-    /// The routing manager host (060 BuildHost) on loopback against PostgreSQL: its own databases
+    /// The routing manager host (GalleLin.UltraRoutingManager BuildHost) on loopback against PostgreSQL: its own databases
     /// (t13_MillenniumMaster, t13_net, t13_log) loaded with the schema files as create-databases.sh
-    /// loads them, and company 1. Called through the routing manager's client (032). The start fills the
+    /// loads them, and company 1. Called through the routing manager's client (GalleLin.GrpcRoutingManagerClient). The start fills the
     /// event categories and types itself; pushes go to the push-server stand-in.
     /// </summary>
     public sealed class RoutingManagerHostFixture : IDisposable
@@ -65,7 +65,7 @@ namespace GalleLin.Tests.RoutingManager
                 Execute(Net, "INSERT INTO customeroptions(name, value) VALUES (@name, @value)", ("name", name), ("value", value));
 
             // The controller manager's end: a gRPC ControllerManager service on loopback, with the
-            // TLS pair the services embed (060's), as 029's client reaches it.
+            // TLS pair the services embed (GalleLin.UltraRoutingManager's), as GalleLin.GrpcControllerManagerClient's client reaches it.
             string Resource(string name)
             {
                 using var reader = new StreamReader(typeof(UltraRoutingManager.GrpcServer).Assembly.GetManifestResourceStream("GalleLin.UltraRoutingManager." + name));

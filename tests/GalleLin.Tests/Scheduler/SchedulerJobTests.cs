@@ -21,9 +21,9 @@ using static GalleLin.Tests.TestDatabase;
 namespace GalleLin.Tests.Scheduler
 {
     /// <summary>
-    /// The scheduler host (061 BuildHost) on loopback against PostgreSQL: its own databases
+    /// The scheduler host (GalleLin.UltraScheduler BuildHost) on loopback against PostgreSQL: its own databases
     /// (t14_MillenniumMaster, t14_net, t14_log) loaded with the schema files as create-databases.sh
-    /// loads them, and company 1. Called through the scheduler's client (034); the routing manager,
+    /// loads them, and company 1. Called through the scheduler's client (GalleLin.GrpcSchedulerClient); the routing manager,
     /// to which the scheduler hands operator commands and events, is a recording gRPC service.
     /// </summary>
     public sealed class SchedulerHostFixture : IDisposable
@@ -55,7 +55,7 @@ namespace GalleLin.Tests.Scheduler
 
         /// <summary>
         /// The scheduler host on a free port with the prefix's databases, its routing manager's end (the
-        /// services given, on loopback TLS with the pair the scheduler embeds) and its client (034);
+        /// services given, on loopback TLS with the pair the scheduler embeds) and its client (GalleLin.GrpcSchedulerClient);
         /// settings are added to the host's command line.
         /// </summary>
         public static (IHost Host, Server RoutingManager, IServiceProvider Client) Start(string prefix, ServerServiceDefinition[] routingManager, params string[] settings)
@@ -139,7 +139,7 @@ namespace GalleLin.Tests.Scheduler
         }
 
         /// <summary>
-        /// A once-at operator command saved as the web server saves it (049 SaveSchedule: stored for
+        /// A once-at operator command saved as the web server saves it (GalleLin.ServerCommon SaveSchedule: stored for
         /// tomorrow, then moved to its time) is announced over gRPC (ScheduleChanged); at its time the
         /// scheduler sends the command to the routing manager and, as the schedule asks, removes it.
         /// </summary>
@@ -193,7 +193,7 @@ namespace GalleLin.Tests.Scheduler
         /// <summary>
         /// A weekly schedule that occurs once a day (OnceAt), saved through SaveSchedule with the
         /// defaults (the 1st of the month) and then with every day and its time, runs at the time of
-        /// day it stores. Report schedules (047's Report, the client's Reports) are saved and updated
+        /// day it stores. Report schedules (GalleLin.Services.Scheduler's Report, the client's Reports) are saved and updated
         /// the same way.
         /// </summary>
         [Fact]
@@ -238,7 +238,7 @@ namespace GalleLin.Tests.Scheduler
         }
 
         /// <summary>
-        /// Saves the task through 049's SaveSchedule as the scheduler host's services give it, in
+        /// Saves the task through GalleLin.ServerCommon's SaveSchedule as the scheduler host's services give it, in
         /// company 1's database, and reads it back.
         /// </summary>
         private async Task<ScheduledTask> Save(ScheduledTask task)

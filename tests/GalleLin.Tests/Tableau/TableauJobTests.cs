@@ -10,12 +10,12 @@ using Xunit;
 namespace GalleLin.Tests.Tableau
 {
     /// <summary>
-    /// 050 Tableau loaded behind the licence gate in the external-task manager host, its account in the
-    /// company's options pointing at the Tableau stand-in, the DoorsSwipes report (054 plugin) listed, and
+    /// GalleLin.ExTasks.Tableau Tableau loaded behind the licence gate in the external-task manager host, its account in the
+    /// company's options pointing at the Tableau stand-in, the DoorsSwipes report (GalleLin.ExTasks.Tableau.DoorsSwipes.Server plugin) listed, and
     /// in the company's log database an access-control event of the day, one of the day before and a system
-    /// event of the day. The host runs as from its own output folder (030/host, its base directory there):
+    /// event of the day. The host runs as from its own output folder (GalleLin.GrpcExTaskManager/host, its base directory there):
     /// the module from its extaskmodules/, the workbook plugin and template from its Tableau/, binding to
-    /// what the host ships; this test process references neither 050 nor the plugin.
+    /// what the host ships; this test process references neither GalleLin.ExTasks.Tableau nor the plugin.
     /// </summary>
     public sealed class TableauJobFixture : IAsyncLifetime
     {
