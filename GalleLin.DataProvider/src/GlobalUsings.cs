@@ -6,7 +6,7 @@ global using EFExtensions = GalleLin.DataProvider.Extensions.EFExtensions;
 global using GalleLin.DataProvider.Extensions;
 // ToJson (GalleLin.Common.ObjectExtensions) for the few files here that do not import GalleLin.Common.
 global using static GalleLin.Common.ObjectExtensions;
-// MobileLockOne.ConfigurationOption, as MillenniumNetContext.5.cs writes Common.Lanlato.ConfigurationOption.
+// MobileLockOne.ConfigurationOption, as MillenniumNetContext.LanlatoConfiguration.cs writes Common.Lanlato.ConfigurationOption.
 global using MobileLockOne = GalleLin.Common.MobileLockOne;
 // nameof(Millennium.CardsView_Create)... in MillenniumNetContext.CardsView.cs.
 global using Millennium = GalleLin.DataProvider.MillenniumNetContext;

@@ -6,7 +6,7 @@ namespace GalleLin.DataProvider
     public partial class MillenniumNetContext
     {
         /// <summary>
-        /// The state that CheckDeleteAccessLevelState.ExecuteAsync (MillenniumNetContext.101.cs)
+        /// The state that CheckDeleteAccessLevelState.ExecuteAsync (MillenniumNetContext.CommandStates.cs)
         /// works on, set by its creator.
         /// </summary>
         private sealed partial class CheckDeleteAccessLevelState

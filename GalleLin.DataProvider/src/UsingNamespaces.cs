@@ -1,7 +1,7 @@
 // Stand-ins for namespaces that using directives in this part name but that no part, package or
 // reference defines. Nothing here is used: each declaration only lets the using directive bind.
 // GalleLin.DataProvider.Common and GalleLin.FENRIVEX are left out on purpose: declaring them would
-// hide GalleLin.Common (Common.Lanlato... in MillenniumNetContext.5.cs) and the global FENRIVEX
+// hide GalleLin.Common (Common.Lanlato... in MillenniumNetContext.LanlatoConfiguration.cs) and the global FENRIVEX
 // namespace (FENRIVEX.APIModels... in 047) from code inside GalleLin.DataProvider / GalleLin.
 
 namespace Common.APIMobile { }

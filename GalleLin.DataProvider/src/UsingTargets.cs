@@ -1,6 +1,6 @@
 // Types named by "using static" / alias directives of this part that no part, package or reference
 // defines. Each holds only what the files that name it use: the stored procedure names of the
-// Salto methods in MillenniumNetContext.87.cs; the others are used by no member and stay empty.
+// Salto methods in MillenniumNetContext.SaltoCardMapAndControllers.cs; the others are used by no member and stay empty.
 
 namespace ServerCommon
 {
