@@ -3,7 +3,7 @@ using GalleLin.Common.Interfaces;
 namespace GalleLin.DataProvider
 {
     /// <summary>
-    /// The area a debug line of the log context belongs to (MillenniumLogContext.10.cs).
+    /// The area a debug line of the log context belongs to (MillenniumLogContext.ExplicitInterfaces.cs).
     /// </summary>
     public enum LogCategory
     {

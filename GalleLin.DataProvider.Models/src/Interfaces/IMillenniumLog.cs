@@ -10,7 +10,7 @@ namespace GalleLin.DataProvider.Interfaces
         IEvents, IHistoricalLogs, ILogFiles, IRebuldIndexes, IObjectTypes, IRoutings, ITenants, IDashboard, IReports, ILogDatabases, IActiveCards
     {
         /// <summary>
-        /// The variant of this member that MillenniumLogContext.10.cs implements explicitly.
+        /// The variant of this member that MillenniumLogContext.ExplicitInterfaces.cs implements explicitly.
         /// </summary>
         Task<IList<Models.MillenniumLog.OperatorHistoryByDate>> GetOperatorHistory(DateTime StartDate, DateTime EndDate, string[] operators, string[] tenants);
     }

@@ -15,7 +15,7 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
         Task<IUltraDbDataReader> ActiveCards_GetListAsync(DateTime FromDate, CancellationToken ct = default(CancellationToken));
 
         /// <summary>
-        /// The variant of this member that MillenniumLogContext.10.cs implements explicitly.
+        /// The variant of this member that MillenniumLogContext.ExplicitInterfaces.cs implements explicitly.
         /// </summary>
         Task<IList<Models.MillenniumLog.DBContactBadge>> GetActiveCards();
     }

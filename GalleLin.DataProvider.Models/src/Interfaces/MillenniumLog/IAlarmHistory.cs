@@ -22,7 +22,7 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
         Task<AlarmState> AlarmHistory_GetLastStateAsync(int AlarmID, CancellationToken ct = default(CancellationToken));
 
         /// <summary>
-        /// The variants of these members that MillenniumLogContext.10.cs implements explicitly.
+        /// The variants of these members that MillenniumLogContext.ExplicitInterfaces.cs implements explicitly.
         /// </summary>
         Task<IList<AlarmHistory>> GetList(int[] ids);
         Task<IList<AlarmHistory>> GetListWithPhotoFileName(int[] ids);

@@ -42,7 +42,7 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
         Task<int> Alarms_GetMgiClipAsync(int AlarmID, CancellationToken ct = default(CancellationToken));
 
         /// <summary>
-        /// The variant of this member that MillenniumLogContext.10.cs implements explicitly.
+        /// The variant of this member that MillenniumLogContext.ExplicitInterfaces.cs implements explicitly.
         /// </summary>
         Task<IList<Alarm>> GetList(DateTime startDate, DateTime endDate, string resultedAlarm, string[] tenants, DateTime? occurDate, int top);
     }

@@ -15,7 +15,7 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
         Task<IList<CardholderAccessHistory>> CardholderAccessHistoryAsync(int CardholderID, CancellationToken ct = default(CancellationToken));
 
         /// <summary>
-        /// The variants of these members that MillenniumLogContext.10.cs implements explicitly.
+        /// The variants of these members that MillenniumLogContext.ExplicitInterfaces.cs implements explicitly.
         /// </summary>
         Task<CardholderAccessHistory> GetLocationProfile(int cardSerialNbr);
         Task<IList<CardholderAccessLog>> CardholderAccessHistory_GetList(DateTime startDate, DateTime endDate, string[] tenants, int? cardSerialNumber, bool? outsideAccessPoint, bool? lastDayVisitor, bool? reverse, int top);

@@ -34,7 +34,7 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
         Task<string> DatabaseSize_GetAsync(CancellationToken ct = default(CancellationToken));
 
         /// <summary>
-        /// The variants of these members that MillenniumLogContext.10.cs implements explicitly.
+        /// The variants of these members that MillenniumLogContext.ExplicitInterfaces.cs implements explicitly.
         /// </summary>
         Task<Int64> GetTimeCardsReadAllCounter();
         Task<Int64> GetTimeAlarmHistoryAllCounter();

@@ -26,7 +26,7 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
         Task EventCategories_DeleteAsync(CancellationToken ct = default(CancellationToken));
 
         /// <summary>
-        /// The variant of this member that MillenniumLogContext.10.cs implements explicitly.
+        /// The variant of this member that MillenniumLogContext.ExplicitInterfaces.cs implements explicitly.
         /// </summary>
         Task<IList<EventCategory>> GetList();
     }

@@ -27,7 +27,7 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
         Task EventTypes_DeleteAsync(CancellationToken ct = default(CancellationToken));
 
         /// <summary>
-        /// The variants of these members that MillenniumLogContext.10.cs implements explicitly.
+        /// The variants of these members that MillenniumLogContext.ExplicitInterfaces.cs implements explicitly.
         /// </summary>
         Task<IList<EventType>> GetList();
         Task<IList<EventType>> GetListByTenants(string[] tenants);

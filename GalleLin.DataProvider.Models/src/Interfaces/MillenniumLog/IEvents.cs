@@ -42,7 +42,7 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
         Task Events_AddFromFileAsync(HistoricalLogRow record, CancellationToken ct = default(CancellationToken));
 
         /// <summary>
-        /// The variants of these members that MillenniumLogContext.10.cs implements explicitly.
+        /// The variants of these members that MillenniumLogContext.ExplicitInterfaces.cs implements explicitly.
         /// </summary>
         Task<IList<Event>> GetList(DateTime startDate, DateTime endDate, string filterEventCategory, string[] tenants, int? switchNbr, string order, string include, bool includeDescription, Int64 endLogID, int top, bool getUserData, bool getExportData, bool getEventID, Int64 startLogID, bool returnLogID, bool returnDatetimeTransaction, bool imagesOnServer, bool returnLogTable, bool returnNodeAddr, bool returnNodeNumber, bool returnTreeID, bool returnSwitch, bool returnNodeSubType);
         Task<IList<Event>> Description(Int64 id);

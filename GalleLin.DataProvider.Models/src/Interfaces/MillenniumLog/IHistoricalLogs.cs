@@ -109,7 +109,7 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
             CancellationToken ct = default(CancellationToken));
 
         /// <summary>
-        /// The variant of this member that MillenniumLogContext.10.cs implements explicitly.
+        /// The variant of this member that MillenniumLogContext.ExplicitInterfaces.cs implements explicitly.
         /// </summary>
         Task<IList<HistoricalLogExtractor>> HistoricalLogExtractorLog_GetList(DateTime startDate, DateTime endDate);
     }

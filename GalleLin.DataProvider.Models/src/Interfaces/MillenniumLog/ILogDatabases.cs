@@ -28,7 +28,7 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
 
 
         /// <summary>
-        /// The variant of this member that MillenniumLogContext.10.cs implements explicitly.
+        /// The variant of this member that MillenniumLogContext.ExplicitInterfaces.cs implements explicitly.
         /// </summary>
         Task<IList<LogDatabase>> GetList();
     }

@@ -48,7 +48,7 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
 
 
         /// <summary>
-        /// The variants of these members that MillenniumLogContext.10.cs implements explicitly.
+        /// The variants of these members that MillenniumLogContext.ExplicitInterfaces.cs implements explicitly.
         /// </summary>
         Task<IList<LogFile>> GetList(DateTime startDate, DateTime endDate, string[] tenants, bool getCounters);
         Task<string> LogFiles_GetEarlierInfo(DateTime dateTime);

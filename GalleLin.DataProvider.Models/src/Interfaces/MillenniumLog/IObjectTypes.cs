@@ -16,7 +16,7 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
         Task<IList<Models.MillenniumLog.ObjectType>> ObjectTypes_GetListAsync(Common.ObjectType? ID = null, CancellationToken ct = default(CancellationToken));
 
         /// <summary>
-        /// The variant of this member that MillenniumLogContext.10.cs implements explicitly.
+        /// The variant of this member that MillenniumLogContext.ExplicitInterfaces.cs implements explicitly.
         /// </summary>
         Task<IList<Models.MillenniumLog.ObjectType>> GetList();
     }

@@ -9,7 +9,7 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
     public interface IRebuldIndexes
     {
         /// <summary>
-        /// Rebuilds indexes and gives the rows the procedure returns; the form MillenniumLogContext.10.cs
+        /// Rebuilds indexes and gives the rows the procedure returns; the form MillenniumLogContext.ExplicitInterfaces.cs
         /// implements (the void form stands as a plain method of MillenniumLogContext).
         /// </summary>
         Task<IList<Models.MillenniumLog.RebuldIndex>> RebuldIndexes();

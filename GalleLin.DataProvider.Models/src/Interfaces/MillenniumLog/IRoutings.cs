@@ -33,7 +33,7 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
         Task<IList<Routing>> Routing_GetListAsync(CancellationToken ct = default(CancellationToken));
 
         /// <summary>
-        /// The variant of this member that MillenniumLogContext.10.cs implements explicitly.
+        /// The variant of this member that MillenniumLogContext.ExplicitInterfaces.cs implements explicitly.
         /// </summary>
         Task<IList<Routing>> GetList(CancellationToken ct);
     }

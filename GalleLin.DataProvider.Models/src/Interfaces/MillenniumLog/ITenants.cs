@@ -12,7 +12,7 @@ namespace GalleLin.DataProvider.Interfaces.MillenniumLog
 
         Task Tenants_AddAsync(int EventID, int TenantID, CancellationToken ct = default(CancellationToken));
         /// <summary>
-        /// The variant of this member that MillenniumLogContext.10.cs implements explicitly.
+        /// The variant of this member that MillenniumLogContext.ExplicitInterfaces.cs implements explicitly.
         /// </summary>
         Task<IList<Models.MillenniumLog.Tenant>> GetList();
     }
