@@ -1,7 +1,7 @@
 namespace GalleLin.ServerCommon
 {
     // Moved here from GalleLin.ServerCommon/src/Enums.cs (same namespace) to break the cycle
-    // 015 -> 049 (this enum) / 049 -> 015 (IMillenniumNet).
+    // DataProvider -> ServerCommon (this enum) / ServerCommon -> DataProvider (IMillenniumNet).
     public enum SqlServerType
     {
         /// <summary>

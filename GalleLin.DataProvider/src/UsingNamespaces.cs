@@ -2,7 +2,7 @@
 // reference defines. Nothing here is used: each declaration only lets the using directive bind.
 // GalleLin.DataProvider.Common and GalleLin.FENRIVEX are left out on purpose: declaring them would
 // hide GalleLin.Common (Common.Lanlato... in MillenniumNetContext.LanlatoConfiguration.cs) and the global FENRIVEX
-// namespace (FENRIVEX.APIModels... in 047) from code inside GalleLin.DataProvider / GalleLin.
+// namespace (FENRIVEX.APIModels... in Services.Scheduler) from code inside GalleLin.DataProvider / GalleLin.
 
 namespace Common.APIMobile { }
 namespace Common.Definitions { }

@@ -3,7 +3,7 @@ using GalleLin.Common.DCD;
 namespace GalleLin.DataProvider.Models.MillenniumNet.Reports
 {
     /// <summary>
-    /// DCD door row of the doors configuration report (the settings 044's DCDDoorConfig takes);
+    /// DCD door row of the doors configuration report (the settings ReportCommon's DCDDoorConfig takes);
     /// time periods come as names.
     /// </summary>
     public class DoorsConfig
