@@ -115,8 +115,7 @@ namespace GalleLin.DataProvider
                         ;
                     }
                     // The history id the update made.
-                    var result = Convert.ToInt32(command.ExecuteScalar());
-                    return result;
+                    return Convert.ToInt32(command.ExecuteScalar());
                 });
             }
             catch (Exception ex)
@@ -155,8 +154,7 @@ namespace GalleLin.DataProvider
                         .WithSqlParam("MellaTorClipID", MellaTorClipID)
                         ;
                     }
-                    var result = Convert.ToInt32(await command.ExecuteScalarAsync(ct).ConfigureAwait(false));
-                    return result;
+                    return Convert.ToInt32(await command.ExecuteScalarAsync(ct).ConfigureAwait(false));
                 }, ct).ConfigureAwait(false);
             }
             catch (Exception ex)
