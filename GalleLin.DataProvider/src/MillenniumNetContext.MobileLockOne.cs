@@ -52,8 +52,7 @@ public partial class MillenniumNetContext
 		  string username,
 		  CancellationToken ct = new CancellationToken())
 	{
-		// The as-cast turns any non-string result into null, so this can return null as well as an
-		// empty string.
+		// This can return null as well as an empty string.
 		var result = (await _PrepareCommandAsync(
 			MobileLockOneCardholders_GetFullNameCmd,
 			async c =>
@@ -79,7 +78,7 @@ public partial class MillenniumNetContext
 
 				return result;
 			},
-			ct: ct)) as string;
+			ct: ct));
 		return result;
 	}
 	#endregion
