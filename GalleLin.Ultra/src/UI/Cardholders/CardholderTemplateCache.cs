@@ -172,7 +172,7 @@ namespace GalleLin.Ultra.UI.Cardholders
 
         internal async Task PreloadCache(ITreeForm form)
         {
-            var serviceProvider = ((App)App.Current).serviceProvider;
+            var serviceProvider = App.Current.serviceProvider;
 
             var cardholderTemplates = serviceProvider.GetRequiredService<Business.Interfaces.Cardholders.ICardholderTemplates>();
             var tenants             = serviceProvider.GetRequiredService<Business.Interfaces.HardwareConfiguration.ITenants>();
@@ -366,7 +366,7 @@ namespace GalleLin.Ultra.UI.Cardholders
             if (((ContentControl)form.ContentHolder).Content is not CardholdersSearch control)
                 return;
 
-            var serviceProvider = ((App)App.Current).serviceProvider;
+            var serviceProvider = App.Current.serviceProvider;
             var cardholderTemplates = serviceProvider.GetRequiredService<Business.Interfaces.Cardholders.ICardholderTemplates>();
 
             await this.GetServerData<CardholderTemplate>(form, globalData, () => cardholderTemplates.GetList(form.ContentHolder, form));

@@ -56,7 +56,7 @@ namespace GalleLin.Ultra.UI.Cardholders
         {
             // This runs once, when XAML creates the converter, so it binds to that one GlobalData
             // instance.
-            globalData = ((App)App.Current).serviceProvider.GetService<GlobalData>();
+            globalData = App.Current.serviceProvider.GetService<GlobalData>();
             return this;
         }
     }

@@ -167,7 +167,7 @@ public partial class EventMonitor : UserControl, ITreeForm, IRemoveOnCloseEvent,
     {
         if (IsSplitEnabled == IsSplit) return;
         IsSplitEnabled = IsSplit;
-        var appSettings = ((App)App.Current).serviceProvider.GetRequiredService<AppSettings>();
+        var appSettings = App.Current.serviceProvider.GetRequiredService<AppSettings>();
         if (IsSplitEnabled)
         {
             // Restores equal star heights and the 80 minimum that the single-pane switch cleared.
@@ -276,7 +276,7 @@ public partial class EventMonitor : UserControl, ITreeForm, IRemoveOnCloseEvent,
 
     private void UserControl_Loaded(object sender, System.Windows.RoutedEventArgs e)
     {
-        var appSettings = ((App)App.Current).serviceProvider.GetRequiredService<AppSettings>();
+        var appSettings = App.Current.serviceProvider.GetRequiredService<AppSettings>();
         // The header is looked up only when the event grid is visible; when it is collapsed the
         // row height resources keep their defaults.
         GridColumnHeader headerElement = EventLogGrid.Visibility == Visibility.Visible
@@ -316,7 +316,7 @@ public partial class EventMonitor : UserControl, ITreeForm, IRemoveOnCloseEvent,
 
     public void EventGridAdditionalInfoVisibleChanged()
     {
-        var appSettings = ((App)App.Current).serviceProvider.GetRequiredService<AppSettings>();
+        var appSettings = App.Current.serviceProvider.GetRequiredService<AppSettings>();
         EventLogGrid.Columns[EventLogGrid.Columns.Count - 1].Visible = appSettings.EventGridAdditionalInfoVisible;
     }
 

@@ -44,7 +44,7 @@ namespace GalleLin.Ultra.UI.OperatorCommands
             if (((ContentControl)form.ContentHolder).Content is not HotCommandGroups control)
                 return;
 
-            var hot = ((App)App.Current).serviceProvider.GetService<GalleLin.Ultra.Business.Interfaces.Common.IHotCommands>();
+            var hot = App.Current.serviceProvider.GetService<GalleLin.Ultra.Business.Interfaces.Common.IHotCommands>();
             await DataReceiverHelper.GetServerData<HotCommand>(this, form, globalData, () => hot.GetList(form.ContentHolder, form));
 
             control.AvailableListSource.Source = globalData.Cache.Get<HotCommand>();
@@ -54,7 +54,7 @@ namespace GalleLin.Ultra.UI.OperatorCommands
 
         public async Task GetItemsSource(ITreeForm form)
         {
-            var groups = ((App)App.Current).serviceProvider.GetService<GalleLin.Ultra.Business.Interfaces.Common.IHotCommandGroups>();
+            var groups = App.Current.serviceProvider.GetService<GalleLin.Ultra.Business.Interfaces.Common.IHotCommandGroups>();
 
             await DataReceiverHelper.GetServerData<HotCommandGroup>(this, form, globalData, () => groups.GetList(form.ContentHolder, form));
 

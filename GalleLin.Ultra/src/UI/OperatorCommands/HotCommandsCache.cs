@@ -113,7 +113,7 @@ namespace GalleLin.Ultra.UI.OperatorCommands
 
         public async Task GetItemsSource(ITreeForm form)
         {
-            var hot = ((App)App.Current).serviceProvider.GetService<GalleLin.Ultra.Business.Interfaces.Common.IHotCommands>();
+            var hot = App.Current.serviceProvider.GetService<GalleLin.Ultra.Business.Interfaces.Common.IHotCommands>();
 
             await DataReceiverHelper.GetServerData<HotCommand>(this, form, globalData, () => hot.GetList(form.ContentHolder, form));
 

@@ -183,7 +183,7 @@ namespace GalleLin.Ultra.UI.Settings
         public async Task<bool> Save(ITreeForm form, IBaseClass data)
         {
             var schedule = (GroupedSchedule)data;
-            var GroupedScheduleCache = (ObservableCollection<GroupedSchedule>)globalData.Cache.Get<GroupedSchedule>();
+            var GroupedScheduleCache = globalData.Cache.Get<GroupedSchedule>();
             string errorMsg = string.Empty;
             // A duplicate name is only checked when the start command is defined; an undefined end
             // command is always appended.
@@ -272,7 +272,7 @@ namespace GalleLin.Ultra.UI.Settings
         public async Task<bool> Delete(ITreeForm form, IBaseClass data)
         {
             var schedule = (GroupedSchedule)data;
-            var GroupedScheduleCache = (ObservableCollection<GroupedSchedule>)globalData.Cache.Get<GroupedSchedule>();
+            var GroupedScheduleCache = globalData.Cache.Get<GroupedSchedule>();
             var question = ThemedMessageBox.Show("Grouped schedule deleting...", $"Do you really want to delete current schedule?", MessageBoxButton.YesNo, MessageBoxResult.Yes, new ThemedMessageBoxParameters(MessageBoxImage.Question) { Owner = Window.GetWindow(form.ContentHolder), ShowActivated = true, AllowTextSelection = true, WindowStartupLocation = WindowStartupLocation.CenterOwner });
             if (question != MessageBoxResult.Yes)
             {

@@ -81,7 +81,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
             // control's sources.
             if (((ContentControl)form.ContentHolder).Content is not AlarmExternalCommands control) return;
 
-            var serviceProviders = ((App)App.Current).serviceProvider;
+            var serviceProviders = App.Current.serviceProvider;
             var alarmEventDefinitions = serviceProviders.GetService<Business.Interfaces.SystemAdministration.IAlarmEventDefinitions>();
             var hotCommands = serviceProviders.GetService<IHotCommands>();
 

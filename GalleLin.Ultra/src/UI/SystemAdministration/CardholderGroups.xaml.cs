@@ -331,7 +331,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
 
                 try
                 {
-                    var loaded = await ((App)App.Current).serviceProvider.GetService<ICardholders>()
+                    var loaded = await App.Current.serviceProvider.GetService<ICardholders>()
                                   .ShortByLetter_GetList(firstLetter);
 
                     foreach (var item in loaded)
@@ -524,7 +524,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration
 
                 try
                 {
-                    var cardholders = await ((App)App.Current).serviceProvider.GetService<ICardholders>().ShortByLetter_GetList();
+                    var cardholders = await App.Current.serviceProvider.GetService<ICardholders>().ShortByLetter_GetList();
                     foreach (var item in cardholders)
                     {
                         item.EndEdit();

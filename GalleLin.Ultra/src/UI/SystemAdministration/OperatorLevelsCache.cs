@@ -84,8 +84,8 @@ public class OperatorLevelsCache : CacheBase
         {
             op.AllowedReports.Add(new AllowedReport()
             {
-                CategoryID = (int)item.ReportCategoryID,
-                ReportID = (int)item.ID
+                CategoryID = item.ReportCategoryID,
+                ReportID = item.ID
             });
         }
 

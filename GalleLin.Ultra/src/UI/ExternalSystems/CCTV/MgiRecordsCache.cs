@@ -64,7 +64,7 @@ namespace GalleLin.Ultra.UI.ExternalSystems.CCTV
                 {
                     if (string.IsNullOrEmpty(GroupedToken))
                     {
-                        var cctvSettings = await ((App)App.Current).serviceProvider!.GetRequiredService<ICctvSettings>().Get(form.ContentHolder, form, c);
+                        var cctvSettings = await App.Current.serviceProvider!.GetRequiredService<ICctvSettings>().Get(form.ContentHolder, form, c);
                         GroupedToken = cctvSettings?.Mgi?.GroupedToken ?? string.Empty;
                     }
 
@@ -127,7 +127,7 @@ namespace GalleLin.Ultra.UI.ExternalSystems.CCTV
                 {
                     if (string.IsNullOrEmpty(GroupedToken))
                     {
-                        var cctvSettings = await ((App)App.Current).serviceProvider!.GetRequiredService<ICctvSettings>().Get(form.ContentHolder, form, c);
+                        var cctvSettings = await App.Current.serviceProvider!.GetRequiredService<ICctvSettings>().Get(form.ContentHolder, form, c);
                         GroupedToken = cctvSettings?.Mgi?.GroupedToken ?? string.Empty;
                     }
 

@@ -47,7 +47,7 @@ namespace GalleLin.Ultra.UI.ExternalSystems.Intercom2N
             form.LongTask.Start(LongTask.GetList);
 
             //Этаж
-            var serviceProvider = ((App)App.Current).serviceProvider;
+            var serviceProvider = App.Current.serviceProvider;
             var groupsReader = serviceProvider.GetRequiredService<IGroups>();
             // Groups are fetched first because the floor list below is built from the group cache.
             // Floors reflect whatever that cache holds after this call.

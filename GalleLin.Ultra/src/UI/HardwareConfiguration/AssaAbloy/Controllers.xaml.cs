@@ -141,7 +141,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.AssaAbloy
             // The direct cast throws if DataContext is not an AssaAbloyController.
             var controller = (AssaAbloyController)DataContext;
 
-            var win = ((App)App.Current).serviceProvider.GetRequiredService<DownloadDevices>();
+            var win = App.Current.serviceProvider.GetRequiredService<DownloadDevices>();
             win.SetItemsSource(globalData.Cache.Get<AssaAbloyController>(), controller.ID);
             win.SetHeaderText("Select controller to download");
             win.Hardware = ObjectType.Controller;

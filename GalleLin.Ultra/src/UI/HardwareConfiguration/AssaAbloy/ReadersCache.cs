@@ -49,9 +49,9 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.AssaAbloy
             if (control == null)
                 return;
 
-            var controllers = ((App)App.Current).serviceProvider.GetRequiredService<Business.Interfaces.HardwareConfiguration.AssaAbloy.IControllers>();
-            var magCardFields = ((App)App.Current).serviceProvider.GetRequiredService<Business.Interfaces.HardwareConfiguration.AssaAbloy.IMagCardFields>();
-            var schedules = ((App)App.Current).serviceProvider.GetRequiredService<Business.Interfaces.HardwareConfiguration.AssaAbloy.ISchedules>();
+            var controllers = App.Current.serviceProvider.GetRequiredService<Business.Interfaces.HardwareConfiguration.AssaAbloy.IControllers>();
+            var magCardFields = App.Current.serviceProvider.GetRequiredService<Business.Interfaces.HardwareConfiguration.AssaAbloy.IMagCardFields>();
+            var schedules = App.Current.serviceProvider.GetRequiredService<Business.Interfaces.HardwareConfiguration.AssaAbloy.ISchedules>();
             // The three loads are independent, so they run concurrently and binding waits for all
             // of them.
             await Task.WhenAll([
@@ -86,7 +86,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.AssaAbloy
 
         internal async Task GetItems(ITreeForm form)
         {
-            var list = ((App)App.Current).serviceProvider.GetRequiredService<Business.Interfaces.HardwareConfiguration.AssaAbloy.IReaders>();
+            var list = App.Current.serviceProvider.GetRequiredService<Business.Interfaces.HardwareConfiguration.AssaAbloy.IReaders>();
             await DataReceiverHelper.GetServerData(this, form, globalData, async () => await list.GetList(form.ContentHolder, form));
 
             // The flag is cleared while the source and sorter are swapped and set again only once
@@ -204,7 +204,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.AssaAbloy
             form.LongTask.Start(LongTaskType.SendConfirmReadersCommand);
             try
             {
-                var operatorCommands = ((App)App.Current).serviceProvider.GetRequiredService<IOperatorCommands>();
+                var operatorCommands = App.Current.serviceProvider.GetRequiredService<IOperatorCommands>();
                 var message = new CommandMessage
                 {
                     CommandID = HardwareCommands.ConfirmReaders,

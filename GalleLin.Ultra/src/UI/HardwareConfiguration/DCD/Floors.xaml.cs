@@ -179,7 +179,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
 
         private void MenuItem_Click(object sender, RoutedEventArgs e)
         {
-            var window = ((App)App.Current).serviceProvider.GetService<OverrideFloorRelay>();
+            var window = App.Current.serviceProvider.GetService<OverrideFloorRelay>();
 
             // A null dialog result counts as cancelled.
             if (Window.GetWindow(this).ShowChildModal(window).GetValueOrDefault())

@@ -409,7 +409,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.DCD
 
             // Only floors on the same elevator take part in the search, because addresses only
             // have to be unique per elevator (the same rule Save enforces).
-            int[] allAddresses = globalData.Cache.Get<DCDFloor>()?.Where(x => x.ElevatorID == floor.ElevatorID).OrderBy(x => ((DCDFloor)x).Address).Select(x => (int)x.Address).ToArray() ?? new int[0];
+            int[] allAddresses = globalData.Cache.Get<DCDFloor>()?.Where(x => x.ElevatorID == floor.ElevatorID).OrderBy(x => x.Address).Select(x => (int)x.Address).ToArray() ?? new int[0];
             if (allAddresses.Length == 0)
                 floor.Address = 0;
             else

@@ -170,7 +170,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
             var numbers = globalData.Cache.Get<MercuryReader>()
                 ?.Where(x => x.ControllerID == reader.ControllerID && x.Channel == reader.Channel && x.Sio == reader.Sio)
                 ?.OrderBy(x => x.Number)
-                ?.Select(x => (int)x.Number)
+                ?.Select(x => x.Number)
                 ?.ToArray() ?? Array.Empty<int>();
             if (numbers.Length == 0)
             {

@@ -13,7 +13,7 @@ namespace GalleLin.Ultra.UI.Reports.Filters
             this.InitializeComponent();
 
             // Keys are the enum values as ints, and values are their description attributes.
-            var d = Enum.GetValues<GalleLin.Common.GlobalHardwareType>().ToDictionary(e => (int)e, e => GalleLin.Common.AttributeHelper.GetDescriptionAttribute((GalleLin.Common.GlobalHardwareType)e));
+            var d = Enum.GetValues<GalleLin.Common.GlobalHardwareType>().ToDictionary(e => (int)e, e => GalleLin.Common.AttributeHelper.GetDescriptionAttribute(e));
             // Sets key 0 to "All". This replaces the description of any member whose value is 0,
             // or adds the entry if there is none.
             d[0] = "All";

@@ -693,7 +693,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration.Dashboard
             
             // The ID is assigned after the TwoWay binding is set, so the stored value flows into
             // the control. CameraChanged then applies it.
-            Camera1ID = (int)settings.DashboardCamera1ID;
+            Camera1ID = settings.DashboardCamera1ID;
             cam1.CameraChanged();
 
 
@@ -703,7 +703,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration.Dashboard
             cam2.SetBinding(DashboardCamera.CameraIDProperty, new Binding("Camera2ID") { ElementName = "WindowControl", Mode = BindingMode.TwoWay });
             cam2.SetBinding(DashboardCamera.CameraSourceProperty, new Binding("Camera2Source") { ElementName = "WindowControl" });
            
-            Camera2ID = (int)settings.DashboardCamera2ID;
+            Camera2ID = settings.DashboardCamera2ID;
             cam2.CameraChanged();
 
             var cam3 = serviceProvider.GetService<DashboardCamera>();
@@ -712,7 +712,7 @@ namespace GalleLin.Ultra.UI.SystemAdministration.Dashboard
             cam3.SetBinding(DashboardCamera.CameraIDProperty, new Binding("Camera3ID") { ElementName = "WindowControl", Mode = BindingMode.TwoWay });
             cam3.SetBinding(DashboardCamera.CameraSourceProperty, new Binding("Camera3Source") { ElementName = "WindowControl" });
             
-            Camera3ID = (int)settings.DashboardCamera3ID;
+            Camera3ID = settings.DashboardCamera3ID;
             cam3.CameraChanged();
         }
 
