@@ -101,7 +101,7 @@ namespace GalleLin.Ultra.UI.HardwareConfiguration.Mercury
                 {
                     item.CardFormats.Add(new CardFormat());
                 }
-                while (item.CardFormats.Count < 6);
+                while (item.CardFormats.Count < Common.Mercury.PublicConst.CardFormatsPerReader);
                 // Padding went through the model's setters, so the change flag is cleared to keep
                 // freshly loaded readers from looking edited.
                 item.HasChanges = false;
