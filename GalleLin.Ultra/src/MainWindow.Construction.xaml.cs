@@ -346,8 +346,7 @@ namespace GalleLin.Ultra
             if (content == null)
                 return;
 
-            var basic = this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.Operators, openTo);
-            await basic;
+            await this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.Operators, openTo);
         }
 
         private async Task OpenOperatorRights(ICommand command, ObjectToOpen openTo)
@@ -362,8 +361,7 @@ namespace GalleLin.Ultra
             if (content == null)
                 return;
 
-            var basic = this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.OperatorRights, openTo);
-            await basic;
+            await this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.OperatorRights, openTo);
         }
 
         private async Task OpenEventFilters(ICommand command, ObjectToOpen openTo)
@@ -378,8 +376,7 @@ namespace GalleLin.Ultra
             if (content == null)
                 return;
 
-            var basic = this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.OperatorEventFilters, openTo);
-            await basic;
+            await this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.OperatorEventFilters, openTo);
         }
 
         /// <summary>
@@ -415,8 +412,7 @@ namespace GalleLin.Ultra
             if (content == null)
                 return;
 
-            var basic = this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.ThreatLevelsSettings, openTo);
-            await basic;
+            await this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.ThreatLevelsSettings, openTo);
         }
 
         private async Task OpenThreatLevelAlarmCards(ICommand command, ObjectToOpen openTo)
@@ -431,8 +427,7 @@ namespace GalleLin.Ultra
             if (content == null)
                 return;
 
-            var basic = this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.ThreatLevelAlarmCards, openTo);
-            await basic;
+            await this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.ThreatLevelAlarmCards, openTo);
         }
 
         private async Task OpenThreatLevelEventTriggers(ICommand command, ObjectToOpen openTo)
@@ -447,8 +442,7 @@ namespace GalleLin.Ultra
             if (content == null)
                 return;
 
-            var basic = this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.ThreatLevelEventTriggers, openTo);
-            await basic;
+            await this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.ThreatLevelEventTriggers, openTo);
         }
 
         private async void OpenThreatLevelGroup(object sender, ExecutedRoutedEventArgs e)
@@ -480,8 +474,7 @@ namespace GalleLin.Ultra
                 return;
 
 
-            var basic = this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.RoutingTemplates, openTo);
-            await basic;
+            await this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.RoutingTemplates, openTo);
         }
 
         private async Task OpenAcknowledgeComments(ICommand command, ObjectToOpen openTo, AlarmAckMessagesCache cache)
@@ -497,8 +490,7 @@ namespace GalleLin.Ultra
                 return;
 
 
-            var basic = this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.AcknowledgeComments, openTo);
-            await basic;
+            await this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.AcknowledgeComments, openTo);
         }
 
         private async Task OpenAlarmActionMessages(ICommand command, ObjectToOpen openTo, AlarmAckMessagesCache cache)
@@ -516,8 +508,7 @@ namespace GalleLin.Ultra
                 return;
 
 
-            var basic = this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.AlarmActionMessages, openTo);
-            await basic;
+            await this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.AlarmActionMessages, openTo);
         }
 
         private async Task OpenAcknowledgementTemplate(ICommand command, ObjectToOpen openTo)
@@ -532,8 +523,7 @@ namespace GalleLin.Ultra
             if (content == null)
                 return;
 
-            var basic = this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.AcknowledgementTemplate, openTo);
-            await basic;
+            await this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.AcknowledgementTemplate, openTo);
         }
 
         private async Task OpenAlarmSounds(ICommand command, ObjectToOpen openTo)
@@ -549,8 +539,7 @@ namespace GalleLin.Ultra
                 return;
 
 
-            var basic = this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.AlarmSounds, openTo);
-            await basic;
+            await this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.AlarmSounds, openTo);
         }
 
 
@@ -605,8 +594,7 @@ namespace GalleLin.Ultra
             if (content == null)
                 return;
 
-            var basic = this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.AlarmEventDefinition);
-            await basic;
+            await this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.AlarmEventDefinition);
         }
 
         private async void OpenAlarmExternalCommand(object sender, ExecutedRoutedEventArgs e)
@@ -621,8 +609,7 @@ namespace GalleLin.Ultra
             if (content == null)
                 return;
 
-            var basic = this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.AlarmExternalCommand);
-            await basic;
+            await this.ShowLayoutDocument((TreeFormElement)content, OpenedWindowTypes.AlarmExternalCommand);
         }
 
         private string layoutFileName = string.Empty;

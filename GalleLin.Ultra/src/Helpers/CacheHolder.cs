@@ -351,14 +351,14 @@ namespace GalleLin.Ultra.Helpers
                         // The HasChanges state is read before AltTenantID is changed, so it can be
                         // put back afterwards. The cache cleanup then does not flag untouched
                         // objects as edited.
-                        var hasChanges = ((BaseHardwareClass)(object)objItem).HasChanges;
+                        var hasChanges = ((BaseHardwareClass)objItem).HasChanges;
 
                         // -1 is the value assigned when an object no longer has an alternate
                         // tenant.
                         objItem.AltTenantID = -1;
 
                         if (!hasChanges)
-                            ((BaseHardwareClass)(object)objItem).HasChanges = false;
+                            ((BaseHardwareClass)objItem).HasChanges = false;
                     }
                 }
             }

@@ -49,8 +49,7 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
                                             { "SessionID", SessionID },
                                         };
                 }
-                var playlists = await client.Get<IList<AlarmSound>>(globalData.Operator.ServerUrl, $"WebServices/AlarmSounds", header, cancellationToken: token).ConfigureAwait(false);
-                return playlists;
+                return await client.Get<IList<AlarmSound>>(globalData.Operator.ServerUrl, $"WebServices/AlarmSounds", header, cancellationToken: token).ConfigureAwait(false);
             }
             catch (OperationCanceledException)
             {

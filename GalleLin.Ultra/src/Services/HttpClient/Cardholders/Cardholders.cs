@@ -193,8 +193,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             try
             {
                 logger.LogInformation($"{this.GetFullName()}()");
-                var res = client.Get<IEnumerable<DoorForCardEnroll>>(globalData.Operator.ServerUrl, $"api/CardEnroll", cancellationToken: token);
-                return res;
+                return client.Get<IEnumerable<DoorForCardEnroll>>(globalData.Operator.ServerUrl, $"api/CardEnroll", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
