@@ -336,7 +336,7 @@ public partial class MainWindow : ThemedWindow, IMainWindow
                     var historicalReport = new ReportType { 
                                                            ReportCategory = (int)ReportCategories.EventReports,
                                                            Name = "Historical Report",  
-                                                           ID = 11 };
+                                                           ID = (int)ReportTypes.EventReport };
                     await this.RunReport(historicalReport, dataSourceParameters);
                 }
                 catch (NoDataAvailableException)
