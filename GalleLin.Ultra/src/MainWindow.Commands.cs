@@ -169,7 +169,7 @@ namespace GalleLin.Ultra
             return x.IsEnabled && x.Feature == OptionalFeatures.FeatureMercuryNoMonitorMode;
         }
 
-        private void CopyCommand28(BaseClass o)
+        private void DefaultCameraToDahua(BaseClass o)
         {
             // New cameras default to Dahua only when the CCTV optional feature is licensed and
             // enabled. Otherwise the camera is left untouched.
@@ -184,44 +184,44 @@ namespace GalleLin.Ultra
             }
         }
 
-        private static bool Filter(GroupsCache cache, object o, object a)
+        private static bool FilterAreaGroups(GroupsCache cache, object o, object a)
         {
             // Each filter passes a fixed hardware type. An item or tenant of the wrong type
             // reaches the cache as null.
             return cache.Filter(o as Group, a as BaseHardwareClass, GlobalHardwareType.Area);
         }
 
-        private static bool Filter2(GroupsCache cache, object o, object a)
+        private static bool FilterCardholderGroups(GroupsCache cache, object o, object a)
         {
             return cache.Filter(o as Group, a as BaseHardwareClass, GlobalHardwareType.Cardholders);
         }
 
-        private static bool Filter3(GroupsCache cache, object o, object a)
+        private static bool FilterCardGroups(GroupsCache cache, object o, object a)
         {
             return cache.Filter(o as Group, a as BaseHardwareClass, GlobalHardwareType.Card);
         }
 
-        private static bool Filter4(GroupsCache cache, object o, object a)
+        private static bool FilterPanelGroups(GroupsCache cache, object o, object a)
         {
             return cache.Filter(o as Group, a as BaseHardwareClass, GlobalHardwareType.Panel);
         }
 
-        private static bool Filter5(GroupsCache cache, object o, object a)
+        private static bool FilterReaderGroups(GroupsCache cache, object o, object a)
         {
             return cache.Filter(o as Group, a as BaseHardwareClass, GlobalHardwareType.Reader);
         }
 
-        private static bool Filter6(GroupsCache cache, object o, object a)
+        private static bool FilterOutputGroups(GroupsCache cache, object o, object a)
         {
             return cache.Filter(o as Group, a as BaseHardwareClass, GlobalHardwareType.Output);
         }
 
-        private static bool Filter7(GroupsCache cache, object o, object a)
+        private static bool FilterInputGroups(GroupsCache cache, object o, object a)
         {
             return cache.Filter(o as Group, a as BaseHardwareClass, GlobalHardwareType.Input);
         }
 
-        private static bool Filter8(GroupsCache cache, object o, object a)
+        private static bool FilterDashboardGroups(GroupsCache cache, object o, object a)
         {
             return cache.Filter(o as Group, a as BaseHardwareClass, GlobalHardwareType.Dashboard);
         }
@@ -231,7 +231,7 @@ namespace GalleLin.Ultra
             return cache.FilterByTenant(c as MercuryRegion, t as Tenant);
         }
 
-        private bool CanCopyCommand(object o, object a)
+        private bool IsAccessLevelInTenant(object o, object a)
         {
             var l = o as AccessLevel;
             var t = a as BaseHardwareClass;
@@ -243,7 +243,7 @@ namespace GalleLin.Ultra
             return l.TenantID == t.ID || t.ID == int.MinValue;
         }
 
-        private bool CanCopyCommand2(object o, object a)
+        private bool IsTimePeriodInTenant(object o, object a)
         {
             var l = o as TimePeriod;
             var t = a as BaseHardwareClass;
@@ -254,7 +254,7 @@ namespace GalleLin.Ultra
             return l.InTenantArray.Contains(t.ID) || t.ID == int.MinValue;
         }
 
-        private bool CanCopyCommand3(object o, object a)
+        private bool IsOperatorCommandSchedule(object o, object a)
         {
             var s = o as OperatorCommandSchedule;
 
@@ -263,7 +263,7 @@ namespace GalleLin.Ultra
             return s is {TaskType: ScheduleTaskType.RunCommandsForOperators};
         }
 
-        private bool CanCopyCommand4(object o, object a)
+        private bool IsHolidayInTenant(object o, object a)
         {
             var l = o as Holiday;
             var t = a as BaseHardwareClass;
