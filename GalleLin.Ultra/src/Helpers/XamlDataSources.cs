@@ -73,13 +73,13 @@ namespace GalleLin.Ultra.Helpers
             {
                 // Zero and -1 are skipped here. Zero is appended after the loop so it always ends
                 // the list, and -1 never appears.
-                if (l == 0 || l == (CardholderFistLetter)(-1))
+                if (l == CardholderFistLetter.OTHER || l == CardholderFistLetter.All)
                 {
                     continue;
                 }
                 FirstLetterSource.Add(new UniversalItem<CardholderFistLetter>(l, l.ToString()));
             }
-            FirstLetterSource.Add(new UniversalItem<CardholderFistLetter>(0, ((CardholderFistLetter)0).ToString()));
+            FirstLetterSource.Add(new UniversalItem<CardholderFistLetter>(CardholderFistLetter.OTHER, CardholderFistLetter.OTHER.ToString()));
 
             SystemTimeZones = new ObservableCollection<TimeZoneInfo>(TimeZoneInfo.GetSystemTimeZones());
         }

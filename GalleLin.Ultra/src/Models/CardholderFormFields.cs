@@ -393,9 +393,9 @@ namespace GalleLin.Ultra.Models
                         // IDs from 200 to 200 + accessLevelPerCard - 1 map to slots. With 4 slots,
                         // ID 203 sets AccessLevel[3]. Any other unmatched ID is skipped without
                         // error.
-                        if(itm.ID >= 200 && itm.ID < 200+accessLevelPerCard)
+                        if(itm.ID >= (int)Common.CardholderField.Card_AccessLevel0 && itm.ID < (int)Common.CardholderField.Card_AccessLevel0+accessLevelPerCard)
                         {
-                            AccessLevel[itm.ID-200] = itm.Name + ":";
+                            AccessLevel[itm.ID-(int)Common.CardholderField.Card_AccessLevel0] = itm.Name + ":";
                         }
                         break;
                 }
