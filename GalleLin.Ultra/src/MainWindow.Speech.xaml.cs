@@ -45,7 +45,7 @@ namespace GalleLin.Ultra
 
         private async Task SpeechControllSettingsChanged()
         {
-            AppSettings settings = ((App)App.Current).serviceProvider.GetRequiredService<AppSettings>();
+            AppSettings settings = App.Current.serviceProvider.GetRequiredService<AppSettings>();
 
             bool isSpeechControllAvailable = globalData.License.OptionalFeatures.Any(x => x.Feature == OptionalFeatures.SpeechControl && x.IsEnabled);
 
@@ -64,7 +64,7 @@ namespace GalleLin.Ultra
             // never start a second recogniser.
             if (isSpeechControllAvailable && settings.AllowSpeechControl && speechService == null)
             {
-                speechService = ((App)App.Current).serviceProvider.GetRequiredService<ISpeechCommandService>();
+                speechService = App.Current.serviceProvider.GetRequiredService<ISpeechCommandService>();
 
                 await speechService.StartRecognise();
             }

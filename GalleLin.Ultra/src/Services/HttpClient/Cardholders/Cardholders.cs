@@ -263,7 +263,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             {
                 // Cancellation returns a new, empty Cardholder, not the one passed in, so callers
                 // should not read it as saved.
-                return Task.FromResult(new Cardholder() as Cardholder);
+                return Task.FromResult(new Cardholder());
             }
             catch (Exception ex)
             {
