@@ -4,7 +4,7 @@ namespace GalleLin.ServerCommon
     /// A FileSystemWatcher whose Changed is raised once for a file that is written or that appears
     /// (created, copied or moved in): Created is raised as Changed, and the repeats the platform raises
     /// for the same file while it is written (within a second) are dropped. Renamed is the base event.
-    /// Used by 008 (hot folder) and 043 (its settings file); it belongs in 049 ServerCommon.
+    /// Used by CardholdersImport (hot folder) and RaveNotification (its settings file); it belongs in ServerCommon.
     /// </summary>
     public class ModifiedFileSystemWatcher : FileSystemWatcher
     {

@@ -120,7 +120,7 @@ public class Operator : BaseHardwareClass, System.ComponentModel.IDataErrorInfo
         set { Set(ref tFA_Secret_Present, value); }
     }
 
-    // The operator signs in with a second factor (the Operators screen sets it; 016's TFA_Enabled).
+    // The operator signs in with a second factor (the Operators screen sets it; DataProvider.Models' TFA_Enabled).
     private bool useTFA;
     public bool UseTFA
     {
