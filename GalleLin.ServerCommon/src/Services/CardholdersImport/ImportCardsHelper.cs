@@ -700,7 +700,6 @@ internal class ImportCardsHelper : IImportCardsHelper
         int[] fields = new int[] { (int)CardholderField.Card_EncodedCardNumber, (int)CardholderField.Card_FacilityCode };
         var strings = cardFields.Where(c => fields.Contains(c.SystemColumnID)).Select(c => c.UserColumnName);
         var values = strings.Select(k => importRow[k] as string).Where(k => !string.IsNullOrEmpty(k));
-        var s = string.Join(", ", values);
-        return s;
+        return string.Join(", ", values);
     }
 }

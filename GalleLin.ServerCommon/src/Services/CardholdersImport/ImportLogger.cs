@@ -55,7 +55,7 @@ namespace GalleLin.ServerCommon.Services.CardholdersImport
             }
             catch (Exception e)
             {
-                logger.LogError(e, $"{Helpers.GetMethodFullName((object)this, "Write")}(); File Logger can't write message '{message}' to {ImportLogPath}");
+                logger.LogError(e, $"{Helpers.GetMethodFullName(this, "Write")}(); File Logger can't write message '{message}' to {ImportLogPath}");
             }
         }
     }
