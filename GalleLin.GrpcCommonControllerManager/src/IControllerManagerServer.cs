@@ -2,8 +2,8 @@
 namespace GalleLin.ServerCommon.Interfaces
 {
     /// <summary>
-    /// The controller manager as its server (010) and its gRPC client (029) serve it: the commands
-    /// and versions of IControllerManager plus Start/Stop. (Belongs with the other interfaces in 049.)
+    /// The controller manager as its server (GalleLin.Services.ControllerManager) and its gRPC client (GalleLin.GrpcControllerManagerClient) serve it: the commands
+    /// and versions of IControllerManager plus Start/Stop. (Belongs with the other interfaces in GalleLin.ServerCommon.)
     /// </summary>
     public interface IControllerManagerServer : IControllerManager, IStartStop
     {

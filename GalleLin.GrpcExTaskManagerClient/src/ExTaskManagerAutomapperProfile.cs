@@ -9,7 +9,7 @@ using AutoMapper;
 namespace GalleLin.GrpcCommonExTaskManager
 {
     /// <summary>
-    /// Maps of the external-task manager's gRPC messages, used by its service (030) and its client (031):
+    /// Maps of the external-task manager's gRPC messages, used by its service (GalleLin.GrpcExTaskManager) and its client (GalleLin.GrpcExTaskManagerClient):
     /// the controller-manager and hardware-event maps as in RoutingManagerAutomapperProfile, and the task command.
     /// </summary>
     public class ExTaskManagerAutomapperProfile : Profile

@@ -11,7 +11,7 @@ using GalleLin.ServerCommon.Services;
 namespace GalleLin.UltraExTaskManager;
 
 /// <summary>
-/// Main class: the external-task manager's start, modelled on the controller manager's (022).
+/// Main class: the external-task manager's start, modelled on the controller manager's (GalleLin.UltraControllerManager).
 /// </summary>
 public class Program
 {

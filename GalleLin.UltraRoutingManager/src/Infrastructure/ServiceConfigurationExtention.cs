@@ -14,7 +14,7 @@ public static class ServiceConfigurationExtention
 {
     /// <summary>
     /// Registers the two gRPC service classes the server binds, then the mapper, interceptor,
-    /// database contexts, logging and the routing manager (046) they call into.
+    /// database contexts, logging and the routing manager (GalleLin.Services.RoutingManager) they call into.
     /// </summary>
     public static void AddUltraRoutingManagerService(this IServiceCollection serviceCollection, IConfiguration Configuration)
     {

@@ -10,7 +10,7 @@ namespace GalleLin.GrpcRoutingManager;
 
 /// <summary>
 /// gRPC endpoint of the routing manager for commands, companies and versions: each call is handed
-/// to the routing manager's ICommandProcessor (046). Stop stops that processor.
+/// to the routing manager's ICommandProcessor (GalleLin.Services.RoutingManager). Stop stops that processor.
 /// </summary>
 public class CommandProcessor : GalleLin.Grpc.ControllerManager.ControllerManager.ControllerManagerBase
 {

@@ -11,7 +11,7 @@ namespace GalleLin.GrpcRoutingManager;
 
 /// <summary>
 /// gRPC endpoint of the routing manager for hardware events: each call is handed to the
-/// routing manager's IEventProcessor (046). Stop stops that processor.
+/// routing manager's IEventProcessor (GalleLin.Services.RoutingManager). Stop stops that processor.
 /// </summary>
 public class EventProcessor : HardwareEventMessageServiceBase
 {
