@@ -613,7 +613,7 @@ namespace GalleLin.Services.RoutingManager
         ObjectType = ObjectType.MultiCamTemplate,
         SenderID = 0
       };
-      ((Dictionary<CommandMessage.AdditionalParametersEnum, object>)hotCommand.AdditionalParameters)
+      hotCommand.AdditionalParameters
         .Add(CommandMessage.AdditionalParametersEnum.AlarmID, AlarmID);
 
       CommandProcessor.Instance.SendCommandMessage(new[] { hotCommand });

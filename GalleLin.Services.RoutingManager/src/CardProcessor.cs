@@ -78,7 +78,7 @@ namespace GalleLin.Services.RoutingManager
         internal void ResetCardExpirationEventsCache(EventObject fullMessage)
         {
             if (fullMessage.StateValueID.StateID == EventStateIDs.Audit
-                && Convert.ToInt32(fullMessage.StateValueID.ValueID) == 105) // Audit.ValueIDs.TemporaryDisabledCardCleanUp == 105
+                && Convert.ToInt32(fullMessage.StateValueID.ValueID) == (int)EventStateValue.AuditState.ValueIDs.EventsForCardExpirationConfigurationUpdated)
             {
                 expirationEventsCache = null;
             }
