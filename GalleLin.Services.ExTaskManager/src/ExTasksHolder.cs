@@ -502,12 +502,12 @@ public class ExTasksHolder : IExTasksHolderImpl, IModulesHolder
                                         CompanyID = om.CompanyID,
                                         CommandID = om.CommandID,
                                         ObjectID = d1.ObjectID,
-                                        ObjectType = (ObjectType)d1.ObjectTypeID,
+                                        ObjectType = d1.ObjectTypeID,
                                         SenderID = om.SenderID,
                                         GroupType = GlobalHardwareType.Undefined,
                                         Time = om.Time,
-                                        AdditionalParameters = (Dictionary<CommandMessage.AdditionalParametersEnum, object>)om.AdditionalParameters,
-                                        HardwareType = (HardwareType)d1.HardwareTypeID
+                                        AdditionalParameters = om.AdditionalParameters,
+                                        HardwareType = d1.HardwareTypeID
                                     };
                                     smsg.Add(comm);
                                 }
