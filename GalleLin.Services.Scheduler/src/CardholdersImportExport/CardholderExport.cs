@@ -268,7 +268,7 @@ namespace GalleLin.Services.Scheduler.CardholdersImportExport
                     commandCards.WithSqlParam("CardholderID", DbType.Int32, -1);
                     commandAccessLevels.WithSqlParam("CardID", DbType.Int32, -1);
                 }
-                else if (!fields.Any(x => x.SystemColumnID >= 200))
+                else if (!fields.Any(x => x.SystemColumnID >= (int)CardholderField.Card_AccessLevel0))
                 {
                     commandAccessLevels.WithSqlParam("CardID", DbType.Int32, -1);
                 }

@@ -75,7 +75,7 @@ namespace GalleLin.Services.Scheduler.CardholdersImportExport
 
         protected static FieldType GetFieldType(int systemColumnID)
         {
-            if ((systemColumnID >= 200 && systemColumnID < 210) || (systemColumnID >= 256 && systemColumnID < 768))
+            if ((systemColumnID >= (int)CardholderField.Card_AccessLevel0 && systemColumnID < 210) || (systemColumnID >= (int)CardholderField.Card_ActivationDateAccessLevel0 && systemColumnID < 768))
             {
                 return FieldType.AccessLevel;
             }
@@ -181,9 +181,9 @@ namespace GalleLin.Services.Scheduler.CardholdersImportExport
                     var level = levelCard.AccessLevels.FirstOrDefault(x => x.AccessLevelNameID == (accessLevelField & 0xFF) && x.TenantID == tenantID);
                     if (level == null)
                         return null;
-                    if (accessLevelField < 256)
+                    if (accessLevelField < (int)CardholderField.Card_ActivationDateAccessLevel0)
                         return level.AccessLevelID.ToString();
-                    return Text(accessLevelField < 512 ? level.ActivationTime : level.ExpirationTime);
+                    return Text(accessLevelField < (int)CardholderField.Card_ExpirationDateAccessLevel0 ? level.ActivationTime : level.ExpirationTime);
                 case FieldType.CustomField:
                     return cardholder.CustomFields.GetValueOrDefault(field.SystemColumnID);
                 default:
