@@ -57,9 +57,7 @@ public class GrpcServer : IHostedService
 
         var certificatePair = new KeyCertificatePair(cert, key);
 
-        var serverCredentials = new SslServerCredentials(new[] { certificatePair });
-
-        return serverCredentials;
+        return new SslServerCredentials(new[] { certificatePair });
     }
 
     public Task StartAsync(CancellationToken cancellationToken)

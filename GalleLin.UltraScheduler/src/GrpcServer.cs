@@ -206,8 +206,7 @@ public class GrpcServer : IHostedService, IDisposable
 		var serverCertificateKey = ResourceHelper.GetResource(typeof(GrpcServer).Namespace!, "cert.server.key");
 		var keyCertificatePair = new KeyCertificatePair(serverCertificate, serverCertificateKey);
 
-		var sslServerCredentials = new SslServerCredentials(new[] { keyCertificatePair });
-		return sslServerCredentials;
+		return new SslServerCredentials(new[] { keyCertificatePair });
 	}
 	#region IDisposable Support
 	private bool isDisposed;
