@@ -1,5 +1,5 @@
 // Stand-in for _2NPBX.Common (the 2N PBX common library): the body of the PBX server's
-// POST synchronize, as 035 Intercom2N fills it: the company and its extensions.
+// POST synchronize, as GalleLin.ExTasks.Intercom2N fills it: the company and its extensions.
 namespace _2NPBX.Common
 {
     public class SynchronizeRequest

@@ -1,5 +1,5 @@
 // Stands in for the vendor's door service router (DSR) on loopback: serves /dsr/Management and
-// /dsr/AccessControl as SOAP 1.2 with WS-Addressing (the WSHttpBinding 004's clients use, no
+// /dsr/AccessControl as SOAP 1.2 with WS-Addressing (the WSHttpBinding GalleLin.AssaAbloyWrapper's clients use, no
 // security) through SoapCore, knows a fixed list of access points, records every call it answers,
 // and calls the callback services registered with it (DsrCallbackInterface: newEvent, notifyUpdated)
 // with a WCF client, as the DSR does. What a download sends (users, authorizations, schedules, day

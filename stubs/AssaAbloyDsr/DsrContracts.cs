@@ -1,6 +1,6 @@
 // Stands in for the DSR's service side of its two SOAP contracts (Management, AccessControl): only the
-// operations the stand-in answers (those 003's start, door commands and downloads call), with the
-// actions and message contracts of 004's generated clients, so a request from
+// operations the stand-in answers (those GalleLin.Communicators.AssaAbloyCommunicator's start, door commands and downloads call), with the
+// actions and message contracts of GalleLin.AssaAbloyWrapper's generated clients, so a request from
 // ManagementInterfaceClient / AccessControlInterfaceClient lands on them.
 using System.ServiceModel;
 using Management = GalleLin.AssaAbloyWrapper.Management;

@@ -1,5 +1,5 @@
 // Stand-in for the Dahua NetSDK C# wrapper (NetSDKCS.NETClient and its delegates): the calls
-// 013 DahuaHelper makes. As the SDK, it keeps the sessions, subscriptions and file transfers by
+// GalleLin.ExTasks.Dahua.DahuaHelper makes. As the SDK, it keeps the sessions, subscriptions and file transfers by
 // handle and passes each call to the camera (DahuaNetSDK.TrafficCamera) at the address logged in
 // to; GetLastError tells why the last call failed.
 using DahuaNetSDK;

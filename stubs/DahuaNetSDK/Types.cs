@@ -1,4 +1,4 @@
-// Stand-in for the Dahua NetSDK C# wrapper's enums and structs that 013 DahuaHelper uses (only the
+// Stand-in for the Dahua NetSDK C# wrapper's enums and structs that GalleLin.ExTasks.Dahua.DahuaHelper uses (only the
 // members it reads or sets); the event structs are laid out for marshalling, as the SDK hands them
 // over as pointers.
 using System.Runtime.InteropServices;

@@ -1,7 +1,7 @@
 // Stands in for a DCD controller (site) reached by the driver in TcpHostToController mode: it
 // listens on loopback, reads each request frame (STX ... checksum ETX, data characters with the
 // high bit set, device commands passed through inside MSOM6/SOH ... EOT), records it, and answers
-// as 017's Driver/ChannelObject2.cs and AnswerPacket.cs expect: an ACK byte to every request, and
+// as GalleLin.Communicators.DcdCommunicator's Driver/ChannelObject2.cs and AnswerPacket.cs expect: an ACK byte to every request, and
 // to the first history request (215/237/232) one MSOM9 answer holding one 30-byte history record.
 using System;
 using System.Collections.Concurrent;

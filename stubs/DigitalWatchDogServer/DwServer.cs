@@ -1,4 +1,4 @@
-// Stand-in for a Digital Watchdog (DW Spectrum) media server's REST API as 018 DigitalWatchDogCCTV
+// Stand-in for a Digital Watchdog (DW Spectrum) media server's REST API as GalleLin.ExTasks.DigitalWatchDogCCTV
 // calls it: an HTTP server on loopback with one account, asking for HTTP Digest (MD5, qop=auth) as
 // the server does, answering /api/getTime from its time zone and clock, and /ec2/getCamerasEx from
 // the cameras it holds.

@@ -1,4 +1,4 @@
-// Stands in for the FENRIVEX mobile cloud: the outside service that 047's FENRIVEXClient joins
+// Stands in for the FENRIVEX mobile cloud: the outside service that GalleLin.Services.Scheduler's FENRIVEXClient joins
 // (SignalR hub at /ultra?token=..., the transport the shipped settings select) and whose REST
 // routes FENRIVEXActions call (api/CardSynchronize, api/CompanySynchronization, api/Cards,
 // api/Doors, api/LiveView, api/VisitorCreateStatus/...). A Kestrel app on loopback (a free port).

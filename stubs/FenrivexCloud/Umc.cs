@@ -1,5 +1,5 @@
-// Stands in for the FENRIVEX cloud's gRPC UMC service (064 FENRIVEX.proto, /UMC.FENRIVEX/Connect) that
-// 047's FENRIVEXClientGrpc joins when Ultra:FENRIVEX:UseGrpc is set: the company writes Connect2 (its
+// Stands in for the FENRIVEX cloud's gRPC UMC service (FENRIVEX's FENRIVEX.proto, /UMC.FENRIVEX/Connect) that
+// GalleLin.Services.Scheduler's FENRIVEXClientGrpc joins when Ultra:FENRIVEX:UseGrpc is set: the company writes Connect2 (its
 // token and connection ID), the cloud answers Connected for a token it knows (Shutdown ID 1,
 // CompanyTokenNotFound, for any other) and then pushes the requests a test hands Cloud.Push on that
 // stream, each carrying the stream's connection ID. Pings are read and dropped. The companies send

@@ -1,5 +1,5 @@
 // Stands in for the FluentScheduler package (with the calendar members the scheduler calls:
-// StartDate/EndDate/TimeZone, OnWeek, EveryHour/EveryMinutes windows). Only the members 047 calls;
+// StartDate/EndDate/TimeZone, OnWeek, EveryHour/EveryMinutes windows). Only the members GalleLin.Services.Scheduler calls;
 // jobs run for real: a one-second timer starts each due job on the thread pool.
 using System;
 using System.Collections.Generic;

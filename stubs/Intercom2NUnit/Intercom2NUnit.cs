@@ -1,6 +1,6 @@
-// Stands in for a 2N intercom unit and the 2N PBX server, as 035 Intercom2N (_2NHelper, IntercomAction,
+// Stands in for a 2N intercom unit and the 2N PBX server, as GalleLin.ExTasks.Intercom2N (_2NHelper, IntercomAction,
 // SendDataToPBX) calls them: HTTPS on loopback with this project's localhost certificate, sent with its CA
-// (the CA 035 finds in the chain), client certificates taken and checked against the same root.
+// (the CA GalleLin.ExTasks.Intercom2N finds in the chain), client certificates taken and checked against the same root.
 // Unit (HTTP API, Basic authentication but for system/info): GET /api/system/info, /api/camera/caps,
 // /api/config (the configuration XML, each directory user with a Uuid), PUT /api/config (form part blob-cfg),
 // GET /api/log/subscribe, /api/log/pull (waits up to timeout s for events), /api/log/unsubscribe.

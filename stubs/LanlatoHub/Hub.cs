@@ -1,10 +1,10 @@
 // Stands in for an ACU hub on the network: connects to the Lanlato communicator over TLS on loopback
 // (server certificate not checked), says hello, announces its one lock (device group) and sends a
 // status request (the server answers it after handling the announcement), then answers
-// what 002's ClientHolder asks: a door opening command gets a door opening result followed by one
+// what GalleLin.Communicators.LanlatoCommunicator's ClientHolder asks: a door opening command gets a door opening result followed by one
 // door state notification (OPEN); a device list command gets its devices (itself as the gateway and
 // its locks, each a 12-byte device id holding the device group id). Every PDU received is recorded
-// as 001's PDU.ReadPDU returns it.
+// as PelvoMex's PDU.ReadPDU returns it.
 using System.Collections.Concurrent;
 using System.Net.Security;
 using System.Net.Sockets;

@@ -1,5 +1,5 @@
 // Stands in for the hub side of the ACU protocol: the PDUs an ACU hub sends to the server, built with
-// 001's PDU framing (length prefix, PDU ID, UINTVAR-prefixed IDs) in the layout 001's PDUFactory
+// PelvoMex's PDU framing (length prefix, PDU ID, UINTVAR-prefixed IDs) in the layout PelvoMex's PDUFactory
 // reads them (_ReadHelloRequest, _ReadDeviceGroupInfoNotification, _ReadDoorOpeningResult,
 // _ReadDoorState, _ReadGetDeviceListResult).
 using System.Text;

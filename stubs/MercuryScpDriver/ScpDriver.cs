@@ -1,4 +1,4 @@
-// Stand-in for the Mercury SCP driver library that the Mercury communicator (037) drives through its
+// Stand-in for the Mercury SCP driver library that the Mercury communicator (GalleLin.Communicators.MercuryCommunicator) drives through its
 // Driver class. No controller is attached: the stand-in keeps, per SCP, what the commands it was sent
 // set up (channel, attachment, time offset, card database, reader modes, relays) and answers as the
 // controller would: a connected SCP reports its communication status, acknowledges each command with

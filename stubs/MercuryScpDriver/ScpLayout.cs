@@ -1,5 +1,5 @@
 // Stand-in for the record layout of the Mercury SCP driver (its C header): the command and reply codes
-// and the byte offsets of the fields the stand-in reads or writes. The communicator (037, ScpStructs.cs
+// and the byte offsets of the fields the stand-in reads or writes. The communicator (GalleLin.Communicators.MercuryCommunicator, ScpStructs.cs
 // and ScpEnums.cs) lays its records out the same way.
 namespace MercuryScpDriver
 {

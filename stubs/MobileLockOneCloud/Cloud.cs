@@ -1,11 +1,11 @@
-// Stands in for the MobileLockOne cloud: the lock vendor's REST service that 040's client
+// Stands in for the MobileLockOne cloud: the lock vendor's REST service that GalleLin.Communicators.MobileLockOneCommon's client
 // (MobileLockOneClient and its services) calls. A Kestrel minimal app on loopback (a free port)
 // serves the routes the client uses, reading the parameters from the query string as the client
 // sends them (GET for reads, POST with an empty body for changes). It keeps one client
 // application's state: its registered users and their tokens, the gateways and locks, and the
 // locks' eKeys, IC cards, passcodes and records, and answers from it. A refusal is an
-// errcode/errmsg pair with HTTP 200, with the codes 040's ErrorCode names; eKey states are the
-// numeric strings 040's KeyStatus reads. No outside host is called.
+// errcode/errmsg pair with HTTP 200, with the codes GalleLin.Communicators.MobileLockOneCommon's ErrorCode names; eKey states are the
+// numeric strings GalleLin.Communicators.MobileLockOneCommon's KeyStatus reads. No outside host is called.
 using System.Collections.Concurrent;
 using System.Security.Cryptography;
 using System.Text;

@@ -1,5 +1,5 @@
 // Stands in for the push-notification server (an outside server) that the routing manager's push client
-// (stubs/GrpcPushNotificationsClient, used by 046 PushItem) calls: one gRPC server on loopback (plain
+// (stubs/GrpcPushNotificationsClient, used by GalleLin.Services.RoutingManager's PushItem) calls: one gRPC server on loopback (plain
 // HTTP/2, so the setting Ultra:ServicesConfiguration:PushNotifications carries an http:// address) serving
 // PushNotificationsService.SendNotification. It records each push it gets, with its device token, and
 // answers it as delivered; a push without a device token is answered with an error.

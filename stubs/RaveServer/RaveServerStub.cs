@@ -1,4 +1,4 @@
-// Stands in for a Rave server (mass notification) as the RaveNotification ExTask (043) reaches it:
+// Stands in for a Rave server (mass notification) as the RaveNotification ExTask (GalleLin.ExTasks.RaveNotification) reaches it:
 // an HTTP listener on loopback taking the POSTed notification (the event's XML template, sent as
 // text with Basic credentials) at any path under its address, answering 200 with an empty body, and
 // keeping each request it got.

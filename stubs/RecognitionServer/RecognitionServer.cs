@@ -1,5 +1,5 @@
-// Stands in for the recognition servers (face recognition, 021; licence-plate recognition, 036) that
-// the MellaTor ExTask (038) connects to: one gRPC server on loopback (plain HTTP/2, so the module's
+// Stands in for the recognition servers (face recognition, RALNERIX.FaceRecognitionCommon; licence-plate recognition, Ultra.LPRRecognitionCommon.Notification) that
+// the MellaTor ExTask (GalleLin.ExTasks.MellaTor) connects to: one gRPC server on loopback (plain HTTP/2, so the module's
 // setting carries an http:// address) serving both NotificationService.Connect streams. It records
 // the Connect message of each stream (collection name / unique company name) and pushes the
 // notifications a test asks for to every stream that has connected.

@@ -1,4 +1,4 @@
-// Stands in for a Tableau Server's REST API (version 3.23) as 050 Tableau (TableauHelper) calls it: HTTPS on
+// Stands in for a Tableau Server's REST API (version 3.23) as GalleLin.ExTasks.Tableau (TableauHelper) calls it: HTTPS on
 // loopback with this project's localhost certificate (sent with its CA). One site, one user, one project.
 // POST auth/signin (JSON credentials; answers token, site id, user id), POST auth/signout, GET
 // sites/{site}/projects, POST sites/{site}/fileUploads (opens an upload session), PUT

@@ -5,7 +5,7 @@ using GalleLin.ExTasks.DahuaCommon.Models;
 namespace GalleLin.ExTasks.DahuaServerCommon;
 
 /// <summary>
-/// One camera's link, as 012 DahuaCameraService loads it from submodules/DahuaHelper.dll
+/// One camera's link, as GalleLin.ExTasks.Dahua's DahuaCameraService loads it from submodules/DahuaHelper.dll
 /// (CameraHelper): start and stop, a credential check, the connection state and a plate-list upload.
 /// </summary>
 public interface ICameraHelper

@@ -4,7 +4,7 @@ using static GalleLin.Common.EventStateValue.DahuaCamera;
 namespace GalleLin.ExTasks.DahuaServerCommon;
 
 /// <summary>
-/// What a camera helper calls back on the module (012 DahuaCameraService): its events, and the end
+/// What a camera helper calls back on the module (GalleLin.ExTasks.Dahua's DahuaCameraService): its events, and the end
 /// of a plate-list upload.
 /// </summary>
 public interface ICameraService

@@ -219,7 +219,7 @@ public enum RecordTypeFromLock : byte
     [Description("Wireless Key Fob")] WirelessKeyFob = 55,
     [Description("Wireless Key Pad")] WirelessKeyPad = 56,
     [Description("CPU Card Unlock Failed")] CPUCardUnlockFailed = 74,
-    // Named by the scheduler's FENRIVEX lock-record handling (047 FENRIVEXActions._NormalizeEvent);
+    // Named by the scheduler's FENRIVEX lock-record handling (GalleLin.Services.Scheduler's FENRIVEXActions._NormalizeEvent);
     // no file gives their codes.
     OpenLock_SetPassword,
     OpenLock_ResetPassword,
