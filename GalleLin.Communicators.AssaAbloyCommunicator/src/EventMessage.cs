@@ -104,7 +104,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             {
                 // Cloning keeps the template untouched; setting fields on _defEvent directly would
                 // leak them into later events.
-                var evnt = (HardwareEventMessage) _defEvent.Clone();
+                var evnt = _defEvent.Clone();
                 evnt.ObjectID = _dsr.ID;
                 // The communication status is converted through Util.ToMillenium before being
                 // wrapped, unlike the other state values, which are passed straight in.
@@ -121,7 +121,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             /// </summary>
             public void Send(CommandMessage cmd, EventStateValue.AssaAbloyController.DownloadStatus.ValueIDs status, string detail="", string name = "")
             {
-                var evnt = (HardwareEventMessage) _defEvent.Clone();
+                var evnt = _defEvent.Clone();
                 evnt.ObjectID    = _dsr.ID;
                 evnt.StateValueID = new EventStateValue.AssaAbloyController.DownloadStatus(status);
                 evnt.ParentInfo   = string.Format("{0}:{1}", (int)ObjectType.AssaAbloyController, _dsr.ID);
@@ -194,7 +194,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
 
             public void Send(int id, Common.EventStateValue.AssaAbloyReader.CommunicationStatus.ValueIDs status, string detail="")
             {
-                var evnt          = (HardwareEventMessage) _defEvent.Clone();
+                var evnt          = _defEvent.Clone();
                 evnt.ObjectID     = id;
                 evnt.StateValueID = new Common.EventStateValue.AssaAbloyReader.CommunicationStatus(status);
                 evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, _dsr.ID, (int)ObjectType.AssaAbloyReader, id);
@@ -207,7 +207,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
 
             public void Send(int id, Common.EventStateValue.AssaAbloyReader.SynchronizationStatus.ValueIDs status, string detail="")
             {
-                var evnt          = (HardwareEventMessage) _defEvent.Clone();
+                var evnt          = _defEvent.Clone();
                 evnt.ObjectID     = id;
                 evnt.StateValueID = new Common.EventStateValue.AssaAbloyReader.SynchronizationStatus(status);
                 evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, _dsr.ID, (int)ObjectType.AssaAbloyReader, id);
@@ -222,7 +222,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             /// </summary>
             public void Send(int id, CommandMessage cmd, Common.EventStateValue.AssaAbloyReader.ControlStatus.ValueIDs status, string detail = "")
             {
-                var evnt = (HardwareEventMessage)_defEvent.Clone();
+                var evnt = _defEvent.Clone();
                 evnt.ObjectID = id;
                 evnt.StateValueID = new Common.EventStateValue.AssaAbloyReader.ControlStatus(status);
                 evnt.ParentInfo = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, _dsr.ID, (int)ObjectType.AssaAbloyReader, id);
@@ -260,7 +260,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             /// </summary>
             public void Send(int id, CommandMessage cmd, Common.EventStateValue.AssaAbloyDoor.ControlStatus.ValueIDs status, string detail = "")
             {
-                var evnt = (HardwareEventMessage)_defEvent.Clone();
+                var evnt = _defEvent.Clone();
                 evnt.ObjectID = id;
                 evnt.StateValueID = new Common.EventStateValue.AssaAbloyDoor.ControlStatus(status);
                 evnt.ParentInfo = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, _dsr.ID, (int)ObjectType.AssaAbloyDoor, id);
@@ -273,7 +273,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
 
             public void Send(int id, LockStatus.ValueIDs status, string detail="")
             {
-                var evnt          = (HardwareEventMessage) _defEvent.Clone();
+                var evnt          = _defEvent.Clone();
                 evnt.ObjectID     = id;
                 evnt.StateValueID = new LockStatus(status);
                 evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, _dsr.ID, (int)ObjectType.AssaAbloyDoor, id);
@@ -284,7 +284,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             
             public void Send(int id, ContactStatus.ValueIDs status, string detail="")
             {
-                var evnt          = (HardwareEventMessage) _defEvent.Clone();
+                var evnt          = _defEvent.Clone();
                 evnt.ObjectID     = id;
                 evnt.StateValueID = new ContactStatus(status);
                 evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, _dsr.ID, (int)ObjectType.AssaAbloyDoor, id);
@@ -299,7 +299,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             /// </summary>
             public void Send(int id, BatteryStatus status, DateTime dtTime, string detail="")
             {
-                var evnt          = (HardwareEventMessage) _defEvent.Clone();
+                var evnt          = _defEvent.Clone();
                 evnt.ObjectID     = id;
                 evnt.StateValueID = status;
                 evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, _dsr.ID, (int)ObjectType.AssaAbloyDoor, id);
@@ -313,7 +313,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             /// </summary>
             public void Send(int id, SecurityMode status, DateTime dtTime, string detail="")
             {
-                var evnt          = (HardwareEventMessage) _defEvent.Clone();
+                var evnt          = _defEvent.Clone();
                 evnt.ObjectID     = id;
                 evnt.StateValueID = status;
                 evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, _dsr.ID, (int)ObjectType.AssaAbloyDoor, id);
@@ -328,7 +328,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             /// </summary>
             public void Send(int id, int cardholderID, Common.EventStateValue.AssaAbloyDoor.AccessStatus status, DateTime dtTime, string detail="")
             {
-                var evnt          = (HardwareEventMessage) _defEvent.Clone();
+                var evnt          = _defEvent.Clone();
                 evnt.ObjectID     = id;
                 if(cardholderID > 0)
                 {
@@ -369,7 +369,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             /// </summary>
             public void Send(int cardholderID, int doorID, Common.EventStateValue.Cardholder.AccessStatus status, DateTime dtTime, string detail="")
             {
-                var evnt          = (HardwareEventMessage) _defEvent.Clone();
+                var evnt          = _defEvent.Clone();
                 evnt.ObjectID     = cardholderID;
                 evnt.OriginID     = doorID;
                 evnt.OriginTypeID = ObjectType.AssaAbloyDoor;

@@ -156,13 +156,13 @@ namespace GalleLin.Communicators.DcdCommunicator
         protected Task Clear(CommandMessageEx cmndMsg)
         {
             var cmnd = new SITEDCLEARUSERS();
-            cmnd.wSiteNumber = (ushort)controllerObject.Config.Address;
+            cmnd.wSiteNumber = controllerObject.Config.Address;
             return cmndMsg.SendPacket(cmnd, cmndMsg.Priority);
         }
         protected Task Clear(CommandMessageEx cmndMsg, int objectID, ObjectType objectType)
         {
             var cmnd = new CLEARAPOINTUSERS();
-            cmnd.wSiteNumber = (ushort)controllerObject.Config.Address;
+            cmnd.wSiteNumber = controllerObject.Config.Address;
             cmnd.bDeviceNumber = (byte)deviceMap.iAccess2Millennium(objectID, cmndMsg.ObjectType);
             return cmndMsg.SendPacket(cmnd, cmndMsg.Priority);
         }
@@ -363,7 +363,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                                 if (!commands.TryGetValue(key, out SITEDUPDATEUSER command))
                                 {
                                     command = new SITEDUPDATEUSER();
-                                    command.wSiteNumber = (ushort)controllerObject.Config.Address;
+                                    command.wSiteNumber = controllerObject.Config.Address;
                                     command.suc.FullCardNumber = FullCardNumber;
                                     command.suc.CardNumber = CardNumber;
                                     command.suc.Facility = Facility;

@@ -391,7 +391,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                 if (progress > sendProgress)
                 {
                     sendProgress = progress;
-                    HardwareEventMessage progressEvent = (HardwareEventMessage)cmndMsg.eventMessage.Clone();
+                    HardwareEventMessage progressEvent = cmndMsg.eventMessage.Clone();
                     progressEvent.AdditionalInfo = sendProgress + "%";
                     progressEvent.Time = DateTime.Now;
                     progressEvent.SendEvent();

@@ -303,7 +303,7 @@ namespace GalleLin.Communicators.DcdCommunicator {
 
             // Record the status information in a structure for Distributor
 
-            status.wSiteNumber = (ushort) answer.GetSite((byte) DeviceStatusPacketHead.SITE);
+            status.wSiteNumber = answer.GetSite((byte) DeviceStatusPacketHead.SITE);
             ProtocolChar deviceType = answer.GetProtocolChar((byte) DeviceStatusPacketHead.SOM37);
             status.bDeviceNumber = (byte) answer.GetBoard((byte) DeviceStatusPacketHead.NNN);
             // Checking site, answer type and board echo guards against decoding an answer meant

@@ -355,7 +355,7 @@ namespace GalleLin.Communicators.DcdCommunicator
       {
          DEVICEEVENTS cmd = new DEVICEEVENTS(controllerObject);
          cmd.wSiteNumber = controllerObject.Config.Address;
-         cmd.bDeviceNumber = (byte)doorRow.Address;
+         cmd.bDeviceNumber = doorRow.Address;
          cmd.bAntipassbackMode = doorRow.AntiPassbackMode;
          cmd.bAntipassbackTimeoutMinutes = doorRow.ExitDoorMinutes;
 
@@ -405,7 +405,7 @@ namespace GalleLin.Communicators.DcdCommunicator
       {
          SENDACCESSPOINTRELAYS cmd = new SENDACCESSPOINTRELAYS(controllerObject);
          cmd.wSiteNumber = controllerObject.Config.Address;
-         cmd.bAccessPointNumber = (byte)doorRow.Address;
+         cmd.bAccessPointNumber = doorRow.Address;
          cmd.bElevatorRelay = false;
 
          // The status stays NoEvent for ToggleOn and ToggleOff, so the toggle status is written
@@ -420,7 +420,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                {
                   status = ToggleStatus.ValueIDs.Regular;
                }
-               cmd.bTimezone1 = (byte)timePeriodMap.TimePeroidID2HardwareID(doorRow.FirstRelayActivationTimePeriod);
+               cmd.bTimezone1 = timePeriodMap.TimePeroidID2HardwareID(doorRow.FirstRelayActivationTimePeriod);
                cmd.bMode1 = doorRow.FirstRelayMode;
                break;
             case LockdownMode.On:
@@ -452,20 +452,20 @@ namespace GalleLin.Communicators.DcdCommunicator
                break;
             case LockdownMode.ToggleOn:
                cmd.bMode1 = FirstRelayMode.ToggleOn;
-               cmd.bTimezone1 = (byte)timePeriodMap.TimePeroidID2HardwareID(doorRow.ToggleTimePeriod);
+               cmd.bTimezone1 = timePeriodMap.TimePeroidID2HardwareID(doorRow.ToggleTimePeriod);
                break;
             default:
                break;
          }
 
-         cmd.bTime1 = (byte)doorRow.FirstRelayActiveSeconds;
+         cmd.bTime1 = doorRow.FirstRelayActiveSeconds;
 
-         cmd.bTimezone2 = (byte)timePeriodMap.TimePeroidID2HardwareID(doorRow.SecondRelayActivationTimePeriod);
-         cmd.bMode2 = (SecondRelayMode)doorRow.SecondRelayMode;
-         cmd.bTime2 = (byte)doorRow.SecondRelayActiveSeconds;
+         cmd.bTimezone2 = timePeriodMap.TimePeroidID2HardwareID(doorRow.SecondRelayActivationTimePeriod);
+         cmd.bMode2 = doorRow.SecondRelayMode;
+         cmd.bTime2 = doorRow.SecondRelayActiveSeconds;
          if (doorRow.SendRequestToExit)
          {
-            cmd.bTimezoneREXHistory = (byte)timePeriodMap.TimePeroidID2HardwareID(doorRow.SendRequestToExitTimePeriod);
+            cmd.bTimezoneREXHistory = timePeriodMap.TimePeroidID2HardwareID(doorRow.SendRequestToExitTimePeriod);
          }
          else
          {
@@ -708,7 +708,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                {
                   // The access event is sent on a copy with object and origin swapped, so the
                   // event names the cardholder as the object and the door as the origin.
-                  HardwareEventMessage em = (HardwareEventMessage)cmndMsg.eventMessage.Clone();
+                  HardwareEventMessage em = cmndMsg.eventMessage.Clone();
                   em.ObjectID = em.OriginID;
                   em.ObjectTypeID = em.OriginTypeID;
                   em.OriginID = cmndMsg.ObjectID;
@@ -744,7 +744,7 @@ namespace GalleLin.Communicators.DcdCommunicator
          }
          // Access time periods are checked in controller time, not server local time.
          DateTime controllerTime = controllerObject.LocalTimeToControllerTime(cmndMsg.Time);
-         if ((await sqlAccess.Cards_GetAclTimePeriodListAsync((int)cardRow.ID,
+         if ((await sqlAccess.Cards_GetAclTimePeriodListAsync(cardRow.ID,
             cmndMsg.ObjectID, cmndMsg.ObjectType, cmndMsg.HardwareType, AccessLevelObjectType.Door, controllerTime))
             .Where(row => DcdCommunicator.Instance.TimePeriodManager.IsActive(
                row, cmndMsg.HardwareType, controllerTime, controllerObject.Config.TenantID)).Any())

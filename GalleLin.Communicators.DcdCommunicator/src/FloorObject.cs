@@ -253,7 +253,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                         // The granted event is a copy with object and origin swapped, so it names
                         // the cardholder as object and the floor as origin. It is sent only after
                         // RemoteUnlock returns; if the unlock throws, no granted event is raised.
-                        var em = (HardwareEventMessage)cmndMsg.eventMessage.Clone();
+                        var em = cmndMsg.eventMessage.Clone();
                         em.ObjectID = em.OriginID;
                         em.ObjectTypeID = em.OriginTypeID;
                         em.OriginID = cmndMsg.ObjectID;
@@ -319,7 +319,7 @@ namespace GalleLin.Communicators.DcdCommunicator
         private async Task RemoteUnlock()
         {
             REMOTEUNLOCK cmd = new REMOTEUNLOCK();
-            cmd.wSiteNumber = (ushort)controllerObject.Config.Address;
+            cmd.wSiteNumber = controllerObject.Config.Address;
             cmd.bDeviceNumber = (byte)deviceMap.iAccess2Millennium(cmndMsg.ObjectID, ObjectType.DCDFloor);
             DeviceMapItem owner = deviceMap.GetOwnerItemByObjectId(cmndMsg.ObjectID, ObjectType.DCDFloor);
             // A negative mapped number for the owning ECU means it is disabled. The command is
@@ -333,7 +333,7 @@ namespace GalleLin.Communicators.DcdCommunicator
         private async Task SetOverride(OVERRIDE.OverrideMode Mode, byte Hours)
         {
             OVERRIDE cmd = new OVERRIDE();
-            cmd.wSiteNumber = (ushort)controllerObject.Config.Address;
+            cmd.wSiteNumber = controllerObject.Config.Address;
             cmd.bDeviceNumber = (byte)deviceMap.iAccess2Millennium(cmndMsg.ObjectID, ObjectType.DCDFloor);
             cmd.bMode = Mode;
             cmd.bHours = Hours;
@@ -361,7 +361,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             {
                 // Removed floors get their relay settings cleared on the controller.
                 SENDACCESSPOINTRELAYS relayCmd = new SENDACCESSPOINTRELAYS(controllerObject);
-                relayCmd.wSiteNumber = (ushort)controllerObject.Config.Address;
+                relayCmd.wSiteNumber = controllerObject.Config.Address;
                 // The removed floor's relay, from its map row: iAccess2Millennium finds no removed item.
                 relayCmd.bAccessPointNumber = (byte)controllerObject.EcuMap.GetFloorAddress(floor.OwnerAddress, floor.DeviceAddress);
                 relayCmd.bTimezone1 = 0xff;

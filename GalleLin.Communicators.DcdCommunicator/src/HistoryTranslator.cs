@@ -298,7 +298,7 @@ namespace GalleLin.Communicators.DcdCommunicator
             em.TimeOffset = controllerObject.GetTimeOffset(em.Time);
             em.Tenants = new List<int>() { controllerObject.Config.TenantID };
             em.StateValueID = mapItem.StateValueID;
-            em.ObjectTypeID = (ObjectType)mapItem.TypeID;
+            em.ObjectTypeID = mapItem.TypeID;
             // An address of -1 means the map item keeps the device reported by the controller. Any
             // other value redirects the event to that device and type.
             if (mapItem.Address != -1)
@@ -342,7 +342,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                 // with a nonzero ajar time. First() throws if the door has no alarm row, and the
                 // drain loop then logs and drops the event.
                 var dd = (await sqlAccess.DCDDoorAlarms_GetListAsync(ObjectID)).First();
-                if (((AlarmPointMode)dd.AlarmPointMode == AlarmPointMode.Ajar) && (dd.AjarTime != 0))
+                if ((dd.AlarmPointMode == AlarmPointMode.Ajar) && (dd.AjarTime != 0))
                 {
                     em.StateValueID = mapItem.AlternativeStateValueID;
                 }
@@ -742,7 +742,7 @@ namespace GalleLin.Communicators.DcdCommunicator
                 if (!DoorCardFormatsCache.TryGetValue(objectTypeID, out cardFormats))
                 {
                     IList<DCDCardFormatByDevice> CardFmt = null;
-                    if (ObjectType.DCDDoor == (ObjectType)TypeID)
+                    if (ObjectType.DCDDoor == TypeID)
                     {
                         CardFmt = await sqlAccess.DCDCardFormats_GetListByDoorIDAsync(ObjectID);
                     }

@@ -37,7 +37,7 @@ namespace GalleLin.Communicators.LanlatoCommunicator
             foreach (GalleLin.DataProvider.Models.MillenniumNet.TimePeriodItemDay row in timePeriodDaySet
 				.Where(day => day.TimePeriodItemID == ID))
             {
-                switch ((GalleLin.Common.DayOfWeek)row.DayTypeID)
+                switch (row.DayTypeID)
                 {
                     case GalleLin.Common.DayOfWeek.AllDays:
                         foreach (System.DayOfWeek day in System.Enum.GetValues(typeof(System.DayOfWeek)))

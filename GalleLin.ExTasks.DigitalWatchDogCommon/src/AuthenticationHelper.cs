@@ -43,9 +43,7 @@ namespace  GalleLin.ExTasks.DigitalWatchDogCommon
 
             var ret64 = hex3.ToString();
             // The nonce travels in clear inside the token next to the digest.
-            var fin = base64($"{userName}:{nonce}:{ret64}");
-
-            return fin;
+            return base64($"{userName}:{nonce}:{ret64}");
 
         }
 

@@ -31,7 +31,7 @@ public class HttpClientFactoryConfigurator : IHttpClientFactoryConfigurator
       // Credentials apply only to requests under the base address and only for the Basic scheme.
       NetworkCredential credential = new NetworkCredential(settings.Login, settings.Password);
       CredentialCache credentialCache = new CredentialCache();
-      ((CredentialCache) credentialCache).Add(baseAddress, "Basic", credential);
+      credentialCache.Add(baseAddress, "Basic", credential);
       HttpClientHandler httpClientHandler = new HttpClientHandler();
       httpClientHandler.Credentials = (ICredentials)credentialCache;
       httpClientHandler.UseProxy = false;

@@ -224,7 +224,7 @@ namespace GalleLin.Communicators.DcdCommunicator.Driver
                     debugInfo.AppendFormat("{0}", (char)b);
 
                 // Raw bytes go in unchanged, without the high bit.
-                buildBuffer.Add(((byte)(b)));
+                buildBuffer.Add(b);
             }
 
             debugInfo.Append(") ");

@@ -587,8 +587,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
 			{
 				var eKys = await MobileLockOneCommunicator.Instance.ClientManager.ReadAllPages<LockEKey>(async (cm, pageNo, pageSize) =>
 				{
-					var r = await cm.Client.Ekeys.GetLockEKeys(cm.Token, lockId, pageNo, pageSize);
-					return r;
+					return await cm.Client.Ekeys.GetLockEKeys(cm.Token, lockId, pageNo, pageSize);
 				}, async (e) =>
 				{
 					CommonLog.Instance.WriteError($"LockID:{lockId} - Getting eKyes failed: {e.errcode} - {e.errmsg}");

@@ -110,7 +110,7 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
       {
         try
         {
-          CompanyLog.Instance.Log.Information((string)string.Format("Process command {0}", (object)cmd));
+          CompanyLog.Instance.Log.Information(string.Format("Process command {0}", (object)cmd));
           lock (this._CommandQueue)
           {
             this._CommandQueue.Enqueue(cmd);
@@ -221,11 +221,11 @@ namespace GalleLin.Communicators.MobileLockOneCommunicator
           this.DeviceMap.RemoveLock(cmd.ObjectID);
           break;
         case HardwareCommands.Download:
-          CompanyLog.Instance.Log.Information((string) string.Format("FullDownload command received (lockId: {0})", (object) cmd.ObjectID));
+          CompanyLog.Instance.Log.Information(string.Format("FullDownload command received (lockId: {0})", (object) cmd.ObjectID));
           this._LockCommandProcessor.FullDownload(cmd.ObjectID, cmd, true).ConfigureAwait(false);
           break;
         case HardwareCommands.Door_Unlock:
-          CompanyLog.Instance.Log.Information((string)string.Format("Unlock lock command received (lockId: {0})", (object)cmd.ObjectID));
+          CompanyLog.Instance.Log.Information(string.Format("Unlock lock command received (lockId: {0})", (object)cmd.ObjectID));
           this._LockCommandProcessor.Unlock(cmd.ObjectID, cmd.SenderID).ConfigureAwait(false);
           break;
       }

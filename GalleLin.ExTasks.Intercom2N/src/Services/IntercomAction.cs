@@ -554,8 +554,7 @@ namespace GalleLin.ExTasks.Intercom2N.Services
             {
                 var helper = serviceProvider.GetRequiredService<I2NHelper>();
                 helper.Configure(BaseAddress, new NetworkCredential { UserName = Login, Password = Password }, serviceProvider);
-                var result = await helper.VerifyCredential().ConfigureAwait(false);
-                return result;
+                return await helper.VerifyCredential().ConfigureAwait(false);
             }
             catch (Exception ex)
             {
@@ -569,7 +568,7 @@ namespace GalleLin.ExTasks.Intercom2N.Services
         /// </summary>
         async Task LoadUsers(int Attempt)
         {
-            logger.LogInformation($"{this.GetFullName()} CompanyID={company.ID} Intercom ID={intercom.ID} Attempt={(int)Attempt}");
+            logger.LogInformation($"{this.GetFullName()} CompanyID={company.ID} Intercom ID={intercom.ID} Attempt={Attempt}");
             try
             {
                 using (var scope = serviceProvider.CreateScope())
