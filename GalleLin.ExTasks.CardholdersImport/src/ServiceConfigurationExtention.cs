@@ -27,7 +27,7 @@ namespace GalleLin.ExTasks.CardholdersImport
             _ = serviceCollection.AddScoped<ICardholderImportBackgroundTask, CardholderImport>();
             _ = serviceCollection.AddScoped<ICardholdersDeleteBackgroundTask, CardholdersDelete>();
             // services
-            _ = serviceCollection.AddScoped<ILongOperation, LongOperationFish>();
+            _ = serviceCollection.AddScoped<ILongOperation, NullLongOperation>();
             _ = serviceCollection.AddScoped<IFilesHelper, FilesHelper>();
         }
         /// <summary>
