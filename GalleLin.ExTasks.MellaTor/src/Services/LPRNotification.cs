@@ -291,7 +291,7 @@ namespace GalleLin.ExTasks.MellaTor.Services
             string CameraName = string.Empty;
             int CameraTenant = 0;
             int DoorID = 0;
-            ObjectType DoorType = (ObjectType)0;
+            ObjectType DoorType = ObjectType.Undefined;
 
             try
             {
@@ -306,7 +306,7 @@ namespace GalleLin.ExTasks.MellaTor.Services
                         CameraName = camera.Name;
                         CameraTenant = camera.TenantID;
                         DoorID = camera.DoorID ?? 0;
-                        DoorType = camera.DoorObjectTypeID ?? 0;
+                        DoorType = camera.DoorObjectTypeID ?? ObjectType.Undefined;
                     }
 
                     // An unknown camera, or one with an empty name, produces no event at all.
