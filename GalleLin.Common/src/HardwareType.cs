@@ -54,8 +54,8 @@ namespace GalleLin.Common
         Lanlato = 18,
         AC300 = 19,
         ASC = 20,
-        // The "any hardware" value of a report filter: 045's normalizer checks AllHardware, its archive
-        // reader and 044's HistoryReportFilter None.
+        // The "any hardware" value of a report filter: ReportServerCommon's normalizer checks AllHardware, its archive
+        // reader and ReportCommon's HistoryReportFilter None.
         AllHardware = None,
         AssaAbloyController = 22,
         AssaAbloyLocks = 23,

@@ -12,7 +12,8 @@ namespace GalleLin.Common
     /// Authorization header of IHttpAuthentication and RequestOptions passed to the client's message
     /// handlers as request options. A failed call throws ExecutionException with the server's answer
     /// (visible to the user for 400 and 401).
-    /// The client and the services (038, 047, 050, 018, 035) register it.
+    /// The client and the services (ExTasks.MellaTor, Services.Scheduler, ExTasks.Tableau,
+    /// ExTasks.DigitalWatchDogCCTV, ExTasks.Intercom2N) register it.
     /// </summary>
     public class HttpClientHelper : IHttpClient
     {
