@@ -13,7 +13,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
     public partial class AutoMapperProfile : Profile
     {   
         /// <exclude/>
-        private void CreateMaps6()
+        private void CreateAccessLevelMaps()
         {
             // The stored numeric lock type ID is cast to AccessLevelType, and any number outside
             // the enum becomes an unnamed enum value instead of failing. The reverse map converts

@@ -24,7 +24,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
         /// record. The closing self-map uses ExplicitExpansion, so in query projections no member
         /// is filled unless the caller names it; plain Map calls are unaffected.
         /// </summary>
-        private void CreateMaps8()
+        private void CreateAlarmEventDefinitionMaps()
         {
             // Compare with Database table [RoutingTemplate_Target]
             CreateMap<ClientCommon.WebServiceModels.AlarmEventDefinition.RoutingTemplateTarget, DataProvider.Models.MillenniumNet.RoutingTemplatesTarget>()

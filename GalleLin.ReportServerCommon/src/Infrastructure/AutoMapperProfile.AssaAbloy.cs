@@ -26,7 +26,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
         /// member would be reported as an error, so a member added to a client model needs one of
         /// these three here.
         /// </summary>
-        private void CreateMaps14()
+        private void CreateAssaAbloyMaps()
         {
             //Пример
             CreateMap<MercuryRegion, ClientCommon.WebServiceModels.Mercury.MercuryRegion>().ForMember(opt => opt.Policy,

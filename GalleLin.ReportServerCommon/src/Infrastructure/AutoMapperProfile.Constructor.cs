@@ -167,17 +167,17 @@ public partial class AutoMapperProfile : Profile
             .ForMember(m => m.EventFilterId, opt => opt.MapFrom(s => s.EventFilterID));
 
         // The maps of the other parts of this class (AutoMapperProfile.*.cs)
-        CreateMaps1();
-        CreateMaps3();
-        CreateMaps6();
+        CreateTenantAndDcdMaps();
+        CreateOperatorMaps();
+        CreateAccessLevelMaps();
         Cardholders();
         AlarmEventDefinition();
-        CreateMaps8();
-        CreateMaps9();
-        CreateMaps10();
-        CreateMaps11();
-        CreateMaps13();
-        CreateMaps14();
-        CreateMaps15();
+        CreateAlarmEventDefinitionMaps();
+        CreateEventDefinitionAndFavoriteMaps();
+        CreateFloorMapMaps();
+        CreateHotCommandAndCameraMaps();
+        CreateMercuryMaps();
+        CreateAssaAbloyMaps();
+        CreateDeviceStatusMaps();
     }
 }

@@ -20,7 +20,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
     /// </summary>
     public partial class AutoMapperProfile : Profile
     {
-        private void CreateMaps15()
+        private void CreateDeviceStatusMaps()
         {
             // DatabaseConnectionName has no source member here and is left unset so the caller can
             // fill it after mapping.

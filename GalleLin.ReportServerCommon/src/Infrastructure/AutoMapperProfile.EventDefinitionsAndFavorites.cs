@@ -12,7 +12,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure;
 
 public partial class AutoMapperProfile : Profile // inherit Profile from AutoMapper
 {
-    private void CreateMaps9()
+    private void CreateEventDefinitionAndFavoriteMaps()
     {
         // Database-to-client map. The ignored members are client-side or display-only and are left
         // at their defaults. GroupType is filled from GlobalObjectTypeID.

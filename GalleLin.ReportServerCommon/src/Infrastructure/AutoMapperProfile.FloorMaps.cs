@@ -18,7 +18,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
         /// configuration validation reports it as unmapped. Ignored members keep their default
         /// values.
         /// </summary>
-        private void CreateMaps10()
+        private void CreateFloorMapMaps()
         {
 
             // Every access level sent to clients is stamped with HardwareType.Cards and

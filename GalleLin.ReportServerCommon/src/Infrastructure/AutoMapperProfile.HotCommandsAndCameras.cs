@@ -14,7 +14,7 @@ public partial class AutoMapperProfile : Profile {
   /// <summary>
   /// Each map pairs a database record with its client model; reversed maps also serve saves.
   /// </summary>
-  private void CreateMaps11() {
+  private void CreateHotCommandAndCameraMaps() {
     // The ignored members are client state with no database column; MemberList.None skips
     // validation, so the explicit ignores only document that.
     this.CreateMap<VisitorBlocked, ClientCommon.WebServiceModels.Cardholders.VisitorBlocked>(MemberList.None)

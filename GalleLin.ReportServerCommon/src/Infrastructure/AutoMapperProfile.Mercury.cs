@@ -29,7 +29,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
         /// validation from reporting them as unmapped members, so a new destination property must
         /// be either mapped or ignored for validation to pass.
         /// </summary>
-        private void CreateMaps13()
+        private void CreateMercuryMaps()
         {
             #region Mercury管理位置
             // Unlike the other Mercury maps here, the reader map sets only ObjectType and leaves

@@ -9,7 +9,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
 {
     public partial class AutoMapperProfile : Profile
     {
-        private void CreateMaps3()
+        private void CreateOperatorMaps()
         {
             #region EventMonitor
             // Converts a stored operator into the client model. Every ignored member keeps its

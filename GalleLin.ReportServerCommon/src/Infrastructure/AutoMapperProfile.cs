@@ -17,7 +17,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
     public partial class AutoMapperProfile : Profile
     {
         /// <summary>Default constructor.</summary>
-        private void CreateMaps1()
+        private void CreateTenantAndDcdMaps()
         {
                 // Every tenant is stamped with ObjectType.Tenant whatever the source holds.
                 // Members that exist only on the client model are ignored so that configuration
