@@ -51,7 +51,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
         /// </summary>
         private int _ObjectID = 0;
         private int _CompanyID = 0;
-        private MercuryDeviceType _DeviceTypeID = 0;
+        private MercuryDeviceType _DeviceTypeID = MercuryDeviceType.Undefined;
         private CommandType _Command = CommandType.enCcNop;
         private BaseEventValue _GrantMsg = null;
         private BaseEventValue _RejectMsg = null;
@@ -63,7 +63,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
         private CommitDelegate _commit;
         private CommitDelegate _reject;
 
-        public MercuryDeviceType OriginTypeID = 0;
+        public MercuryDeviceType OriginTypeID = MercuryDeviceType.Undefined;
 
         /// <summary>
         /// Each tag gets its logger from the static settings object, so a tag can be built without
@@ -601,7 +601,7 @@ Root is {12}"
                 ID = Value.Error;
                 _ObjectID = 0;
                 _CompanyID = 0;
-                _DeviceTypeID = 0;
+                _DeviceTypeID = MercuryDeviceType.Undefined;
                 _Command = CommandType.enCcNop;
                 _GrantMsg = null;
                 _RejectMsg = null;
