@@ -15,20 +15,20 @@ namespace GalleLin.ReportServerCommon.Infrastructure
         /// <exclude/>
         private void CreateAccessLevelMaps()
         {
-            // The stored numeric lock type ID is cast to AccessLevelType, and any number outside
+            // The stored lock type ID is an AccessLevelType, and any number outside
             // the enum becomes an unnamed enum value instead of failing. The reverse map converts
             // the enum back to its number.
             CreateMap<GalleLin.DataProvider.Models.MillenniumNet.AccessLevel, GalleLin.ClientCommon.WebServiceModels.SystemAdministration.AccessLevel>()
-              .ForMember(o => o.AssaAbloyAccessLevelType, opt => opt.MapFrom(s => (AccessLevelType)s.AssaAbloyAccessLevelTypeID))
+              .ForMember(o => o.AssaAbloyAccessLevelType, opt => opt.MapFrom(s => s.AssaAbloyAccessLevelTypeID))
               .ReverseMap()
               .ForPath(o => o.AssaAbloyAccessLevelTypeID, opt => opt.MapFrom(s => s.AssaAbloyAccessLevelType));
 
-            // The object and hardware type IDs are cast to their enums in the same way. The names
+            // The object and hardware type IDs are enum-typed in the same way. The names
             // and the global hardware type are left at their defaults, since this map never fills
             // them.
             CreateMap<GalleLin.DataProvider.Models.MillenniumNet.AccessLevelObject, GalleLin.ClientCommon.WebServiceModels.SystemAdministration.AccessLevelObject>()
-               .ForMember(o => o.AccessLevelObjectType, opt => opt.MapFrom(c => (GalleLin.Common.AccessLevelObjectType)c.ObjectTypeID))
-               .ForMember(o => o.HardwareType, opt => opt.MapFrom(c => (GalleLin.Common.HardwareType)c.HardwareTypeID))
+               .ForMember(o => o.AccessLevelObjectType, opt => opt.MapFrom(c => c.ObjectTypeID))
+               .ForMember(o => o.HardwareType, opt => opt.MapFrom(c => c.HardwareTypeID))
                .ForMember(o => o.GlobalHardwareType, opt => opt.Ignore())
                .ForMember(o => o.ObjectName, opt => opt.Ignore())
                .ForMember(o => o.HardwareName, opt => opt.Ignore())

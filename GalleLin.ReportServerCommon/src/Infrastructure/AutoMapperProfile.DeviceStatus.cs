@@ -62,13 +62,13 @@ namespace GalleLin.ReportServerCommon.Infrastructure
 
             CreateMap<OnlineStatus, DeviceOnlineStatus>();
             
-            // Status and OnlineStatus are cast to int on the way in; a new enum member only
+            // Status and OnlineStatus are ints on both sides; a new enum member only
             // appears as its number. Name and ObjectID are ignored, so they stay at their defaults
             // until the caller assigns them.
             CreateMap<InputConfig, DeviceStatus>()
                 .ForMember(t => t.HardwareType, c => c.MapFrom(d => HardwareType.Input))
-                .ForMember(t => t.Status, c => c.MapFrom(d => (int)d.Status))
-                .ForMember(t => t.OnlineStatus, c => c.MapFrom(d => (int)d.OnlineStatus))
+                .ForMember(t => t.Status, c => c.MapFrom(d => d.Status))
+                .ForMember(t => t.OnlineStatus, c => c.MapFrom(d => d.OnlineStatus))
                 .ForMember(t => t.DependentDevice, c => c.MapFrom(d => d.DependentDevices))
                 .ForMember(t => t.DependenceDeviceStatus, c => c.MapFrom(d => d.DependentDeviceStatus))
                 .ForMember(t => t.ObjectType, c => c.MapFrom(d => ObjectType.Input))
@@ -80,8 +80,8 @@ namespace GalleLin.ReportServerCommon.Infrastructure
 
             CreateMap<OutputConfig, DeviceStatus>()
                  .ForMember(t => t.HardwareType, c => c.MapFrom(d => HardwareType.Output))
-                 .ForMember(t => t.Status, c => c.MapFrom(d => (int)d.Status))
-                 .ForMember(t => t.OnlineStatus, c => c.MapFrom(d => (int)d.OnlineStatus))
+                 .ForMember(t => t.Status, c => c.MapFrom(d => d.Status))
+                 .ForMember(t => t.OnlineStatus, c => c.MapFrom(d => d.OnlineStatus))
                  .ForMember(t => t.DependentDevice, c => c.MapFrom(d => d.DependentDevices))
                  .ForMember(t => t.DependenceDeviceStatus, c => c.MapFrom(d => d.DependentDeviceStatus))
                  .ForMember(t => t.ObjectType, c => c.MapFrom(d => ObjectType.Output))
@@ -110,8 +110,8 @@ namespace GalleLin.ReportServerCommon.Infrastructure
             // statusTime members feed Information and InformationTime.
             CreateMap<DoorStatusSituation, DeviceStatus>()
                  .ForMember(t => t.HardwareType, c => c.MapFrom(d => HardwareType.Reader))
-                 .ForMember(t => t.Status, c => c.MapFrom(d => (int)d.Status))
-                 .ForMember(t => t.OnlineStatus, c => c.MapFrom(d => (int)d.OnlineStatus))
+                 .ForMember(t => t.Status, c => c.MapFrom(d => d.Status))
+                 .ForMember(t => t.OnlineStatus, c => c.MapFrom(d => d.OnlineStatus))
                  .ForMember(t => t.DependentDevice, c => c.MapFrom(d => d.DependentDevices))
                  .ForMember(t => t.DependenceDeviceStatus, c => c.MapFrom(d => d.DependentDeviceStatus))
                  .ForMember(t => t.ObjectType, c => c.MapFrom(d => ObjectType.Door))
@@ -125,8 +125,8 @@ namespace GalleLin.ReportServerCommon.Infrastructure
             // above uses HardwareType.Elevator.
             CreateMap<ElevatorsConfig, DeviceStatus>()
                  .ForMember(t => t.HardwareType, c => c.MapFrom(d => HardwareType.Reader))
-                 .ForMember(t => t.Status, c => c.MapFrom(d => (int)d.Status))
-                 .ForMember(t => t.OnlineStatus, c => c.MapFrom(d => (int)d.OnlineStatus))
+                 .ForMember(t => t.Status, c => c.MapFrom(d => d.Status))
+                 .ForMember(t => t.OnlineStatus, c => c.MapFrom(d => d.OnlineStatus))
                  .ForMember(t => t.DependentDevice, c => c.MapFrom(d => d.DependentDevices))
                  .ForMember(t => t.DependenceDeviceStatus, c => c.MapFrom(d => d.DependentDeviceStatus))
                  .ForMember(t => t.ObjectType, c => c.MapFrom(d => ObjectType.Elevator))
@@ -140,8 +140,8 @@ namespace GalleLin.ReportServerCommon.Infrastructure
             // (HardwareTypeID) rather than a constant.
             CreateMap<ControllerConfig, DeviceStatus>()
                  .ForMember(t => t.HardwareType, c => c.MapFrom(d => d.HardwareTypeID))
-                 .ForMember(t => t.Status, c => c.MapFrom(d => (int)d.Status))
-                 .ForMember(t => t.OnlineStatus, c => c.MapFrom(d => (int)d.OnlineStatus))
+                 .ForMember(t => t.Status, c => c.MapFrom(d => d.Status))
+                 .ForMember(t => t.OnlineStatus, c => c.MapFrom(d => d.OnlineStatus))
                  .ForMember(t => t.DependentDevice, c => c.MapFrom(d => d.DependentDevices))
                  .ForMember(t => t.DependenceDeviceStatus, c => c.MapFrom(d => d.DependentDeviceStatus))
                  .ForMember(t => t.ObjectType, c => c.MapFrom(d => ObjectType.ControllerConfiguration))

@@ -165,7 +165,7 @@ namespace GalleLin.ReportServerCommon.Infrastructure
                 // A null or empty string becomes null. Any other text must parse as a whole
                 // number: "42" gives 42, but " ", "abc" or a value past the int range makes
                 // int.Parse throw and the mapping fails.
-                CreateMap<string, int?>().ConvertUsing(x => !string.IsNullOrEmpty(x) ? int.Parse(x) : (int?)null);
+                CreateMap<string, int?>().ConvertUsing(x => !string.IsNullOrEmpty(x) ? int.Parse(x) : null);
                 // Null becomes an empty string and 42 becomes "42". Passing that "" back through
                 // the converter above gives null again.
                 CreateMap<int?, string>().ConvertUsing(value => value.HasValue ? value.Value + "" : "");

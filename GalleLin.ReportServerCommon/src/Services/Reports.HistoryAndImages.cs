@@ -43,7 +43,7 @@ public partial class Reports {
 			bool hasFrom = DateTime.TryParse(from, out var dateFrom);
 			bool hasTo = DateTime.TryParse(to, out var dateTo);
 			var statuses = await serviceProvider.GetRequiredService<IDeviceMapHelper>().GetStatus(DatabaseName, null, objectType).ConfigureAwait(false);
-			((ICustomerDatabase)millenniumContext).ChangeDatabase(DatabaseName);
+			millenniumContext.ChangeDatabase(DatabaseName);
 			var names = objectType == ObjectType.DCDDoor
 				? (await millenniumContext.DCDDoors_GetListAsync(OperatorID: OperatorID).ConfigureAwait(false)).ToDictionary(x => x.ID, x => x.Name)
 				: (await millenniumContext.DCDRcds_GetListAsync(OperatorID: OperatorID).ConfigureAwait(false)).ToDictionary(x => x.ID, x => x.Name);
@@ -103,7 +103,7 @@ public partial class Reports {
 			// The objects asked for (a door report's DoorIDs once Prepare has copied them), as the archived rows are kept.
 			var objectIDs = filter.ObjectIDs?.ToHashSet();
 
-			((ICustomerDatabase)millenniumContext).ChangeDatabase(databaseName);
+			millenniumContext.ChangeDatabase(databaseName);
 			var folder = (await millenniumContext.CustomerOptions_GetListAsync(CustomerOption.HistoricalLog).ConfigureAwait(false)).FirstOrDefault()?.Value ?? string.Empty;
 
 			await scope.ServiceProvider.GetRequiredService<IHisLogDataReader>().GetData(filter.DateTimeRangeFrom, filter.DateTimeRangeTo,
@@ -211,7 +211,7 @@ public partial class Reports {
 	/// <summary>Full paths of the existing image files, keyed by cardholder ID (signs in the signs folder, the rest in the images folder).</summary>
 	private async Task<Dictionary<int, string>> _GetCardholderImageFiles(string databaseName, int[] cardholderIDs, ImageType imageType) {
 		var result = new Dictionary<int, string>();
-		((ICustomerDatabase)millenniumContext).ChangeDatabase(databaseName);
+		millenniumContext.ChangeDatabase(databaseName);
 		var options = await millenniumContext.CustomerOptions_GetListAsync().ConfigureAwait(false);
 		var folder = options.FirstOrDefault(x => x.Name == (imageType == ImageType.CardholderSign ? CustomerOption.CardholderSignsPath : CustomerOption.CardholderImagesPath))?.Value;
 		if (string.IsNullOrEmpty(folder))

@@ -59,7 +59,7 @@ namespace GalleLin.ReportServerCommon.Services
                 // GetService returns null when no ILicense is registered, and the GetLicense call
                 // below would then throw.
                 var license = serviceProvider.GetService<ILicense>();
-                ((ICustomerDatabase)millenniumContext).ChangeDatabase(DatabaseName);
+                millenniumContext.ChangeDatabase(DatabaseName);
                 var lics = license.GetLicense(CompanyID);
                 return mapper.Map<IList<DataProvider.Models.MillenniumNet.ReportCategory>, IList<ClientReportServerCommon.ReportCategory>>(await GetCategories(lics, OperatorLevelID).ConfigureAwait(false));
             }
@@ -92,7 +92,7 @@ namespace GalleLin.ReportServerCommon.Services
                 // Deferred query; Contains below re-enumerates the allowed list once per category
                 // read from the database.
                 var categories = operatorLevelAllowed.Select(x => x.CategoryID);
-                foreach (var item in await ((IReports)millenniumContext).ReportCategories_GetListAsync().ConfigureAwait(false))
+                foreach (var item in await millenniumContext.ReportCategories_GetListAsync().ConfigureAwait(false))
                 {
                     // A category passes only if the operator level allows at least one report in
                     // it and either it needs no optional feature (OptionalFeature zero or
@@ -122,7 +122,7 @@ namespace GalleLin.ReportServerCommon.Services
                 // of the returned sequence. Entries whose ReportID maps to a ReportTypes value
                 // marked not implemented are dropped here, so neither categories nor report types
                 // ever offer them.
-                allowed = (await ((IOperatorLevelReportAllowed)millenniumContext).OperatorLevelReportAllowed_GetListAsync(OperatorLevelID).ConfigureAwait(false))
+                allowed = (await millenniumContext.OperatorLevelReportAllowed_GetListAsync(OperatorLevelID).ConfigureAwait(false))
                     .Where(x => !AttributeHelper.IsNotImplemented((ReportTypes)x.ReportID));
             }
             catch
@@ -153,7 +153,7 @@ namespace GalleLin.ReportServerCommon.Services
                 // next call.
                 var license = serviceProvider.GetService<ILicense>();
 
-                ((ICustomerDatabase)millenniumContext).ChangeDatabase(DatabaseName);
+                millenniumContext.ChangeDatabase(DatabaseName);
                 // The database is switched before the license is read, as in
                 // ReportCategories_GetList.
                 var lics = license.GetLicense(CompanyID);
@@ -179,7 +179,7 @@ namespace GalleLin.ReportServerCommon.Services
                 // below.
                 var allowedReports = operatorLevelAllowed.Where(x => categories.Contains(x.CategoryID)).Select(x => x.ReportID);
 
-                foreach (var item in (await ((IReports)millenniumContext).ReportTypes_GetListAsync().ConfigureAwait(false)).Where(x => allowedReports.Contains(x.ID)))
+                foreach (var item in (await millenniumContext.ReportTypes_GetListAsync().ConfigureAwait(false)).Where(x => allowedReports.Contains(x.ID)))
                 {
                     // Report types not named in this switch are always added. Those named here are
                     // skipped with continue unless their license flag is set, and None is always
@@ -246,7 +246,7 @@ namespace GalleLin.ReportServerCommon.Services
         {
             try
             {
-                ((ICustomerDatabase)millenniumContext).ChangeDatabase(DatabaseName);
+                millenniumContext.ChangeDatabase(DatabaseName);
                 return await getData(millenniumContext).ConfigureAwait(false);
             }
             catch (Exception e)
