@@ -340,7 +340,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 throw new InvalidOperationException(String.Format("CardHolder._Load(): Not found CardHolderID {0}", CardHolderID));
             }
 
-            AdaShunt = Converter.ToEnum<Flag>(((CardholderBase)cardholder).AdaShunt);
+            AdaShunt = Converter.ToEnum<Flag>(cardholder.AdaShunt);
         }
     }
 }

@@ -293,7 +293,7 @@ internal sealed partial class Controller {
 
 		case ReplyType.DirectCommandStatus:
 			stopWatch.Start();
-			SCPReplyCmndStatus status	= (SCPReplyCmndStatus)replyMsg.u.cmnd_sts;
+			SCPReplyCmndStatus status	= replyMsg.u.cmnd_sts;
 			_logger.LogInformation(
 				$"DirectCommandStatus Tag: controller({ID}) scp({replyMsg.nSCPNumber}) tag({status.sequence_number}) status({status.status}) time:{DateTime.Now}"
 			);

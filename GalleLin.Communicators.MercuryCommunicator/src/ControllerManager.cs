@@ -179,7 +179,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 {
                     // A clone is stored, so changes the caller makes to cmd after enqueueing do
                     // not reach the queued command.
-                    _queue.Add(new Item() { ControllerID = controllerID, Cmd = (CommandMessage)cmd.Clone() });
+                    _queue.Add(new Item() { ControllerID = controllerID, Cmd = cmd.Clone() });
                 }
             }
 
@@ -916,7 +916,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
 
                                 foreach (var number in controllersDeviceNumbers)
                                 {
-                                    var controller = _controllers.GetByID(number) as Controller;
+                                    var controller = _controllers.GetByID(number);
                                     if (controller != null)
                                     {
                                         var command = cmndMsg.Clone();

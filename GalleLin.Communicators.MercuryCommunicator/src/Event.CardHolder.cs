@@ -40,7 +40,7 @@ internal sealed partial class Event
             HardwareEventMessage.ObjectTypeID = ObjectType.Card;
             HardwareEventMessage.StateValueID = new AccessStatus(msg);
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             // Two-level parent chain, separated by a comma. For example, controller 12 and card 40
             // give "<(int)Controller>:12,<(int)Card>:40".
             HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
@@ -71,7 +71,7 @@ internal sealed partial class Event
             HardwareEventMessage.ObjectTypeID = ObjectType.Card;
             HardwareEventMessage.StateValueID = new ControlStatus(msg);
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
@@ -94,7 +94,7 @@ internal sealed partial class Event
             HardwareEventMessage.OriginID = controller.ID;
             HardwareEventMessage.OriginTypeID = ObjectType.MercuryController;
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;

@@ -30,7 +30,7 @@ internal sealed partial class Event
             HardwareEventMessage.ObjectTypeID = ObjectType.MercuryDoor;
             HardwareEventMessage.StateValueID = new DoorStatus(msg);
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
@@ -56,7 +56,7 @@ internal sealed partial class Event
             HardwareEventMessage.ObjectTypeID = ObjectType.MercuryDoor;
             HardwareEventMessage.StateValueID = new DoorOpenStatus(msg);
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
@@ -89,7 +89,7 @@ internal sealed partial class Event
             HardwareEventMessage.OriginTypeID = ObjectType.Operator;
             HardwareEventMessage.AdditionalInfo = addtionalInfo;
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
@@ -116,7 +116,7 @@ internal sealed partial class Event
             HardwareEventMessage.ObjectTypeID = ObjectType.MercuryDoor;
             HardwareEventMessage.StateValueID = new SecurityMode(msg);
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
@@ -144,7 +144,7 @@ internal sealed partial class Event
             HardwareEventMessage.ObjectTypeID = ObjectType.MercuryDoor;
             HardwareEventMessage.StateValueID = new CommunicationStatus(msg);
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;

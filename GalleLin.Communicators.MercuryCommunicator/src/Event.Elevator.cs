@@ -35,7 +35,7 @@ internal sealed partial class Event
             HardwareEventMessage.OriginTypeID = ObjectType.Operator;
             HardwareEventMessage.AdditionalInfo = additionalInfo;
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
@@ -63,7 +63,7 @@ internal sealed partial class Event
             HardwareEventMessage.ObjectTypeID = ObjectType.MercuryElevator;
             HardwareEventMessage.StateValueID = new SecurityMode(msg);
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
@@ -89,7 +89,7 @@ internal sealed partial class Event
             HardwareEventMessage.ObjectTypeID = ObjectType.MercuryElevator;
             HardwareEventMessage.StateValueID = new ElevatorStatus(msg);
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
@@ -117,7 +117,7 @@ internal sealed partial class Event
             HardwareEventMessage.ObjectTypeID = ObjectType.MercuryElevator;
             HardwareEventMessage.StateValueID = new CommunicationStatus(msg);
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;

@@ -31,7 +31,7 @@ internal sealed partial class Event
             HardwareEventMessage.OriginID = operatorID;
             HardwareEventMessage.OriginTypeID = ObjectType.Operator;
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;

@@ -30,7 +30,7 @@ internal sealed partial class Event
             HardwareEventMessage.OriginID = operatorID;
             HardwareEventMessage.OriginTypeID = ObjectType.Operator;
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
@@ -54,7 +54,7 @@ internal sealed partial class Event
             HardwareEventMessage.ObjectTypeID = ObjectType.MercuryRegion;
             HardwareEventMessage.StateValueID = new RegionStatus(msg);
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
@@ -81,7 +81,7 @@ internal sealed partial class Event
             HardwareEventMessage.OriginTypeID = ObjectType.MercuryController;
             HardwareEventMessage.StateValueID = new RegionStatus(msg);
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)ObjectType.MercuryController}:{controller.ID},{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int>() { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;

@@ -33,7 +33,7 @@ internal sealed partial class Event
             HardwareEventMessage.Time = dt;
             // The offset is cast to short, so it is taken as a count of minutes. For example,
             // UTC+3 gives 180, which fits easily in a short.
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             // A controller record is its own parent, so the chain has a single "type:id" pair. For
             // example, controller 12 gives "<(int)Controller>:12".
             HardwareEventMessage.ParentInfo = $"{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
@@ -85,7 +85,7 @@ internal sealed partial class Event
             HardwareEventMessage.OriginID = operatorID;
             HardwareEventMessage.OriginTypeID = ObjectType.Operator;
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int> { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
@@ -127,7 +127,7 @@ internal sealed partial class Event
             HardwareEventMessage.OriginID = operatorID;
             HardwareEventMessage.OriginTypeID = ObjectType.Operator;
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int> { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
@@ -165,7 +165,7 @@ internal sealed partial class Event
             HardwareEventMessage.ObjectTypeID = ObjectType.MercuryController;
             HardwareEventMessage.StateValueID = new LocalMonitor(msg);
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int> { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
@@ -186,7 +186,7 @@ internal sealed partial class Event
             HardwareEventMessage.ObjectTypeID = ObjectType.MercuryController;
             HardwareEventMessage.StateValueID = new PowerTamper(msg);
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int> { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;
@@ -207,7 +207,7 @@ internal sealed partial class Event
             HardwareEventMessage.ObjectTypeID = ObjectType.MercuryController;
             HardwareEventMessage.StateValueID = new CabinetTamper(msg);
             HardwareEventMessage.Time = dt;
-            HardwareEventMessage.TimeOffset = (short)controller.GetTimeOffset(dt);
+            HardwareEventMessage.TimeOffset = controller.GetTimeOffset(dt);
             HardwareEventMessage.ParentInfo = $"{(int)HardwareEventMessage.ObjectTypeID}:{HardwareEventMessage.ObjectID}";
             HardwareEventMessage.Tenants = new List<int> { controller.TenantID };
             HardwareEventMessage.HardwareTypeID = HardwareType.Mercury;

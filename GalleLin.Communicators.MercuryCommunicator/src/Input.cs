@@ -237,7 +237,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             {
                 if (sqlModel.ContactMonitorID == InputID)
                 {
-                    acr = (int)DeviceMap.GetItem(_controller, sqlModel.ID, MercuryDeviceType.Door).DeviceNumber;
+                    acr = DeviceMap.GetItem(_controller, sqlModel.ID, MercuryDeviceType.Door).DeviceNumber;
                     break;
                 }
             }

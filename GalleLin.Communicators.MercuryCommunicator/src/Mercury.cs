@@ -685,7 +685,7 @@ Root is {12}"
                             evt.ParentInfo = $"{(int)ObjectType.MercuryController}:{_controller.ID}";
                             if (evt.ObjectTypeID != ObjectType.MercuryController)
                                 evt.ParentInfo += $",{(int)evt.ObjectTypeID}:{evt.ObjectID}";
-                            if (evt.OriginTypeID != (int)0)
+                            if (evt.OriginTypeID != ObjectType.Undefined)
                                 evt.ParentInfo += $",{(int)evt.OriginTypeID}:{evt.OriginID}";
 
                             evt.Tenants = new List<int> { _controller.TenantID };

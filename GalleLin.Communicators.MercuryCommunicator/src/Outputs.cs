@@ -94,7 +94,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
             cmnd.cu.op.sio_number = Sio;
             cmnd.cu.op.output = Number;
             // Fail-safe On sends mode 0; any other value sends 0x0010.
-            cmnd.cu.op.mode = (short)(FailSafe == Flag.On ? (short)0 : (short)0x0010);
+            cmnd.cu.op.mode = FailSafe == Flag.On ? (short)0 : (short)0x0010;
 
             Tag tag = Driver.Command(ref cmnd, Scp, parentTag);
 

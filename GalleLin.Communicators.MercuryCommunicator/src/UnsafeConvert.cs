@@ -14,7 +14,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
         {
             // Limits the copy to the smaller of the string length and len; no terminator is
             // written, so dest must hold at least len bytes.
-            len = (uint)(src.Length < len ? (uint)src.Length : len);
+            len = src.Length < len ? (uint)src.Length : len;
 
             // Non-ASCII characters become '?', one byte per character, so the byte count equals
             // src.Length.

@@ -556,7 +556,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                 bool Flag = false;
                 // A holiday applies to the given tenant, or to every non-zero tenant when it is
                 // stored with tenant 0.
-                if (tenantList.Contains(tenantID) || (tenantID != 0 && tenantList.Contains((int)0)))
+                if (tenantList.Contains(tenantID) || (tenantID != 0 && tenantList.Contains(0)))
                 {
                     bool dateFound = false;
                     switch (holidayType)
