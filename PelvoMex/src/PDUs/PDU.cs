@@ -90,7 +90,7 @@ namespace PelvoMex.PDUs
             var result = new PDUBlock();
             result.Data = new byte[PDU_LEN];
 
-            result.Length = await sslStream.ReadAsync(result.Data, 0, PDU_LEN, readCts.Token);
+            result.Length = await sslStream.ReadAtLeastAsync(result.Data, PDU_LEN, false, readCts.Token);
 
             if (result.Length <= 0) { return null; }
 
@@ -124,7 +124,7 @@ namespace PelvoMex.PDUs
                 result.Data = new byte[pduLength];
                 result.PDULength = pduLength;
 
-                result.Length = await sslStream.ReadAsync(result.Data, 0, pduLength, readCts.Token);
+                result.Length = await sslStream.ReadAtLeastAsync(result.Data, pduLength, true, readCts.Token);
 
                 return result;
             }
