@@ -11,7 +11,10 @@ public class DTCID
     public DTCCategory Category => (DTCCategory)(byte)this.CategoryID;
 
     public int TypeID { get; }
-    public DTCType Type => (DTCType)(byte)this.TypeID;
+    /// <summary>
+    /// DTCType members carry their category in the high nibble, e.g. category 7, type 1 is 0x71.
+    /// </summary>
+    public DTCType Type => (DTCType)(byte)((this.CategoryID << 4) | this.TypeID);
 
     public int SourceID { get; }
     public DTCSource Source => (DTCSource)(byte)this.SourceID;
