@@ -18,9 +18,8 @@ public class PDUHelloResponse : PDU
             // Each version part is truncated to one byte, so any part above 255 wraps; the
             // revision part is not sent.
             r.AddRange(new byte[] { (byte)this.Version.Major, (byte)this.Version.Minor, (byte)this.Version.Build });
-            // The ping interval is sent as one byte, so the default 300 goes out as 44; values
-            // must stay within 0 to 255.
-            r.Add((byte)this.PingInterval);
+            // The ping interval is sent as a UINTVAR, so the default 300 goes out as 0x82 0x2C.
+            r.AddRange(this._WriteUintVar(this.PingInterval));
         });
     }
 
