@@ -291,7 +291,7 @@ namespace PelvoMex.PDUs
         /// </summary>
         protected byte _WriteBoolean(bool value) => value ? (byte)255 : (byte)0;
 
-        protected byte _WriteEnum<TEnum>(TEnum @enum) where TEnum : Enum => (byte)(object)@enum;
+        protected byte _WriteEnum<TEnum>(TEnum @enum) where TEnum : Enum => (byte)Convert.ToInt64(@enum);
 
         protected byte[] _WriteEnum2Bytes<TEnum>(TEnum @enum) where TEnum : Enum
         {
