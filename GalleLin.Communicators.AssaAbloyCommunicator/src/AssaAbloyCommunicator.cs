@@ -199,10 +199,12 @@ public class AssaAbloyCommunicator : MarshalByRefObject, ICommunicator, IVersion
         }
         catch (Exception ex)
         {
-            // If the failure happened before logger was assigned, logger is null here and this
-            // call throws out of StartAsync.
-            logger.LogInformation("Communicator starting failed");
-            logger.LogError(ex, "AssaAbloyCommunicator.Start(): unhandled exception");
+            // If the failure happened before logger was assigned, logger is null here and the
+            // failure goes to the Serilog logger instead.
+            logger?.LogInformation("Communicator starting failed");
+            logger?.LogError(ex, "AssaAbloyCommunicator.Start(): unhandled exception");
+            if (logger == null)
+                Log.Logger.Error(ex, "AssaAbloyCommunicator.Start(): unhandled exception");
 
             AssaAbloyCommunicator.Instance = null;
         }

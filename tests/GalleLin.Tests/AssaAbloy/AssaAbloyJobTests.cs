@@ -5,11 +5,13 @@ using System.Threading.Tasks;
 using AssaAbloyDsr;
 using GalleLin.Common;
 using GalleLin.Tests.ControllerManager;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 using GrpcEvent = GalleLin.Grpc.HardwareEventMessageService.HardwareEventMessage;
 using Management = GalleLin.AssaAbloyWrapper.Management;
 using AccessControl = GalleLin.AssaAbloyWrapper.AccessControl;
 using DsrCallback = GalleLin.AssaAbloyWrapper.DsrCallback;
+using Communicator = GalleLin.Communicators.AssaAbloyCommunicator.AssaAbloyCommunicator;
 
 namespace GalleLin.Tests.AssaAbloy
 {
@@ -153,6 +155,15 @@ namespace GalleLin.Tests.AssaAbloy
             Assert.Equal((int)ObjectType.AssaAbloyDoor, granted.ObjectTypeID);
             Assert.Equal(4711, granted.CardNumber);
             Assert.Equal((int)HardwareType.AssaAbloy, granted.HardwareTypeID);
+        }
+
+        [Fact]
+        public async Task A_start_failing_before_the_logger_is_resolved_returns_with_the_communicator_not_started()
+        {
+            // A service collection without logging: the communicator's logger cannot be resolved.
+            await new Communicator().StartAsync(CommunicatorJobFixture.CompanyID, fixture.NetDatabase, new ServiceCollection(), null);
+
+            Assert.Null(Communicator.Instance);
         }
 
         [Fact]
