@@ -70,9 +70,9 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
             }
             evnt.Time         = timeStamp;
             evnt.StateValueID = stateValueID;
-            // ParentInfo is "type:id,type:id" with the Dsr first and the event's own object
-            // second; for cardholder events the second pair is the cardholder, not the door.
-            evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, dsr.ID, (int)evnt.ObjectTypeID, evnt.ObjectID);
+            // ParentInfo is "type:id,type:id" with the Dsr first and the door second, so cardholder
+            // events too sit under Dsr and door in the hierarchy.
+            evnt.ParentInfo   = string.Format("{0}:{1},{2}:{3}", (int)ObjectType.AssaAbloyController, dsr.ID, (int)ObjectType.AssaAbloyDoor, doorID);
             // Events with no object id (zero or negative) are built but never sent, so a door
             // event without a door or a cardholder event without a cardholder is dropped silently.
             if (evnt.ObjectID > 0)

@@ -158,6 +158,28 @@ namespace GalleLin.Tests.AssaAbloy
         }
 
         [Fact]
+        public async Task A_dsr_access_event_of_a_known_user_gives_a_cardholder_event_under_the_dsr_and_the_door()
+        {
+            // Cardholder 43's card is mapped to a DSR user, whom the DSR reports granted at the door.
+            var userID = Guid.NewGuid();
+            await TestDatabase.ExecuteAsync(fixture.NetDatabase, "INSERT INTO cardholders (id, firstname, lastname) VALUES (43, 'Bo', 'Yu')");
+            await TestDatabase.ExecuteAsync(fixture.NetDatabase, "INSERT INTO cards (id, cardholderid, cardnumber, encodedcardnumber, facilitycode) VALUES (43, 43, 4713, 4713, 1)");
+            await TestDatabase.ExecuteAsync(fixture.NetDatabase, $"INSERT INTO assaabloycardmap (controllerid, id, address) VALUES ({AssaAbloyJobFixture.ControllerID}, 43, @p0)", userID);
+            await fixture.Dsr.NewEventAsync(new DsrCallback.LogEntry
+            {
+                origin = new DsrCallback.LogOrigin { originId = AssaAbloyJobFixture.AccessPointID, logOriginType = AccessControl.LogOriginType.LOGORIGINTYPE_ALARM },
+                family = AccessControl.LogFamily.ACCESS,
+                code = AccessControl.LogCode.LogCodeAccessGranted,
+                timeStamp = DateTime.Now,
+                logData = new[] { new DsrCallback.LogData { name = "userId", value = new DsrCallback.LogDataType { stringValue = userID.ToString() } } },
+            });
+
+            var granted = await fixture.EventAsync(e => e.ObjectID == 43 && e.ObjectTypeID == (int)ObjectType.Cardholder);
+            Assert.NotNull(granted);
+            Assert.Equal($"{(int)ObjectType.AssaAbloyController}:{AssaAbloyJobFixture.ControllerID},{(int)ObjectType.AssaAbloyDoor}:{AssaAbloyJobFixture.DoorID}", granted.ParentInfo);
+        }
+
+        [Fact]
         public async Task A_start_failing_before_the_logger_is_resolved_returns_with_the_communicator_not_started()
         {
             // A service collection without logging: the communicator's logger cannot be resolved.
