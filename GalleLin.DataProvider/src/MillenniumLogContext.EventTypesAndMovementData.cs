@@ -247,7 +247,15 @@ namespace GalleLin.DataProvider
 
 		public async Task<IList<HistoricalLog>> GetMovementData(DateTime FromDate, DateTime ToDate, string SearchString, string CategoriesFilter, string Tenants, bool? IsAlarm, int? ObjectID, ObjectType? ObjectTypeID, CancellationToken ct)
 		{
-			IUltraDbCommand command = null;
+			IUltraDbCommand command = this.LoadStoredProc("GetMovementData")
+											.WithSqlParam("FromDate", DbType.DateTime, FromDate)
+											.WithSqlParam("ToDate", DbType.DateTime, ToDate)
+											.WithSqlParam("SearchString", DbType.String, SearchString)
+											.WithSqlParam("CategoriesFilter", DbType.String, CategoriesFilter)
+											.WithSqlParam("Tenants", DbType.String, Tenants)
+											.WithSqlParam("IsAlarm", DbType.Boolean, IsAlarm)
+											.WithSqlParam("ObjectID", DbType.Int32, ObjectID)
+											.WithSqlParam("ObjectTypeID", DbType.Int32, (int?)ObjectTypeID);
 			IList<HistoricalLog> result = null;
 			await command.ExecuteStoredProcAsync(
 						h =>

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using GalleLin.Common;
 using GalleLin.DataProvider;
 using GalleLin.DataProvider.Interfaces;
@@ -10,7 +11,8 @@ namespace GalleLin.Tests.DataProvider
 {
     /// <summary>
     /// The retry rule every stored-procedure call of the contexts runs under. The contexts are SQL
-    /// Server ones that are never opened, so only the decision is exercised.
+    /// Server ones that are never opened, so only the decision is exercised; the procedure calls
+    /// at the end run on the test PostgreSQL, against stand-ins of the procedures they call.
     /// </summary>
     public class ExecutionExceptionHelperTests
     {
@@ -100,6 +102,32 @@ namespace GalleLin.Tests.DataProvider
             Assert.Equal("Name taken", visible.Message);
             Assert.True(visible.IsVisibleToUser);
             Assert.False(hidden.IsVisibleToUser);
+        }
+
+        private const string Database = "t_dataprovider";
+
+        private static TContext Context<TContext>(Func<DbContextOptions<TContext>, LoggerAdapter<TContext>, TContext> create, string procedure) where TContext : DbContext
+        {
+            TestDatabase.Create(Database);
+            TestDatabase.Execute(Database, procedure);
+            return create(new DbContextOptionsBuilder<TContext>().UseNpgsql(TestDatabase.Connection(Database)).Options,
+                new LoggerAdapter<TContext>(NullLogger<TContext>.Instance));
+        }
+
+        [Fact]
+        public async Task GetMovementData_PassesItsFiltersAndReturnsTheRows()
+        {
+            using var log = Context<MillenniumLogContext>((o, l) => new MillenniumLogContext(o, l), @"
+                CREATE FUNCTION getmovementdata(""FromDate"" timestamp, ""ToDate"" timestamp, ""SearchString"" text DEFAULT NULL,
+                    ""CategoriesFilter"" text DEFAULT NULL, ""Tenants"" text DEFAULT NULL, ""IsAlarm"" boolean DEFAULT NULL,
+                    ""ObjectID"" integer DEFAULT NULL, ""ObjectTypeID"" integer DEFAULT NULL)
+                RETURNS TABLE (""ObjectID"" integer, ""ObjectName"" text, ""AdditionalInfo"" text)
+                LANGUAGE sql AS $$ SELECT ""ObjectID"", ""SearchString"", ""Tenants"" || ' ' || ""ToDate"" - ""FromDate"" $$;");
+
+            var rows = await log.GetMovementData(new DateTime(2024, 5, 1), new DateTime(2024, 5, 2), "Main door", null, "1,2", null, 7, null, default);
+
+            var row = Assert.Single(rows);
+            Assert.Equal((7, "Main door", "1,2 1 day"), (row.ObjectID, row.ObjectName, row.AdditionalInfo));
         }
     }
 }
