@@ -153,7 +153,7 @@ public partial class MillenniumNetContext
         command.CommandTimeout = 3600;
         result = await command.ExecuteReaderAsync(CommandBehavior.Default, cancellationToken: ct).ConfigureAwait(false);
 
-        logger.LogDebug($"DCDCardsOnControllers_GetList @ControllerID={ControllerID}, @ObjectID={ObjectID}, @ObjectTypeID={ObjectTypeID}, @Mode={Mode}, @CurrentTime={CurrentTime}, @CardID={CardID}{Environment.NewLine}{result?.ToJson()}");
+        logger.LogDebug($"DCDCardsOnControllers_GetList @ControllerID={ControllerID}, @ObjectID={ObjectID}, @ObjectTypeID={ObjectTypeID}, @Mode={Mode}, @CurrentTime={CurrentTime}, @CardID={CardID}{Environment.NewLine}");
 
         return result;
       }, ct).ConfigureAwait(false);

@@ -129,5 +129,20 @@ namespace GalleLin.Tests.DataProvider
             var row = Assert.Single(rows);
             Assert.Equal((7, "Main door", "1,2 1 day"), (row.ObjectID, row.ObjectName, row.AdditionalInfo));
         }
+
+        [Fact]
+        public async Task DCDCardsOnControllers_GetReaderAsync_HandsBackTheRowsUnread()
+        {
+            using var net = Context<MillenniumNetContext>((o, l) => new MillenniumNetContext(o, l), @"
+                CREATE FUNCTION dcdcardsoncontrollers_getlist(""ControllerID"" integer, ""Mode"" smallint DEFAULT NULL, ""CurrentTime"" timestamp DEFAULT NULL,
+                    ""ObjectID"" integer DEFAULT NULL, ""ObjectTypeID"" integer DEFAULT NULL, ""CardID"" integer DEFAULT NULL)
+                RETURNS TABLE (""CardID"" integer) LANGUAGE sql AS $$ SELECT ""ControllerID"" * 10 $$;");
+            net.Database.OpenConnection();
+
+            using var reader = await net.DCDCardsOnControllers_GetReaderAsync(5);
+
+            Assert.True(reader.Read());
+            Assert.Equal(50, reader.GetInt32(0));
+        }
     }
 }
