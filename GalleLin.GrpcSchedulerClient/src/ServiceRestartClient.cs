@@ -31,8 +31,8 @@ namespace GalleLin.GrpcSchedulerClient
         }
 
         /// <summary>
-        /// Only serviceName decides what is restarted; action and service are not read, so every
-        /// action sends a restart request.
+        /// Sends the action for service; serviceName is the host's name for it, which the
+        /// scheduler finds again from service.
         /// </summary>
         public async Task ExecuteCommand(CommonInterfaces.IServiceRestart.ActionType action, string serviceName, Services service)
         {
@@ -40,10 +40,12 @@ namespace GalleLin.GrpcSchedulerClient
             {
 
                 ServicesRequest request = new();
-                // serviceName is converted to the Services enum and sent as its integer value, so
-                // the remote side must use the same numbering.
-                request.Services.Add((int)Converter.ToEnum<Services>(serviceName));
-                await client.RestartServicesAsync(request);
+                // service is sent as its integer value, so the remote side must use the same
+                // numbering.
+                request.Services.Add((int)service);
+                await (action == CommonInterfaces.IServiceRestart.ActionType.Stop ? client.StopServicesAsync(request)
+                    : action == CommonInterfaces.IServiceRestart.ActionType.Start ? client.StartServicesAsync(request)
+                    : client.RestartServicesAsync(request));
             }
             catch (Exception ex)
             {

@@ -129,6 +129,25 @@ namespace GalleLin.Tests.Scheduler
         }
     }
 
+    /// <summary>
+    /// Records the service actions the scheduler's client asks for, as "action services".
+    /// </summary>
+    public sealed class RecordingServiceRestart : GalleLin.Grpc.ServiceRestart.ServiceRestart.ServiceRestartBase
+    {
+        public readonly List<string> Calls = new List<string>();
+
+        private Task<Google.Protobuf.WellKnownTypes.Empty> Record(string action, GalleLin.Grpc.ServiceRestart.ServicesRequest request)
+        {
+            lock (Calls)
+                Calls.Add(action + " " + string.Join(",", request.Services));
+            return Task.FromResult(new Google.Protobuf.WellKnownTypes.Empty());
+        }
+
+        public override Task<Google.Protobuf.WellKnownTypes.Empty> StartServices(GalleLin.Grpc.ServiceRestart.ServicesRequest request, ServerCallContext context) => Record("start", request);
+        public override Task<Google.Protobuf.WellKnownTypes.Empty> StopServices(GalleLin.Grpc.ServiceRestart.ServicesRequest request, ServerCallContext context) => Record("stop", request);
+        public override Task<Google.Protobuf.WellKnownTypes.Empty> RestartServices(GalleLin.Grpc.ServiceRestart.ServicesRequest request, ServerCallContext context) => Record("restart", request);
+    }
+
     public class SchedulerJobTests : IClassFixture<SchedulerHostFixture>
     {
         private readonly SchedulerHostFixture fixture;
@@ -235,6 +254,43 @@ namespace GalleLin.Tests.Scheduler
 
             await Task.Delay(at.AddSeconds(3) - DateTime.Now);
             Assert.DoesNotContain(fixture.RoutingManager.Commands.ToArray(), x => x.ObjectID == 9);
+        }
+
+        /// <summary>
+        /// The client's ExecuteCommand asks the scheduler for the action given, on the service given
+        /// (the service name is the one the host's service manager knows).
+        /// </summary>
+        [Fact]
+        public async Task ServiceRestartClient_ExecuteCommand_SendsTheActionForTheService()
+        {
+            var recorder = new RecordingServiceRestart();
+            int port = FreePort();
+            var server = new Server
+            {
+                Ports = { new ServerPort("localhost", port, ServerCredentials.Insecure) },
+                Services = { GalleLin.Grpc.ServiceRestart.ServiceRestart.BindService(recorder) },
+            };
+            server.Start();
+            try
+            {
+                var services = new ServiceCollection().AddLogging();
+                services.AddSingleton(typeof(ILoggerAdapter<>), typeof(LoggerAdapter<>));
+                services.AddUltraSchedulerClient(new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
+                {
+                    ["Ultra:ServicesConfiguration:Scheduler"] = $"http://localhost:{port}",
+                }).Build());
+                var restart = services.BuildServiceProvider().GetRequiredService<IServiceRestart>();
+
+                await restart.ExecuteCommand(IServiceRestart.ActionType.Stop, "ultracontrollermanager", GalleLin.Common.Services.RALNERIXControllerManager);
+                await restart.ExecuteCommand(IServiceRestart.ActionType.Start, "ultracontrollermanager", GalleLin.Common.Services.RALNERIXControllerManager);
+                await restart.ExecuteCommand(IServiceRestart.ActionType.Restart, "ultraroutingmanager", GalleLin.Common.Services.RALNERIXRoutingManager);
+
+                Assert.Equal(new[] { "stop 1", "start 1", "restart 2" }, recorder.Calls);
+            }
+            finally
+            {
+                await server.ShutdownAsync();
+            }
         }
 
         /// <summary>
