@@ -144,5 +144,25 @@ namespace GalleLin.Tests.DataProvider
             Assert.True(reader.Read());
             Assert.Equal(50, reader.GetInt32(0));
         }
+
+        [Fact]
+        public void AddEventBatchFromFile_KeepsTheRowsServerTimeOffset()
+        {
+            using var log = Context<MillenniumLogContext>((o, l) => new MillenniumLogContext(o, l), @"
+                CREATE TABLE got (eventtimeoffset smallint, servertimeoffset smallint);
+                CREATE FUNCTION events_addfromfile(""ID"" integer, ""EventCategoryID"" smallint, ""EventID"" smallint, ""EventName"" text DEFAULT NULL,
+                    ""OriginTypeID"" smallint DEFAULT NULL, ""OriginID"" integer DEFAULT NULL, ""OriginName"" text DEFAULT NULL, ""ObjectTypeID"" smallint DEFAULT NULL,
+                    ""ObjectID"" integer DEFAULT NULL, ""ObjectName"" text DEFAULT NULL, ""EncodedCardNumber"" bigint DEFAULT NULL, ""FacilityCode"" smallint DEFAULT NULL,
+                    ""ParentInfo"" text DEFAULT NULL, ""AdditionalInfo"" text DEFAULT NULL, ""HardwareTypeID"" smallint DEFAULT NULL, ""DateAdd"" timestamp DEFAULT NULL,
+                    ""TimeOffset"" smallint DEFAULT NULL, ""Tenants"" text DEFAULT NULL, ""ServerTimeOffset"" smallint DEFAULT NULL, ""IsAlarm"" boolean DEFAULT NULL,
+                    ""AlarmID"" integer DEFAULT NULL, ""AckCount"" smallint DEFAULT NULL, ""Acknowlegements"" smallint DEFAULT NULL, ""AlarmStateID"" smallint DEFAULT NULL,
+                    ""CameraID"" integer DEFAULT NULL, ""MgiClipID"" integer DEFAULT NULL)
+                RETURNS void LANGUAGE sql AS $$ INSERT INTO got VALUES (""TimeOffset"", ""ServerTimeOffset"") $$;");
+            log.Database.OpenConnection();
+
+            log.AddEventBatchFromFile(new[] { new GalleLin.Common.HistoricalLog.HistoricalLogRow { ID = 1, DateAdd = new DateTime(2024, 5, 1), EventTimeOffset = 120, ServerTimeOffset = -60 } });
+
+            Assert.Equal((short)-60, TestDatabase.Scalar(Database, "SELECT servertimeoffset FROM got"));
+        }
     }
 }
