@@ -66,7 +66,7 @@ namespace GalleLin.Communicators.MercuryCommunicator
                     reloadTimePeriod = !_SetDoorTimezone(controller, ref command.cu.alvl, field.ID, field.TimePeriodID, reloadDoor, reloadTimePeriod);
                     reloadDoor = false;
                 }
-                else if (field.ObjType == AccessLevelObjectType.MODEM)
+                else if (field.ObjType == AccessLevelObjectType.Group)
                 {
                     // A group row expands to its member doors. Each member gets the row's time
                     // period.

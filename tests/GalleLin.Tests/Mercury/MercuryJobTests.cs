@@ -29,6 +29,7 @@ namespace GalleLin.Tests.Mercury
         public const int ControllerID = 1, OutputID = 21, ControlPoint = 3, DoorID = 31, Acr = 0, InputID = 41, MonitorPoint = 0, SupervisedInputID = 42;
         public const short SupervisedInputNumber = 3;
         public const short PulseDuration = 5;
+        public const string Net = "mercurytest MillenniumNet";
 
         protected override string Prefix => "mercurytest ";
         protected override HardwareType HardwareType => HardwareType.Mercury;
@@ -188,6 +189,45 @@ namespace GalleLin.Tests.Mercury
 
             Assert.NotNull(await fixture.EventAsync(e => e.ObjectID == MercuryJobFixture.DoorID && e.StateValueID.Value == typeof(DownloadStatus).FullName + "." + DownloadStatus.Downloaded));
             Assert.Contains(ScpDriver.Received(), c => c.Command == (int)CommandType.AccessControlReaderCfg);
+        }
+
+        /// <summary>
+        /// An access level holding a door group (as the client stores one: Group) gives the group's
+        /// member door its time period: the level's record sets the door's ACR slot to the period's number.
+        /// </summary>
+        [Fact]
+        public async Task An_access_levels_door_group_gives_its_member_doors_the_time_period()
+        {
+            const int level = 61, group = 62, timePeriod = 63, levelNumber = 2, periodNumber = 6;
+            await TestDatabase.ExecuteAsync(MercuryJobFixture.Net, "INSERT INTO accesslevelobjects (accesslevelid, objectid, objecttypeid, hardwaretypeid, timeperiodid) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                level, group, (int)AccessLevelObjectType.Group, (int)HardwareType.None, timePeriod);
+            await TestDatabase.ExecuteAsync(MercuryJobFixture.Net, "INSERT INTO groupobjects (groupid, objectid, hardwaretypeid, objecttypeid) VALUES (@p0, @p1, @p2, @p3)",
+                group, MercuryJobFixture.DoorID, (int)HardwareType.MercuryCoreLib, (int)ObjectType.MercuryDoor);
+            await TestDatabase.ExecuteAsync(MercuryJobFixture.Net, "INSERT INTO mercurydevicemap (controllerid, objectid, devicetype, devicenumber) VALUES (@p0, @p1, 140, @p2), (@p0, @p3, 170, @p4)",
+                MercuryJobFixture.ControllerID, level, levelNumber, timePeriod, periodNumber);
+
+            try
+            {
+                // The controller's access-level command downloads its access levels.
+                await fixture.Send(HardwareCommands.Removed, ObjectType.AccessLevel, 0);
+
+                CC_ALVL? record = null;
+                for (var i = 0; i < 200 && record == null; i++)
+                {
+                    record = ScpDriver.Received().Where(c => c.Command == (int)CommandType.AccessLevelCfg)
+                        .Select(c => (CC_ALVL?)MemoryMarshal.Read<CC_ALVL>(c.Record))
+                        .FirstOrDefault(l => l.Value.alvl_number == levelNumber);
+                    if (record == null)
+                        await Task.Delay(100);
+                }
+                Assert.NotNull(record);
+                Assert.Equal(periodNumber, record.Value.tz.FixedElementField);
+            }
+            finally
+            {
+                // The period is in no time-period table: a later door download would fail on it.
+                await TestDatabase.ExecuteAsync(MercuryJobFixture.Net, "DELETE FROM mercurydevicemap WHERE devicetype IN (140, 170)");
+            }
         }
     }
 }
