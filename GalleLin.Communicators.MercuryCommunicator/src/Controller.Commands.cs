@@ -482,9 +482,9 @@ namespace GalleLin.Communicators.MercuryCommunicator
 					try
 					{
 						Event.Region.Send(this, cmndMsg.ObjectID, Company, GalleLin.Common.EventStateValue.MercuryRegion.ControlStatus.ValueIDs.Resetting, _communicator, DateTime.Now, cmndMsg.SenderID);                                        // Log event.
+						TagCmndState = parentTag.AddChild(Tag.Value.Packet);
 						using (EditingTag TagState = new EditingTag(TagCmndState))
 						{
-							TagCmndState = parentTag.AddChild(Tag.Value.Packet);
 							TagCmndState.CompanyID = Company;
 							TagCmndState.ObjectID = cmndMsg.ObjectID;
 							TagCmndState.DeviceType = MercuryDeviceType.Region;

@@ -229,5 +229,21 @@ namespace GalleLin.Tests.Mercury
                 await TestDatabase.ExecuteAsync(MercuryJobFixture.Net, "DELETE FROM mercurydevicemap WHERE devicetype IN (140, 170)");
             }
         }
+
+        /// <summary>An occupancy reset of a region (sent to the controllers as ObjectID 0) reaches the driver as its area command.</summary>
+        [Fact]
+        public async Task A_region_occupancy_reset_reaches_the_driver_as_the_area_command()
+        {
+            await fixture.Send(HardwareCommands.Region_Reset_Count, ObjectType.AreaInfo, 0);
+
+            var reset = false;
+            for (var i = 0; i < 200 && !reset; i++)
+            {
+                reset = ScpDriver.Received().Any(c => c.Command == (int)CommandType.AreaCtrl && MemoryMarshal.Read<CC_AREA_CTL>(c.Record).command == AreaCommand.SetOccupancy);
+                if (!reset)
+                    await Task.Delay(100);
+            }
+            Assert.True(reset);
+        }
     }
 }
