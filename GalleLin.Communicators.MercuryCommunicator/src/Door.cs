@@ -689,8 +689,10 @@ namespace GalleLin.Communicators.MercuryCommunicator
             if (!isFree)
             {
                 // If none is found, the first index whose busy marker is 0 is taken and recorded
-                // with an empty address. When no index is free, FindIndex gives -1.
+                // with an empty address. When no index is free, the download fails.
                 acrNr = Array.FindIndex(DeviceMap._GetBusyDeviceNumbers(_controller.SqlConn, _controller.ID, Common.Mercury.MercuryDeviceType.Door), item => item == 0);
+                if (acrNr == -1)
+                    throw new IndexOutOfRangeException(string.Format("Door.getPairAcrNumber(): All addresses busy. Controller:{0}, Door:{1}", this._controller.ID, this.ID));
                 DeviceMap._Add(_controller.SqlConn, this._controller.ID, this.ID, Common.Mercury.MercuryDeviceType.Door, acrNr, new DeviceAddress());
             }
 

@@ -245,5 +245,35 @@ namespace GalleLin.Tests.Mercury
             }
             Assert.True(reset);
         }
+
+        /// <summary>
+        /// A paired door (in and out reader) downloaded when every other reader number of the controller
+        /// is taken fails: nothing is sent to reader number -1.
+        /// </summary>
+        [Fact]
+        public async Task A_paired_door_with_no_free_reader_number_sends_nothing_to_reader_minus_one()
+        {
+            const int door = 33, inReader = 34, outReader = 35;
+            var net = MercuryJobFixture.Net;
+            await TestDatabase.ExecuteAsync(net, "INSERT INTO mercuryreaders (id, name, controllerid, mrmodelid, channel, sio, number) VALUES (@p0, 'Hall in', @p2, 82, 0, 0, 1), (@p1, 'Hall out', @p2, 82, 0, 0, 2)", inReader, outReader, MercuryJobFixture.ControllerID);
+            await TestDatabase.ExecuteAsync(net, "INSERT INTO mercurydoors (id, name, controllerid, mrmodelid, channel, sio, number, unlocktime, inreaderid, outreaderid) VALUES (@p0, 'Hall', @p1, 82, 0, 0, 1, 5, @p2, @p3)", door, MercuryJobFixture.ControllerID, inReader, outReader);
+            // The hall door has reader number 1; the numbers 2-511 are held by other doors' spare slots.
+            await TestDatabase.ExecuteAsync(net, "INSERT INTO mercurydevicemap (controllerid, objectid, devicetype, devicenumber, mrmodelid, channel, sio, number) VALUES (@p0, @p1, 2, 1, 82, 0, 0, 1);"
+                + "INSERT INTO mercurydevicemap (controllerid, objectid, devicetype, devicenumber, mrmodelid, channel, sio, number) SELECT @p0, 10000 + n, 2, n, 0, -1, -1, -1 FROM generate_series(2, 511) n", MercuryJobFixture.ControllerID, door);
+            try
+            {
+                await fixture.Send(HardwareCommands.Download, ObjectType.MercuryDoor, door);
+
+                // The doors' part of the download fails: the hall door's reader pair has no number.
+                Assert.NotNull(await fixture.EventAsync(e => e.ObjectID == MercuryJobFixture.ControllerID && e.StateValueID.Value == typeof(DownloadStatus).FullName + "." + DownloadStatus.Failed_Doors));
+                var readers = ScpDriver.Received().Where(c => c.Command == (int)CommandType.AccessControlReaderCfg).Select(c => MemoryMarshal.Read<CC_ACR>(c.Record));
+                Assert.DoesNotContain(readers, r => r.acr_number < 0 || (r.access_cfg == AccessCfg.Master && r.pair_acr_number < 0));
+                Assert.DoesNotContain(ScpDriver.Received(), c => c.Command == (int)CommandType.ACRCmnd && MemoryMarshal.Read<CC_ACR_MODE>(c.Record).acr_number < 0);
+            }
+            finally
+            {
+                await TestDatabase.ExecuteAsync(net, "DELETE FROM mercurydevicemap WHERE objectid IN (@p0, @p1, @p2) AND devicetype IN (2, 3) OR objectid >= 10000; DELETE FROM mercurydoors WHERE id = @p0; DELETE FROM mercuryreaders WHERE id IN (@p1, @p2)", door, inReader, outReader);
+            }
+        }
     }
 }
