@@ -96,14 +96,15 @@ namespace GalleLin.Services.TellusConfig
         }
         
         /// <summary>
-        /// Polls every 500 ms until the adapter with this WMI index lists the address, and has no
-        /// timeout. If the address never appears, for example on a duplicate or a disconnected
-        /// adapter, this never returns and the caller hangs.
+        /// Polls every 500 ms until the adapter with this WMI index lists the address. If the address
+        /// does not appear within a minute, for example on a duplicate or a disconnected adapter,
+        /// this throws a TimeoutException, so the caller sees the setting fail.
         /// </summary>
         private static void WaitUntilAssigned(uint index,string IP)
         {
             // Need to make sure the assigned IP is there
-            while(true)
+            var deadline = DateTime.UtcNow.AddMinutes(1);
+            while(DateTime.UtcNow < deadline)
             {
                 Thread.Sleep(500);
                 foreach (ManagementObject mObj in new ManagementClass("Win32_NetworkAdapterConfiguration").GetInstances()) 
@@ -118,6 +119,7 @@ namespace GalleLin.Services.TellusConfig
                     }
                 }
             }
+            throw new TimeoutException($"The address {IP} did not appear on the adapter within a minute.");
         }        
     }
 
