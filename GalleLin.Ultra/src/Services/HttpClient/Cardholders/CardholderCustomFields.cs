@@ -34,19 +34,16 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
         /// Returns the server's result for the new field. On cancellation it returns int.MaxValue,
         /// so callers must not treat that value as a real result.
         /// </summary>
-        public Task<int> Add(CardholderCustomField customField, CancellationToken token = default)
+        public async Task<int> Add(CardholderCustomField customField, CancellationToken token = default)
         {
-            // The task is returned without being awaited, so these handlers only see exceptions
-            // thrown before it is returned. Failures or cancellation during the request reach
-            // whoever awaits the task.
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({customField.ToJson()})");
-                return client.Post<int>(globalData.Operator.ServerUrl, $"WebServices/CardholderCustomFields", customField, cancellationToken: token);
+                return await client.Post<int>(globalData.Operator.ServerUrl, $"WebServices/CardholderCustomFields", customField, cancellationToken: token).ConfigureAwait(false);
             }
             catch (OperationCanceledException)
             {
-                return Task.FromResult(int.MaxValue);
+                return int.MaxValue;
             }
             catch (Exception ex)
             {
@@ -79,16 +76,15 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             }
         }
 
-        public Task Delete(int ID, CancellationToken token = default)
+        public async Task Delete(int ID, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({ID})");
-                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/CardholderCustomFields/{ID}", cancellationToken: token);
+                await client.Delete(globalData.Operator.ServerUrl, $"WebServices/CardholderCustomFields/{ID}", cancellationToken: token).ConfigureAwait(false);
             }
             catch (OperationCanceledException)
             {
-                return Task.CompletedTask;
             }
             catch (Exception ex)
             {
@@ -100,16 +96,16 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
         /// <summary>
         /// Lists all custom fields. Cancellation yields an empty sequence, not null.
         /// </summary>
-        public Task<IEnumerable<CardholderCustomField>> Get(CancellationToken token = default)
+        public async Task<IEnumerable<CardholderCustomField>> Get(CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation(this.GetFullName());
-                return client.Get<IEnumerable<CardholderCustomField>>(globalData.Operator.ServerUrl, $"WebServices/CardholderCustomFields", cancellationToken: token);
+                return await client.Get<IEnumerable<CardholderCustomField>>(globalData.Operator.ServerUrl, $"WebServices/CardholderCustomFields", cancellationToken: token).ConfigureAwait(false);
             }
             catch (OperationCanceledException)
             {
-                return Task.FromResult(Array.Empty<CardholderCustomField>() as IEnumerable<CardholderCustomField>);
+                return Array.Empty<CardholderCustomField>();
             }
             catch (Exception ex)
             {
@@ -118,16 +114,15 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             }
         }
 
-        public Task Update(CardholderCustomField customField, CancellationToken token = default)
+        public async Task Update(CardholderCustomField customField, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({customField.ToJson()})");
-                return client.Put(globalData.Operator.ServerUrl, $"WebServices/CardholderCustomFields", customField, cancellationToken: token);
+                await client.Put(globalData.Operator.ServerUrl, $"WebServices/CardholderCustomFields", customField, cancellationToken: token).ConfigureAwait(false);
             }
             catch (OperationCanceledException)
             {
-                return Task.CompletedTask;
             }
             catch (Exception ex)
             {

@@ -34,7 +34,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
         /// A null or empty SessionID sends no query parameters at all, so the server gets no
         /// SessionID key.
         /// </summary>
-        public Task<IEnumerable<CardholderField>> GetList(string? SessionID = null, CancellationToken token = default)
+        public async Task<IEnumerable<CardholderField>> GetList(string? SessionID = null, CancellationToken token = default)
         {
             try
             {
@@ -47,16 +47,14 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                         { "SessionID" , SessionID }
                     };
                 }
-                // The request is returned without await, so the catch blocks only cover exceptions
-                // thrown before the task exists.
-                return client.Get<IEnumerable<CardholderField>>(globalData.Operator.ServerUrl,
+                return await client.Get<IEnumerable<CardholderField>>(globalData.Operator.ServerUrl,
                                                                 $"WebServices/CardholderFields",
                                                                 dic,
                                                                 token);
             }
             catch (OperationCanceledException)
             {
-                return Task.FromResult(Array.Empty<CardholderField>() as IEnumerable<CardholderField>);
+                return Array.Empty<CardholderField>();
             }
             catch (Exception ex)
             {
@@ -68,21 +66,18 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
         /// <summary>
         /// Replaces the whole field set in one PUT, so the collection passed in should be complete.
         /// </summary>
-        public Task Save(IEnumerable<CardholderField> fields, CancellationToken token = default)
+        public async Task Save(IEnumerable<CardholderField> fields, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}()");
-                return client.Put(globalData.Operator.ServerUrl,
+                await client.Put(globalData.Operator.ServerUrl,
                                   $"WebServices/CardholderFields",
                                   fields,
                                   cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
-                // This produces an already completed Task. The BaseHardwareClass value is never
-                // observed through the non-generic Task return type.
-                return Task.FromResult(new BaseHardwareClass());
             }
             catch (Exception ex)
             {

@@ -36,20 +36,19 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
         /// Writes the image for CardholderID into tempFileName instead of returning bytes. The
         /// caller owns that file and its cleanup.
         /// </summary>
-        public Task GetImage(int CardholderID, string tempFileName, ImageType imageType, CancellationToken token = default)
+        public async Task GetImage(int CardholderID, string tempFileName, ImageType imageType, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({CardholderID},{tempFileName})");
                 // The server expects ImageType as its numeric enum value, not its name.
                 var parrams = new Dictionary<string, string>() { { "ImageType", ((int)imageType).ToString() } };
-                return client.GetReadAsFileAsync(globalData.Operator.ServerUrl,
+                await client.GetReadAsFileAsync(globalData.Operator.ServerUrl,
                                                                $"WebServices/CardholderImages/{CardholderID}",
                                                                tempFileName, parrams, true, token);
             }
             catch (OperationCanceledException)
             {
-                return Task.CompletedTask;
             }
             catch (Exception ex)
             {
@@ -59,8 +58,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
         }
 
         /// <summary>
-        /// Awaited, unlike the other wrappers, so cancellation during the upload is caught here and
-        /// swallowed.
+        /// Awaited, so cancellation during the upload is caught here and swallowed.
         /// </summary>
         public async Task UpdateImage(CardholderImage image, Stream stream, CancellationToken token = default)
         {

@@ -28,7 +28,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             this.globalData = globalData;
         }
 
-        public Task<int> Add(CardholderTemplate template, CancellationToken token = default)
+        public async Task<int> Add(CardholderTemplate template, CancellationToken token = default)
         {
             try
             {
@@ -76,13 +76,13 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                 }
 
                 // The server returns the new template's ID.
-                return client.Post<int>(globalData.Operator.ServerUrl, $"WebServices/CardholderTemplates", template, cancellationToken: token, timeout: 100);
+                return await client.Post<int>(globalData.Operator.ServerUrl, $"WebServices/CardholderTemplates", template, cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
-                // If cancelled before sending, the template's own current ID is returned instead
-                // of a server-assigned one.
-                return Task.FromResult(template.ID);
+                // If cancelled, the template's own current ID is returned instead of a
+                // server-assigned one.
+                return template.ID;
             }
             catch (Exception ex)
             {
@@ -121,7 +121,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             }
         }
 
-        public Task Update(CardholderTemplate template, CancellationToken token = default)
+        public async Task Update(CardholderTemplate template, CancellationToken token = default)
         {
             try
             {
@@ -161,11 +161,10 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                         }
                     }
                 }
-                return client.Put(globalData.Operator.ServerUrl, $"WebServices/CardholderTemplates", template, cancellationToken: token, timeout: 100);
+                await client.Put(globalData.Operator.ServerUrl, $"WebServices/CardholderTemplates", template, cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
-                return Task.CompletedTask;
             }
             catch (Exception ex)
             {
@@ -174,16 +173,15 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             }
         }
 
-        public Task Delete(int ID, CancellationToken token = default)
+        public async Task Delete(int ID, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({ID})");
-                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/CardholderTemplates/{ID}", cancellationToken: token, timeout: 100);
+                await client.Delete(globalData.Operator.ServerUrl, $"WebServices/CardholderTemplates/{ID}", cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
-                return Task.CompletedTask;
             }
             catch (Exception ex)
             {
@@ -195,18 +193,18 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
         /// <summary>
         /// MaxRowCount defaults to int.MaxValue, which asks the server for every matching row.
         /// </summary>
-        public Task<IEnumerable<Cardholder>> Search(CardholderTemplate template, int MaxRowCount = int.MaxValue, CancellationToken token = default)
+        public async Task<IEnumerable<Cardholder>> Search(CardholderTemplate template, int MaxRowCount = int.MaxValue, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}");
                 // The search posts to the Cardholders route, not the templates route, using the
                 // template as the filter.
-                return client.Post<IEnumerable<Cardholder>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/Search", template, new Dictionary<string, string>() { { $"MaxRowCount", MaxRowCount.ToString() } }, cancellationToken: token, timeout: 100);
+                return await client.Post<IEnumerable<Cardholder>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/Search", template, new Dictionary<string, string>() { { $"MaxRowCount", MaxRowCount.ToString() } }, cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
-                return Task.FromResult(Array.Empty<Cardholder>().AsEnumerable());
+                return Array.Empty<Cardholder>().AsEnumerable();
             }
             catch (Exception ex)
             {
@@ -215,16 +213,16 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             }
         }
 
-        public Task<IEnumerable<Cardholder>> CustomSearch(CustomSearch template, int MaxRowCount = int.MaxValue, CancellationToken token = default)
+        public async Task<IEnumerable<Cardholder>> CustomSearch(CustomSearch template, int MaxRowCount = int.MaxValue, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}");
-                return client.Post<IEnumerable<Cardholder>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/CustomSearch", template, new Dictionary<string, string>() { { $"MaxRowCount", MaxRowCount.ToString() } }, cancellationToken: token, timeout: 100);
+                return await client.Post<IEnumerable<Cardholder>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/CustomSearch", template, new Dictionary<string, string>() { { $"MaxRowCount", MaxRowCount.ToString() } }, cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
-                return Task.FromResult(Array.Empty<Cardholder>().AsEnumerable());
+                return Array.Empty<Cardholder>().AsEnumerable();
             }
             catch (Exception ex)
             {

@@ -35,7 +35,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
         /// A null Letter lists every short cardholder. Otherwise the letter's numeric enum value
         /// goes into the path.
         /// </summary>
-        public Task<IEnumerable<CardholderBase>> ShortByLetter_GetList(CardholderFistLetter? Letter,
+        public async Task<IEnumerable<CardholderBase>> ShortByLetter_GetList(CardholderFistLetter? Letter,
                                                                        CardholderType? cardholdersType,
                                                                        CancellationToken token = default)
         {
@@ -54,11 +54,11 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                 {
                     url = $"WebServices/Cardholders/Short/{(int)Letter.Value}";
                 }
-                return client.Get<IEnumerable<CardholderBase>>(globalData.Operator.ServerUrl, url, parrams, token);
+                return await client.Get<IEnumerable<CardholderBase>>(globalData.Operator.ServerUrl, url, parrams, token);
             }
             catch (OperationCanceledException)
             {
-                return Task.FromResult(Array.Empty<CardholderBase>() as IEnumerable<CardholderBase>);
+                return Array.Empty<CardholderBase>();
             }
             catch (Exception ex)
             {
@@ -139,16 +139,16 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
         /// Cancellation returns an empty CardholderBase, not null. Callers cannot use null alone to
         /// tell cancellation from a missing record.
         /// </summary>
-        public Task<CardholderBase?> GetShort(int ID, CancellationToken token = default)
+        public async Task<CardholderBase?> GetShort(int ID, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({ID})");
-                return client.Get<CardholderBase?>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/Base/{ID}", cancellationToken: token);
+                return await client.Get<CardholderBase?>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/Base/{ID}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
-                return Task.FromResult(new CardholderBase() as CardholderBase);
+                return new CardholderBase();
             }
             catch (Exception ex)
             {
@@ -188,16 +188,16 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
         /// <summary>
         /// Lists doors for card enrolment. Cancellation yields an empty sequence.
         /// </summary>
-        public Task<IEnumerable<DoorForCardEnroll>> GetDoorsForCardEnroll(CancellationToken token = default)
+        public async Task<IEnumerable<DoorForCardEnroll>> GetDoorsForCardEnroll(CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}()");
-                return client.Get<IEnumerable<DoorForCardEnroll>>(globalData.Operator.ServerUrl, $"api/CardEnroll", cancellationToken: token);
+                return await client.Get<IEnumerable<DoorForCardEnroll>>(globalData.Operator.ServerUrl, $"api/CardEnroll", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
-                return Task.FromResult(Array.Empty<DoorForCardEnroll>() as IEnumerable<DoorForCardEnroll>);
+                return Array.Empty<DoorForCardEnroll>();
             }
             catch (Exception ex)
             {
@@ -210,7 +210,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
         /// Inserts or updates the cardholder and returns the server's copy. The card and access
         /// level dates on the argument are changed in place before sending.
         /// </summary>
-        public Task<Cardholder> AddUpdate(Cardholder cardholder, CancellationToken token = default)
+        public async Task<Cardholder> AddUpdate(Cardholder cardholder, CancellationToken token = default)
         {
             try
             {
@@ -257,13 +257,13 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                     }
                 }
 
-                return client.Post<Cardholder>(globalData.Operator.ServerUrl, $"WebServices/Cardholders", cardholder, cancellationToken: token);
+                return await client.Post<Cardholder>(globalData.Operator.ServerUrl, $"WebServices/Cardholders", cardholder, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
                 // Cancellation returns a new, empty Cardholder, not the one passed in, so callers
                 // should not read it as saved.
-                return Task.FromResult(new Cardholder());
+                return new Cardholder();
             }
             catch (Exception ex)
             {
@@ -272,16 +272,15 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             }
         }
 
-        public Task Delete(int ID, CancellationToken token = default)
+        public async Task Delete(int ID, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({ID})");
-                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Cardholders/{ID}", cancellationToken: token);
+                await client.Delete(globalData.Operator.ServerUrl, $"WebServices/Cardholders/{ID}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
-                return Task.CompletedTask;
             }
             catch (Exception ex)
             {
@@ -293,16 +292,15 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
         /// <summary>
         /// Settings are sent as given in a single PUT.
         /// </summary>
-        public Task CustomSearchSettingsSave(BaseHardwareClass settings, CancellationToken token = default)
+        public async Task CustomSearchSettingsSave(BaseHardwareClass settings, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({settings.ToJson()})");
-                return client.Put(globalData.Operator.ServerUrl, $"WebServices/Cardholders/CustomSearch", settings, cancellationToken: token);
+                await client.Put(globalData.Operator.ServerUrl, $"WebServices/Cardholders/CustomSearch", settings, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
-                return Task.CompletedTask;
             }
             catch (Exception ex)
             {
@@ -315,16 +313,15 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
         /// The path segment is spelled "ResestCardAging" and must match the server route as
         /// written.
         /// </summary>
-        public Task ResestCardAging(int CardID, CancellationToken token = default)
+        public async Task ResestCardAging(int CardID, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({CardID})");
-                return client.Post(globalData.Operator.ServerUrl, $"WebServices/Cardholders/ResestCardAging/{CardID}", null, cancellationToken: token);
+                await client.Post(globalData.Operator.ServerUrl, $"WebServices/Cardholders/ResestCardAging/{CardID}", null, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
-                return Task.CompletedTask;
             }
             catch (Exception ex)
             {

@@ -33,18 +33,18 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
         /// Applies the template with the given TemplateID to every cardholder in ids; the result is
         /// whatever the server reports back as updated.
         /// </summary>
-        public Task<IEnumerable<Cardholder>> Update(IEnumerable<int> ids, int TemplateID, CancellationToken token = default)
+        public async Task<IEnumerable<Cardholder>> Update(IEnumerable<int> ids, int TemplateID, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({ids.ToJson()},{TemplateID})");
                 // Batch updates can touch many rows, so this call gets three minutes (180 seconds)
                 // instead of the 100 used elsewhere.
-                return client.Post<IEnumerable<Cardholder>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/BatchUpdate", ids, new Dictionary<string, string>() { { $"TemplateID", $"{TemplateID}" } }, cancellationToken: token, timeout: (int)TimeSpan.FromMinutes(3).TotalSeconds);
+                return await client.Post<IEnumerable<Cardholder>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/BatchUpdate", ids, new Dictionary<string, string>() { { $"TemplateID", $"{TemplateID}" } }, cancellationToken: token, timeout: (int)TimeSpan.FromMinutes(3).TotalSeconds);
             }
             catch (OperationCanceledException)
             {
-                return Task.FromResult(Array.Empty<Cardholder>().AsEnumerable());
+                return Array.Empty<Cardholder>().AsEnumerable();
             }
             catch (Exception ex)
             {
@@ -53,18 +53,17 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             }
         }
 
-        public Task Delete(IEnumerable<int> ids, CancellationToken token = default)
+        public async Task Delete(IEnumerable<int> ids, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({ids.ToJson()})");
                 // The response is typed as cardholders but only completion is exposed to the
                 // caller.
-                return client.Post<IEnumerable<Cardholder>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/BatchDelete", ids, cancellationToken: token, timeout: 100);
+                await client.Post<IEnumerable<Cardholder>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/BatchDelete", ids, cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
-                return Task.CompletedTask;
             }
             catch (Exception ex)
             {
@@ -73,18 +72,18 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             }
         }
 
-        public Task<IEnumerable<CardholderBase>> BatchAdd(VisitorBatchAdd BatchAddData, CancellationToken token = default)
+        public async Task<IEnumerable<CardholderBase>> BatchAdd(VisitorBatchAdd BatchAddData, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({BatchAddData.ToJson()})");
                 // The route spelling must match the server's route exactly; correcting it on one
                 // side alone breaks the call.
-                return client.Post<IEnumerable<CardholderBase>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/BarchAdd", BatchAddData, cancellationToken: token, timeout: 100);
+                return await client.Post<IEnumerable<CardholderBase>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/BarchAdd", BatchAddData, cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
-                return Task.FromResult(Array.Empty<CardholderBase>().AsEnumerable());
+                return Array.Empty<CardholderBase>().AsEnumerable();
             }
             catch (Exception ex)
             {

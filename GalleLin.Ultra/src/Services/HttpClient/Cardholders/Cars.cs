@@ -27,16 +27,16 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             this.globalData = globalData;
         }
 
-        public Task<IEnumerable<Car>> GetCars(CancellationToken token = default)
+        public async Task<IEnumerable<Car>> GetCars(CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}");
-                return client.Get<IEnumerable<Car>>(globalData.Operator.ServerUrl, $"WebServices/Cars", cancellationToken: token, timeout: 100);
+                return await client.Get<IEnumerable<Car>>(globalData.Operator.ServerUrl, $"WebServices/Cars", cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
-                return Task.FromResult(Array.Empty<Car>().AsEnumerable());
+                return Array.Empty<Car>().AsEnumerable();
             }
             catch (Exception ex)
             {
@@ -49,7 +49,7 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
         /// Each filter left null is left out of the query entirely, so calling with no arguments
         /// asks for every cardholder-vehicle link.
         /// </summary>
-        public Task<IEnumerable<CardholderCar>> GetCardholderCars(int? CardholderID = null, int? CarID = null, CardholderType? cardholderType = null, CancellationToken token = default)
+        public async Task<IEnumerable<CardholderCar>> GetCardholderCars(int? CardholderID = null, int? CarID = null, CardholderType? cardholderType = null, CancellationToken token = default)
         {
             try
             {
@@ -60,11 +60,11 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
                 // The enum is sent as its integer value, so server and client must agree on the
                 // numbering.
                 if (cardholderType != null) queryParameters.Add("cardholderType", $"{(int)cardholderType}");
-                return client.Get<IEnumerable<CardholderCar>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/Cars", queryParameters, cancellationToken: token, timeout: 100);
+                return await client.Get<IEnumerable<CardholderCar>>(globalData.Operator.ServerUrl, $"WebServices/Cardholders/Cars", queryParameters, cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
-                return Task.FromResult(Array.Empty<CardholderCar>().AsEnumerable());
+                return Array.Empty<CardholderCar>().AsEnumerable();
             }
             catch (Exception ex)
             {

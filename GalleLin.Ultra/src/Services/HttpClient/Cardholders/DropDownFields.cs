@@ -27,16 +27,16 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             this.globalData = globalData;
         }
 
-        public Task<IEnumerable<CardholderDropDownEntity>> GetList(CancellationToken token = default)
+        public async Task<IEnumerable<CardholderDropDownEntity>> GetList(CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}");
-                return client.Get<IEnumerable<CardholderDropDownEntity>>(globalData.Operator.ServerUrl, $"WebServices/DropDownEntities", cancellationToken: token, timeout: 100);
+                return await client.Get<IEnumerable<CardholderDropDownEntity>>(globalData.Operator.ServerUrl, $"WebServices/DropDownEntities", cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
-                return Task.FromResult(Array.Empty<CardholderDropDownEntity>().AsEnumerable());
+                return Array.Empty<CardholderDropDownEntity>().AsEnumerable();
             }
             catch (Exception ex)
             {
@@ -47,21 +47,21 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
 
         /// <summary>
         /// The whole set is posted in one call and the server's resulting list is returned; on
-        /// early cancellation an empty list comes back, which callers cannot tell from an empty
-        /// saved set.
+        /// cancellation an empty list comes back, which callers cannot tell from an empty saved
+        /// set.
         /// </summary>
-        public Task<IEnumerable<CardholderDropDownEntity>> Save(IEnumerable<CardholderDropDownEntity> fields, CancellationToken token = default)
+        public async Task<IEnumerable<CardholderDropDownEntity>> Save(IEnumerable<CardholderDropDownEntity> fields, CancellationToken token = default)
         {
             try
             {
                 // The literal text "this.GetFullName" is logged, not the method name, followed by
                 // the full field list as JSON.
                 logger.LogInformation($"this.GetFullName({fields.ToJson()})");
-                return client.Post<IEnumerable<CardholderDropDownEntity>>(globalData.Operator.ServerUrl, $"WebServices/DropDownEntities", fields, cancellationToken: token, timeout: 100);
+                return await client.Post<IEnumerable<CardholderDropDownEntity>>(globalData.Operator.ServerUrl, $"WebServices/DropDownEntities", fields, cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
-                return Task.FromResult(Array.Empty<CardholderDropDownEntity>().AsEnumerable());
+                return Array.Empty<CardholderDropDownEntity>().AsEnumerable();
             }
             catch (Exception ex)
             {

@@ -22,22 +22,17 @@ public class FENRIVEXDoors : IUMCDoors
 		this.globalData = globalData;
 	}
 
-	/// <summary>
-	/// The task is returned without being awaited, so these catch blocks see only exceptions thrown
-	/// before it is handed back. A cancellation or failure during the request reaches the caller
-	/// through the task.
-	/// </summary>
-	public Task<GalleLin.ClientCommon.WebServiceModels.Cardholders.FENRIVEXDoors> GetList(CancellationToken token = default)
+	public async Task<GalleLin.ClientCommon.WebServiceModels.Cardholders.FENRIVEXDoors> GetList(CancellationToken token = default)
 	{
 		try
 		{
 			logger.LogInformation(this.GetFullName());
-			return client.Get<GalleLin.ClientCommon.WebServiceModels.Cardholders.FENRIVEXDoors>(globalData.Operator.ServerUrl, "WebServices/FENRIVEX/Doors", cancellationToken: token);
+			return await client.Get<GalleLin.ClientCommon.WebServiceModels.Cardholders.FENRIVEXDoors>(globalData.Operator.ServerUrl, "WebServices/FENRIVEX/Doors", cancellationToken: token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 		catch (OperationCanceledException)
 		{
 			// A cancellation caught here gives an empty doors object rather than an exception.
-			return Task.FromResult(new GalleLin.ClientCommon.WebServiceModels.Cardholders.FENRIVEXDoors());
+			return new GalleLin.ClientCommon.WebServiceModels.Cardholders.FENRIVEXDoors();
 		}
 		catch (Exception exception)
 		{

@@ -31,19 +31,19 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
         /// TimeOut is how many seconds the read may wait; it is passed to the server under the
         /// query key "ID".
         /// </summary>
-        public Task<DriverLicenseData> Read(int TimeOut, CancellationToken token = default)
+        public async Task<DriverLicenseData> Read(int TimeOut, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}");
                 // The HTTP timeout is TimeOut plus 10 seconds so the server can finish waiting on
                 // the reader and still answer; for TimeOut 30 the request waits 40 seconds.
-                return client.Get<DriverLicenseData>(globalData.Operator.ServerUrl, $"api/ReadDriverLicense", new Dictionary<string, string>() { { $"ID", $"{TimeOut}" } }, cancellationToken: token, timeout: (int)TimeSpan.FromSeconds(TimeOut + 10).TotalSeconds);
+                return await client.Get<DriverLicenseData>(globalData.Operator.ServerUrl, $"api/ReadDriverLicense", new Dictionary<string, string>() { { $"ID", $"{TimeOut}" } }, cancellationToken: token, timeout: (int)TimeSpan.FromSeconds(TimeOut + 10).TotalSeconds);
             }
             catch (OperationCanceledException)
             {
-                // Early cancellation yields an empty licence object, not null.
-                return Task.FromResult(new DriverLicenseData());
+                // Cancellation yields an empty licence object, not null.
+                return new DriverLicenseData();
             }
             catch (Exception ex)
             {
@@ -52,17 +52,17 @@ namespace GalleLin.Ultra.Services.HttpClient.Cardholders
             }
         }
 
-        public Task<DriverLicenseReaderQrCode> GetQrCode(CancellationToken token = default)
+        public async Task<DriverLicenseReaderQrCode> GetQrCode(CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}");
-                return client.Get<DriverLicenseReaderQrCode>(globalData.Operator.ServerUrl, $"WebServices/DriverLicenseReader", cancellationToken: token, timeout: 100);
+                return await client.Get<DriverLicenseReaderQrCode>(globalData.Operator.ServerUrl, $"WebServices/DriverLicenseReader", cancellationToken: token, timeout: 100);
             }
             catch (OperationCanceledException)
             {
-                // Early cancellation yields an empty QR code object, not null.
-                return Task.FromResult(new DriverLicenseReaderQrCode());
+                // Cancellation yields an empty QR code object, not null.
+                return new DriverLicenseReaderQrCode();
             }
             catch (Exception ex)
             {

@@ -19,7 +19,7 @@ public class VisitorTenants : IVisitorTenants
 		this.globalData = globalData;
 	}
 
-	public Task<VisitorTenantLimits> GetLimits(int? CardholderID, int? VisitorID, CancellationToken token = default(CancellationToken))
+	public async Task<VisitorTenantLimits> GetLimits(int? CardholderID, int? VisitorID, CancellationToken token = default(CancellationToken))
 	{
 		try
 		{
@@ -28,15 +28,14 @@ public class VisitorTenants : IVisitorTenants
 			// URL is built with an empty segment.
 			if (CardholderID.HasValue)
 			{
-				return client.Get<VisitorTenantLimits>(globalData.Operator.ServerUrl, $"WebServices/VisitorTenants/cardholder/{CardholderID}", cancellationToken: token);
+				return await client.Get<VisitorTenantLimits>(globalData.Operator.ServerUrl, $"WebServices/VisitorTenants/cardholder/{CardholderID}", cancellationToken: token).ConfigureAwait(continueOnCapturedContext: false);
 			}
-			return client.Get<VisitorTenantLimits>(globalData.Operator.ServerUrl, $"WebServices/VisitorTenants/visitor/{VisitorID}", cancellationToken: token);
+			return await client.Get<VisitorTenantLimits>(globalData.Operator.ServerUrl, $"WebServices/VisitorTenants/visitor/{VisitorID}", cancellationToken: token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 		catch (OperationCanceledException)
 		{
-			// A cancellation caught here returns default limits, not an exception. This covers
-			// only cancellation raised before the task is returned.
-			return Task.FromResult(new VisitorTenantLimits());
+			// A cancellation caught here returns default limits, not an exception.
+			return new VisitorTenantLimits();
 		}
 		catch (Exception exception)
 		{

@@ -19,21 +19,16 @@ public class VisitorsBlocked : IVisitorsBlocked
 		this.globalData = globalData;
 	}
 
-	/// <summary>
-	/// Most methods here return the client task without awaiting it. Only exceptions thrown before
-	/// the task is returned reach these catch blocks. Cancellation during the request surfaces to
-	/// the caller.
-	/// </summary>
-	public Task<IEnumerable<VisitorBlocked>> GetList(CancellationToken token = default(CancellationToken))
+	public async Task<IEnumerable<VisitorBlocked>> GetList(CancellationToken token = default(CancellationToken))
 	{
 		try
 		{
 			logger.LogInformation(this.GetFullName());
-			return client.Get<IEnumerable<VisitorBlocked>>(globalData.Operator.ServerUrl, "WebServices/VisitorsBlocked", cancellationToken: token);
+			return await client.Get<IEnumerable<VisitorBlocked>>(globalData.Operator.ServerUrl, "WebServices/VisitorsBlocked", cancellationToken: token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 		catch (OperationCanceledException)
 		{
-			return Task.FromResult(Enumerable.Empty<VisitorBlocked>());
+			return Enumerable.Empty<VisitorBlocked>();
 		}
 		catch (Exception exception)
 		{
@@ -45,18 +40,18 @@ public class VisitorsBlocked : IVisitorsBlocked
 	/// <summary>
 	/// The server's reply is the ID of the added visitor.
 	/// </summary>
-	public Task<int> Add(VisitorBlocked visitor, CancellationToken token = default(CancellationToken))
+	public async Task<int> Add(VisitorBlocked visitor, CancellationToken token = default(CancellationToken))
 	{
 		try
 		{
 			logger.LogInformation($"{this.GetFullName()}({visitor.ToJson()})");
-			return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/VisitorsBlocked", visitor, cancellationToken: token);
+			return await client.Post<int>(globalData.Operator.ServerUrl, "WebServices/VisitorsBlocked", visitor, cancellationToken: token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 		catch (OperationCanceledException)
 		{
 			// A cancellation caught here returns the visitor's existing ID, as if it came from the
 			// server.
-			return Task.FromResult(visitor.ID);
+			return visitor.ID;
 		}
 		catch (Exception exception)
 		{
@@ -65,16 +60,15 @@ public class VisitorsBlocked : IVisitorsBlocked
 		}
 	}
 
-	public Task Update(VisitorBlocked visitor, CancellationToken token = default(CancellationToken))
+	public async Task Update(VisitorBlocked visitor, CancellationToken token = default(CancellationToken))
 	{
 		try
 		{
 			logger.LogInformation($"{this.GetFullName()}({visitor.ToJson()})");
-			return client.Put(globalData.Operator.ServerUrl, "WebServices/VisitorsBlocked", visitor, cancellationToken: token);
+			await client.Put(globalData.Operator.ServerUrl, "WebServices/VisitorsBlocked", visitor, cancellationToken: token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 		catch (OperationCanceledException)
 		{
-			return Task.CompletedTask;
 		}
 		catch (Exception exception)
 		{
@@ -83,17 +77,16 @@ public class VisitorsBlocked : IVisitorsBlocked
 		}
 	}
 
-	public Task Delete(int ID, CancellationToken token = default(CancellationToken))
+	public async Task Delete(int ID, CancellationToken token = default(CancellationToken))
 	{
 		try
 		{
 			logger.LogInformation($"{this.GetFullName()}({ID})");
 			// The ID is placed in the path, not the body, because this is a DELETE request.
-			return client.Delete(globalData.Operator.ServerUrl, $"WebServices/VisitorsBlocked/{ID}", cancellationToken: token);
+			await client.Delete(globalData.Operator.ServerUrl, $"WebServices/VisitorsBlocked/{ID}", cancellationToken: token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 		catch (OperationCanceledException)
 		{
-			return Task.CompletedTask;
 		}
 		catch (Exception exception)
 		{
