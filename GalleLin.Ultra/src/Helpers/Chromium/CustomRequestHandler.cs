@@ -5,24 +5,29 @@ using System.Security.Cryptography.X509Certificates;
 namespace GalleLin.Ultra.Helpers.Chromium
 {
     /// <summary>
-    /// Browser request handler that answers authentication challenges with one fixed user name and
-    /// password. Its other members keep the browser's default behaviour.
+    /// Browser request handler that answers authentication challenges from the host of one address
+    /// with one fixed user name and password. Its other members keep the browser's default
+    /// behaviour.
     /// </summary>
     public class CustomRequestHandler : IRequestHandler
     {
         private readonly String UserName;
         private readonly String Password;
-        public CustomRequestHandler(String UserName, String Password)
+        private readonly String Host;
+        public CustomRequestHandler(String UserName, String Password, String Address)
         {
             this.UserName = UserName;
             this.Password = Password;
+            this.Host = Uri.TryCreate(Address, UriKind.Absolute, out var uri) ? uri.Host : null;
         }
         /// <summary>
-        /// The same credentials go to every host, realm and scheme, proxies included. Returning
-        /// true makes the request wait for the callback.
+        /// The credentials go only to the host of the address they belong to; a proxy or any other
+        /// host gets false, which cancels its request. Returning true makes the request wait for
+        /// the callback.
         /// </summary>
         public bool GetAuthCredentials(IWebBrowser chromiumWebBrowser, IBrowser browser, String originUrl, bool isProxy, String host, int port, String realm, String scheme, IAuthCallback callback)
         {
+            if (isProxy || !String.Equals(host, Host, StringComparison.OrdinalIgnoreCase)) return false;
             callback.Continue(UserName, Password);
             return true;
         }

@@ -129,10 +129,11 @@ namespace GalleLin.Ultra.UI.ExternalSystems.CCTV
 
             if (currentLoad != loadVersion || !IsLoaded)
                 return;
-            // Login and Password are handed to the request handler, not put into the URL.
+            // Login and Password are handed to the request handler, not put into the URL; only the
+            // server address's host gets them.
             var browser = new ChromiumWebBrowser
             {
-                RequestHandler = new CustomRequestHandler(cctvSettings.DigitalWatchdog.Login, cctvSettings.DigitalWatchdog.Password),
+                RequestHandler = new CustomRequestHandler(cctvSettings.DigitalWatchdog.Login, cctvSettings.DigitalWatchdog.Password, serverAddress),
                 MenuHandler = new CustomMenuHandler()
             };
             browser.Width = Width;

@@ -99,8 +99,8 @@ public partial class Intercom2N : UserControl, IValidateForm, IUIType
             const int Fps = 5;
             var browser = new CefSharp.Wpf.ChromiumWebBrowser();
             // The handler holds the intercom login and password so the browser's requests to the
-            // intercom use the same credentials that were just verified.
-            browser.RequestHandler = new GalleLin.Ultra.Helpers.Chromium.CustomRequestHandler(data.Login, data.Password);
+            // intercom use the same credentials that were just verified, and no other host gets them.
+            browser.RequestHandler = new GalleLin.Ultra.Helpers.Chromium.CustomRequestHandler(data.Login, data.Password, address);
             browser.MenuHandler = new GalleLin.Ultra.Helpers.Chromium.CustomMenuHandler();
             // Size to match the camera properties
             browser.Width = Resolution.Width;
