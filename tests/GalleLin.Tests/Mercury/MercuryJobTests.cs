@@ -236,14 +236,7 @@ namespace GalleLin.Tests.Mercury
         {
             await fixture.Send(HardwareCommands.Region_Reset_Count, ObjectType.AreaInfo, 0);
 
-            var reset = false;
-            for (var i = 0; i < 200 && !reset; i++)
-            {
-                reset = ScpDriver.Received().Any(c => c.Command == (int)CommandType.AreaCtrl && MemoryMarshal.Read<CC_AREA_CTL>(c.Record).command == AreaCommand.SetOccupancy);
-                if (!reset)
-                    await Task.Delay(100);
-            }
-            Assert.True(reset);
+            await ExTaskJobHost.WaitUntil(() => ScpDriver.Received().Any(c => c.Command == (int)CommandType.AreaCtrl && MemoryMarshal.Read<CC_AREA_CTL>(c.Record).command == AreaCommand.SetOccupancy));
         }
 
         /// <summary>
