@@ -28,16 +28,16 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
         /// On cancellation this returns int.MaxValue in place of a new ID, the same marker value
         /// the site client uses.
         /// </summary>
-        public Task<int> Add(ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyController Controller, CancellationToken token = default)
+        public async Task<int> Add(ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyController Controller, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"this.GetFullName({Controller.ToJson()})");
-                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Controllers", Controller, null, token, 100);
+                return await client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Controllers", Controller, null, token, 100);
             }
             catch (OperationCanceledException)
             {
-                return Task.FromResult(int.MaxValue);
+                return int.MaxValue;
             }
             catch (Exception ex)
             {
@@ -76,16 +76,15 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
         /// The ID is placed in the route, for example Controllers/3. A cancelled delete completes
         /// quietly.
         /// </summary>
-        public Task Delete(int ID, CancellationToken token = default)
+        public async Task Delete(int ID, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{GalleLin.Common.Helpers.GetFullName(this)}({ID})");
-                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/AssaAbloy/Controllers/{ID}", null, token, 100);
+                await client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/AssaAbloy/Controllers/{ID}", null, token, 100);
             }
             catch (OperationCanceledException)
             {
-                return Task.CompletedTask;
             }
             catch (Exception ex)
             {
@@ -118,16 +117,15 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
         /// <summary>
         /// A full PUT of the controller; the ID travels in the body.
         /// </summary>
-        public Task Update(ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyController Controller, CancellationToken token = default)
+        public async Task Update(ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyController Controller, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"this.GetFullName({Controller.ToJson()})");
-                return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Controllers", Controller, null, token, 100);
+                await client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Controllers", Controller, null, token, 100);
             }
             catch (OperationCanceledException)
             {
-                return Task.CompletedTask;
             }
             catch (Exception ex)
             {
