@@ -24,16 +24,16 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
         /// On cancellation this returns 0, not int.MaxValue and not the door's own ID. A caller
         /// that handles several of these clients must check for this value per type.
         /// </summary>
-        public Task<int> Add(ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyDoor door, CancellationToken token = default)
+        public async Task<int> Add(ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyDoor door, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"this.GetFullName({door.ToJson()})");
-                return client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Doors", door, null, token, 100);
+                return await client.Post<int>(globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Doors", door, null, token, 100);
             }
             catch (OperationCanceledException)
             {
-                return Task.FromResult(0);
+                return 0;
             }
             catch (Exception ex)
             {
@@ -66,16 +66,15 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
         /// <summary>
         /// A full PUT of the door; the ID travels in the body.
         /// </summary>
-        public Task Update(ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyDoor door, CancellationToken token = default)
+        public async Task Update(ClientCommon.WebServiceModels.AssaAbloy.AssaAbloyDoor door, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"this.GetFullName({door.ToJson()})");
-                return client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Doors", door, null, token, 100);
+                await client.Put(globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Doors", door, null, token, 100);
             }
             catch (OperationCanceledException)
             {
-                return Task.CompletedTask;
             }
             catch (Exception ex)
             {
@@ -87,16 +86,15 @@ namespace GalleLin.Ultra.Services.HttpClient.HardwareConfiguration.AssaAbloy
         /// <summary>
         /// The ID is placed in the route. There is no pre-delete check for doors.
         /// </summary>
-        public Task Delete(int ID, CancellationToken token = default)
+        public async Task Delete(int ID, CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{GalleLin.Common.Helpers.GetFullName(this)}({ID})");
-                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/AssaAbloy/Doors/{ID}", null, token, 100);
+                await client.Delete(globalData.Operator.ServerUrl, $"WebServices/Hardware/AssaAbloy/Doors/{ID}", null, token, 100);
             }
             catch (OperationCanceledException)
             {
-                return Task.CompletedTask;
             }
             catch (Exception ex)
             {

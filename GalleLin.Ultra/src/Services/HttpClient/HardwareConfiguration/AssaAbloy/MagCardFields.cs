@@ -27,15 +27,15 @@ public class MagCardFields : IMagCardFields {
   }
 
   /// <inheritdoc />
-  public Task<int> Add(AssaAbloyMagCardField MagCardField, CancellationToken token = default) {
+  public async Task<int> Add(AssaAbloyMagCardField MagCardField, CancellationToken token = default) {
     try {
       logger.LogInformation($"this.GetFullName({MagCardField.ToJson()})");
-      return this.client.Post<int>(this.globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/MagCardFields", MagCardField, null, token);
+      return await this.client.Post<int>(this.globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/MagCardFields", MagCardField, null, token);
     }
     catch (OperationCanceledException) {
       // int.MaxValue stands in for an ID when the call is cancelled, so callers must not treat it
       // as a real record.
-      return Task.FromResult(int.MaxValue);
+      return int.MaxValue;
     }
     catch (Exception ex) {
       this.logger.LogError(ex, $"this.GetFullName({MagCardField.ToJson()})");
@@ -44,13 +44,12 @@ public class MagCardFields : IMagCardFields {
   }
 
   /// <inheritdoc />
-  public Task Delete(int ID, CancellationToken token = default) {
+  public async Task Delete(int ID, CancellationToken token = default) {
     try {
       logger.LogInformation($"{this.GetFullName()}({ID})");
-      return this.client.Delete(this.globalData.Operator.ServerUrl, $"WebServices/Hardware/AssaAbloy/MagCardFields/{ID}", null, token);
+      await this.client.Delete(this.globalData.Operator.ServerUrl, $"WebServices/Hardware/AssaAbloy/MagCardFields/{ID}", null, token);
     }
     catch (OperationCanceledException) {
-      return Task.CompletedTask;
     }
     catch (Exception ex) {
       this.logger.LogError(ex, $"{this.GetFullName()}({ID})");
@@ -59,15 +58,15 @@ public class MagCardFields : IMagCardFields {
   }
 
   /// <inheritdoc />
-  public Task<IEnumerable<AssaAbloyMagCardField>> GetList(CancellationToken token = default) {
+  public async Task<IEnumerable<AssaAbloyMagCardField>> GetList(CancellationToken token = default) {
       try {
         logger.LogInformation(this.GetFullName());
-        return this.client.Get<IEnumerable<AssaAbloyMagCardField>>(this.globalData.Operator.ServerUrl,
+        return await this.client.Get<IEnumerable<AssaAbloyMagCardField>>(this.globalData.Operator.ServerUrl,
           "WebServices/Hardware/AssaAbloy/MagCardFields", null, token);
       }
       catch (OperationCanceledException) {
         // On cancellation the caller gets an empty sequence, never null.
-        return Task.FromResult(Array.Empty<AssaAbloyMagCardField>().AsEnumerable());
+        return Array.Empty<AssaAbloyMagCardField>().AsEnumerable();
       }
       catch (Exception ex) {
         this.logger.LogError(ex, this.GetFullName());
@@ -76,14 +75,13 @@ public class MagCardFields : IMagCardFields {
   }
 
   /// <inheritdoc />
-  public Task Update(AssaAbloyMagCardField MagCardField, CancellationToken token = default) {
+  public async Task Update(AssaAbloyMagCardField MagCardField, CancellationToken token = default) {
     try {
       logger.LogInformation($"this.GetFullName({MagCardField.ToJson()})");
-      return this.client.Put(this.globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/MagCardFields",
+      await this.client.Put(this.globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/MagCardFields",
         MagCardField, null, token);
     }
     catch (OperationCanceledException) {
-      return Task.CompletedTask;
     }
     catch (Exception ex) {
       this.logger.LogError(ex, $"this.GetFullName({MagCardField.ToJson()})");

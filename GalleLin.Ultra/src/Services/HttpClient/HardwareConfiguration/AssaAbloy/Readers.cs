@@ -27,13 +27,12 @@ public class Readers : IReaders {
   }
 
   /// <inheritdoc />
-  public Task Delete(int ID, CancellationToken token = default) {
+  public async Task Delete(int ID, CancellationToken token = default) {
     try {
       logger.LogInformation($"{this.GetFullName()}({ID})");
-      return this.client.Delete(this.globalData.Operator.ServerUrl, $"WebServices/Hardware/AssaAbloy/Readers/{ID}", null, token);
+      await this.client.Delete(this.globalData.Operator.ServerUrl, $"WebServices/Hardware/AssaAbloy/Readers/{ID}", null, token);
     }
     catch (OperationCanceledException) {
-      return Task.CompletedTask;
     }
     catch (Exception ex) {
       this.logger.LogError(ex, $"{this.GetFullName()}({ID})");
@@ -42,15 +41,15 @@ public class Readers : IReaders {
   }
 
   /// <inheritdoc />
-  public Task<IEnumerable<AssaAbloyReader>> GetList(CancellationToken token = default) {
+  public async Task<IEnumerable<AssaAbloyReader>> GetList(CancellationToken token = default) {
     try {
       logger.LogInformation(this.GetFullName());
-      return this.client.Get<IEnumerable<AssaAbloyReader>>(this.globalData.Operator.ServerUrl,
+      return await this.client.Get<IEnumerable<AssaAbloyReader>>(this.globalData.Operator.ServerUrl,
         "WebServices/Hardware/AssaAbloy/Readers", null, token);
     }
     catch (OperationCanceledException) {
       // A cancelled list gives an empty sequence rather than null.
-      return Task.FromResult(Array.Empty<AssaAbloyReader>().AsEnumerable());
+      return Array.Empty<AssaAbloyReader>().AsEnumerable();
     }
     catch (Exception ex) {
       this.logger.LogError(ex, this.GetFullName());
@@ -59,13 +58,12 @@ public class Readers : IReaders {
   }
 
   /// <inheritdoc />
-  public Task Update(AssaAbloyReader Reader, CancellationToken token = default) {
+  public async Task Update(AssaAbloyReader Reader, CancellationToken token = default) {
     try {
       logger.LogInformation($"this.GetFullName({Reader.ToJson()})");
-      return this.client.Put(this.globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Readers", Reader, null, token);
+      await this.client.Put(this.globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Readers", Reader, null, token);
     }
     catch (OperationCanceledException) {
-      return Task.CompletedTask;
     }
     catch (Exception ex) {
       this.logger.LogError(ex, $"this.GetFullName({Reader.ToJson()})");

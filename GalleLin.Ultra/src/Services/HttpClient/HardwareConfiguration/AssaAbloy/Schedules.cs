@@ -26,15 +26,15 @@ public class Schedules : ISchedules {
   }
 
   /// <inheritdoc />
-  public Task<int> Add(AssaAbloySchedule Schedule, CancellationToken token = default) {
+  public async Task<int> Add(AssaAbloySchedule Schedule, CancellationToken token = default) {
     try {
       logger.LogInformation($"this.GetFullName({Schedule.ToJson()})");
-      return this.client.Post<int>(this.globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Schedules",
+      return await this.client.Post<int>(this.globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Schedules",
         Schedule, null, token);
     }
     catch (OperationCanceledException) {
       // int.MaxValue is the cancelled-call sentinel in place of a new ID.
-      return Task.FromResult(int.MaxValue);
+      return int.MaxValue;
     }
     catch (Exception ex) {
       this.logger.LogError(ex, $"this.GetFullName({Schedule.ToJson()})");
@@ -62,14 +62,13 @@ public class Schedules : ISchedules {
   }
 
   /// <inheritdoc />
-  public Task Delete(int ID, CancellationToken token = default) {
+  public async Task Delete(int ID, CancellationToken token = default) {
     try {
       logger.LogInformation($"{this.GetFullName()}({ID})");
-      return this.client.Delete(this.globalData.Operator.ServerUrl,
+      await this.client.Delete(this.globalData.Operator.ServerUrl,
         $"WebServices/Hardware/AssaAbloy/Schedules/{ID}", null, token);
     }
     catch (OperationCanceledException) {
-      return Task.CompletedTask;
     }
     catch (Exception ex) {
       this.logger.LogError(ex, $"{this.GetFullName()}({ID})");
@@ -78,15 +77,15 @@ public class Schedules : ISchedules {
   }
 
   /// <inheritdoc />
-  public Task<IEnumerable<AssaAbloySchedule>> GetList(CancellationToken token = default) {
+  public async Task<IEnumerable<AssaAbloySchedule>> GetList(CancellationToken token = default) {
     try {
       logger.LogInformation(this.GetFullName());
-      return this.client.Get<IEnumerable<AssaAbloySchedule>>(this.globalData.Operator.ServerUrl,
+      return await this.client.Get<IEnumerable<AssaAbloySchedule>>(this.globalData.Operator.ServerUrl,
         "WebServices/Hardware/AssaAbloy/Schedules", null, token);
     }
     catch (OperationCanceledException) {
       // A cancelled list returns an empty sequence, never null.
-      return Task.FromResult(Array.Empty<AssaAbloySchedule>().AsEnumerable());
+      return Array.Empty<AssaAbloySchedule>().AsEnumerable();
     }
     catch (Exception ex) {
       this.logger.LogError(ex, this.GetFullName());
@@ -95,14 +94,13 @@ public class Schedules : ISchedules {
   }
 
   /// <inheritdoc />
-  public Task Update(AssaAbloySchedule Schedule, CancellationToken token = default) {
+  public async Task Update(AssaAbloySchedule Schedule, CancellationToken token = default) {
     try {
       logger.LogInformation($"this.GetFullName({Schedule.ToJson()})");
-      return this.client.Put(this.globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Schedules",
+      await this.client.Put(this.globalData.Operator.ServerUrl, "WebServices/Hardware/AssaAbloy/Schedules",
         Schedule, null, token);
     }
     catch (OperationCanceledException) {
-      return Task.CompletedTask;
     }
     catch (Exception ex) {
       this.logger.LogError(ex, $"this.GetFullName({Schedule.ToJson()})");
