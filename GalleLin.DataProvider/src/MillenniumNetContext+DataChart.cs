@@ -22,7 +22,7 @@ namespace GalleLin.DataProvider
         {
             IList<ThreatLevelCurrent> result = null;
 
-            IUltraDbCommand command = this.LoadStoredProc("ThreatLevels_GetCurrent");
+            using IUltraDbCommand command = this.LoadStoredProc("ThreatLevels_GetCurrent");
 
             // SingleRow tells the provider that only the first row is wanted, so any extra rows
             // are not read.
@@ -43,7 +43,7 @@ namespace GalleLin.DataProvider
         {
             IList<ThreatLevelCurrent> result = null;
 
-            IUltraDbCommand command = this.LoadStoredProc("ThreatLevels_GetCurrent")
+            await using IUltraDbCommand command = this.LoadStoredProc("ThreatLevels_GetCurrent")
                                           ;
 
             await command.ExecuteStoredProcAsync(async h =>

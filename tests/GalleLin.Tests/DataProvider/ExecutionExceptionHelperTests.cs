@@ -145,6 +145,27 @@ namespace GalleLin.Tests.DataProvider
             Assert.Equal(50, reader.GetInt32(0));
         }
 
+        /// <summary>
+        /// Npgsql keeps a disposed command for the connection's next one, so the command after the
+        /// read is the one the read used only when the read disposed it.
+        /// </summary>
+        [Fact]
+        public void GetCurrentThreatLevel_DisposesItsCommand()
+        {
+            using var net = Context<MillenniumNetContext>((o, l) => new MillenniumNetContext(o, l), @"
+                CREATE FUNCTION threatlevels_getcurrent() RETURNS TABLE (""ID"" smallint, ""Name"" text, ""IsCurrent"" boolean)
+                LANGUAGE sql AS $$ SELECT 2::smallint, 'Elevated', true $$;");
+            net.Database.OpenConnection();
+            var connection = net.Database.GetDbConnection();
+            var used = connection.CreateCommand();
+            used.Dispose();
+
+            Assert.Equal("Elevated", net.GetCurrentThreatLevel().Name);
+
+            using var next = connection.CreateCommand();
+            Assert.Same(used, next);
+        }
+
         [Fact]
         public void AddEventBatchFromFile_KeepsTheRowsServerTimeOffset()
         {
