@@ -24,6 +24,7 @@ public partial class MillenniumNetContext
         IList<OperatorImageVerificationSetting> result = null;
         command ??= this.LoadStoredProc("OperatorImageVerificationSettings_GetList")
             .WithSqlParam(nameof(OperatorID), DbType.Int32, OperatorID);
+        using var commandDisposable = command as IDisposable;
 
         // Reads every row of the single result set into the list; int.MaxValue places no practical
         // cap on the count.
