@@ -505,6 +505,7 @@ namespace GalleLin.Services.Scheduler
                 }
                 else
                     logger.LogError(e, Helpers.GetMethodFullName(this, nameof(Start)) + "();");
+                throw;
             }
         }
 

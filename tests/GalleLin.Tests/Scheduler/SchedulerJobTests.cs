@@ -210,6 +210,25 @@ namespace GalleLin.Tests.Scheduler
         }
 
         /// <summary>
+        /// A company whose database cannot be opened makes the scheduler's Start fail, so its host
+        /// logs a failed start rather than a scheduler started without that company's jobs.
+        /// </summary>
+        [Fact]
+        public async Task Start_FailsWhenACompanyCannotBeLoaded()
+        {
+            Create("t14f_MillenniumMaster", "master*.sql");
+            Execute("t14f_MillenniumMaster", "INSERT INTO companies(id, name, databasename, historicallog) VALUES (1, 'Company 1', 't14f_missing', 't14f_missing')");
+            using var host = GalleLin.UltraScheduler.Program.BuildHost(new[]
+            {
+                "--ConnectionStrings:PostgreConnection=Host=127.0.0.1;Database=t14f_{0};Username=ultra;Password=ultra;Application Name={1}",
+                "--Ultra:ServerType=PostgreSql",
+                "--Ultra:Scheduler:WebMonitorPort=0",
+            });
+
+            await Assert.ThrowsAnyAsync<Exception>(() => host.Services.GetRequiredService<ISchedule>().Start());
+        }
+
+        /// <summary>
         /// A weekly schedule that occurs once a day (OnceAt), saved through SaveSchedule with the
         /// defaults (the 1st of the month) and then with every day and its time, runs at the time of
         /// day it stores. Report schedules (GalleLin.Services.Scheduler's Report, the client's Reports) are saved and updated
