@@ -475,6 +475,7 @@ public class CameraHelper : ICameraHelper {
 
 
         bool callDeleteFile = false;
+        bool transferStarted = false;
         // Waits until any earlier upload has finished, because fileName and PlatesCount are shared
         // with the callback.
         await signal.WaitAsync();
@@ -520,9 +521,16 @@ public class CameraHelper : ICameraHelper {
                 return false;
             }
 
+            transferStarted = true;
             SendEventMessage(DateTime.Now, new DahuaCameraEvent(DahuaCameraEvent.ValueIDs.LPSyncStarted));
         } catch (Exception ex) {
             logger.LogError(ex, "{caller:l}({fileName},{PlatesCount}) CustomerID:{CompanyID}, {@cctvCamera}", Helpers.GetFullName(this), fileName, PlatesCount, CompanyID, cctvCamera);
+            // Before the transfer started no callback will release the slot or take the file.
+            if (!transferStarted && !callDeleteFile) {
+                callDeleteFile = true;
+                signal.Release();
+                return false;
+            }
         } finally {
             // Deletes the file only on failure. On success, DownloadPlatesCompleted receives the
             // file name.
