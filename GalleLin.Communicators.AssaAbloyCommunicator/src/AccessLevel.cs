@@ -314,14 +314,13 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                             Util.ToAssaAccessLevelType(toDownloadCard.Type)
                         });
 
-                        // This assumes the door pass already created a matching item. A card row
-                        // whose access level, time period and type has no door row returns null
-                        // here and throws, which aborts the whole download through the outer
-                        // catch.
+                        // The card joins the item the door pass built. A card row whose access
+                        // level, time period and type has no door row has no item here and is
+                        // skipped, as that access level opens no door on this controller.
                         items.FirstOrDefault(v =>
                             v.TimePeriod == addressTimePeriod &&
                             v.AccessLevel == toDownloadCard.AccessLevel &&
-                            v.Type.SetEquals(mapAccessLevelType)).Users.Add(addressCard);
+                            v.Type.SetEquals(mapAccessLevelType))?.Users.Add(addressCard);
                     }
                     else
                     {
