@@ -9,7 +9,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
         #region Sub classes
 
         /// <summary>
-        /// Compares the full content of two items and ignores Address and AccessLevel. The hash
+        /// Compares the Address and full content of two items and ignores AccessLevel. The hash
         /// uses only TimePeriod, which keeps it consistent with Equals because equal items always
         /// share a time period.
         /// </summary>
@@ -17,7 +17,7 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
         {
             public bool Equals(Item x, Item y)
             {
-                return x.TimePeriod == y.TimePeriod && x.Type.SetEquals(y.Type) && x.Users.SetEquals(y.Users) &&
+                return x.Address == y.Address && x.TimePeriod == y.TimePeriod && x.Type.SetEquals(y.Type) && x.Users.SetEquals(y.Users) &&
                        x.Doors.SetEquals(y.Doors);
             }
 

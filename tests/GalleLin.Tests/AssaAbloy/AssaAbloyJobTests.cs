@@ -317,6 +317,25 @@ namespace GalleLin.Tests.AssaAbloy
         }
 
         [Fact]
+        public async Task A_card_added_to_an_access_level_reaches_its_authorization_though_another_authorization_holds_that_content()
+        {
+            // Guards on the door in office hours, first with no card; then the card gets Guards too,
+            // so Guards wants what Staff's authorization already holds.
+            await AssaAbloyJobFixture.AddAccessLevelAsync(fixture.NetDatabase, 33, "Guards", AssaAbloyJobFixture.TimePeriodID);
+            var mark = fixture.RoutingManager.Events.Count;
+            await fixture.Send(HardwareCommands.Synchronize, ObjectType.AssaAbloyDoor, AssaAbloyJobFixture.DoorID);
+            AssertCompleted(await DownloadStatusesAsync(mark, ".DownloadSuccess"), ".DownloadSuccess");
+
+            await TestDatabase.ExecuteAsync(fixture.NetDatabase, "INSERT INTO cardaccesslevels (cardid, accesslevelid, accesslevelnameid) VALUES (@p0, 33, 33)", AssaAbloyJobFixture.CardID);
+            mark = fixture.RoutingManager.Events.Count;
+            await fixture.Send(HardwareCommands.Synchronize, ObjectType.AssaAbloyDoor, AssaAbloyJobFixture.DoorID);
+
+            AssertCompleted(await DownloadStatusesAsync(mark, ".DownloadSuccess"), ".DownloadSuccess");
+            var guards = (string)TestDatabase.Scalar(fixture.NetDatabase, $"SELECT address::text FROM assaabloydevicemap WHERE controllerid = {AssaAbloyJobFixture.ControllerID} AND id = 33 AND type = {(int)ObjectType.AccessLevel}");
+            Assert.Single(fixture.Dsr.Entities<AccessControl.Authorization>().Single(a => a.id == guards).userId);
+        }
+
+        [Fact]
         public async Task A_door_download_whose_access_point_the_dsr_lacks_ends_in_DownloadError_with_the_doors_error_not_DownloadCompleted()
         {
             // The door (changed since its last download) is on a reader whose access point its DSR
