@@ -105,17 +105,19 @@ namespace GalleLin.Communicators.AssaAbloyCommunicator
                 {
                     try
                     {
-                        // The map entry is dropped before the device call. A reader missing from
+                        // The map entry is dropped only after the device call succeeds, so a failed
+                        // removal is attempted again on the next download. A reader missing from
                         // the controller still leaves the map, and the device call is skipped.
-                        DeviceMap.Remove(dsr.ID, reader.ID, ObjectType.AssaAbloyReader);
                         if (readers.FirstOrDefault(a => a.id == reader.Address) != null)
                         {
                             dsr.clientManagement.removeAccessPoint(reader.Address);
                         }
+                        DeviceMap.Remove(dsr.ID, reader.ID, ObjectType.AssaAbloyReader);
                         deletedlist.Add($"{reader.ID}:{reader.Address}");
                     }
                     catch (Exception ex)
                     {
+                        error = Util.AppenLine(error, $"Reader.Delete(): Controller {dsr.ID}, Reader {reader.ID}, Error {ex.Message}");
                         dsr.DebugLogger.WriteError("Reader.Delete(): Controller {0}, Reader {1}", ex, dsr.ID, reader.ID);
                     }
                 }

@@ -336,6 +336,28 @@ namespace GalleLin.Tests.AssaAbloy
         }
 
         [Fact]
+        public async Task A_deleted_reader_the_dsr_fails_to_remove_stays_in_the_device_map_and_the_reader_download_ends_aborted()
+        {
+            // Reader 99, gone from the database, is mapped to the access point the DSR lists; the DSR
+            // fails its removal (the stand-in answers no removeAccessPoint).
+            var map = $"FROM assaabloydevicemap WHERE controllerid = {AssaAbloyJobFixture.ControllerID} AND id = 99 AND type = {(int)ObjectType.AssaAbloyReader}";
+            await TestDatabase.ExecuteAsync(fixture.NetDatabase, $"INSERT INTO assaabloydevicemap (controllerid, id, type, address) VALUES ({AssaAbloyJobFixture.ControllerID}, 99, {(int)ObjectType.AssaAbloyReader}, @p0)", Guid.Parse(AssaAbloyJobFixture.AccessPointID));
+            try
+            {
+                var mark = fixture.RoutingManager.Events.Count;
+                await fixture.Send(HardwareCommands.Synchronize, ObjectType.AssaAbloyReader, AssaAbloyJobFixture.ReaderID);
+
+                var statuses = await DownloadStatusesAsync(mark, ".ReaderStatusAborted");
+                Assert.Equal(1L, TestDatabase.Scalar(fixture.NetDatabase, "SELECT count(*) " + map));
+                Assert.Contains(statuses, v => v.StartsWith(".ReaderStatusAborted ") && v.Contains($"Reader.Delete(): Controller {AssaAbloyJobFixture.ControllerID}, Reader 99, Error "));
+            }
+            finally
+            {
+                await TestDatabase.ExecuteAsync(fixture.NetDatabase, "DELETE " + map);
+            }
+        }
+
+        [Fact]
         public async Task A_door_download_whose_access_point_the_dsr_lacks_ends_in_DownloadError_with_the_doors_error_not_DownloadCompleted()
         {
             // The door (changed since its last download) is on a reader whose access point its DSR
