@@ -109,6 +109,8 @@ namespace GalleLin.AssaAbloyWrapper
                 {
                     var bytes = new byte[stream.Length];
                     stream.Read(bytes, 0, bytes.Length);
+
+                    clientSertificate = new X509Certificate2(bytes, "<p12-password>");
                 }
             }
         }
