@@ -174,10 +174,8 @@ namespace Badging.Designer.Helpers
                     return brush.Color;
                 }
 
-                // A non-solid brush such as a gradient can't be shown as one colour, so reading
-                // replaces it with solid white. This write records no undo entry and doesn't set
-                // NeedToSave.
-                rectangle.Fill = new SolidColorBrush(Colors.White);
+                // A non-solid brush such as a gradient can't be shown as one colour, so it reads as
+                // white and stays on the shape until a colour is set.
                 return Colors.White;
             }
             set
@@ -210,8 +208,7 @@ namespace Badging.Designer.Helpers
                     return brush.Color;
                 }
 
-                // Same as Fill, but a non-solid stroke is replaced with solid black.
-                rectangle.Stroke = new SolidColorBrush(Colors.Black);
+                // Same as Fill, but a non-solid stroke reads as black.
                 return Colors.Black;
             }
             set

@@ -300,7 +300,7 @@ namespace Badging.Designer.Helpers
                 }
 
                 // A non-solid background is also replaced with black, unlike
-                // RectangleProperties.Fill, which uses white.
+                // RectangleProperties.Fill, which reads as white and keeps the brush.
                 _TextBlock.Background = new SolidColorBrush(Colors.Black);
                 return Colors.Black;
             }
