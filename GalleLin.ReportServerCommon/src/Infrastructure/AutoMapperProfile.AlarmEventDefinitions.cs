@@ -28,7 +28,8 @@ namespace GalleLin.ReportServerCommon.Infrastructure
         {
             // Compare with Database table [RoutingTemplate_Target]
             CreateMap<ClientCommon.WebServiceModels.AlarmEventDefinition.RoutingTemplateTarget, DataProvider.Models.MillenniumNet.RoutingTemplatesTarget>()
-                .ForPath(c => c.RoutingLevel, opt => opt.MapFrom(c => c.RoutingLevel));
+                .ForPath(c => c.RoutingLevel, opt => opt.MapFrom(c => c.RoutingLevel))
+                .ForPath(c => c.RoutingLevelID, opt => opt.MapFrom(c => c.RoutingLevel));
 
             // Compare with Database table [AckMessage] 
             CreateMap<DataProvider.Models.MillenniumNet.AlarmAckMessage, ClientCommon.WebServiceModels.AlarmEventDefinition.AlarmAckMessage>()

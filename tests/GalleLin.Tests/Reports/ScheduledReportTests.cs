@@ -177,5 +177,18 @@ namespace GalleLin.Tests.Reports
                 Directory.Delete(folder, true);
             }
         }
+
+        /// <summary>
+        /// The report server's profile maps a client routing template target back to the record with its
+        /// routing level in RoutingLevelID, the member the record's map to the client and the routing manager read.
+        /// </summary>
+        [Fact]
+        public void RoutingTemplateTarget_MapsBackWithItsRoutingLevelID()
+        {
+            var mapper = new AutoMapper.MapperConfiguration(c => c.AddProfile<GalleLin.ReportServerCommon.Infrastructure.AutoMapperProfile>()).CreateMapper();
+            var target = mapper.Map<GalleLin.DataProvider.Models.MillenniumNet.RoutingTemplatesTarget>(
+                new GalleLin.ClientCommon.WebServiceModels.AlarmEventDefinition.RoutingTemplateTarget { RoutingLevel = RoutingLevel.Secondary });
+            Assert.Equal(RoutingLevel.Secondary, target.RoutingLevelID);
+        }
     }
 }
