@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.Loader;
 
 namespace GalleLin.ServerCommon
@@ -16,6 +17,10 @@ namespace GalleLin.ServerCommon
         private static readonly HashSet<string> HostAssemblies = new HashSet<string>(
             ((string?)AppContext.GetData("TRUSTED_PLATFORM_ASSEMBLIES") ?? "").Split(Path.PathSeparator).Select(Path.GetFileNameWithoutExtension).OfType<string>(),
             StringComparer.OrdinalIgnoreCase);
+
+        // Each object Load creates holds its loader: a collectible context that nothing references
+        // is finalized, and its finalizer starts the unload while the module still runs.
+        private static readonly ConditionalWeakTable<object, AssemblyLoader> Owners = new ConditionalWeakTable<object, AssemblyLoader>();
 
         public static WeakReference GetWeakContext(string DllPath)
         {
@@ -42,7 +47,10 @@ namespace GalleLin.ServerCommon
         public object? Load(string ClassName)
         {
             var type = LoadFromAssemblyPath(dllPath).GetType(ClassName);
-            return type != null ? Activator.CreateInstance(type) : null;
+            var instance = type != null ? Activator.CreateInstance(type) : null;
+            if (instance != null)
+                Owners.Add(instance, this);
+            return instance;
         }
 
         protected override Assembly? Load(AssemblyName assemblyName)

@@ -43,6 +43,9 @@ namespace GalleLin.Tests.Tableau
             // The module's start signs in, finds the project and signs out.
             for (int i = 0; i < 300 && Server.SignOuts == 0; i++)
                 await Task.Delay(100);
+            // A collection now finalizes whatever only weak references hold, as the host's own may at any time.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
 
         public async Task DisposeAsync()
