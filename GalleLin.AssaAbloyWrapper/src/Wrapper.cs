@@ -87,7 +87,7 @@ namespace GalleLin.AssaAbloyWrapper
             }
             store.Close();
 
-            if (serviceSertificate == null)
+            if (serviceSertificate == null && File.Exists("certificates/dsrlock.cer"))
                 serviceSertificate = new X509Certificate2("certificates/dsrlock.cer");
 
 
