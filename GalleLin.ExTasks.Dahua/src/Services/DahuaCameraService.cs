@@ -180,14 +180,11 @@ namespace GalleLin.ExTasks.Dahua.Services
                         await AddCamera().ConfigureAwait(false);
                         break;
                     case AuditState.ValueIDs.CctvCameraUpdated:
-                        //updated 
-                        if (cameras.ContainsKey(message.ObjectID))
-                        {
-                            // Remove runs before add so the old helper is stopped before a new one
-                            // takes the same ID.
-                            RemoveCamera();
-                            await AddCamera().ConfigureAwait(false);                            
-                        }
+                        //updated, also a camera that has no helper yet (it was offline)
+                        // Remove runs before add so the old helper is stopped before a new one
+                        // takes the same ID.
+                        RemoveCamera();
+                        await AddCamera().ConfigureAwait(false);
                         break;
 
                     //create and engage DENIED

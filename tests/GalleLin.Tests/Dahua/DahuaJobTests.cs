@@ -64,5 +64,20 @@ namespace GalleLin.Tests.Dahua
             Assert.Equal(("AB123CD", "4242", "John Smith", "2030-01-01 18:30:00"), (car["Plate No."], car["Card No."], car["Owner Name"], car["End Time"]));
             await ExTaskJobHost.WaitUntil(() => host.Query("SELECT licenseplate FROM dahuacameracars WHERE cameraid = 1").Result.Count == 1);
         }
+
+        [Fact]
+        public async Task A_camera_that_was_offline_starts_when_an_update_sets_it_online()
+        {
+            const string Settings = "{\"IPAddress\":\"127.0.0.1\",\"Port\":37777,\"LoginName\":\"admin\",\"Password\":\"secret\",\"IsOnline\":";
+            await TestDatabase.ExecuteAsync(host.Net, "UPDATE cctvcameras SET extra = @p0 WHERE id = 1", Settings + "false}");
+            await host.StartBehindTheGateAsync(ExTaskType.DahuaCamera);
+            Assert.NotNull(await host.WaitEvent(e => e.ObjectID == 1 && e.StateValueID.Value.EndsWith(".OffLine"), TimeSpan.FromSeconds(30)));
+            Assert.False(camera.HasSubscription(EM_EVENT_IVS_TYPE.TRAFFICJUNCTION));
+
+            await TestDatabase.ExecuteAsync(host.Net, "UPDATE cctvcameras SET extra = @p0 WHERE id = 1", Settings + "true}");
+            await host.Client.Send(new HardwareEventMessage { CompanyID = ExTaskJobHost.CompanyID, ObjectTypeID = ObjectType.CCTVCamera, ObjectID = 1, Time = DateTime.Now,
+                StateValueID = new EventStateValue.AuditState(EventStateValue.AuditState.ValueIDs.CctvCameraUpdated), Tenants = new() { 0 } });
+            await ExTaskJobHost.WaitUntil(() => camera.HasSubscription(EM_EVENT_IVS_TYPE.TRAFFICJUNCTION));
+        }
     }
 }
