@@ -206,8 +206,9 @@ namespace GalleLin.Communicators.DcdCommunicator.AutoConfig
                     if (writeConfig.EncryptionEnabled.HasValue)
                         controller.EncryptEnabled = writeConfig.EncryptionEnabled.Value;
 
-                    // Unlike the other fields, the key is copied even when it is null or empty.
-                    controller.EncryptionKey = writeConfig.EncryptionKey;
+                    // A null key leaves the key unchanged, as the other fields do; an empty key clears it.
+                    if (writeConfig.EncryptionKey != null)
+                        controller.EncryptionKey = writeConfig.EncryptionKey;
 
                     if (!string.IsNullOrEmpty(writeConfig.Gateway))
                         controller.Gateway = IPAddress.Parse(writeConfig.Gateway);
