@@ -54,7 +54,8 @@ namespace GalleLin.DataProvider
                         command = this
                         .LoadStoredProc("rpt_TimePeriodsUsage")
                         .WithSqlParam("From", DbType.AnsiString, From, p => p.Size = 100)
-                        .WithSqlParam("To", DbType.AnsiString, To, p => p.Size = 100);
+                        .WithSqlParam("To", DbType.AnsiString, To, p => p.Size = 100)
+                        .WithSqlParam("OperatorID", DbType.Int32, OperatorID);
                     }
                     // A null or negative tenant leaves TenantID off the call, so the procedure's
                     // own default applies. Zero counts as a tenant and is sent.
@@ -117,7 +118,8 @@ namespace GalleLin.DataProvider
                         command = this
                         .LoadStoredProc("rpt_TimePeriodsUsage")
                         .WithSqlParam("From", DbType.AnsiString, From, p => p.Size = 100)
-                        .WithSqlParam("To", DbType.AnsiString, To, p => p.Size = 100);
+                        .WithSqlParam("To", DbType.AnsiString, To, p => p.Size = 100)
+                        .WithSqlParam("OperatorID", DbType.Int32, OperatorID);
                     }
 
                     // Same tenant rule as the blocking form: a null or negative value adds no

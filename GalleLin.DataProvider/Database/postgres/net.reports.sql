@@ -480,7 +480,8 @@ $$;
 
 -- Each time period on the name range with what uses it (access levels, DCD devices, alarm
 -- definitions), one row per use; an unused period has an empty UsedBy.
-CREATE OR REPLACE FUNCTION rpt_timeperiodsusage("From" text DEFAULT NULL, "To" text DEFAULT NULL, "TenantID" integer DEFAULT NULL)
+DROP FUNCTION IF EXISTS rpt_timeperiodsusage(text, text, integer);
+CREATE OR REPLACE FUNCTION rpt_timeperiodsusage("From" text DEFAULT NULL, "To" text DEFAULT NULL, "OperatorID" integer DEFAULT NULL, "TenantID" integer DEFAULT NULL)
 RETURNS TABLE (timeperiod text, usedby text)
 LANGUAGE plpgsql STABLE AS $$
 BEGIN
