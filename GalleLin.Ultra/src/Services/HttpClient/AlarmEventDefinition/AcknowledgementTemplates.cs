@@ -48,18 +48,18 @@ public class AcknowledgementTemplates(
         }
     }
 
-    public Task<AcknowledgementTemplate> Add(AcknowledgementTemplate template, CancellationToken token = default)
+    public async Task<AcknowledgementTemplate> Add(AcknowledgementTemplate template, CancellationToken token = default)
     {
         try
         {
             logger.LogInformation($"{this.GetFullName()}({template.ToJson()})");
 
-            return this.client.Post<AcknowledgementTemplate>(this.globalData.Operator.ServerUrl, $"WebServices/AcknowledgementTemplates", template, cancellationToken: token);
+            return await this.client.Post<AcknowledgementTemplate>(this.globalData.Operator.ServerUrl, $"WebServices/AcknowledgementTemplates", template, cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
             // Cancellation returns the caller's template as it was passed in.
-            return Task.FromResult(template);
+            return template;
         }
         catch (Exception ex)
         {
@@ -68,17 +68,16 @@ public class AcknowledgementTemplates(
         }
     }
 
-    public Task Update(AcknowledgementTemplate template, CancellationToken token = default)
+    public async Task Update(AcknowledgementTemplate template, CancellationToken token = default)
     {
         try
         {
             logger.LogInformation($"{this.GetFullName()}({template.ToJson()})");
 
-            return this.client.Put(this.globalData.Operator.ServerUrl, $"WebServices/AcknowledgementTemplates", template, cancellationToken: token);
+            await this.client.Put(this.globalData.Operator.ServerUrl, $"WebServices/AcknowledgementTemplates", template, cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
-            return Task.CompletedTask;
         }
         catch (Exception ex)
         {
@@ -110,17 +109,16 @@ public class AcknowledgementTemplates(
         }
     }
 
-    public Task Delete(int ID, CancellationToken token = default)
+    public async Task Delete(int ID, CancellationToken token = default)
     {
         try
         {
             logger.LogInformation($"{this.GetFullName()}({ID})");
 
-            return this.client.Delete(this.globalData.Operator.ServerUrl, $"WebServices/AcknowledgementTemplates/{ID}", cancellationToken: token);
+            await this.client.Delete(this.globalData.Operator.ServerUrl, $"WebServices/AcknowledgementTemplates/{ID}", cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
-            return Task.CompletedTask;
         }
         catch (Exception ex)
         {

@@ -48,18 +48,18 @@ public class AlarmAckMessages(
         }
     }
 
-    public Task<AlarmAckMessage> Add(AlarmAckMessage message, CancellationToken token = default)
+    public async Task<AlarmAckMessage> Add(AlarmAckMessage message, CancellationToken token = default)
     {
         try
         {
             logger.LogInformation($"{this.GetFullName()}({message.ToJson()})");
 
-            return this.client.Post<AlarmAckMessage>(this.globalData.Operator.ServerUrl, $"WebServices/AlarmAckMessages", message, cancellationToken: token);
+            return await this.client.Post<AlarmAckMessage>(this.globalData.Operator.ServerUrl, $"WebServices/AlarmAckMessages", message, cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
             // On cancellation the message comes back exactly as the caller supplied it.
-            return Task.FromResult(message);
+            return message;
         }
         catch (Exception ex)
         {
@@ -68,17 +68,16 @@ public class AlarmAckMessages(
         }
     }
 
-    public Task Update(AlarmAckMessage message, CancellationToken token = default)
+    public async Task Update(AlarmAckMessage message, CancellationToken token = default)
     {
         try
         {
             logger.LogInformation($"{this.GetFullName()}({message.ToJson()})");
 
-            return this.client.Put(this.globalData.Operator.ServerUrl, $"WebServices/AlarmAckMessages", message, cancellationToken: token);
+            await this.client.Put(this.globalData.Operator.ServerUrl, $"WebServices/AlarmAckMessages", message, cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
-            return Task.CompletedTask;
         }
         catch (Exception ex)
         {
@@ -109,17 +108,16 @@ public class AlarmAckMessages(
         }
     }
 
-    public Task Delete(int ID, CancellationToken token = default)
+    public async Task Delete(int ID, CancellationToken token = default)
     {
         try
         {
             logger.LogInformation($"{this.GetFullName()}({ID})");
 
-            return this.client.Delete(this.globalData.Operator.ServerUrl, $"WebServices/AlarmAckMessages/{ID}", cancellationToken: token);
+            await this.client.Delete(this.globalData.Operator.ServerUrl, $"WebServices/AlarmAckMessages/{ID}", cancellationToken: token);
         }
         catch (OperationCanceledException)
         {
-            return Task.CompletedTask;
         }
         catch (Exception ex)
         {

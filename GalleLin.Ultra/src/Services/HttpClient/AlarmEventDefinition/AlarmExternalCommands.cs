@@ -30,21 +30,20 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
         }
 
         /// <summary>
-        /// The task is returned without being awaited. These catch blocks only see exceptions
-        /// raised while the request is being started; cancellation or failure inside the task
-        /// reaches the caller's await.
+        /// The request is awaited, so these catch blocks see a cancellation or failure while it
+        /// runs: a cancellation gives an empty list and a failure is logged and rethrown.
         /// </summary>
-        public Task<IEnumerable<AlarmExternalCommand>> GetList(System.Threading.CancellationToken token = default)
+        public async Task<IEnumerable<AlarmExternalCommand>> GetList(System.Threading.CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}");
-                return client.Get<IEnumerable<AlarmExternalCommand>>(globalData.Operator.ServerUrl, $"WebServices/AlarmExternalCommands", cancellationToken: token);
+                return await client.Get<IEnumerable<AlarmExternalCommand>>(globalData.Operator.ServerUrl, $"WebServices/AlarmExternalCommands", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
 
-                return Task.FromResult((IEnumerable<AlarmExternalCommand>)Array.Empty<AlarmExternalCommand>());
+                return (IEnumerable<AlarmExternalCommand>)Array.Empty<AlarmExternalCommand>();
             }
             catch (Exception exc)
             {
@@ -57,17 +56,15 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
         /// Sends the complete collection in one PUT. The log line serializes every command, so its
         /// cost grows with the list. The same catch rule as GetList applies.
         /// </summary>
-        public Task Save(IEnumerable<AlarmExternalCommand> commands, System.Threading.CancellationToken token = default)
+        public async Task Save(IEnumerable<AlarmExternalCommand> commands, System.Threading.CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({commands.ToJson()})");
-                return client.Put(globalData.Operator.ServerUrl, $"WebServices/AlarmExternalCommands", commands, cancellationToken: token);
+                await client.Put(globalData.Operator.ServerUrl, $"WebServices/AlarmExternalCommands", commands, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
-
-                return Task.CompletedTask;
             }
             catch (Exception exc)
             {

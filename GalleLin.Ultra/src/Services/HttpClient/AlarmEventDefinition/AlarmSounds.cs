@@ -92,19 +92,18 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
         }
 
         /// <summary>
-        /// Not awaited, so only failures raised while starting the request are caught here. Request
-        /// errors surface at the caller.
+        /// Awaited, so a cancellation while the request runs completes quietly and a request error
+        /// is logged and rethrown.
         /// </summary>
-        public Task Delete(int ID, System.Threading.CancellationToken token = default)
+        public async Task Delete(int ID, System.Threading.CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({ID})");
-                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/AlarmSounds/{ID}", cancellationToken: token);
+                await client.Delete(globalData.Operator.ServerUrl, $"WebServices/AlarmSounds/{ID}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
-                return Task.CompletedTask;
             }
             catch (Exception exc)
             {
@@ -115,19 +114,19 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
 
         /// <summary>
         /// Sent with PUT to the same address Add posts to. The result is whatever client.Put
-        /// yields. It is not awaited, so the catch blocks only see start-up failures.
+        /// yields. It is awaited, so a cancellation returns the item unchanged and an error is logged.
         /// </summary>
-        public Task<AlarmSound> Update(AlarmSound alarmSound, System.Threading.CancellationToken token = default)
+        public async Task<AlarmSound> Update(AlarmSound alarmSound, System.Threading.CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({alarmSound.ToJson()})");
-                return client.Put<AlarmSound>(globalData.Operator.ServerUrl, $"WebServices/AlarmSounds", alarmSound, cancellationToken: token);
+                return await client.Put<AlarmSound>(globalData.Operator.ServerUrl, $"WebServices/AlarmSounds", alarmSound, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
                 //in case of cancel Update return input item without change
-                return Task.FromResult(alarmSound);
+                return alarmSound;
             }
             catch (Exception exc)
             {
@@ -137,19 +136,19 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
         }
 
         /// <summary>
-        /// Sent with POST. As with Update, the task is returned unawaited.
+        /// Sent with POST. As with Update, the request is awaited.
         /// </summary>
-        public Task<AlarmSound> Add(AlarmSound alarmSound, System.Threading.CancellationToken token = default)
+        public async Task<AlarmSound> Add(AlarmSound alarmSound, System.Threading.CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({alarmSound.ToJson()})");
-                return client.Post<AlarmSound>(globalData.Operator.ServerUrl, $"WebServices/AlarmSounds", alarmSound, cancellationToken: token);
+                return await client.Post<AlarmSound>(globalData.Operator.ServerUrl, $"WebServices/AlarmSounds", alarmSound, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
                 //in case of cancel Update return input item without change
-                return Task.FromResult(alarmSound);
+                return alarmSound;
             }
             catch (Exception exc)
             {

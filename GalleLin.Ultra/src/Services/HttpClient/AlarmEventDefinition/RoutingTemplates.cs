@@ -29,20 +29,20 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
 
 
         /// <summary>
-        /// Not awaited, so only exceptions thrown while starting the POST reach these catch blocks.
+        /// Awaited, so a cancellation or failure while the POST runs reaches these catch blocks.
         /// Update follows the same rule.
         /// </summary>
-        public Task<RoutingTemplate> Add(RoutingTemplate template, System.Threading.CancellationToken token = default)
+        public async Task<RoutingTemplate> Add(RoutingTemplate template, System.Threading.CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({template.ToJson()})");
-                return client.Post<RoutingTemplate>(globalData.Operator.ServerUrl, $"WebServices/RoutingTemplates", template, cancellationToken: token);
+                return await client.Post<RoutingTemplate>(globalData.Operator.ServerUrl, $"WebServices/RoutingTemplates", template, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
                 //in case of cancel Update return input item without change
-                return Task.FromResult(template);
+                return template;
             }
             catch (Exception exc)
             {
@@ -51,17 +51,17 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
             }
         }
 
-        public Task<RoutingTemplate> Update(RoutingTemplate template, System.Threading.CancellationToken token = default)
+        public async Task<RoutingTemplate> Update(RoutingTemplate template, System.Threading.CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({template.ToJson()})");
-                return client.Put<RoutingTemplate>(globalData.Operator.ServerUrl, $"WebServices/RoutingTemplates", template, cancellationToken: token);
+                return await client.Put<RoutingTemplate>(globalData.Operator.ServerUrl, $"WebServices/RoutingTemplates", template, cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
                 //in case of cancel Update return input item without change
-                return Task.FromResult(template);
+                return template;
             }
             catch (Exception exc)
             {
@@ -99,16 +99,15 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
         /// <summary>
         /// This method does not run CheckForDelete itself.
         /// </summary>
-        public Task Delete(int ID, System.Threading.CancellationToken token = default)
+        public async Task Delete(int ID, System.Threading.CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}({ID})");
-                return client.Delete(globalData.Operator.ServerUrl, $"WebServices/RoutingTemplates/{ID}", cancellationToken: token);
+                await client.Delete(globalData.Operator.ServerUrl, $"WebServices/RoutingTemplates/{ID}", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
-                return Task.CompletedTask;
             }
             catch (Exception exc)
             {
@@ -118,19 +117,19 @@ namespace GalleLin.Ultra.Services.HttpClient.AlarmEventDefinition
         }
 
         /// <summary>
-        /// If the request is cancelled while starting, the result is an empty array. Later failures
-        /// surface at the caller's await.
+        /// If the request is cancelled, the result is an empty array. Failures are logged and
+        /// rethrown.
         /// </summary>
-        public Task<IEnumerable<RoutingTemplate>> GetList(System.Threading.CancellationToken token = default)
+        public async Task<IEnumerable<RoutingTemplate>> GetList(System.Threading.CancellationToken token = default)
         {
             try
             {
                 logger.LogInformation($"{this.GetFullName()}");
-                return client.Get<IEnumerable<RoutingTemplate>>(globalData.Operator.ServerUrl, $"WebServices/RoutingTemplates", cancellationToken: token);
+                return await client.Get<IEnumerable<RoutingTemplate>>(globalData.Operator.ServerUrl, $"WebServices/RoutingTemplates", cancellationToken: token);
             }
             catch (OperationCanceledException)
             {
-                return Task.FromResult((IEnumerable<RoutingTemplate>)Array.Empty<RoutingTemplate>());
+                return (IEnumerable<RoutingTemplate>)Array.Empty<RoutingTemplate>();
             }
             catch (Exception exc)
             {
