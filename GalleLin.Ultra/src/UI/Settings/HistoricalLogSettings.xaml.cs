@@ -163,7 +163,7 @@ public partial class HistoricalLogSettings : UserControl, IUIType, IGetDataConte
         form.LongTask.Start(LongTaskType.DownloadFile);
         try
         {
-            await cache.DownloadFile(fileDialog.FileName);
+            await cache.DownloadFile(cls.FileName, fileDialog.FileName);
         }
         catch (Exception exp)
         {

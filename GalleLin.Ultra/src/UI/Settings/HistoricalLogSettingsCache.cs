@@ -85,11 +85,11 @@ namespace GalleLin.Ultra.UI.Settings
         /// The try/catch only rethrows; a fault inside the returned task reaches the caller when it
         /// awaits.
         /// </summary>
-        public Task DownloadFile(string FileName)
+        public Task DownloadFile(string FileName, string SaveAsFileName)
         {
             try
             {
-                return fileUploader.DownloadFile(FileName, DownloadFileType.HistoricalLogArchive);
+                return fileUploader.DownloadFile(FileName, DownloadFileType.HistoricalLogArchive, SaveAsFileName);
             }
             catch
             {
