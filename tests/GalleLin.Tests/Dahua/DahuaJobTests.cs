@@ -1,9 +1,11 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using DahuaNetSDK;
 using GalleLin.Common;
 using NetSDKCS;
+using Npgsql;
 using Xunit;
 
 namespace GalleLin.Tests.Dahua
@@ -78,6 +80,44 @@ namespace GalleLin.Tests.Dahua
             await host.Client.Send(new HardwareEventMessage { CompanyID = ExTaskJobHost.CompanyID, ObjectTypeID = ObjectType.CCTVCamera, ObjectID = 1, Time = DateTime.Now,
                 StateValueID = new EventStateValue.AuditState(EventStateValue.AuditState.ValueIDs.CctvCameraUpdated), Tenants = new() { 0 } });
             await ExTaskJobHost.WaitUntil(() => camera.HasSubscription(EM_EVENT_IVS_TYPE.TRAFFICJUNCTION));
+        }
+
+        [Fact]
+        public async Task A_plate_list_for_a_camera_that_is_not_logged_in_is_deleted()
+        {
+            // The job writes the list to a temp file (TMPDIR here, watched).
+            var temp = Directory.CreateTempSubdirectory("dahuatest").FullName;
+            var tmpdir = Environment.GetEnvironmentVariable("TMPDIR");
+            Environment.SetEnvironmentVariable("TMPDIR", temp);
+            var created = false;
+            using var watcher = new FileSystemWatcher(temp, "*.tmp") { EnableRaisingEvents = true };
+            watcher.Created += (_, _) => created = true;
+            try
+            {
+                await host.StartBehindTheGateAsync(ExTaskType.DahuaCamera);
+                await ExTaskJobHost.WaitUntil(() => camera.HasSubscription(EM_EVENT_IVS_TYPE.TRAFFICJUNCTION));
+                // The plate read's list comparison waits on the camera's list while the camera restarts with a wrong password.
+                using (var db = new NpgsqlConnection(TestDatabase.Connection(host.Net)))
+                {
+                    await db.OpenAsync();
+                    using var lockList = await db.BeginTransactionAsync();
+                    await new NpgsqlCommand("LOCK TABLE dahuacameracars", db, lockList).ExecuteNonQueryAsync();
+                    camera.DetectPlate("XY987ZZ");
+                    await ExTaskJobHost.WaitUntil(() => host.RoutingManager.Events.Any(e => e.AdditionalInfo == "XY987ZZ"));
+                    await TestDatabase.ExecuteAsync(host.Net, "UPDATE cctvcameras SET extra = @p0 WHERE id = 1", "{\"IPAddress\":\"127.0.0.1\",\"Port\":37777,\"LoginName\":\"admin\",\"Password\":\"wrong\"}");
+                    await host.Client.Send(new HardwareEventMessage { CompanyID = ExTaskJobHost.CompanyID, ObjectTypeID = ObjectType.CCTVCamera, ObjectID = 1, Time = DateTime.Now,
+                        StateValueID = new EventStateValue.AuditState(EventStateValue.AuditState.ValueIDs.CctvCameraUpdated), Tenants = new() { 0 } });
+                    Assert.NotNull(await host.WaitEvent(e => e.ObjectID == 1 && e.StateValueID.Value.EndsWith(".LoginFailed"), TimeSpan.FromSeconds(30)));
+                }
+
+                // The list goes to the camera that is not logged in, which fails the upload and deletes the list file.
+                await ExTaskJobHost.WaitUntil(() => created && Directory.GetFiles(temp).Length == 0);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TMPDIR", tmpdir);
+                Directory.Delete(temp, true);
+            }
         }
     }
 }

@@ -469,7 +469,8 @@ public class CameraHelper : ICameraHelper {
     /// </summary>
     public async Task<bool> UploadFile(string fileName, int PlatesCount) {
         if (m_LoginID == IntPtr.Zero) {
-            DeleteFile();
+            using (var scope = serviceProvider.CreateScope())
+                scope.ServiceProvider.GetRequiredService<IFilesHelper>().DeleteFile(fileName, false);
             return false;
         }
 
